@@ -1,0 +1,37 @@
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Resources;
+
+namespace OBDFusion.Pages.Main
+{
+    /// <summary>
+    /// Subclass of LauncherPageManager, specific to the OBD Fusion app
+    /// </summary>
+    public sealed class MauiLauncherPageManager : LauncherPageManager
+    {
+        static class ImageFiles
+        {
+            public static class Images80
+            {
+                public static string Garage = IconImageFiles.Launcher.Images80.Garage;
+                public static string WirelessCameras = IconImageFiles.Launcher.Images80.WirelessCameras;
+                public static string DynoHelp = IconImageFiles.Launcher.Images80.DynoHelp;
+                public static string LiveData = IconImageFiles.Launcher.Images80.LiveData;
+                public static string AboutHelp = IconImageFiles.Launcher.Images80.DynoHelp;
+                public static string TroubleCodes = IconImageFiles.Launcher.Images80.AboutHelp;
+                public static string VehicleDevice = IconImageFiles.Launcher.Images80.VehicleDevice;
+                public static string InstrumentCluster = IconImageFiles.Launcher.Images80.ErrorsSmall;
+                public static string MapsPage = IconImageFiles.Launcher.Images80.MapImage;
+                public static string TestDrive = IconImageFiles.MenuItems.Images80.TestDrive;
+            }
+
+            public static class Images32
+            {
+                public static string VehicleDevice = IconImageFiles.Launcher.Images32.VehicleDevice;
+                public static string DefaultSettings = IconImageFiles.Launcher.Images32.DefaultSettings;
+                public static string DataLogging = IconImageFiles.Launcher.Images32.DataLogging;
+                public static string PlaybackDataLogging = DataLogging;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace OBDFusion.Pages.Dashboards;
+
+public sealed partial class ShowNavigationBarView : ContentView
+{
+    public ShowNavigationBarView()
+    {
+        
+        InitializeComponent();
+    }
+   
+}

@@ -1,0 +1,12 @@
+using WelmeBex.AppCore.Services;
+using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public sealed partial class CompassGaugeRoseView : ContentView
+{
+	public CompassGaugeRoseView()
+	{
+		
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,89 @@
+using OBDFusion.Views;
+using WelmeBex.OBD2.Protocol;
+using WelmeBex.OBD2;
+using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OBDFusion.Interfaces;
+using OBDFusion.Pages.Common;
+using OBDFusion.Sounds;
+using OBDFusion.MauiMvvm;
+using WelmeBex.AppCore.Services;
+using WelmeBex.AppCore.Primitives;
+using WelmeBex.Dashboards.Gauges;
+
+
+
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public partial class GaugeDesignerPage : LifecycleContentPage
+{
+	
+
+	public Microsoft.Maui.Controls.View SelectedView { set => bottomFrame.Content = value; }
+
+
+	public GaugeDesignerPage(ICanSimulationNextSequencerViewModel vm, IErrorService errorService, IPidServices pidServices,IPidFilterServices filterServices, ISnackbarDisplayer snackbarDisplayer,IGaugeService gaugeService, ICacheFCaches cacheFCache)
+				: base(vm,errorService)
+	{
+		InitializeComponent();
+		(ViewModel as GaugeDesignerViewModel).PreviewGauge = previewView;
+		setViewOrientation();
+		this.SizeChanged += GaugeDesignerPage_SizeChanged;
+		segmentedView.SelectedSegmentChanged += SegmentedView_SelectedSegmentChanged; ;
+		selectFirstView();
+	}
+	
+	private void setViewOrientation()
+	{
+		bottomFrame.VerticalOptions = LayoutOptions.Fill;
+		bottomFrame.HorizontalOptions = LayoutOptions.Fill;
+	}
+
+	private void selectFirstView()
+	{
+		(ViewModel as GaugeDesignerViewModel).CanShowValueFrameView = true;
+		(ViewModel as GaugeDesignerViewModel).CanShowWarningView = false;
+		(ViewModel as GaugeDesignerViewModel).CanShowRangeView = false;
+		(ViewModel as GaugeDesignerViewModel).CanShowAxisView = false;
+	}
+
+	private void SegmentedView_SelectedSegmentChanged(object sender, SelectedSegmentChangedEventArgs e)
+	{
+		(ViewModel as GaugeDesignerViewModel).CanShowValueFrameView=false;
+		(ViewModel as GaugeDesignerViewModel).CanShowWarningView = false;
+		(ViewModel as GaugeDesignerViewModel).CanShowRangeView = false;
+		(ViewModel as GaugeDesignerViewModel).CanShowAxisView = false;
+		switch(e.SelectedIndex)
+		{
+			case 0:
+				(ViewModel as GaugeDesignerViewModel).CanShowValueFrameView = true;
+				break;
+			case 1: 
+				(ViewModel as GaugeDesignerViewModel).CanShowWarningView = true;
+				break;
+			case 2:
+				(ViewModel as GaugeDesignerViewModel).CanShowRangeView = true;
+				break;
+			case 3:
+				(ViewModel as GaugeDesignerViewModel).CanShowAxisView = true;
+				break;
+		}
+	}
+
+	private void GaugeDesignerPage_SizeChanged(object sender, EventArgs e)
+	{
+		setViewOrientation();
+	}
+
+
+	protected sealed override void OnAppearing()
+	{
+		base.OnAppearing();
+		(ViewModel as GaugeDesignerViewModel).NewStyleApplied-=ViewModel_NewStyleApplied;
+		(ViewModel as GaugeDesignerViewModel).NewStyleApplied+=ViewModel_NewStyleApplied;
+	}
+
+	private void ViewModel_NewStyleApplied(object sender, EventArgs e)
+	{
+Shell.Current.Navigation.PopAsync();
+	}
+}

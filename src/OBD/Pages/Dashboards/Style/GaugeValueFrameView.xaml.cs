@@ -1,0 +1,14 @@
+using WelmeBex.AppCore.Services;
+using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public sealed partial class GaugeValueFrameView : ContentView
+{
+	public GaugeValueFrameView()
+	{
+		
+		InitializeComponent();
+	}
+	
+}

@@ -1,0 +1,20 @@
+using WelmeBex.AppCore.Services;
+using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public sealed partial class GaugeWarningView : ContentView
+{
+	readonly Dictionary<Picker, int> alertsPickerIndicies;
+
+
+	public GaugeWarningView()
+	{
+		
+		InitializeComponent();
+		alertsPickerIndicies = new Dictionary<Picker, int>() { { basePicker, 0 }, { middlePicker, 1 }, { topPicker, 2 } };
+		foreach (string s in Enum.GetNames(typeof(GaugeWarningStatus)))
+			foreach (Picker p in alertsPickerIndicies.Keys)
+				p.Items.Add(s);
+	}
+}

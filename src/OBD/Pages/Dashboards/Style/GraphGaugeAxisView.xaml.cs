@@ -1,0 +1,11 @@
+using WelmeBex.AppCore.Services;
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public sealed partial class GraphGaugeAxisView : ContentView
+{
+	public GraphGaugeAxisView()
+	{
+		
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,9 @@
+using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+
+
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public sealed partial class RadialGaugeFrameView : ContentView
+{
+    public RadialGaugeFrameView() => InitializeComponent();
+}

@@ -1,0 +1,8 @@
+using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+
+namespace OBDFusion.Pages.Dashboards.Style;
+
+public sealed partial class SliderView : ContentView
+{
+    public SliderView() => InitializeComponent();
+}

@@ -1,0 +1,21 @@
+using OBDFusion.Pages.Common;
+using OBDFusion.Services.Interfaces;
+using WelmeBex.AppCore.Services;
+
+namespace OBDFusion.Pages.Monitors;
+
+public sealed class MonitorsPage : StyledTabbedPage
+{
+    public MonitorsPage(
+        IMReadinessPage imReadinessPage,
+        OxygenSensorsPage oxygenSensorsPage,
+        OnBoardMonitoringPage onBoardMonitoringPage,
+        VehicleInformationPage vehicleInformationPage
+    ) 
+    {
+        Children.Add(imReadinessPage);
+        Children.Add(oxygenSensorsPage);
+        Children.Add(onBoardMonitoringPage);
+        Children.Add(vehicleInformationPage);
+    }
+}

@@ -1,0 +1,25 @@
+using OBDFusion.Pages.Common;
+using OBDFusion.Services.Interfaces;
+using WelmeBex.AppCore.Services;
+using WelmeBex.Mvvm.ViewModels.Monitors;
+
+namespace OBDFusion.Pages.Monitors;
+
+public sealed partial class OxygenSensorsPage : LifecycleContentPage
+{
+    public OxygenSensorsPage(
+        OxygenSensorsViewModel viewModel,
+        INavigationService navigationService,
+        INotificationService notificationService,
+        IErrorService errorService,
+        IDispatcherService dispatcherService,
+        ILoggerService loggerService)
+        : base(navigationService, notificationService, errorService, dispatcherService, loggerService
+            , viewModel.OnTearDown
+            , viewModel.OnSetup
+            , viewModel.OnFocused
+            , viewModel.OnLostFocus)
+    {
+        InitializeComponent();
+    }
+}

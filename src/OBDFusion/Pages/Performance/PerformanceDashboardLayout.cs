@@ -1,0 +1,9 @@
+namespace OBDFusion.Pages.Performance;
+
+internal sealed class PerformanceDashboardLayout : AbsoluteLayout
+{
+    public PerformanceDashboardLayout()
+    {
+        BackgroundColor = Colors.Transparent;
+    }
+}

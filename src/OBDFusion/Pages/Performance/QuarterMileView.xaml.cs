@@ -1,0 +1,39 @@
+using WelmeBex.Mvvm.ViewModels.Performance;
+using OBDFusion.Resources.Styles;
+
+namespace OBDFusion.Pages.Performance;
+
+public sealed partial class QuarterMileView : ContentView
+{
+    public QuarterMileView()
+    {
+        InitializeComponent();
+
+        viewModel.PropertyChanged += (_, args) =>
+        {
+            if (args.PropertyName != nameof(QuarterMileViewModel.SelectedDistance) || viewModel.SelectedDistance is not DistanceInterval newValue)
+            {
+                return;
+            }
+
+            foreach (var child in DistanceIntervalsLayout.Children.OfType<Border>())
+            {
+                if (child.Content is not LocalizedCheckBox localizedCheckBox)
+                {
+                    return;
+                }
+
+                // Skip the newly selected distance so it's not changed back to unselected                
+                child.Background = localizedCheckBox.BindingContext == newValue
+                    ? Application.Current.Resources.TryGetValue("PerformanceTimeBackgroundSelected", out var color) ? (Color)color : Microsoft.Maui.Graphics.Colors.AliceBlue
+                    : Application.Current.Resources.TryGetValue("PerformanceTimeBackground", out var color2) ? (Color)color2 : Microsoft.Maui.Graphics.Colors.AliceBlue;
+
+                if (localizedCheckBox.BindingContext != newValue)
+                {
+                    localizedCheckBox.IsChecked = false;
+                }
+            }
+        };
+    }
+
+}

@@ -1,0 +1,52 @@
+namespace OBDFusion.Pages.Settings.CarScreen;
+
+public sealed class CarScreenActionOption
+{
+    private readonly UserInitiatedAction userAction;
+
+    private readonly CarScreenConfiguration configuration;
+
+    public CarScreenActionOption(UserInitiatedAction userAction, CarScreenConfiguration configuration)
+    {
+        this.userAction = userAction;
+        this.configuration = configuration;
+    }
+
+    public string Name
+    {
+        get
+        {
+            string text = userAction.Identifier switch
+            {
+                var s when s == UserInitiatedAction.StartStopRecordDriveIdentifier => AppStrings.StartStopDriveRecord,
+                var s when s == UserInitiatedAction.PauseResumeIdentifier => AppStrings.PauseOrResumeDataProvider,
+                var s when s == UserInitiatedAction.SendScreenshotsIdentifier => AppStrings.SendScreenshot,
+                var s when s == "Back/Next" => AppStrings.BackNext,
+                var s when s == UserInitiatedAction.SelectIdentifier => AppStrings.Select,
+                _ => throw new ArgumentOutOfRangeException(),
+            };
+
+            return text;
+        }
+    }
+
+    public bool IsEnabled
+    {
+        set
+        {
+            if (userAction.Identifier != UserInitiatedAction.SelectIdentifier)
+            {
+                if (value)
+                {
+                    configuration.AddAction(userAction);
+                }
+                else
+                {
+                    configuration.RemoveAction(userAction);
+                }
+                return;
+            }
+            configuration.SingleOptionMode = value;
+        }
+    }
+}

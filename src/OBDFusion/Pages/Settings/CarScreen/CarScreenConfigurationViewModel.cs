@@ -1,0 +1,178 @@
+namespace OBDFusion.Pages.Settings.CarScreen;
+
+public sealed class CarScreenConfigurationViewModel
+{
+    private readonly IDialogService dialogService;
+
+    private readonly IErrorService errorService;
+
+    private readonly ICarScreenService carScreenService;
+
+    private readonly ILoggableItemSupportService loggableItemSupportService;
+
+    private readonly IUnitSystemProvider unitSystemProvider;
+
+    private CarScreenLoggableItemConfiguration configuration;
+
+    private readonly ObservableRangeCollection<CarScreenConfigurationItem> items;
+
+    private AsyncRelayCommand addCommand;
+
+    private AsyncRelayCommand<CarScreenConfigurationItem> deleteCommand;
+
+    private AsyncRelayCommand<CarScreenConfigurationItem> selectPidCommand;
+
+    public CarScreenConfigurationViewModel(
+        IDialogService dialogService,
+        IErrorService errorService,
+        ICarScreenService carScreenService,
+        ILoggableItemSupportService loggableItemSupportService,
+        IUnitSystemProvider unitSystemProvider)
+    {
+        this.dialogService = dialogService;
+        this.errorService = errorService;
+        this.carScreenService = carScreenService;
+        this.loggableItemSupportService = loggableItemSupportService;
+        this.unitSystemProvider = unitSystemProvider;
+
+        configuration = carScreenService.Configuration.LoggableItemConfiguration;
+        ScreenName = configuration.Name;
+
+        UnitSystem unitSystem = unitSystemProvider.CurrentUnitSystem;
+
+        items = [.. configuration.ConfigurationItems.Select(c => new CarScreenConfigurationItem(c, unitSystem))];
+        Items = items;
+
+        Items.CollectionChanged += ItemsOnCollectionChanged;
+        ItemsOnCollectionChanged(Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+    }
+
+    public string ScreenName { get; }
+
+    public ObservableRangeCollection<CarScreenConfigurationItem> Items { get; }
+
+    private bool CanAddItem => Items.Count < CarScreenLoggableItemConfiguration.MaxItemCount;
+
+    private LoggableItemSelectionOptions LoggableItemSelectionOptions
+    {
+        get
+        {
+            LoggableItemSelectionOptions item = new()
+            {
+                IncludeCustomPidsGroup = false,
+            };
+            return item;
+        }
+    }
+
+    private void ItemsOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        AddCommand.NotifyCanExecuteChanged();
+    }
+
+    public IAsyncRelayCommand AddCommand
+    {
+        get
+        {
+            if (addCommand is not { } c)
+            {
+                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate
+                {
+                    ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: false);
+                    if (selectionResult is LoggableItemSelectionNewResult newResult)
+                    {
+                        LoggableItem newItem = newResult.LoggableItem;
+                        if (newItem != null)
+                        {
+                            await configuration.AddCarScreenConfigurationItem(newItem);
+                            items.Add(new CarScreenConfigurationItem(newItem, unitSystemProvider.CurrentUnitSystem));
+                        }
+                    }
+                    else if (selectionResult is LoggableItemSelectionHistoryResult historyResult)
+                    {
+                        LoggableItem item = historyResult.LoggableItem;
+                        if (item != null)
+                        {
+                            await configuration.AddCarScreenConfigurationItem(item);
+                            items.Add(new CarScreenConfigurationItem(item, unitSystemProvider.CurrentUnitSystem));
+                        }
+                    }
+                }, () => CanAddItem);
+                addCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+
+    public IAsyncRelayCommand<CarScreenConfigurationItem> DeleteCommand
+    {
+        get
+        {
+            if (deleteCommand is not { } c)
+            {
+                AsyncRelayCommand<CarScreenConfigurationItem> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationItem>(async delegate(CarScreenConfigurationItem? item)
+                {
+                    if (item != null)
+                    {
+                        await configuration.RemoveLoggableItem(item.LoggableItem);
+                        items.Remove(item);
+                    }
+                });
+                deleteCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+
+    public IAsyncRelayCommand<CarScreenConfigurationItem> SelectPidCommand
+    {
+        get
+        {
+            if (selectPidCommand is not { } c)
+            {
+                AsyncRelayCommand<CarScreenConfigurationItem> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationItem>(async delegate(CarScreenConfigurationItem? item)
+                {
+                    if (item != null)
+                    {
+                        ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: false);
+                        if (selectionResult is LoggableItemSelectionNewResult newResult)
+                        {
+                            LoggableItem previousItem = item.LoggableItem;
+                            await configuration.RemoveLoggableItem(previousItem);
+                            foreach (LoggableItem selected in newResult.LoggableItems)
+                            {
+                                await configuration.AddCarScreenConfigurationItem(selected);
+                                items.Add(new CarScreenConfigurationItem(selected, unitSystemProvider.CurrentUnitSystem));
+                            }
+                            items.Remove(item);
+                            if (Items.Count == 0)
+                            {
+                                await Shell.Current.Navigation.PopAsync();
+                            }
+                        }
+                        else if (selectionResult is LoggableItemSelectionHistoryResult historyResult)
+                        {
+                            LoggableItem previousItem = item.LoggableItem;
+                            await configuration.RemoveLoggableItem(previousItem);
+                            foreach (LoggableItem selected in historyResult.LoggableItems)
+                            {
+                                await configuration.AddCarScreenConfigurationItem(selected);
+                                items.Add(new CarScreenConfigurationItem(selected, unitSystemProvider.CurrentUnitSystem));
+                            }
+                            items.Remove(item);
+                            if (Items.Count == 0)
+                            {
+                                await Shell.Current.Navigation.PopAsync();
+                            }
+                        }
+                    }
+                });
+                selectPidCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+}

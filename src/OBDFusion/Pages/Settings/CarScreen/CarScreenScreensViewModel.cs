@@ -1,0 +1,227 @@
+namespace OBDFusion.Pages.Settings.CarScreen;
+
+public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleResponder
+{
+    private readonly ICarScreenService carScreenService;
+
+    private readonly IDialogService dialogService;
+
+    private readonly INavigationService navigationService;
+
+    private readonly IErrorService errorService;
+
+    private bool isAddingScreen;
+
+    private string emptyText;
+
+    private readonly ObservableRangeCollection<CarScreenConfigurationScreen> screens;
+
+    private AsyncRelayCommand<CarScreenConfigurationScreen> selectPidsCommand;
+
+    private AsyncRelayCommand<CarScreenConfigurationScreen> selectImageCommand;
+
+    private AsyncRelayCommand addScreenCommand;
+
+    private AsyncRelayCommand<CarScreenConfigurationScreen> deleteScreenCommand;
+
+    private AsyncRelayCommand<CarScreenConfigurationScreen> editScreenNameCommand;
+
+    public CarScreenScreensViewModel(
+        ICarScreenService carScreenService,
+        IDialogService dialogService,
+        INavigationService navigationService,
+        IErrorService errorService)
+    {
+        this.carScreenService = carScreenService;
+        this.dialogService = dialogService;
+        this.navigationService = navigationService;
+        this.errorService = errorService;
+
+        screens = [];
+
+        Screens = screens;
+
+        Initialize();
+    }
+
+    public string EmptyText
+    {
+        set
+        {
+            emptyText = value;
+            NotifyPropertyChanged();
+        }
+    }
+
+    public bool CanAddScreen => !isAddingScreen && carScreenService.Screens.Count < carScreenService.MaxScreenCount;
+
+    public ObservableRangeCollection<CarScreenConfigurationScreen> Screens { get; }
+
+    private void Initialize()
+    {
+        ClearAllScreens();
+        screens.AddRange(carScreenService.Screens.Select((CarScreenLoggableItemConfiguration c) => new CarScreenConfigurationScreen(c)));
+    }
+
+    private void ClearAllScreens()
+    {
+        foreach (CarScreenConfigurationScreen item in Screens)
+        {
+            item.Dispose();
+        }
+        screens.Clear();
+    }
+
+    private void ScreensOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        AddScreenCommand.NotifyCanExecuteChanged();
+    }
+
+    private void CarScreenServiceOnIsConnectedChanged(object? sender, BoolEventArgs e)
+    {
+        Initialize();
+    }
+
+    public IAsyncRelayCommand<CarScreenConfigurationScreen> SelectPidsCommand
+    {
+        get
+        {
+            if (selectPidsCommand is not { } c)
+            {
+                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                {
+                    if (screen != null)
+                    {
+                        NavigationParameters navigation = new NavigationParameters();
+                        navigation.Add(new NavigationParameter("Screen", screen));
+                        await navigationService.NavigateToPage<CarScreenConfiguring>(navigation);
+                    }
+                });
+                selectPidsCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+
+    public IAsyncRelayCommand<CarScreenConfigurationScreen> SelectImageCommand
+    {
+        get
+        {
+            if (selectImageCommand is not { } c)
+            {
+                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                {
+                    if (screen != null)
+                    {
+                        NavigationParameters navigation = new NavigationParameters();
+                        navigation.Add(new NavigationParameter("Screen", screen));
+                        await navigationService.NavigateToPage<CarScreenImageConfiguring>(navigation);
+                    }
+                });
+                selectImageCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+
+    public IAsyncRelayCommand AddScreenCommand
+    {
+        get
+        {
+            if (addScreenCommand is not { } c)
+            {
+                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate
+                {
+                    if (CanAddScreen)
+                    {
+                        await Task.Yield();
+                        isAddingScreen = true;
+                        AddScreenCommand.NotifyCanExecuteChanged();
+                        try
+                        {
+                            string newScreenName = await dialogService.PromptAsync(AppStrings.NewCarScreen, AppStrings.CarScreenEnterTheFullscreenName);
+                            if (!string.IsNullOrEmpty(newScreenName))
+                            {
+                                CarScreenLoggableItemConfiguration item = await carScreenService.AddScreenConfiguration(newScreenName);
+                                CarScreenConfigurationScreen item2 = new CarScreenConfigurationScreen(item);
+                                screens.Add(item2);
+                            }
+                            else
+                            {
+                                screens.Add(new CarScreenConfigurationScreen(await carScreenService.AddScreenConfiguration(AppStrings.NewCarScreen)));
+                            }
+                        }
+                        finally
+                        {
+                            isAddingScreen = false;
+                            AddScreenCommand.NotifyCanExecuteChanged();
+                        }
+                    }
+                }, () => CanAddScreen);
+                addScreenCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+
+    public IAsyncRelayCommand<CarScreenConfigurationScreen> DeleteScreenCommand
+    {
+        get
+        {
+            if (deleteScreenCommand is not { } c)
+            {
+                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                {
+                    if (screen != null)
+                    {
+                        if (await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteConfirmationMessage, screen.Name, AppStrings.Delete, AppStrings.Cancel)).ConfigureAwait(continueOnCapturedContext: false))
+                        {
+                            CarScreenLoggableItemConfiguration configuration = screen.Configuration;
+                            screens.Remove(screen);
+                            carScreenService.RemoveScreen(configuration);
+                        }
+                    }
+                    else
+                    {
+                        bool flag = await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteAllConfirmationMessage, AppStrings.Screens, AppStrings.Delete, AppStrings.Cancel)).ConfigureAwait(continueOnCapturedContext: false);
+                        if (flag)
+                        {
+                            carScreenService.ClearAllScreens();
+                        }
+                    }
+                });
+                deleteScreenCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+
+    public IAsyncRelayCommand<CarScreenConfigurationScreen> EditScreenNameCommand
+    {
+        get
+        {
+            if (editScreenNameCommand is not { } c)
+            {
+                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                {
+                    if (screen != null)
+                    {
+                        string newScreenName = await dialogService.PromptAsync(popupTitle: AppStrings.CarScreenEnterTheFullscreenName, message: null, value: screen.Configuration.Name);
+                        if (!string.IsNullOrEmpty(newScreenName))
+                        {
+                            screen.Configuration.Name = newScreenName;
+                            await carScreenService.UpdateConfiguration(screen.Configuration);
+                        }
+                    }
+                });
+                editScreenNameCommand = asyncRelayCommand;
+                c = asyncRelayCommand;
+            }
+            return c;
+        }
+    }
+}

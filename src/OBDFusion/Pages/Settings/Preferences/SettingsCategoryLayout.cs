@@ -1,0 +1,5 @@
+using Microsoft.Maui.Controls;
+
+namespace OBDFusion.Pages.Settings;
+
+public sealed class SettingsCategoryLayout : VerticalStackLayout;

@@ -1,0 +1,125 @@
+#if IOS
+using CoreLocation;
+using Foundation;
+using OCTech.Core.UI;
+using UIKit;
+#endif
+
+using OCTech.AppCore.Services;
+using OCTech.Core.Logging;
+using OCTech.Utilities;
+using OCTech.Utilities.Locations;
+using OCTech.Utilities.Services;
+using Location = OCTech.Utilities.Locations.Location;
+
+namespace OBDFusion.Services;
+
+#if MACCATALYST || ANDROID || IOS
+internal sealed class MauiLocationProvider
+{
+    static bool shouldPromptForLocationPermission;
+
+    static IGeolocation Geolocation
+    {
+        get;
+    }
+
+    async Task<Location> UpdateLocationAsync(IPermissionService permissionService)
+    {
+        PermissionResult permissionsResult = await permissionService.RequestPermissionAsync(typeof(Microsoft.Maui.ApplicationModel.Permissions.LocationWhenInUse));
+        PermissionDetails permissionDetails = await permissionService.CheckPermissionAsync(typeof(Microsoft.Maui.ApplicationModel.Permissions.LocationWhenInUse));
+
+        if (permissionDetails.PermissionStatus is PermissionStatus.Denied or PermissionStatus.Unknown)
+        {
+            if (permissionDetails.ShouldShowRationale)
+            {
+                permissionsResult = await permissionService.RequestPermissionAsync(typeof(Microsoft.Maui.ApplicationModel.Permissions.LocationWhenInUse), "Permission is required to get current coordinates", "OBDFusion would like to request your permission to make use of your location.");
+                permissionDetails = await permissionService.CheckPermissionAsync(typeof(Microsoft.Maui.ApplicationModel.Permissions.LocationWhenInUse));
+
+                if (permissionDetails.PermissionStatus is PermissionStatus.Denied or PermissionStatus.Unknown)
+                {
+                    return null;
+                }
+            }
+            else
+            {
+                return null;
+            }
+        }
+
+        // Get cached location.
+        Task<Microsoft.Maui.Devices.Sensors.Location> locationTask = Geolocation.GetLastKnownLocationAsync();
+        Microsoft.Maui.Devices.Sensors.Location lastKnownLocation = await locationTask;
+        return lastKnownLocation is null ? null : new Location(lastKnownLocation.Latitude, lastKnownLocation.Longitude);
+    }
+}
+#endif
+
+#if IOS
+internal sealed class AppleLocationProvider : IPlatformLocationProvider
+{
+    readonly IMainThreadService mainThreadService;
+    readonly IMessageLogService messageLogService;
+
+    CLLocationManager locationManager;
+    LocationManagerDelegate locationManagerDelegate;
+    EventHandler<LocationEventArgs> _locationChanged;
+
+    internal AppleLocationProvider(IMainThreadService mainThreadService, IMessageLogService messageLogService)
+    {
+        this.mainThreadService = mainThreadService;
+        this.messageLogService = messageLogService;
+    }
+
+    public bool IsRunning
+    {
+        get;
+    }
+
+    void RequestWhenInUseAuthorization()
+    {
+    }
+
+    public event EventHandler<LocationEventArgs> LocationChanged
+    {
+        add
+        {
+        }
+        remove
+        {
+        }
+    }
+
+    void OnLocationChanged(Location location)
+    {
+    }
+
+    void StartLocationManager()
+    {
+    }
+
+    void StopLocationManager()
+    {
+    }
+
+    internal sealed class LocationManagerDelegate : CLLocationManagerDelegate
+    {
+        readonly Action<Location> onLocationUpdated;
+        readonly IMessageLogService messageLogService;
+
+        public LocationManagerDelegate(Action<Location> onLocationUpdated, IMessageLogService messageLogService)
+        {
+            this.onLocationUpdated = onLocationUpdated;
+            this.messageLogService = messageLogService;
+        }
+
+        public override void LocationsUpdated(CLLocationManager manager, CLLocation[] locations)
+        {
+        }
+
+        public override void Failed(CLLocationManager manager, NSError error)
+        {
+        }
+    }
+}
+#endif

@@ -1,0 +1,16 @@
+using OCTech.AppCore.Services;
+using OCTech.Utilities;
+
+#if ANDROID
+using AndroidX.Core.Content;
+#endif
+
+namespace OBDFusion.Services;
+
+public sealed class MauiClipboardService : IClipboardService
+{
+    public bool HasText
+    {
+        get;
+    }
+}

@@ -1,0 +1,8 @@
+using OCTech.Utilities.Services;
+using OCTech.AppCore.Services;
+
+namespace OBDFusion.Services;
+
+public sealed class PlatformDeviceSignatureProvider : IPlatformDeviceSignatureProvider
+{
+}

@@ -1,0 +1,9 @@
+namespace OBDFusion.Views;
+
+public sealed partial class VehicleSpecificConfigurationView : HorizontalStackLayout
+{
+	public VehicleSpecificConfigurationView()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,64 @@
+namespace OBDFusion.Views;
+
+#if IOS || MACCATALYST
+using Microsoft.Maui.Platform;
+#endif
+
+public class TintImage : Image
+{
+    public static readonly BindableProperty TintColorProperty = BindableProperty.Create(
+        nameof(TintColor),
+        typeof(Color),
+        typeof(TintImage),
+        null,
+        propertyChanged: OnTintColorPropertyChanged);
+
+    public Color TintColor
+    {
+        get => (Color)GetValue(TintColorProperty);
+        set => SetValue(TintColorProperty, value);
+    }
+
+    private static void OnTintColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+    {
+        var tintImage = (TintImage)bindable;
+
+        if (newValue is Color tintColor)
+        {
+            tintImage.SetTintColor(tintColor);
+        }
+    }
+
+    protected sealed override void OnHandlerChanged()
+    {
+        base.OnHandlerChanged();
+
+        if (TintColor is not null)
+        {
+            SetTintColor(TintColor);
+        }
+    }
+
+    private void SetTintColor(Color c)
+    {
+#if IOS || MACCATALYST
+        SetUIImageViewTintColor(Handler?.PlatformView as UIKit.UIImageView, c);
+#endif
+    }
+
+#if IOS || MACCATALYST
+    private static void SetUIImageViewTintColor(UIKit.UIImageView? c, Color e)
+    {
+        if (c is null)
+        {
+            return;
+        }
+        if (c.BackgroundColor == UIKit.UIColor.Gray)
+        {
+            c.TintColor = UIKit.UIColor.Gray;
+            return;
+        }
+        c.TintColor = e.ToPlatform();
+    }
+#endif
+}

@@ -1,0 +1,125 @@
+using OCTech.AppCore.Extensions;
+using OCTech.AppCore.Services;
+using OCTech.Core.Graphics;
+using OCTech.Resources;
+using OCTech.Utilities;
+
+namespace OBDFusion.Pages.Common;
+
+public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
+{
+	private LinearGradientPaint paint;
+	private IErrorService errorSerivce;
+    private float hue;
+    private float panStartHueValue;
+
+    public ColorPickerHueSelector()
+    {
+        var tapGesture = new TapGestureRecognizer();
+        tapGesture.Tapped += TapGesture_Tapped;
+        GestureRecognizers.Add(tapGesture);
+
+        var panGesture = new PanGestureRecognizer();
+        panGesture.PanUpdated += PanGesture_PanUpdated;
+        GestureRecognizers.Add(panGesture);
+
+        Drawable = this;
+        HeightRequest = 0.5;
+
+        paint = null;
+    }
+
+    internal IErrorService ErrorService { set => errorSerivce = value; }
+    internal float Hue
+    {
+        set
+        {
+            hue = value;
+            Invalidate();
+        }
+    }
+
+    internal event EventHandler HueChanged;
+
+    private void createPaint()
+    {
+        static Microsoft.Maui.Graphics.Color NewColorFromAppCoreColor(Color color) => new(color.Red, color.Green, color.Blue, color.Alpha);
+
+        var colors = new Microsoft.Maui.Graphics.Color[7];
+
+        colors[0] = NewColorFromAppCoreColor(Colors.Red);
+        colors[1] = NewColorFromAppCoreColor(Colors.Yellow);
+        colors[2] = NewColorFromAppCoreColor(Colors.Green);
+        colors[3] = NewColorFromAppCoreColor(Colors.Cyan);
+        colors[4] = NewColorFromAppCoreColor(Colors.Blue);
+        colors[5] = NewColorFromAppCoreColor(Colors.Magenta);
+        colors[6] = NewColorFromAppCoreColor(Colors.Red);
+
+        var stops = new PaintGradientStop[colors.Length];
+        for (var i = 0; i < colors.Length; i++)
+        {
+            stops[i] = new PaintGradientStop(i / 6f, colors[i]);
+        }
+
+        paint = new LinearGradientPaint(stops,
+                                        new Point(0, 0.5f),
+                                        new Point(1, 0.5f));
+    }
+
+    public void Draw(ICanvas c, Microsoft.Maui.Graphics.RectF e)
+    {
+        if (paint is null)
+        {
+            createPaint();
+        }
+        c.SetFillPaint(paint, e);
+        c.FillRectangle(e);
+        c.FillColor = Microsoft.Maui.Graphics.Colors.HotPink;
+        c.FillRectangle(e.X + hue * e.Width, e.Y, 0.015f * e.Width, e.Height);
+    }
+
+    void TapGesture_Tapped(object sender, TappedEventArgs e)
+    {
+        Point? position = e.GetPosition(this);
+        if (position is not Point point || Width == 0)
+        {
+            return;
+        }
+        var value = (float)(point.X / Width);
+        Hue = value;
+        HueChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    void PanGesture_PanUpdated(object sender, PanUpdatedEventArgs e)
+    {
+        try
+        {
+            switch (e.StatusType)
+            {
+                case GestureStatus.Started:
+                    panStartHueValue = hue;
+                    break;
+                case GestureStatus.Running:
+                    if (Width != 0)
+                    {
+                        var newHue = (float)(panStartHueValue + e.TotalX / Width);
+                        if (newHue > 1)
+                        {
+                            newHue = 1;
+                        }
+                        else if (newHue < 0)
+                        {
+                            newHue = 0;
+                        }
+                        Hue = newHue;
+                        HueChanged?.Invoke(this, EventArgs.Empty);
+                    }
+                    break;
+            }
+        }
+        catch (Exception ex)
+        {
+            errorSerivce.LogError(ex);
+        }
+    }
+}

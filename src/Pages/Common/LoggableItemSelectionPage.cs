@@ -1,0 +1,187 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using WelmeBex.AppCore.Handlers;
+using WelmeBex.AppCore.Interfaces;
+using WelmeBex.AppCore.PIDs;
+using WelmeBex.AppCore.Resources;
+using WelmeBex.AppCore.Services;
+using WelmeBex.Mvvm.Core.Messaging;
+using WelmeBex.Mvvm.ViewModels.LoggableItems;
+using WelmeBex.Resources.Assets.Literals;
+
+namespace OBDFusion.Pages.Common;
+
+[SuppressMessage("Performance", "CA1822:Mark members as static", Justification = "Instantiated in DI")]
+public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafeArea
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public LoggableItemSelectionPage(
+        IErrorService errorService,
+        IDialogService dialogService,
+        INavigationService navigationService,
+        IDeviceDisplayService deviceDisplayService,
+        IServiceProvider serviceProvider)
+    {
+        _errorService = errorService;
+        _dialogService = dialogService;
+        _navigationService = navigationService;
+        _deviceDisplayService = deviceDisplayService;
+        _serviceProvider = serviceProvider;
+
+        Title = "Loggable PIDs & Commands";
+        NavigationPage.SetBackButtonTitle(this, "Done");
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnAppearing()
+    {
+        _deviceDisplayService.MainDisplayInfoChanged += DeviceDisplayServiceOnDisplayInfoChanged;
+
+        base.OnAppearing();
+
+        UpdateLayout();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnDisappearing()
+    {
+        _deviceDisplayService.MainDisplayInfoChanged -= DeviceDisplayServiceOnDisplayInfoChanged;
+
+        base.OnDisappearing();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void DeviceDisplayServiceOnDisplayInfoChanged(object? sender, EventArgs e)
+    {
+        UpdateLayout();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetPageContent(LoggableItemCategoryContainer c)
+    {
+        Title = c.Category.Description();
+        Content = c.Selector;
+        AddSelectToolbarItems(c);
+        AddDoneButton();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void AddDoneButton()
+    {
+        var doneToolbarItem = new ToolbarItem
+        {
+            Text = "Done",
+            IconImageSource = IconSource.Create(MaterialSymbolsRounded.Check, Colors.White),
+            Command = new Command(PopToRootPage)
+        };
+
+        doneToolbarItem.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.LoggableItemSelectionPage_DoneButton);
+        doneToolbarItem.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+        doneToolbarItem.SetValue(SemanticProperties.DescriptionProperty, AutomationIdentifiers.LoggableItemSelectionPage_DoneButton);
+
+        ToolbarItems.Add(doneToolbarItem);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private async void PopToRootPage()
+    {
+        await _navigationService.PopAsync();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void AddSelectToolbarItems(LoggableItemCategoryContainer c)
+    {
+        var toggleSelectionCommand = AsyncCommand.Create(async _ => await c.ToggleSelection(_));
+
+        var checkBoxIcon = IconSource.Create(MaterialSymbolsRounded.Check_box, string.Empty, 20);
+        var disabledCheckBoxIcon = IconSource.Create(MaterialSymbolsRounded.Deselect, string.Empty, 20);
+        const string SELECT_WIDTH = "300";
+
+        var toggleAllTextSource = new FormattedString();
+        const string FIRST_LINE = "Deselect";
+        const string SECOND_LINE = "\t all";
+        toggleAllTextSource.Spans.Add(new Span { Text = $"{FIRST_LINE}\n{SECOND_LINE}" });
+
+        var selectAllOption = $"{IconSource.Create(MaterialSymbolsRounded.Select_all).CreateStackLayout(string.Empty, pixelSize: SELECT_WIDTH, spacing: 0).CreateLayoutString()} Select All";
+        var deselectAllOption = $"{disabledCheckBoxIcon.CreateStackLayout(toggleAllTextSource, pixelSize: SELECT_WIDTH, spacing: 0).CreateLayoutString()}";
+        var checkBoxLayout = checkBoxIcon.CreateStackLayout(string.Empty, pixelSize: SELECT_WIDTH, spacing: 0).CreateLayoutString();
+        var picturesOption = $"{checkBoxLayout}  Pictures";
+        var graphsOption = $"{checkBoxLayout}  Graphs";
+        var gaugesOption = $"{checkBoxLayout}  Gauges";
+        var progressBarsOption = $"{checkBoxLayout}  Linear Progress Bars";
+        var healthBarsOption = $"{checkBoxLayout}  Health Bars";
+        var textOption = $"{checkBoxLayout}  Text";
+
+        var toggleAllToolbarItem = new ToolbarItem
+        {
+            Text = "Select All",
+            IconImageSource = IconSource.Create(MaterialSymbolsRounded.Check, Colors.White),
+            Command = AsyncCommand.Create(async () =>
+            {
+                var selectedPid =
+                    await _dialogService.DisplayActionSheetAsync("Select all PIDs, Commands or Favorites.",
+                        "Cancel", destruction: null,
+                        selectAllOption,
+                        deselectAllOption,
+                        picturesOption,
+                        graphsOption,
+                        gaugesOption,
+                        progressBarsOption,
+                        healthBarsOption,
+                        textOption);
+
+                if (selectedPid == deselectAllOption)
+                {
+                    await c.ToggleAllSelected(forcedState: false);
+                }
+                else if (selectedPid == picturesOption)
+                {
+                    c.ToggleAllSelectedOfType(typeof(PictureOption));
+                }
+                else if (selectedPid == graphsOption)
+                {
+                    c.ToggleAllSelectedOfType(typeof(GraphOption));
+                }
+                else if (selectedPid == gaugesOption)
+                {
+                    c.ToggleAllSelectedOfType(typeof(GaugeOption));
+                }
+                else if (selectedPid == textOption)
+                {
+                    c.ToggleAllSelectedOfType(typeof(TextOption));
+                }
+                else if (selectedPid == progressBarsOption)
+                {
+                    c.ToggleAllSelectedOfType(typeof(ProgressBarOption));
+                }
+                else if (selectedPid == healthBarsOption)
+                {
+                    c.ToggleAllSelectedOfType(typeof(UICircularProgressBarOption));
+                }
+                else if (selectedPid == selectAllOption)
+                {
+                    await c.ToggleAllSelected(forcedState: true);
+                }
+            })
+        };
+
+        toggleAllToolbarItem.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.LoggableItemSelectionPage_SelectAllButton);
+        toggleAllToolbarItem.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+        toggleAllToolbarItem.SetValue(SemanticProperties.DescriptionProperty, AutomationIdentifiers.LoggableItemSelectionPage_SelectAllButton);
+
+        ToolbarItems.Add(toggleAllToolbarItem);
+
+        var toggleItemToolbarItem = new ToolbarItem
+        {
+            Text = "Toggle Logging For Selected",
+            IconImageSource = IconSource.Create(MaterialSymbolsRounded.Check_box),
+            Command = toggleSelectionCommand
+        };
+        
+        toggleItemToolbarItem.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.LoggableItemSelectionPage_ToggleSelectedButton);
+        toggleItemToolbarItem.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+        toggleItemToolbarItem.SetValue(SemanticProperties.DescriptionProperty, AutomationIdentifiers.LoggableItemSelectionPage_ToggleSelectedButton);
+        
+        ToolbarItems.Add(toggleItemToolbarItem);
+    }
+}

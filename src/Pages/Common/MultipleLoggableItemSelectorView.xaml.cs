@@ -1,0 +1,14 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+
+namespace OBDFusion.Pages.Common;
+
+[SuppressMessage("Maintainability", "CA1515:Consider making public types internal")]
+public sealed partial class MultipleLoggableItemSelectorView : ContentView
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public MultipleLoggableItemSelectorView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,100 @@
+// Ignore Spelling: dali, Syncfusion
+using OBDFusion.Pages.Common;
+using WelmeBex.AppCore.Dispose;
+using WelmeBex.AppCore.Services;
+using Syncfusion.Maui.ListView;
+using Syncfusion.Maui.Toolkit.Sliders;
+using System.Diagnostics.CodeAnalysis;
+using SystemException = WelmeBex.AppCore.SystemException;
+
+namespace OBDFusion.Pages.Dashboards.Management;
+
+public class OrientationLifecycleContentPage : LifecycleContentPage
+{
+    private Element? _Header;
+
+    [MemberNotNull(nameof(ViewModel.CollectionView))]
+    protected void SetCollectionView(Element header)
+    {
+        if (ViewModel is null)
+        {
+            throw new SystemException(typeof(ContentPage).FullName!,
+                ExceptionResourceKeys.ViewModelHasNotBeenSetErrorMessage);
+        }
+
+        if (ViewModel.CollectionView is not null)
+        {
+            throw new SystemException(typeof(ContentPage).FullName!, ExceptionResourceKeys.CollectionViewHasAlreadyBeenSetErrorMessage);
+        }
+
+        var mainPageViewModel = (MainPageViewModel)BindingContext;
+        mainPageViewModel.NavigationBarItems.Clear();
+        ViewModel.CollectionView = Dispose.Guard(header.GetVisualTreeDescendants().OfType<SfListView>().First())!;
+
+        _Header = header;
+        SizeChanged += OnSizeChanged;
+        // ReSharper disable once VariableHidesOuterVariable
+        header.ChildAdded += CollectionViewOnChildAdded;
+    }
+
+    private void OnSizeChanged(object? sender, EventArgs e) => SetOrientationVisualState(_Header!);
+
+    private void CollectionViewOnChildAdded(object? sender, ElementEventArgs e)
+    {
+        switch (e.Element)
+        {
+            case IView:
+            case null:
+            {
+                return;
+            }
+            case ContainerView:
+            {
+                var listViewAwareControl = e.Element!.GetVisualTreeDescendants()
+                    .OfType<ListViewAwareControl>().FirstOrDefault();
+                if (listViewAwareControl is not null)
+                {
+                    var sliderView = (listViewAwareControl as SfSlider)?.Handler.PlatformView;
+                    if (sliderView is not null)
+                    {
+#if IOS || MACCATALYST
+                        // ReSharper disable once VariableHidesOuterVariable
+                        _Header!.ChildAdded += CollectionViewOnChildAdded;
+#else
+                            _ = sliderView.FindAncestorOfType<SfScrollView>();
+#endif
+                    }
+
+                    listViewAwareControl.SetListView(ViewModel.CollectionView);
+                    SetOrientationVisualState(_Header!);
+                }
+
+                break;
+            }
+            default:
+            {
+                SetOrientationVisualState(_Header!);
+                break;
+            }
+        }
+    }
+
+    private void SetOrientationVisualState(Element _Header)
+    {
+        switch (DeviceDisplay.MainDisplayInfo.Orientation)
+        {
+            case DisplayOrientation.Portrait:
+            {
+                VisualStateManager.GoToState(_Header,
+                    VisualStateManager.CommonStates.Normal);
+                break;
+            }
+            default:
+            {
+                VisualStateManager.GoToState(_Header,
+                    VisualStateManager.CommonStates.Selected);
+                break;
+            }
+        }
+    }
+}

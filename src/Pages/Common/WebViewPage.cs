@@ -1,0 +1,44 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using Microsoft.Extensions.DependencyInjection;
+using WelmeBex.AppCore.Controls;
+using WelmeBex.AppCore.Interfaces;
+using WelmeBex.AppCore.Services;
+
+namespace OBDFusion.Pages.Common;
+
+[SuppressMessage("Performance", "CA1812:Avoid uninstantiated internal classes", Justification = "Instantiated in DI.")]
+public sealed partial class WebViewPage : ContentPage
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public WebViewPage(
+        string url,
+        string title,
+        bool showCloseButton,
+        IErrorService errorService,
+        INotifyClosed? notifyClosed = null)
+    {
+        _errorService = errorService;
+        _uri = url;
+        var dialogService = IPlatformApplication.Current?.Services.GetService<IDialogService>();
+        ArgumentNullException.ThrowIfNull(dialogService);
+        _dialogService = dialogService;
+        _notifyClosed = notifyClosed;
+
+        Title = title;
+
+        Content = new OCWebView
+        {
+            Url = url,
+            ShowCloseButton = showCloseButton
+        };
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void OnNavigatedFrom(NavigatedFromEventArgs e)
+    {
+        base.OnNavigatedFrom(e);
+
+        _notifyClosed?.NotifyClosed();
+    }
+}

@@ -1,0 +1,44 @@
+using Microsoft.Maui.Controls;
+using WelmeBex.Mvvm.ViewModels.Dashboards;
+using WelmeBex.OBD2;
+using WelmeBex.Utilities.Settings.Dashboards;
+
+namespace OBDFusion.Pages.Dashboards;
+
+public sealed partial class GaugeLocationEditorPage : ContentPage
+{
+    public GaugeLocationEditorPage(GaugeLocationEditorViewModel viewModel, IDashboardPreferences dashboardPreferences)
+    {
+        InitializeComponent();
+        SizeChanged += GaugeLocationEditorPage_SizeChanged;
+    }
+
+    private void GaugeLocationEditorPage_SizeChanged(object? sender, EventArgs e)
+    {
+        setIsLandscape();
+    }
+
+    private void setIsLandscape()
+    {
+        if (Width > Height)
+            Dispatcher.Dispatch(() =>
+            {
+                ViewModel.IsPortraitLayout = false;
+                ViewModel.Layout = ApplicationLayout.Landscape;
+                Layout.HorizontalOptions = LayoutOptions.Start;
+                Layout.VerticalOptions = LayoutOptions.Fill;
+                Galeon.Margin = new Thickness(0, 0, -ActionBar.Width, 0);
+                DashboardView.Margin = new Thickness(0, 0, -ActionBar.Width, 0);
+            });
+        else
+            Dispatcher.Dispatch(() =>
+            {
+                ViewModel.IsPortraitLayout = true;
+                ViewModel.Layout = ApplicationLayout.Portrait;
+                Galeon.Margin = new Thickness(0, 0, 0, -ActionBar.Height);
+                DashboardView.Margin = new Thickness(0, 0, 0, -ActionBar.Height);
+                Layout.HorizontalOptions = LayoutOptions.Fill;
+                Layout.VerticalOptions = LayoutOptions.Start;
+            });
+    }
+}

@@ -1,0 +1,11 @@
+using OBDFusion.Pages.Common;
+
+namespace OBDFusion.Pages.Dashboards;
+
+public sealed partial class SelectClockShapePage : NextSequencerContentPage
+{
+    public SelectClockShapePage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,12 @@
+using OCTech.Resources;
+
+namespace OBDFusion.Pages.Logs;
+
+public sealed partial class LogFileDataTemplateSelector : DataTemplateSelector
+{
+    private DataTemplate sqliteDataLogTempate;
+    private DataTemplate csvDataLogTemplate;
+
+    public DataTemplate CsvLogTemplate { set => csvDataLogTemplate = value; }
+    public DataTemplate DataLogTemplate { set => sqliteDataLogTempate = value; }
+}

@@ -1,0 +1,14 @@
+using OBDFusion.Pages.Common;
+
+using OCTech.Mvvm.ViewModels.Settings;
+using OCTech.OBD2;
+
+namespace OBDFusion.Pages.Settings;
+
+public sealed partial class UserDefinedPidEditorPage : LifecycleContentPage
+{
+    public UserDefinedPidEditorPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,19 @@
+using Microsoft.Maui.Controls.Xaml;
+using OBDFusion.Views;
+using OCTech.Mvvm.ViewModels.Trips;
+using OCTech.Resources;
+using OCTech.Utilities.TripManagement;
+
+namespace OBDFusion.Pages.Trips;
+
+public sealed class TripFilterView : PopupView
+{
+	#region Methods
+
+	private void InitializeComponent()
+	{
+		this.LoadFromXaml( typeof( TripFilterView ) );
+	}
+
+	#endregion
+}

@@ -1,0 +1,26 @@
+namespace OBDFusion.Platforms.iOS;
+
+using CarPlay;
+using CoreLocation;
+using Foundation;
+using OCTech.AppCore.CarScreen;
+using OCTech.OBD2.Parameters;
+using OCTech.Utilities;
+using OCTech.Utilities.Extensions;
+using System.Diagnostics.CodeAnalysis;
+using UIKit;
+
+public sealed class CarPlayConfiguration : CarScreenConfiguration, IReadPIDs
+{
+    internal CarPlayLoggableItemConfiguration? ActiveConfiguration { get; private set; }
+
+    internal void SetActive(CarPlayLoggableItemConfiguration Configuration) => ActiveConfiguration = Configuration;
+
+    internal void SetInactive() => ActiveConfiguration = null;
+
+    event EventHandler IReadPIDs.RequiredPIDsChanged
+    {
+        add { }
+        remove { }
+    }
+}

@@ -1,0 +1,12 @@
+using OCTech.Mvvm.ViewModels.Performance;
+using OCTech.Utilities.Settings;
+
+namespace OBDFusion.Pages.Performance;
+
+public partial class DeltaSpeedView : ContentView
+{
+	public DeltaSpeedView()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,14 @@
+using OBDFusion.Pages.Common;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Settings.Appearance;
+using OCTech.Mvvm.ViewModels.Settings.Behavior;
+
+namespace OBDFusion.Pages.Settings.Appearance;
+
+public class AppearancePage : SettingsCategoryPage
+{
+    public AppearancePage(INavigationService navigationService, IErrorService errorService) : base(navigationService,
+        errorService)
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using OBDFusion.Pages.Common;
+using OCTech.Utilities.Settings;
+
+namespace OBDFusion.Pages.Settings.CarScreen;
+
+public partial class CarScreenConfigurationPage : ContentPage
+{
+    public CarScreenConfigurationPage(CarScreenConfigurationViewModel viewModel)
+    {
+        BindingContext = viewModel;
+        
+        InitializeComponent();
+    }
+}

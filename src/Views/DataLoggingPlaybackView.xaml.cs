@@ -1,0 +1,9 @@
+namespace OBDFusion.Views;
+
+public sealed partial class DataLoggingPlaybackView : Microsoft.Maui.Controls.ContentView
+{
+    public DataLoggingPlaybackView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace OBDFusion.Views;
+
+public sealed partial class NameDetailsHorizontalView : Microsoft.Maui.Controls.ContentView
+{
+    public NameDetailsHorizontalView()
+    {
+        InitializeComponent();
+    }
+}

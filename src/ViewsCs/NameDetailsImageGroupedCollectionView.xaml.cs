@@ -1,0 +1,12 @@
+using WelmeBex.Mvvm.Core.Primitives;
+
+namespace OBDFusion.Views;
+
+public sealed partial class NameDetailsImageGroupedCollectionView : ContentView
+{
+    /// <inheritdoc />
+    public NameDetailsImageGroupedCollectionView()
+    {
+        InitializeComponent();
+    }
+}

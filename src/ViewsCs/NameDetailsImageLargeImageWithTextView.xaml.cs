@@ -1,0 +1,10 @@
+namespace OBDFusion.Views;
+
+public sealed partial class NameDetailsImageLargeImageWithTextView : ContentView
+{
+    /// <inheritdoc />
+    public NameDetailsImageLargeImageWithTextView()
+    {
+        InitializeComponent();
+    }
+}

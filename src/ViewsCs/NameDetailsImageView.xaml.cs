@@ -1,0 +1,10 @@
+namespace OBDFusion.Views;
+
+public sealed partial class NameDetailsImageView : ContentView
+{
+    /// <inheritdoc />
+    public NameDetailsImageView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,22 @@
+using CommunityToolkit.Maui.Views;
+using WelmeBex.AppCore.Interfaces;
+
+namespace OBDFusion.Views;
+
+/// <inheritdoc />
+public class PopupView : Popup
+{
+    /// <inheritdoc />
+    public PopupView(ICloseableAsync closeable)
+    {
+        Closed += async (sender, args) =>
+        {
+            if (closeable == null)
+            {
+                return;
+            }
+
+            await closeable.Close();
+        };
+    }
+}

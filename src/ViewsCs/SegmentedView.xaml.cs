@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Maui.Layouts;
+using WelmeBex.AppCore.Extensions;
+
+namespace OBDFusion.Views;
+
+public sealed partial class SegmentedView : ContentView
+{
+    public SegmentedView()
+    {
+        InitializeComponent();
+    }
+
+    public IEnumerable<ISegmentedViewItem> ItemsSource { set => SetValue(ItemsSourceProperty, value); }
+
+    private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
+    {
+        var source = (SegmentedView)bindable;
+        source.SegmentedLayout.Clear();
+        var value = (IEnumerable<ISegmentedViewItem>)newValue;
+        if (value.Any())
+        {
+            value.ForEach(c => c.IsSelected = false);
+            value.First().IsSelected = true;
+        }
+
+        value.ForEach(c =>
+        {
+            var radioButton = new RadioButton
+            {
+                GroupName = "SegmentedViewRadioButtonGroup",
+                IsChecked = c.IsSelected,
+                Value = c,
+            };
+            radioButton.CheckedChanged += source.RadioButton_CheckedChanged;
+            source.SegmentedLayout.Add(radioButton);
+        });
+    }
+
+    private void RadioButton_CheckedChanged(object? sender, CheckedChangedEventArgs args)
+    {
+        var itemsSource = (IEnumerable<ISegmentedViewItem>?)GetValue(ItemsSourceProperty);
+        var newValue = itemsSource?.FirstOrDefault(c => c.IsSelected == args.Value);
+        if (newValue is null)
+        {
+            return;
+        }
+
+        SelectedSegmentChanged?.Invoke(this, new(args.Value));
+    }
+
+    public event EventHandler<SelectedSegmentChangedEventArgs> SelectedSegmentChanged = null!;
+}
+
+/// <inheritdoc />
+public sealed partial class SelectedSegmentChangedEventArgs : EventArgs
+{
+    internal SelectedSegmentChangedEventArgs(bool hasSegmentChanged)
+    {
+        HasSegmentChanged = hasSegmentChanged;
+    }
+}

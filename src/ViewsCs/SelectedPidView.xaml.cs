@@ -1,0 +1,10 @@
+namespace OBDFusion.Views;
+
+public sealed partial class SelectedPidView : ContentView
+{
+    /// <inheritdoc />
+    public SelectedPidView()
+    {
+        InitializeComponent();
+    }
+}
