@@ -1,0 +1,940 @@
+// Stand-in for Microsoft.Maui.Controls views: their properties, events and commands; the text screen shows and drives them.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using Microsoft.Maui.Graphics;
+
+namespace Microsoft.Maui.Controls
+{
+    [ContentProperty(nameof(Text))]
+    public class Label : View, ITextStyle
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Label));
+        public static readonly BindableProperty FormattedTextProperty = BindableProperty.Create(nameof(FormattedText), typeof(FormattedString), typeof(Label),
+            propertyChanged: (b, o, n) => ((Label)b).ReplaceFormatted((FormattedString?)o, (FormattedString?)n));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Label));
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Label), 14d);
+        public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Label), FontAttributes.None);
+        public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(Label));
+        public static readonly BindableProperty LineBreakModeProperty = BindableProperty.Create(nameof(LineBreakMode), typeof(LineBreakMode), typeof(Label), LineBreakMode.WordWrap);
+        public static readonly BindableProperty MaxLinesProperty = BindableProperty.Create(nameof(MaxLines), typeof(int), typeof(Label), -1);
+        public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
+        public static readonly BindableProperty VerticalTextAlignmentProperty = BindableProperty.Create(nameof(VerticalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
+        public static readonly BindableProperty TextTypeProperty = BindableProperty.Create(nameof(TextType), typeof(TextType), typeof(Label), TextType.Text);
+        public static readonly BindableProperty TextDecorationsProperty = BindableProperty.Create(nameof(TextDecorations), typeof(TextDecorations), typeof(Label), TextDecorations.None);
+        public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(Label), TextTransform.Default);
+        public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Label), Thickness.Zero);
+        public static readonly BindableProperty LineHeightProperty = BindableProperty.Create(nameof(LineHeight), typeof(double), typeof(Label), -1d);
+        public static readonly BindableProperty CharacterSpacingProperty = BindableProperty.Create(nameof(CharacterSpacing), typeof(double), typeof(Label), 0d);
+        public static readonly BindableProperty FontAutoScalingEnabledProperty = BindableProperty.Create(nameof(FontAutoScalingEnabled), typeof(bool), typeof(Label), true);
+
+        public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public FormattedString? FormattedText { get => (FormattedString?)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
+        public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        [System.ComponentModel.TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
+        public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty)!; set => SetValue(LineBreakModeProperty, value); }
+        public int MaxLines { get => (int)GetValue(MaxLinesProperty)!; set => SetValue(MaxLinesProperty, value); }
+        public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty)!; set => SetValue(HorizontalTextAlignmentProperty, value); }
+        public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty)!; set => SetValue(VerticalTextAlignmentProperty, value); }
+        public TextType TextType { get => (TextType)GetValue(TextTypeProperty)!; set => SetValue(TextTypeProperty, value); }
+        public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty)!; set => SetValue(TextDecorationsProperty, value); }
+        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
+        public double LineHeight { get => (double)GetValue(LineHeightProperty)!; set => SetValue(LineHeightProperty, value); }
+        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty)!; set => SetValue(CharacterSpacingProperty, value); }
+        public bool FontAutoScalingEnabled { get => (bool)GetValue(FontAutoScalingEnabledProperty)!; set => SetValue(FontAutoScalingEnabledProperty, value); }
+
+        void ReplaceFormatted(FormattedString? old, FormattedString? value)
+        {
+            if (old != null)
+            {
+                RemoveLogicalChild(old);
+            }
+
+            if (value != null)
+            {
+                AddLogicalChild(value);
+            }
+        }
+
+        /// <summary>The text the label shows: its Text, or its spans joined.</summary>
+        public string DisplayText => FormattedText != null ? string.Concat(FormattedText.Spans.Select(s => s.Text)) : Text ?? string.Empty;
+    }
+
+    [ContentProperty(nameof(Spans))]
+    public sealed class FormattedString : Element
+    {
+        public FormattedString()
+        {
+            var spans = new ObservableCollection<Span>();
+            spans.CollectionChanged += (_, e) =>
+            {
+                foreach (Span span in e.NewItems ?? Array.Empty<Span>())
+                {
+                    AddLogicalChild(span);
+                }
+
+                foreach (Span span in e.OldItems ?? Array.Empty<Span>())
+                {
+                    RemoveLogicalChild(span);
+                }
+            };
+            Spans = spans;
+        }
+
+        public IList<Span> Spans { get; }
+
+        public override string ToString() => string.Concat(Spans.Select(s => s.Text));
+
+        public static implicit operator FormattedString(string text) => new() { Spans = { new Span { Text = text } } };
+    }
+
+    [ContentProperty(nameof(Text))]
+    public sealed class Span : GestureElement
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Span), string.Empty);
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Span));
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Span), 14d);
+        public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Span), FontAttributes.None);
+
+        public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
+        public string? FontFamily { get; set; }
+        public Color? BackgroundColor { get; set; }
+        public TextDecorations TextDecorations { get; set; }
+    }
+
+    public class GestureElement : Element
+    {
+        public IList<IGestureRecognizer> GestureRecognizers { get; } = new List<IGestureRecognizer>();
+    }
+
+    public class Button : View, ITextStyle
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Button));
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(Button));
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(Button));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Button));
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Button), 14d);
+        public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Button), FontAttributes.None);
+        public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(Button));
+        public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(Button));
+        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(int), typeof(Button), -1);
+        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(Button));
+        public static readonly BindableProperty BorderWidthProperty = BindableProperty.Create(nameof(BorderWidth), typeof(double), typeof(Button), -1d);
+        public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Button), Thickness.Zero);
+        public static readonly BindableProperty LineBreakModeProperty = BindableProperty.Create(nameof(LineBreakMode), typeof(LineBreakMode), typeof(Button), LineBreakMode.NoWrap);
+        public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(Button), TextTransform.Default);
+        public static readonly BindableProperty CharacterSpacingProperty = BindableProperty.Create(nameof(CharacterSpacing), typeof(double), typeof(Button), 0d);
+
+        public event EventHandler? Clicked;
+        public event EventHandler? Pressed;
+        public event EventHandler? Released;
+
+        public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        [System.ComponentModel.TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
+        public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public ImageSource? ImageSource { get => (ImageSource?)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
+        public int CornerRadius { get => (int)GetValue(CornerRadiusProperty)!; set => SetValue(CornerRadiusProperty, value); }
+        public Color? BorderColor { get => (Color?)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public double BorderWidth { get => (double)GetValue(BorderWidthProperty)!; set => SetValue(BorderWidthProperty, value); }
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
+        public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty)!; set => SetValue(LineBreakModeProperty, value); }
+        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
+        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty)!; set => SetValue(CharacterSpacingProperty, value); }
+        public ButtonContentLayout? ContentLayout { get; set; }
+        public bool IsPressed { get; private set; }
+
+        /// <summary>Presses and releases the button, as a tap does: Pressed, Released, Clicked and the command.</summary>
+        public void SendClicked()
+        {
+            if (!IsEnabled)
+            {
+                return;
+            }
+
+            IsPressed = true;
+            Pressed?.Invoke(this, EventArgs.Empty);
+            IsPressed = false;
+            Released?.Invoke(this, EventArgs.Empty);
+            Clicked?.Invoke(this, EventArgs.Empty);
+            if (Command?.CanExecute(CommandParameter) ?? false)
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
+
+        public sealed class ButtonContentLayout(ButtonContentLayout.ImagePosition position, double spacing)
+        {
+            public enum ImagePosition { Left, Top, Right, Bottom }
+
+            public ImagePosition Position { get; } = position;
+            public double Spacing { get; } = spacing;
+        }
+    }
+
+    public class ImageButton : View
+    {
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(ImageButton));
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(ImageButton));
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(ImageButton));
+
+        public event EventHandler? Clicked;
+        public event EventHandler? Pressed;
+        public event EventHandler? Released;
+
+        public ImageSource? Source { get => (ImageSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public Aspect Aspect { get; set; }
+        public Color? BorderColor { get; set; }
+        public double BorderWidth { get; set; }
+        public int CornerRadius { get; set; }
+        public Thickness Padding { get; set; }
+
+        public void SendClicked()
+        {
+            if (!IsEnabled)
+            {
+                return;
+            }
+
+            Pressed?.Invoke(this, EventArgs.Empty);
+            Released?.Invoke(this, EventArgs.Empty);
+            Clicked?.Invoke(this, EventArgs.Empty);
+            if (Command?.CanExecute(CommandParameter) ?? false)
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
+    }
+
+    public class Image : View
+    {
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image));
+        public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(Image), Aspect.AspectFit);
+        public static readonly BindableProperty IsAnimationPlayingProperty = BindableProperty.Create(nameof(IsAnimationPlaying), typeof(bool), typeof(Image), false);
+
+        public ImageSource? Source { get => (ImageSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public Aspect Aspect { get => (Aspect)GetValue(AspectProperty)!; set => SetValue(AspectProperty, value); }
+        public bool IsAnimationPlaying { get => (bool)GetValue(IsAnimationPlayingProperty)!; set => SetValue(IsAnimationPlayingProperty, value); }
+        public bool IsLoading => false;
+        public bool IsOpaque { get; set; }
+    }
+
+    public sealed class TextChangedEventArgs(string? oldTextValue, string? newTextValue) : EventArgs
+    {
+        public string? OldTextValue { get; } = oldTextValue;
+        public string? NewTextValue { get; } = newTextValue;
+    }
+
+    public abstract class InputView : View, ITextStyle
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(InputView), null, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((InputView)b).OnTextChanged((string?)o, (string?)n));
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(InputView));
+        public static readonly BindableProperty PlaceholderColorProperty = BindableProperty.Create(nameof(PlaceholderColor), typeof(Color), typeof(InputView));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(InputView));
+        public static readonly BindableProperty MaxLengthProperty = BindableProperty.Create(nameof(MaxLength), typeof(int), typeof(InputView), int.MaxValue);
+        public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(nameof(IsReadOnly), typeof(bool), typeof(InputView), false);
+        public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(InputView), Keyboard.Default);
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(InputView), 14d);
+        public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(InputView), FontAttributes.None);
+        public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(InputView));
+        public static readonly BindableProperty CursorPositionProperty = BindableProperty.Create(nameof(CursorPosition), typeof(int), typeof(InputView), 0);
+        public static readonly BindableProperty SelectionLengthProperty = BindableProperty.Create(nameof(SelectionLength), typeof(int), typeof(InputView), 0);
+        public static readonly BindableProperty IsSpellCheckEnabledProperty = BindableProperty.Create(nameof(IsSpellCheckEnabled), typeof(bool), typeof(InputView), true);
+        public static readonly BindableProperty IsTextPredictionEnabledProperty = BindableProperty.Create(nameof(IsTextPredictionEnabled), typeof(bool), typeof(InputView), true);
+        public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(InputView), TextTransform.Default);
+        public static readonly BindableProperty CharacterSpacingProperty = BindableProperty.Create(nameof(CharacterSpacing), typeof(double), typeof(InputView), 0d);
+
+        public event EventHandler<TextChangedEventArgs>? TextChanged;
+
+        public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public string? Placeholder { get => (string?)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
+        public Color? PlaceholderColor { get => (Color?)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
+        public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public int MaxLength { get => (int)GetValue(MaxLengthProperty)!; set => SetValue(MaxLengthProperty, value); }
+        public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty)!; set => SetValue(IsReadOnlyProperty, value); }
+        public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty)!; set => SetValue(KeyboardProperty, value); }
+        [System.ComponentModel.TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
+        public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public int CursorPosition { get => (int)GetValue(CursorPositionProperty)!; set => SetValue(CursorPositionProperty, value); }
+        public int SelectionLength { get => (int)GetValue(SelectionLengthProperty)!; set => SetValue(SelectionLengthProperty, value); }
+        public bool IsSpellCheckEnabled { get => (bool)GetValue(IsSpellCheckEnabledProperty)!; set => SetValue(IsSpellCheckEnabledProperty, value); }
+        public bool IsTextPredictionEnabled { get => (bool)GetValue(IsTextPredictionEnabledProperty)!; set => SetValue(IsTextPredictionEnabledProperty, value); }
+        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
+        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty)!; set => SetValue(CharacterSpacingProperty, value); }
+        public TextAlignment HorizontalTextAlignment { get; set; }
+        public TextAlignment VerticalTextAlignment { get; set; }
+
+        protected virtual void OnTextChanged(string? oldValue, string? newValue) => TextChanged?.Invoke(this, new TextChangedEventArgs(oldValue, newValue));
+
+        /// <summary>Ends editing, as the return key does.</summary>
+        public virtual void SendCompleted()
+        {
+        }
+    }
+
+    public class Entry : InputView
+    {
+        public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(Entry), false);
+        public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(Entry));
+        public static readonly BindableProperty ReturnCommandParameterProperty = BindableProperty.Create(nameof(ReturnCommandParameter), typeof(object), typeof(Entry));
+        public static readonly BindableProperty ClearButtonVisibilityProperty = BindableProperty.Create(nameof(ClearButtonVisibility), typeof(ClearButtonVisibility), typeof(Entry), ClearButtonVisibility.Never);
+
+        public event EventHandler? Completed;
+
+        public bool IsPassword { get => (bool)GetValue(IsPasswordProperty)!; set => SetValue(IsPasswordProperty, value); }
+        public ICommand? ReturnCommand { get => (ICommand?)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
+        public object? ReturnCommandParameter { get => GetValue(ReturnCommandParameterProperty); set => SetValue(ReturnCommandParameterProperty, value); }
+        public ClearButtonVisibility ClearButtonVisibility { get => (ClearButtonVisibility)GetValue(ClearButtonVisibilityProperty)!; set => SetValue(ClearButtonVisibilityProperty, value); }
+        public ReturnType ReturnType { get; set; }
+
+        public override void SendCompleted()
+        {
+            Completed?.Invoke(this, EventArgs.Empty);
+            if (ReturnCommand?.CanExecute(ReturnCommandParameter) ?? false)
+            {
+                ReturnCommand.Execute(ReturnCommandParameter);
+            }
+        }
+    }
+
+    public enum EditorAutoSizeOption { Disabled, TextChanges }
+
+    public class Editor : InputView
+    {
+        public event EventHandler? Completed;
+
+        public EditorAutoSizeOption AutoSize { get; set; }
+
+        public override void SendCompleted() => Completed?.Invoke(this, EventArgs.Empty);
+    }
+
+    public class SearchBar : InputView
+    {
+        public static readonly BindableProperty SearchCommandProperty = BindableProperty.Create(nameof(SearchCommand), typeof(ICommand), typeof(SearchBar));
+        public static readonly BindableProperty SearchCommandParameterProperty = BindableProperty.Create(nameof(SearchCommandParameter), typeof(object), typeof(SearchBar));
+        public static readonly BindableProperty CancelButtonColorProperty = BindableProperty.Create(nameof(CancelButtonColor), typeof(Color), typeof(SearchBar));
+
+        public event EventHandler? SearchButtonPressed;
+
+        public ICommand? SearchCommand { get => (ICommand?)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
+        public object? SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
+        public Color? CancelButtonColor { get => (Color?)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
+
+        public override void SendCompleted()
+        {
+            SearchButtonPressed?.Invoke(this, EventArgs.Empty);
+            if (SearchCommand?.CanExecute(SearchCommandParameter ?? Text) ?? false)
+            {
+                SearchCommand.Execute(SearchCommandParameter ?? Text);
+            }
+        }
+    }
+
+    public sealed class ToggledEventArgs(bool value) : EventArgs
+    {
+        public bool Value { get; } = value;
+    }
+
+    public class Switch : View
+    {
+        public static readonly BindableProperty IsToggledProperty = BindableProperty.Create(nameof(IsToggled), typeof(bool), typeof(Switch), false, BindingMode.TwoWay,
+            propertyChanged: (b, _, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
+        public static readonly BindableProperty OnColorProperty = BindableProperty.Create(nameof(OnColor), typeof(Color), typeof(Switch));
+        public static readonly BindableProperty ThumbColorProperty = BindableProperty.Create(nameof(ThumbColor), typeof(Color), typeof(Switch));
+
+        public event EventHandler<ToggledEventArgs>? Toggled;
+
+        public bool IsToggled { get => (bool)GetValue(IsToggledProperty)!; set => SetValue(IsToggledProperty, value); }
+        public Color? OnColor { get => (Color?)GetValue(OnColorProperty); set => SetValue(OnColorProperty, value); }
+        public Color? ThumbColor { get => (Color?)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
+    }
+
+    public sealed class CheckedChangedEventArgs(bool value) : EventArgs
+    {
+        public bool Value { get; } = value;
+    }
+
+    public class CheckBox : View
+    {
+        public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create(nameof(IsChecked), typeof(bool), typeof(CheckBox), false, BindingMode.TwoWay,
+            propertyChanged: (b, _, n) => ((CheckBox)b).OnCheckedChanged((bool)n));
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(CheckBox));
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(CheckBox));
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(CheckBox));
+
+        public event EventHandler<CheckedChangedEventArgs>? CheckedChanged;
+
+        public bool IsChecked { get => (bool)GetValue(IsCheckedProperty)!; set => SetValue(IsCheckedProperty, value); }
+        public Color? Color { get => (Color?)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+        public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+
+        void OnCheckedChanged(bool value)
+        {
+            CheckedChanged?.Invoke(this, new CheckedChangedEventArgs(value));
+            if (Command?.CanExecute(CommandParameter) ?? false)
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
+    }
+
+    public class RadioButton : TemplatedView
+    {
+        public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create(nameof(IsChecked), typeof(bool), typeof(RadioButton), false, BindingMode.TwoWay,
+            propertyChanged: (b, _, n) => ((RadioButton)b).OnIsCheckedChanged((bool)n));
+        public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(object), typeof(RadioButton));
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(object), typeof(RadioButton));
+        public static readonly BindableProperty GroupNameProperty = BindableProperty.Create(nameof(GroupName), typeof(string), typeof(RadioButton));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(RadioButton));
+
+        public event EventHandler<CheckedChangedEventArgs>? CheckedChanged;
+
+        public bool IsChecked { get => (bool)GetValue(IsCheckedProperty)!; set => SetValue(IsCheckedProperty, value); }
+        public object? Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public object? Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
+        public string? GroupName { get => (string?)GetValue(GroupNameProperty); set => SetValue(GroupNameProperty, value); }
+        public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public double FontSize { get; set; }
+
+        void OnIsCheckedChanged(bool value)
+        {
+            if (value && Parent != null)
+            {
+                foreach (var other in Parent.LogicalChildren.OfType<RadioButton>().Where(r => r != this && r.GroupName == GroupName))
+                {
+                    other.IsChecked = false;
+                }
+            }
+
+            CheckedChanged?.Invoke(this, new CheckedChangedEventArgs(value));
+        }
+    }
+
+    public static class RadioButtonGroup
+    {
+        public static readonly BindableProperty GroupNameProperty = BindableProperty.CreateAttached("GroupName", typeof(string), typeof(RadioButtonGroup), null);
+        public static readonly BindableProperty SelectedValueProperty = BindableProperty.CreateAttached("SelectedValue", typeof(object), typeof(RadioButtonGroup), null, BindingMode.TwoWay);
+    }
+
+    public sealed class ValueChangedEventArgs(double oldValue, double newValue) : EventArgs
+    {
+        public double OldValue { get; } = oldValue;
+        public double NewValue { get; } = newValue;
+    }
+
+    public class Slider : View
+    {
+        public static readonly BindableProperty MinimumProperty = BindableProperty.Create(nameof(Minimum), typeof(double), typeof(Slider), 0d);
+        public static readonly BindableProperty MaximumProperty = BindableProperty.Create(nameof(Maximum), typeof(double), typeof(Slider), 1d);
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(Slider), 0d, BindingMode.TwoWay,
+            coerceValue: (b, v) => Math.Clamp((double)v, ((Slider)b).Minimum, Math.Max(((Slider)b).Minimum, ((Slider)b).Maximum)),
+            propertyChanged: (b, o, n) => ((Slider)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
+        public static readonly BindableProperty MinimumTrackColorProperty = BindableProperty.Create(nameof(MinimumTrackColor), typeof(Color), typeof(Slider));
+        public static readonly BindableProperty MaximumTrackColorProperty = BindableProperty.Create(nameof(MaximumTrackColor), typeof(Color), typeof(Slider));
+        public static readonly BindableProperty ThumbColorProperty = BindableProperty.Create(nameof(ThumbColor), typeof(Color), typeof(Slider));
+
+        public Slider()
+        {
+        }
+
+        public Slider(double min, double max, double val)
+        {
+            Maximum = max;
+            Minimum = min;
+            Value = val;
+        }
+
+        public event EventHandler<ValueChangedEventArgs>? ValueChanged;
+        public event EventHandler? DragStarted;
+        public event EventHandler? DragCompleted;
+
+        public double Minimum { get => (double)GetValue(MinimumProperty)!; set => SetValue(MinimumProperty, value); }
+        public double Maximum { get => (double)GetValue(MaximumProperty)!; set => SetValue(MaximumProperty, value); }
+        public double Value { get => (double)GetValue(ValueProperty)!; set => SetValue(ValueProperty, value); }
+        public Color? MinimumTrackColor { get => (Color?)GetValue(MinimumTrackColorProperty); set => SetValue(MinimumTrackColorProperty, value); }
+        public Color? MaximumTrackColor { get => (Color?)GetValue(MaximumTrackColorProperty); set => SetValue(MaximumTrackColorProperty, value); }
+        public Color? ThumbColor { get => (Color?)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
+        public ICommand? DragCompletedCommand { get; set; }
+
+        /// <summary>Moves the thumb to a value, as a drag does.</summary>
+        public void SendDrag(double value)
+        {
+            DragStarted?.Invoke(this, EventArgs.Empty);
+            Value = value;
+            DragCompleted?.Invoke(this, EventArgs.Empty);
+            DragCompletedCommand?.Execute(null);
+        }
+    }
+
+    public class Stepper : View
+    {
+        public static readonly BindableProperty MinimumProperty = BindableProperty.Create(nameof(Minimum), typeof(double), typeof(Stepper), 0d);
+        public static readonly BindableProperty MaximumProperty = BindableProperty.Create(nameof(Maximum), typeof(double), typeof(Stepper), 100d);
+        public static readonly BindableProperty IncrementProperty = BindableProperty.Create(nameof(Increment), typeof(double), typeof(Stepper), 1d);
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(Stepper), 0d, BindingMode.TwoWay,
+            coerceValue: (b, v) => Math.Clamp((double)v, ((Stepper)b).Minimum, Math.Max(((Stepper)b).Minimum, ((Stepper)b).Maximum)),
+            propertyChanged: (b, o, n) => ((Stepper)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
+
+        public event EventHandler<ValueChangedEventArgs>? ValueChanged;
+
+        public double Minimum { get => (double)GetValue(MinimumProperty)!; set => SetValue(MinimumProperty, value); }
+        public double Maximum { get => (double)GetValue(MaximumProperty)!; set => SetValue(MaximumProperty, value); }
+        public double Increment { get => (double)GetValue(IncrementProperty)!; set => SetValue(IncrementProperty, value); }
+        public double Value { get => (double)GetValue(ValueProperty)!; set => SetValue(ValueProperty, value); }
+    }
+
+    public class Picker : View
+    {
+        public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Picker));
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IList), typeof(Picker));
+        public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(Picker), -1, BindingMode.TwoWay,
+            propertyChanged: (b, _, _) => ((Picker)b).OnSelectedIndexChanged());
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(Picker), null, BindingMode.TwoWay,
+            propertyChanged: (b, _, n) => ((Picker)b).SelectedIndex = ((Picker)b).ItemsSource?.IndexOf(n) ?? ((Picker)b).Items.IndexOf(n?.ToString() ?? string.Empty));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Picker));
+        public static readonly BindableProperty TitleColorProperty = BindableProperty.Create(nameof(TitleColor), typeof(Color), typeof(Picker));
+        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Picker), 14d);
+
+        public event EventHandler? SelectedIndexChanged;
+
+        public string? Title { get => (string?)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
+        public IList? ItemsSource { get => (IList?)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public IList<string> Items { get; } = new List<string>();
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty)!; set => SetValue(SelectedIndexProperty, value); }
+        public object? SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public Color? TitleColor { get => (Color?)GetValue(TitleColorProperty); set => SetValue(TitleColorProperty, value); }
+        public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
+        public BindingBase? ItemDisplayBinding { get; set; }
+        public TextAlignment HorizontalTextAlignment { get; set; }
+
+        /// <summary>The texts of the choices, as the platform's picker shows them.</summary>
+        public IReadOnlyList<string> DisplayItems =>
+            ItemsSource == null ? Items.ToList() : ItemsSource.Cast<object?>().Select(DisplayText).ToList();
+
+        string DisplayText(object? item)
+        {
+            if (ItemDisplayBinding is Binding binding && item != null)
+            {
+                return binding.Path.Split('.').Aggregate((object?)item, PathValue.Get)?.ToString() ?? string.Empty;
+            }
+
+            return item?.ToString() ?? string.Empty;
+        }
+
+        void OnSelectedIndexChanged()
+        {
+            var index = SelectedIndex;
+            var item = ItemsSource != null ? (index >= 0 && index < ItemsSource.Count ? ItemsSource[index] : null) : index >= 0 && index < Items.Count ? Items[index] : null;
+            if (!Equals(SelectedItem, item))
+            {
+                SelectedItem = item;
+            }
+
+            SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public sealed class DateChangedEventArgs(DateTime oldDate, DateTime newDate) : EventArgs
+    {
+        public DateTime OldDate { get; } = oldDate;
+        public DateTime NewDate { get; } = newDate;
+    }
+
+    public class DatePicker : View
+    {
+        public static readonly BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime), typeof(DatePicker), DateTime.Today, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)));
+
+        public event EventHandler<DateChangedEventArgs>? DateSelected;
+
+        public DateTime Date { get => (DateTime)GetValue(DateProperty)!; set => SetValue(DateProperty, value); }
+        public DateTime MinimumDate { get; set; } = new(1900, 1, 1);
+        public DateTime MaximumDate { get; set; } = new(2100, 12, 31);
+        public string? Format { get; set; }
+    }
+
+    public class TimePicker : View
+    {
+        public static readonly BindableProperty TimeProperty = BindableProperty.Create(nameof(Time), typeof(TimeSpan), typeof(TimePicker), TimeSpan.Zero, BindingMode.TwoWay);
+
+        public TimeSpan Time { get => (TimeSpan)GetValue(TimeProperty)!; set => SetValue(TimeProperty, value); }
+        public string? Format { get; set; }
+    }
+
+    public class ActivityIndicator : View
+    {
+        public static readonly BindableProperty IsRunningProperty = BindableProperty.Create(nameof(IsRunning), typeof(bool), typeof(ActivityIndicator), false);
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(ActivityIndicator));
+
+        public bool IsRunning { get => (bool)GetValue(IsRunningProperty)!; set => SetValue(IsRunningProperty, value); }
+        public Color? Color { get => (Color?)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+    }
+
+    public class ProgressBar : View
+    {
+        public static readonly BindableProperty ProgressProperty = BindableProperty.Create(nameof(Progress), typeof(double), typeof(ProgressBar), 0d,
+            coerceValue: (_, v) => Math.Clamp((double)v, 0, 1));
+        public static readonly BindableProperty ProgressColorProperty = BindableProperty.Create(nameof(ProgressColor), typeof(Color), typeof(ProgressBar));
+
+        public double Progress { get => (double)GetValue(ProgressProperty)!; set => SetValue(ProgressProperty, value); }
+        public Color? ProgressColor { get => (Color?)GetValue(ProgressColorProperty); set => SetValue(ProgressColorProperty, value); }
+
+        public Task<bool> ProgressTo(double value, uint length, Easing easing)
+        {
+            Progress = value;
+            return Task.FromResult(true);
+        }
+    }
+
+    public class BoxView : View
+    {
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(BoxView));
+        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(CornerRadius), typeof(BoxView), new CornerRadius(0));
+
+        public Color? Color { get => (Color?)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+        public CornerRadius CornerRadius { get => (CornerRadius)GetValue(CornerRadiusProperty)!; set => SetValue(CornerRadiusProperty, value); }
+    }
+
+    public class GraphicsView : View
+    {
+        public static readonly BindableProperty DrawableProperty = BindableProperty.Create(nameof(Drawable), typeof(IDrawable), typeof(GraphicsView));
+
+        public IDrawable? Drawable { get => (IDrawable?)GetValue(DrawableProperty); set => SetValue(DrawableProperty, value); }
+
+        public event EventHandler<TouchEventArgs>? StartInteraction;
+        public event EventHandler<TouchEventArgs>? DragInteraction;
+        public event EventHandler<TouchEventArgs>? EndInteraction;
+        public event EventHandler? CancelInteraction;
+
+        public void Invalidate() => OnPropertyChanged(nameof(Drawable));
+
+        public void SendTouch(PointF point)
+        {
+            var args = new TouchEventArgs([point], true);
+            StartInteraction?.Invoke(this, args);
+            EndInteraction?.Invoke(this, args);
+        }
+    }
+
+    public sealed class TouchEventArgs(PointF[] points, bool isInsideBounds) : EventArgs
+    {
+        public PointF[] Touches { get; } = points;
+        public bool IsInsideBounds { get; } = isInsideBounds;
+    }
+
+    public abstract class WebViewSource : BindableObject
+    {
+        public static implicit operator WebViewSource(string url) => new UrlWebViewSource { Url = url };
+
+        public static implicit operator WebViewSource(Uri url) => new UrlWebViewSource { Url = url.ToString() };
+    }
+
+    public sealed class UrlWebViewSource : WebViewSource
+    {
+        public string? Url { get; set; }
+    }
+
+    public sealed class HtmlWebViewSource : WebViewSource
+    {
+        public string? Html { get; set; }
+        public string? BaseUrl { get; set; }
+    }
+
+    public enum WebNavigationEvent { Back = 1, Forward, NewPage, Refresh }
+
+    public enum WebNavigationResult { Success = 1, Cancel, Timeout, Failure }
+
+    public class WebNavigationEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url) : EventArgs
+    {
+        public WebNavigationEvent NavigationEvent { get; } = navigationEvent;
+        public WebViewSource Source { get; } = source;
+        public string Url { get; } = url;
+    }
+
+    public sealed class WebNavigatingEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url) : WebNavigationEventArgs(navigationEvent, source, url)
+    {
+        public bool Cancel { get; set; }
+    }
+
+    public sealed class WebNavigatedEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url, WebNavigationResult result) : WebNavigationEventArgs(navigationEvent, source, url)
+    {
+        public WebNavigationResult Result { get; } = result;
+    }
+
+    public class WebView : View
+    {
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(WebViewSource), typeof(WebView),
+            propertyChanged: (b, _, n) => ((WebView)b).Load((WebViewSource?)n));
+
+        public event EventHandler<WebNavigatingEventArgs>? Navigating;
+        public event EventHandler<WebNavigatedEventArgs>? Navigated;
+
+        public WebViewSource? Source { get => (WebViewSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public bool CanGoBack => false;
+        public bool CanGoForward => false;
+
+        /// <summary>The page's text, as far as the text screen can show it.</summary>
+        public string DisplayText => Source switch
+        {
+            HtmlWebViewSource html => System.Text.RegularExpressions.Regex.Replace(html.Html ?? string.Empty, "<[^>]+>", " ").Trim(),
+            UrlWebViewSource url => url.Url ?? string.Empty,
+            _ => string.Empty,
+        };
+
+        void Load(WebViewSource? source)
+        {
+            if (source == null)
+            {
+                return;
+            }
+
+            var url = (source as UrlWebViewSource)?.Url ?? "about:blank";
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url);
+            Navigating?.Invoke(this, navigating);
+            if (!navigating.Cancel)
+            {
+                Navigated?.Invoke(this, new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));
+            }
+        }
+
+        public Task<string?> EvaluateJavaScriptAsync(string script) => Task.FromResult<string?>(null);
+
+        public void Eval(string script)
+        {
+        }
+
+        public void GoBack()
+        {
+        }
+
+        public void Reload() => Load(Source);
+    }
+
+    public class MenuItem : Element
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(MenuItem));
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(MenuItem));
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(MenuItem));
+        public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(MenuItem));
+        public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(MenuItem), true);
+
+        public event EventHandler? Clicked;
+
+        public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public ImageSource? IconImageSource { get => (ImageSource?)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
+        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty)!; set => SetValue(IsEnabledProperty, value); }
+        public bool IsDestructive { get; set; }
+
+        protected void OnClicked() => Clicked?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Activates the item, as a tap on it does.</summary>
+        public void Activate()
+        {
+            if (!IsEnabled)
+            {
+                return;
+            }
+
+            Clicked?.Invoke(this, EventArgs.Empty);
+            if (Command?.CanExecute(CommandParameter) ?? false)
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
+    }
+
+    public enum ToolbarItemOrder { Default, Primary, Secondary }
+
+    public class ToolbarItem : MenuItem
+    {
+        public ToolbarItem()
+        {
+        }
+
+        public ToolbarItem(string name, string icon, Action activated, ToolbarItemOrder order = ToolbarItemOrder.Default, int priority = 0)
+        {
+            Text = name;
+            IconImageSource = icon;
+            Order = order;
+            Priority = priority;
+            Clicked += (_, _) => activated();
+        }
+
+        public ToolbarItemOrder Order { get; set; }
+        public int Priority { get; set; }
+        public bool IsVisible { get; set; } = true;
+    }
+
+    public sealed class Command : ICommand
+    {
+        readonly Action<object?> execute;
+        readonly Func<object?, bool>? canExecute;
+
+        public Command(Action execute) : this(_ => execute())
+        {
+        }
+
+        public Command(Action execute, Func<bool> canExecute) : this(_ => execute(), _ => canExecute())
+        {
+        }
+
+        public Command(Action<object?> execute, Func<object?, bool>? canExecute = null)
+        {
+            this.execute = execute;
+            this.canExecute = canExecute;
+        }
+
+        public event EventHandler? CanExecuteChanged;
+
+        public bool CanExecute(object? parameter) => canExecute?.Invoke(parameter) ?? true;
+
+        public void Execute(object? parameter) => execute(parameter);
+
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    public sealed class Command<T> : ICommand
+    {
+        readonly Action<T> execute;
+        readonly Func<T, bool>? canExecute;
+
+        public Command(Action<T> execute, Func<T, bool>? canExecute = null)
+        {
+            this.execute = execute;
+            this.canExecute = canExecute;
+        }
+
+        public event EventHandler? CanExecuteChanged;
+
+        public bool CanExecute(object? parameter) => canExecute?.Invoke((T)parameter!) ?? true;
+
+        public void Execute(object? parameter) => execute((T)parameter!);
+
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    public sealed class OnPlatform<T>
+    {
+        public T? Default { get; set; }
+        public IList<On> Platforms { get; } = new List<On>();
+
+        public static implicit operator T(OnPlatform<T> onPlatform) =>
+            onPlatform.Platforms.FirstOrDefault(p => p.Platform.Contains(Device.iOS)) is { Value: T value } ? value : onPlatform.Default!;
+    }
+
+    public sealed class OnIdiom<T>
+    {
+        public T? Phone { get; set; }
+        public T? Tablet { get; set; }
+        public T? Desktop { get; set; }
+        public T? Default { get; set; }
+
+        public static implicit operator T(OnIdiom<T> onIdiom) => onIdiom.Phone ?? onIdiom.Default!;
+    }
+
+    [ContentProperty(nameof(Value))]
+    public sealed class On
+    {
+        public IList<string> Platform { get; set; } = new List<string>();
+        public object? Value { get; set; }
+    }
+}
+
+namespace Microsoft.Maui.Controls.Shapes
+{
+    public abstract class Shape : View
+    {
+        public static readonly BindableProperty FillProperty = BindableProperty.Create(nameof(Fill), typeof(Brush), typeof(Shape));
+        public static readonly BindableProperty StrokeProperty = BindableProperty.Create(nameof(Stroke), typeof(Brush), typeof(Shape));
+        public static readonly BindableProperty StrokeThicknessProperty = BindableProperty.Create(nameof(StrokeThickness), typeof(double), typeof(Shape), 1d);
+
+        public Brush? Fill { get => (Brush?)GetValue(FillProperty); set => SetValue(FillProperty, value); }
+        public Brush? Stroke { get => (Brush?)GetValue(StrokeProperty); set => SetValue(StrokeProperty, value); }
+        public double StrokeThickness { get => (double)GetValue(StrokeThicknessProperty)!; set => SetValue(StrokeThicknessProperty, value); }
+        public Stretch Aspect { get; set; }
+        public DoubleCollection? StrokeDashArray { get; set; }
+        public PenLineCap StrokeLineCap { get; set; }
+    }
+
+    public enum Stretch { None, Fill, Uniform, UniformToFill }
+
+    public class Rectangle : Shape
+    {
+        public double RadiusX { get; set; }
+        public double RadiusY { get; set; }
+    }
+
+    public class RoundRectangle : Shape
+    {
+        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(CornerRadius), typeof(RoundRectangle), new CornerRadius(0));
+
+        public CornerRadius CornerRadius { get => (CornerRadius)GetValue(CornerRadiusProperty)!; set => SetValue(CornerRadiusProperty, value); }
+    }
+
+    public class Ellipse : Shape
+    {
+    }
+
+    public class Line : Shape
+    {
+        public double X1 { get; set; }
+        public double Y1 { get; set; }
+        public double X2 { get; set; }
+        public double Y2 { get; set; }
+    }
+
+    public class Polyline : Shape
+    {
+        public PointCollection Points { get; set; } = new();
+    }
+
+    public class Polygon : Shape
+    {
+        public PointCollection Points { get; set; } = new();
+    }
+
+    public class Path : Shape
+    {
+        public Geometry? Data { get; set; }
+    }
+
+    public sealed class PointCollection : ObservableCollection<Point>
+    {
+    }
+
+    public abstract class Geometry : BindableObject
+    {
+    }
+
+    public sealed class RectangleGeometry : Geometry
+    {
+        public Rect Rect { get; set; }
+    }
+
+    public sealed class EllipseGeometry : Geometry
+    {
+        public Point Center { get; set; }
+        public double RadiusX { get; set; }
+        public double RadiusY { get; set; }
+    }
+}
