@@ -867,16 +867,17 @@ namespace Microsoft.Maui.Controls
             Application.Current?.SendModalPushed(page);
         }
 
-        internal Page? PopModal()
+        internal Page? PopModal(Page? target = null)
         {
-            if (modalStack.Count == 0)
+            var index = target == null ? modalStack.Count - 1 : modalStack.IndexOf(target);
+            if (index < 0)
             {
                 return null;
             }
 
-            var page = modalStack[^1];
+            var page = modalStack[index];
             Application.Current?.SendModalPopping(page);
-            modalStack.RemoveAt(modalStack.Count - 1);
+            modalStack.RemoveAt(index);
             page.SendNavigatedFrom(new NavigatedFromEventArgs(TopPage, NavigationType.Pop));
             page.SendDisappearing();
             RemoveLogicalChild(page);
