@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using WelmeBex.AppCore.Factories;
-using WelmeBex.AppCore.Primitives;
-using WelmeBex.Theming;
+using OCTech.AppCore.Factories;
+using OCTech.AppCore.Primitives;
+using OCTech.Theming;
 
 namespace OBDFusion.Layouts;
 

@@ -1,4 +1,4 @@
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Services;
 
@@ -11,7 +11,7 @@ public sealed class DeviceInformationService : IDeviceInformationService
     public bool IsAndroid => DeviceInfo.Current.Platform == DevicePlatform.Android;
     public bool IsiOS => DeviceInfo.Current.Platform == DevicePlatform.iOS;
     public bool IsWindows => DeviceInfo.Current.Platform == DevicePlatform.WinUI;
-    public bool IsTablet => DeviceDisplay.Current.MainDisplayInfo.Width > 600;
+    public bool IsTablet => DeviceDisplay.Current.MainDisplayInfo.Width / DeviceDisplay.Current.MainDisplayInfo.Density > 600;
     public bool IsDesktop => DeviceInfo.Current.Idiom == DeviceIdiom.Desktop;
     public bool IsPhone => DeviceInfo.Current.Idiom == DeviceIdiom.Phone;
 }

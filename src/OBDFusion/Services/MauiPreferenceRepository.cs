@@ -4,13 +4,11 @@ namespace OBDFusion.Services
 {
     public sealed class MauiPreferenceRepository : IPreferenceRepository
     {
-        public void SetString(string preferenceSection, string value)
-        {
-        }
+        public string? GetString(string preferenceSection) => Microsoft.Maui.Storage.Preferences.Default.Get<string?>(preferenceSection, null);
 
-        public void SetInt(string preferenceSection, int value)
-        {
-        }
+        public void SetString(string preferenceSection, string value) => Microsoft.Maui.Storage.Preferences.Default.Set(preferenceSection, value);
+
+        public void SetInt(string preferenceSection, int value) => Microsoft.Maui.Storage.Preferences.Default.Set(preferenceSection, value);
 
         public void SetBool(string preferenceSection, bool value) => Microsoft.Maui.Storage.Preferences.Default.Set(preferenceSection, value);
     }

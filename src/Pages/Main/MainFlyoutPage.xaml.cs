@@ -27,6 +27,7 @@ public sealed partial class MainFlyoutPage : FlyoutPage
         serviceProvider = sp;
         defaultFlyoutBehavior = FlyoutLayoutBehavior;
         secondaryFlyoutBehavior = FlyoutLayoutBehavior.SplitOnLandscape;
+        sp.GetRequiredService<LauncherPageManager>().OpenPage = OpenLauncherPageAsync;
         viewModel.FlyoutPageViewModel.NumberOfLogFilesChanged += (_, _) =>
         {
             if (!deviceInfoService.IsTablet)
@@ -34,6 +35,14 @@ public sealed partial class MainFlyoutPage : FlyoutPage
                 IsGestureEnabled = viewModel.FlyoutPageViewModel.HasLogFiles;
             }
         };
+    }
+
+    internal IReadOnlyList<LauncherPageItem> MenuPageItems => serviceProvider.GetRequiredService<LauncherPageManager>().Items;
+
+    async Task OpenLauncherPageAsync(LauncherPageItem item)
+    {
+        IsPresented = !IsFlyoutPopover;
+        await Detail.Navigation.PushAsync((Page)ActivatorUtilities.CreateInstance(serviceProvider, item.GetLauncherPage()));
     }
 
     private bool ShouldShowSplitMode => Width > Flyout.Width * 3;

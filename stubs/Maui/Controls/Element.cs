@@ -557,10 +557,17 @@ namespace Microsoft.Maui.Controls
         public ICollection<ResourceDictionary> MergedDictionaries => merged;
         public Uri? Source { get; set; }
 
+        /// <summary>Raised when a dictionary's value changes, with its key; dynamic resources follow it.</summary>
+        internal static event Action<ResourceDictionary, string>? ValueChanged;
+
         public object this[string key]
         {
             get => TryGetValue(key, out var value) ? value! : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
-            set => values[key] = value;
+            set
+            {
+                values[key] = value;
+                ValueChanged?.Invoke(this, key);
+            }
         }
 
         public ICollection<string> Keys => values.Keys;
@@ -568,7 +575,7 @@ namespace Microsoft.Maui.Controls
         public int Count => values.Count;
         public bool IsReadOnly => false;
 
-        public void Add(string key, object value) => values[key] = value;
+        public void Add(string key, object value) => this[key] = value;
 
         public void Add(Style style) => values[style.Class ?? style.TargetType.FullName!] = style;
 

@@ -495,6 +495,21 @@ namespace Microsoft.Maui.Controls.Xaml
                 case DeferredReference reference:
                     context.Fixups.Add(() => target.SetValue(property, context.NameScope.FindByName(reference.Name)));
                     break;
+                case DynamicResourceReference dynamic:
+                    var found = FindResource(dynamic.Key, context);
+                    if (found != null)
+                    {
+                        target.SetValue(property, found);
+                    }
+
+                    ResourceDictionary.ValueChanged += (dictionary, key) =>
+                    {
+                        if (key == dynamic.Key && target is Element element && element.TryFindResource(key, out var value))
+                        {
+                            target.SetValue(property, value);
+                        }
+                    };
+                    break;
                 case string text when property.ReturnType != typeof(string) && property.ReturnType != typeof(object):
                     target.SetValue(property, Convert(text, property.ReturnType, null, context));
                     break;
@@ -648,7 +663,9 @@ namespace Microsoft.Maui.Controls.Xaml
                     }
 
                     return binding;
-                case "StaticResource" or "DynamicResource":
+                case "DynamicResource":
+                    return new DynamicResourceReference(positional.FirstOrDefault() ?? Arg("Key")!);
+                case "StaticResource":
                     var key = positional.FirstOrDefault() ?? Arg("Key")!;
                     return FindResource(key, context) ?? throw new XamlParseException($"StaticResource not found for key {key}");
                 case "x:Static":

@@ -37,6 +37,12 @@ public sealed partial class MainFlyoutMenuPage : ContentPage
         MainMenuPageItems.ItemsSource = flyout.MenuPageItems;
     }
 
+    bool FlyoutStateImageButtonVisible => DeviceInfo.Current.Idiom != DeviceIdiom.Phone;
+
+    Action FlyoutTogglingDelegate => () => (Parent as MainFlyoutPage)?.ToggleFlyoutMode();
+
+    bool FlyoutIsPresented => Parent is MainFlyoutPage { IsFlyoutPopover: false };
+
     internal void HideFlyoutStateImage()
     {
         if (FlyoutStateImageButtonVisible)

@@ -24,6 +24,8 @@ public sealed partial class MainPage : ContentPage
 {
     bool _isBlindingDarkAffectingPreviousContent;
 
+    readonly long OpenedAtTicks = DateTime.Now.Ticks;
+
     /// <summary>
     ///     Initialize, with property binding
     /// </summary>

@@ -1,0 +1,24 @@
+namespace OCTech.Core.IO;
+
+/// <summary>
+/// A file the user picked.
+/// </summary>
+public interface IFileResult
+{
+    /// <summary>Gets the file's name.</summary>
+    string FileName { get; }
+}
+
+/// <summary>
+/// The kinds of files the user can pick.
+/// </summary>
+public enum PickerFileType
+{
+    Csv,
+    Text,
+    Jpeg,
+    Pdf,
+    Xml,
+    Log,
+    OBDF,
+}

@@ -1,0 +1,34 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace OCTech.Mvvm.Core.Primitives;
+
+/// <summary>
+/// An item of a single-selection list.
+/// </summary>
+public class SingleOptionItem : ObservableObject
+{
+    bool isSelected;
+
+    /// <summary>Gets or sets the item's title.</summary>
+    public string Title { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the item's details.</summary>
+    public string? Detail { get; set; }
+
+    /// <summary>Gets or sets a value indicating whether the item is selected.</summary>
+    public bool IsSelected
+    {
+        get => isSelected;
+        set => SetProperty(ref isSelected, value);
+    }
+
+    /// <inheritdoc />
+    public override string ToString() => Title;
+}
+
+/// <summary>
+/// An item of a multiple-selection list.
+/// </summary>
+public class MultipleOptionItem : SingleOptionItem
+{
+}

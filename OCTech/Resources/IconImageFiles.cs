@@ -1,0 +1,52 @@
+namespace OCTech.Resources;
+
+/// <summary>
+/// The icon files of the menus.
+/// </summary>
+public static class IconImageFiles
+{
+    /// <summary>The main-menu icons.</summary>
+    public static class Launcher
+    {
+        /// <summary>The 80-pixel main-menu icons.</summary>
+        public static class Images80
+        {
+            public const string Garage = "launcher_garage_80.png";
+            public const string WirelessCameras = "launcher_wireless_cameras_80.png";
+            public const string DynoHelp = "launcher_dyno_help_80.png";
+            public const string LiveData = "launcher_live_data_80.png";
+            public const string AboutHelp = "launcher_about_help_80.png";
+            public const string VehicleDevice = "launcher_vehicle_device_80.png";
+            public const string ErrorsSmall = "launcher_errors_small_80.png";
+            public const string MapImage = "launcher_map_80.png";
+        }
+
+        /// <summary>The 32-pixel main-menu icons.</summary>
+        public static class Images32
+        {
+            public const string VehicleDevice = "launcher_vehicle_device_32.png";
+            public const string DefaultSettings = "launcher_default_settings_32.png";
+            public const string DataLogging = "launcher_data_logging_32.png";
+        }
+    }
+
+    /// <summary>The menu-item icons.</summary>
+    public static class MenuItems
+    {
+        /// <summary>The 80-pixel menu-item icons.</summary>
+        public static class Images80
+        {
+            public const string TestDrive = "menu_test_drive_80.png";
+        }
+    }
+}
+
+/// <summary>
+/// The font families that the app ships.
+/// </summary>
+public static class LocalizedFontResources
+{
+    public const string MarquisDoodle = "MarquisDoodle";
+    public const string Chalk = "Chalk";
+    public const string FjallaOne = "FjallaOne";
+}

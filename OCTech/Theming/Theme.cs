@@ -1,0 +1,14 @@
+namespace OCTech.Theming;
+
+/// <summary>
+/// The app's layout theme.
+/// </summary>
+public static class Theme
+{
+    /// <summary>The layout measures.</summary>
+    public static class Style
+    {
+        /// <summary>The margin around laid-out tiles.</summary>
+        public const double LayoutMargins = 6;
+    }
+}

@@ -1,0 +1,35 @@
+using Microsoft.Extensions.DependencyInjection;
+using OBDFusion.Controls;
+using OBDFusion.Pages.Main;
+using OBDFusion.Services;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Utilities.Settings;
+
+namespace OBDFusion;
+
+/// <summary>
+/// Builds the app: its services, view models and pages.
+/// </summary>
+public static class MauiProgram
+{
+    /// <summary>Creates the app with its services registered.</summary>
+    public static MauiApp CreateMauiApp()
+    {
+        var builder = MauiApp.CreateBuilder();
+        builder.UseMauiApp<App>();
+        var services = builder.Services;
+        services.AddSingleton<IErrorService, ErrorService>();
+        services.AddSingleton<IPreferenceRepository, MauiPreferenceRepository>();
+        services.AddSingleton<Preferences>();
+        services.AddSingleton<IDeviceInformationService, DeviceInformationService>();
+        services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
+        services.AddSingleton<OpenPageService>();
+        services.AddSingleton<LaunchPageService>();
+        services.AddSingleton<MauiMainPageViewModel>();
+        services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
+        services.AddSingleton<MainFlyoutPage>();
+        services.AddSingleton<MainPage>();
+        return builder.Build();
+    }
+}

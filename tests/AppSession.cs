@@ -1,0 +1,29 @@
+using Microsoft.Maui.Platform;
+
+namespace OBDFusion.Tests;
+
+/// <summary>
+/// Starts the app on the text screen, as the start command does, with its data in a fresh folder.
+/// </summary>
+public sealed class AppSession : IDisposable
+{
+    public AppSession(params string[] args)
+    {
+        DataDirectory = Directory.CreateTempSubdirectory("obdfusion-").FullName;
+        Environment.SetEnvironmentVariable("MAUI_APP_DATA_DIRECTORY", DataDirectory);
+        Screen = TextScreen.Start(MauiProgram.CreateMauiApp, args);
+    }
+
+    public string DataDirectory { get; }
+
+    public TextScreen Screen { get; }
+
+    /// <summary>Runs a command and returns the screen after it.</summary>
+    public string Send(string command) => Screen.Send(command).Screen;
+
+    public void Dispose()
+    {
+        Screen.Dispose();
+        Directory.Delete(DataDirectory, true);
+    }
+}
