@@ -1,0 +1,86 @@
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Protocol;
+using OCTech.OBD2.Security;
+
+namespace OCTech.OBD2.Adapters;
+
+/// <summary>The state of the link to the adapter.</summary>
+public enum ConnectionState
+{
+    /// <summary>No link.</summary>
+    Disconnected,
+    /// <summary>Opening the link, starting the adapter and finding the vehicle.</summary>
+    Connecting,
+    /// <summary>Connected to the vehicle.</summary>
+    Connected,
+    /// <summary>Closing the link.</summary>
+    Disconnecting,
+}
+
+/// <summary>Raised before a connection attempt starts.</summary>
+/// <param name="ConnectionType">How the adapter will be reached.</param>
+public sealed class BeforeConnectingEventArgs(ConnectionType connectionType) : EventArgs
+{
+    /// <summary>Gets how the adapter will be reached.</summary>
+    public ConnectionType ConnectionType { get; } = connectionType;
+}
+
+/// <summary>Raised when a connection attempt ends.</summary>
+/// <param name="isConnected">Whether the vehicle is now connected.</param>
+/// <param name="error">Why it failed, when it did.</param>
+public sealed class IsConnectedEventArgs(bool isConnected, Exception? error = null) : EventArgs
+{
+    /// <summary>Gets whether the vehicle is now connected.</summary>
+    public bool IsConnected { get; } = isConnected;
+
+    /// <summary>Gets why the attempt failed, or null.</summary>
+    public Exception? Error { get; } = error;
+}
+
+/// <summary>Raised when <see cref="AdapterConnection.ConnectionState"/> changes.</summary>
+/// <param name="oldState">The state before.</param>
+/// <param name="newState">The state now.</param>
+public sealed class ConnectionStateChangedEventArgs(ConnectionState oldState, ConnectionState newState) : EventArgs
+{
+    /// <summary>Gets the state before.</summary>
+    public ConnectionState OldState { get; } = oldState;
+
+    /// <summary>Gets the state now.</summary>
+    public ConnectionState NewState { get; } = newState;
+}
+
+/// <summary>The scan tool's link to the adapter: its state and the events around connecting.</summary>
+public sealed class AdapterConnection
+{
+    /// <summary>Gets the link's state.</summary>
+    public ConnectionState ConnectionState { get; private set; }
+
+    /// <summary>Occurs before a connection attempt starts.</summary>
+    public event EventHandler<BeforeConnectingEventArgs>? OnBeforeConnecting;
+
+    /// <summary>Occurs when a connection attempt ends, connected or not.</summary>
+    public event EventHandler<IsConnectedEventArgs>? OnIsConnected;
+
+    /// <summary>Occurs when <see cref="ConnectionState"/> changes.</summary>
+    public event EventHandler<ConnectionStateChangedEventArgs>? OnConnectionStateChanged;
+
+    internal void BeforeConnecting(ConnectionType type) => OnBeforeConnecting?.Invoke(this, new(type));
+
+    internal void IsConnected(bool connected, Exception? error) => OnIsConnected?.Invoke(this, new(connected, error));
+
+    internal void SetState(ConnectionState state)
+    {
+        var old = ConnectionState;
+        if (old == state) return;
+        ConnectionState = state;
+        OnConnectionStateChanged?.Invoke(this, new(old, state));
+    }
+}
+
+/// <summary>What is known about the adapter and the vehicle bus once connected.</summary>
+/// <param name="Protocol">The vehicle's protocol.</param>
+/// <param name="Adapter">The adapter's identity.</param>
+/// <param name="BatteryVoltage">The voltage at the OBD socket as the adapter measured it (ATRV), or null.</param>
+/// <param name="Link">The link, e.g. "Wi-Fi 127.0.0.1:35000".</param>
+/// <param name="IsSimulated">Whether this is the app's simulated vehicle.</param>
+public sealed record AdapterConnectionState(ObdProtocol Protocol, AdapterIdentity Adapter, string? BatteryVoltage, string Link, bool IsSimulated);

@@ -1,0 +1,254 @@
+using CommunityToolkit.Mvvm.Messaging;
+using OCTech.OBD2.Adapters;
+using OCTech.OBD2.CommunicationStrategies;
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Exceptions;
+using OCTech.OBD2.Interfaces;
+using OCTech.OBD2.Meters;
+using OCTech.OBD2.Parameters;
+using OCTech.OBD2.Parameters.Responses;
+using OCTech.OBD2.PIDs;
+using OCTech.OBD2.Primitives;
+using OCTech.OBD2.Primitives.Messages;
+using OCTech.OBD2.TroubleCodes;
+using OCTech.OBD2.Type;
+using OCTech.OBD2.Units;
+
+namespace OCTech.OBD2;
+
+/// <summary>The OBD-II services of a connected vehicle: supported PIDs, live values, freeze frame, trouble codes, monitors and vehicle information.</summary>
+public abstract class BasicScanTool
+{
+    readonly HashSet<byte> supported = [];
+
+    /// <summary>Initializes the services.</summary>
+    /// <param name="settings">The connection and reading settings.</param>
+    /// <param name="unitSystemProvider">Gives the unit system values are converted into.</param>
+    /// <param name="messenger">Receives the app messages (codes read or cleared, status changes), if any.</param>
+    protected BasicScanTool(ScanToolSettings settings, IUnitSystemProvider unitSystemProvider, IMessenger? messenger)
+    {
+        Settings = settings;
+        UnitSystemProvider = unitSystemProvider;
+        Messenger = messenger;
+    }
+
+    /// <summary>Gets the connection and reading settings.</summary>
+    public ScanToolSettings Settings { get; }
+
+    /// <summary>Gets the provider of the unit system values are converted into.</summary>
+    public IUnitSystemProvider UnitSystemProvider { get; }
+
+    /// <summary>Gets the adapter, protocol and link once connected, or null.</summary>
+    public AdapterConnectionState? AdapterConnectionState { get; protected set; }
+
+    /// <summary>Gets the mode 01 PID numbers that some control unit supports (read on connect).</summary>
+    public IReadOnlySet<byte> SupportedPidNumbers => supported;
+
+    /// <summary>Gets the known mode 01 parameters the vehicle supports, without the support bitmaps.</summary>
+    public IReadOnlyList<PID> SupportedPIDs => [.. supported.Where(p => p % 0x20 != 0).Order().Select(p => StandardPIDs.Get(p)).OfType<PID>()];
+
+    /// <summary>Gets the codes of the last read, or null after a clear or before any read.</summary>
+    public TroubleCodeGroup? LastTroubleCodes { get; private set; }
+
+    /// <summary>Gets the app messenger, if any.</summary>
+    protected IMessenger? Messenger { get; }
+
+    /// <summary>Gets the way to the vehicle while connected.</summary>
+    protected IObdTransport? Transport { get; set; }
+
+    /// <summary>Gets whether the status is a connection to a real vehicle (not the simulation).</summary>
+    public static bool IsRealConnection(ConnectionStatus status) => status == ConnectionStatus.Connected;
+
+    /// <summary>Called when the link broke during a request; the scan tool disconnects.</summary>
+    protected abstract void OnConnectionLost(ObdConnectionException error);
+
+    /// <summary>Sends a raw OBD request and returns each control unit's answer.</summary>
+    /// <param name="request">The request bytes (service, then data).</param>
+    /// <param name="header">The CAN header to send to, or null to broadcast.</param>
+    /// <param name="cancellationToken">Cancels the request.</param>
+    /// <exception cref="NotConnectedException">There is no connection.</exception>
+    /// <exception cref="ObdConnectionException">The link broke; the scan tool is now disconnected.</exception>
+    public async Task<IReadOnlyList<EcuMessage>> RequestAsync(byte[] request, string? header = null, CancellationToken cancellationToken = default)
+    {
+        var transport = Transport ?? throw new NotConnectedException();
+        try
+        {
+            return await transport.RequestAsync(request, header, cancellationToken);
+        }
+        catch (ObdConnectionException e)
+        {
+            OnConnectionLost(e);
+            throw;
+        }
+    }
+
+    async Task<List<(string Ecu, byte[] Data)>> AskAsync(byte[] request, CancellationToken ct) =>
+        [.. (await RequestAsync(request, null, ct))
+            .Where(m => m.Data.Length >= Math.Min(request.Length, 2) && m.Data[0] == request[0] + 0x40 && (request.Length < 2 || m.Data[1] == request[1]))
+            .Select(m => (m.Ecu, m.Data[1..]))];
+
+    /// <summary>Reads which mode 01 PIDs the control units support (PIDs 00, 20, 40… while the last bit says more follow).</summary>
+    public async Task<IReadOnlySet<byte>> ReadSupportedPIDsAsync(CancellationToken cancellationToken = default)
+    {
+        supported.Clear();
+        foreach (SaeErrorType range in Enum.GetValues<SaeErrorType>())
+        {
+            foreach (var (_, d) in await AskAsync([1, (byte)range], cancellationToken))
+                supported.UnionWith(StandardPIDs.DecodeSupported((byte)range, d[1..]));
+            if (range == SaeErrorType.Pids_E1_FF || !supported.Contains((byte)(range + 0x20))) break;
+        }
+        return supported;
+    }
+
+    /// <summary>Reads one parameter; null when no control unit answers it.</summary>
+    public async Task<PIDResponse?> ReadPIDAsync(PID pid, CancellationToken cancellationToken = default) =>
+        (await ReadPIDsAsync([pid], cancellationToken)).FirstOrDefault();
+
+    /// <summary>Reads parameters (grouped per <see cref="ScanToolSettings.PollingStrategy"/>) and converts them into the user's unit system. Unanswered parameters are left out.</summary>
+    public async Task<IReadOnlyList<PIDResponse>> ReadPIDsAsync(IEnumerable<PID> pids, CancellationToken cancellationToken = default)
+    {
+        var results = new List<PIDResponse>();
+        foreach (var group in PollingPlan.Plan(pids, Settings.PollingStrategy, AdapterConnectionState?.Protocol.IsCan == true))
+        {
+            byte[] request = PollingPlan.Request(group);
+            foreach (var m in await RequestAsync(request, group[0].Header, cancellationToken))
+            {
+                if (group.Count > 1 && m.Data is [0x41, ..])
+                {
+                    foreach (var (pid, data) in PollingPlan.Split(group, m.Data[1..]))
+                        if (!results.Any(r => r.PID == pid)) Add(pid, m.Ecu, data);
+                }
+                else if (group.Count == 1 && m.Data.Length >= request.Length && m.Data[0] == request[0] + 0x40 && m.Data.AsSpan(1, request.Length - 1).SequenceEqual(request.AsSpan(1)) && !results.Any(r => r.PID == group[0]))
+                    Add(group[0], m.Ecu, m.Data[request.Length..]);
+            }
+        }
+        return results;
+
+        void Add(PID pid, string ecu, byte[] data)
+        {
+            if (Respond(pid, ecu, data) is { } r) results.Add(r);
+        }
+    }
+
+    PIDResponse? Respond(PID pid, string ecu, byte[] data)
+    {
+        double raw;
+        try { raw = pid.Evaluate(data); }
+        catch (FormatException) { return null; }
+        var (value, unit) = UnitSystemProvider.UnitSystem.Convert(raw, pid.BaseUnit);
+        return new PIDResponse(pid, ecu, data, value, unit, DateTime.UtcNow);
+    }
+
+    /// <summary>Reads the freeze frame (mode 02, frame 0): the code that stored it (PID 02) and every saved value; null when none is stored.</summary>
+    public async Task<FreezeFrame?> ReadFreezeFrameAsync(CancellationToken cancellationToken = default)
+    {
+        var (ecu, dtc) = (await AskAsync([2, 2, 0], cancellationToken)).FirstOrDefault(a => a.Data.Length >= 4 && (a.Data[2] | a.Data[3]) != 0);
+        if (dtc is null) return null;
+        var pids = new List<byte>();
+        for (int range = 0; range < 0x100; range += 0x20)
+        {
+            var (_, map) = (await AskAsync([2, (byte)range, 0], cancellationToken)).FirstOrDefault(a => a.Ecu == ecu);
+            if (map is null) break;
+            pids.AddRange(StandardPIDs.DecodeSupported(range, map[2..]));
+            if (!pids.Contains((byte)(range + 0x20))) break;
+        }
+        var values = new List<PIDResponse>();
+        foreach (byte p in pids.Where(p => p % 0x20 != 0 && p != 2))
+            if (StandardPIDs.Get(p) is { } pid && (await AskAsync([2, p, 0], cancellationToken)).FirstOrDefault(a => a.Ecu == ecu).Data is { Length: > 2 } d
+                && Respond(pid.WithMode(2), ecu, d[2..]) is { } r)
+                values.Add(r);
+        return new FreezeFrame(new TroubleCode(TroubleCode.Decode(dtc[2], dtc[3]), TroubleCodeType.Stored, ecu), ecu, values);
+    }
+
+    /// <summary>Reads trouble codes of every control unit, retrying a failed read <see cref="ScanToolSettings.DtcReadRetries"/> times.</summary>
+    public async Task<TroubleCodeGroup> ReadTroubleCodesAsync(ReadCodeOptions options = ReadCodeOptions.DefaultForRead, CancellationToken cancellationToken = default)
+    {
+        var perEcu = new SortedDictionary<string, List<TroubleCode>>(StringComparer.Ordinal);
+        bool counted = AdapterConnectionState?.Protocol.IsCan != false;
+        foreach (var (flag, mode, type) in new[] { (ReadCodeOptions.Stored, 3, TroubleCodeType.Stored), (ReadCodeOptions.Pending, 7, TroubleCodeType.Pending), (ReadCodeOptions.Permanent, 0x0A, TroubleCodeType.Permanent) })
+        {
+            if (!options.HasFlag(flag)) continue;
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    foreach (var (ecu, data) in await AskAsync([(byte)mode], cancellationToken))
+                    {
+                        if (!perEcu.TryGetValue(ecu, out var list)) perEcu[ecu] = list = [];
+                        list.AddRange(TroubleCode.DecodeAll(data, counted).Distinct().Select(c => new TroubleCode(c, type, ecu)));
+                    }
+                    break;
+                }
+                catch (ObdResponseException) when (attempt < Settings.DtcReadRetries) { }
+            }
+        }
+        var group = new TroubleCodeGroup([.. perEcu.Select(e => new EcuTroubleCodes(e.Key, e.Value))], DateTime.UtcNow);
+        LastTroubleCodes = group;
+        Messenger?.Send(new TroubleCodesReadMessage(group));
+        return group;
+    }
+
+    /// <summary>Clears stored and pending codes, freeze frames and monitor results (mode 04); true when every control unit accepted.</summary>
+    public async Task<bool> ClearTroubleCodesAsync(CancellationToken cancellationToken = default)
+    {
+        var answers = await RequestAsync([4], null, cancellationToken);
+        bool ok = answers.Count > 0 && answers.All(a => a.Data is [0x44, ..]);
+        LastTroubleCodes = null;
+        Messenger?.Send(new TroubleCodesClearedMessage(ok));
+        return ok;
+    }
+
+    /// <summary>Reads the MIL, code count and readiness monitors (PID 01, or PID 41 for this drive cycle) of the first control unit that answers.</summary>
+    public async Task<MonitorStatus?> ReadMonitorStatusAsync(bool thisDriveCycle = false, CancellationToken cancellationToken = default) =>
+        (await AskAsync([1, (byte)(thisDriveCycle ? 0x41 : 0x01)], cancellationToken)).FirstOrDefault(a => a.Data.Length >= 5).Data is { } d ? MonitorStatus.Decode(d[1..]) : null;
+
+    /// <summary>Reads the oxygen sensor tests (mode 05) of every sensor PID 13 reports; empty on vehicles without mode 05 (CAN).</summary>
+    public async Task<IReadOnlyList<OxygenSensorTest>> ReadOxygenSensorTestsAsync(CancellationToken cancellationToken = default)
+    {
+        int present = supported.Contains(0x13) && await ReadPIDAsync(StandardPIDs.Get(0x13)!, cancellationToken) is { } r ? (int)r.Value : 1;
+        var tests = new List<OxygenSensorTest>();
+        for (byte sensor = 1; sensor <= 8; sensor++)
+            for (byte tid = 1; tid <= 10 && (present >> (sensor - 1) & 1) != 0; tid++)
+            {
+                var answer = (await AskAsync([5, tid, sensor], cancellationToken)).FirstOrDefault(a => a.Data.Length > 1 && a.Data[1] == sensor);
+                if (answer.Data is null && tid == 1) break;
+                if (answer.Data is not null && OxygenSensorTest.Decode(answer.Data) is { } t) tests.Add(t);
+            }
+        return tests;
+    }
+
+    /// <summary>Reads the on-board monitoring test results (mode 06, CAN format) of every control unit.</summary>
+    public async Task<IReadOnlyList<UnitTest>> ReadOnBoardTestsAsync(CancellationToken cancellationToken = default)
+    {
+        var mids = new SortedSet<byte>();
+        for (int range = 0; range < 0x100; range += 0x20)
+        {
+            foreach (var (_, d) in await AskAsync([6, (byte)range], cancellationToken)) mids.UnionWith(StandardPIDs.DecodeSupported(range, d[1..]));
+            if (!mids.Contains((byte)(range + 0x20))) break;
+        }
+        var tests = new List<UnitTest>();
+        foreach (byte mid in mids.Where(m => m % 0x20 != 0))
+            foreach (var (ecu, d) in await AskAsync([6, mid], cancellationToken)) tests.AddRange(UnitTest.Decode(ecu, d));
+        return tests;
+    }
+
+    /// <summary>Reads the VIN (mode 09 PID 02), or null when no control unit reports it.</summary>
+    public async Task<string?> ReadVinAsync(CancellationToken cancellationToken = default) =>
+        (await AskAsync([9, 2], cancellationToken)).Select(a => new string(Text(a.Data[2..]).Where(char.IsLetterOrDigit).ToArray())).FirstOrDefault(v => v.Length > 0);
+
+    /// <summary>Reads the vehicle information (mode 09): VIN, and per control unit its calibration IDs, CVNs and name.</summary>
+    public async Task<VehicleInformation> ReadVehicleInformationAsync(CancellationToken cancellationToken = default)
+    {
+        string? vin = await ReadVinAsync(cancellationToken);
+        var cal = await AskAsync([9, 4], cancellationToken);
+        var cvn = await AskAsync([9, 6], cancellationToken);
+        var names = await AskAsync([9, 0x0A], cancellationToken);
+        var ecus = cal.Concat(cvn).Concat(names).Select(a => a.Ecu).Distinct().Order(StringComparer.Ordinal).Select(ecu => new EcuInformation(ecu,
+            names.Where(n => n.Ecu == ecu).Select(n => Text(n.Data[2..])).FirstOrDefault(),
+            [.. cal.Where(c => c.Ecu == ecu).SelectMany(c => c.Data[2..].Chunk(16)).Select(Text).Where(t => t.Length > 0)],
+            [.. cvn.Where(c => c.Ecu == ecu).SelectMany(c => c.Data[2..].Chunk(4)).Where(c => c.Length == 4).Select(Convert.ToHexString)]));
+        return new VehicleInformation(vin, [.. ecus]);
+    }
+
+    static string Text(byte[] bytes) => new string([.. bytes.Where(b => b is >= 0x20 and < 0x7F).Select(b => (char)b)]).Trim();
+}

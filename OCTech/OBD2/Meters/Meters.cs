@@ -1,0 +1,144 @@
+namespace OCTech.OBD2.Meters;
+
+/// <summary>One readiness monitor of mode 01 PID 01 (since codes cleared) or PID 41 (this drive cycle).</summary>
+/// <param name="Name">The monitor's name.</param>
+/// <param name="IsContinuous">Whether it runs all the time (misfire, fuel system, components).</param>
+/// <param name="Supported">Whether the vehicle has it.</param>
+/// <param name="Complete">Whether it has finished its test.</param>
+public sealed record MonitorTest(string Name, bool IsContinuous, bool Supported, bool Complete);
+
+/// <summary>The decoded mode 01 PID 01/41: MIL, code count and the readiness monitors.</summary>
+/// <param name="MilOn">Whether the malfunction indicator lamp is on.</param>
+/// <param name="DtcCount">The number of stored emission-related codes.</param>
+/// <param name="IsCompressionIgnition">Whether the engine is a diesel (the non-continuous monitors differ).</param>
+/// <param name="Monitors">Every monitor with its support and completion.</param>
+public sealed record MonitorStatus(bool MilOn, int DtcCount, bool IsCompressionIgnition, IReadOnlyList<MonitorTest> Monitors)
+{
+    static readonly string[] Continuous = ["Misfire", "Fuel system", "Comprehensive components"];
+    static readonly string?[] Spark = ["Catalyst", "Heated catalyst", "Evaporative system", "Secondary air system", "A/C refrigerant", "Oxygen sensor", "Oxygen sensor heater", "EGR system"];
+    static readonly string?[] Compression = ["NMHC catalyst", "NOx/SCR aftertreatment", null, "Boost pressure", null, "Exhaust gas sensor", "PM filter", "EGR/VVT system"];
+
+    /// <summary>Gets the supported monitors that have not completed.</summary>
+    public IEnumerable<MonitorTest> Incomplete => Monitors.Where(m => m.Supported && !m.Complete);
+
+    /// <summary>Decodes the four data bytes A-D of PID 01 or 41.</summary>
+    public static MonitorStatus Decode(IReadOnlyList<byte> d)
+    {
+        if (d.Count < 4) throw new FormatException("Monitor status needs 4 data bytes.");
+        bool ci = (d[1] & 0x08) != 0;
+        var monitors = new List<MonitorTest>();
+        for (int i = 0; i < 3; i++) monitors.Add(new(Continuous[i], true, (d[1] >> i & 1) != 0, (d[1] >> (i + 4) & 1) == 0));
+        var names = ci ? Compression : Spark;
+        for (int i = 0; i < 8; i++)
+            if (names[i] is { } name) monitors.Add(new(name, false, (d[2] >> i & 1) != 0, (d[3] >> i & 1) == 0));
+        return new((d[0] & 0x80) != 0, d[0] & 0x7F, ci, monitors);
+    }
+}
+
+/// <summary>One on-board monitoring test result (mode 06): a measured value against its limits.</summary>
+/// <param name="Ecu">The control unit that ran the test.</param>
+/// <param name="MonitorId">The monitor (OBDMID), e.g. 0x21 for catalyst bank 1.</param>
+/// <param name="TestId">The test (TID) within the monitor.</param>
+/// <param name="Value">The test value, scaled.</param>
+/// <param name="Min">The lowest passing value.</param>
+/// <param name="Max">The highest passing value.</param>
+/// <param name="Units">The unit symbol of the values.</param>
+public sealed record UnitTest(string Ecu, byte MonitorId, byte TestId, double Value, double Min, double Max, string Units)
+{
+    static readonly Dictionary<byte, (double Factor, string Unit, double Offset)> Scaling = new()
+    {
+        [0x01] = (1, "", 0), [0x02] = (0.1, "", 0), [0x03] = (0.01, "", 0), [0x04] = (0.001, "", 0), [0x05] = (0.0000305, "", 0), [0x06] = (0.000305, "", 0),
+        [0x07] = (0.25, "rpm", 0), [0x08] = (0.01, "km/h", 0), [0x09] = (1, "km/h", 0), [0x0A] = (0.000122, "V", 0), [0x0B] = (0.001, "V", 0),
+        [0x0C] = (0.01, "V", 0), [0x0D] = (0.00390625, "mA", 0), [0x0E] = (0.001, "A", 0), [0x0F] = (0.01, "A", 0), [0x10] = (1, "ms", 0),
+        [0x11] = (100, "ms", 0), [0x12] = (1, "s", 0), [0x13] = (0.001, "Ω", 0), [0x14] = (1, "Ω", 0), [0x15] = (1000, "Ω", 0),
+        [0x16] = (0.1, "°C", -40), [0x17] = (0.01, "kPa", 0), [0x18] = (0.0117, "kPa", 0), [0x19] = (0.079, "kPa", 0), [0x1A] = (1, "kPa", 0),
+        [0x1B] = (10, "kPa", 0), [0x1C] = (0.01, "°", 0), [0x1D] = (0.5, "°", 0), [0x1E] = (0.0000305, "λ", 0), [0x1F] = (0.05, "A/F", 0),
+        [0x20] = (0.0039062, "", 0), [0x21] = (0.001, "Hz", 0), [0x22] = (1, "Hz", 0), [0x23] = (1000, "Hz", 0), [0x24] = (1, "counts", 0),
+        [0x25] = (1, "km", 0), [0x26] = (0.1, "mV/ms", 0), [0x27] = (0.01, "g/s", 0), [0x28] = (1, "g/s", 0), [0x29] = (0.25, "Pa/s", 0),
+        [0x2A] = (0.001, "kg/h", 0), [0x2B] = (1, "switches", 0), [0x2C] = (0.01, "g/cyl", 0), [0x2D] = (0.01, "mg/stroke", 0), [0x2E] = (1, "", 0), [0x2F] = (0.01, "%", 0),
+    };
+
+    /// <summary>Gets the name of the monitor.</summary>
+    public string MonitorName => MonitorId switch
+    {
+        >= 0x01 and <= 0x10 => $"Oxygen sensor monitor Bank {(MonitorId - 1) / 4 + 1} - Sensor {(MonitorId - 1) % 4 + 1}",
+        >= 0x21 and <= 0x24 => $"Catalyst monitor Bank {MonitorId - 0x20}",
+        >= 0x31 and <= 0x34 => $"EGR monitor Bank {MonitorId - 0x30}",
+        >= 0x35 and <= 0x38 => $"VVT monitor Bank {MonitorId - 0x34}",
+        0x39 => "EVAP monitor (cap off / 0.150\")", 0x3A => "EVAP monitor (0.090\")", 0x3B => "EVAP monitor (0.040\")", 0x3C => "EVAP monitor (0.020\")",
+        0x3D => "Purge flow monitor",
+        >= 0x41 and <= 0x50 => $"Oxygen sensor heater monitor Bank {(MonitorId - 0x41) / 4 + 1} - Sensor {(MonitorId - 0x41) % 4 + 1}",
+        >= 0x61 and <= 0x64 => $"Heated catalyst monitor Bank {MonitorId - 0x60}",
+        >= 0x71 and <= 0x74 => $"Secondary air monitor {MonitorId - 0x70}",
+        >= 0x81 and <= 0x84 => $"Fuel system monitor Bank {MonitorId - 0x80}",
+        0xA1 => "Misfire monitor general data",
+        >= 0xA2 and <= 0xAD => $"Misfire cylinder {MonitorId - 0xA1}",
+        _ => $"Monitor ${MonitorId:X2}",
+    };
+
+    /// <summary>Gets the name of the test.</summary>
+    public string TestName => TestId switch
+    {
+        >= 0x01 and <= 0x0A => OxygenSensorTest.TestNames[TestId - 1],
+        0x0B => "EWMA misfire counts for last 10 driving cycles",
+        0x0C => "Misfire counts for last/current driving cycle",
+        _ => $"Manufacturer test ${TestId:X2}",
+    };
+
+    /// <summary>Gets a description of the test: monitor and test name.</summary>
+    public string Description => $"{MonitorName}: {TestName}";
+
+    /// <summary>Gets whether the value is within its limits.</summary>
+    public bool Passed => Value >= Min && Value <= Max;
+
+    /// <summary>Reads the test records of a CAN mode 06 answer (after the 0x46 byte): 9 bytes each (MID, TID, unit and scaling ID, value, min, max).</summary>
+    public static IEnumerable<UnitTest> Decode(string ecu, IReadOnlyList<byte> data)
+    {
+        for (int i = 0; i + 9 <= data.Count; i += 9)
+        {
+            byte uas = data[i + 2];
+            bool signed = uas >= 0x80;
+            var (factor, unit, offset) = Scaling.GetValueOrDefault((byte)(uas & 0x7F), (1, "", 0));
+            if (signed) offset = 0;
+            double Read(int at) => (signed ? (short)(data[at] << 8 | data[at + 1]) : data[at] << 8 | data[at + 1]) * factor + offset;
+            yield return new UnitTest(ecu, data[i], data[i + 1], Read(i + 3), Read(i + 5), Read(i + 7), unit);
+        }
+    }
+}
+
+/// <summary>One oxygen sensor test result (mode 05, non-CAN vehicles).</summary>
+/// <param name="TestId">The test (TID 01-0A).</param>
+/// <param name="Sensor">The sensor number as in PID 13: 1-4 bank 1, 5-8 bank 2.</param>
+/// <param name="Value">The test value.</param>
+/// <param name="Min">The lowest passing value, or null for a constant.</param>
+/// <param name="Max">The highest passing value, or null for a constant.</param>
+public sealed record OxygenSensorTest(byte TestId, byte Sensor, double Value, double? Min, double? Max)
+{
+    internal static readonly string[] TestNames =
+    [
+        "Rich to lean sensor threshold voltage", "Lean to rich sensor threshold voltage", "Low sensor voltage for switch time calculation",
+        "High sensor voltage for switch time calculation", "Rich to lean sensor switch time", "Lean to rich sensor switch time",
+        "Minimum sensor voltage for test cycle", "Maximum sensor voltage for test cycle", "Time between sensor transitions", "Sensor period",
+    ];
+
+    /// <summary>Gets the test's name.</summary>
+    public string Description => TestId is >= 1 and <= 10 ? TestNames[TestId - 1] : $"Manufacturer test ${TestId:X2}";
+
+    /// <summary>Gets where the sensor sits, e.g. "Bank 1 - Sensor 2".</summary>
+    public string Location => $"Bank {(Sensor - 1) / 4 + 1} - Sensor {(Sensor - 1) % 4 + 1}";
+
+    /// <summary>Gets the unit of the values: volts or seconds.</summary>
+    public string Units => TestId is 5 or 6 or 9 or 10 ? "s" : "V";
+
+    /// <summary>Gets whether the value is within its limits (constants always pass).</summary>
+    public bool Passed => (Min is null || Value >= Min) && (Max is null || Value <= Max);
+
+    /// <summary>Reads a mode 05 answer's data after the 0x45 byte: TID, sensor, value, min, max.</summary>
+    public static OxygenSensorTest? Decode(IReadOnlyList<byte> d)
+    {
+        if (d.Count < 3) return null;
+        double scale = d[0] switch { 5 or 6 => 0.004, 9 or 10 => 0.04, _ => 0.005 };
+        bool limits = d.Count >= 5 && (d[3] != 0 || d[4] != 0);
+        return new(d[0], d[1], d[2] * scale, limits ? d[3] * scale : null, limits ? d[4] * scale : null);
+    }
+}

@@ -1,0 +1,80 @@
+namespace OCTech.OBD2.Primitives;
+
+/// <summary>One complete answer of one control unit (multi-frame answers already joined).</summary>
+/// <param name="Ecu">The control unit's address as the adapter shows it: "7E8" (CAN 11-bit), "18DAF110" (CAN 29-bit) or "10" (other protocols).</param>
+/// <param name="Data">The answer, starting with the service byte (request mode + 0x40, or 0x7F for a refusal).</param>
+public sealed record EcuMessage(string Ecu, byte[] Data)
+{
+    /// <summary>Gets whether this is a negative answer (0x7F service NRC).</summary>
+    public bool IsNegative => Data.Length > 0 && Data[0] == 0x7F;
+
+    /// <summary>Names a control unit by its OBD-II address.</summary>
+    public static string NameOf(string ecu) => ecu.ToUpperInvariant() switch
+    {
+        "7E8" or "18DAF110" or "10" => "Engine",
+        "7E9" or "18DAF118" or "18" or "1A" => "Transmission",
+        "7EA" or "18DAF128" => "ABS / Chassis",
+        _ => "ECU " + ecu,
+    };
+}
+
+/// <summary>Reads a vehicle identification number (ISO 3779).</summary>
+public static class Vin
+{
+    const string YearCodes = "ABCDEFGHJKLMNPRSTVWXY123456789";
+    const string Transliteration = "0123456789.ABCDEFGH..JKLMN.P.R..STUVWXYZ";
+    static readonly int[] Weights = [8, 7, 6, 5, 4, 3, 2, 10, 0, 9, 8, 7, 6, 5, 4, 3, 2];
+    static readonly (string Wmi, string Make)[] Makers =
+    [
+        ("1G1", "Chevrolet"), ("1GC", "Chevrolet"), ("1G", "General Motors"), ("1FA", "Ford"), ("1FT", "Ford"), ("1FM", "Ford"), ("WF0", "Ford"),
+        ("1C", "Chrysler"), ("1J", "Jeep"), ("1HG", "Honda"), ("2HG", "Honda"), ("JHM", "Honda"), ("JT", "Toyota"), ("4T", "Toyota"), ("5YJ", "Tesla"),
+        ("1N", "Nissan"), ("JN", "Nissan"), ("5N1", "Nissan"), ("JF", "Subaru"), ("JM", "Mazda"), ("JA", "Mitsubishi"), ("JS", "Suzuki"),
+        ("KMH", "Hyundai"), ("KNA", "Kia"), ("KND", "Kia"), ("WBA", "BMW"), ("WBS", "BMW M"), ("WMW", "MINI"), ("WDB", "Mercedes-Benz"),
+        ("WDD", "Mercedes-Benz"), ("W1K", "Mercedes-Benz"), ("WAU", "Audi"), ("WVW", "Volkswagen"), ("WV", "Volkswagen"), ("3VW", "Volkswagen"),
+        ("WP0", "Porsche"), ("W0L", "Opel"), ("TMB", "Škoda"), ("VSS", "SEAT"), ("VF1", "Renault"), ("VF3", "Peugeot"), ("VF7", "Citroën"),
+        ("ZFA", "Fiat"), ("ZAR", "Alfa Romeo"), ("SAJ", "Jaguar"), ("SAL", "Land Rover"), ("YV", "Volvo"), ("YS3", "Saab"),
+    ];
+
+    /// <summary>Gets whether the text is 17 VIN characters (no I, O or Q).</summary>
+    public static bool IsWellFormed(string? vin) => vin is { Length: 17 } && vin.All(c => c is (>= '0' and <= '9') or (>= 'A' and <= 'Z') and not ('I' or 'O' or 'Q'));
+
+    /// <summary>Gets whether position 9 holds the right check digit (required for North American vehicles).</summary>
+    public static bool HasValidCheckDigit(string? vin)
+    {
+        if (!IsWellFormed(vin)) return false;
+        int sum = 0;
+        for (int i = 0; i < 17; i++) sum += Transliteration.IndexOf(vin![i]) % 10 * Weights[i];
+        return vin![8] == (sum % 11 == 10 ? 'X' : (char)('0' + sum % 11));
+    }
+
+    /// <summary>Gets the maker from the world manufacturer identifier (the first characters), or "Unknown".</summary>
+    public static string GetMake(string? vin) =>
+        vin is { Length: >= 3 } ? Makers.Where(m => vin.StartsWith(m.Wmi, StringComparison.OrdinalIgnoreCase)).Select(m => m.Make).FirstOrDefault() ?? "Unknown" : "Unknown";
+
+    /// <summary>Gets the model year from position 10 (a letter in position 7 marks the 2010-2039 cycle), or null.</summary>
+    public static int? GetModelYear(string? vin)
+    {
+        if (!IsWellFormed(vin)) return null;
+        int i = YearCodes.IndexOf(vin![9]);
+        return i < 0 ? null : 1980 + i + (char.IsLetter(vin[6]) ? 30 : 0);
+    }
+}
+
+/// <summary>What one control unit reports in mode 09.</summary>
+/// <param name="Ecu">The control unit's address.</param>
+/// <param name="Name">Its name (mode 09 PID 0A), or null.</param>
+/// <param name="CalibrationIds">Its software calibration IDs (PID 04).</param>
+/// <param name="Cvns">Its calibration verification numbers as hex (PID 06).</param>
+public sealed record EcuInformation(string Ecu, string? Name, IReadOnlyList<string> CalibrationIds, IReadOnlyList<string> Cvns);
+
+/// <summary>The vehicle information of mode 09.</summary>
+/// <param name="Vin">The VIN (PID 02), or null when no control unit reports one.</param>
+/// <param name="Ecus">What each control unit reports.</param>
+public sealed record VehicleInformation(string? Vin, IReadOnlyList<EcuInformation> Ecus)
+{
+    /// <summary>Gets the maker the VIN names.</summary>
+    public string Make => Primitives.Vin.GetMake(Vin);
+
+    /// <summary>Gets the model year the VIN names.</summary>
+    public int? ModelYear => Primitives.Vin.GetModelYear(Vin);
+}

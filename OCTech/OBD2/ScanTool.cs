@@ -1,0 +1,150 @@
+using CommunityToolkit.Mvvm.Messaging;
+using OCTech.OBD2.Adapters;
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Exceptions;
+using OCTech.OBD2.Interfaces;
+using OCTech.OBD2.Primitives;
+using OCTech.OBD2.Primitives.Messages;
+using OCTech.OBD2.Simulations;
+using OCTech.OBD2.TroubleCodes;
+using OCTech.OBD2.Units;
+
+namespace OCTech.OBD2;
+
+/// <summary>
+/// The app's scan tool (one per app): connects to the vehicle through an ELM327 adapter over Wi-Fi or Bluetooth, or to the simulated vehicle,
+/// as <see cref="BasicScanTool.Settings"/> say, and reads it with the services of <see cref="BasicScanTool"/>.
+/// </summary>
+/// <param name="settings">The connection and reading settings.</param>
+/// <param name="unitSystemProvider">Gives the unit system values are converted into.</param>
+/// <param name="communicationInterfaceFactory">Opens links to adapters; null uses the platform drivers.</param>
+/// <param name="messenger">Receives the app messages, if any.</param>
+public sealed class ScanTool(ScanToolSettings settings, IUnitSystemProvider unitSystemProvider, ICommunicationInterfaceFactory? communicationInterfaceFactory = null, IMessenger? messenger = null)
+    : BasicScanTool(settings, unitSystemProvider, messenger)
+{
+    readonly ICommunicationInterfaceFactory factory = communicationInterfaceFactory ?? new CommunicationInterfaceFactory();
+
+    /// <summary>Gets the link's state and the events around connecting.</summary>
+    public AdapterConnection Connection { get; } = new();
+
+    /// <summary>Gets whether a vehicle (real or simulated) is connected.</summary>
+    public bool IsConnected => Connection.ConnectionState == ConnectionState.Connected;
+
+    /// <summary>Gets the connection status with a user-readable detail.</summary>
+    public ConnectionStatusDetails Status { get; private set; } = new(ConnectionStatus.Disconnected, null);
+
+    /// <summary>Gets the VIN read on connect, or null.</summary>
+    public string? VehicleVIN { get; private set; }
+
+    /// <summary>Gets the maker the VIN names, or "Unknown".</summary>
+    public string VehicleMake => Vin.GetMake(VehicleVIN);
+
+    /// <summary>Occurs when <see cref="AdapterConnection.ConnectionState"/> changes.</summary>
+    public event EventHandler<ConnectionStateChangedEventArgs>? OnConnectionStateChanged
+    {
+        add => Connection.OnConnectionStateChanged += value;
+        remove => Connection.OnConnectionStateChanged -= value;
+    }
+
+    /// <summary>Occurs when <see cref="Status"/> changes.</summary>
+    public event EventHandler<ConnectionStatusDetailsEventArgs>? ConnectionStatusDetailsStatusChanged;
+
+    /// <summary>Occurs for each step of a connection attempt.</summary>
+    public event EventHandler<ConnectionProgressEventArgs>? ConnectionProgressChanged;
+
+    /// <summary>Occurs when a connection attempt has its result.</summary>
+    public event EventHandler<ConnectResultEventArgs>? ConnectResultObtained;
+
+    /// <summary>
+    /// Connects: opens the link (retrying <see cref="ScanToolSettings.ConnectionRetries"/> times), starts the adapter, finds the protocol,
+    /// reads the supported PIDs and the VIN, and the trouble codes when <see cref="ScanToolSettings.ReadTroubleCodesOnConnect"/> is set.
+    /// </summary>
+    /// <exception cref="ObdConnectionException">The adapter or the vehicle cannot be reached; the message says why, for the user.</exception>
+    public async Task ConnectAsync(CancellationToken cancellationToken = default)
+    {
+        if (Connection.ConnectionState is ConnectionState.Connected or ConnectionState.Connecting) return;
+        Connection.BeforeConnecting(Settings.ConnectionType);
+        Connection.SetState(ConnectionState.Connecting);
+        SetStatus(ConnectionStatus.Connecting, "Connecting");
+        var progress = new Reporter(m => ConnectionProgressChanged?.Invoke(this, new(m)));
+        IObdTransport? transport = null;
+        try
+        {
+            progress.Report(Settings.ConnectionType == ConnectionType.Simulated ? "Starting the simulated vehicle" : "Connecting to the adapter");
+            transport = Settings.ConnectionType == ConnectionType.Simulated ? new SimulatedVehicle() : new Elm327Adapter(await OpenLinkAsync(cancellationToken));
+            AdapterConnectionState = await transport.OpenAsync(Settings, progress, cancellationToken);
+            Transport = transport;
+            progress.Report("Reading the supported parameters");
+            await ReadSupportedPIDsAsync(cancellationToken);
+            progress.Report("Reading the vehicle identification number");
+            VehicleVIN = await ReadVinAsync(cancellationToken);
+            if (Settings.ReadTroubleCodesOnConnect)
+            {
+                progress.Report("Reading trouble codes");
+                try { await ReadTroubleCodesAsync(ReadCodeOptions.DefaultForRead, cancellationToken); }
+                catch (ObdResponseException) { }
+            }
+            Connection.SetState(ConnectionState.Connected);
+            SetStatus(AdapterConnectionState.IsSimulated ? ConnectionStatus.Simulated : ConnectionStatus.Connected,
+                $"Connected to {VehicleMake} ({AdapterConnectionState.Protocol.Protocol}) over {AdapterConnectionState.Link}");
+            Connection.IsConnected(true, null);
+            ConnectResultObtained?.Invoke(this, new(true, null));
+        }
+        catch (Exception e)
+        {
+            var error = e is ObdConnectionException or OperationCanceledException ? e
+                : new ObdConnectionException(ConnectionFailure.AdapterNotResponding, $"The adapter gave an answer that cannot be understood: {e.Message}", e);
+            TearDown(error.Message);
+            transport?.Dispose();
+            Connection.IsConnected(false, error);
+            ConnectResultObtained?.Invoke(this, new(false, error));
+            if (error == e) throw;
+            throw error;
+        }
+    }
+
+    /// <summary>Disconnects from the vehicle and closes the link.</summary>
+    public Task DisconnectAsync()
+    {
+        if (Connection.ConnectionState == ConnectionState.Disconnected) return Task.CompletedTask;
+        Connection.SetState(ConnectionState.Disconnecting);
+        TearDown("Disconnected");
+        return Task.CompletedTask;
+    }
+
+    /// <inheritdoc />
+    protected override void OnConnectionLost(ObdConnectionException error) => TearDown(error.Message);
+
+    async Task<ICommunicationInterface> OpenLinkAsync(CancellationToken cancellationToken)
+    {
+        for (int attempt = 0; ; attempt++)
+        {
+            try { return await factory.OpenAsync(Settings, cancellationToken); }
+            catch (ObdConnectionException) when (attempt < Settings.ConnectionRetries) { await Task.Delay(500, cancellationToken); }
+        }
+    }
+
+    void TearDown(string message)
+    {
+        var transport = Transport;
+        Transport = null;
+        transport?.Dispose();
+        AdapterConnectionState = null;
+        VehicleVIN = null;
+        Connection.SetState(ConnectionState.Disconnected);
+        SetStatus(ConnectionStatus.Disconnected, message);
+    }
+
+    void SetStatus(ConnectionStatus status, string? message)
+    {
+        if (Status.ConnectionStatus == status && Status.Message == message) return;
+        Status = new(status, message);
+        ConnectionStatusDetailsStatusChanged?.Invoke(this, new(Status));
+        Messenger?.Send(new ConnectionStatusChangedMessage(status, message));
+    }
+
+    sealed class Reporter(Action<string> report) : IProgress<string>
+    {
+        public void Report(string value) => report(value);
+    }
+}

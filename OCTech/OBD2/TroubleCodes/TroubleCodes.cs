@@ -1,0 +1,149 @@
+using OCTech.OBD2.Parameters.Responses;
+using OCTech.OBD2.Primitives;
+using OCTech.OBD2.Type;
+
+namespace OCTech.OBD2.TroubleCodes;
+
+/// <summary>Which trouble codes to read.</summary>
+[Flags]
+public enum ReadCodeOptions
+{
+    /// <summary>Nothing.</summary>
+    None = 0,
+    /// <summary>Stored (confirmed) codes, mode 03.</summary>
+    Stored = 1,
+    /// <summary>Pending codes, mode 07.</summary>
+    Pending = 2,
+    /// <summary>Permanent codes, mode 0A.</summary>
+    Permanent = 4,
+    /// <summary>What a "read codes" action reads: stored, pending and permanent codes.</summary>
+    DefaultForRead = Stored | Pending | Permanent,
+}
+
+/// <summary>A diagnostic trouble code as a control unit reported it.</summary>
+/// <param name="Code">The code, e.g. "P0301".</param>
+/// <param name="Type">Stored, pending or permanent.</param>
+/// <param name="Ecu">The control unit that reported it (e.g. "7E8").</param>
+public sealed record TroubleCode(string Code, TroubleCodeType Type, string Ecu)
+{
+    /// <summary>Gets what the code means.</summary>
+    public string Description => TroubleCodeDescriptions.Describe(Code);
+
+    /// <summary>Gets whether SAE defines the code (as opposed to the vehicle maker).</summary>
+    public bool IsGeneric => !TroubleCodeDescriptions.IsManufacturerSpecific(Code);
+
+    /// <summary>Decodes the two bytes of a code: bits 7-6 of the first give P, C, B or U, bits 5-4 the first digit, then three hex digits.</summary>
+    public static string Decode(byte a, byte b) => $"{"PCBU"[a >> 6]}{(a >> 4) & 3}{a & 0xF:X}{b:X2}";
+
+    /// <summary>Reads the codes of a mode 03/07/0A answer (the bytes after the service byte), skipping empty 0000 slots.</summary>
+    /// <param name="data">The answer's data.</param>
+    /// <param name="hasCount">Whether the first byte is the number of codes (CAN protocols).</param>
+    public static IEnumerable<string> DecodeAll(IReadOnlyList<byte> data, bool hasCount)
+    {
+        for (int i = hasCount ? 1 : 0; i + 1 < data.Count; i += 2)
+            if (data[i] != 0 || data[i + 1] != 0) yield return Decode(data[i], data[i + 1]);
+    }
+
+    /// <inheritdoc />
+    public override string ToString() => $"{Code} {Description}";
+}
+
+/// <summary>The codes one control unit reported.</summary>
+/// <param name="Ecu">The control unit's address (e.g. "7E8").</param>
+/// <param name="Codes">Its codes.</param>
+public sealed record EcuTroubleCodes(string Ecu, IReadOnlyList<TroubleCode> Codes)
+{
+    /// <summary>Gets the control unit's name (e.g. "Engine").</summary>
+    public string EcuName => EcuMessage.NameOf(Ecu);
+}
+
+/// <summary>The result of one trouble-code read: the codes of every control unit that answered.</summary>
+/// <param name="Ecus">The codes per control unit, in address order.</param>
+/// <param name="ReadAt">When the codes were read (UTC).</param>
+public sealed record TroubleCodeGroup(IReadOnlyList<EcuTroubleCodes> Ecus, DateTime ReadAt)
+{
+    /// <summary>Gets every code of every control unit.</summary>
+    public IEnumerable<TroubleCode> Codes => Ecus.SelectMany(e => e.Codes);
+
+    /// <summary>Gets the number of codes.</summary>
+    public int Count => Ecus.Sum(e => e.Codes.Count);
+
+    /// <summary>Gets whether no control unit reported a code.</summary>
+    public bool IsEmpty => Count == 0;
+
+    /// <summary>Gets the codes of one kind.</summary>
+    public IEnumerable<TroubleCode> GetCodes(TroubleCodeType type) => Codes.Where(c => c.Type == type);
+}
+
+/// <summary>The freeze frame (mode 02, frame 0): the values a control unit saved when it stored a code.</summary>
+/// <param name="Code">The code that caused the freeze frame (mode 02 PID 02).</param>
+/// <param name="Ecu">The control unit that saved it.</param>
+/// <param name="Values">The saved values, in the user's unit system.</param>
+public sealed record FreezeFrame(TroubleCode Code, string Ecu, IReadOnlyList<PIDResponse> Values);
+
+/// <summary>Descriptions of trouble codes: common generic codes by name, the rest by the range they fall in.</summary>
+public static class TroubleCodeDescriptions
+{
+    static readonly Dictionary<string, string> Known = """
+        P0010=Intake camshaft position actuator circuit (Bank 1)|P0011=Intake camshaft timing over-advanced or system performance (Bank 1)
+        P0016=Crankshaft/camshaft position correlation (Bank 1 Sensor A)|P0030=HO2S heater control circuit (Bank 1 Sensor 1)
+        P0100=Mass or volume air flow circuit malfunction|P0101=Mass or volume air flow circuit range/performance
+        P0102=Mass or volume air flow circuit low input|P0103=Mass or volume air flow circuit high input
+        P0106=Manifold absolute pressure/barometric pressure circuit range/performance|P0110=Intake air temperature circuit malfunction
+        P0113=Intake air temperature circuit high input|P0115=Engine coolant temperature circuit malfunction
+        P0117=Engine coolant temperature circuit low input|P0118=Engine coolant temperature circuit high input
+        P0120=Throttle/pedal position sensor A circuit malfunction|P0121=Throttle/pedal position sensor A circuit range/performance
+        P0128=Coolant thermostat (coolant temperature below thermostat regulating temperature)
+        P0130=O2 sensor circuit malfunction (Bank 1 Sensor 1)|P0131=O2 sensor circuit low voltage (Bank 1 Sensor 1)
+        P0132=O2 sensor circuit high voltage (Bank 1 Sensor 1)|P0133=O2 sensor circuit slow response (Bank 1 Sensor 1)
+        P0134=O2 sensor circuit no activity detected (Bank 1 Sensor 1)|P0135=O2 sensor heater circuit malfunction (Bank 1 Sensor 1)
+        P0136=O2 sensor circuit malfunction (Bank 1 Sensor 2)|P0141=O2 sensor heater circuit malfunction (Bank 1 Sensor 2)
+        P0171=System too lean (Bank 1)|P0172=System too rich (Bank 1)|P0174=System too lean (Bank 2)|P0175=System too rich (Bank 2)
+        P0300=Random/multiple cylinder misfire detected|P0325=Knock sensor 1 circuit malfunction (Bank 1 or single sensor)
+        P0335=Crankshaft position sensor A circuit malfunction|P0340=Camshaft position sensor circuit malfunction
+        P0400=Exhaust gas recirculation flow malfunction|P0401=Exhaust gas recirculation flow insufficient detected
+        P0402=Exhaust gas recirculation flow excessive detected|P0420=Catalyst system efficiency below threshold (Bank 1)
+        P0430=Catalyst system efficiency below threshold (Bank 2)|P0440=Evaporative emission control system malfunction
+        P0441=Evaporative emission control system incorrect purge flow|P0442=Evaporative emission control system leak detected (small leak)
+        P0446=Evaporative emission control system vent control circuit malfunction|P0455=Evaporative emission control system leak detected (gross leak)
+        P0456=Evaporative emission control system leak detected (very small leak)|P0500=Vehicle speed sensor malfunction
+        P0505=Idle control system malfunction|P0507=Idle control system RPM higher than expected|P0562=System voltage low|P0563=System voltage high
+        P0600=Serial communication link malfunction|P0606=Control module processor fault|P0700=Transmission control system malfunction
+        P0705=Transmission range sensor circuit malfunction (PRNDL input)|P0715=Input/turbine speed sensor circuit malfunction
+        P0720=Output speed sensor circuit malfunction|P0740=Torque converter clutch circuit malfunction
+        P0741=Torque converter clutch circuit performance or stuck off|P0750=Shift solenoid A malfunction
+        P2096=Post catalyst fuel trim system too lean (Bank 1)|P2097=Post catalyst fuel trim system too rich (Bank 1)
+        C0035=Left front wheel speed sensor circuit|C0040=Right front wheel speed sensor circuit|C0045=Left rear wheel speed sensor circuit
+        C0050=Right rear wheel speed sensor circuit|B0001=Driver frontal stage 1 deployment control|U0001=High speed CAN communication bus
+        U0073=Control module communication bus off|U0100=Lost communication with ECM/PCM A|U0101=Lost communication with TCM
+        U0121=Lost communication with anti-lock brake system (ABS) control module|U0140=Lost communication with body control module
+        U0155=Lost communication with instrument panel cluster (IPC) control module
+        """.Split('|', '\n').Select(s => s.Trim().Split('=', 2)).ToDictionary(p => p[0], p => p[1]);
+
+    static readonly string[] PowertrainAreas =
+    [
+        "Fuel and air metering and auxiliary emission controls", "Fuel and air metering", "Fuel and air metering (injector circuit)",
+        "Ignition system or misfire", "Auxiliary emission controls", "Vehicle speed, idle control and auxiliary inputs",
+        "Computer and auxiliary outputs", "Transmission", "Transmission", "Transmission", "Hybrid propulsion", "Hybrid propulsion", "Hybrid propulsion",
+    ];
+
+    /// <summary>Gets whether the vehicle maker, not SAE, defines the code (P1xxx, P30xx-P33xx, C/B/U 1xxx and 2xxx).</summary>
+    public static bool IsManufacturerSpecific(string code) =>
+        code.Length == 5 && (code[1] == '1' || (code[1] == '2' && code[0] != 'P') || (code[1] == '3' && code[0] == 'P' && code[2] < '4'));
+
+    /// <summary>Describes a code such as "P0301".</summary>
+    public static string Describe(string code)
+    {
+        code = code.Trim().ToUpperInvariant();
+        if (Known.TryGetValue(code, out var known)) return known;
+        if (code.Length != 5 || "PCBU".IndexOf(code[0]) < 0 || code[1] is < '0' or > '3' || !code[2..].All(Uri.IsHexDigit)) return "Unknown code";
+        int n = int.TryParse(code[3..], out var v) ? v : 0;
+        if (code.StartsWith("P030") && n is >= 1 and <= 12 || code.StartsWith("P031") && n <= 12) return $"Cylinder {n} misfire detected";
+        if (code.StartsWith("P02") && n is >= 1 and <= 12) return $"Injector circuit malfunction - Cylinder {n}";
+        if (code.StartsWith("P03") && n is >= 51 and <= 62) return $"Ignition coil {(char)('A' + n - 51)} primary/secondary circuit malfunction";
+        string system = code[0] switch { 'P' => "Powertrain", 'C' => "Chassis", 'B' => "Body", _ => "Network communication" };
+        if (IsManufacturerSpecific(code)) return $"Manufacturer-specific code ({system.ToLowerInvariant()})";
+        int area = Convert.ToInt32(code[2].ToString(), 16);
+        return code[0] == 'P' && code[1] != '3' && area < PowertrainAreas.Length ? $"{system}: {PowertrainAreas[area]}" : $"{system}: generic code";
+    }
+}
