@@ -65,7 +65,6 @@ public abstract class BasicScanTool
     /// <summary>Sends a raw OBD request and returns each control unit's answer.</summary>
     /// <param name="request">The request bytes (service, then data).</param>
     /// <param name="header">The CAN header to send to, or null to broadcast.</param>
-    /// <param name="cancellationToken">Cancels the request.</param>
     /// <exception cref="NotConnectedException">There is no connection.</exception>
     /// <exception cref="ObdConnectionException">The link broke; the scan tool is now disconnected.</exception>
     public async Task<IReadOnlyList<EcuMessage>> RequestAsync(byte[] request, string? header = null, CancellationToken cancellationToken = default)
@@ -90,14 +89,22 @@ public abstract class BasicScanTool
     /// <summary>Reads which mode 01 PIDs the control units support (PIDs 00, 20, 40… while the last bit says more follow).</summary>
     public async Task<IReadOnlySet<byte>> ReadSupportedPIDsAsync(CancellationToken cancellationToken = default)
     {
+        var found = await SupportedAsync(r => [1, r], 1, null, cancellationToken);
         supported.Clear();
-        foreach (SaeErrorType range in Enum.GetValues<SaeErrorType>())
-        {
-            foreach (var (_, d) in await AskAsync([1, (byte)range], cancellationToken))
-                supported.UnionWith(StandardPIDs.DecodeSupported((byte)range, d[1..]));
-            if (range == SaeErrorType.Pids_E1_FF || !supported.Contains((byte)(range + 0x20))) break;
-        }
+        supported.UnionWith(found);
         return supported;
+    }
+
+    async Task<SortedSet<byte>> SupportedAsync(Func<byte, byte[]> request, int skip, string? ecu, CancellationToken ct)
+    {
+        var set = new SortedSet<byte>();
+        for (int range = 0; range < 0x100; range += 0x20)
+        {
+            foreach (var (e, d) in await AskAsync(request((byte)range), ct))
+                if (ecu is null || e == ecu) set.UnionWith(StandardPIDs.DecodeSupported(range, d[skip..]));
+            if (!set.Contains((byte)(range + 0x20))) break;
+        }
+        return set;
     }
 
     /// <summary>Reads one parameter; null when no control unit answers it.</summary>
@@ -144,14 +151,7 @@ public abstract class BasicScanTool
     {
         var (ecu, dtc) = (await AskAsync([2, 2, 0], cancellationToken)).FirstOrDefault(a => a.Data.Length >= 4 && (a.Data[2] | a.Data[3]) != 0);
         if (dtc is null) return null;
-        var pids = new List<byte>();
-        for (int range = 0; range < 0x100; range += 0x20)
-        {
-            var (_, map) = (await AskAsync([2, (byte)range, 0], cancellationToken)).FirstOrDefault(a => a.Ecu == ecu);
-            if (map is null) break;
-            pids.AddRange(StandardPIDs.DecodeSupported(range, map[2..]));
-            if (!pids.Contains((byte)(range + 0x20))) break;
-        }
+        var pids = await SupportedAsync(r => [2, r, 0], 2, ecu, cancellationToken);
         var values = new List<PIDResponse>();
         foreach (byte p in pids.Where(p => p % 0x20 != 0 && p != 2))
             if (StandardPIDs.Get(p) is { } pid && (await AskAsync([2, p, 0], cancellationToken)).FirstOrDefault(a => a.Ecu == ecu).Data is { Length: > 2 } d
@@ -220,12 +220,7 @@ public abstract class BasicScanTool
     /// <summary>Reads the on-board monitoring test results (mode 06, CAN format) of every control unit.</summary>
     public async Task<IReadOnlyList<UnitTest>> ReadOnBoardTestsAsync(CancellationToken cancellationToken = default)
     {
-        var mids = new SortedSet<byte>();
-        for (int range = 0; range < 0x100; range += 0x20)
-        {
-            foreach (var (_, d) in await AskAsync([6, (byte)range], cancellationToken)) mids.UnionWith(StandardPIDs.DecodeSupported(range, d[1..]));
-            if (!mids.Contains((byte)(range + 0x20))) break;
-        }
+        var mids = await SupportedAsync(r => [6, r], 1, null, cancellationToken);
         var tests = new List<UnitTest>();
         foreach (byte mid in mids.Where(m => m % 0x20 != 0))
             foreach (var (ecu, d) in await AskAsync([6, mid], cancellationToken)) tests.AddRange(UnitTest.Decode(ecu, d));

@@ -23,21 +23,16 @@ public enum ConnectionStatus
 public sealed record ConnectionStatusDetails(ConnectionStatus ConnectionStatus, string? Message);
 
 /// <summary>Raised when the connection status changes.</summary>
-/// <param name="details">The new status.</param>
 public sealed class ConnectionStatusDetailsEventArgs(ConnectionStatusDetails details) : EventArgs
 {
     /// <summary>Gets the new status.</summary>
-    public ConnectionStatus ConnectionStatus => Details.ConnectionStatus;
+    public ConnectionStatus ConnectionStatus { get; } = details.ConnectionStatus;
 
     /// <summary>Gets the user-readable detail.</summary>
-    public string? Message => Details.Message;
-
-    /// <summary>Gets the new status with its detail.</summary>
-    public ConnectionStatusDetails Details { get; } = details;
+    public string? Message { get; } = details.Message;
 }
 
 /// <summary>Raised for each step of a connection attempt, for a progress display.</summary>
-/// <param name="message">The step, e.g. "Resetting the adapter".</param>
 public sealed class ConnectionProgressEventArgs(string message) : EventArgs
 {
     /// <summary>Gets the step.</summary>
@@ -45,8 +40,6 @@ public sealed class ConnectionProgressEventArgs(string message) : EventArgs
 }
 
 /// <summary>Raised when a connection attempt has its result.</summary>
-/// <param name="success">Whether the vehicle is connected.</param>
-/// <param name="error">Why the attempt failed; an <see cref="ObdConnectionException"/> carries a user-readable message.</param>
 public sealed class ConnectResultEventArgs(bool success, Exception? error) : EventArgs
 {
     /// <summary>Gets whether the vehicle is connected.</summary>
@@ -57,7 +50,6 @@ public sealed class ConnectResultEventArgs(bool success, Exception? error) : Eve
 }
 
 /// <summary>Raised for each live value that arrives.</summary>
-/// <param name="pidData">The value.</param>
 public sealed class PIDResponseEventArgs(PIDResponse pidData) : EventArgs
 {
     /// <summary>Gets the value.</summary>
@@ -65,9 +57,6 @@ public sealed class PIDResponseEventArgs(PIDResponse pidData) : EventArgs
 }
 
 /// <summary>Raised after each round in which every required parameter was asked once.</summary>
-/// <param name="frameNumber">The round's number since monitoring started.</param>
-/// <param name="responseCount">How many values arrived in the round.</param>
-/// <param name="duration">How long the round took.</param>
 public sealed class PIDFrameCompletedEventArgs(int frameNumber, int responseCount, TimeSpan duration) : EventArgs
 {
     /// <summary>Gets the round's number.</summary>

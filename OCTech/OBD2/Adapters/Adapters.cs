@@ -18,7 +18,6 @@ public enum ConnectionState
 }
 
 /// <summary>Raised before a connection attempt starts.</summary>
-/// <param name="ConnectionType">How the adapter will be reached.</param>
 public sealed class BeforeConnectingEventArgs(ConnectionType connectionType) : EventArgs
 {
     /// <summary>Gets how the adapter will be reached.</summary>
@@ -26,8 +25,6 @@ public sealed class BeforeConnectingEventArgs(ConnectionType connectionType) : E
 }
 
 /// <summary>Raised when a connection attempt ends.</summary>
-/// <param name="isConnected">Whether the vehicle is now connected.</param>
-/// <param name="error">Why it failed, when it did.</param>
 public sealed class IsConnectedEventArgs(bool isConnected, Exception? error = null) : EventArgs
 {
     /// <summary>Gets whether the vehicle is now connected.</summary>
@@ -38,8 +35,6 @@ public sealed class IsConnectedEventArgs(bool isConnected, Exception? error = nu
 }
 
 /// <summary>Raised when <see cref="AdapterConnection.ConnectionState"/> changes.</summary>
-/// <param name="oldState">The state before.</param>
-/// <param name="newState">The state now.</param>
 public sealed class ConnectionStateChangedEventArgs(ConnectionState oldState, ConnectionState newState) : EventArgs
 {
     /// <summary>Gets the state before.</summary>
@@ -80,7 +75,7 @@ public sealed class AdapterConnection
 /// <summary>What is known about the adapter and the vehicle bus once connected.</summary>
 /// <param name="Protocol">The vehicle's protocol.</param>
 /// <param name="Adapter">The adapter's identity.</param>
-/// <param name="BatteryVoltage">The voltage at the OBD socket as the adapter measured it (ATRV), or null.</param>
+/// <param name="BatteryVoltage">The voltage at the OBD socket (ATRV), or null.</param>
 /// <param name="Link">The link, e.g. "Wi-Fi 127.0.0.1:35000".</param>
 /// <param name="IsSimulated">Whether this is the app's simulated vehicle.</param>
 public sealed record AdapterConnectionState(ObdProtocol Protocol, AdapterIdentity Adapter, string? BatteryVoltage, string Link, bool IsSimulated);

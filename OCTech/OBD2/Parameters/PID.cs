@@ -26,16 +26,19 @@ public class PID
     }
 
     /// <summary>Gets the OBD service of the request.</summary>
+    [JsonProperty("mode")]
     public byte Mode { get; }
 
     /// <summary>Gets the PID number.</summary>
+    [JsonProperty("id")]
     public ushort Id { get; }
 
     /// <summary>Gets the display name.</summary>
-    public string Name { get; protected set; }
+    [JsonProperty("name")]
+    public string Name { get; }
 
     /// <summary>Gets the unit the formula yields.</summary>
-    public Unit BaseUnit { get; protected set; }
+    public Unit BaseUnit { get; }
 
     /// <summary>Gets the symbol of <see cref="BaseUnit"/>.</summary>
     public string Unit => BaseUnit.Symbol;
@@ -87,18 +90,6 @@ public sealed class AdvancedUserPID : PID
         Units = units ?? "";
         CustomHeader = string.IsNullOrWhiteSpace(header) ? null : header.Trim().ToUpperInvariant();
     }
-
-    /// <summary>Gets the display name.</summary>
-    [JsonProperty("name")]
-    public string PidName => Name;
-
-    /// <summary>Gets the OBD service.</summary>
-    [JsonProperty("mode")]
-    public byte PidMode => Mode;
-
-    /// <summary>Gets the PID number.</summary>
-    [JsonProperty("id")]
-    public ushort PidId => Id;
 
     /// <summary>Gets the formula text.</summary>
     [JsonProperty("formula")]

@@ -5,9 +5,6 @@ namespace OCTech.OBD2.Primitives;
 /// <param name="Data">The answer, starting with the service byte (request mode + 0x40, or 0x7F for a refusal).</param>
 public sealed record EcuMessage(string Ecu, byte[] Data)
 {
-    /// <summary>Gets whether this is a negative answer (0x7F service NRC).</summary>
-    public bool IsNegative => Data.Length > 0 && Data[0] == 0x7F;
-
     /// <summary>Names a control unit by its OBD-II address.</summary>
     public static string NameOf(string ecu) => ecu.ToUpperInvariant() switch
     {
@@ -22,8 +19,6 @@ public sealed record EcuMessage(string Ecu, byte[] Data)
 public static class Vin
 {
     const string YearCodes = "ABCDEFGHJKLMNPRSTVWXY123456789";
-    const string Transliteration = "0123456789.ABCDEFGH..JKLMN.P.R..STUVWXYZ";
-    static readonly int[] Weights = [8, 7, 6, 5, 4, 3, 2, 10, 0, 9, 8, 7, 6, 5, 4, 3, 2];
     static readonly (string Wmi, string Make)[] Makers =
     [
         ("1G1", "Chevrolet"), ("1GC", "Chevrolet"), ("1G", "General Motors"), ("1FA", "Ford"), ("1FT", "Ford"), ("1FM", "Ford"), ("WF0", "Ford"),
@@ -37,15 +32,6 @@ public static class Vin
 
     /// <summary>Gets whether the text is 17 VIN characters (no I, O or Q).</summary>
     public static bool IsWellFormed(string? vin) => vin is { Length: 17 } && vin.All(c => c is (>= '0' and <= '9') or (>= 'A' and <= 'Z') and not ('I' or 'O' or 'Q'));
-
-    /// <summary>Gets whether position 9 holds the right check digit (required for North American vehicles).</summary>
-    public static bool HasValidCheckDigit(string? vin)
-    {
-        if (!IsWellFormed(vin)) return false;
-        int sum = 0;
-        for (int i = 0; i < 17; i++) sum += Transliteration.IndexOf(vin![i]) % 10 * Weights[i];
-        return vin![8] == (sum % 11 == 10 ? 'X' : (char)('0' + sum % 11));
-    }
 
     /// <summary>Gets the maker from the world manufacturer identifier (the first characters), or "Unknown".</summary>
     public static string GetMake(string? vin) =>

@@ -10,10 +10,7 @@ public sealed record AdapterIdentity(string Version, string? Description)
     /// <summary>Gets whether the adapter is an OBDLink/STN device (faster, genuine firmware).</summary>
     public bool IsStn => Version.Contains("STN", StringComparison.OrdinalIgnoreCase) || Version.Contains("OBDLink", StringComparison.OrdinalIgnoreCase);
 
-    /// <summary>
-    /// Gets whether the adapter is most likely a clone: it claims an ELM327 version that Elm Electronics never released (such as v1.5),
-    /// or claims v2.1 without answering AT@1. Clones often miss commands and drop long answers.
-    /// </summary>
+    /// <summary>Whether the adapter is most likely a clone: it claims an ELM327 version never released (such as v1.5), or v2.1 without AT@1.</summary>
     public bool IsLikelyClone
     {
         get

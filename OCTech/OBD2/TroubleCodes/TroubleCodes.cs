@@ -85,39 +85,19 @@ public sealed record FreezeFrame(TroubleCode Code, string Ecu, IReadOnlyList<PID
 public static class TroubleCodeDescriptions
 {
     static readonly Dictionary<string, string> Known = """
-        P0010=Intake camshaft position actuator circuit (Bank 1)|P0011=Intake camshaft timing over-advanced or system performance (Bank 1)
-        P0016=Crankshaft/camshaft position correlation (Bank 1 Sensor A)|P0030=HO2S heater control circuit (Bank 1 Sensor 1)
         P0100=Mass or volume air flow circuit malfunction|P0101=Mass or volume air flow circuit range/performance
-        P0102=Mass or volume air flow circuit low input|P0103=Mass or volume air flow circuit high input
-        P0106=Manifold absolute pressure/barometric pressure circuit range/performance|P0110=Intake air temperature circuit malfunction
-        P0113=Intake air temperature circuit high input|P0115=Engine coolant temperature circuit malfunction
-        P0117=Engine coolant temperature circuit low input|P0118=Engine coolant temperature circuit high input
-        P0120=Throttle/pedal position sensor A circuit malfunction|P0121=Throttle/pedal position sensor A circuit range/performance
-        P0128=Coolant thermostat (coolant temperature below thermostat regulating temperature)
-        P0130=O2 sensor circuit malfunction (Bank 1 Sensor 1)|P0131=O2 sensor circuit low voltage (Bank 1 Sensor 1)
-        P0132=O2 sensor circuit high voltage (Bank 1 Sensor 1)|P0133=O2 sensor circuit slow response (Bank 1 Sensor 1)
-        P0134=O2 sensor circuit no activity detected (Bank 1 Sensor 1)|P0135=O2 sensor heater circuit malfunction (Bank 1 Sensor 1)
-        P0136=O2 sensor circuit malfunction (Bank 1 Sensor 2)|P0141=O2 sensor heater circuit malfunction (Bank 1 Sensor 2)
-        P0171=System too lean (Bank 1)|P0172=System too rich (Bank 1)|P0174=System too lean (Bank 2)|P0175=System too rich (Bank 2)
-        P0300=Random/multiple cylinder misfire detected|P0325=Knock sensor 1 circuit malfunction (Bank 1 or single sensor)
-        P0335=Crankshaft position sensor A circuit malfunction|P0340=Camshaft position sensor circuit malfunction
-        P0400=Exhaust gas recirculation flow malfunction|P0401=Exhaust gas recirculation flow insufficient detected
-        P0402=Exhaust gas recirculation flow excessive detected|P0420=Catalyst system efficiency below threshold (Bank 1)
-        P0430=Catalyst system efficiency below threshold (Bank 2)|P0440=Evaporative emission control system malfunction
-        P0441=Evaporative emission control system incorrect purge flow|P0442=Evaporative emission control system leak detected (small leak)
-        P0446=Evaporative emission control system vent control circuit malfunction|P0455=Evaporative emission control system leak detected (gross leak)
-        P0456=Evaporative emission control system leak detected (very small leak)|P0500=Vehicle speed sensor malfunction
-        P0505=Idle control system malfunction|P0507=Idle control system RPM higher than expected|P0562=System voltage low|P0563=System voltage high
-        P0600=Serial communication link malfunction|P0606=Control module processor fault|P0700=Transmission control system malfunction
-        P0705=Transmission range sensor circuit malfunction (PRNDL input)|P0715=Input/turbine speed sensor circuit malfunction
-        P0720=Output speed sensor circuit malfunction|P0740=Torque converter clutch circuit malfunction
-        P0741=Torque converter clutch circuit performance or stuck off|P0750=Shift solenoid A malfunction
-        P2096=Post catalyst fuel trim system too lean (Bank 1)|P2097=Post catalyst fuel trim system too rich (Bank 1)
-        C0035=Left front wheel speed sensor circuit|C0040=Right front wheel speed sensor circuit|C0045=Left rear wheel speed sensor circuit
-        C0050=Right rear wheel speed sensor circuit|B0001=Driver frontal stage 1 deployment control|U0001=High speed CAN communication bus
-        U0073=Control module communication bus off|U0100=Lost communication with ECM/PCM A|U0101=Lost communication with TCM
-        U0121=Lost communication with anti-lock brake system (ABS) control module|U0140=Lost communication with body control module
-        U0155=Lost communication with instrument panel cluster (IPC) control module
+        P0110=Intake air temperature circuit malfunction|P0115=Engine coolant temperature circuit malfunction
+        P0120=Throttle/pedal position sensor A circuit malfunction|P0128=Coolant thermostat (coolant temperature below regulating temperature)
+        P0130=O2 sensor circuit malfunction (Bank 1 Sensor 1)|P0133=O2 sensor circuit slow response (Bank 1 Sensor 1)
+        P0135=O2 sensor heater circuit malfunction (Bank 1 Sensor 1)|P0171=System too lean (Bank 1)|P0172=System too rich (Bank 1)
+        P0174=System too lean (Bank 2)|P0175=System too rich (Bank 2)|P0300=Random/multiple cylinder misfire detected
+        P0325=Knock sensor 1 circuit malfunction|P0335=Crankshaft position sensor A circuit malfunction|P0340=Camshaft position sensor circuit malfunction
+        P0401=Exhaust gas recirculation flow insufficient detected|P0420=Catalyst system efficiency below threshold (Bank 1)
+        P0430=Catalyst system efficiency below threshold (Bank 2)|P0442=Evaporative emission control system leak detected (small leak)
+        P0455=Evaporative emission control system leak detected (gross leak)|P0456=Evaporative emission control system leak detected (very small leak)
+        P0500=Vehicle speed sensor malfunction|P0505=Idle control system malfunction|P0562=System voltage low
+        P0700=Transmission control system malfunction|C0035=Left front wheel speed sensor circuit
+        U0100=Lost communication with ECM/PCM A|U0101=Lost communication with TCM
         """.Split('|', '\n').Select(s => s.Trim().Split('=', 2)).ToDictionary(p => p[0], p => p[1]);
 
     static readonly string[] PowertrainAreas =

@@ -1,7 +1,7 @@
 namespace OCTech.OBD2.Units;
 
 /// <summary>The physical quantity a unit measures; units of one category convert into each other.</summary>
-public enum UnitCategory { None, Percent, Temperature, Pressure, Speed, Distance, Volume, VolumeFlow, MassFlow, RotationalSpeed, Angle, Voltage, Current, Time, Ratio, Count }
+public enum UnitCategory { None, Percent, Temperature, Pressure, Speed, Distance, Volume, VolumeFlow, MassFlow, RotationalSpeed, Angle, Voltage, Time, Ratio, Count }
 
 /// <summary>A unit of measure. <see cref="Factor"/> and <see cref="Offset"/> turn a value into the metric reference unit of its category.</summary>
 /// <param name="Symbol">The symbol shown after a value, e.g. "km/h".</param>
@@ -11,60 +11,22 @@ public enum UnitCategory { None, Percent, Temperature, Pressure, Speed, Distance
 /// <param name="Offset">Added after scaling (temperatures).</param>
 public record Unit(string Symbol, string Name, UnitCategory Category, double Factor = 1, double Offset = 0)
 {
-    /// <summary>No unit (counts, states).</summary>
-    public static readonly Unit None = new("", "none", UnitCategory.None);
-    /// <summary>Percent.</summary>
-    public static readonly Unit Percent = new PercentUnit();
-    /// <summary>Degrees Celsius.</summary>
-    public static readonly Unit Celsius = new CelsiusUnit();
-    /// <summary>Degrees Fahrenheit.</summary>
-    public static readonly Unit Fahrenheit = new FahrenheitUnit();
-    /// <summary>Kilopascals.</summary>
-    public static readonly Unit Kilopascal = new KilopascalUnit();
-    /// <summary>Pascals.</summary>
-    public static readonly Unit Pascal = new("Pa", "pascals", UnitCategory.Pressure, 0.001);
-    /// <summary>Pounds per square inch.</summary>
-    public static readonly Unit Psi = new PsiUnit();
-    /// <summary>Kilometres per hour.</summary>
-    public static readonly Unit KilometersPerHour = new KilometersPerHourUnit();
-    /// <summary>Miles per hour.</summary>
-    public static readonly Unit MilesPerHour = new MilesPerHourUnit();
-    /// <summary>Kilometres.</summary>
-    public static readonly Unit Kilometer = new KilometerUnit();
-    /// <summary>Miles.</summary>
-    public static readonly Unit Mile = new MileUnit();
-    /// <summary>Litres.</summary>
-    public static readonly Unit Liter = new LiterUnit();
-    /// <summary>US gallons.</summary>
-    public static readonly Unit Gallon = new GallonUnit();
-    /// <summary>Litres per hour.</summary>
-    public static readonly Unit LitersPerHour = new("L/h", "litres per hour", UnitCategory.VolumeFlow);
-    /// <summary>US gallons per hour.</summary>
-    public static readonly Unit GallonsPerHour = new("gal/h", "gallons per hour", UnitCategory.VolumeFlow, 3.785411784);
-    /// <summary>Grams per second.</summary>
-    public static readonly Unit GramsPerSecond = new("g/s", "grams per second", UnitCategory.MassFlow);
-    /// <summary>Pounds per minute.</summary>
-    public static readonly Unit PoundsPerMinute = new("lb/min", "pounds per minute", UnitCategory.MassFlow, 453.59237 / 60);
-    /// <summary>Revolutions per minute.</summary>
-    public static readonly Unit RevolutionsPerMinute = new RevolutionsPerMinuteUnit();
-    /// <summary>Degrees of angle.</summary>
-    public static readonly Unit Degree = new("°", "degrees", UnitCategory.Angle);
-    /// <summary>Volts.</summary>
-    public static readonly Unit Volt = new("V", "volts", UnitCategory.Voltage);
-    /// <summary>Milliamperes.</summary>
-    public static readonly Unit Milliampere = new("mA", "milliamperes", UnitCategory.Current);
-    /// <summary>Seconds.</summary>
-    public static readonly Unit Second = new("s", "seconds", UnitCategory.Time);
-    /// <summary>Minutes.</summary>
-    public static readonly Unit Minute = new("min", "minutes", UnitCategory.Time, 60);
-    /// <summary>A ratio without dimension (lambda).</summary>
-    public static readonly Unit Ratio = new("λ", "ratio", UnitCategory.Ratio);
-    /// <summary>A count.</summary>
-    public static readonly Unit Count = new("", "count", UnitCategory.Count);
+    /// <summary>The units the scan tool uses; the ones whose category a unit system chooses are converted.</summary>
+    public static readonly Unit None = new("", "none", UnitCategory.None), Percent = new("%", "percent", UnitCategory.Percent),
+        Celsius = new CelsiusUnit(), Fahrenheit = new("°F", "degrees Fahrenheit", UnitCategory.Temperature, 5.0 / 9, -160.0 / 9),
+        Kilopascal = new KilopascalUnit(), Pascal = new("Pa", "pascals", UnitCategory.Pressure, 0.001), Psi = new("psi", "pounds per square inch", UnitCategory.Pressure, 6.894757293168),
+        KilometersPerHour = new("km/h", "kilometres per hour", UnitCategory.Speed), MilesPerHour = new("mph", "miles per hour", UnitCategory.Speed, 1.609344),
+        Kilometer = new("km", "kilometres", UnitCategory.Distance), Mile = new("mi", "miles", UnitCategory.Distance, 1.609344),
+        Liter = new LiterUnit(), Gallon = new("gal", "gallons", UnitCategory.Volume, 3.785411784),
+        LitersPerHour = new("L/h", "litres per hour", UnitCategory.VolumeFlow), GallonsPerHour = new("gal/h", "gallons per hour", UnitCategory.VolumeFlow, 3.785411784),
+        GramsPerSecond = new("g/s", "grams per second", UnitCategory.MassFlow), PoundsPerMinute = new("lb/min", "pounds per minute", UnitCategory.MassFlow, 453.59237 / 60),
+        RevolutionsPerMinute = new RevolutionsPerMinuteUnit(), Degree = new("°", "degrees", UnitCategory.Angle), Volt = new("V", "volts", UnitCategory.Voltage),
+        Second = new("s", "seconds", UnitCategory.Time), Minute = new("min", "minutes", UnitCategory.Time, 60), Ratio = new("λ", "ratio", UnitCategory.Ratio),
+        Count = new("", "count", UnitCategory.Count);
 
     /// <summary>Gets every unit defined here.</summary>
     public static IReadOnlyList<Unit> All { get; } = [None, Percent, Celsius, Fahrenheit, Kilopascal, Pascal, Psi, KilometersPerHour, MilesPerHour, Kilometer, Mile,
-        Liter, Gallon, LitersPerHour, GallonsPerHour, GramsPerSecond, PoundsPerMinute, RevolutionsPerMinute, Degree, Volt, Milliampere, Second, Minute, Ratio, Count];
+        Liter, Gallon, LitersPerHour, GallonsPerHour, GramsPerSecond, PoundsPerMinute, RevolutionsPerMinute, Degree, Volt, Second, Minute, Ratio, Count];
 
     /// <summary>Finds a unit by its symbol, or returns a new unit of no category with that symbol.</summary>
     public static Unit FromSymbol(string? symbol) =>
@@ -83,28 +45,12 @@ public record Unit(string Symbol, string Name, UnitCategory Category, double Fac
     public sealed override string ToString() => Symbol;
 }
 
-/// <summary>Percent.</summary>
-public sealed record PercentUnit() : Unit("%", "percent", UnitCategory.Percent);
 /// <summary>Degrees Celsius, the reference temperature unit.</summary>
 public sealed record CelsiusUnit() : Unit("°C", "degrees Celsius", UnitCategory.Temperature);
-/// <summary>Degrees Fahrenheit.</summary>
-public sealed record FahrenheitUnit() : Unit("°F", "degrees Fahrenheit", UnitCategory.Temperature, 5.0 / 9, -160.0 / 9);
 /// <summary>Kilopascals, the reference pressure unit.</summary>
 public sealed record KilopascalUnit() : Unit("kPa", "kilopascals", UnitCategory.Pressure);
-/// <summary>Pounds per square inch.</summary>
-public sealed record PsiUnit() : Unit("psi", "pounds per square inch", UnitCategory.Pressure, 6.894757293168);
-/// <summary>Kilometres per hour, the reference speed unit.</summary>
-public sealed record KilometersPerHourUnit() : Unit("km/h", "kilometres per hour", UnitCategory.Speed);
-/// <summary>Miles per hour.</summary>
-public sealed record MilesPerHourUnit() : Unit("mph", "miles per hour", UnitCategory.Speed, 1.609344);
-/// <summary>Kilometres, the reference distance unit.</summary>
-public sealed record KilometerUnit() : Unit("km", "kilometres", UnitCategory.Distance);
-/// <summary>Miles.</summary>
-public sealed record MileUnit() : Unit("mi", "miles", UnitCategory.Distance, 1.609344);
 /// <summary>Litres, the reference volume unit.</summary>
 public sealed record LiterUnit() : Unit("L", "litres", UnitCategory.Volume);
-/// <summary>US gallons.</summary>
-public sealed record GallonUnit() : Unit("gal", "gallons", UnitCategory.Volume, 3.785411784);
 /// <summary>Revolutions per minute.</summary>
 public sealed record RevolutionsPerMinuteUnit() : Unit("rpm", "revolutions per minute", UnitCategory.RotationalSpeed);
 
