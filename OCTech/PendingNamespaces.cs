@@ -1,10 +1,5 @@
 namespace OCTech.Mvvm.Converters { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Core.Primitives { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.ViewModels.Dashboards { internal static class PendingNamespace { } }
 namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
-namespace OCTech.OBD2.Interfaces { internal static class PendingNamespace { } }
-namespace OCTech.OBD2.Primitives { internal static class PendingNamespace { } }
-namespace OCTech.OBD2.Primitives.Messages { internal static class PendingNamespace { } }
