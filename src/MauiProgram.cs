@@ -4,6 +4,10 @@ using OBDFusion.Pages.Main;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Main;
+using OCTech.OBD2;
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Services;
+using OCTech.OBD2.Units;
 using OCTech.Utilities.Settings;
 
 namespace OBDFusion;
@@ -23,6 +27,10 @@ public static class MauiProgram
         services.AddSingleton<IPreferenceRepository, MauiPreferenceRepository>();
         services.AddSingleton<Preferences>();
         services.AddSingleton<IDeviceInformationService, DeviceInformationService>();
+        services.AddSingleton<ScanToolSettings>();
+        services.AddSingleton<IUnitSystemProvider, UnitSystemProvider>();
+        services.AddSingleton<ScanTool>();
+        services.AddSingleton<IPIDMonitor, PIDMonitor>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
         services.AddSingleton<OpenPageService>();
         services.AddSingleton<LaunchPageService>();
