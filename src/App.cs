@@ -1,4 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using OCTech.Utilities.Settings;
 using OBDFusion.Pages.Main;
 using OCTech.AppCore.Services;
 
@@ -16,6 +18,8 @@ public sealed class App : Application
     {
         Services = services;
         ErrorService = services.GetRequiredService<IErrorService>();
+        Preferences = services.GetRequiredService<Preferences>();
+        Logger = services.GetRequiredService<ILogger<App>>();
     }
 
     /// <summary>Gets the app's services.</summary>
@@ -23,6 +27,15 @@ public sealed class App : Application
 
     /// <summary>Gets the service that reports errors.</summary>
     public static IErrorService? ErrorService { get; private set; }
+
+    /// <summary>Gets the app's settings.</summary>
+    public static Preferences? Preferences { get; private set; }
+
+    /// <summary>Gets the app's log.</summary>
+    public static ILogger? Logger { get; private set; }
+
+    /// <summary>Gets a value indicating whether the status bar is hidden.</summary>
+    public static bool HideStatusBar => Preferences?.General.HideStatusBar.Value == true;
 
     /// <inheritdoc />
     protected override Window CreateWindow(IActivationState? activationState)

@@ -1,6 +1,16 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Main;
+using OBDFusion.Pages.Settings;
+using OCTech.AppCore.Alerts;
+using OCTech.InAppPurchasing.Services;
+using OCTech.Mvvm.ViewModels.Settings;
+using OCTech.Mvvm.ViewModels.Settings.Alerts;
+using OCTech.Mvvm.ViewModels.Settings.Appearance;
+using OCTech.Mvvm.ViewModels.Settings.Extras;
+using OCTech.Utilities.Services;
+using OCTech.Utilities.Sync;
+using OCTech.Utilities.TripManagement;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Main;
@@ -28,7 +38,7 @@ public static class MauiProgram
         services.AddSingleton<Preferences>();
         services.AddSingleton<IDeviceInformationService, DeviceInformationService>();
         services.AddSingleton<ScanToolSettings>();
-        services.AddSingleton<IUnitSystemProvider, UnitSystemProvider>();
+        services.AddSingleton<IUnitSystemProvider>(sp => new UnitSystemProvider(sp.GetRequiredService<Preferences>().UnitSystem));
         services.AddSingleton<ScanTool>();
         services.AddSingleton<IPIDMonitor, PIDMonitor>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
@@ -38,6 +48,25 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
-        return builder.Build();
+        services.AddSingleton<AdapterSettings>();
+        services.AddSingleton<IFilePathService, FilePathService>();
+        services.AddSingleton<DropboxSyncProvider, MauiDropboxSyncProvider>();
+        services.AddSingleton<ICloudSyncService, CloudSyncService>();
+        services.AddSingleton<IExtrasRequestService, ExtrasRequestService>();
+        services.AddSingleton<IInAppPurchaseService, InAppPurchaseService>();
+        services.AddSingleton<ITripManager, TripManager>();
+        services.AddSingleton<IAlertNotifier, MauiAlertNotifier>();
+        services.AddSingleton<AlertMonitor>();
+        services.AddTransient<HelpPageViewModel>();
+        services.AddTransient<LayoutAppearanceViewModel>();
+        services.AddTransient<NavigationAppearanceViewModel>();
+        services.AddTransient<AlertsViewModel>();
+        services.AddTransient<ExtrasCategoriesViewModel>();
+        services.AddTransient<ExtrasCategoryViewModel>();
+        services.AddTransient<ExtrasProductViewModel>();
+        var app = builder.Build();
+        app.Services.GetRequiredService<AdapterSettings>().Apply();
+        app.Services.GetRequiredService<AlertMonitor>();
+        return app;
     }
 }

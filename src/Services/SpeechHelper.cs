@@ -1,5 +1,5 @@
-using WelmeBex.Utilities.Settings;
-using WelmeBex.Utilities.TripManagement;
+using OCTech.Utilities.Settings;
+using OCTech.Utilities.TripManagement;
 using Microsoft.Maui.Media;
 
 namespace OBDFusion.Services;

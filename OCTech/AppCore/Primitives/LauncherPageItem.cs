@@ -56,3 +56,22 @@ public sealed class LauncherPageItemView : ContentView
     /// <summary>Gets the entry this tile shows.</summary>
     public LauncherPageItem LauncherPageItem => (LauncherPageItem)BindingContext!;
 }
+
+/// <summary>
+/// The pages whose tabs can be shown.
+/// </summary>
+public enum AppPageItem
+{
+    AllPages,
+}
+
+/// <summary>
+/// Where a page shows its tabs.
+/// </summary>
+public enum PageTabDisplayMode
+{
+    None,
+    Portrait,
+    Landscape,
+    Both,
+}

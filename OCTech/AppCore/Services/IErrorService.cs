@@ -8,7 +8,7 @@ namespace OCTech.AppCore.Services;
 public interface IErrorService
 {
     /// <summary>Gets the last exception that was reported.</summary>
-    Exception? LastException { get; }
+    Exception? LastException { get; set; }
 
     /// <summary>Logs an exception and shows it.</summary>
     void Handle(Exception exception);

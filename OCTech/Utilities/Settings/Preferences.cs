@@ -1,5 +1,6 @@
 using System.Globalization;
 using Newtonsoft.Json;
+using OCTech.OBD2.Units;
 
 namespace OCTech.Utilities.Settings;
 
@@ -28,11 +29,50 @@ public class Preferences
 {
     readonly IPreferenceRepository repository;
     readonly Dictionary<string, object?> cache = new();
+    PidPreferences? pids;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="Preferences"/> class.
     /// </summary>
     public Preferences(IPreferenceRepository repository) => this.repository = repository;
+
+    /// <summary>Gets the general settings.</summary>
+    public GeneralPreferences General => new(this);
+
+    /// <summary>Gets the speech settings.</summary>
+    public SpeechPreferences Speech => new(this);
+
+    /// <summary>Gets the settings of the parameters.</summary>
+    public PidPreferences PIDs => pids ??= new(this);
+
+    /// <summary>Gets the quantities whose unit the user chooses.</summary>
+    public static UnitCategory[] UnitCategories { get; } =
+        [UnitCategory.Temperature, UnitCategory.Pressure, UnitCategory.Speed, UnitCategory.Distance, UnitCategory.Volume, UnitCategory.VolumeFlow, UnitCategory.MassFlow];
+
+    /// <summary>Gets the unit system the user chose: the metric one with the stored unit of each quantity.</summary>
+    public UnitSystem UnitSystem
+    {
+        get
+        {
+            var system = UnitSystem.Metric;
+            foreach (var category in UnitCategories)
+            {
+                if (Unit.All.FirstOrDefault(u => u.Category == category && u.Symbol == Get<string?>("Unit." + category, null)) is { } unit)
+                    system.SetUnit(category, unit);
+            }
+
+            return system;
+        }
+    }
+
+    /// <summary>Writes every value read or set so far to a file.</summary>
+    public Task To(string path)
+    {
+        lock (cache)
+        {
+            return File.WriteAllTextAsync(path, JsonConvert.SerializeObject(cache, Formatting.Indented));
+        }
+    }
 
     /// <summary>Raised after a value changes, with its key.</summary>
     public event EventHandler<string>? PreferenceChanged;

@@ -22,3 +22,14 @@ public enum TripEventType
     Speeding,
     TroubleCode,
 }
+
+/// <summary>
+/// How long after a disconnect a new connection continues the same trip.
+/// </summary>
+public enum TripContinuationTime
+{
+    Never,
+    OneMinute,
+    FiveMinutes,
+    FifteenMinutes,
+}

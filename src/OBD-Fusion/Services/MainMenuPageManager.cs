@@ -9,6 +9,15 @@ namespace OBDFusion.Pages.Main
     /// </summary>
     public sealed class MauiLauncherPageManager : LauncherPageManager
     {
+        /// <summary>
+        /// Adds the main-menu entries of the pages the app offers
+        /// </summary>
+        public MauiLauncherPageManager()
+        {
+            Add("Settings", ImageFiles.Images32.DefaultSettings, typeof(Settings.PreferencesPage));
+            Add("About / Help", ImageFiles.Images80.AboutHelp, typeof(Settings.HelpPage));
+        }
+
         static class ImageFiles
         {
             public static class Images80

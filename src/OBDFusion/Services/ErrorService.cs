@@ -9,7 +9,7 @@ namespace OBDFusion.Services;
 /// </summary>
 public sealed class ErrorService(ILogger<ErrorService> logger) : IErrorService
 {
-    public Exception? LastException { get; private set; }
+    public Exception? LastException { get; set; }
 
     public void Handle(Exception exception) => HandleError(exception);
 

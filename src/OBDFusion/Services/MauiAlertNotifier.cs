@@ -1,15 +1,16 @@
 using CommunityToolkit.Maui.Core.Primitives;
 using Microsoft.Maui.Media;
-using WelmeBex.AppCore;
-using WelmeBex.AppCore.Alerts;
-using WelmeBex.AppCore.Interfaces;
-using WelmeBex.AppCore.Notifications;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Resources.Resources;
-using WelmeBex.Utilities.Settings;
-using WelmeBex.Utilities.TripManagement;
+using Microsoft.Maui.Storage;
+using OCTech.AppCore;
+using OCTech.AppCore.Alerts;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Notifications;
+using OCTech.AppCore.Services;
+using OCTech.Resources.Resources;
+using OCTech.Utilities.Settings;
+using OCTech.Utilities.TripManagement;
 using Plugin.Maui.Audio;
-using Preferences = WelmeBex.Utilities.Settings.Preferences;
+using Preferences = OCTech.Utilities.Settings.Preferences;
 
 namespace OBDFusion.Services;
 
@@ -25,7 +26,7 @@ public sealed class MauiAlertNotifier(IDialogService dialogService
     private readonly Preferences preferences = preferences;
     private readonly IErrorService errorService = errorService;
 
-    private async Task<Task> TextToSpeech(AlertState alertState)
+    private async Task TextToSpeech(AlertState alertState)
     {
         try
         {
@@ -35,7 +36,7 @@ public sealed class MauiAlertNotifier(IDialogService dialogService
                 if (alertState.IsTextToSpeechEnabled)
                 {
                     SpeechOptions options = await SpeechHelper.GetSpeechOptions(tripManager.TripStatistics.PreferencesRecord);
-                    return Microsoft.Maui.Media.TextToSpeech.Default.SpeakAsync(alertState.ToString(), options);
+                    await Microsoft.Maui.Media.TextToSpeech.Default.SpeakAsync(alertState.ToString(), options);
                 }
             }
         }
@@ -43,8 +44,6 @@ public sealed class MauiAlertNotifier(IDialogService dialogService
         {
             errorService.LastException = ex;
         }
-
-        return Task.CompletedTask;
     }
 
     private void Vibrate()
@@ -74,8 +73,7 @@ public sealed class MauiAlertNotifier(IDialogService dialogService
                     using Stream streamResource = await FileSystem.OpenAppPackageFileAsync("OBD_Vehicle_Alert_Siren.mp3");
                     // Or from a stream
                     // Load a file by passing in a stream (e.g assets, http etc.)
-                    IAudioPlayer player = audioManager.CreatePlayer(streamResource);
-                    player.Play();
+                    using IAudioPlayer player = audioManager.CreatePlayer(streamResource);
 
                     int beepLength = (alertState.State == State.Critical) ? 800 : 300;
                     int pauseLength = (alertState.State == State.Critical) ? 100 : 200;

@@ -1,5 +1,5 @@
-using WelmeBex.AppCore.Notifications;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Notifications;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Services;
 

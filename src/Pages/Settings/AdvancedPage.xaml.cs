@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Pages.Common;
 using OBDFusion.Pages.Settings;
 using OCTech.AppCore.Factories;
@@ -13,6 +14,8 @@ namespace OBDFusion.Pages.Settings
     public sealed class AdvancedPage : LifecycleContentPage
     {
         private readonly AdvancedViewModel _viewModel;
+
+        private static AdapterSettings Setting => App.Services!.GetRequiredService<AdapterSettings>();
 
         public AdvancedPage(IErrorService errorService)
             : base()
@@ -58,7 +61,7 @@ namespace OBDFusion.Pages.Settings
 
 
     dff: l => l
-                    .Key(DefaultBindings.Current.Language[LocalizationKeys.OBDFusionStrings.KEY_ADAPTER_CONECTION_FETCH_CONNECT_SIMULATE])
+                    .Key(DefaultBindings.Current.Language[LocalizationKeys.OBDFusionStrings.KEY_ADAPTER_CONECTION_GENERATE_PDF_REPORT])
                     .Value(null)
                     .As(s => s.IsGeneratePdfTicketSelected)
                     .To((s, e) => s.IsGeneratePdfTicketSelected = e),
@@ -93,7 +96,7 @@ namespace OBDFusion.Pages.Settings
 
 
     dc: l => l
-                    .Key(DefaultBindings.Current.Language[LocalizationKeys.OBDFusionStrings.KEY_PAIR_BLUETOOTH_DEVICE])
+                    .Key(DefaultBindings.Current.Language[LocalizationKeys.OBDFusionStrings.KEY_DTC_READ_RETRIES])
                     .Value(null)
                     .As(s => s.FaultCodeReadRetries)
                     .To((s, e) => s.FaultCodeReadRetries = e),
@@ -168,6 +171,12 @@ namespace OBDFusion.Pages.Settings
                     {
                         switch (e1.PropertyName)
                         {
+                            case nameof(viewModel.BluetoothRetries):
+                                context.Setting.BluetoothRetries = viewModel.BluetoothRetries;
+                                break;
+                            case nameof(viewModel.IsBretCheckboxEnabled):
+                                context.Setting.PerformanceCheckboxEnabled = viewModel.IsBretCheckboxEnabled;
+                                break;
                             case nameof(viewModel.IsFetchOnConnectSelected):
                                 context.Setting.FetchOnConnect = viewModel.IsFetchOnConnectSelected;
                                 break;

@@ -7,11 +7,15 @@ namespace OBDFusion.Pages.Settings
     /// Settings page for cloud synchronisation.
     /// Uses direct UI elements with toggle handlers.
     /// </summary>
-    public sealed class CloudSettingsPage : ContentPage
+    public sealed partial class CloudSettingsPage
     {
         private readonly ICloudSyncService _cloudSyncService;
         private readonly IDialogService _dialogService;
         private readonly IErrorService _errorService;
+        private BoolPreference cloudEnabled;
+        private BoolPreference autoSyncEnabled;
+
+        private ICloudSyncService cloudSyncService => _cloudSyncService;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CloudSettingsPage"/> class.

@@ -2,6 +2,15 @@ namespace OBDFusion.Pages.Settings;
 
 public abstract class ListPreference : Preference
 {
+    protected ListPreference(string name)
+        : base(name)
+    {
+    }
+
+    internal abstract IList<string> Names { get; }
+
+    internal abstract System.Windows.Input.ICommand SelectorCommand { get; }
+
     /// <summary>
     ///     Gets the selected item name.
     /// </summary>

@@ -6,10 +6,12 @@ using OBDFusion.Resources.Strings;
 
 using OCTech.AppCore.Services;
 using OCTech.OBD2;
+using OCTech.OBD2.Services;
 using OCTech.OBD2.Units;
 using OCTech.Utilities;
 using OCTech.Utilities.Conversions;
 using OCTech.Utilities.Settings;
+using UnitGroup = OCTech.OBD2.Units.UnitCategory;
 
 namespace OBDFusion.Pages.Settings;
 
@@ -32,9 +34,41 @@ public sealed class UnitsPage : ContentPage
         this.preferences = preferences;
         this.filePathService = filePathService;
         CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
-        scanTool.OnConnectionStateChanged += (_, _) => CanChangeUnits = !scanTool.IsConnected;
-        pidMonitor.IsMonitoringChanged += (_, _) => CanChangeUnits = !pidMonitor.IsMonitoring;
+        scanTool.OnConnectionStateChanged += (_, _) => CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
+        pidMonitor.IsMonitoringChanged += (_, _) => CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
+        Title = Strings.Units;
+        var unitSystem = scanTool.UnitSystemProvider.UnitSystem;
+        var units = OCTech.Utilities.Settings.Preferences.UnitCategories.Select(group => new UnitListPreference(unitSystem, group, unit => SaveUnit(group, unit))).ToArray();
+        var systems = new[] { UnitSystem.Metric, UnitSystem.Imperial };
+        var system = new ListPreference<string>("Unit system", [.. systems.Select(s => s.Name)], [.. systems.Select(s => s.Name)],
+            () => preferences.Get("UnitSystem", UnitSystem.Metric.Name), name =>
+            {
+                preferences.Set("UnitSystem", name);
+                var chosen = systems.First(s => s.Name == name);
+                foreach (var group in OCTech.Utilities.Settings.Preferences.UnitCategories)
+                    UnitListPreference.Set(unitSystem, group, chosen[group]!, () => SaveUnit(group, chosen[group]!));
+                units.ToList().ForEach(unit => unit.RefreshValue());
+            });
+        var disabled = new Label { Text = "Disconnect to change the units." };
+        disabled.SetBinding(IsVisibleProperty, new Binding(nameof(IsEnabled), source: this, converter: new InvertedBoolConverter()));
+        PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(IsEnabled))
+                Array.ForEach<ListPreference>([system, .. units], preference => preference.IsSelectionEnabled = IsEnabled);
+        };
+        Content = new ScrollView { Content = new VerticalStackLayout { Children = { disabled, new PreferenceView(new PreferencePage(Title) { { Title, [system, .. units] } }, dialogService, errorService) } } };
+        OnPropertyChanged(nameof(IsEnabled));
     }
+
+    private void SaveUnit(UnitGroup group, Unit unit)
+    {
+        preferences.Set("Unit." + group, unit.Symbol);
+        if (scanTool.UnitSystemProvider is UnitSystemProvider provider)
+            provider.UnitSystem = provider.UnitSystem;
+
+        notifyUnitsChanged();
+    }
+
 
     private bool CanChangeUnits { set => IsEnabled = value; }
 
@@ -52,13 +86,19 @@ public sealed class UnitsPage : ContentPage
     private void UnitPreference_BeforeDisplayingSelectorPage(object sender, EventArgs e) => CanChangeUnits = true;
     private void UnitPreference_AfterDisplayingSelectorPage(object sender, EventArgs e)
     {
-        _ = scanTool.Preferences.To(filePathService.CreatePreferencesFilePath());
+        _ = preferences.To(filePathService.CreatePreferencesFilePath());
         CanChangeUnits = false;
     }
 
     private sealed class UnitListPreference : ListPreference<Unit>
     {
-        private static void Set(UnitSystem newUnitSystem, UnitGroup unitGroup, Unit newUnit, Action callback)
+        internal UnitListPreference(UnitSystem unitSystem, UnitGroup unitGroup, Action<Unit> saved)
+            : base(unitGroup.ToString(), [.. Unit.All.Where(u => u.Category == unitGroup)], [.. Unit.All.Where(u => u.Category == unitGroup).Select(u => u.Name)],
+                () => unitSystem[unitGroup], unit => Set(unitSystem, unitGroup, unit, () => saved(unit)))
+        {
+        }
+
+        internal static void Set(UnitSystem newUnitSystem, UnitGroup unitGroup, Unit newUnit, Action callback)
         {
             if (newUnit == newUnitSystem[unitGroup]) { return; }
 

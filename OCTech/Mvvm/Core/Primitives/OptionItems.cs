@@ -32,3 +32,21 @@ public class SingleOptionItem : ObservableObject
 public class MultipleOptionItem : SingleOptionItem
 {
 }
+
+/// <summary>
+/// An option of a list: the key it stands for and the title shown.
+/// </summary>
+public sealed record KeyValueOption(string Key, string Title)
+{
+    /// <inheritdoc />
+    public override string ToString() => Title;
+}
+
+/// <summary>
+/// An item of a list grouped by name.
+/// </summary>
+public interface IGroupableItem
+{
+    /// <summary>Gets the name of the item's group.</summary>
+    string GroupName { get; }
+}

@@ -1,7 +1,7 @@
 using Microsoft.Maui.Layouts;
 using OBDFusion.Resources.Resx;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Utilities.Sync;
+using OCTech.AppCore.Services;
+using OCTech.Utilities.Sync;
 
 namespace OBDFusion.Pages.Settings;
 

@@ -1,11 +1,12 @@
+using Microsoft.Extensions.Logging;
 using OBDFusion.Resources.Resx;
-using WelmeBex.AppCore;
-using WelmeBex.Utilities;
-using WelmeBex.Utilities.Settings;
-using WelmeBex.Utilities.Settings.Dashboards;
-using WelmeBex.Utilities.TripManagement;
-using WelmeBex.Graphing;
-using GeneralPreferences = WelmeBex.Utilities.Settings.GeneralPreferences;
+using OCTech.AppCore;
+using OCTech.Utilities;
+using OCTech.Utilities.Settings;
+using OCTech.Utilities.Settings.Dashboards;
+using OCTech.Utilities.TripManagement;
+using OCTech.Graphing;
+using GeneralPreferences = OCTech.Utilities.Settings.GeneralPreferences;
 
 namespace OBDFusion.Pages.Settings;
 
@@ -25,7 +26,7 @@ public sealed partial class GeneralPage : PreferenceContentPage
 
     private void OnExperimentalFeaturesChanged(string? x) => TaskUtils.AddItem(() =>
     {
-        WelmeBex.AppCore.TaskUtils.SafeRun(() => ExperimentalFeatures.Set(x ?? string.Empty));
+        OCTech.AppCore.TaskUtils.SafeRun(() => ExperimentalFeatures.Set(x ?? string.Empty));
         HandleRefreshRequest();
     });
 
@@ -50,7 +51,7 @@ public sealed partial class GeneralPage : PreferenceContentPage
     private void OnDashboardForceDarkModeChanged(bool x) => TaskUtils.AddItem(() =>
     {
         Set(x, preferences.DashboardForceDarkMode);
-        WelmeBex.AppCore.TaskUtils.SafeRun(() => App.Logger.LogInformation($"{nameof(WelmeBex.Maui.ColorHelpers.DarkMode)} changed."));
+        OCTech.AppCore.TaskUtils.SafeRun(() => App.Logger.LogInformation($"{nameof(OCTech.Maui.ColorHelpers.DarkMode)} changed."));
         HandleRefreshRequest();
     });
 
@@ -69,7 +70,7 @@ public sealed partial class GeneralPage : PreferenceContentPage
     private void OnHideStatusBarChanged(bool x) => TaskUtils.AddItem(() =>
     {
         Set(x, preferences.HideStatusBar);
-        WelmeBex.AppCore.TaskUtils.SafeRun(() => App.Logger.LogInformation($"{nameof(App.HideStatusBar)} changed."));
+        OCTech.AppCore.TaskUtils.SafeRun(() => App.Logger.LogInformation($"{nameof(App.HideStatusBar)} changed."));
         HandleRefreshRequest();
     });
 

@@ -1,7 +1,7 @@
-using WelmeBex.AppCore.Help;
+using OCTech.AppCore.Help;
 using CommunityToolkit.Mvvm.Input;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Resources.Resources;
+using OCTech.AppCore.Services;
+using OCTech.Resources.Resources;
 
 namespace OBDFusion.Pages.Settings;
 

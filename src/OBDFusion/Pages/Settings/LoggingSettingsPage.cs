@@ -1,14 +1,13 @@
 using OBDFusion.Resources.Resx;
-using WelmeBex.AppCore;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Maui;
-using WelmeBex.OBD2;
-using WelmeBex.OBD2.PIDs;
-using WelmeBex.Utilities;
-using WelmeBex.Utilities.Logging;
-using WelmeBex.Utilities.Logging.Csv;
+using OCTech.AppCore;
+using OCTech.AppCore.Services;
+using OCTech.Maui;
+using OCTech.OBD2;
+using OCTech.OBD2.PIDs;
+using OCTech.Utilities;
+using OCTech.Utilities.Logging;
+using OCTech.Utilities.Logging.Csv;
 using Syncfusion.Maui.ListView;
-using CsvLogFileSettings = WelmeBex.Utilities.Logging.Csv.CsvLogFileSettings;
 
 namespace OBDFusion.Pages.Settings;
 
@@ -17,11 +16,11 @@ public sealed partial class LoggingSettingsPage : PreferenceContentPage
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void PreferencesCarScreenIsConnectedChanged() => CreateCarScreenContent(App.Preferences);
 
-    private sealed class PidSelectorViewPreference : ViewPreference
+    private sealed class PidSelectorViewPreference : ViewPreference<PidSelectorView>
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void UpdateDetails()
-            => WelmeBex.AppCore.TaskUtils.SafeRun(() => PreferenceView.PreferencePage.IsAutoSaveLogRequired = true);
+            => OCTech.AppCore.TaskUtils.SafeRun(() => PreferenceView.PreferencePage.IsAutoSaveLogRequired = true);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected sealed override void RefreshValueCore()

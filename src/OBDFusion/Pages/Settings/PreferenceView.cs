@@ -1,16 +1,16 @@
 using Microsoft.Maui.Devices;
 using OBDFusion.Pages.Common;
 using OBDFusion.Resources.Resx;
-using WelmeBex.Abstractions.Serializer;
-using WelmeBex.AppCore;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Utilities.Attributes;
-using WelmeBex.OBD2.Communications;
-using WelmeBex.OBD2.Communications.Drivers.BluetoothLE;
-using WelmeBex.Utilities;
-using WelmeBex.Utilities.Settings;
-using WelmeBex.Utilities.Settings.Dashboards;
-using WelmeBex.Utilities.TripManagement;
+using OCTech.Abstractions.Serializer;
+using OCTech.AppCore;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Utilities.Attributes;
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Communications.Drivers.BluetoothLE;
+using OCTech.Utilities;
+using OCTech.Utilities.Settings;
+using OCTech.Utilities.Settings.Dashboards;
+using OCTech.Utilities.TripManagement;
 
 namespace OBDFusion.Pages.Settings;
 
@@ -20,9 +20,10 @@ public sealed partial class PreferenceView : ContentView
     public PreferenceView(PreferencePage preferencePage, IDialogService dialogService, IErrorService errorService)
     {
         preferencePage.PreferenceView = this;
+        Show(preferencePage);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     internal void RefreshPreferences()
-        => WelmeBex.AppCore.TaskUtils.ProcessStatics(async () => await PreferencePage.ViewModel!.RefreshAllPreferences());
+        => OCTech.AppCore.TaskUtils.ProcessStatics(async () => await PreferencePage.ViewModel!.RefreshAllPreferences());
 }

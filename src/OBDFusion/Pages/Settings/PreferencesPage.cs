@@ -3,8 +3,8 @@ using Microsoft.Maui.Controls.Shapes;
 using OBDFusion.Pages.Dashboards;
 using OBDFusion.Pages.Sensors;
 using OBDFusion.Resources.Resx;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Utilities.Sync;
+using OCTech.AppCore.Services;
+using OCTech.Utilities.Sync;
 namespace OBDFusion.Pages.Settings;
 
 public sealed class PreferencesPage : SettingsCategoryPage

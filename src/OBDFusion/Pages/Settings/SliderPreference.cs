@@ -1,6 +1,6 @@
 using Microsoft.Maui.Controls.Handlers.Items;
 using Microsoft.Maui.Handlers;
-using WelmeBex.Resources.Resources;
+using OCTech.Resources.Resources;
 
 namespace OBDFusion.Pages.Settings;
 
@@ -13,11 +13,25 @@ public sealed class SliderPreference : Preference
 
     private double value;
 
+    public SliderPreference(string name, double minimum, double maximum, Func<double> getter, Action<double> setter)
+        : base(name)
+    {
+        minvalue = minimum;
+        maxValue = maximum;
+        this.getter = getter;
+        this.setter = setter;
+    }
+
     internal sealed override bool RequiresAdditionalSpace => false;
+
+    public double Minimum => minvalue;
+
+    public double Maximum => maxValue;
 
 
     public double Value
     {
+        get => value;
         set
         {
             //---------------------------------------------
@@ -44,5 +58,6 @@ public sealed class SliderPreference : Preference
     {
          // load the value using the Core
         value = getter?.Invoke() ?? double.NaN;
+        OnPropertyChanged(nameof(Value));
     }
 }

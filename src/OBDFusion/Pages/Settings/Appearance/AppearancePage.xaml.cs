@@ -1,19 +1,19 @@
 #nullable enable
 using Microsoft.Maui.Controls.Xaml;
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.Interfaces.Settings.Categories;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Settings.Contributors;
-using WelmeBex.Mvvm.Tasks;
-using WelmeBex.Strings;
-using WelmeBex.Mvvm.ViewModels.Settings.Appearance;
+using OCTech.AppCore.Interfaces.Settings.Categories;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Settings.Contributors;
+using OCTech.Mvvm.Tasks;
+using OCTech.Strings;
+using OCTech.Mvvm.ViewModels.Settings.Appearance;
 
 namespace OBDFusion.Pages.Settings.Appearance;
 
 /// <summary>
 ///     Controls the apps appearance settings on the appearance settings page.
 /// </summary>
-public sealed class AppearancePage : SettingsCategoryPage
+public sealed partial class AppearancePage : SettingsCategoryPage
 {
     public AppearancePage(
         INavigationService navigationService,

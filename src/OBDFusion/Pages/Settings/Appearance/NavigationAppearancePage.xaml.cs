@@ -1,7 +1,7 @@
-using WelmeBex.AppCore;
-using WelmeBex.AppCore.Primitives;
-using WelmeBex.Mvvm.ViewModels.Settings.Appearance;
-using WelmeBex.Utilities.Settings;
+using OCTech.AppCore;
+using OCTech.AppCore.Primitives;
+using OCTech.Mvvm.ViewModels.Settings.Appearance;
+using OCTech.Utilities.Settings;
 
 namespace OBDFusion.Pages.Settings.Appearance;
 
@@ -9,6 +9,7 @@ public sealed partial class NavigationAppearancePage : ContentPage
 {
     public NavigationAppearancePage(NavigationAppearanceViewModel viewModel)
     {
+        SetViewModel(viewModel);
         InitializeComponent();
 
         viewModel.PropertyChanged += (_, args) =>
@@ -46,6 +47,7 @@ public sealed partial class NavigationAppearancePage : ContentPage
     protected sealed override void OnNavigatedFrom(NavigatedFromEventArgs e)
     {
         AppNavigationHelper.SetAppNavigationMode(AppSettings.AppNavigationMode);
+        HideAdView();
 
         base.OnNavigatedFrom(e);
     }

@@ -1,7 +1,7 @@
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Settings.Extras;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Settings.Extras;
 
 namespace OBDFusion.Pages.Settings.Extras;
 

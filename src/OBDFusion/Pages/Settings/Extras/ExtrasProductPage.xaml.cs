@@ -4,8 +4,8 @@ using CommunityToolkit.Maui.Views;
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
 using OBDFusion.Platforms.IOS.Utilities;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Settings.Extras;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Settings.Extras;
 
 namespace OBDFusion.Pages.Settings.Extras;
 
@@ -53,21 +53,21 @@ public sealed partial class ExtrasProductPage : LifecycleContentPage
                                 {
                                     SetButtonText(Strings.ResourceStrings.Purchased);
                                     SetButtonOneEventHandler(viewModel.ButtonClick);
-                                    BuyButton.Background = new([Colors.Green, Colors.Black]);
+                                    BuyButton.Background = Gradient(Colors.Green, Colors.Black);
                                     break;
                                 }
                             case BuyButtonState.Downloaded:
                                 {
                                     SetButtonText(Strings.ResourceStrings.Downloaded);
                                     SetButtonOneEventHandler(viewModel.ButtonClick);
-                                    BuyButton.Background = new([Colors.Green, Colors.Black]);
+                                    BuyButton.Background = Gradient(Colors.Green, Colors.Black);
                                     break;
                                 }
                             case BuyButtonState.RestorePurchases:
                                 {
                                     SetButtonText(Strings.ResourceStrings.Restore_Purchases);
                                     SetButtonOneEventHandler(viewModel.ButtonClick);
-                                    BuyButton.Background = new([Colors.Gold, Colors.Black]);
+                                    BuyButton.Background = Gradient(Colors.Gold, Colors.Black);
                                     break;
                                 }
                             case BuyButtonState.BuyAgain:

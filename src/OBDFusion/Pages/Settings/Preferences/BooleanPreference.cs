@@ -11,13 +11,17 @@ public sealed class BooleanPreference(string name, Func<bool> getter, Action<boo
 
     public bool Value
     {
+        get => getter();
         set => confirmAndSetValue(value);
     }
 
     private async void confirmAndSetValue(bool value)
     {
         if (value == getter() || confirmNewValueAsync is not null && !await confirmNewValueAsync(value))
+        {
+            OnPropertyChanged(nameof(Value));
             return;
+        }
 
         setter(value);
         OnPreferenceValueChanged(value.ToString());

@@ -16,6 +16,7 @@ namespace OBDFusion.Pages.Settings
         /// </summary>
         public int Value
         {
+            get => getter();
             set
             {
                 this.value = value;
@@ -27,6 +28,12 @@ namespace OBDFusion.Pages.Settings
         /// <summary>
         /// Gets a value indicating whether additional space is required for the preference.
         /// </summary>
+        internal IPreferenceValidation Validation
+        {
+            get => preferenceValidation;
+            init => preferenceValidation = value;
+        }
+
         internal sealed override bool RequiresAdditionalSpace => preferenceValidation is not null;
 
         protected sealed override void RefreshValueCore() =>

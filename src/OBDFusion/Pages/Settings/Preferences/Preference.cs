@@ -9,7 +9,7 @@ public abstract class Preference : OCTech.Mvvm.Core.ViewModels.ObservableViewMod
 {
     private readonly string name;
     private PreferenceCategory parent;
-    private bool isVisible;
+    private bool isVisible = true;
     private bool isRefreshingValue;
     private string helpText;
     private readonly Action<Preference> onValueChanged;
@@ -55,6 +55,7 @@ public abstract class Preference : OCTech.Mvvm.Core.ViewModels.ObservableViewMod
     /// </summary>
     public bool IsVisible
     {
+        get => isVisible;
         set => SetProperty(ref isVisible, value);
     }
 
@@ -71,8 +72,31 @@ public abstract class Preference : OCTech.Mvvm.Core.ViewModels.ObservableViewMod
     internal string HelpText
     {
         get => helpText;
-        private set => helpText = value;
+        init => helpText = value;
     }
+
+    /// <summary>
+    /// Gets the text that shows the value, such as the selected item.
+    /// </summary>
+    public string Message
+    {
+        get;
+        protected set => SetProperty(ref field, value);
+    }
+
+    /// <summary>
+    /// Gets a value indicating whether the row shows that it opens a selection.
+    /// </summary>
+    public bool ShowDisclosure
+    {
+        get;
+        protected set => SetProperty(ref field, value);
+    }
+
+    /// <summary>
+    /// Gets or sets the view that shows the preference.
+    /// </summary>
+    internal PreferenceView PreferenceView { get; set; }
 
     internal Action<Preference> OnValueChanged
     {

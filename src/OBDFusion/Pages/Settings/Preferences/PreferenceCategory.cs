@@ -7,7 +7,7 @@ public sealed class PreferenceCategory : OCTech.Mvvm.Core.ViewModels.ObservableV
     private readonly string title;
     private readonly string footer;
     private readonly List<Preference> preferences = [];
-    private bool isVisible;
+    private bool isVisible = true;
 
     public PreferenceCategory(string title, string footer = null)
     {
@@ -23,6 +23,7 @@ public sealed class PreferenceCategory : OCTech.Mvvm.Core.ViewModels.ObservableV
 
     public bool IsVisible
     {
+        get => isVisible;
         set => SetProperty(ref isVisible, value);
     }
 

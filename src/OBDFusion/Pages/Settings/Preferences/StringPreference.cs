@@ -17,6 +17,7 @@ namespace OBDFusion.Pages.Settings
         /// </summary>
         public string Value
         {
+            get => getter();
             set
             {
                 this.value = value;
@@ -28,6 +29,14 @@ namespace OBDFusion.Pages.Settings
         /// <summary>
         /// Gets a value indicating whether additional space is required for the preference.
         /// </summary>
+        internal Microsoft.Maui.Keyboard Keyboard => keyboard ?? Microsoft.Maui.Keyboard.Default;
+
+        internal IPreferenceValidation Validation
+        {
+            get => preferenceValidation;
+            init => preferenceValidation = value;
+        }
+
         internal sealed override bool RequiresAdditionalSpace => preferenceValidation is not null;
 
         protected sealed override void RefreshValueCore() =>

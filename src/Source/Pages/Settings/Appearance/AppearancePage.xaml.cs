@@ -5,10 +5,6 @@ using OCTech.Mvvm.ViewModels.Settings.Behavior;
 
 namespace OBDFusion.Pages.Settings.Appearance;
 
-public class AppearancePage : SettingsCategoryPage
+public partial class AppearancePage : SettingsCategoryPage
 {
-    public AppearancePage(INavigationService navigationService, IErrorService errorService) : base(navigationService,
-        errorService)
-    {
-    }
 }

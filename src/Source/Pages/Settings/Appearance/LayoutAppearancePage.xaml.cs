@@ -4,7 +4,7 @@ using OCTech.Utilities.Settings;
 
 namespace OBDFusion.Pages.Settings.Appearance
 {
-    public partial class LayoutAppearancePage : ContentPage
+    public sealed partial class LayoutAppearancePage : ContentPage
     {
         public LayoutAppearancePage(LayoutAppearanceViewModel viewModel)
         {
@@ -42,6 +42,7 @@ namespace OBDFusion.Pages.Settings.Appearance
             InitializeComponent();
             
             SizeChanged += OnSizeChanged;
+            ConfigureRadioButtons(viewModel);
         }
 
         private void setOrientation()

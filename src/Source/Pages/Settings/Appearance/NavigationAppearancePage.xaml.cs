@@ -4,14 +4,12 @@ namespace OBDFusion.Pages.Settings.Appearance
 {
 	public partial class NavigationAppearancePage : ContentPage
 	{
-		public NavigationAppearancePage(NavigationAppearanceViewModel viewModel)
+		private void SetViewModel(NavigationAppearanceViewModel viewModel)
 		{
 			BindingContext = viewModel;
-
-			InitializeComponent();
 		}
 		
-		protected override void OnNavigatedFrom(NavigatedFromEventArgs args)
+		private void HideAdView()
 		{
 			if (AdView != null)
 				AdView.IsVisible = false;

@@ -8,6 +8,7 @@ namespace OBDFusion.Pages.Settings.Extras
 {
     public partial class ExtrasCategoriesPage : LifecycleContentPage
     {
+        [Microsoft.Extensions.DependencyInjection.ActivatorUtilitiesConstructor]
         public ExtrasCategoriesPage(ExtrasCategoriesViewModel viewModel, IErrorService errorService, IExtrasRequestService extrasRequestService) : base(
             errorService)
         {

@@ -7,6 +7,7 @@ namespace OBDFusion.Pages.Settings.Extras
 {
     public partial class ExtrasCategoryPage : LifecycleContentPage
     {
+        [Microsoft.Extensions.DependencyInjection.ActivatorUtilitiesConstructor]
         public ExtrasCategoryPage(ExtrasCategoryViewModel viewModel, IErrorService errorService, IExtrasRequestService extrasRequestService) : base(
             errorService)
         {

@@ -8,6 +8,7 @@ namespace OBDFusion.Pages.Settings.Extras
 {
     public partial class ExtrasProductPage : LifecycleContentPage
     {
+        [Microsoft.Extensions.DependencyInjection.ActivatorUtilitiesConstructor]
         public ExtrasProductPage(ExtrasProductViewModel viewModel, IErrorService errorService,
             IInAppPurchaseService inAppPurchaseService) : base(errorService)
         {

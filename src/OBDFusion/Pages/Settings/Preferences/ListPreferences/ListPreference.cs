@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using CommunityToolkit.Mvvm.Input;
 using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
@@ -12,7 +13,7 @@ namespace OBDFusion.Pages.Settings;
 public class ListPreference<T> : ListPreference
 {
     private readonly IDialogService dialogService =
-        MauiApp.Current.Services.GetRequiredService<IDialogService>();
+        App.Services!.GetService<IDialogService>();
     private readonly Func<T> getterValue;
     private readonly Action<T> setterValue;
     private bool isInitializing = true;
@@ -24,6 +25,22 @@ public class ListPreference<T> : ListPreference
     private readonly OCTech.AppCore.Primitives.SingleOptionSelectorDialogOptions selectorDialogOptions = new() { AllowsFiltering = false };
     private bool isSelectionEnabled = true;
     private AsyncRelayCommand displaySelectorCommand;
+    private const int maximumItemsForDisplayed = 12;
+
+    protected ListPreference(string name)
+        : base(name)
+    {
+    }
+
+    public ListPreference(string name, T[] items, string[] itemNames, Func<T> getter, Action<T> setter)
+        : base(name)
+    {
+        Items = items;
+        ItemNames = itemNames;
+        ValueGetter = getter;
+        ValueSetter = setter;
+        SetInitialValue();
+    }
 
     /// <summary>
     /// Sets the getter for the value of the list preference.
@@ -63,6 +80,7 @@ public class ListPreference<T> : ListPreference
     /// </summary>
     public sealed override int SelectedIndex
     {
+        get => selectedIndex;
         set => SetSelectedIndex(value);
     }
 
@@ -93,6 +111,9 @@ public class ListPreference<T> : ListPreference
         {
             OnPropertyChanged(nameof(SelectedIndex), ref selectedIndex, value);
             OnPropertyChanged(nameof(SelectedItemName));
+
+            if (!setInitialValue && !isInitializing && value >= 0)
+                setterValue?.Invoke(Items[value]);
 
             if (isSelectionEnabled || setInitialValue)
             {
@@ -166,6 +187,7 @@ public class ListPreference<T> : ListPreference
 
     public sealed override bool IsSelectionEnabled
     {
+        get => isSelectionEnabled;
         set => OnPropertyChanged(nameof(IsSelectionEnabled), ref isSelectionEnabled, value);
     }
 
@@ -182,6 +204,10 @@ public class ListPreference<T> : ListPreference
         OnPropertyChanged(nameof(AlwaysUseDialogSelection));
         OnPropertyChanged(nameof(UseDialogSelection));
     }
+
+    internal sealed override IList<string> Names => ItemNames;
+
+    internal sealed override System.Windows.Input.ICommand SelectorCommand => DisplaySelectorCommand;
 
     internal sealed override void ConfigureParent(Microsoft.Maui.Controls.Layout parent)
     {

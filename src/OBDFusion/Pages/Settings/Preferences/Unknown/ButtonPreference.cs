@@ -11,6 +11,8 @@ public sealed class ButtonPreference(string name, ICommand command, Microsoft.Ma
     private readonly ICommand command = command;
     private readonly Microsoft.Maui.Controls.Style style = style;
 
+    internal ICommand Command => command;
+
     /// <summary>
     /// Refreshes the value of the preference.
     /// </summary>

@@ -7,6 +7,8 @@ public sealed class ViewPreference(string name, ICommand showViewCommand)
 {
     private readonly ICommand showViewCommand = showViewCommand;
 
+    internal ICommand ShowViewCommand => showViewCommand;
+
     protected sealed override void RefreshValueCore() { }
 
     internal sealed override void ConfigureParent(Microsoft.Maui.Controls.Layout parent)

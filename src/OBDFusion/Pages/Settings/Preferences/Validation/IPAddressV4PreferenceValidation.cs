@@ -3,4 +3,4 @@ namespace OBDFusion.Pages.Settings;
 /// <summary>
 /// Represents a preference validation for IPv4 addresses.
 /// </summary>
-internal sealed class IPAddressV4PreferenceValidation : IPreferenceValidation;
+internal sealed partial class IPAddressV4PreferenceValidation : IPreferenceValidation;

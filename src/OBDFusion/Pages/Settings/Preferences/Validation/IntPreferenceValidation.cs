@@ -3,7 +3,7 @@ namespace OBDFusion.Pages.Settings;
 /// <summary>
 /// Represents a preference validation for integer values.
 /// </summary>
-internal sealed class IntPreferenceValidation : IPreferenceValidation
+internal sealed partial class IntPreferenceValidation : IPreferenceValidation
 {
     private readonly int minimumValue;
     private readonly int maximumValue;

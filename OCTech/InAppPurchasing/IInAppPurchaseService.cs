@@ -1,0 +1,29 @@
+using Plugin.InAppBilling;
+
+namespace OCTech.InAppPurchasing.Services;
+
+/// <summary>
+/// Buys and restores the app's extras through the platform's store.
+/// </summary>
+public interface IInAppPurchaseService
+{
+    /// <summary>Gets a value indicating whether the store has the product as purchased.</summary>
+    Task<bool> IsPurchasedAsync(string productId);
+
+    /// <summary>Buys a product.</summary>
+    /// <exception cref="InAppBillingPurchaseException">The store refused the purchase.</exception>
+    Task PurchaseAsync(string productId);
+}
+
+/// <summary>
+/// Buys through the App Store.
+/// </summary>
+public sealed class InAppPurchaseService : IInAppPurchaseService
+{
+    /// <inheritdoc />
+    public async Task<bool> IsPurchasedAsync(string productId) =>
+        (await InAppBilling.Current.GetPurchasesAsync()).Any(p => p.ProductId == productId);
+
+    /// <inheritdoc />
+    public Task PurchaseAsync(string productId) => InAppBilling.Current.PurchaseAsync(productId);
+}

@@ -1,0 +1,13 @@
+namespace OCTech.Utilities.Services.Common;
+
+/// <summary>
+/// The widths of the navigation panes of the layout previews.
+/// </summary>
+public static class Defaults
+{
+    public const double InitialPortraitHalfWidth = 180;
+
+    public const double InitialLandscapeHalfWidth = 320;
+
+    public const double InitialLandscapeWidth = 640;
+}

@@ -1,0 +1,10 @@
+namespace OBDFusion.Pages.Settings;
+
+/// <summary>
+/// The experimental features the user turned on, by name.
+/// </summary>
+public static class ExperimentalFeatures
+{
+    /// <summary>Turns on the features named in a comma-separated list, and the others off.</summary>
+    public static void Set(string names) => App.Preferences!.General.ExperimentalFeatures.Value = string.Join(",", names.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+}

@@ -1,0 +1,75 @@
+using Microsoft.Extensions.DependencyInjection;
+using OBDFusion.Pages.Settings.Alerts;
+using OBDFusion.Pages.Settings.Appearance;
+using OBDFusion.Pages.Settings.Extras;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Settings;
+using OCTech.Utilities.Sync;
+
+namespace OBDFusion.Pages.Settings;
+
+/// <summary>
+/// A page of settings categories: one button per category page, which it opens.
+/// </summary>
+public class SettingsCategoryPage : ContentPage
+{
+    static readonly Dictionary<Type, (Func<string> Title, Type Page)[]> Categories = new()
+    {
+        [typeof(PreferencesPage)] =
+        [
+            (() => Strings.General, typeof(GeneralPage)), (() => Strings.Units, typeof(UnitsPage)), (() => Strings.Logging, typeof(LoggingSettingsPage)),
+            (() => Strings.Speech, typeof(SpeechPage)), (() => Strings.CloudSync, typeof(CloudSettingsPage)), (() => Strings.ResourceStrings.Appearance_Settings, typeof(AppearancePage)),
+            (() => Strings.Alerts, typeof(AlertsPage)), (() => Strings.Extras, typeof(ExtrasCategoriesPage)), (() => Strings.Advanced, typeof(AdvancedPage)),
+            (() => Strings.Protocol, typeof(AboutPage)), (() => Strings.Help, typeof(HelpPage)),
+        ],
+        [typeof(AppearancePage)] = [(() => Strings.Layout, typeof(LayoutAppearancePage)), (() => Strings.Navigation, typeof(NavigationAppearancePage))],
+    };
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SettingsCategoryPage"/> class with the buttons of its categories.
+    /// </summary>
+    public SettingsCategoryPage()
+    {
+        Title = GetType() == typeof(PreferencesPage) ? Strings.Settings : Title;
+        var buttons = new VerticalStackLayout { Padding = 16, Spacing = 8 };
+        foreach (var (title, pageType) in Categories.GetValueOrDefault(GetType(), []))
+        {
+            var button = new Button { Text = title() };
+            button.Clicked += async (_, _) =>
+            {
+                var page = (Page)ActivatorUtilities.CreateInstance(App.Services!, pageType);
+                page.Title ??= button.Text;
+                await Navigation.PushAsync(page);
+            };
+            buttons.Add(button);
+        }
+
+        Content = new ScrollView { Content = buttons };
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SettingsCategoryPage"/> class.
+    /// </summary>
+    public SettingsCategoryPage(INavigationService navigationService, IErrorService errorService)
+        : this()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SettingsCategoryPage"/> class.
+    /// </summary>
+    public SettingsCategoryPage(INavigationService navigationService, ICloudSyncService cloudSyncService, ICarScreenService carScreenService, IErrorService errorService)
+        : this()
+    {
+    }
+
+    /// <summary>Gets the adapter settings the scan tool uses.</summary>
+    protected static AdapterSettings Setting => App.Services!.GetRequiredService<AdapterSettings>();
+
+    /// <summary>Shows the category with a title and an icon.</summary>
+    protected void Compress(string title, string icon)
+    {
+        Title = title;
+        IconImageSource = icon;
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the Dropbox API client: the account's files are kept in a local folder (Dropbox under the app's data folder); each call needs Internet access.
+using Microsoft.Maui.Networking;
+using Microsoft.Maui.Storage;
+
+namespace Dropbox.Api
+{
+    public sealed class DropboxException(string message) : Exception(message);
+
+    public sealed class DropboxClient
+    {
+        /// <summary>Gets the folder that stands for the account's files.</summary>
+        public static string Folder => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Dropbox")).FullName;
+
+        /// <summary>Lists the account's files with when each was last written.</summary>
+        public Task<IReadOnlyDictionary<string, DateTime>> ListFolderAsync() => Online(() =>
+            (IReadOnlyDictionary<string, DateTime>)Directory.EnumerateFiles(Folder, "*", SearchOption.AllDirectories)
+                .ToDictionary(f => Path.GetRelativePath(Folder, f), File.GetLastWriteTimeUtc));
+
+        /// <summary>Writes a file of the account, replacing it.</summary>
+        public Task UploadAsync(string path, Stream body) => Online(() =>
+        {
+            var target = Path.Combine(Folder, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+            using var file = File.Create(target);
+            body.CopyTo(file);
+            return true;
+        });
+
+        /// <summary>Reads a file of the account.</summary>
+        public Task<Stream> DownloadAsync(string path) => Online(() => (Stream)new MemoryStream(File.ReadAllBytes(Path.Combine(Folder, path))));
+
+        static Task<T> Online<T>(Func<T> call) => Connectivity.Current.NetworkAccess == NetworkAccess.Internet
+            ? Task.Run(call)
+            : Task.FromException<T>(new DropboxException("Dropbox cannot be reached: there is no Internet connection."));
+    }
+}
