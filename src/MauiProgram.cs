@@ -55,7 +55,8 @@ public static class MauiProgram
         services.AddSingleton<IExtrasRequestService, ExtrasRequestService>();
         services.AddSingleton<IInAppPurchaseService, InAppPurchaseService>();
         services.AddSingleton<ITripManager, TripManager>();
-        services.AddSingleton<IAlertNotifier, MauiAlertNotifier>();
+        services.AddSingleton<IAlertNotifier>(sp => new MauiAlertNotifier(sp.GetRequiredService<IDialogService>(), sp.GetService<INotificationService>()!,
+            sp.GetRequiredService<ITripManager>(), sp.GetRequiredService<Preferences>(), sp.GetRequiredService<IErrorService>()));
         services.AddSingleton<AlertMonitor>();
         services.AddTransient<HelpPageViewModel>();
         services.AddTransient<LayoutAppearanceViewModel>();
@@ -67,6 +68,7 @@ public static class MauiProgram
         var app = builder.Build();
         app.Services.GetRequiredService<AdapterSettings>().Apply();
         app.Services.GetRequiredService<AlertMonitor>();
+        app.Services.GetRequiredService<ITripManager>();
         return app;
     }
 }

@@ -7,21 +7,9 @@ namespace OCTech.AppCore;
 /// </summary>
 public static class AppNavigationHelper
 {
-    /// <summary>Gets the navigation mode in use.</summary>
     public static AppNavigationMode Current { get; private set; } = AppNavigationMode.HamburgerMenu;
 
-    /// <summary>Occurs when the navigation mode changes.</summary>
-    public static event EventHandler? AppNavigationModeChanged;
-
-    /// <summary>Uses a navigation mode.</summary>
-    public static void SetAppNavigationMode(AppNavigationMode mode)
-    {
-        if (Current == mode)
-            return;
-
-        Current = mode;
-        AppNavigationModeChanged?.Invoke(null, EventArgs.Empty);
-    }
+    public static void SetAppNavigationMode(AppNavigationMode mode) => Current = mode;
 }
 
 /// <summary>
@@ -29,6 +17,5 @@ public static class AppNavigationHelper
 /// </summary>
 public static class StringExtensions
 {
-    /// <summary>Returns the text with its first letter in upper case.</summary>
     public static string Capitalize(string text) => string.IsNullOrEmpty(text) ? text : char.ToUpperInvariant(text[0]) + text[1..];
 }

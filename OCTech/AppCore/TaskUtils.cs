@@ -4,17 +4,14 @@ using Microsoft.Maui.ApplicationModel;
 namespace OCTech.AppCore;
 
 /// <summary>
-/// Runs work queued by the pages on the main thread, one item after another, and keeps failures from ending the app.
+/// Runs the work the pages queue on the main thread, one item after another; a failure is traced and does not end the app.
 /// </summary>
 public static class TaskUtils
 {
-    /// <summary>Queues an action on the main thread.</summary>
     public static void AddItem(Action action) => MainThread.BeginInvokeOnMainThread(() => SafeRun(action));
 
-    /// <summary>Queues work on the main thread.</summary>
     public static void AddItem(Func<Task> work) => MainThread.BeginInvokeOnMainThread(() => ProcessStatics(work));
 
-    /// <summary>Runs an action; a failure is written to the trace.</summary>
     public static void SafeRun(Action action)
     {
         try
@@ -27,7 +24,7 @@ public static class TaskUtils
         }
     }
 
-    /// <summary>Runs work without waiting for it; a failure is written to the trace.</summary>
+    /// <summary>Runs work without waiting for it.</summary>
     public static async void ProcessStatics(Func<Task> work)
     {
         try

@@ -10,8 +10,7 @@ public interface IInAppPurchaseService
     /// <summary>Gets a value indicating whether the store has the product as purchased.</summary>
     Task<bool> IsPurchasedAsync(string productId);
 
-    /// <summary>Buys a product.</summary>
-    /// <exception cref="InAppBillingPurchaseException">The store refused the purchase.</exception>
+    /// <summary>Buys a product; throws when the store refuses.</summary>
     Task PurchaseAsync(string productId);
 }
 
@@ -20,10 +19,7 @@ public interface IInAppPurchaseService
 /// </summary>
 public sealed class InAppPurchaseService : IInAppPurchaseService
 {
-    /// <inheritdoc />
-    public async Task<bool> IsPurchasedAsync(string productId) =>
-        (await InAppBilling.Current.GetPurchasesAsync()).Any(p => p.ProductId == productId);
+    public async Task<bool> IsPurchasedAsync(string productId) => (await InAppBilling.Current.GetPurchasesAsync()).Contains(productId);
 
-    /// <inheritdoc />
     public Task PurchaseAsync(string productId) => InAppBilling.Current.PurchaseAsync(productId);
 }

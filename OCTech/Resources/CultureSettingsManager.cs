@@ -3,7 +3,7 @@ using OCTech.Utilities.Settings;
 namespace OCTech.Resources;
 
 /// <summary>
-/// The language of a <see cref="CultureSetting"/>.
+/// The culture name of a <see cref="CultureSetting"/>.
 /// </summary>
 public sealed record CultureLocale(string Language);
 
@@ -12,15 +12,12 @@ public sealed record CultureLocale(string Language);
 /// </summary>
 public static class CultureSettingsManager
 {
-    static readonly string[] Languages = ["en", "de", "fr", "en"];
+    static readonly string[] Languages = ["en", "de", "en"];
 
-    /// <summary>Gets the supported languages.</summary>
     public static CultureSetting[] Supported { get; } = Enum.GetValues<CultureSetting>();
 
-    /// <summary>Gets the culture of a language.</summary>
     public static CultureLocale GetLocale(CultureSetting value) => new(Languages[(int)value]);
 
     /// <summary>Gets the language of a culture name; English when none matches.</summary>
-    public static CultureSetting FromLanguage(string? name) =>
-        (CultureSetting)Math.Max(0, Array.IndexOf(Languages, name?.Split('-')[0]));
+    public static CultureSetting FromLanguage(string? name) => (CultureSetting)Math.Max(0, Array.IndexOf(Languages, name?.Split('-')[0]));
 }

@@ -28,8 +28,12 @@ namespace Microsoft.Maui.Hosting
         internal Type? ApplicationType { get; set; }
         internal IMauiHandlersCollection Handlers { get; } = new MauiHandlersCollection();
 
+        /// <summary>Adds services to each app built from now on, as a test host does for services that are not written yet; null adds none.</summary>
+        public static Action<IServiceCollection>? ConfigureTestServices { get; set; }
+
         public MauiApp Build()
         {
+            ConfigureTestServices?.Invoke(Services);
             if (ApplicationType != null)
             {
                 Services.AddSingleton(typeof(IApplication), sp => sp.GetRequiredService(ApplicationType));

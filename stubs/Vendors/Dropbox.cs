@@ -6,28 +6,26 @@ namespace Dropbox.Api
 {
     public sealed class DropboxException(string message) : Exception(message);
 
-    public sealed class DropboxClient
+    public class DropboxClient
     {
-        /// <summary>Gets the folder that stands for the account's files.</summary>
         public static string Folder => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Dropbox")).FullName;
 
         /// <summary>Lists the account's files with when each was last written.</summary>
-        public Task<IReadOnlyDictionary<string, DateTime>> ListFolderAsync() => Online(() =>
-            (IReadOnlyDictionary<string, DateTime>)Directory.EnumerateFiles(Folder, "*", SearchOption.AllDirectories)
-                .ToDictionary(f => Path.GetRelativePath(Folder, f), File.GetLastWriteTimeUtc));
+        public Task<Dictionary<string, DateTime>> ListFolderAsync() =>
+            Online(() => Directory.EnumerateFiles(Folder, "*", SearchOption.AllDirectories).ToDictionary(f => Path.GetRelativePath(Folder, f), File.GetLastWriteTimeUtc));
 
-        /// <summary>Writes a file of the account, replacing it.</summary>
+        /// <summary>Writes a file of the account from a stream, which it closes.</summary>
         public Task UploadAsync(string path, Stream body) => Online(() =>
         {
             var target = Path.Combine(Folder, path);
             Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            using var file = File.Create(target);
-            body.CopyTo(file);
+            using (body)
+            using (var file = File.Create(target))
+                body.CopyTo(file);
             return true;
         });
 
-        /// <summary>Reads a file of the account.</summary>
-        public Task<Stream> DownloadAsync(string path) => Online(() => (Stream)new MemoryStream(File.ReadAllBytes(Path.Combine(Folder, path))));
+        public Task<Stream> DownloadAsync(string path) => Online(() => (Stream)File.OpenRead(Path.Combine(Folder, path)));
 
         static Task<T> Online<T>(Func<T> call) => Connectivity.Current.NetworkAccess == NetworkAccess.Internet
             ? Task.Run(call)

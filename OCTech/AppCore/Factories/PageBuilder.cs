@@ -1,19 +1,18 @@
 using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using OCTech.Mvvm.Core.Primitives;
-using OCTech.Mvvm.Core.Resources;
 using OCTech.Mvvm.ViewModels.Settings;
 
 namespace OCTech.AppCore.Factories;
 
 /// <summary>
-/// Builds a settings page from a view model: one row per option the builders declare.
+/// Builds a settings page from a view model: one row per option the named builders declare.
 /// </summary>
 public static class PageBuilderExtensions
 {
     /// <summary>
-    /// Declares the page's rows with the named builders, in the order given, shows them as the page's content and then runs its activation.
-    /// The view model is the page's binding context, or else one made with the app's services.
+    /// Runs the builders in order, shows their rows as the page's content, then its activation. The view model is the page's
+    /// binding context, or else one made with the app's services.
     /// </summary>
     public static void Build<T>(this ContentPage page, Func<PageBuilder<T>, object>? bt = null, Func<PageBuilder<T>, object>? bttt = null,
         Func<PageBuilder<T>, object>? rud = null, Func<PageBuilder<T>, object>? ruu = null, Func<PageBuilder<T>, object>? rtr = null,
@@ -27,9 +26,7 @@ public static class PageBuilderExtensions
             build?.Invoke(builder);
 
         var rows = new VerticalStackLayout { Padding = 16, Spacing = 8 };
-        foreach (var option in builder.Options)
-            option.AddRows(rows, viewModel);
-
+        builder.Options.ForEach(option => option.AddRows(rows, viewModel));
         page.BindingContext = viewModel;
         page.Content = new ScrollView { Content = rows };
         builder.Activated?.Invoke(page, viewModel, new BuildContext(services.GetRequiredService<AdapterSettings>()));
@@ -42,7 +39,7 @@ public static class PageBuilderExtensions
 public sealed record BuildContext(AdapterSettings Setting);
 
 /// <summary>
-/// Declares the options of a page and what happens when it is activated.
+/// Declares the options of a page, its editors and what happens when it is activated.
 /// </summary>
 public sealed class PageBuilder<T>
     where T : class
@@ -58,12 +55,7 @@ public sealed class PageBuilder<T>
         Func<OptionBuilder<T>, OptionBuilder<T>>? dc = null, Func<OptionBuilder<T>, OptionBuilder<T>>? wrt = null, Func<OptionBuilder<T>, OptionBuilder<T>>? wrud = null,
         Func<OptionBuilder<T>, OptionBuilder<T>>? wr = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dz = null, Func<OptionBuilder<T>, OptionBuilder<T>>? drr = null)
     {
-        foreach (var option in new[] { s, cuu, cyy, dff, dll, dsg, dtr, ds, dc, wrt, wrud, wr, dz, drr })
-        {
-            if (option != null)
-                Options.Add(option(new OptionBuilder<T>()));
-        }
-
+        Options.AddRange(new[] { s, cuu, cyy, dff, dll, dsg, dtr, ds, dc, wrt, wrud, wr, dz, drr }.OfType<Func<OptionBuilder<T>, OptionBuilder<T>>>().Select(o => o(new())));
         return this;
     }
 
@@ -74,27 +66,18 @@ public sealed class PageBuilder<T>
         return this;
     }
 
-    /// <summary>Describes the editor of values of type <typeparamref name="TValue"/>.</summary>
-    public EditorBuilder As<TValue>() => new();
+    /// <summary>Describes an editor; the rows choose theirs by the type of their value.</summary>
+    public PageBuilder<T> As<TValue>() => this;
+
+    public PageBuilder<T> IsScrollableTextEntry() => this;
+
+    public PageBuilder<T> IsNumeric() => this;
+
+    public PageBuilder<T> IsShowingMenuItems(bool isShowing) => this;
 }
 
 /// <summary>
-/// Describes an editor; the rows choose their editor by the type of their value.
-/// </summary>
-public sealed class EditorBuilder
-{
-    /// <summary>Lets the text scroll.</summary>
-    public EditorBuilder IsScrollableTextEntry() => this;
-
-    /// <summary>Takes numbers only.</summary>
-    public EditorBuilder IsNumeric() => this;
-
-    /// <summary>Shows or hides the menu of the editor.</summary>
-    public EditorBuilder IsShowingMenuItems(bool isShowing) => this;
-}
-
-/// <summary>
-/// One option: a header, its title and help, and either a list of keys to choose from or a value of the view model.
+/// One option: headers, a title and help, and either keys to choose from (a list) or a value of the view model (<see cref="As"/>).
 /// </summary>
 public class OptionBuilder<T>
     where T : class
@@ -105,66 +88,38 @@ public class OptionBuilder<T>
     Func<T, Dictionary<string, object>>? selection;
     Action<T, KeyValueOption>? choose;
 
-    /// <summary>Adds a header: the text of the key, else the fallback.</summary>
-    public OptionBuilder<T> Header(string key, string? fallback = null)
-    {
-        headers.Add(Text(key) ?? fallback ?? key);
-        return this;
-    }
+    internal string Title => keys.FirstOrDefault()?.Title ?? string.Empty;
+
+    /// <summary>Adds a header: the fallback text, else the key's.</summary>
+    public OptionBuilder<T> Header(string key, string? fallback = null) => With(() => headers.Add(fallback ?? key));
 
     /// <summary>Adds a key with its title; the first key titles a value.</summary>
-    public OptionBuilder<T> Key(string key, string? title = null)
-    {
-        keys.Add(new(key, title ?? key));
-        return this;
-    }
+    public OptionBuilder<T> Key(string key, string? title = null) => With(() => keys.Add(new(key, title ?? key)));
 
-    /// <summary>Sets the value the option stands for.</summary>
     public OptionBuilder<T> Value(object? value) => this;
 
-    /// <summary>Sets the help text, by key.</summary>
-    public OptionBuilder<T> HelpText(string key)
-    {
-        help = Text(key) ?? key;
-        return this;
-    }
+    public OptionBuilder<T> HelpText(string key) => With(() => help = key);
 
-    /// <summary>Gives the view model's current choice.</summary>
-    public OptionBuilder<T> OnSelection(Func<T, Dictionary<string, object>> current)
-    {
-        selection = current;
-        return this;
-    }
+    /// <summary>Gives the view model's current choice, by property name.</summary>
+    public OptionBuilder<T> OnSelection(Func<T, Dictionary<string, object>> current) => With(() => selection = current);
 
     /// <summary>Runs when the user chooses a key.</summary>
-    public OptionBuilder<T> To(Action<T, KeyValueOption> chosen)
-    {
-        choose = chosen;
-        return this;
-    }
+    public OptionBuilder<T> To(Action<T, KeyValueOption> chosen) => With(() => choose = chosen);
 
     /// <summary>Binds the option to a value of the view model.</summary>
     public OptionBuilder<T, TValue> As<TValue>(Func<T, TValue> getter) => new(this, getter);
 
     internal virtual void AddRows(Layout rows, T viewModel)
     {
-        if (headers.Count > 1)
-            rows.Add(new Label { Text = headers[0], FontAttributes = FontAttributes.Bold });
-
-        var picker = new Picker { Title = headers.LastOrDefault() ?? string.Empty, ItemsSource = keys.Select(k => k.Title).ToList() };
-        var current = selection?.Invoke(viewModel).Values.OfType<KeyValueOption>().FirstOrDefault();
-        picker.SelectedIndex = keys.FindIndex(k => k.Key == current?.Key);
-        picker.SelectedIndexChanged += (_, _) =>
-        {
-            if (picker.SelectedIndex >= 0)
-                choose?.Invoke(viewModel, keys[picker.SelectedIndex]);
-        };
-        rows.Add(picker);
+        var picker = new Picker { Title = headers.LastOrDefault(), ItemsSource = keys.Select(k => k.Title).ToList() };
+        picker.SelectedIndex = keys.FindIndex(k => k.Key == selection?.Invoke(viewModel).Values.OfType<KeyValueOption>().FirstOrDefault()?.Key);
+        picker.SelectedIndexChanged += (_, _) => choose?.Invoke(viewModel, keys[picker.SelectedIndex]);
+        AddTitled(rows, picker, headers.SkipLast(1));
     }
 
-    internal void AddTitled(Layout rows, View editor)
+    internal void AddTitled(Layout rows, View editor, IEnumerable<string>? titles = null)
     {
-        foreach (var header in headers)
+        foreach (var header in titles ?? headers)
             rows.Add(new Label { Text = header, FontAttributes = FontAttributes.Bold });
 
         rows.Add(editor);
@@ -172,13 +127,15 @@ public class OptionBuilder<T>
             rows.Add(new Label { Text = help, FontSize = 12 });
     }
 
-    internal string Title => keys.FirstOrDefault()?.Title ?? string.Empty;
-
-    static string? Text(string key) => DefaultBindings.Current.Language.GetValueOrDefault(key);
+    OptionBuilder<T> With(Action set)
+    {
+        set();
+        return this;
+    }
 }
 
 /// <summary>
-/// An option bound to a value of the view model: a switch for a flag, an entry for a number or a text.
+/// An option bound to a value of the view model: a switch for a flag, else an entry whose text must convert to the value's type.
 /// </summary>
 public sealed class OptionBuilder<T, TValue>(OptionBuilder<T> option, Func<T, TValue> getter) : OptionBuilder<T>
     where T : class
@@ -202,10 +159,8 @@ public sealed class OptionBuilder<T, TValue>(OptionBuilder<T> option, Func<T, TV
             return;
         }
 
-        var entry = new Entry { Placeholder = option.Title, Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture) };
-        if (typeof(TValue) == typeof(int))
-            entry.Keyboard = Keyboard.Numeric;
-
+        string Text() => Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture)!;
+        var entry = new Entry { Placeholder = option.Title, Text = Text(), Keyboard = Keyboard.Numeric };
         entry.Completed += (_, _) =>
         {
             try
@@ -214,7 +169,7 @@ public sealed class OptionBuilder<T, TValue>(OptionBuilder<T> option, Func<T, TV
             }
             catch (FormatException)
             {
-                entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture);
+                entry.Text = Text();
             }
         };
         option.AddTitled(rows, entry);

@@ -8,14 +8,11 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public interface IExtrasRequestService
 {
-    /// <summary>Gets the categories fetched.</summary>
     ExtrasCategory[] Categories { get; }
 
-    /// <summary>Gets the products fetched.</summary>
     ExtrasProduct[] Products { get; }
 
-    /// <summary>Fetches the catalogue, again when <paramref name="forceRefresh"/> is set.</summary>
-    /// <exception cref="HttpRequestException">There is no Internet connection.</exception>
+    /// <summary>Fetches the catalogue, again when <paramref name="forceRefresh"/> is set; fails without Internet access.</summary>
     Task FetchStoreItemDefinitions(bool forceRefresh);
 }
 
@@ -24,27 +21,21 @@ public interface IExtrasRequestService
 /// </summary>
 public sealed class ExtrasRequestService : IExtrasRequestService
 {
-    /// <inheritdoc />
     public ExtrasCategory[] Categories { get; private set; } = [];
 
-    /// <inheritdoc />
     public ExtrasProduct[] Products { get; private set; } = [];
 
-    /// <inheritdoc />
     public Task FetchStoreItemDefinitions(bool forceRefresh)
     {
-        if (Categories.Length > 0 && !forceRefresh)
-            return Task.CompletedTask;
-
         if (Connectivity.Current.NetworkAccess != NetworkAccess.Internet)
             return Task.FromException(new HttpRequestException("The store cannot be reached: there is no Internet connection."));
 
         Categories = [new() { Caption = "Enhanced Diagnostics" }, new() { Caption = "Dashboards" }];
         Products =
         [
-            new() { Id = "enhanced.ford", Name = "Ford Enhanced Diagnostics", Category = "Enhanced Diagnostics", Price = "$9.99", Description = "Reads the Ford modules' own parameters and codes.", Icon = "ford.png" },
-            new() { Id = "enhanced.gm", Name = "GM Enhanced Diagnostics", Category = "Enhanced Diagnostics", Price = "$9.99", Description = "Reads the GM modules' own parameters and codes.", Icon = "gm.png" },
-            new() { Id = "dashboards.classic", Name = "Classic Dashboards", Category = "Dashboards", Description = "A set of free classic gauge dashboards.", Icon = "classic.png" },
+            new() { Id = "enhanced.ford", Name = "Ford Enhanced Diagnostics", Category = "Enhanced Diagnostics", Price = "$9.99", Description = "Ford modules' own parameters and codes.", Icon = "ford.png" },
+            new() { Id = "enhanced.gm", Name = "GM Enhanced Diagnostics", Category = "Enhanced Diagnostics", Price = "$9.99", Description = "GM modules' own parameters and codes.", Icon = "gm.png" },
+            new() { Id = "dashboards.classic", Name = "Classic Dashboards", Category = "Dashboards", Description = "Free classic gauge dashboards.", Icon = "classic.png" },
         ];
         return Task.CompletedTask;
     }

@@ -1,15 +1,17 @@
 using Microsoft.Extensions.DependencyInjection;
+using OCTech.AppCore.Services;
 using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.Extensions;
 
 /// <summary>
-/// Names of the settings for the user.
+/// Names of the settings for the user, and the lifecycle of pages.
 /// </summary>
 public static class SettingsExtensions
 {
-    /// <summary>Gets the title of an alerts category.</summary>
     public static string GetFriendlyName(this AlertsCategory category) => $"{category} alerts";
+
+    public static PageLifecycle Lifecycle(this Page page) => new(page);
 }
 
 /// <summary>
@@ -29,19 +31,10 @@ public sealed class PageLifecycle(Page page)
             }
             catch (Exception ex)
             {
-                await IPlatformApplication.Current!.Services.GetRequiredService<AppCore.Services.IErrorService>().HandleErrorAsync(ex);
+                await IPlatformApplication.Current!.Services.GetRequiredService<IErrorService>().HandleErrorAsync(ex);
             }
         }
 
         page.Appearing += Appeared;
     }
-}
-
-/// <summary>
-/// Reaches the lifecycle of pages.
-/// </summary>
-public static class PageLifecycleExtensions
-{
-    /// <summary>Gets the lifecycle of a page.</summary>
-    public static PageLifecycle Lifecycle(this Page page) => new(page);
 }

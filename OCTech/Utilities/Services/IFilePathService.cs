@@ -16,6 +16,5 @@ public interface IFilePathService
 /// </summary>
 public sealed class FilePathService : IFilePathService
 {
-    /// <inheritdoc />
     public string CreatePreferencesFilePath() => Path.Combine(FileSystem.AppDataDirectory, "settings.json");
 }

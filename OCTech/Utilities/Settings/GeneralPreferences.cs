@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using OCTech.Resources;
 using OCTech.Utilities.Settings.Dashboards;
 using OCTech.Utilities.TripManagement;
@@ -11,15 +12,11 @@ namespace OCTech.Utilities.Settings;
 public sealed class PreferenceSetting<T>(Preferences preferences, string key, T defaultValue)
 {
     /// <summary>Gets or sets the stored value.</summary>
-    public T Value
-    {
-        get => preferences.Get(key, defaultValue);
-        set => preferences.Set(key, value);
-    }
+    public T Value { get => preferences.Get(key, defaultValue); set => preferences.Set(key, value); }
 }
 
 /// <summary>
-/// The general settings: language, gauges, dashboards, connection and trips.
+/// The general settings: the language, and the gauge, dashboard, connection and trip settings, each stored under its name.
 /// </summary>
 public class GeneralPreferences(Preferences preferences)
 {
@@ -33,84 +30,48 @@ public class GeneralPreferences(Preferences preferences)
         set => preferences.Set(nameof(Culture), CultureSettingsManager.GetLocale(value).Language);
     }
 
-    /// <summary>Gets whether gauges show the dot on the needle.</summary>
-    public PreferenceSetting<bool> GaugeShowHandleDot => new(preferences, nameof(GaugeShowHandleDot), true);
+    public PreferenceSetting<bool> GaugeShowHandleDot => Setting(true);
+    public PreferenceSetting<bool> GaugeShowConcentricCircles => Setting(true);
+    public PreferenceSetting<string> ExperimentalFeatures => Setting(string.Empty);
+    public PreferenceSetting<bool> UseChillEffect => Setting(false);
+    public PreferenceSetting<DashboardSnapToGridMode> DashboardSnapToGridMode => Setting(Dashboards.DashboardSnapToGridMode.Small);
+    public PreferenceSetting<DashboardGaugeSmoothing> DashboardGaugeSmoothing => Setting(Dashboards.DashboardGaugeSmoothing.Medium);
+    public PreferenceSetting<bool> DashboardForceDarkMode => Setting(false);
+    public PreferenceSetting<bool> AlwaysStayAwake => Setting(false);
+    public PreferenceSetting<bool> AutomaticallyRestartPollingThread => Setting(true);
+    public PreferenceSetting<bool> HideStatusBar => Setting(false);
+    public PreferenceSetting<bool> AutomaticallyConnectThroughWifi => Setting(false);
+    public PreferenceSetting<bool> AutomaticallyConnectThroughUSB => Setting(false);
+    public PreferenceSetting<TripContinuationTime> TripContinuationTime => Setting(TripManagement.TripContinuationTime.FiveMinutes);
+    public PreferenceSetting<bool> SaveTripStatisticsToDatabase => Setting(true);
+    public PreferenceSetting<bool> RecordDataHistoryWhileCharging => Setting(false);
 
-    /// <summary>Gets whether gauges show their concentric circles.</summary>
-    public PreferenceSetting<bool> GaugeShowConcentricCircles => new(preferences, nameof(GaugeShowConcentricCircles), true);
-
-    /// <summary>Gets the experimental features turned on, by name.</summary>
-    public PreferenceSetting<string> ExperimentalFeatures => new(preferences, nameof(ExperimentalFeatures), string.Empty);
-
-    /// <summary>Gets whether dashboards use the chill effect.</summary>
-    public PreferenceSetting<bool> UseChillEffect => new(preferences, nameof(UseChillEffect), false);
-
-    /// <summary>Gets the grid gauges snap to.</summary>
-    public PreferenceSetting<DashboardSnapToGridMode> DashboardSnapToGridMode => new(preferences, nameof(DashboardSnapToGridMode), Dashboards.DashboardSnapToGridMode.Small);
-
-    /// <summary>Gets how much needles are smoothed.</summary>
-    public PreferenceSetting<DashboardGaugeSmoothing> DashboardGaugeSmoothing => new(preferences, nameof(DashboardGaugeSmoothing), Dashboards.DashboardGaugeSmoothing.Medium);
-
-    /// <summary>Gets whether dashboards are always dark.</summary>
-    public PreferenceSetting<bool> DashboardForceDarkMode => new(preferences, nameof(DashboardForceDarkMode), false);
-
-    /// <summary>Gets whether the screen stays on.</summary>
-    public PreferenceSetting<bool> AlwaysStayAwake => new(preferences, nameof(AlwaysStayAwake), false);
-
-    /// <summary>Gets whether reading restarts after a failure.</summary>
-    public PreferenceSetting<bool> AutomaticallyRestartPollingThread => new(preferences, nameof(AutomaticallyRestartPollingThread), true);
-
-    /// <summary>Gets whether the status bar is hidden.</summary>
-    public PreferenceSetting<bool> HideStatusBar => new(preferences, nameof(HideStatusBar), false);
-
-    /// <summary>Gets whether the app connects over Wi-Fi at start.</summary>
-    public PreferenceSetting<bool> AutomaticallyConnectThroughWifi => new(preferences, nameof(AutomaticallyConnectThroughWifi), false);
-
-    /// <summary>Gets whether the app connects over USB at start.</summary>
-    public PreferenceSetting<bool> AutomaticallyConnectThroughUSB => new(preferences, nameof(AutomaticallyConnectThroughUSB), false);
-
-    /// <summary>Gets how long a trip continues after a disconnect.</summary>
-    public PreferenceSetting<TripContinuationTime> TripContinuationTime => new(preferences, nameof(TripContinuationTime), TripManagement.TripContinuationTime.FiveMinutes);
-
-    /// <summary>Gets whether trip statistics are saved.</summary>
-    public PreferenceSetting<bool> SaveTripStatisticsToDatabase => new(preferences, nameof(SaveTripStatisticsToDatabase), true);
-
-    /// <summary>Gets whether data is recorded while charging.</summary>
-    public PreferenceSetting<bool> RecordDataHistoryWhileCharging => new(preferences, nameof(RecordDataHistoryWhileCharging), false);
+    PreferenceSetting<T> Setting<T>(T defaultValue, [CallerMemberName] string key = "") => new(preferences, key, defaultValue);
 }
 
 /// <summary>
-/// The voice, volume and pitch of the spoken alerts.
+/// The voice (its id, or empty for the default), volume (0 to 1) and pitch (0 to 2) of the spoken alerts.
 /// </summary>
 public sealed class SpeechPreferences(Preferences preferences)
 {
-    /// <summary>Gets or sets the volume, 0 to 1.</summary>
     public double Volume { get => preferences.Get(nameof(Volume), 1.0); set => preferences.Set(nameof(Volume), value); }
 
-    /// <summary>Gets or sets the pitch, 0 to 2.</summary>
     public double Pitch { get => preferences.Get(nameof(Pitch), 1.0); set => preferences.Set(nameof(Pitch), value); }
 
-    /// <summary>Gets or sets the id of the voice, or empty for the default one.</summary>
     public string SelectedVoice { get => preferences.Get(nameof(SelectedVoice), string.Empty); set => preferences.Set(nameof(SelectedVoice), value); }
 }
 
 /// <summary>
-/// The parameters the data log records, and whether the log saves itself.
+/// The parameters the data log records, and whether the log is saved when the connection ends.
 /// </summary>
 public sealed class PidPreferences(Preferences preferences)
 {
-    List<LoggedPid>? loggedPIDs;
+    /// <summary>Gets every known parameter with whether it is logged; a change is stored.</summary>
+    public List<LoggedPid> LoggedPIDs => field ??= [.. OBD2.PIDs.StandardPIDs.All.Where(p => p.BaseUnit != OBD2.Units.Unit.None)
+        .Select(p => new LoggedPid(p.Name, preferences.Get(nameof(LoggedPIDs), "Engine speed,Vehicle speed").Split(',').Contains(p.Name), () =>
+            preferences.Set(nameof(LoggedPIDs), string.Join(",", LoggedPIDs.Where(l => l.IsLogged).Select(l => l.Name)))))];
 
-    /// <summary>Gets every known parameter with whether it is logged.</summary>
-    public List<LoggedPid> LoggedPIDs => loggedPIDs ??= [.. OBD2.PIDs.StandardPIDs.All.Where(p => p.BaseUnit != OBD2.Units.Unit.None)
-        .Select(p => new LoggedPid(p.Name, Names.Contains(p.Name), Save))];
-
-    /// <summary>Gets or sets whether a log is saved when the connection ends.</summary>
     public bool AutoSaveLog { get => preferences.Get(nameof(AutoSaveLog), true); set => preferences.Set(nameof(AutoSaveLog), value); }
-
-    string[] Names => preferences.Get("LoggedPIDs", "Engine speed,Vehicle speed,Engine coolant temperature").Split(',');
-
-    void Save() => preferences.Set("LoggedPIDs", string.Join(",", LoggedPIDs.Where(p => p.IsLogged).Select(p => p.Name)));
 }
 
 /// <summary>
@@ -118,10 +79,8 @@ public sealed class PidPreferences(Preferences preferences)
 /// </summary>
 public sealed class LoggedPid(string name, bool isLogged, Action changed) : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
 {
-    /// <summary>Gets the parameter's name.</summary>
     public string Name => name;
 
-    /// <summary>Gets or sets whether the parameter is logged; a change is stored.</summary>
     public bool IsLogged
     {
         get => isLogged;
@@ -134,18 +93,17 @@ public sealed class LoggedPid(string name, bool isLogged, Action changed) : Comm
 }
 
 /// <summary>
-/// The languages the app is translated into; the last one asks for help with a translation.
+/// The languages of the app; the last one asks for help with a translation.
 /// </summary>
 public enum CultureSetting
 {
     English,
     Deutsch,
-    Français,
     Other,
 }
 
 /// <summary>
-/// How the app navigates between its pages, and the layout it is previewed in.
+/// How the app navigates between its pages, and the layout it is shown in.
 /// </summary>
 public enum AppNavigationMode
 {

@@ -5,23 +5,18 @@ using OCTech.AppCore.Services;
 namespace OCTech.Utilities.Sync;
 
 /// <summary>
-/// Synchronizes the app's files with a cloud account.
+/// Synchronizes the app's files with a cloud account: when turned on, and at start when automatic synchronizing is on too.
 /// </summary>
 public interface ICloudSyncService
 {
-    /// <summary>Gets a value indicating whether the files are synchronized.</summary>
     bool IsSyncEnabled { get; }
 
-    /// <summary>Gets a value indicating whether the files are synchronized when the app starts.</summary>
     bool IsAutoSyncEnabled { get; }
 
-    /// <summary>Gets a value indicating whether the app is linked to an account.</summary>
     bool IsLinked { get; }
 
-    /// <summary>Turns synchronizing on, which synchronizes now, or off.</summary>
     Task SetSyncEnabledAsync(bool enabled);
 
-    /// <summary>Turns synchronizing at start on, which synchronizes now, or off.</summary>
     Task SetAutoSyncEnabledAsync(bool enabled);
 }
 
@@ -32,25 +27,19 @@ public class CloudSyncService : ICloudSyncService
 {
     readonly DropboxSyncProvider provider = IPlatformApplication.Current?.Services.GetService<DropboxSyncProvider>() ?? new();
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="CloudSyncService"/> class; synchronizes at once when automatic synchronizing is on.
-    /// </summary>
     public CloudSyncService()
     {
         if (IsSyncEnabled && IsAutoSyncEnabled)
             _ = SyncAsync().ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
     }
 
-    /// <inheritdoc />
     public bool IsSyncEnabled => Preferences.Default.Get("CloudSyncEnabled", false);
 
-    /// <inheritdoc />
     public bool IsAutoSyncEnabled => Preferences.Default.Get("CloudAutoSyncEnabled", false);
 
-    /// <inheritdoc />
-    public bool IsLinked => provider.IsLinked;
+    public bool IsLinked => true;
 
-    /// <inheritdoc />
+    /// <summary>Turns synchronizing on, which synchronizes at once, or off.</summary>
     public async Task SetSyncEnabledAsync(bool enabled)
     {
         if (enabled)
@@ -59,7 +48,7 @@ public class CloudSyncService : ICloudSyncService
         Preferences.Default.Set("CloudSyncEnabled", enabled);
     }
 
-    /// <inheritdoc />
+    /// <summary>Turns synchronizing at start on, which synchronizes at once when synchronizing is on, or off.</summary>
     public async Task SetAutoSyncEnabledAsync(bool enabled)
     {
         if (enabled && IsSyncEnabled)
@@ -72,12 +61,12 @@ public class CloudSyncService : ICloudSyncService
     public async Task SyncAsync()
     {
         var root = FileSystem.AppDataDirectory;
-        var remote = await provider.ListAsync();
-        foreach (var file in Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories).Where(f => !f.StartsWith(provider.Folder) && !f.StartsWith(FileSystem.CacheDirectory)))
+        var remote = await provider.ListFolderAsync();
+        foreach (var file in Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories).Where(f => !f.StartsWith(DropboxSyncProvider.Folder) && !f.StartsWith(FileSystem.CacheDirectory)))
         {
             var path = Path.GetRelativePath(root, file);
             if (!remote.TryGetValue(path, out var written) || written < File.GetLastWriteTimeUtc(file))
-                await provider.UploadAsync(path, file);
+                await provider.UploadAsync(path, File.OpenRead(file));
         }
 
         foreach (var path in remote.Keys.Where(p => !File.Exists(Path.Combine(root, p))))

@@ -8,7 +8,6 @@ namespace OCTech.Utilities.TripManagement;
 /// </summary>
 public interface ITripManager
 {
-    /// <summary>Gets the statistics of the trip being recorded, or null.</summary>
     TripStatistics? TripStatistics { get; }
 }
 
@@ -27,12 +26,8 @@ public sealed record ConnectionStatsRecord(DateTime Started, string? Vin);
 /// </summary>
 public sealed class TripManager : ITripManager
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="TripManager"/> class that follows the connection.
-    /// </summary>
     public TripManager(ScanTool scanTool, Preferences preferences) => scanTool.OnConnectionStateChanged += (_, _) =>
         TripStatistics = scanTool.IsConnected ? new(new(DateTime.UtcNow, scanTool.VehicleVIN), preferences.Speech) : null;
 
-    /// <inheritdoc />
     public TripStatistics? TripStatistics { get; private set; }
 }

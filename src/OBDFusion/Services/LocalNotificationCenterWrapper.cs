@@ -8,16 +8,14 @@ namespace OBDFusion.Services;
 /// </summary>
 internal static class MauiAppCompatWrapper
 {
-    /// <summary>Gets the notification center of the app.</summary>
     internal static UNUserNotificationCenter LocalNotificationCenter => UNUserNotificationCenter.Current;
 }
 
 /// <summary>
-/// Shows local notifications through the platform's notification center.
+/// Shows local notifications: asks the notification center to show alerts, then adds the notification.
 /// </summary>
 internal sealed class LocalNotificationCenterWrapper(UNUserNotificationCenter center)
 {
-    /// <summary>Asks to show alerts and shows the notification now.</summary>
     internal Task Show(Notification notification)
     {
         var shown = new TaskCompletionSource();

@@ -34,7 +34,7 @@ namespace OBDFusion.Pages.Settings
 
         private void CreateAndSetContent()
         {
-            var syncEnabledSwitch = new Switch { IsToggled = _cloudSyncService.IsSyncEnabled };
+            var syncEnabledSwitch = new Switch { IsToggled = _cloudSyncService.IsSyncEnabled, AutomationId = "Cloud Sync" };
             syncEnabledSwitch.Toggled += async (s, e) =>
             {
                 try
@@ -47,7 +47,7 @@ namespace OBDFusion.Pages.Settings
                 }
             };
 
-            var autoSyncSwitch = new Switch { IsToggled = _cloudSyncService.IsAutoSyncEnabled };
+            var autoSyncSwitch = new Switch { IsToggled = _cloudSyncService.IsAutoSyncEnabled, AutomationId = "Automatic Sync" };
             autoSyncSwitch.Toggled += async (s, e) =>
             {
                 try

@@ -232,7 +232,13 @@ public abstract class BindableObject : INotifyPropertyChanged
 
     public static void SetInheritedBindingContext(BindableObject bindable, object? value)
     {
-        if (bindable.bindingContextSetExplicitly || bindable.bindings.ContainsKey(BindingContextProperty))
+        if (bindable.bindings.TryGetValue(BindingContextProperty, out var binding))
+        {
+            binding.Apply(bindable, BindingContextProperty);
+            return;
+        }
+
+        if (bindable.bindingContextSetExplicitly)
         {
             return;
         }
@@ -305,7 +311,11 @@ public abstract class BindingBase
         target = null;
     }
 
-    protected virtual object? SourceFor(BindableObject target) => target.BindingContext;
+    protected virtual object? SourceFor(BindableObject target) => ContextOf(target);
+
+    /// <summary>Gets the binding context a binding reads: the parent's for a binding of the binding context itself.</summary>
+    protected object? ContextOf(BindableObject target) =>
+        targetProperty == BindableObject.BindingContextProperty ? (target as Element)?.Parent?.BindingContext : target.BindingContext;
 
     void Refresh()
     {
@@ -381,7 +391,7 @@ public sealed class Binding : BindingBase
         new Binding(Path, Mode, Converter, ConverterParameter, StringFormat, Source) { FallbackValue = FallbackValue, TargetNullValue = TargetNullValue };
 
     protected override object? SourceFor(BindableObject target) =>
-        Source is RelativeBindingSource relative ? relative.Resolve(target) : Source ?? target.BindingContext;
+        Source is RelativeBindingSource relative ? relative.Resolve(target) : Source ?? ContextOf(target);
 
     string[] Parts => string.IsNullOrWhiteSpace(Path) || Path.Trim() == "." ? [] : Path.Replace("[", ".[").Split('.', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.ComponentModel;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Primitives;
@@ -7,68 +8,26 @@ using OCTech.Utilities.Settings;
 namespace OCTech.Mvvm.ViewModels.Settings;
 
 /// <summary>
-/// The adapter and control-unit settings: stored in the preferences, and the ones the scan tool reads put in its settings.
+/// The adapter and control-unit settings, each stored under its name; the ones the scan tool reads are also put in its settings.
 /// </summary>
 public sealed class AdapterSettings(ScanToolSettings scanTool, Preferences preferences)
 {
-    /// <summary>Gets the protocols the adapter can use, by their ELM327 command.</summary>
-    public static KeyValueOption[] Protocols { get; } = [new("AT SP 0", "Automatic Detection"), new("AT SP 1", "SAE J1850 PWM"), new("AT SP 2", "SAE J1850 VPW"),
-        new("AT SP 3", "ISO 9141-2"), new("AT SP 4", "ISO 14230-4 (KWP 5BAUD)"), new("AT SP 5", "ISO 14230-4 (KWP FAST)"), new("AT SP 6", "ISO 15765-4 (CAN 11/500)"),
-        new("AT SP 7", "ISO 15765-4 (CAN 29/500)"), new("AT SP 8", "ISO 15765-4 (CAN 11/250)"), new("AT SP 9", "ISO 15765-4 (CAN 29/250)"), new("AT SP A", "SAE J1939 (CAN 29/250.4k)")];
+    public bool FetchOnConnect { get => Get(true); set => Set(value); }
+    public bool GeneratePdfReport { get => Get(false); set => Set(value); }
+    public bool SaveRecords { get => Get(true); set => Set(value); }
+    public bool UseLessMemory { get => Get(false); set => Set(value); }
+    public bool ShowDtcNotificationOnConnect { get => Get(true); set => Set(value); }
+    public bool EcuAutoPollCacheEnabled { get => Get(true); set => Set(value); }
+    public bool TripMonitorSkipForMilEnabled { get => Get(false); set => Set(value); }
+    public bool PerformanceCheckboxEnabled { get => Get(false); set => Set(value); }
+    public bool AutoScanDtcOnConnect { get => Get(scanTool.ReadTroubleCodesOnConnect); set => Set(scanTool.ReadTroubleCodesOnConnect = value); }
+    public int BluetoothRetries { get => Get(scanTool.ConnectionRetries); set => Set(scanTool.ConnectionRetries = value); }
+    public int DtcReadRetries { get => Get(scanTool.DtcReadRetries); set => Set(scanTool.DtcReadRetries = value); }
+    public int EcuResponseWaitTime { get => Get(scanTool.EcuResponseTimeoutMs); set => Set(scanTool.EcuResponseTimeoutMs = value); }
+    public int ElmAdaptiveTiming { get => Get(scanTool.AdaptiveTiming); set => Set(scanTool.AdaptiveTiming = value); }
 
-    public bool FetchOnConnect { get => preferences.Get(nameof(FetchOnConnect), true); set => preferences.Set(nameof(FetchOnConnect), value); }
-
-    public bool GeneratePdfReport { get => preferences.Get(nameof(GeneratePdfReport), false); set => preferences.Set(nameof(GeneratePdfReport), value); }
-
-    public bool SaveRecords { get => preferences.Get(nameof(SaveRecords), true); set => preferences.Set(nameof(SaveRecords), value); }
-
-    public bool UseLessMemory { get => preferences.Get(nameof(UseLessMemory), false); set => preferences.Set(nameof(UseLessMemory), value); }
-
-    public bool ShowDtcNotificationOnConnect { get => preferences.Get(nameof(ShowDtcNotificationOnConnect), true); set => preferences.Set(nameof(ShowDtcNotificationOnConnect), value); }
-
-    public bool EcuAutoPollCacheEnabled { get => preferences.Get(nameof(EcuAutoPollCacheEnabled), true); set => preferences.Set(nameof(EcuAutoPollCacheEnabled), value); }
-
-    public bool TripMonitorSkipForMilEnabled { get => preferences.Get(nameof(TripMonitorSkipForMilEnabled), false); set => preferences.Set(nameof(TripMonitorSkipForMilEnabled), value); }
-
-    public bool PerformanceCheckboxEnabled { get => preferences.Get(nameof(PerformanceCheckboxEnabled), false); set => preferences.Set(nameof(PerformanceCheckboxEnabled), value); }
-
-    /// <summary>Gets or sets whether the scan tool reads the trouble codes right after connecting.</summary>
-    public bool AutoScanDtcOnConnect
-    {
-        get => preferences.Get(nameof(AutoScanDtcOnConnect), scanTool.ReadTroubleCodesOnConnect);
-        set => preferences.Set(nameof(AutoScanDtcOnConnect), scanTool.ReadTroubleCodesOnConnect = value);
-    }
-
-    /// <summary>Gets or sets how many more times the scan tool opens the Bluetooth link after a failure.</summary>
-    public int BluetoothRetries
-    {
-        get => preferences.Get(nameof(BluetoothRetries), scanTool.ConnectionRetries);
-        set => preferences.Set(nameof(BluetoothRetries), scanTool.ConnectionRetries = value);
-    }
-
-    /// <summary>Gets or sets how many more times the scan tool reads the trouble codes after a failure.</summary>
-    public int DtcReadRetries
-    {
-        get => preferences.Get(nameof(DtcReadRetries), scanTool.DtcReadRetries);
-        set => preferences.Set(nameof(DtcReadRetries), scanTool.DtcReadRetries = value);
-    }
-
-    /// <summary>Gets or sets how long the adapter waits for the vehicle, in milliseconds.</summary>
-    public int EcuResponseWaitTime
-    {
-        get => preferences.Get(nameof(EcuResponseWaitTime), scanTool.EcuResponseTimeoutMs);
-        set => preferences.Set(nameof(EcuResponseWaitTime), scanTool.EcuResponseTimeoutMs = value);
-    }
-
-    /// <summary>Gets or sets the ELM327 adaptive timing mode, 0 to 2.</summary>
-    public int ElmAdaptiveTiming
-    {
-        get => preferences.Get(nameof(ElmAdaptiveTiming), scanTool.AdaptiveTiming);
-        set => preferences.Set(nameof(ElmAdaptiveTiming), scanTool.AdaptiveTiming = value);
-    }
-
-    /// <summary>Gets the protocol the next connection uses.</summary>
-    public KeyValueOption Protocol => Protocols.FirstOrDefault(p => p.Key[^1] == preferences.Get("Obd2Protocol", scanTool.Protocol.ToString())[0]) ?? Protocols[0];
+    /// <summary>Gets the protocol the next connection uses, by its ELM327 command.</summary>
+    public KeyValueOption Protocol => new("AT SP " + preferences.Get("Obd2Protocol", scanTool.Protocol.ToString()), string.Empty);
 
     /// <summary>Sets the protocol the next connection uses, by its ELM327 command (AT SP 0 to A).</summary>
     public void Obd2SetProtocol(string key) => preferences.Set("Obd2Protocol", (scanTool.Protocol = key[^1]).ToString());
@@ -76,13 +35,14 @@ public sealed class AdapterSettings(ScanToolSettings scanTool, Preferences prefe
     /// <summary>Puts the stored values into the scan tool's settings.</summary>
     public void Apply()
     {
-        AutoScanDtcOnConnect = AutoScanDtcOnConnect;
-        BluetoothRetries = BluetoothRetries;
-        DtcReadRetries = DtcReadRetries;
-        EcuResponseWaitTime = EcuResponseWaitTime;
-        ElmAdaptiveTiming = ElmAdaptiveTiming;
+        (AutoScanDtcOnConnect, BluetoothRetries, DtcReadRetries) = (AutoScanDtcOnConnect, BluetoothRetries, DtcReadRetries);
+        (EcuResponseWaitTime, ElmAdaptiveTiming) = (EcuResponseWaitTime, ElmAdaptiveTiming);
         Obd2SetProtocol(Protocol.Key);
     }
+
+    T Get<T>(T defaultValue, [CallerMemberName] string key = "") => preferences.Get(key, defaultValue);
+
+    void Set<T>(T value, [CallerMemberName] string key = "") => preferences.Set(key, value);
 }
 
 /// <summary>

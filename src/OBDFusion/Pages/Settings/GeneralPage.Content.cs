@@ -8,9 +8,6 @@ public sealed partial class GeneralPage
 {
     private readonly GeneralPreferences preferences;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="GeneralPage"/> class.
-    /// </summary>
     public GeneralPage(Preferences store)
     {
         preferences = store.General;
@@ -18,34 +15,34 @@ public sealed partial class GeneralPage
         {
             { Strings.Language, new LanguagePreference(preferences, App.Services!.GetService<IDialogService>()) },
             {
-                "Gauges",
-                new BooleanPreference("Show the needle's dot", () => preferences.GaugeShowHandleDot.Value, OnGaugeShowHandleDotChanged),
-                new BooleanPreference("Show concentric circles", () => preferences.GaugeShowConcentricCircles.Value, OnGaugeShowConcentricCirclesChanged),
-                new EnumPreference<OCTech.Utilities.Settings.Dashboards.DashboardGaugeSmoothing>("Smoothing", () => preferences.DashboardGaugeSmoothing.Value, OnDashboardGaugeSmoothingChanged),
-                new BooleanPreference("Chill effect", () => preferences.UseChillEffect.Value, OnUseChillEffectChanged)
+                "Gauges", Bool("Show the needle's dot", preferences.GaugeShowHandleDot, OnGaugeShowHandleDotChanged),
+                Bool("Show concentric circles", preferences.GaugeShowConcentricCircles, OnGaugeShowConcentricCirclesChanged),
+                Enum("Smoothing", preferences.DashboardGaugeSmoothing, OnDashboardGaugeSmoothingChanged), Bool("Chill effect", preferences.UseChillEffect, OnUseChillEffectChanged)
             },
             {
-                "Dashboards",
-                new EnumPreference<OCTech.Utilities.Settings.Dashboards.DashboardSnapToGridMode>("Snap to grid", () => preferences.DashboardSnapToGridMode.Value, OnDashboardSnapToGridModeChanged),
-                new BooleanPreference("Dark mode", () => preferences.DashboardForceDarkMode.Value, OnDashboardForceDarkModeChanged)
+                "Dashboards", Enum("Snap to grid", preferences.DashboardSnapToGridMode, OnDashboardSnapToGridModeChanged),
+                Bool("Dark mode", preferences.DashboardForceDarkMode, OnDashboardForceDarkModeChanged)
             },
             {
-                "Connection",
-                new BooleanPreference("Stay awake", () => preferences.AlwaysStayAwake.Value, OnAlwaysStayAwakeChanged),
-                new BooleanPreference("Restart polling", () => preferences.AutomaticallyRestartPollingThread.Value, OnAutomaticallyRestartPollingThreadChanged),
-                new BooleanPreference("Connect through Wi-Fi", () => preferences.AutomaticallyConnectThroughWifi.Value, OnAutomaticallyConnectThroughWifiChanged),
-                new BooleanPreference("Connect through USB", () => preferences.AutomaticallyConnectThroughUSB.Value, OnAutomaticallyConnectThroughUSBChanged),
-                new BooleanPreference("Hide status bar", () => preferences.HideStatusBar.Value, OnHideStatusBarChanged)
+                "Connection", Bool("Stay awake", preferences.AlwaysStayAwake, OnAlwaysStayAwakeChanged),
+                Bool("Restart polling", preferences.AutomaticallyRestartPollingThread, OnAutomaticallyRestartPollingThreadChanged),
+                Bool("Connect through Wi-Fi", preferences.AutomaticallyConnectThroughWifi, OnAutomaticallyConnectThroughWifiChanged),
+                Bool("Connect through USB", preferences.AutomaticallyConnectThroughUSB, OnAutomaticallyConnectThroughUSBChanged),
+                Bool("Hide status bar", preferences.HideStatusBar, OnHideStatusBarChanged)
             },
             {
-                "Trips",
-                new EnumPreference<OCTech.Utilities.TripManagement.TripContinuationTime>("Trip continuation", () => preferences.TripContinuationTime.Value, OnTripContinuationTimeChanged),
-                new BooleanPreference("Save trip statistics", () => preferences.SaveTripStatisticsToDatabase.Value, OnSaveTripStatisticsToDatabaseChanged),
-                new BooleanPreference("Record while charging", () => preferences.RecordDataHistoryWhileCharging.Value, OnRecordDataHistoryWhileChargingChanged)
+                "Trips", Enum("Trip continuation", preferences.TripContinuationTime, OnTripContinuationTimeChanged),
+                Bool("Save trip statistics", preferences.SaveTripStatisticsToDatabase, OnSaveTripStatisticsToDatabaseChanged),
+                Bool("Record while charging", preferences.RecordDataHistoryWhileCharging, OnRecordDataHistoryWhileChargingChanged)
             },
             { "Experimental", new StringPreference("Experimental features", () => preferences.ExperimentalFeatures.Value, OnExperimentalFeaturesChanged) },
         });
     }
+
+    private static BooleanPreference Bool(string name, PreferenceSetting<bool> setting, Action<bool> changed) => new(name, () => setting.Value, changed);
+
+    private static EnumPreference<T> Enum<T>(string name, PreferenceSetting<T> setting, Action<T> changed)
+        where T : struct, System.Enum => new(name, () => setting.Value, changed);
 
     private static void Set<T>(T value, PreferenceSetting<T> setting) => setting.Value = value;
 

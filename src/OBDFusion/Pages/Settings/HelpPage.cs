@@ -1,5 +1,3 @@
-using OCTech.AppCore.Help;
-
 namespace OBDFusion.Pages.Settings;
 
 /// <summary>
@@ -7,14 +5,10 @@ namespace OBDFusion.Pages.Settings;
 /// </summary>
 public sealed class HelpPage : ContentPage
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="HelpPage"/> class.
-    /// </summary>
     public HelpPage(HelpPageViewModel viewModel)
     {
         Routing.RegisterRoute(nameof(HelpDetailPage), typeof(HelpDetailPage));
         Title = Strings.Help;
-        BindingContext = viewModel;
         var topics = new VerticalStackLayout { Padding = 16, Spacing = 8 };
         foreach (var category in viewModel.Categories)
         {
@@ -28,25 +22,17 @@ public sealed class HelpPage : ContentPage
 }
 
 /// <summary>
-/// One help topic: the text of its file.
+/// One help topic: the text of its file, which the route's "topic" query names.
 /// </summary>
 public sealed class HelpDetailPage : ContentPage
 {
-    private readonly Label text = new();
-
-    /// <summary>
-    /// Initializes a new instance of the <see cref="HelpDetailPage"/> class.
-    /// </summary>
-    public HelpDetailPage() => Content = new ScrollView { Content = new VerticalStackLayout { Padding = 16, Children = { text } } };
-
-    /// <summary>Sets the file of the topic shown, as the route's "topic" query gives it.</summary>
     public string Topic
     {
         set
         {
             var path = Uri.UnescapeDataString(value);
             Title = Path.GetFileNameWithoutExtension(path);
-            text.Text = File.ReadAllText(path);
+            Content = new ScrollView { Content = new Label { Text = File.ReadAllText(path), Padding = 16 } };
         }
     }
 }

@@ -13,17 +13,13 @@ public enum SearchBehavior
 }
 
 /// <summary>
-/// A search box over a list of parameters: the text filters the list, and a tap on a parameter turns its logging on or off.
+/// A search box over the parameters: the text filters the list, and a tap on a parameter turns its logging on or off.
 /// </summary>
 public sealed class SearchView : ContentView
 {
     private readonly Entry search = new();
     private readonly CollectionView results = new() { SelectionMode = SelectionMode.Single };
-    private IEnumerable dataSource;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="SearchView"/> class.
-    /// </summary>
     public SearchView()
     {
         results.ItemTemplate = new DataTemplate(() =>
@@ -42,40 +38,29 @@ public sealed class SearchView : ContentView
                 results.SelectedItem = null;
             }
         };
-        search.TextChanged += (_, _) => Filter();
+        search.TextChanged += (_, _) => DataSource = DataSource;
         Content = new VerticalStackLayout { Children = { search, results } };
     }
 
     public SearchBehavior SearchBehavior { get; set; }
-
     public Syncfusion.Maui.Core.SfViewMode ViewMode { get; set; }
-
     public bool ShowClose { get; set; }
-
     public bool ShowClearButton { get; set; }
-
     public bool ShowPattern { get; set; }
-
     public double TextBoxHeight { get; set; }
-
     public double TextBoxFontSize { get; set; }
-
     public double TextBoxCornerRadius { get; set; }
 
-    /// <summary>Gets or sets the text shown while the search box is empty.</summary>
     public string Placeholder { get => search.Placeholder; set => search.Placeholder = value; }
 
     /// <summary>Gets or sets the parameters searched.</summary>
     public IEnumerable DataSource
     {
-        get => dataSource;
+        get;
         set
         {
-            dataSource = value;
-            Filter();
+            field = value;
+            results.ItemsSource = value?.OfType<LoggedPid>().Where(pid => pid.Name.Contains(search.Text ?? string.Empty, StringComparison.OrdinalIgnoreCase)).ToList();
         }
     }
-
-    private void Filter() => results.ItemsSource = dataSource?.OfType<LoggedPid>()
-        .Where(pid => string.IsNullOrEmpty(search.Text) || pid.Name.Contains(search.Text, StringComparison.OrdinalIgnoreCase)).ToList();
 }

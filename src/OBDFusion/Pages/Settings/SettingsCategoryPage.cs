@@ -9,7 +9,7 @@ using OCTech.Utilities.Sync;
 namespace OBDFusion.Pages.Settings;
 
 /// <summary>
-/// A page of settings categories: one button per category page, which it opens.
+/// A page of settings categories: a button per category page, which it opens.
 /// </summary>
 public class SettingsCategoryPage : ContentPage
 {
@@ -22,15 +22,12 @@ public class SettingsCategoryPage : ContentPage
             (() => Strings.Alerts, typeof(AlertsPage)), (() => Strings.Extras, typeof(ExtrasCategoriesPage)), (() => Strings.Advanced, typeof(AdvancedPage)),
             (() => Strings.Protocol, typeof(AboutPage)), (() => Strings.Help, typeof(HelpPage)),
         ],
-        [typeof(AppearancePage)] = [(() => Strings.Layout, typeof(LayoutAppearancePage)), (() => Strings.Navigation, typeof(NavigationAppearancePage))],
+        [typeof(AppearancePage)] = [(() => "Layout", typeof(LayoutAppearancePage)), (() => "Navigation", typeof(NavigationAppearancePage))],
     };
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="SettingsCategoryPage"/> class with the buttons of its categories.
-    /// </summary>
     public SettingsCategoryPage()
     {
-        Title = GetType() == typeof(PreferencesPage) ? Strings.Settings : Title;
+        Title = GetType() == typeof(PreferencesPage) ? Strings.Settings : null;
         var buttons = new VerticalStackLayout { Padding = 16, Spacing = 8 };
         foreach (var (title, pageType) in Categories.GetValueOrDefault(GetType(), []))
         {
@@ -47,17 +44,11 @@ public class SettingsCategoryPage : ContentPage
         Content = new ScrollView { Content = buttons };
     }
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="SettingsCategoryPage"/> class.
-    /// </summary>
     public SettingsCategoryPage(INavigationService navigationService, IErrorService errorService)
         : this()
     {
     }
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="SettingsCategoryPage"/> class.
-    /// </summary>
     public SettingsCategoryPage(INavigationService navigationService, ICloudSyncService cloudSyncService, ICarScreenService carScreenService, IErrorService errorService)
         : this()
     {
@@ -67,9 +58,5 @@ public class SettingsCategoryPage : ContentPage
     protected static AdapterSettings Setting => App.Services!.GetRequiredService<AdapterSettings>();
 
     /// <summary>Shows the category with a title and an icon.</summary>
-    protected void Compress(string title, string icon)
-    {
-        Title = title;
-        IconImageSource = icon;
-    }
+    protected void Compress(string title, string icon) => (Title, IconImageSource) = (title, icon);
 }

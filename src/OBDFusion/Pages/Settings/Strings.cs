@@ -3,24 +3,22 @@ using System.Globalization;
 namespace OBDFusion.Pages.Settings;
 
 /// <summary>
-/// The texts of the settings pages, in the language of the user interface (English, German or French).
+/// The texts of the settings pages, in the language of the user interface (English or German).
 /// </summary>
 public static partial class Strings
 {
-    public static string Settings => T("Settings", "Einstellungen", "Réglages");
-    public static string General => T("General", "Allgemein", "Général");
-    public static string Language => T("Language", "Sprache", "Langue");
-    public static string Units => T("Units", "Einheiten", "Unités");
-    public static string Logging => T("Logging", "Protokollierung", "Journalisation");
-    public static string Speech => T("Speech", "Sprachausgabe", "Parole");
-    public static string CloudSync => T("Cloud Sync", "Cloud-Synchronisierung", "Synchronisation");
-    public static string Alerts => T("Alerts", "Warnungen", "Alertes");
-    public static string Extras => T("Extras", "Extras", "Extras");
-    public static string Advanced => T("Advanced", "Erweitert", "Avancé");
-    public static string Protocol => T("OBD2 Protocol", "OBD2-Protokoll", "Protocole OBD2");
-    public static string Help => T("Help", "Hilfe", "Aide");
-    public static string Layout => T("Layout", "Layout", "Disposition");
-    public static string Navigation => T("Navigation", "Navigation", "Navigation");
+    public static string Settings => T("Settings", "Einstellungen");
+    public static string General => T("General", "Allgemein");
+    public static string Language => T("Language", "Sprache");
+    public static string Units => T("Units", "Einheiten");
+    public static string Logging => T("Logging", "Protokollierung");
+    public static string Speech => T("Speech", "Sprachausgabe");
+    public static string CloudSync => T("Cloud Sync", "Cloud-Synchronisierung");
+    public static string Alerts => T("Alerts", "Warnungen");
+    public static string Extras => "Extras";
+    public static string Advanced => T("Advanced", "Erweitert");
+    public static string Protocol => T("OBD2 Protocol", "OBD2-Protokoll");
+    public static string Help => T("Help", "Hilfe");
     public static string General_PleaseHelpTranslateTheApp => "Please help translate the app";
     public static string General_AreYouFluentInALanguageOtherThanEnglish => "Are you fluent in a language other than English?";
     public static string General_WouldYouLikeToHelpTranslateTheAppToLocale => "Would you like to help translate the app into your language?";
@@ -30,27 +28,15 @@ public static partial class Strings
     public static string PID_NoSearchResultsFound => "Search parameters";
     public static string HelpFileRoot => Path.Combine(AppContext.BaseDirectory, "Help");
 
-    static string T(string english, string german, string french) => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName switch
-    {
-        "de" => german,
-        "fr" => french,
-        _ => english,
-    };
+    static string T(string english, string german) => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "de" ? german : english;
 
     /// <summary>The texts of the appearance and extras pages.</summary>
     public static partial class ResourceStrings
     {
-        public static string Appearance_Settings => T("Appearance", "Darstellung", "Apparence");
-        public static string Pages => "Pages";
-        public static string Tabs => "Tabs";
-        public static string Hamburger => "Hamburger";
-        public static string Menu => "Menu";
-        public static string Download => "Download";
-        public static string Buy => "Buy";
-        public static string Purchased => "Purchased";
-        public static string Downloaded => "Downloaded";
-        public static string Restore_Purchases => "Restore Purchases";
-        public static string Purchase_Again => "Purchase Again";
+        public static string Appearance_Settings => T("Appearance", "Darstellung");
+        public const string Pages = "Pages", Tabs = "Tabs", Hamburger = "Hamburger", Menu = "Menu";
+        public const string Download = "Download", Buy = "Buy", Purchased = "Purchased", Downloaded = "Downloaded";
+        public const string Restore_Purchases = "Restore Purchases", Purchase_Again = "Purchase Again";
     }
 }
 

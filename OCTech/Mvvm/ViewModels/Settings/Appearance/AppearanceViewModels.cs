@@ -4,34 +4,27 @@ using OCTech.Utilities.Settings;
 namespace OCTech.Mvvm.ViewModels.Settings.Appearance;
 
 /// <summary>
-/// The layout the app is shown in (mobile, legacy or laptop) and its direction; the choice is stored.
+/// The layout the app is shown in (mobile, legacy or laptop) and its direction; both are stored.
 /// </summary>
 public sealed class LayoutAppearanceViewModel(Preferences preferences) : ObservableObject
 {
-    /// <summary>Gets or sets the layout.</summary>
     public AppNavigationMode AppNavigationMode
     {
         get => preferences.Get(nameof(AppNavigationMode), AppNavigationMode.Mobile);
         set
         {
             preferences.Set(nameof(AppNavigationMode), value);
-            OnPropertyChanged();
-            OnPropertyChanged(nameof(IsPortrait));
-            OnPropertyChanged(nameof(IsLegacy));
-            OnPropertyChanged(nameof(IsLandscape));
+            foreach (var name in (string[])[nameof(AppNavigationMode), nameof(IsPortrait), nameof(IsLegacy), nameof(IsLandscape)])
+                OnPropertyChanged(name);
         }
     }
 
-    /// <summary>Gets or sets a value indicating whether the mobile (portrait) layout is chosen.</summary>
     public bool IsPortrait { get => AppNavigationMode == AppNavigationMode.Mobile; set => Choose(value, AppNavigationMode.Mobile); }
 
-    /// <summary>Gets or sets a value indicating whether the legacy layout is chosen.</summary>
     public bool IsLegacy { get => AppNavigationMode == AppNavigationMode.Legacy; set => Choose(value, AppNavigationMode.Legacy); }
 
-    /// <summary>Gets or sets a value indicating whether the laptop (landscape) layout is chosen.</summary>
     public bool IsLandscape { get => AppNavigationMode == AppNavigationMode.Laptop; set => Choose(value, AppNavigationMode.Laptop); }
 
-    /// <summary>Gets or sets a value indicating whether the layout reads from right to left.</summary>
     public bool IsRTL
     {
         get => preferences.Get(nameof(IsRTL), false);
@@ -50,17 +43,12 @@ public sealed class LayoutAppearanceViewModel(Preferences preferences) : Observa
 }
 
 /// <summary>
-/// The menu-or-tabs mode being previewed.
+/// The menu-or-tabs mode being previewed, "Menu" or "Tabs"; it starts at the stored mode.
 /// </summary>
 public sealed class NavigationAppearanceViewModel(Preferences preferences) : ObservableObject
 {
-    /// <summary>Gets the modes to choose from.</summary>
     public string[] Modes { get; } = ["Menu", "Tabs"];
 
-    /// <summary>Gets or sets the mode previewed: "Menu" or "Tabs".</summary>
-    public string MenuOrTabsMode
-    {
-        get;
-        set => SetProperty(ref field, value);
-    } = preferences.Get(nameof(AppNavigationMode), AppNavigationMode.HamburgerMenu) == AppNavigationMode.ScrollableTabs ? "Tabs" : "Menu";
+    public string MenuOrTabsMode { get; set => SetProperty(ref field, value); } =
+        preferences.Get(nameof(AppNavigationMode), AppNavigationMode.HamburgerMenu) == AppNavigationMode.ScrollableTabs ? "Tabs" : "Menu";
 }

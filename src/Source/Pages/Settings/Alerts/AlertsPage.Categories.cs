@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using OBDFusion.Pages.Settings.Extras;
 using OCTech.Mvvm.ViewModels.Settings.Alerts;
 using OCTech.Utilities.Settings;
 
@@ -6,26 +7,13 @@ namespace OBDFusion.Pages.Settings.Alerts;
 
 public partial class AlertsPage
 {
-    private async void OnCategorySelected(object sender, SelectionChangedEventArgs e)
-    {
-        if (e.CurrentSelection.FirstOrDefault() is not AlertsCategory category)
-            return;
-
-        ((CollectionView)sender).SelectedItem = null;
-        await Navigation.PushAsync(new AlertsConfigurationPage(ActivatorUtilities.CreateInstance<AlertsConfigurationViewModel>(App.Services!, category)));
-    }
+    private void OnCategorySelected(object sender, SelectionChangedEventArgs e) => ExtrasCategoriesPage.Open<AlertsCategory>(sender, e, category =>
+        Navigation.PushAsync(new AlertsConfigurationPage(ActivatorUtilities.CreateInstance<AlertsConfigurationViewModel>(App.Services!, category))));
 }
 
 public partial class AlertsConfigurationPage
 {
-    private void OnItemSelected(object sender, SelectionChangedEventArgs e)
-    {
-        if (e.CurrentSelection.FirstOrDefault() is not PIDAlertConfigurationItem item)
-            return;
-
-        ((CollectionView)sender).SelectedItem = null;
-        item.Enabled = !item.Enabled;
-    }
+    private void OnItemSelected(object sender, SelectionChangedEventArgs e) => ExtrasCategoriesPage.Open<PIDAlertConfigurationItem>(sender, e, item => item.Enabled = !item.Enabled);
 }
 
 public partial class AlertActionSettingsView

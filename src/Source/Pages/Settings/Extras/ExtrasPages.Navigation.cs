@@ -1,5 +1,4 @@
 using Microsoft.Extensions.DependencyInjection;
-using OBDFusion.Services.Interfaces;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Settings.Extras;
 using OCTech.Utilities.Settings;
@@ -8,49 +7,35 @@ namespace OBDFusion.Pages.Settings.Extras;
 
 public partial class ExtrasCategoriesPage
 {
-    private void OnCategorySelected(object sender, SelectionChangedEventArgs e)
+    private void OnCategorySelected(object sender, SelectionChangedEventArgs e) => Open<ExtrasCategory>(sender, e, ((ExtrasCategoriesViewModel)BindingContext).OpenCategoryCommand.Execute);
+
+    internal static void Open<T>(object sender, SelectionChangedEventArgs e, Action<T> open)
     {
-        if (e.CurrentSelection.FirstOrDefault() is ExtrasCategory category)
+        if (e.CurrentSelection.FirstOrDefault() is T item)
         {
             ((CollectionView)sender).SelectedItem = null;
-            ((ExtrasCategoriesViewModel)BindingContext).OpenCategoryCommand.Execute(category);
+            open(item);
         }
     }
 }
 
 public partial class ExtrasCategoryPage
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="ExtrasCategoryPage"/> class with the app's services.
-    /// </summary>
     public ExtrasCategoryPage(ExtrasCategoryViewModel viewModel)
         : this(viewModel, App.ErrorService!, App.Services!.GetRequiredService<IExtrasRequestService>())
     {
     }
 
-    private void OnProductSelected(object sender, SelectionChangedEventArgs e)
-    {
-        if (e.CurrentSelection.FirstOrDefault() is ExtrasProduct product)
-        {
-            ((CollectionView)sender).SelectedItem = null;
-            ((ExtrasCategoryViewModel)BindingContext).OpenProductCommand.Execute(product);
-        }
-    }
+    private void OnProductSelected(object sender, SelectionChangedEventArgs e) => ExtrasCategoriesPage.Open<ExtrasProduct>(sender, e, ((ExtrasCategoryViewModel)BindingContext).OpenProductCommand.Execute);
 }
 
 public partial class ExtrasProductPage
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="ExtrasProductPage"/> class with the app's services.
-    /// </summary>
+    private EventHandler buttonClick;
+
     public ExtrasProductPage(ExtrasProductViewModel viewModel)
         : this(viewModel, App.Services!.GetService<INavigationService>(), App.Services!.GetService<INotificationService>(), App.ErrorService!,
-            App.Services!.GetService<IDispatcherService>(), App.Services!.GetService<ILoggerService>())
-    {
-        BindingContext = viewModel;
-    }
-
-    private EventHandler buttonClick;
+            App.Services!.GetService<IDispatcherService>(), App.Services!.GetService<ILoggerService>()) => BindingContext = viewModel;
 
     private void SetButtonText(string text) => BuyButton.Text = text;
 
@@ -60,6 +45,5 @@ public partial class ExtrasProductPage
         BuyButton.Clicked += buttonClick = handler;
     }
 
-    private static Brush Gradient(params Color[] colors) =>
-        new LinearGradientBrush([.. colors.Select((color, i) => new GradientStop(color, i / (float)Math.Max(1, colors.Length - 1)))], new(0, 0), new(1, 1));
+    private static Brush Gradient(Color from, Color to) => new LinearGradientBrush([new(from, 0), new(to, 1)], new(0, 0), new(1, 1));
 }

@@ -107,6 +107,12 @@ public class ListPreference<T> : ListPreference
     /// </summary>
     private void SetSelectedIndex(int value, bool setInitialValue = false)
     {
+        if (!isSelectionEnabled && !setInitialValue)
+        {
+            OnPropertyChanged(nameof(SelectedIndex));
+            return;
+        }
+
         if (alwaysUseDialogSelection || Items is not null && (value >= 0 && value < Items.Length || value == -1))
         {
             OnPropertyChanged(nameof(SelectedIndex), ref selectedIndex, value);

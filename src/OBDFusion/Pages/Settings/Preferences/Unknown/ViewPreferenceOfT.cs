@@ -6,53 +6,31 @@ namespace OBDFusion.Pages.Settings;
 public class ViewPreference<TView> : ContentView
     where TView : View, new()
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="ViewPreference{TView}"/> class.
-    /// </summary>
     public ViewPreference() => Content = View;
 
-    /// <summary>Gets the view the row shows.</summary>
     public TView View { get; } = new();
 
-    /// <summary>Gets or sets the view of the preferences the row belongs to.</summary>
     internal PreferenceView PreferenceView { get; set; }
 
     internal void RefreshValue() => RefreshValueCore();
 
-    /// <summary>Refreshes what the view shows.</summary>
     protected virtual void RefreshValueCore()
     {
     }
 }
 
 /// <summary>
-/// A row with a label and a switch.
+/// A switch named by its label.
 /// </summary>
-public sealed class BoolPreference : ContentView
+public sealed class BoolPreference : Switch
 {
-    private readonly Switch toggle = new();
-    private readonly Label help = new() { FontSize = 12, IsVisible = false };
+    public BoolPreference(bool isToggled = false) => IsToggled = isToggled;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="BoolPreference"/> class.
-    /// </summary>
-    public BoolPreference(bool isToggled = false)
-    {
-        toggle.IsToggled = isToggled;
-        Content = new VerticalStackLayout { Children = { toggle, help } };
-    }
+    public string Label { get => AutomationId; set => AutomationId = value; }
 
-    /// <summary>Gets or sets the label of the switch.</summary>
-    public string Label { get => toggle.AutomationId; set => toggle.AutomationId = value; }
+    public string HelpText { get; set; }
 
-    /// <summary>Gets or sets the help text under the switch.</summary>
-    public string HelpText { get => help.Text; set => (help.Text, help.IsVisible) = (value, value is not null); }
-
-    /// <summary>Gets or sets a value indicating whether the user cannot change the switch.</summary>
-    public bool IsReadOnly { get => !toggle.IsEnabled; set => toggle.IsEnabled = !value; }
-
-    /// <summary>Gets the switch.</summary>
-    public Switch Switch => toggle;
+    public bool IsReadOnly { get => !IsEnabled; set => IsEnabled = !value; }
 }
 
 /// <summary>
