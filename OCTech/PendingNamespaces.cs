@@ -3,3 +3,8 @@ namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNames
 namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
+namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }
+namespace OBDFusion.Resources.Styles { internal static class PendingNamespace { } }
+namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Core.Primitives { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Localisation.Constants { internal static class PendingNamespace { } }

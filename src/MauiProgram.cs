@@ -1,9 +1,13 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
+using OBDFusion.Pages.Diagnostics;
 using OBDFusion.Pages.Main;
+using OBDFusion.Pages.Monitors;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Diagnostics;
 using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Mvvm.ViewModels.Monitors;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -38,6 +42,25 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
+        services.AddTransient<TroubleCodesViewerViewModel>();
+        services.AddTransient<FreezeFrameViewModel>();
+        services.AddTransient<PIDValuesViewModel>();
+        services.AddTransient<DiagnosticReportViewModel>();
+        services.AddTransient<TroubleCodesPage>();
+        services.AddTransient<FreezeFramePage>();
+        services.AddTransient<PIDValuesPage>();
+        services.AddTransient<DiagnosticReportPage>();
+        services.AddTransient<IMReadinessViewModel>();
+        services.AddTransient<OxygenSensorsViewModel>();
+        services.AddTransient<OnBoardMonitoringViewModel>();
+        services.AddTransient<VehicleInformationViewModel>();
+        services.AddTransient(sp => new IMReadinessPage(sp.GetRequiredService<IMReadinessViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient(sp => new OxygenSensorsPage(sp.GetRequiredService<OxygenSensorsViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient(sp => new OnBoardMonitoringPage(sp.GetRequiredService<OnBoardMonitoringViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient<VehicleInformationPage>();
         return builder.Build();
     }
 }

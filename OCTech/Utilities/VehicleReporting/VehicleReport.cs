@@ -1,3 +1,5 @@
+using OCTech.OBD2;
+
 namespace OCTech.Utilities.VehicleReporting;
 
 /// <summary>
@@ -5,8 +7,41 @@ namespace OCTech.Utilities.VehicleReporting;
 /// </summary>
 public class VehicleReport
 {
+    /// <summary>Gets the report's rows: vehicle, VIN, protocol, codes and monitor status.</summary>
+    public IReadOnlyList<VehicleReportRow> Rows { get; private set; } = [];
+
     /// <summary>Forgets the supported PIDs, so the next connection reads them again.</summary>
     public virtual void ClearSupportedPidsReport()
     {
     }
+
+    /// <summary>Reads the report of the connected vehicle: its identity, trouble codes and monitor status.</summary>
+    public static async Task<VehicleReport> ReadAsync(ScanTool scanTool)
+    {
+        var codes = await scanTool.ReadTroubleCodesAsync();
+        var monitors = await scanTool.ReadMonitorStatusAsync();
+        var rows = new List<VehicleReportRow>
+        {
+            new("Vehicle", scanTool.VehicleMake),
+            new("VIN", scanTool.VehicleVIN ?? "Not reported"),
+            new("Protocol", scanTool.AdapterConnectionState?.Protocol.Protocol ?? "Unknown"),
+            new("Trouble codes", codes.IsEmpty ? "None" : string.Join(", ", codes.Codes.Select(c => $"{c.Code} ({c.Type})"))),
+        };
+        if (monitors is not null)
+        {
+            rows.Add(new("MIL", $"{(monitors.MilOn ? "On" : "Off")}, {monitors.DtcCount} codes"));
+            rows.AddRange(monitors.Monitors.Where(m => m.Supported).Select(m => new VehicleReportRow(m.Name, m.Complete ? "Complete" : "Incomplete")));
+        }
+
+        return new VehicleReport { Rows = rows };
+    }
+}
+
+/// <summary>A row of a vehicle report.</summary>
+/// <param name="Name">What the row reports.</param>
+/// <param name="Value">Its value.</param>
+public sealed record VehicleReportRow(string Name, string Value)
+{
+    /// <inheritdoc />
+    public override string ToString() => $"{Name}: {Value}";
 }

@@ -1,3 +1,5 @@
+using OBDFusion.Pages.Diagnostics;
+using OBDFusion.Pages.Monitors;
 using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
 using OCTech.Resources;
@@ -9,6 +11,15 @@ namespace OBDFusion.Pages.Main
     /// </summary>
     public sealed class MauiLauncherPageManager : LauncherPageManager
     {
+        /// <summary>
+        /// Adds the main-menu entries of the pages the app offers
+        /// </summary>
+        public MauiLauncherPageManager()
+        {
+            Add("Trouble Codes", ImageFiles.Images80.TroubleCodes, typeof(DiagnosticsPage));
+            Add("Monitors", ImageFiles.Images80.InstrumentCluster, typeof(MonitorsPage));
+        }
+
         static class ImageFiles
         {
             public static class Images80

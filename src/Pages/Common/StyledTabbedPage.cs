@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific;
 using OBDFusion.Services;
+using TabbedPage = Microsoft.Maui.Controls.TabbedPage;
 
 namespace OBDFusion.Pages.Common;
 
@@ -12,7 +13,7 @@ public abstract class StyledTabbedPage : TabbedPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected StyledTabbedPage()
     {
-        if (Application.Current is not BaseApplication baseApplication)
+        if (Application.Current is not Application baseApplication)
         {
             return;
         }

@@ -1,7 +1,8 @@
 using Microsoft.Maui.Controls;
 using OBDFusion.Resources.Localization;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.Core.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.Primitives;
+using OCTech.Mvvm.ViewModels.Diagnostics;
 
 namespace OBDFusion.Pages.Diagnostics;
 
@@ -9,6 +10,7 @@ public sealed partial class TroubleCodeDetailPage : ContentPage
 {
     public TroubleCodeDetailPage(TroubleCodeModel troubleCode, IErrorService errorService)
     {
+        BindingContext = troubleCode;
         InitializeComponent();
 
         MemoTextEditor.TextChanged += async (sender, args) =>

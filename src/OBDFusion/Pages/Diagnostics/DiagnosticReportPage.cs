@@ -8,4 +8,14 @@ namespace OBDFusion.Pages.Diagnostics;
 /// </summary>
 public sealed partial class DiagnosticReportPage : LifecycleContentPage
 {
+    public DiagnosticReportPage(DiagnosticReportViewModel viewModel) : base(viewModel)
+    {
+        Title = "Report";
+        BindingContext = viewModel;
+        var status = new Label();
+        status.SetBinding(Label.TextProperty, nameof(viewModel.Status));
+        var rows = new CollectionView();
+        rows.SetBinding(ItemsView.ItemsSourceProperty, nameof(viewModel.Rows));
+        Content = new VerticalStackLayout { status, rows };
+    }
 }

@@ -19,6 +19,7 @@ public sealed class DiagnosticsPage : StyledTabbedPage
     /// <param name="diagnosticReportPage">Tab showing the diagnostic report.</param>
     public DiagnosticsPage(TroubleCodesPage troubleCodesPage, FreezeFramePage freezeFramePage, PIDValuesPage pidValuesPage, DiagnosticReportPage diagnosticReportPage)
     {
+        Title = "Diagnostics";
         Children.Add(troubleCodesPage);
         Children.Add(freezeFramePage);
         Children.Add(pidValuesPage);

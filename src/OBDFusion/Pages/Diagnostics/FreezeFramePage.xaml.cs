@@ -7,4 +7,9 @@ namespace OBDFusion.Pages.Diagnostics;
 /// </summary>
 public sealed partial class FreezeFramePage : LifecycleContentPage
 {
+    public FreezeFramePage(FreezeFrameViewModel viewModel) : base(viewModel)
+    {
+        BindingContext = viewModel;
+        InitializeComponent();
+    }
 }

@@ -1,8 +1,7 @@
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
-using OBDFusion.Strings;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Monitors;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Monitors;
 
 namespace OBDFusion.Pages.Monitors;
 
@@ -21,6 +20,7 @@ public sealed partial class IMReadinessPage : LifecycleContentPage
             , viewModel.OnFocused
             , viewModel.OnLostFocus)
     {
+        BindingContext = viewModel;
         InitializeComponent();
     }
 }

@@ -1,6 +1,6 @@
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Monitors;
 
@@ -13,6 +13,7 @@ public sealed class MonitorsPage : StyledTabbedPage
         VehicleInformationPage vehicleInformationPage
     ) 
     {
+        Title = "Monitors";
         Children.Add(imReadinessPage);
         Children.Add(oxygenSensorsPage);
         Children.Add(onBoardMonitoringPage);

@@ -2,8 +2,8 @@
 
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Monitors;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Monitors;
 
 #endregion
 
@@ -24,6 +24,15 @@ public sealed partial class OnBoardMonitoringPage : LifecycleContentPage
             , viewModel.OnFocused
             , viewModel.OnLostFocus)
     {
+        BindingContext = viewModel;
         InitializeComponent();
+        Tests.SelectionChanged += async (_, e) =>
+        {
+            Tests.SelectedItem = null;
+            if (e.CurrentSelection.FirstOrDefault() is MonitorTestRow { Test: { } test })
+            {
+                await navigationService.Diagnostic.ShowMonitorTestResults(test);
+            }
+        };
     }
 }

@@ -1,7 +1,7 @@
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Monitors;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Monitors;
 
 namespace OBDFusion.Pages.Monitors;
 
@@ -20,6 +20,7 @@ public sealed partial class OxygenSensorsPage : LifecycleContentPage
             , viewModel.OnFocused
             , viewModel.OnLostFocus)
     {
+        BindingContext = viewModel;
         InitializeComponent();
     }
 }

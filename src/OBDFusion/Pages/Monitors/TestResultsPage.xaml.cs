@@ -1,4 +1,4 @@
-using WelmeBex.Mvvm.ViewModels.Monitors;
+using OCTech.Mvvm.ViewModels.Monitors;
 using OBDFusion.Resources.Styles;
 
 namespace OBDFusion.Pages.Monitors;
@@ -14,5 +14,12 @@ public sealed partial class TestResultsPage : ContentPage
             EmptyContentView.IsVisible = viewModel.MonitorTests.Count == 0;
             MonitorTestSfListView.IsVisible = viewModel.MonitorTests.Count > 0;
         };
+    }
+
+    internal TestResultsPage(TestResultsViewModel viewModel, string title) : this(viewModel)
+    {
+        Title = title;
+        BindingContext = viewModel;
+        Unloaded += (_, _) => viewModel.Close(true);
     }
 }

@@ -14,8 +14,9 @@ public sealed partial class VehicleInformationPage : LifecycleContentPage
     /// <summary>
     ///     Initialize
     /// </summary>
-    public VehicleInformationPage()
+    public VehicleInformationPage(VehicleInformationViewModel viewModel) : base(viewModel)
     {
+        BindingContext = viewModel;
         InitializeComponent();
     }
 }

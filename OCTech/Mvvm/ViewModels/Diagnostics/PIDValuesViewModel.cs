@@ -1,0 +1,54 @@
+using System.Collections.ObjectModel;
+using Microsoft.Maui.ApplicationModel;
+using OCTech.OBD2;
+using OCTech.OBD2.Parameters;
+using OCTech.OBD2.Parameters.Responses;
+
+namespace OCTech.Mvvm.ViewModels.Diagnostics;
+
+/// <summary>
+/// Shows the live values of the parameters the vehicle supports, read through the PID monitor while the page is shown.
+/// </summary>
+public sealed class PIDValuesViewModel(ScanTool scanTool, IPIDMonitor monitor) : VehicleReadingViewModel(scanTool), IReadPIDs
+{
+    /// <summary>Gets the latest value of each parameter.</summary>
+    public ObservableCollection<PIDResponse> Values { get; } = [];
+
+    /// <inheritdoc />
+    public IEnumerable<PID> RequiredPIDs => ScanTool.SupportedPIDs;
+
+    /// <inheritdoc />
+    public event EventHandler? RequiredPIDsChanged;
+
+    /// <inheritdoc />
+    public override void OnFocused()
+    {
+        Status = ScanTool.IsConnected ? "Reading live values..." : NotConnectedMessage;
+        monitor.NewPIDResponseArrived += OnResponse;
+        monitor.Register(this);
+    }
+
+    /// <inheritdoc />
+    public override void OnLostFocus()
+    {
+        monitor.Unregister(this);
+        monitor.NewPIDResponseArrived -= OnResponse;
+    }
+
+    /// <inheritdoc />
+    protected override Task<string> ReadAsync() => Task.FromResult(Status);
+
+    void OnResponse(object? sender, PIDResponseEventArgs e) => MainThread.BeginInvokeOnMainThread(() =>
+    {
+        Status = "Live values";
+        int index = Values.ToList().FindIndex(v => v.FullPID == e.PIDData.FullPID);
+        if (index < 0)
+        {
+            Values.Add(e.PIDData);
+        }
+        else
+        {
+            Values[index] = e.PIDData;
+        }
+    });
+}

@@ -1,0 +1,126 @@
+using System.Collections.ObjectModel;
+using OCTech.Mvvm.ViewModels.Diagnostics;
+using OCTech.OBD2;
+using OCTech.OBD2.Meters;
+using OCTech.OBD2.Primitives;
+
+namespace OCTech.Mvvm.ViewModels.Monitors;
+
+/// <summary>
+/// Reads the I/M readiness (mode 01 PID 01, or PID 41 for this drive cycle): the MIL, the code count and each monitor, complete or not.
+/// </summary>
+public sealed class IMReadinessViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
+{
+    bool thisDriveCycle;
+
+    /// <summary>Gets each monitor with its state.</summary>
+    public ObservableCollection<string> Monitors { get; } = [];
+
+    /// <summary>Gets or sets whether to read this drive cycle (PID 41) rather than since the codes were cleared (PID 01).</summary>
+    public bool ThisDriveCycle
+    {
+        get => thisDriveCycle;
+        set
+        {
+            if (SetProperty(ref thisDriveCycle, value))
+            {
+                _ = RefreshAsync();
+            }
+        }
+    }
+
+    /// <inheritdoc />
+    protected override async Task<string> ReadAsync()
+    {
+        var status = await ScanTool.ReadMonitorStatusAsync(ThisDriveCycle);
+        Monitors.Clear();
+        if (status is null)
+        {
+            return "The vehicle does not report its monitors.";
+        }
+
+        foreach (var monitor in status.Monitors)
+        {
+            Monitors.Add($"{monitor.Name}: {(!monitor.Supported ? "Not supported" : monitor.Complete ? "Complete" : "Incomplete")}");
+        }
+
+        return $"MIL {(status.MilOn ? "on" : "off")}, {status.DtcCount} trouble codes";
+    }
+}
+
+/// <summary>
+/// Reads the oxygen sensor tests: mode 05, or the oxygen sensor monitors of mode 06 on vehicles without mode 05.
+/// </summary>
+public sealed class OxygenSensorsViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
+{
+    /// <summary>Gets the tests.</summary>
+    public ObservableCollection<MonitorTestRow> Tests { get; } = [];
+
+    /// <inheritdoc />
+    protected override async Task<string> ReadAsync()
+    {
+        var rows = (await ScanTool.ReadOxygenSensorTestsAsync()).Select(MonitorTestRow.From).ToList();
+        if (rows.Count == 0)
+        {
+            rows = [.. (await ScanTool.ReadOnBoardTestsAsync()).Where(t => t.MonitorId <= 0x10).Select(MonitorTestRow.From)];
+        }
+
+        Tests.Clear();
+        rows.ForEach(Tests.Add);
+        return rows.Count == 0 ? "No oxygen sensor tests." : $"{rows.Count} tests, {rows.Count(r => !r.Passed)} failed";
+    }
+}
+
+/// <summary>
+/// Reads the on-board monitoring test results (mode 06) of every control unit.
+/// </summary>
+public sealed class OnBoardMonitoringViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
+{
+    /// <summary>Gets the tests.</summary>
+    public ObservableCollection<MonitorTestRow> Tests { get; } = [];
+
+    /// <inheritdoc />
+    protected override async Task<string> ReadAsync()
+    {
+        var tests = await ScanTool.ReadOnBoardTestsAsync();
+        Tests.Clear();
+        foreach (var test in tests)
+        {
+            Tests.Add(MonitorTestRow.From(test));
+        }
+
+        return tests.Count == 0 ? "No on-board monitoring tests." : $"{tests.Count} tests, {tests.Count(t => !t.Passed)} failed";
+    }
+}
+
+/// <summary>
+/// Reads the vehicle information (mode 09): the VIN, and each control unit's name, calibration IDs and CVNs.
+/// </summary>
+public sealed class VehicleInformationViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
+{
+    /// <summary>Gets the information, a line each.</summary>
+    public ObservableCollection<string> Rows { get; } = [];
+
+    /// <inheritdoc />
+    protected override async Task<string> ReadAsync()
+    {
+        var information = await ScanTool.ReadVehicleInformationAsync();
+        Rows.Clear();
+        Rows.Add("VIN: " + (information.Vin ?? "Not reported"));
+        foreach (var ecu in information.Ecus)
+        {
+            Rows.Add($"{ecu.Name ?? EcuMessage.NameOf(ecu.Ecu)} ({ecu.Ecu})");
+            foreach (var id in ecu.CalibrationIds)
+            {
+                Rows.Add("Calibration ID: " + id);
+            }
+
+            foreach (var cvn in ecu.Cvns)
+            {
+                Rows.Add("CVN: " + cvn);
+            }
+        }
+
+        return $"Vehicle information of {ScanTool.VehicleMake}";
+    }
+}

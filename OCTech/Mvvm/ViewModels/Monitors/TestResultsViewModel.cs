@@ -1,0 +1,55 @@
+using System.Collections.ObjectModel;
+using Microsoft.Extensions.DependencyInjection;
+using OCTech.OBD2;
+using OCTech.OBD2.Exceptions;
+using OCTech.OBD2.Meters;
+
+namespace OCTech.Mvvm.ViewModels.Monitors;
+
+/// <summary>
+/// The test results of one monitor: each test of the monitor that <see cref="Meter"/> belongs to, read again from the vehicle.
+/// </summary>
+public sealed class TestResultsViewModel : IClosable<ClosedEventArgs>
+{
+    UnitTest? meter;
+
+    /// <inheritdoc />
+    public event EventHandler<ClosedEventArgs>? Closed;
+
+    /// <summary>Gets the monitor's tests with their value, limits and result.</summary>
+    public ObservableCollection<MonitorTestRow> MonitorTests { get; } = [];
+
+    /// <summary>Gets or sets the test whose monitor is shown; setting it reads the monitor's tests.</summary>
+    public UnitTest? Meter
+    {
+        get => meter;
+        set
+        {
+            meter = value;
+            _ = LoadAsync();
+        }
+    }
+
+    /// <summary>Tells that the page closed.</summary>
+    public void Close(bool dialogResult) => Closed?.Invoke(this, new ClosedEventArgs(dialogResult));
+
+    async Task LoadAsync()
+    {
+        MonitorTests.Clear();
+        if (meter is not { } test || IPlatformApplication.Current?.Services.GetService<ScanTool>() is not { IsConnected: true } scanTool)
+        {
+            return;
+        }
+
+        try
+        {
+            foreach (var result in (await scanTool.ReadOnBoardTestsAsync()).Where(t => t.Ecu == test.Ecu && t.MonitorId == test.MonitorId))
+            {
+                MonitorTests.Add(MonitorTestRow.From(result));
+            }
+        }
+        catch (Exception e) when (e is ObdConnectionException or ObdResponseException or NotConnectedException)
+        {
+        }
+    }
+}
