@@ -41,5 +41,5 @@ public class TroubleCodeModel
     public Task SaveMemoAsync() => SavedTroubleCodes.SaveAsync(FullCode, Memo, Explanation);
 
     /// <inheritdoc />
-    public override string ToString() => $"{FullCode} {Description}";
+    public override string ToString() => $"{FullCode} {Status} {Description}";
 }

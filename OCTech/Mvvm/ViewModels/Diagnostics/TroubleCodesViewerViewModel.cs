@@ -57,4 +57,7 @@ public sealed class TroubleCodeGroupViewModel(string name, IEnumerable<TroubleCo
 {
     /// <summary>Gets the control unit's name and address.</summary>
     public string Name { get; } = name;
+
+    /// <inheritdoc />
+    public override string ToString() => Name;
 }
