@@ -14,7 +14,7 @@ public sealed class DiagnosticsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Trouble Codes");
-        var screen = app.Send("tap Read");
+        var screen = app.Send("tap Read", "trouble codes.");
         Assert.Contains("Engine (7E8)", screen);
         Assert.Contains("P0301 Stored Cylinder 1 misfire detected", screen);
         Assert.Contains("P0171 Pending System too lean (Bank 1)", screen);
@@ -38,12 +38,12 @@ public sealed class DiagnosticsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Trouble Codes");
-        app.Send("tap Read");
+        app.Send("tap Read", "trouble codes.");
         Assert.Contains("---- Clear trouble codes ----", app.Send("tap Clear"));
         Assert.Contains("P0301", app.Send("tap Cancel"));
         app.Send("tap Clear");
-        Assert.Contains("Trouble codes cleared", app.Send("tap Clear"));
-        var screen = app.Send("tap Read");
+        Assert.Contains("Trouble codes cleared", app.Send("tap Clear", "Trouble codes cleared"));
+        var screen = app.Send("tap Read", "1 trouble codes.");
         Assert.DoesNotContain("P0301", screen);
         Assert.Contains("P0420 Permanent", screen);
     }
@@ -53,7 +53,7 @@ public sealed class DiagnosticsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Trouble Codes");
-        app.Send("tap Read");
+        app.Send("tap Read", "trouble codes.");
         app.Send("tap P0301");
         app.Send("type Memo Coil 1 swapped");
         app.Send("type Explanation Misfire follows the coil");
@@ -85,7 +85,7 @@ public sealed class DiagnosticsTests
         using var app = new VehicleAppSession();
         ((UnitSystemProvider)app.Get<IUnitSystemProvider>()).UnitSystem = UnitSystem.Imperial;
         app.Connect().Send("tap Trouble Codes");
-        var screen = app.Send("tap Freeze Frame");
+        var screen = app.Send("tap Freeze Frame", "Engine speed");
         Assert.Contains("Freeze frame of P0301 Cylinder 1 misfire detected (Engine)", screen);
         Assert.Contains("Vehicle speed: 44.74 mph", screen);
         Assert.Contains("Engine speed: 2449 rpm", screen);
@@ -111,7 +111,7 @@ public sealed class DiagnosticsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Trouble Codes");
-        var screen = app.Send("tap Report");
+        var screen = app.Send("tap Report", "EGR");
         Assert.Contains("Vehicle: Chevrolet", screen);
         Assert.Contains("VIN: " + app.Get<ScanTool>().VehicleVIN, screen);
         Assert.Contains("Protocol: ISO 15765-4 (CAN 11/500)", screen);

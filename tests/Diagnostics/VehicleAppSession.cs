@@ -25,6 +25,13 @@ public sealed class VehicleAppSession : IDisposable
 
     public string Send(string command) => App.Send(command);
 
+    /// <summary>Runs a command and returns the screen once it shows <paramref name="text"/>.</summary>
+    public string Send(string command, string text)
+    {
+        App.Send(command);
+        return App.Screen.WaitFor(text);
+    }
+
     public VehicleAppSession Connect()
     {
         Get<ScanToolSettings>().Port = server.Port;

@@ -11,12 +11,12 @@ public sealed class MonitorsTests
     public void Readiness_shows_each_monitor_and_the_mil_since_clear_or_this_drive_cycle()
     {
         using var app = new VehicleAppSession().Connect();
-        var screen = app.Send("tap Monitors");
+        var screen = app.Send("tap Monitors", "EGR");
         Assert.Contains("MIL on, 2 trouble codes", screen);
         Assert.Contains("Evaporative system: Incomplete", screen);
         Assert.Contains("Catalyst: Complete", screen);
         Assert.Contains("Heated catalyst: Not supported", screen);
-        screen = app.Send("tap This drive cycle");
+        screen = app.Send("tap This drive cycle", "MIL off");
         Assert.Contains("MIL off, 0 trouble codes", screen);
         Assert.Contains("Catalyst: Incomplete", screen);
     }
@@ -34,7 +34,7 @@ public sealed class MonitorsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Monitors");
-        var screen = app.Send("tap O2 Sensors");
+        var screen = app.Send("tap O2 Sensors", "failed");
         Assert.Contains("20 tests, 0 failed", screen);
         Assert.Contains("Bank 1 - Sensor 2: Rich to lean sensor switch time\n  0.072 s\n  min 0.02 s\n  max 0.24 s\n  Pass", screen);
     }
@@ -44,7 +44,7 @@ public sealed class MonitorsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Monitors");
-        var screen = app.Send("tap On-Board");
+        var screen = app.Send("tap On-Board", "failed");
         Assert.Contains("8 tests, 2 failed", screen);
         Assert.Contains("Catalyst monitor Bank 1: Manufacturer test $80\n  812\n  min 0\n  max 600\n  Fail", screen);
     }
@@ -76,7 +76,7 @@ public sealed class MonitorsTests
     {
         using var app = new VehicleAppSession().Connect();
         app.Send("tap Monitors");
-        var screen = app.Send("tap Vehicle Info");
+        var screen = app.Send("tap Vehicle Info", "TCM");
         Assert.Contains("VIN: " + app.Get<ScanTool>().VehicleVIN, screen);
         Assert.Contains("ECM-EngineControl (7E8)\n*   Calibration ID: 12690552AB\n*   CVN: 1A2B3C4D", screen);
         Assert.Contains("TCM-TransmissionCtl (7E9)", screen);
