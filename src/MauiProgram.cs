@@ -3,7 +3,9 @@ using OBDFusion.Controls;
 using OBDFusion.Pages.Main;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Customize;
 using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Mvvm.ViewModels.Performance;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -38,6 +40,12 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
+        services.AddSingleton<PerformanceViewModel>();
+        services.AddSingleton<QuarterMileViewModel>();
+        services.AddSingleton<DeltaSpeedViewModel>();
+        services.AddSingleton<QuarterMileDetailsViewModel>();
+        services.AddSingleton<CustomizeHistoryViewModel>();
+        services.AddTransient<CustomizeViewModel>();
         return builder.Build();
     }
 }

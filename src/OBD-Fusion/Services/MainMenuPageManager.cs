@@ -9,6 +9,12 @@ namespace OBDFusion.Pages.Main
     /// </summary>
     public sealed class MauiLauncherPageManager : LauncherPageManager
     {
+        public MauiLauncherPageManager()
+        {
+            Add("Dyno", ImageFiles.Images80.DynoHelp, typeof(Pages.Performance.PerformancePage));
+            Add("Customize", ImageFiles.Images80.WirelessCameras, typeof(Pages.Customize.CustomizePage));
+        }
+
         static class ImageFiles
         {
             public static class Images80

@@ -25,6 +25,7 @@ public sealed class PerformanceViewItem : ObservableViewModel, ISegmentedViewIte
     internal Func<Microsoft.Maui.Controls.View> CreateView { get; init; }
     public bool IsSelected
     {
+        get => isSelected;
         set => SetField(ref isSelected, value);
     }
 }

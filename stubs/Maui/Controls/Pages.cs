@@ -449,14 +449,10 @@ namespace Microsoft.Maui.Controls
 
             var previous = CurrentPage;
             previous?.SendNavigatedFrom(new NavigatedFromEventArgs(page, NavigationType.Push));
-            if (HasAppeared)
-            {
-                previous?.SendDisappearing();
-            }
-
             Push(page);
             if (HasAppeared)
             {
+                previous?.SendDisappearing();
                 page.SendAppearing();
             }
 

@@ -1,6 +1,8 @@
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Customize;
+using Microsoft.Extensions.DependencyInjection;
+using OBDFusion.Services;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Customize;
 using System.Diagnostics.CodeAnalysis;
 using Syncfusion.Maui.Toolkit.Sliders;
 
@@ -10,6 +12,11 @@ namespace OBDFusion.Pages.Customize;
     "Created using XAML creation wizard.")]
 public sealed partial class CustomizeHistoryPage : ContentPage
 {
+    public CustomizeHistoryPage(CustomizeHistoryViewModel viewModel)
+        : this(viewModel, StaticServiceProvider.Services!.GetRequiredService<INavigationService>())
+    {
+    }
+
     public CustomizeHistoryPage(CustomizeHistoryViewModel viewModel, INavigationService navigationService)
     {
         NavigationService = navigationService;
@@ -22,5 +29,13 @@ public sealed partial class CustomizeHistoryPage : ContentPage
             DeviceInfo.Platform == DevicePlatform.Android
                 ? ItemSizingStrategy.MeasureAllItems
                 : ItemSizingStrategy.MeasureFirstItem;
+    }
+
+    private INavigationService NavigationService { get; }
+
+    private CustomizeHistoryViewModel ViewModel
+    {
+        get => (CustomizeHistoryViewModel)BindingContext;
+        set => BindingContext = value;
     }
 }

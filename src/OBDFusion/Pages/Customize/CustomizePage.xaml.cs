@@ -1,7 +1,8 @@
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Customize;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Customize;
+using OCTech.Mvvm.ViewModels.Main;
 using Syncfusion.Maui.Toolkit.Sliders;
 using System.Diagnostics.CodeAnalysis;
 using SystemException = System.SystemException;
@@ -18,7 +19,7 @@ public sealed partial class CustomizePage : LifecycleContentPage
         InitializeComponent();
         ViewModel = viewModel;
         var mainPageViewModel = (MainPageViewModel)BindingContext;
-        mainPageViewModel.NavigationBarItems.Clear();
+        mainPageViewModel?.NavigationBarItems.Clear();
 
         if (viewModel.DefaultCollectionView is not null)
         {
@@ -31,5 +32,11 @@ public sealed partial class CustomizePage : LifecycleContentPage
             DeviceInfo.Platform == DevicePlatform.Android
                 ? ItemSizingStrategy.MeasureAllItems
                 : ItemSizingStrategy.MeasureFirstItem;
+    }
+
+    private CustomizeViewModel ViewModel
+    {
+        get => (CustomizeViewModel)Content.BindingContext;
+        set => Content.BindingContext = value;
     }
 }

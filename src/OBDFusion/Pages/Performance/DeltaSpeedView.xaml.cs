@@ -1,4 +1,6 @@
-using WelmeBex.Mvvm.ViewModels.Performance;
+using Microsoft.Extensions.DependencyInjection;
+using OCTech.Mvvm.ViewModels.Performance;
+using OBDFusion.Services;
 
 namespace OBDFusion.Pages.Performance;
 
@@ -7,6 +9,7 @@ public sealed partial class DeltaSpeedView : ContentView
 	public DeltaSpeedView()
 	{
 		InitializeComponent();
+		BindingContext = StaticServiceProvider.Services!.GetRequiredService<DeltaSpeedViewModel>();
     }
 
 }

@@ -1,15 +1,32 @@
 using System.Diagnostics;
-using WelmeBex.Mvvm.ViewModels.Performance;
+using OCTech.Mvvm.ViewModels.Performance;
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.Services;
-using OBDFusion.Services.Interfaces;
+using OCTech.AppCore.Services;
 using OBDFusion.Views;
 
 namespace OBDFusion.Pages.Performance;
 
 public sealed partial class PerformancePage : LifecycleContentPage
 {
-    public View SelectedView { get; set; }
+    private readonly PerformanceViewModel viewModel;
+
+    public PerformancePage(PerformanceViewModel viewModel) : base(viewModel)
+    {
+        this.viewModel = viewModel;
+        InitializeComponent();
+        BindingContext = viewModel;
+        Segments.ItemsSource = [new PerformanceViewItem(viewModel, () => "Quarter Mile"), new PerformanceViewItem(viewModel, () => "Delta Speed")];
+    }
+
+    private bool IsLandscape => Width > Height;
+
+    private bool IsPortrait => Height >= Width;
+
+    public View SelectedView
+    {
+        get => QuarterMileView.IsVisible ? QuarterMileView : DeltaSpeedView;
+        set => (QuarterMileView.IsVisible, DeltaSpeedView.IsVisible) = (value == QuarterMileView, value == DeltaSpeedView);
+    }
 
     /// <summary>
     ///     Sets the selected view orientation based on device orientation.
@@ -34,12 +51,11 @@ public sealed partial class PerformancePage : LifecycleContentPage
     {
         Debug.WriteLine("Page is Disappearing : " + GetType().FullName);
 
-        var navStack = Shell.Current?.Navigation?.NavigationStack;
+        var navStack = Navigation?.NavigationStack;
         var lastPage = navStack?.LastOrDefault();
 
         if (lastPage?.GetType() != typeof(QuarterMileDetailsPage)
             && lastPage?.GetType() != typeof(PerformancePage)
-            && lastPage?.GetType() != typeof(SplitSpeedHistoryPage)
             && viewModel.CurrentOBDCommand is not SetPIDMonitoringPermissionsCommand { IsActive: true })
         {
             viewModel.StopMonitorCommand.Execute(null);

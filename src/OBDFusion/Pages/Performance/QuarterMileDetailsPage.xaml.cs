@@ -1,5 +1,5 @@
 using System.Collections.ObjectModel;
-using WelmeBex.Mvvm.ViewModels.Performance;
+using OCTech.Mvvm.ViewModels.Performance;
 
 namespace OBDFusion.Pages.Performance
 {

@@ -1,13 +1,18 @@
-using WelmeBex.Mvvm.ViewModels.Performance;
-using OBDFusion.Resources.Styles;
+using Microsoft.Extensions.DependencyInjection;
+using OCTech.Mvvm.ViewModels.Performance;
+using OBDFusion.Services;
+using OBDFusion.Views;
 
 namespace OBDFusion.Pages.Performance;
 
 public sealed partial class QuarterMileView : ContentView
 {
+    private readonly QuarterMileViewModel viewModel = StaticServiceProvider.Services!.GetRequiredService<QuarterMileViewModel>();
+
     public QuarterMileView()
     {
         InitializeComponent();
+        BindingContext = viewModel;
 
         viewModel.PropertyChanged += (_, args) =>
         {
@@ -20,7 +25,7 @@ public sealed partial class QuarterMileView : ContentView
             {
                 if (child.Content is not LocalizedCheckBox localizedCheckBox)
                 {
-                    return;
+                    continue;
                 }
 
                 // Skip the newly selected distance so it's not changed back to unselected                

@@ -5,8 +5,4 @@ namespace OBDFusion.Pages.Performance;
 
 public partial class DeltaSpeedView : ContentView
 {
-	public DeltaSpeedView()
-	{
-		InitializeComponent();
-	}
 }

@@ -1,0 +1,277 @@
+using System.Collections.ObjectModel;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Storage;
+using Newtonsoft.Json;
+using OCTech.AppCore.Services;
+using OCTech.OBD2.Units;
+
+namespace OCTech.Mvvm.ViewModels.Performance;
+
+/// <summary>
+/// Times a run from standstill: the time and speed at each distance up to the one the user picked, and the time to each speed split.
+/// </summary>
+public sealed class QuarterMileViewModel : ObservableObject
+{
+    static readonly int[] SplitSpeeds = [30, 60, 100];
+    readonly PerformanceViewModel performance;
+    readonly QuarterMileDetailsViewModel details;
+    readonly IUnitSystemProvider units;
+    readonly IServiceProvider services;
+    readonly List<DistanceInterval> passed = [];
+    readonly List<SpeedSplit> splits = [];
+    DistanceInterval? selectedDistance;
+    string status = "Pick a distance, then tap Start.";
+    bool armed;
+    DateTime? standstill, launch;
+    DateTime lastTime;
+    double lastKmh, distance;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="QuarterMileViewModel"/> class.
+    /// </summary>
+    public QuarterMileViewModel(PerformanceViewModel performance, QuarterMileDetailsViewModel details, IUnitSystemProvider units, IServiceProvider services)
+    {
+        this.performance = performance;
+        this.details = details;
+        this.units = units;
+        this.services = services;
+        DistanceIntervals =
+        [
+            new("60 ft", 18.288), new("330 ft", 100.584), new("1/8 mile", 201.168), new("1000 ft", 304.8), new("1/4 mile", 402.336),
+        ];
+        foreach (var interval in DistanceIntervals)
+        {
+            interval.PropertyChanged += (_, e) =>
+            {
+                if (e.PropertyName == nameof(DistanceInterval.IsSelected) && (interval.IsSelected || interval == SelectedDistance))
+                {
+                    SelectedDistance = interval.IsSelected ? interval : null;
+                }
+            };
+        }
+
+        StartCommand = new AsyncRelayCommand(StartAsync);
+        ShowDetailsCommand = new AsyncRelayCommand(() => services.GetService<INavigationService>()?.Performance.ShowQuarterMileDetails() ?? Task.CompletedTask);
+        performance.SpeedArrived += AddSpeed;
+    }
+
+    /// <summary>Gets the distances a run can be timed to.</summary>
+    public IReadOnlyList<DistanceInterval> DistanceIntervals { get; }
+
+    /// <summary>Gets or sets the distance at which the run ends.</summary>
+    public DistanceInterval? SelectedDistance
+    {
+        get => selectedDistance;
+        set => SetProperty(ref selectedDistance, value);
+    }
+
+    /// <summary>Gets the state of the run, or its result.</summary>
+    public string Status
+    {
+        get => status;
+        private set => SetProperty(ref status, value);
+    }
+
+    /// <summary>Gets the command that arms a run: it starts when the vehicle leaves standstill.</summary>
+    public IAsyncRelayCommand StartCommand { get; }
+
+    /// <summary>Gets the command that shows the distances and splits of the runs.</summary>
+    public IAsyncRelayCommand ShowDetailsCommand { get; }
+
+    async Task StartAsync()
+    {
+        if (SelectedDistance is null)
+        {
+            Status = "Pick a distance first.";
+            return;
+        }
+
+        if (await performance.StartMonitorAsync())
+        {
+            armed = true;
+            standstill = launch = null;
+            Status = "Stop the vehicle, then launch.";
+        }
+    }
+
+    /// <summary>Adds a vehicle speed, in km/h, read at <paramref name="time"/> to the armed run.</summary>
+    public void AddSpeed(DateTime time, double kmh)
+    {
+        if (!armed || SelectedDistance is not { } target)
+        {
+            return;
+        }
+
+        if (launch is null)
+        {
+            if (kmh <= 0)
+            {
+                standstill = time;
+                Status = "Ready: launch when you like.";
+                return;
+            }
+
+            if (standstill is not { } start)
+            {
+                return;
+            }
+
+            launch = lastTime = start;
+            lastKmh = distance = 0;
+            passed.Clear();
+            splits.Clear();
+        }
+
+        var previous = distance;
+        distance += (lastKmh + kmh) / 2 / 3.6 * (time - lastTime).TotalSeconds;
+        foreach (var interval in DistanceIntervals.Where(i => i.Distance <= target.Distance && i.Distance > previous && i.Distance <= distance))
+        {
+            var at = lastTime + (time - lastTime) * ((interval.Distance - previous) / (distance - previous));
+            passed.Add(new(interval.Name, interval.Distance) { RunStart = launch.Value, Seconds = (at - launch.Value).TotalSeconds, Speed = Format(kmh) });
+        }
+
+        var (speed, unit) = units.UnitSystem.Convert(kmh, Unit.KilometersPerHour);
+        foreach (var split in SplitSpeeds.Where(s => s <= speed && splits.All(p => p.Speed != s)))
+        {
+            splits.Add(new() { RunStart = launch.Value, Speed = split, Name = $"0-{split} {unit.Symbol}", Seconds = (time - launch.Value).TotalSeconds });
+        }
+
+        lastTime = time;
+        lastKmh = kmh;
+        Status = $"{(time - launch.Value).TotalSeconds:0.0} s, {distance:0} m, {Format(kmh)}";
+        if (distance >= target.Distance)
+        {
+            armed = false;
+            details.AddRun(passed, splits);
+            Status = passed.Last().ToString();
+        }
+    }
+
+    string Format(double kmh)
+    {
+        var (value, unit) = units.UnitSystem.Convert(kmh, Unit.KilometersPerHour);
+        return $"{value:0} {unit.Symbol}";
+    }
+}
+
+/// <summary>
+/// A distance a run is timed to; in a finished run, the time and speed at which it was passed.
+/// </summary>
+public sealed class DistanceInterval(string name, double distance) : ObservableObject
+{
+    bool isSelected;
+
+    /// <summary>Gets the distance's name, e.g. "1/4 mile".</summary>
+    public string Name { get; } = name;
+
+    /// <summary>Gets the distance in metres.</summary>
+    public double Distance { get; } = distance;
+
+    /// <summary>Gets or sets when the run started.</summary>
+    public DateTime RunStart { get; set; }
+
+    /// <summary>Gets or sets the seconds from the start to this distance.</summary>
+    public double Seconds { get; set; }
+
+    /// <summary>Gets or sets the speed at this distance, in the user's units.</summary>
+    public string? Speed { get; set; }
+
+    /// <summary>Gets or sets a value indicating whether the run ends at this distance.</summary>
+    [JsonIgnore]
+    public bool IsSelected
+    {
+        get => isSelected;
+        set => SetProperty(ref isSelected, value);
+    }
+
+    /// <inheritdoc />
+    public override string ToString() => $"{RunStart:g} {Name}: {Seconds:0.00} s at {Speed}";
+}
+
+/// <summary>
+/// The time a run took from standstill to a speed.
+/// </summary>
+public sealed class SpeedSplit
+{
+    /// <summary>Gets or sets the split's name, e.g. "0-60 km/h".</summary>
+    public string Name { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the speed reached, in the user's units.</summary>
+    public int Speed { get; set; }
+
+    /// <summary>Gets or sets when the run started.</summary>
+    public DateTime RunStart { get; set; }
+
+    /// <summary>Gets or sets the seconds from the start to the speed.</summary>
+    public double Seconds { get; set; }
+
+    /// <inheritdoc />
+    public override string ToString() => $"{RunStart:g} {Name}: {Seconds:0.00} s";
+}
+
+/// <summary>
+/// The distances and splits of the runs, kept under the app's data folder.
+/// </summary>
+public sealed class QuarterMileDetailsViewModel
+{
+    readonly string path = Path.Combine(FileSystem.AppDataDirectory, "Performance", "QuarterMileRuns.json");
+    bool unsaved;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="QuarterMileDetailsViewModel"/> class with the runs stored before.
+    /// </summary>
+    public QuarterMileDetailsViewModel()
+    {
+        if (File.Exists(path))
+        {
+            JsonConvert.PopulateObject(File.ReadAllText(path), this);
+        }
+    }
+
+    /// <summary>Gets the distances passed in the runs, by run and distance.</summary>
+    public Dictionary<string, DistanceInterval> DistanceIntervals { get; } = new();
+
+    /// <summary>Gets the speed splits of the runs, by run and split.</summary>
+    public Dictionary<string, SpeedSplit> SpeedSplits { get; } = new();
+
+    /// <summary>Adds a finished run.</summary>
+    public void AddRun(IEnumerable<DistanceInterval> distances, IEnumerable<SpeedSplit> splits)
+    {
+        foreach (var interval in distances)
+        {
+            DistanceIntervals[$"{interval.RunStart:O} {interval.Name}"] = interval;
+        }
+
+        foreach (var split in splits)
+        {
+            SpeedSplits[$"{split.RunStart:O} {split.Name}"] = split;
+        }
+
+        unsaved = true;
+    }
+
+    /// <summary>Stores the runs added since the last call.</summary>
+    public void FlushUnsavedChanges()
+    {
+        if (unsaved)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+            File.WriteAllText(path, JsonConvert.SerializeObject(this));
+            unsaved = false;
+        }
+    }
+}
+
+/// <summary>
+/// A group of items under a key, for grouped lists.
+/// </summary>
+public sealed class Grouping<TKey, TItem>(TKey key, IEnumerable<TItem> items) : ObservableCollection<TItem>(items)
+{
+    /// <summary>Gets the group's key.</summary>
+    public TKey Key { get; } = key;
+
+    /// <inheritdoc />
+    public override string ToString() => Key?.ToString() ?? string.Empty;
+}

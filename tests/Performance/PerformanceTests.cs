@@ -1,0 +1,126 @@
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Elm327Simulator;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Platform;
+using OBDFusion.Pages.Performance;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Performance;
+using OCTech.OBD2;
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Services;
+
+namespace OBDFusion.Tests;
+
+public sealed class PerformanceTests : IDisposable
+{
+    readonly Elm327Server server = new();
+
+    public PerformanceTests() => server.Start(0);
+
+    public void Dispose() => server.Stop();
+
+    AppSession OpenDyno()
+    {
+        var app = new AppSession();
+        app.Screen.Services.GetRequiredService<ScanToolSettings>().Port = server.Port;
+        app.Screen.WaitFor("Caution");
+        app.Send("tap OK");
+        app.Send("tap Dyno");
+        return app;
+    }
+
+    static double Seconds(string screen, string pattern) => double.Parse(Regex.Match(screen, pattern + @": (\d+\.\d+) s").Groups[1].Value);
+
+    static void ShowDetails(AppSession app) => Dispatcher.Main.Invoke(() => ((FlyoutPage)app.Screen.Window.Page!).Detail.Navigation.PushAsync((Page)Activator.CreateInstance(typeof(QuarterMileDetailsPage),
+        BindingFlags.Instance | BindingFlags.NonPublic, null, [app.Screen.Services.GetRequiredService<QuarterMileDetailsViewModel>()], null)!));
+
+    [Fact]
+    public void Quarter_mile_run_times_the_picked_distance_from_live_speed()
+    {
+        using var app = OpenDyno();
+        app.Send("tap 60 ft");
+        app.Send("tap Start");
+        var screen = app.Screen.WaitFor(" s at ", 40);
+        Assert.InRange(Seconds(screen, "60 ft"), 4.5, 7);
+    }
+
+    [Fact]
+    public void Delta_speed_times_from_one_speed_to_another()
+    {
+        using var app = OpenDyno();
+        app.Send("tap Delta Speed");
+        app.Send("type From 30");
+        app.Send("type To 20");
+        Assert.Contains("The end speed must be higher than the start speed.", app.Send("tap Start"));
+        app.Send("type From 0");
+        app.Send("tap Start");
+        Assert.InRange(Seconds(app.Screen.WaitFor("0-20 km/h:", 40), "0-20 km/h"), 4, 6);
+    }
+
+    [Fact]
+    public void Details_list_the_runs_and_keep_them_after_a_restart()
+    {
+        using var app = new AppSession();
+        var details = app.Screen.Services.GetRequiredService<QuarterMileDetailsViewModel>();
+        var run = new DateTime(2026, 1, 2, 3, 4, 5);
+        details.AddRun([new DistanceInterval("60 ft", 18.288) { RunStart = run, Seconds = 2.5, Speed = "40 km/h" }], [new SpeedSplit { RunStart = run, Name = "0-30 km/h", Seconds = 2.1 }]);
+        ShowDetails(app);
+        var screen = app.Send("show");
+        Assert.Matches(@"Distances\s+\*\s+\S+ \S+ 60 ft: 2\.50 s at 40 km/h\s+\*\s+Splits\s+\*\s+\S+ \S+ 0-30 km/h: 2\.10 s", screen);
+        details.FlushUnsavedChanges();
+        app.Screen.Dispose();
+        using var again = TextScreen.Start(MauiProgram.CreateMauiApp);
+        Assert.Equal(["0-30 km/h"], again.Services.GetRequiredService<QuarterMileDetailsViewModel>().SpeedSplits.Values.Select(s => s.Name));
+    }
+
+    [Fact]
+    public void Monitoring_stops_only_when_the_performance_pages_are_left()
+    {
+        using var app = OpenDyno();
+        var performance = app.Screen.Services.GetRequiredService<PerformanceViewModel>();
+        app.Send("tap 60 ft");
+        app.Send("tap Start");
+        ShowDetails(app);
+        app.Send("back");
+        Assert.True(performance.IsMonitoring);
+        performance.CurrentOBDCommand = new SetPIDMonitoringPermissionsCommand { IsActive = true };
+        Assert.Contains("== OBD Fusion ==", app.Send("back"));
+        Assert.True(performance.IsMonitoring);
+        performance.CurrentOBDCommand = null;
+        app.Send("tap Dyno");
+        app.Send("back");
+        Assert.False(performance.IsMonitoring);
+    }
+
+    [Fact]
+    public async Task Runs_start_from_standstill_and_interpolate_the_distances()
+    {
+        var units = new UnitSystemProvider();
+        var tool = new ScanTool(new ScanToolSettings { ConnectionType = ConnectionType.Simulated }, units);
+        using var monitor = new PIDMonitor(tool);
+        var performance = new PerformanceViewModel(tool, monitor, null!);
+        var details = new QuarterMileDetailsViewModel();
+        var quarterMile = new QuarterMileViewModel(performance, details, units, new ServiceCollection().BuildServiceProvider());
+        var delta = new DeltaSpeedViewModel(performance, units) { FromSpeed = 20, ToSpeed = 40 };
+        await quarterMile.StartCommand.ExecuteAsync(null);
+        Assert.Equal("Pick a distance first.", quarterMile.Status);
+        quarterMile.DistanceIntervals[0].IsSelected = true;
+        await quarterMile.StartCommand.ExecuteAsync(null);
+        await delta.StartCommand.ExecuteAsync(null);
+        var t = DateTime.UtcNow;
+        foreach (var (s, kmh) in new[] { (0, 30.0), (1, 0), (2, 36), (3, 36), (4, 36) })
+        {
+            quarterMile.AddSpeed(t.AddSeconds(s), kmh);
+            delta.AddSpeed(t.AddSeconds(s), kmh);
+        }
+
+        var interval = Assert.Single(details.DistanceIntervals.Values);
+        Assert.Equal((2.3288, "36 km/h"), (Math.Round(interval.Seconds, 4), interval.Speed));
+        Assert.Equal(["0-30 km/h"], details.SpeedSplits.Values.Select(s => s.Name));
+        delta.AddSpeed(t.AddSeconds(5), 44);
+        Assert.Equal("20-40 km/h: 2.94 s", delta.Status);
+    }
+}
