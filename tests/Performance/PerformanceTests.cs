@@ -6,7 +6,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Platform;
 using OBDFusion.Pages.Performance;
-using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Performance;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
@@ -32,7 +31,7 @@ public sealed class PerformanceTests : IDisposable
         return app;
     }
 
-    static double Seconds(string screen, string pattern) => double.Parse(Regex.Match(screen, pattern + @": (\d+\.\d+) s").Groups[1].Value);
+    static double Seconds(string screen, string name) => double.Parse(Regex.Match(screen, name + @": (\d+\.\d+) s").Groups[1].Value);
 
     static void ShowDetails(AppSession app) => Dispatcher.Main.Invoke(() => ((FlyoutPage)app.Screen.Window.Page!).Detail.Navigation.PushAsync((Page)Activator.CreateInstance(typeof(QuarterMileDetailsPage),
         BindingFlags.Instance | BindingFlags.NonPublic, null, [app.Screen.Services.GetRequiredService<QuarterMileDetailsViewModel>()], null)!));
@@ -43,8 +42,7 @@ public sealed class PerformanceTests : IDisposable
         using var app = OpenDyno();
         app.Send("tap 60 ft");
         app.Send("tap Start");
-        var screen = app.Screen.WaitFor(" s at ", 40);
-        Assert.InRange(Seconds(screen, "60 ft"), 4.5, 7);
+        Assert.InRange(Seconds(app.Screen.WaitFor(" s at ", 40), "60 ft"), 4.5, 7);
     }
 
     [Fact]
@@ -68,8 +66,7 @@ public sealed class PerformanceTests : IDisposable
         var run = new DateTime(2026, 1, 2, 3, 4, 5);
         details.AddRun([new DistanceInterval("60 ft", 18.288) { RunStart = run, Seconds = 2.5, Speed = "40 km/h" }], [new SpeedSplit { RunStart = run, Name = "0-30 km/h", Seconds = 2.1 }]);
         ShowDetails(app);
-        var screen = app.Send("show");
-        Assert.Matches(@"Distances\s+\*\s+\S+ \S+ 60 ft: 2\.50 s at 40 km/h\s+\*\s+Splits\s+\*\s+\S+ \S+ 0-30 km/h: 2\.10 s", screen);
+        Assert.Matches(@"Distances\s+\*\s+\S+ \S+ 60 ft: 2\.50 s at 40 km/h\s+\*\s+Splits\s+\*\s+\S+ \S+ 0-30 km/h: 2\.10 s", app.Send("show"));
         details.FlushUnsavedChanges();
         app.Screen.Dispose();
         using var again = TextScreen.Start(MauiProgram.CreateMauiApp);
@@ -111,7 +108,7 @@ public sealed class PerformanceTests : IDisposable
         await quarterMile.StartCommand.ExecuteAsync(null);
         await delta.StartCommand.ExecuteAsync(null);
         var t = DateTime.UtcNow;
-        foreach (var (s, kmh) in new[] { (0, 30.0), (1, 0), (2, 36), (3, 36), (4, 36) })
+        foreach (var (s, kmh) in new[] { (0, 30.0), (1, 0), (2, 36), (3, 36), (4, 36), (5, 44) })
         {
             quarterMile.AddSpeed(t.AddSeconds(s), kmh);
             delta.AddSpeed(t.AddSeconds(s), kmh);
@@ -120,7 +117,6 @@ public sealed class PerformanceTests : IDisposable
         var interval = Assert.Single(details.DistanceIntervals.Values);
         Assert.Equal((2.3288, "36 km/h"), (Math.Round(interval.Seconds, 4), interval.Speed));
         Assert.Equal(["0-30 km/h"], details.SpeedSplits.Values.Select(s => s.Name));
-        delta.AddSpeed(t.AddSeconds(5), 44);
         Assert.Equal("20-40 km/h: 2.94 s", delta.Status);
     }
 }

@@ -14,7 +14,6 @@ public sealed partial class PerformancePage : LifecycleContentPage
     {
         this.viewModel = viewModel;
         InitializeComponent();
-        BindingContext = viewModel;
         Segments.ItemsSource = [new PerformanceViewItem(viewModel, () => "Quarter Mile"), new PerformanceViewItem(viewModel, () => "Delta Speed")];
     }
 
