@@ -8,6 +8,8 @@ using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Diagnostics;
 using OCTech.Mvvm.ViewModels.Main;
 using OCTech.Mvvm.ViewModels.Monitors;
+using OCTech.Mvvm.ViewModels.Customize;
+using OCTech.Mvvm.ViewModels.Performance;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -61,6 +63,12 @@ public static class MauiProgram
         services.AddTransient(sp => new OnBoardMonitoringPage(sp.GetRequiredService<OnBoardMonitoringViewModel>(), sp.GetService<INavigationService>()!,
             sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
         services.AddTransient<VehicleInformationPage>();
+        services.AddSingleton<PerformanceViewModel>();
+        services.AddSingleton<QuarterMileViewModel>();
+        services.AddSingleton<DeltaSpeedViewModel>();
+        services.AddSingleton<QuarterMileDetailsViewModel>();
+        services.AddSingleton<CustomizeHistoryViewModel>();
+        services.AddTransient<CustomizeViewModel>();
         return builder.Build();
     }
 }

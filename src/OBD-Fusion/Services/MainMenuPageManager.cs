@@ -18,6 +18,8 @@ namespace OBDFusion.Pages.Main
         {
             Add("Trouble Codes", ImageFiles.Images80.TroubleCodes, typeof(DiagnosticsPage));
             Add("Monitors", ImageFiles.Images80.InstrumentCluster, typeof(MonitorsPage));
+            Add("Dyno", ImageFiles.Images80.DynoHelp, typeof(Pages.Performance.PerformancePage));
+            Add("Customize", ImageFiles.Images80.WirelessCameras, typeof(Pages.Customize.CustomizePage));
         }
 
         static class ImageFiles

@@ -7,7 +7,7 @@ namespace OBDFusion.Pages.Common;
 
 public abstract class LifecycleContentPage : ContentPage
 {
-    readonly ILifecycleResponder responder;
+    readonly ILifecycleResponder? responder;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected LifecycleContentPage(ILifecycleResponder responder, bool hideNavigationBarButtons = false)
@@ -29,27 +29,32 @@ public abstract class LifecycleContentPage : ContentPage
     {
     }
 
+    protected LifecycleContentPage(IErrorService errorService)
+        : this((ILifecycleResponder?)null!)
+    {
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LifecycleContentPage_Unloaded(object? sender, EventArgs e)
     {
-        responder.OnTearDown();
+        responder?.OnTearDown();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LifecycleContentPage_Loaded(object? sender, EventArgs e)
     {
-        responder.OnSetup();
+        responder?.OnSetup();
     }
 
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        responder.OnFocused();
+        responder?.OnFocused();
     }
 
     protected override void OnDisappearing()
     {
-        responder.OnLostFocus();
+        responder?.OnLostFocus();
         base.OnDisappearing();
     }
 
