@@ -114,7 +114,7 @@ namespace Microsoft.Maui.Platform
         }
 
         /// <summary>Waits until the UI thread has had nothing to do for a moment.</summary>
-        public void Idle(double seconds = 10) => Dispatcher.Main.WaitIdle(TimeSpan.FromMilliseconds(150), TimeSpan.FromSeconds(seconds));
+        public void Idle(double seconds = 2) => Dispatcher.Main.WaitIdle(TimeSpan.FromMilliseconds(150), TimeSpan.FromSeconds(seconds));
 
         /// <summary>Runs one command, waits for the app to settle, and returns what the command said and the screen after it.</summary>
         public (string? Message, string Screen) Send(string line)
@@ -475,7 +475,14 @@ namespace Microsoft.Maui.Platform
                         if (item != null && itemText.Length > 0)
                         {
                             output.Insert(lineStart + indent.Length, "* ");
-                            targets.Insert(itemStart, (itemText, () => list.SendItemTapped(item)));
+                            targets.Insert(itemStart, (itemText, () =>
+                            {
+                                list.SendItemTapped(item);
+                                if (view is View tapped)
+                                {
+                                    tapped.GestureRecognizers.OfType<TapGestureRecognizer>().ToList().ForEach(t => t.SendTapped(tapped));
+                                }
+                            }));
                         }
                     }
 

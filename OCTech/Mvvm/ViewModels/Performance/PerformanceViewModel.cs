@@ -95,7 +95,9 @@ public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder
     }
 
     /// <inheritdoc />
-    public void OnTearDown() => StopMonitor();
+    public void OnTearDown()
+    {
+    }
 
     /// <inheritdoc />
     public void OnFocused()
