@@ -24,3 +24,7 @@ namespace OCTech.Mvvm.ViewModels.Settings.Behavior { internal static class Pendi
 namespace OCTech.Resources.Localizables { internal static class PendingNamespace { } }
 namespace System.Extensions { internal static class PendingNamespace { } }
 namespace Microsoft.Maui.Controls.Handlers.Items { internal static class PendingNamespace { } }
+namespace OBDFusion.Resources.Styles { internal static class PendingNamespace { } }
+namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Core.Primitives { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Localisation.Constants { internal static class PendingNamespace { } }

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
+using OBDFusion.Pages.Diagnostics;
 using OBDFusion.Pages.Main;
 using OBDFusion.Pages.Settings;
 using OCTech.AppCore.Alerts;
@@ -11,9 +12,14 @@ using OCTech.Mvvm.ViewModels.Settings.Extras;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.Sync;
 using OCTech.Utilities.TripManagement;
+using OBDFusion.Pages.Monitors;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Diagnostics;
 using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Mvvm.ViewModels.Monitors;
+using OCTech.Mvvm.ViewModels.Customize;
+using OCTech.Mvvm.ViewModels.Performance;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -48,6 +54,31 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
+        services.AddTransient<TroubleCodesViewerViewModel>();
+        services.AddTransient<FreezeFrameViewModel>();
+        services.AddTransient<PIDValuesViewModel>();
+        services.AddTransient<DiagnosticReportViewModel>();
+        services.AddTransient<TroubleCodesPage>();
+        services.AddTransient<FreezeFramePage>();
+        services.AddTransient<PIDValuesPage>();
+        services.AddTransient<DiagnosticReportPage>();
+        services.AddTransient<IMReadinessViewModel>();
+        services.AddTransient<OxygenSensorsViewModel>();
+        services.AddTransient<OnBoardMonitoringViewModel>();
+        services.AddTransient<VehicleInformationViewModel>();
+        services.AddTransient(sp => new IMReadinessPage(sp.GetRequiredService<IMReadinessViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient(sp => new OxygenSensorsPage(sp.GetRequiredService<OxygenSensorsViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient(sp => new OnBoardMonitoringPage(sp.GetRequiredService<OnBoardMonitoringViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient<VehicleInformationPage>();
+        services.AddSingleton<PerformanceViewModel>();
+        services.AddSingleton<QuarterMileViewModel>();
+        services.AddSingleton<DeltaSpeedViewModel>();
+        services.AddSingleton<QuarterMileDetailsViewModel>();
+        services.AddSingleton<CustomizeHistoryViewModel>();
+        services.AddTransient<CustomizeViewModel>();
         services.AddSingleton<AdapterSettings>();
         services.AddSingleton<IFilePathService, FilePathService>();
         services.AddSingleton<DropboxSyncProvider, MauiDropboxSyncProvider>();

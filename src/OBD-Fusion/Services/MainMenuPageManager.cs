@@ -1,3 +1,5 @@
+using OBDFusion.Pages.Diagnostics;
+using OBDFusion.Pages.Monitors;
 using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
 using OCTech.Resources;
@@ -16,6 +18,10 @@ namespace OBDFusion.Pages.Main
         {
             Add("Settings", ImageFiles.Images32.DefaultSettings, typeof(Settings.PreferencesPage));
             Add("About / Help", ImageFiles.Images80.AboutHelp, typeof(Settings.HelpPage));
+            Add("Trouble Codes", ImageFiles.Images80.TroubleCodes, typeof(DiagnosticsPage));
+            Add("Monitors", ImageFiles.Images80.InstrumentCluster, typeof(MonitorsPage));
+            Add("Dyno", ImageFiles.Images80.DynoHelp, typeof(Pages.Performance.PerformancePage));
+            Add("Customize", ImageFiles.Images80.WirelessCameras, typeof(Pages.Customize.CustomizePage));
         }
 
         static class ImageFiles

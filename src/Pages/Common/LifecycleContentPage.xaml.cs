@@ -7,7 +7,7 @@ namespace OBDFusion.Pages.Common;
 
 public abstract class LifecycleContentPage : ContentPage
 {
-    readonly ILifecycleResponder responder;
+    readonly ILifecycleResponder? responder;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected LifecycleContentPage(ILifecycleResponder responder, bool hideNavigationBarButtons = false)
@@ -23,43 +23,43 @@ public abstract class LifecycleContentPage : ContentPage
         Loaded += LifecycleContentPage_Loaded;
     }
 
-    protected LifecycleContentPage()
-        : this(new LifecycleCallbacks(() => { }, () => { }, () => { }, () => { }))
-    {
-    }
-
-    protected LifecycleContentPage(IErrorService errorService)
-        : this()
-    {
-    }
-
     protected LifecycleContentPage(INavigationService navigationService, INotificationService notificationService, IErrorService errorService,
         IDispatcherService dispatcherService, ILoggerService loggerService, Action onTearDown, Action onSetup, Action onFocused, Action onLostFocus)
         : this(new LifecycleCallbacks(onSetup, onTearDown, onFocused, onLostFocus))
     {
     }
 
+    protected LifecycleContentPage(IErrorService errorService)
+        : this((ILifecycleResponder?)null!)
+    {
+    }
+
+    protected LifecycleContentPage()
+        : this((ILifecycleResponder?)null!)
+    {
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LifecycleContentPage_Unloaded(object? sender, EventArgs e)
     {
-        responder.OnTearDown();
+        responder?.OnTearDown();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LifecycleContentPage_Loaded(object? sender, EventArgs e)
     {
-        responder.OnSetup();
+        responder?.OnSetup();
     }
 
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        responder.OnFocused();
+        responder?.OnFocused();
     }
 
     protected override void OnDisappearing()
     {
-        responder.OnLostFocus();
+        responder?.OnLostFocus();
         base.OnDisappearing();
     }
 
