@@ -30,6 +30,7 @@ public sealed partial class PreferenceView
         }
 
         Content = layout;
+        preferencePage.Categories.ForEach(category => category.RefreshPreferences());
     }
 
     private static View CreateRow(Preference preference)

@@ -207,6 +207,7 @@ public class ListPreference<T> : ListPreference
         else
             OnPropertyChanged(nameof(SelectedItemName));
 
+        OnPropertyChanged(nameof(ItemNames));
         OnPropertyChanged(nameof(AlwaysUseDialogSelection));
         OnPropertyChanged(nameof(UseDialogSelection));
     }
