@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
+using OBDFusion.Pages.Dashboards;
 using OBDFusion.Pages.Main;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
@@ -18,7 +19,10 @@ namespace OBDFusion;
 public static class MauiProgram
 {
     /// <summary>Creates the app with its services registered.</summary>
-    public static MauiApp CreateMauiApp()
+    public static MauiApp CreateMauiApp() => CreateMauiApp(_ => { });
+
+    /// <summary>Creates the app with its services registered, then <paramref name="configure"/>'s.</summary>
+    public static MauiApp CreateMauiApp(Action<IServiceCollection> configure)
     {
         var builder = MauiApp.CreateBuilder();
         builder.UseMauiApp<App>();
@@ -38,6 +42,8 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
+        services.AddDashboards();
+        configure(services);
         return builder.Build();
     }
 }

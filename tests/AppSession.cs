@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Platform;
 
 namespace OBDFusion.Tests;
@@ -8,10 +9,16 @@ namespace OBDFusion.Tests;
 public sealed class AppSession : IDisposable
 {
     public AppSession(params string[] args)
+        : this(_ => { }, args)
+    {
+    }
+
+    /// <summary>Starts the app with services of the test's own added, e.g. a garage with its vehicle.</summary>
+    public AppSession(Action<IServiceCollection> configure, params string[] args)
     {
         DataDirectory = Directory.CreateTempSubdirectory("obdfusion-").FullName;
         Environment.SetEnvironmentVariable("MAUI_APP_DATA_DIRECTORY", DataDirectory);
-        Screen = TextScreen.Start(MauiProgram.CreateMauiApp, args);
+        Screen = TextScreen.Start(() => MauiProgram.CreateMauiApp(configure), args);
     }
 
     public string DataDirectory { get; }

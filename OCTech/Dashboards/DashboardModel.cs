@@ -1,14 +1,23 @@
+using OCTech.Dashboards.Gauges;
 using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.Dashboards;
+
+/// <summary>
+/// The kinds of gauge a dashboard shows.
+/// </summary>
+public enum GaugeType { Radial, Digital, Graph, PushButton, Arc, Map, Clock, Compass }
 
 /// <summary>
 /// One page of a dashboard: its gauges and its background.
 /// </summary>
 public class SingleDashboardPage
 {
-    /// <summary>Gets or sets the page background colour.</summary>
-    public AppCoreColor PageBackgroundColor { get; set; }
+    public AppCoreColor PageBackgroundColor { get; set; } = Core.Graphics.Colors.Black;
+
+    public bool IsHudMode { get; set; }
+
+    public List<GaugeConfiguration> Gauges { get; set; } = new();
 }
 
 /// <summary>
@@ -16,8 +25,11 @@ public class SingleDashboardPage
 /// </summary>
 public class DashboardItem
 {
-    /// <summary>Gets or sets the name shown for the dashboard.</summary>
     public string Name { get; set; } = string.Empty;
+
+    public SingleDashboardPage Page { get; set; } = new();
+
+    public string? LinkedVehicle { get; set; }
 }
 
 /// <summary>
@@ -25,4 +37,20 @@ public class DashboardItem
 /// </summary>
 public class AddNewDisplayState
 {
+    public SingleDashboardPage? Page { get; set; }
+
+    public GaugeConfiguration Configuration { get; } = new();
+
+    public bool NeedsArcLocation => Configuration.GaugeType == GaugeType.Arc;
+
+    public bool NeedsClockShape => Configuration.GaugeType == GaugeType.Clock;
+
+    public event EventHandler? Completed;
+
+    /// <summary>Adds the gauge to the page and tells that the wizard finished.</summary>
+    public void Complete()
+    {
+        Page?.Gauges.Add(Configuration);
+        Completed?.Invoke(this, EventArgs.Empty);
+    }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Maui.Layouts;
-using WelmeBex.AppCore.Extensions;
+using OCTech.AppCore.Extensions;
 
 namespace OBDFusion.Views;
 
@@ -11,6 +11,8 @@ public sealed partial class SegmentedView : ContentView
     {
         InitializeComponent();
     }
+
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable<ISegmentedViewItem>), typeof(SegmentedView), propertyChanged: OnItemsSourceChanged);
 
     public IEnumerable<ISegmentedViewItem> ItemsSource { set => SetValue(ItemsSourceProperty, value); }
 
@@ -32,6 +34,7 @@ public sealed partial class SegmentedView : ContentView
                 GroupName = "SegmentedViewRadioButtonGroup",
                 IsChecked = c.IsSelected,
                 Value = c,
+                Content = c.Name,
             };
             radioButton.CheckedChanged += source.RadioButton_CheckedChanged;
             source.SegmentedLayout.Add(radioButton);
@@ -41,13 +44,14 @@ public sealed partial class SegmentedView : ContentView
     private void RadioButton_CheckedChanged(object? sender, CheckedChangedEventArgs args)
     {
         var itemsSource = (IEnumerable<ISegmentedViewItem>?)GetValue(ItemsSourceProperty);
-        var newValue = itemsSource?.FirstOrDefault(c => c.IsSelected == args.Value);
-        if (newValue is null)
+        var newValue = (sender as RadioButton)?.Value as ISegmentedViewItem;
+        if (newValue is null || !args.Value)
         {
             return;
         }
 
-        SelectedSegmentChanged?.Invoke(this, new(args.Value));
+        itemsSource!.ForEach(c => c.IsSelected = c == newValue);
+        SelectedSegmentChanged?.Invoke(this, new(args.Value) { SelectedIndex = itemsSource!.ToList().IndexOf(newValue) });
     }
 
     public event EventHandler<SelectedSegmentChangedEventArgs> SelectedSegmentChanged = null!;
@@ -56,6 +60,10 @@ public sealed partial class SegmentedView : ContentView
 /// <inheritdoc />
 public sealed partial class SelectedSegmentChangedEventArgs : EventArgs
 {
+    public bool HasSegmentChanged { get; }
+
+    public int SelectedIndex { get; init; }
+
     internal SelectedSegmentChangedEventArgs(bool hasSegmentChanged)
     {
         HasSegmentChanged = hasSegmentChanged;

@@ -7,6 +7,12 @@ public class DashboardGaugeStyleRow
 {
     /// <summary>Gets or sets the name of the style.</summary>
     public string Name { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the style.</summary>
+    public Dashboards.Bindable.Gauges.DashboardGaugeStyle Style { get; set; } = new();
+
+    /// <inheritdoc />
+    public override string ToString() => Name;
 }
 
 /// <summary>

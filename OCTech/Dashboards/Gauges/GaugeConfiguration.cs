@@ -1,10 +1,44 @@
+using Newtonsoft.Json;
+using OCTech.Dashboards.Bindable.Gauges;
+using OCTech.OBD2.PIDs;
+using OCTech.Utilities.Settings;
+
 namespace OCTech.Dashboards.Gauges;
+
+/// <summary>Where a gauge sits on its page, in one layout, as fractions of the page.</summary>
+public record struct GaugeLocation(double X, double Y, double Width = 0.5, double Height = 0.25);
 
 /// <summary>
 /// The settings of one gauge on a dashboard.
 /// </summary>
 public class GaugeConfiguration
 {
+    public GaugeType GaugeType { get; set; }
+
+    public int PidId { get; set; } = 0x0C;
+
+    public string Label { get; set; } = string.Empty;
+
+    public double Minimum { get; set; }
+
+    public double Maximum { get; set; } = 100;
+
+    public string? Units { get; set; }
+
+    public MapDisplayMode MapDisplayMode { get; set; }
+
+    public GaugeLocation Portrait { get; set; } = new(0, 0);
+
+    public GaugeLocation Landscape { get; set; } = new(0, 0);
+
+    public DashboardGaugeStyle Style { get; set; } = new();
+
+    [JsonIgnore]
+    public string Title => !string.IsNullOrEmpty(Label) ? Label : GaugeType switch
+    {
+        GaugeType.Map or GaugeType.Clock or GaugeType.Compass => GaugeType.ToString(),
+        _ => StandardPIDs.Get(PidId)?.Name ?? $"PID {PidId:X2}",
+    };
 }
 
 /// <summary>
@@ -12,6 +46,14 @@ public class GaugeConfiguration
 /// </summary>
 public interface IMapProvider
 {
+    /// <summary>Centres the map on a location.</summary>
+    void SetCenterLocation(double latitude, double longitude);
+
+    /// <summary>Sets how the map shows.</summary>
+    void SetMapType(MapDisplayMode mapDisplayMode);
+
+    /// <summary>Tells the provider that the gauge's view is loaded.</summary>
+    void OnContainerViewLoaded();
 }
 
 /// <summary>

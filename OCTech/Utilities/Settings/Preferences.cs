@@ -24,7 +24,7 @@ public interface IPreferenceRepository
 /// <summary>
 /// The app's settings: typed values by key, kept in memory and written through an <see cref="IPreferenceRepository"/>.
 /// </summary>
-public class Preferences
+public partial class Preferences
 {
     readonly IPreferenceRepository repository;
     readonly Dictionary<string, object?> cache = new();
@@ -117,3 +117,6 @@ public class Preferences
         return JsonConvert.DeserializeObject<T>(text)!;
     }
 }
+
+/// <summary>How a map shows.</summary>
+public enum MapDisplayMode { Street, Satellite, Hybrid }

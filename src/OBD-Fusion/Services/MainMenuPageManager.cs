@@ -9,6 +9,11 @@ namespace OBDFusion.Pages.Main
     /// </summary>
     public sealed class MauiLauncherPageManager : LauncherPageManager
     {
+        public MauiLauncherPageManager()
+        {
+            Add("Live Data", ImageFiles.Images80.LiveData, typeof(Dashboards.DashboardPage));
+        }
+
         static class ImageFiles
         {
             public static class Images80

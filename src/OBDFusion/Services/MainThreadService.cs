@@ -29,4 +29,16 @@ internal sealed class MainThreadService : IMainThreadService
             }
         });
     }
+
+    public Task BeginInvokeOnMainThreadAsync(Func<Task> action) => MainThread.InvokeOnMainThreadAsync(async () =>
+    {
+        try
+        {
+            await action();
+        }
+        catch (Exception ex)
+        {
+            errorService.HandleError("An unknown error occurred", ex);
+        }
+    });
 }

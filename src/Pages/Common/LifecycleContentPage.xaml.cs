@@ -1,5 +1,6 @@
 using Microsoft.Maui.Controls;
 using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Services;
 using System.Runtime.CompilerServices;
 
 namespace OBDFusion.Pages.Common;
@@ -17,6 +18,11 @@ public abstract class LifecycleContentPage : ContentPage
 
         Unloaded += LifecycleContentPage_Unloaded;
         Loaded += LifecycleContentPage_Loaded;
+    }
+
+    protected LifecycleContentPage(ILifecycleResponder responder, IErrorService errorService)
+        : this(responder)
+    {
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

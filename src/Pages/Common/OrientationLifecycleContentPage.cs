@@ -1,17 +1,29 @@
 // Ignore Spelling: dali, Syncfusion
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.Dispose;
-using WelmeBex.AppCore.Services;
+using OBDFusion.Views;
+using OCTech.AppCore.Dispose;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Management;
+using OCTech.Mvvm.ViewModels.Main;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.Toolkit.Sliders;
 using System.Diagnostics.CodeAnalysis;
-using SystemException = WelmeBex.AppCore.SystemException;
+using SystemException = OCTech.AppCore.SystemException;
 
 namespace OBDFusion.Pages.Dashboards.Management;
 
 public class OrientationLifecycleContentPage : LifecycleContentPage
 {
     private Element? _Header;
+
+    protected OrientationLifecycleContentPage(IErrorService errorService)
+        : base(null!) => ErrorService = errorService;
+
+    public DashboardListViewModel? ViewModel { get; protected set; }
+
+    protected IErrorService ErrorService { get; }
+
+    protected DataTemplate? RowTemplate { get; set; }
 
     [MemberNotNull(nameof(ViewModel.CollectionView))]
     protected void SetCollectionView(Element header)
@@ -27,8 +39,7 @@ public class OrientationLifecycleContentPage : LifecycleContentPage
             throw new SystemException(typeof(ContentPage).FullName!, ExceptionResourceKeys.CollectionViewHasAlreadyBeenSetErrorMessage);
         }
 
-        var mainPageViewModel = (MainPageViewModel)BindingContext;
-        mainPageViewModel.NavigationBarItems.Clear();
+        (BindingContext as MainPageViewModel)?.NavigationBarItems.Clear();
         ViewModel.CollectionView = Dispose.Guard(header.GetVisualTreeDescendants().OfType<SfListView>().First())!;
 
         _Header = header;
@@ -43,7 +54,7 @@ public class OrientationLifecycleContentPage : LifecycleContentPage
     {
         switch (e.Element)
         {
-            case IView:
+            case IView when e.Element is not ContainerView:
             case null:
             {
                 return;
@@ -85,13 +96,13 @@ public class OrientationLifecycleContentPage : LifecycleContentPage
         {
             case DisplayOrientation.Portrait:
             {
-                VisualStateManager.GoToState(_Header,
+                VisualStateManager.GoToState((VisualElement)_Header,
                     VisualStateManager.CommonStates.Normal);
                 break;
             }
             default:
             {
-                VisualStateManager.GoToState(_Header,
+                VisualStateManager.GoToState((VisualElement)_Header,
                     VisualStateManager.CommonStates.Selected);
                 break;
             }

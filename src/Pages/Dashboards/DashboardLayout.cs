@@ -7,6 +7,7 @@ using OCTech.Dashboards.Gauges;
 using OCTech.Resources;
 using OCTech.Utilities;
 using OCTech.Utilities.Debug;
+using Colors = Microsoft.Maui.Graphics.Colors;
 
 namespace OBDFusion.Pages.Dashboards;
 
@@ -25,6 +26,8 @@ public sealed class DashboardLayout : AbsoluteLayout, IDashboardPageLayout, IDas
         }
         alwaysUsePortraitOrientation = isMiniDashboard;
         ownerDashboardPage = p;
+        gridLinesView = new GridLinesView();
+        Add(gridLinesView);
     }
 
     public string EmptyText

@@ -1,13 +1,19 @@
 using Microsoft.Maui.Controls;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Dashboards;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards;
 
 namespace OBDFusion.Pages.Dashboards;
 
 public sealed partial class DashboardSettingsPage : ContentPage
 {
+    public DashboardSettingsPage(DashboardSettingsViewModel viewModel)
+        : this(viewModel, App.ErrorService!)
+    {
+    }
+
     public DashboardSettingsPage(DashboardSettingsViewModel viewModel, IErrorService errorService)
     {
+        BindingContext = viewModel;
         InitializeComponent();
     }
 }

@@ -1,12 +1,14 @@
 using Microsoft.Maui.Controls;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Dashboards;
 
 public sealed partial class DashboardTutorialPage : ContentPage
 {
-    public DashboardTutorialPage(WelmeBex.Utilities.Settings.Preferences preferences, IErrorService errorService)
+    public DashboardTutorialPage(OCTech.Utilities.Settings.Preferences preferences, IErrorService errorService)
     {
         InitializeComponent();
     }
+
+    async void OnCloseClicked(object? sender, EventArgs e) => await Navigation.PopModalAsync();
 }

@@ -1,7 +1,7 @@
 using Microsoft.Maui.Controls;
-using WelmeBex.Mvvm.ViewModels.Dashboards;
-using WelmeBex.OBD2;
-using WelmeBex.Utilities.Settings.Dashboards;
+using OCTech.Mvvm.ViewModels.Dashboards;
+using OCTech.OBD2;
+using OCTech.Utilities.Settings.Dashboards;
 
 namespace OBDFusion.Pages.Dashboards;
 
@@ -9,9 +9,13 @@ public sealed partial class GaugeLocationEditorPage : ContentPage
 {
     public GaugeLocationEditorPage(GaugeLocationEditorViewModel viewModel, IDashboardPreferences dashboardPreferences)
     {
+        ViewModel = viewModel;
+        BindingContext = viewModel;
         InitializeComponent();
         SizeChanged += GaugeLocationEditorPage_SizeChanged;
     }
+
+    GaugeLocationEditorViewModel ViewModel { get; }
 
     private void GaugeLocationEditorPage_SizeChanged(object? sender, EventArgs e)
     {

@@ -1,12 +1,14 @@
 using Microsoft.Maui.Controls.Maps;
+using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Maps;
+using OCTech.AppCore.Services;
 using OCTech.Dashboards.Gauges;
 using OCTech.Utilities;
 using OCTech.Utilities.Settings;
 
 namespace OBDFusion.Pages.Dashboards;
 
-internal sealed partial class MapProvider : IMapProvider
+internal sealed partial class MapProvider : ContentView, IMapProvider
 {
     private readonly IMainThreadService mainThreadService;
     private double zoomFactor;
@@ -16,7 +18,14 @@ internal sealed partial class MapProvider : IMapProvider
     public MapProvider(IMainThreadService mainThreadService)
     {
         this.mainThreadService = mainThreadService;
+        var zoomIn = new Button { Text = "Zoom In" };
+        var zoomOut = new Button { Text = "Zoom Out" };
+        zoomIn.Clicked += ZoomInButton_Clicked;
+        zoomOut.Clicked += ZoomOutButton_Clicked;
+        Content = new VerticalStackLayout { Map, new HorizontalStackLayout { zoomIn, zoomOut } };
     }
+
+    internal Map Map { get; } = new();
 
     public void SetCenterLocation(double latitude, double longitude)
     {

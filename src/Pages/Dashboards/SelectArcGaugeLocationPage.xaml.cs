@@ -1,7 +1,7 @@
 using OBDFusion.Pages.Common;
-using WelmeBex.Mvvm.ViewModels.Dashboards;
-using WelmeBex.Utilities.Settings;
-using WelmeBex.Utilities.Settings.Dashboards;
+using OCTech.Mvvm.ViewModels.Dashboards;
+using OCTech.Utilities.Settings;
+using OCTech.Utilities.Settings.Dashboards;
 
 namespace OBDFusion.Pages.Dashboards;
 
@@ -10,6 +10,7 @@ public sealed partial class SelectArcGaugeLocationPage : NextSequencerContentPag
     public SelectArcGaugeLocationPage(SelectArcGaugeLocationViewModel viewModel, IUnitPreferences unitPreferencesASV, IArcGaugePreferences arcGaugePreferences)
         : base(viewModel.NextCommand)
     {
+        BindingContext = viewModel;
         InitializeComponent();
     }
 }

@@ -1,15 +1,80 @@
+using OCTech.AppCore.Primitives;
 using OCTech.Dashboards.Gauges;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 
 namespace OCTech.Dashboards.Bindable.Gauges;
 
+/// <summary>Where an arc gauge's arc lies.</summary>
+public enum ArcLocation { Top, Bottom, Left, Right }
+
+/// <summary>The face of a clock gauge.</summary>
+public enum ClockShape { Round, Square }
+
 /// <summary>
-/// The look of a gauge, as its designer edits it.
+/// The look of a gauge, as its designer edits it. The warning zones split the gauge's range: the base zone up to
+/// <see cref="MiddleStart"/>, the middle zone up to <see cref="TopStart"/> (both in percent of the range), then the top zone.
 /// </summary>
 public class DashboardGaugeStyle
 {
+    public bool ShowValue { get; set; } = true;
+
+    public int DecimalPlaces { get; set; }
+
+    public GaugeWarningStatus BaseWarning { get; set; }
+
+    public GaugeWarningStatus MiddleWarning { get; set; } = GaugeWarningStatus.Caution;
+
+    public GaugeWarningStatus TopWarning { get; set; } = GaugeWarningStatus.Warning;
+
+    public double MiddleStart { get; set; } = 75;
+
+    public double TopStart { get; set; } = 90;
+
+    public int MajorTicks { get; set; } = 4;
+
+    public bool ShowNeedle { get; set; } = true;
+
+    public bool RoseLetters { get; set; } = true;
+
+    public bool ShowPeak { get; set; } = true;
+
+    public bool HasWebbedPath { get; set; }
+
+    public int HistoryLength { get; set; } = 10;
+
+    public ArcLocation ArcLocation { get; set; }
+
+    public ClockShape ClockShape { get; set; }
+
+    public bool Use24Hour { get; set; } = true;
+
+    /// <summary>Gets what a value means: the status of the zone it falls in.</summary>
+    public GaugeWarningStatus WarningFor(double value, double minimum, double maximum)
+    {
+        var percent = maximum > minimum ? (value - minimum) * 100 / (maximum - minimum) : 0;
+        return percent >= TopStart ? TopWarning : percent >= MiddleStart ? MiddleWarning : BaseWarning;
+    }
+
     /// <summary>Copies every style value of another style.</summary>
     public virtual void CopyFrom(DashboardGaugeStyle style)
     {
+        foreach (var property in typeof(DashboardGaugeStyle).GetProperties())
+        {
+            property.SetValue(this, property.GetValue(style));
+        }
+    }
+
+    /// <summary>Gets the built-in style templates.</summary>
+    public static List<DashboardGaugeStyleRowGroup> Templates()
+    {
+        var group = new DashboardGaugeStyleRowGroup { Title = "Templates" };
+        group.AddRange(
+        [
+            new() { Name = "Classic" },
+            new() { Name = "Race", Style = new() { DecimalPlaces = 1, MajorTicks = 8, MiddleStart = 85, TopStart = 95, TopWarning = GaugeWarningStatus.Critical } },
+            new() { Name = "Quiet", Style = new() { ShowNeedle = false, MiddleWarning = GaugeWarningStatus.Normal, TopWarning = GaugeWarningStatus.Caution } },
+        ]);
+        return [group];
     }
 }
 
@@ -18,6 +83,5 @@ public class DashboardGaugeStyle
 /// </summary>
 public static class GaugeRenderingProvider
 {
-    /// <summary>Gets or sets the factory of map providers that map gauges use, where the app sets one.</summary>
     public static Func<IMapProvider?>? MapProviderFactory { get; set; }
 }

@@ -1,8 +1,8 @@
 using OBDFusion.Pages.Common;
-using WelmeBex.Dashboards.Gauges;
-using WelmeBex.Mvvm.ViewModels.Dashboards;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Primitives;
+using OCTech.Dashboards.Gauges;
+using OCTech.Mvvm.ViewModels.Dashboards;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Primitives;
 namespace OBDFusion.Pages.Dashboards;
 
 public sealed partial class SelectNewDisplayStylePage : NextSequencerContentPage

@@ -1,12 +1,17 @@
 using OBDFusion.Pages.Common;
-using WelmeBex.Mvvm.ViewModels.Dashboards;
-using WelmeBex.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Dashboards;
 
 public sealed partial class SelectNewDisplayTypePage : NextSequencerContentPage
 {
     
+
+    public SelectNewDisplayTypePage(SelectNewDisplayTypeViewModel vm)
+            : this(vm, App.ErrorService!)
+    {
+    }
 
     public SelectNewDisplayTypePage(SelectNewDisplayTypeViewModel vm,IErrorService errorService)
             : base(vm, errorService)

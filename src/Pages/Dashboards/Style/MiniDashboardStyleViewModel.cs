@@ -8,12 +8,15 @@ public sealed partial class SegmentViewItem : ObservableViewModel, ISegmentedVie
     private readonly string localizedName;
     private bool isSelected;
 
-    public string Name { init => localizedName = value; }
+    public string Name { get => localizedName; init => localizedName = value; }
     internal Func<View> CreateView { get; init; }
     public bool IsSelected
     {
+        get => isSelected;
         set => SetField(ref isSelected, value);
     }
+
+    internal View? View { get; set; }
 
     internal void ResetView()
     {

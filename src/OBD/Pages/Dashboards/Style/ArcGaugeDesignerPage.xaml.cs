@@ -1,16 +1,22 @@
-using WelmeBex.OBD2.Protocol;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.OBD2.Protocol;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using OBDFusion.Interfaces;
 using OBDFusion.MauiMvvm;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
  
 namespace OBDFusion.Pages.Dashboards.Style;
 
 public sealed class ArcGaugeDesignerPage : GaugeDesignerPage
 {
+    public ArcGaugeDesignerPage(ArcGaugeDesignerViewModel vm)
+        : this(vm, App.ErrorService!, null!, null!, null!, null!, null!)
+    {
+    }
+
     public ArcGaugeDesignerPage(ArcGaugeDesignerViewModel vm, IErrorService errorService,IPidServices pidServices,IPidFilterServices filterServices,ISnackbarDisplayer snackbarDisplayer,IGaugeService gaugeService,ICacheFCaches cacheFcache)
                     : base(vm,errorService, pidServices, filterServices,snackbarDisplayer,gaugeService,cacheFcache)
     {
+        SelectedView = new ArcGaugeFrameView();
 		
 	}
 

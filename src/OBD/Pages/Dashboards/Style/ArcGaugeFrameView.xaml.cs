@@ -1,8 +1,8 @@
-using WelmeBex.Graphing;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
-using WelmeBex.Dashboards.Gauges;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Primitives;
+using OCTech.Graphing;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.Dashboards.Gauges;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Primitives;
  
 namespace OBDFusion.Pages.Dashboards.Style;
 

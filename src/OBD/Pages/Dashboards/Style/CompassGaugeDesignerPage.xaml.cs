@@ -1,15 +1,21 @@
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using OBDFusion.Interfaces;
 using OBDFusion.MauiMvvm;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
  
 namespace OBDFusion.Pages.Dashboards.Style;
 
 public sealed class CompassGaugeDesignerPage : GaugeDesignerPage
 {
+    public CompassGaugeDesignerPage(CompassGaugeDesignerViewModel vm)
+        : this(vm, App.ErrorService!, null!, null!, null!, null!, null!)
+    {
+    }
+
     public CompassGaugeDesignerPage(CompassGaugeDesignerViewModel vm,IErrorService errorService, IPidServices pidServices, IPidFilterServices filterServices,ISnackbarDisplayer snackbarDisplayer, IGaugeService gaugeService, ICacheFCaches cacheFcache)
                     : base(vm,errorService, pidServices, filterServices,snackbarDisplayer,gaugeService,cacheFcache)
     {
+        SelectedView = new CompassGaugeRoseView();
 		
 	}
 

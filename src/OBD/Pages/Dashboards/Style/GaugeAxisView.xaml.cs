@@ -1,6 +1,6 @@
-using WelmeBex.AppCore.Primitives;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 
 namespace OBDFusion.Pages.Dashboards.Style;
 

@@ -1,14 +1,15 @@
 using OBDFusion.Views;
-using WelmeBex.OBD2.Protocol;
-using WelmeBex.OBD2;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.OBD2.Protocol;
+using OCTech.OBD2;
+using OCTech.Mvvm.ViewModels;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using OBDFusion.Interfaces;
 using OBDFusion.Pages.Common;
 using OBDFusion.Sounds;
 using OBDFusion.MauiMvvm;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Primitives;
-using WelmeBex.Dashboards.Gauges;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Primitives;
+using OCTech.Dashboards.Gauges;
 
 
 
@@ -21,10 +22,19 @@ public partial class GaugeDesignerPage : LifecycleContentPage
 	public Microsoft.Maui.Controls.View SelectedView { set => bottomFrame.Content = value; }
 
 
+	public GaugeDesignerPage(ICanSimulationNextSequencerViewModel vm, IErrorService errorService)
+		: this(vm, errorService, null!, null!, null!, null!, null!)
+	{
+	}
+
+	protected GaugeDesignerViewModel ViewModel => (GaugeDesignerViewModel)BindingContext;
+
 	public GaugeDesignerPage(ICanSimulationNextSequencerViewModel vm, IErrorService errorService, IPidServices pidServices,IPidFilterServices filterServices, ISnackbarDisplayer snackbarDisplayer,IGaugeService gaugeService, ICacheFCaches cacheFCache)
 				: base(vm,errorService)
 	{
+		BindingContext = vm;
 		InitializeComponent();
+		segmentedView.ItemsSource = new[] { "Value", "Warning", "Range", "Axis" }.Select(name => new SegmentViewItem { Name = name }).ToList();
 		(ViewModel as GaugeDesignerViewModel).PreviewGauge = previewView;
 		setViewOrientation();
 		this.SizeChanged += GaugeDesignerPage_SizeChanged;
@@ -84,6 +94,6 @@ public partial class GaugeDesignerPage : LifecycleContentPage
 
 	private void ViewModel_NewStyleApplied(object sender, EventArgs e)
 	{
-Shell.Current.Navigation.PopAsync();
+Navigation.PopAsync();
 	}
 }

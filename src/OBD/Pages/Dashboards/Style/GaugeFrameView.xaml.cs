@@ -1,8 +1,8 @@
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Primitives;
-using WelmeBex.Dashboards.Gauges;
-using WelmeBex.Graphing;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Primitives;
+using OCTech.Dashboards.Gauges;
+using OCTech.Graphing;
 namespace OBDFusion.Pages.Dashboards.Style;
 
 public sealed partial class GaugeFrameView : ContentView

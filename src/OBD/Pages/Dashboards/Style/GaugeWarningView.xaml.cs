@@ -1,5 +1,5 @@
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 
 namespace OBDFusion.Pages.Dashboards.Style;
 

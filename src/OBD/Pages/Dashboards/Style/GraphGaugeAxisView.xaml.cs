@@ -1,4 +1,4 @@
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
 namespace OBDFusion.Pages.Dashboards.Style;
 
 public sealed partial class GraphGaugeAxisView : ContentView

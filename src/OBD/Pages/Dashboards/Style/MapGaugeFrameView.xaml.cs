@@ -1,5 +1,5 @@
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
-using WelmeBex.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Dashboards.Style;
 		

@@ -1,6 +1,6 @@
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Configuration;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Configuration;
 using System.Diagnostics.CodeAnalysis;
 
 namespace OBDFusion.Pages.Dashboards.Configuration;
@@ -19,6 +19,11 @@ public sealed partial class ClockGaugeConfigurationPage : ConfigurationPage
     ///     or
     ///     errorService
     /// </exception>
+    public ClockGaugeConfigurationPage(ClockGaugeConfigurationViewModel viewModel)
+        : this(viewModel, App.ErrorService!)
+    {
+    }
+
     public ClockGaugeConfigurationPage(ClockGaugeConfigurationViewModel viewModel, IErrorService errorService)
         : base(viewModel, errorService) => InitializeComponent();
 }

@@ -1,10 +1,11 @@
-using WelmeBex.AppCore.Dispose;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Dashboards.Items;
-using WelmeBex.Dashboards.Items.Style;
-using WelmeBex.Mvvm.ViewModels;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Configuration;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.Dispose;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Services;
+using OCTech.Dashboards.Items;
+using OCTech.Dashboards.Items.Style;
+using OCTech.Mvvm.ViewModels;
+using OCTech.Mvvm.ViewModels.Dashboards.Configuration;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using Debug = System.Diagnostics.Debug;
 
 namespace OBDFusion.Pages.Dashboards.Configuration;
@@ -24,13 +25,28 @@ public abstract partial class ConfigurationPage : ContentPage
     public ConfigurationPage(ConfigurationViewModel viewModel, IErrorService errorService)
     {
         BackgroundImageSource = null;
-        if (viewModel.Settings is INotifyModelChanged notifyModelChanged)
+        if (viewModel?.Settings is INotifyModelChanged notifyModelChanged)
         {
             notifyModelChanged.NotifyModelChanged += Settings_NotifyModelChanged;
         }
 
         ViewModel = Dispose.Guard(viewModel)!;
         ErrorService = Dispose.Guard(errorService)!;
+        BindingContext = viewModel;
+        var rows = new CollectionView
+        {
+            ItemTemplate = new DataTemplate(() =>
+            {
+                var entry = new Entry();
+                entry.SetBinding(Entry.PlaceholderProperty, nameof(SettingRow.Name));
+                entry.SetBinding(Entry.TextProperty, nameof(SettingRow.Value));
+                var error = new Label();
+                error.SetBinding(Label.TextProperty, nameof(SettingRow.Error));
+                return new ConfigurationListViewRowView { Content = new VerticalStackLayout { entry, error } };
+            }),
+        };
+        rows.SetBinding(ItemsView.ItemsSourceProperty, "Settings.Rows");
+        Content = rows;
 
         return;
 
@@ -38,6 +54,10 @@ public abstract partial class ConfigurationPage : ContentPage
             await (((ListViewRowViewModel)dashboardCardRow!).GetRowControl() as
                 ConfigurationListViewRowView)?.GetModelListView()!.CloseEditor();
     }
+
+    protected ConfigurationViewModel ViewModel { get; }
+
+    protected IErrorService ErrorService { get; }
 
     /// <inheritdoc />
     protected sealed override void OnDisappearing()

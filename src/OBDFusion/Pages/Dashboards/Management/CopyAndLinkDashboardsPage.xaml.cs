@@ -1,12 +1,12 @@
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.extensions;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Dashboards;
-using WelmeBex.Dashboards.Providers;
-using WelmeBex.Dashboards.Services;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Management;
-using WelmeBex.Mvvm.ViewModels.Fuse;
-using WelmeBex.Utilities;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Extensions;
+using OCTech.AppCore.Services;
+using OCTech.Dashboards;
+using OCTech.Dashboards.Providers;
+using OCTech.Dashboards.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Management;
+using OCTech.Mvvm.ViewModels.Fuse;
+using OCTech.Utilities;
 using System.Diagnostics.CodeAnalysis;
 
 
@@ -19,10 +19,16 @@ public sealed partial class CopyAndLinkDashboardsPage : OrientationLifecycleCont
     /// <summary>
     ///     Initializes a new instance of the <see cref="CopyAndLinkDashboardsPage" /> class.
     /// </summary>
+    public CopyAndLinkDashboardsPage(CopyAndLinkDashboardsViewModel viewModel)
+        : this(viewModel, App.ErrorService!)
+    {
+    }
+
     public CopyAndLinkDashboardsPage(CopyAndLinkDashboardsViewModel viewModel,
         IErrorService errorService)
         : base(errorService)
     {
+        BindingContext = viewModel;
         InitializeComponent();
         ViewModel = viewModel;
         SetCollectionView(_Header);

@@ -1,12 +1,12 @@
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.Services;
-using WelmeBex.AppCore.Services.SharePoint;
-using WelmeBex.Dashboards;
-using WelmeBex.Dashboards.Providers;
-using WelmeBex.Dashboards.Services;
-using WelmeBex.Maui.Services.SharePoint.Sample;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Management;
-using WelmeBex.Utilities;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Services;
+using OCTech.AppCore.Services.SharePoint;
+using OCTech.Dashboards;
+using OCTech.Dashboards.Providers;
+using OCTech.Dashboards.Services;
+using OCTech.Maui.Services.SharePoint.Sample;
+using OCTech.Mvvm.ViewModels.Dashboards.Management;
+using OCTech.Utilities;
 using System.Diagnostics.CodeAnalysis;
 
 namespace OBDFusion.Pages.Dashboards.Management;
@@ -18,6 +18,15 @@ public sealed partial class DashboardManagementPage : OrientationLifecycleConten
     /// <summary>
     ///     Initializes a new instance of the <see cref="DashboardManagementPage" /> class.
     /// </summary>
+    public DashboardManagementPage(DashboardManagementViewModel viewModel)
+        : this(viewModel, null!, null!, App.ErrorService!)
+    {
+    }
+
+    IDashboardPageService DashboardPageService { get; }
+
+    ISupportConnectionService SupportConnectionService { get; }
+
     public DashboardManagementPage(DashboardManagementViewModel viewModel,
         IDashboardPageService dashboardPageService,
         ISupportConnectionService supportConnectionService,
@@ -70,4 +79,21 @@ public sealed partial class DashboardManagementPage : OrientationLifecycleConten
     private void ViewModel_ScrollRowIntoView(object? sender, ScrollRowIntoViewEventArgs e)
     {
     }
+}
+
+/// <summary>A row of a dashboard list.</summary>
+public class DashboardRowView : ContentView
+{
+    /// <summary>Initializes a new instance of the <see cref="DashboardRowView"/> class.</summary>
+    public DashboardRowView()
+    {
+        var text = new Label();
+        text.SetBinding(Label.TextProperty, nameof(DashboardManagementRow.Text));
+        Content = text;
+    }
+}
+
+/// <summary>A row of the displays of a vehicle.</summary>
+public sealed class DashboardManagementRowView : DashboardRowView
+{
 }

@@ -1,7 +1,7 @@
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 
 
 namespace OBDFusion.Pages.Dashboards.Style;
@@ -16,6 +16,11 @@ public sealed partial class PushButtonGaugeDesignerPage : GaugeDesignerPage
     /// <param name="needleView">the default needle view</param>
     /// <param name="frameView">the default frame view</param>
     /// <param name="errorService">the error service</param>
+    public PushButtonGaugeDesignerPage(PushButtonGaugeDesignerViewModel viewModel)
+        : this(viewModel, new RadialGaugeNeedleView(), new RadialGaugeFrameView(), new SliderView(), App.ErrorService!)
+    {
+    }
+
     public PushButtonGaugeDesignerPage(PushButtonGaugeDesignerViewModel viewModel,
         RadialGaugeNeedleView needleView,
         RadialGaugeFrameView frameView,

@@ -1,8 +1,8 @@
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.DataBinding;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Dashboards.Items.Style;
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.AppCore.DataBinding;
+using OCTech.AppCore.Services;
+using OCTech.Dashboards.Items.Style;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using Syncfusion.Maui.Toolkit.Sliders;
 using Syncfusion.Maui.Toolkit.TabView;
 
@@ -18,6 +18,11 @@ public sealed partial class RadialGaugeDesignerPage : GaugeDesignerPage
     /// <param name="needleView">the default needle view</param>
     /// <param name="frameView">the default frame view</param>
     /// <param name="errorService">the error service</param>
+    public RadialGaugeDesignerPage(RadialGaugeDesignerViewModelBase viewModel)
+        : this(viewModel, new RadialGaugeNeedleView(), new RadialGaugeFrameView(), App.ErrorService!)
+    {
+    }
+
     public RadialGaugeDesignerPage(RadialGaugeDesignerViewModelBase viewModel, RadialGaugeNeedleView needleView,
         RadialGaugeFrameView frameView, IErrorService errorService)
         : base(viewModel, errorService)
@@ -47,6 +52,22 @@ public sealed partial class RadialGaugeDesignerPage : GaugeDesignerPage
                     .CreateBindingManagerForPublicProperty<RadialGaugeDesignerPage, GaugeContentViewModel>(
                         this,
                         x => ((RadialGaugeDesignerViewModelBase)x.BindingContext).SecondPreviewContentViewModels!);
+        };
+    }
+}
+
+/// <summary>A sample of the gauge being designed.</summary>
+public sealed class AdvancedClockView4 : GraphicsView
+{
+    /// <inheritdoc />
+    protected override void OnBindingContextChanged()
+    {
+        base.OnBindingContextChanged();
+        Drawable = BindingContext switch
+        {
+            GaugeContentViewModel content => new OCTech.Dashboards.Gauges.GaugeDrawable(content.Gauge),
+            OCTech.Maui.ViewModels.Dashboards.GaugeViewModel gauge => new OCTech.Dashboards.Gauges.GaugeDrawable(gauge),
+            _ => null,
         };
     }
 }

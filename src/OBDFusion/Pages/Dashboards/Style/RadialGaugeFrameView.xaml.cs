@@ -1,4 +1,4 @@
-using WelmeBex.Mvvm.ViewModels.Dashboards.Style;
+using OCTech.Mvvm.ViewModels.Dashboards.Style;
 
 
 namespace OBDFusion.Pages.Dashboards.Style;

@@ -1,0 +1,97 @@
+using Microsoft.Maui.Storage;
+using Newtonsoft.Json;
+using OCTech.Dashboards;
+using OCTech.Dashboards.Gauges;
+using OCTech.Utilities.VehicleManagement;
+
+namespace OCTech.AppCore.Services;
+
+/// <summary>
+/// Keeps the dashboards of each vehicle, as a JSON file per vehicle under the app's data folder.
+/// </summary>
+public interface IDashboardService
+{
+    /// <summary>Gets the dashboards of a vehicle, read from its file the first time; a vehicle without a file gets the default dashboard.</summary>
+    List<DashboardItem> GetDashboards(Vehicle vehicle);
+
+    /// <summary>Gets the names of the vehicles that have dashboards.</summary>
+    IEnumerable<string> GetVehicleNames();
+
+    /// <summary>Gets the dashboards of a vehicle by its name.</summary>
+    List<DashboardItem> GetDashboards(string vehicleName);
+
+    /// <summary>Writes the dashboards of every vehicle read so far.</summary>
+    Task PersistAsync();
+}
+
+/// <inheritdoc />
+public sealed class DashboardService : IDashboardService
+{
+    readonly Dictionary<string, List<DashboardItem>> dashboards = new();
+
+    static string Folder => Path.Combine(FileSystem.AppDataDirectory, "Dashboards");
+
+    static string FileOf(string vehicleName) => Path.Combine(Folder, Uri.EscapeDataString(vehicleName) + ".json");
+
+    /// <inheritdoc />
+    public List<DashboardItem> GetDashboards(Vehicle vehicle) => GetDashboards(vehicle.Name);
+
+    /// <inheritdoc />
+    public List<DashboardItem> GetDashboards(string vehicleName)
+    {
+        lock (dashboards)
+        {
+            if (!dashboards.TryGetValue(vehicleName, out var items))
+            {
+                var file = FileOf(vehicleName);
+                dashboards[vehicleName] = items = File.Exists(file) ? JsonConvert.DeserializeObject<List<DashboardItem>>(File.ReadAllText(file)) ?? new() : [CreateDefault()];
+                foreach (var linked in items.Where(i => i.LinkedVehicle is not null && i.LinkedVehicle != vehicleName))
+                {
+                    linked.Page = GetDashboards(linked.LinkedVehicle!).FirstOrDefault(i => i.Name == linked.Name)?.Page ?? linked.Page;
+                }
+            }
+
+            return items;
+        }
+    }
+
+    /// <inheritdoc />
+    public IEnumerable<string> GetVehicleNames()
+    {
+        var saved = Directory.Exists(Folder) ? Directory.GetFiles(Folder, "*.json").Select(f => Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(f))) : [];
+        lock (dashboards)
+        {
+            return saved.Union(dashboards.Keys).ToList();
+        }
+    }
+
+    /// <inheritdoc />
+    public async Task PersistAsync()
+    {
+        Directory.CreateDirectory(Folder);
+        List<(string Vehicle, string Json)> files;
+        lock (dashboards)
+        {
+            files = dashboards.Select(d => (d.Key, JsonConvert.SerializeObject(d.Value, Formatting.Indented))).ToList();
+        }
+
+        foreach (var (vehicle, json) in files)
+        {
+            await File.WriteAllTextAsync(FileOf(vehicle), json);
+        }
+    }
+
+    static DashboardItem CreateDefault() => new()
+    {
+        Name = "Dashboard 1",
+        Page = new()
+        {
+            Gauges =
+            [
+                new() { GaugeType = GaugeType.Radial, PidId = 0x0C, Maximum = 8000 },
+                new() { GaugeType = GaugeType.Digital, PidId = 0x0D, Maximum = 240, Portrait = new(0.5, 0) },
+                new() { GaugeType = GaugeType.Arc, PidId = 0x05, Minimum = -40, Maximum = 215, Portrait = new(0, 0.25) },
+            ],
+        },
+    };
+}

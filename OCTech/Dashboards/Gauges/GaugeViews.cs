@@ -1,0 +1,103 @@
+using System.Windows.Input;
+using OCTech.Maui.ViewModels.Dashboards;
+
+namespace OCTech.Dashboards.Gauges;
+
+/// <summary>A gauge's view on a dashboard layout.</summary>
+public interface IGaugeView
+{
+    GaugeViewModel Gauge { get; }
+}
+
+/// <summary>A view the user can switch into edit mode.</summary>
+public interface IEditableView
+{
+    bool IsEditing { get; set; }
+}
+
+/// <summary>
+/// Holds one gauge on a dashboard: its face, drawn from the gauge's view model, and, in edit mode, the gauge's actions.
+/// A tap on the face switches edit mode.
+/// </summary>
+public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
+{
+    readonly GraphicsView face;
+    readonly HorizontalStackLayout actions = new() { IsVisible = false };
+
+    /// <summary>Initializes a view of a gauge with its edit actions, each a command that takes the gauge.</summary>
+    public GaugeContainerView(GaugeViewModel gauge, IEnumerable<(string Text, ICommand Command)> editActions)
+    {
+        Gauge = gauge;
+        face = new GraphicsView { Drawable = new GaugeDrawable(gauge) };
+        face.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => IsEditing = !IsEditing) });
+        foreach (var (text, command) in editActions)
+        {
+            actions.Add(new Button { Text = text, Command = command, CommandParameter = gauge });
+        }
+
+        Content = new VerticalStackLayout { face, actions };
+        gauge.PropertyChanged += (_, _) => face.Invalidate();
+    }
+
+    /// <inheritdoc />
+    public GaugeViewModel Gauge { get; }
+
+    /// <inheritdoc />
+    public bool IsEditing
+    {
+        get => actions.IsVisible;
+        set
+        {
+            actions.IsVisible = value;
+            (Parent as IDashboardLayout)?.NotifyChildInEditModeChanged(value);
+        }
+    }
+
+    /// <summary>Draws the gauge for a head-up display, or not.</summary>
+    public void ApplyHudStyling(bool value)
+    {
+        Gauge.IsHud = value;
+        face.Invalidate();
+    }
+}
+
+/// <summary>Draws a gauge's face; its text is the gauge's text.</summary>
+public sealed class GaugeDrawable(GaugeViewModel gauge) : IDrawable
+{
+    /// <inheritdoc />
+    public void Draw(ICanvas canvas, RectF dirtyRect) => canvas.DrawString(gauge.Text, dirtyRect, HorizontalAlignment.Center, VerticalAlignment.Center);
+
+    /// <inheritdoc />
+    public override string ToString() => gauge.Text;
+}
+
+/// <summary>The grid behind a dashboard's gauges.</summary>
+public sealed class GridLinesView : GraphicsView
+{
+    const int Cells = 8;
+
+    /// <summary>Initializes a new instance of the <see cref="GridLinesView"/> class.</summary>
+    public GridLinesView() => Drawable = new Grid(this);
+
+    public bool ShowGridLines
+    {
+        get => IsVisible;
+        set
+        {
+            IsVisible = value;
+            Invalidate();
+        }
+    }
+
+    sealed class Grid(GridLinesView view) : IDrawable
+    {
+        public void Draw(ICanvas canvas, RectF dirtyRect)
+        {
+            for (var i = 1; i < Cells && view.ShowGridLines; i++)
+            {
+                canvas.DrawLine(dirtyRect.Width * i / Cells, 0, dirtyRect.Width * i / Cells, dirtyRect.Height);
+                canvas.DrawLine(0, dirtyRect.Height * i / Cells, dirtyRect.Width, dirtyRect.Height * i / Cells);
+            }
+        }
+    }
+}
