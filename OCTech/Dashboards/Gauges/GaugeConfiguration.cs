@@ -39,6 +39,8 @@ public class GaugeConfiguration
         GaugeType.Map or GaugeType.Clock or GaugeType.Compass => GaugeType.ToString(),
         _ => StandardPIDs.Get(PidId)?.Name ?? $"PID {PidId:X2}",
     };
+
+    public override string ToString() => Title;
 }
 
 /// <summary>

@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using OCTech.Dashboards.Bindable.Gauges;
 using OCTech.Maui.ViewModels.Dashboards;
 
 namespace OCTech.Dashboards.Gauges;
@@ -35,7 +36,15 @@ public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
             actions.Add(new Button { Text = text, Command = command, CommandParameter = gauge });
         }
 
-        Content = new VerticalStackLayout { face, actions };
+        var content = new VerticalStackLayout { face, actions };
+        if (gauge is MapGaugeViewModel map && (map.MapProvider ??= GaugeRenderingProvider.MapProviderFactory?.Invoke() ?? MapProviderFactory.Create()) is View mapView)
+        {
+            map.MapProvider.SetMapType(gauge.GaugeConfiguration.MapDisplayMode);
+            content.Add(mapView);
+            Loaded += (_, _) => map.MapProvider.OnContainerViewLoaded();
+        }
+
+        Content = content;
         gauge.PropertyChanged += (_, _) => face.Invalidate();
     }
 

@@ -48,27 +48,19 @@ public abstract partial class NextSequencerContentPage : ContentPage
         {
             viewModel.Next -= OnNext;
             viewModel.Next += OnNext;
+            foreach (var item in ToolbarItems)
+            {
+                item.Command ??= item.Text == "Skip" ? viewModel.SkipCommand : viewModel.NextCommand;
+            }
         }
     }
 
     void AddButtons(ICommand? nextCommand, ICommand? skipCommand)
     {
-        var next = new ToolbarItem { Text = "Next", Command = nextCommand };
-        var skip = new ToolbarItem { Text = "Skip", Command = skipCommand };
-        if (nextCommand is null)
-        {
-            next.SetBinding(MenuItem.CommandProperty, nameof(NextSequencerViewModel.NextCommand));
-        }
-
-        if (skipCommand is null)
-        {
-            skip.SetBinding(MenuItem.CommandProperty, nameof(NextSequencerViewModel.SkipCommand));
-        }
-
-        ToolbarItems.Add(next);
+        ToolbarItems.Add(new ToolbarItem { Text = "Next", Command = nextCommand });
         if (_showSkipButton)
         {
-            ToolbarItems.Add(skip);
+            ToolbarItems.Add(new ToolbarItem { Text = "Skip", Command = skipCommand });
         }
 
         if (_showCloseButton)

@@ -22,9 +22,11 @@ public abstract class AddNewDisplayStepViewModel(IServiceProvider services, int 
 {
     public AddNewDisplayState State { get; private set; } = new();
 
-    public void Configure(AddNewDisplayState state)
+    /// <summary>Sets the wizard's state; the choices are offered once the page that shows them is up.</summary>
+    public async void Configure(AddNewDisplayState state)
     {
         State = state;
+        await Task.Yield();
         OnConfigured();
     }
 
@@ -107,7 +109,7 @@ public sealed class SelectNewDisplayStyleViewModel(IServiceProvider services) : 
 
     protected override NextSequencerViewModel? OnNext()
     {
-        State.Configuration.Style.CopyFrom((SelectedRow ?? throw new InvalidOperationException("Choose a style, or skip.")).Style);
+        State.Configuration.Style.CopyFrom((SelectedRow ?? new()).Style);
         return NextStep();
     }
 }

@@ -11,7 +11,7 @@ namespace OCTech.Mvvm.ViewModels.Dashboards.Management;
 /// <summary>A dashboard in a list, with the vehicle it belongs to.</summary>
 public sealed record DashboardManagementRow(DashboardItem Item, string VehicleName)
 {
-    public string Text => $"{Item.Name} ({Item.Page.Gauges.Count} gauges{(Item.LinkedVehicle is { } linked ? ", linked to " + linked : string.Empty)})";
+    public string Text => $"{VehicleName}: {Item.Name} ({Item.Page.Gauges.Count} gauges{(Item.LinkedVehicle is { } linked ? ", linked to " + linked : string.Empty)})";
 
     public override string ToString() => Text;
 }
