@@ -84,14 +84,11 @@ public sealed class DashboardJobTests : IDisposable
         await Get<ScanTool>().ConnectAsync();
         OpenDashboard();
         var screen = app.Screen.WaitFor("peak");
-        Assert.Matches(@"Engine speed: \S \d+ rpm \(0 2000 4000 6000 8000\)", screen);
-        Assert.Matches(@"Vehicle speed: \d+ km/h", screen);
-        Assert.Matches(@"Engine coolant temperature: \d+ °C \[#*-*\]", screen);
-        Assert.Matches(@"Throttle position: \d+ % [▁-█]+", screen);
-        Assert.Matches(@"\(Throttle position\) \d+ % peak \d+", screen);
-        Assert.Matches(@"Map: 37\.3\d+, -122\.0\d+ Street", screen);
-        Assert.Matches(@"Clock: \d\d:\d\d:\d\d \(Round\)", screen);
-        Assert.Matches(@"Compass: [NESW]+", screen);
+        foreach (var text in new[] { @"Engine speed: \S \d+ rpm \(0 2000 4000 6000 8000\)", @"Vehicle speed: \d+ km/h", @"Engine coolant temperature: \d+ °C \[#*-*\]", @"Throttle position: \d+ % [▁-█]+",
+            @"\(Throttle position\) \d+ % peak \d+", @"Map: 37\.3\d+, -122\.0\d+ Street", @"Clock: \d\d:\d\d:\d\d \(Round\)", @"Compass: [NESW]+" })
+        {
+            Assert.Matches(text, screen);
+        }
 
         var layout = Ui(() => (DashboardLayout)((Pages.Dashboards.SingleDashboardPage)Top).TabContentView.Content!);
         Assert.True(Ui(() => layout.ChildrenAsViews<GridLinesView>()[0].ShowGridLines));

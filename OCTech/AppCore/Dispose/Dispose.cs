@@ -1,8 +1,6 @@
 namespace OCTech.AppCore.Dispose;
 
-/// <summary>
-/// Checks arguments.
-/// </summary>
+/// <summary>Checks arguments.</summary>
 public static class Dispose
 {
     /// <summary>Returns the value, or throws when it is null.</summary>

@@ -3,9 +3,7 @@ using OCTech.Dashboards;
 
 namespace OCTech.AppCore.Interfaces;
 
-/// <summary>
-/// A page whose toolbar items a view model adds and removes by key.
-/// </summary>
+/// <summary>A page whose toolbar items a view model adds and removes by key.</summary>
 public interface IToolbarManager
 {
     /// <summary>Adds an item, unless one with the key is there.</summary>
@@ -15,9 +13,7 @@ public interface IToolbarManager
     void RemoveToolbarItem(string key);
 }
 
-/// <summary>
-/// The view model of the page that shows one item in full: a dashboard page with its gauges.
-/// </summary>
+/// <summary>The view model of the page that shows one item in full: a dashboard page with its gauges.</summary>
 public interface IItemDetailsViewModel : ILifecycleResponder
 {
     /// <summary>Sets the dashboard page to show.</summary>

@@ -6,9 +6,7 @@ using OCTech.Utilities.VehicleManagement;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Keeps the dashboards of each vehicle, as a JSON file per vehicle under the app's data folder.
-/// </summary>
+/// <summary>Keeps the dashboards of each vehicle, as a JSON file per vehicle under the app's data folder.</summary>
 public interface IDashboardService
 {
     /// <summary>Gets the dashboards of a vehicle, read from its file the first time; a vehicle without a file gets the default dashboard.</summary>

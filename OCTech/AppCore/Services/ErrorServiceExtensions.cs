@@ -1,8 +1,6 @@
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Runs work and reports what it throws.
-/// </summary>
+/// <summary>Runs work and reports what it throws.</summary>
 public static class ErrorServiceExtensions
 {
     /// <summary>Runs an action; shows the exception it throws.</summary>

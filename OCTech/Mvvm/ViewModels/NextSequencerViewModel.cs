@@ -4,9 +4,7 @@ using OCTech.AppCore.Interfaces;
 
 namespace OCTech.Mvvm.ViewModels;
 
-/// <summary>
-/// A step of a wizard: Next takes the step's choice and tells which step follows, Skip goes on without it.
-/// </summary>
+/// <summary>A step of a wizard: Next takes the step's choice and tells which step follows, Skip goes on without it.</summary>
 public abstract class NextSequencerViewModel : ObservableObject
 {
     string? error;

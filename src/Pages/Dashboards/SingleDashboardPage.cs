@@ -50,6 +50,7 @@ public sealed class SingleDashboardPage : ContentPage
     {
         base.OnAppearing();
         viewModel.OnFocused();
+        ApplyPage();
         PlaceGauges();
     }
 

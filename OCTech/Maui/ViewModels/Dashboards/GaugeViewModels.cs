@@ -10,9 +10,7 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Maui.ViewModels.Dashboards;
 
-/// <summary>
-/// A gauge on a dashboard: its configuration, the latest value and the text its face shows.
-/// </summary>
+/// <summary>A gauge on a dashboard: its configuration, the latest value and the text its face shows.</summary>
 public abstract class GaugeViewModel(GaugeConfiguration configuration) : ObservableObject, IGaugeViewModel
 {
     readonly List<double> history = new();

@@ -3,9 +3,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace OCTech.Mvvm.Core.ViewModels;
 
-/// <summary>
-/// A view model that tells when its properties change.
-/// </summary>
+/// <summary>A view model that tells when its properties change.</summary>
 public class ObservableViewModel : ObservableObject
 {
     /// <summary>Sets a field and tells that the property changed, when the value is new.</summary>

@@ -20,10 +20,8 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards;
 
-/// <summary>
-/// The live data page: the dashboards of the active vehicle, each opened on its own page.
-/// </summary>
-public sealed class DashboardViewModel(IDashboardService dashboardService, IVehicleManagementService vehicles, Preferences preferences, IServiceProvider services)
+/// <summary>The live data page: the dashboards of the active vehicle, each opened on its own page.</summary>
+public sealed class DashboardViewModel(IDashboardService dashboardService, Preferences preferences, IServiceProvider services)
     : ObservableObject, ILifecycleResponder
 {
     const string TutorialShownKey = "DashboardTutorialShown";
@@ -31,7 +29,7 @@ public sealed class DashboardViewModel(IDashboardService dashboardService, IVehi
 
     public List<DashboardItem> Dashboards { get; private set; } = new();
 
-    public string? EmptyText => vehicles.ActiveVehicle is null ? "Choose a vehicle in the garage to see its dashboards." : null;
+    public string? EmptyText => Vehicle is null ? "Choose a vehicle in the garage to see its dashboards." : null;
 
     public DashboardItem? SelectedDashboard
     {
@@ -51,6 +49,8 @@ public sealed class DashboardViewModel(IDashboardService dashboardService, IVehi
 
     IDashboardNavigation Navigation => services.GetRequiredService<INavigationService>().Dashboard;
 
+    Vehicle? Vehicle => services.GetService<IVehicleManagementService>()?.ActiveVehicle;
+
     public void TutorialShown() => preferences.Set(TutorialShownKey, true);
 
     public void SetToolbarManager(IToolbarManager manager) => toolbarManager = manager;
@@ -58,7 +58,7 @@ public sealed class DashboardViewModel(IDashboardService dashboardService, IVehi
     /// <summary>Lists the active vehicle's dashboards; the toolbar offers their management while there is a vehicle.</summary>
     public void OnFocused()
     {
-        var vehicle = vehicles.ActiveVehicle;
+        var vehicle = Vehicle;
         Dashboards = vehicle is null ? new() : dashboardService.GetDashboards(vehicle).ToList();
         if (vehicle is null)
         {
@@ -87,9 +87,7 @@ public sealed class DashboardViewModel(IDashboardService dashboardService, IVehi
     }
 }
 
-/// <summary>
-/// One dashboard page: its gauges, fed with live values while the page is shown, and their actions.
-/// </summary>
+/// <summary>One dashboard page: its gauges, fed with live values while the page is shown, and their actions.</summary>
 public sealed partial class DashboardPageViewModel : ObservableObject, IItemDetailsViewModel, IReadPIDs
 {
     readonly IPIDMonitor monitor;
@@ -279,9 +277,7 @@ public sealed partial class DashboardPageViewModel : ObservableObject, IItemDeta
     }
 }
 
-/// <summary>
-/// The settings of a dashboard page: its background colour, chosen with the colour picker.
-/// </summary>
+/// <summary>The settings of a dashboard page: its background colour, chosen with the colour picker.</summary>
 public sealed partial class DashboardSettingsViewModel(IServiceProvider services, IErrorService errorService) : ObservableObject
 {
     [ObservableProperty]
@@ -295,9 +291,7 @@ public sealed partial class DashboardSettingsViewModel(IServiceProvider services
         ColorPageBackground = await services.GetRequiredService<IDialogService>().DisplayColorPickerAsync(ColorPageBackground ?? OCTech.Core.Graphics.Colors.Black, errorService) ?? ColorPageBackground);
 }
 
-/// <summary>
-/// Moves the gauges of a dashboard page, in the portrait or the landscape layout; each move is saved.
-/// </summary>
+/// <summary>Moves the gauges of a dashboard page, in the portrait or the landscape layout; each move is saved.</summary>
 public sealed partial class GaugeLocationEditorViewModel(IDashboardService dashboardService) : ObservableObject
 {
     SingleDashboardPage? page;

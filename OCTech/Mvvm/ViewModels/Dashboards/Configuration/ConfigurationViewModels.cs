@@ -8,9 +8,7 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards.Configuration;
 
-/// <summary>
-/// A settings row: a name and its value's text. An entered text is checked at once and applied when the settings are saved.
-/// </summary>
+/// <summary>A settings row: a name and its value's text. An entered text is checked at once and applied when the settings are saved.</summary>
 public sealed partial class SettingRow(string name, string text, Func<string, Action> parse) : ListViewRowViewModel
 {
     Action? pending;
@@ -43,9 +41,7 @@ public sealed partial class SettingRow(string name, string text, Func<string, Ac
     internal void Apply() => pending?.Invoke();
 }
 
-/// <summary>
-/// The settings rows of one gauge; saving applies the valid entries to the gauge and writes the dashboards.
-/// </summary>
+/// <summary>The settings rows of one gauge; saving applies the valid entries to the gauge and writes the dashboards.</summary>
 public sealed class GaugeSettings : INotifyModelChanged
 {
     readonly GaugeConfiguration configuration;
@@ -80,9 +76,7 @@ public sealed class GaugeSettings : INotifyModelChanged
     }
 }
 
-/// <summary>
-/// The settings page of a gauge: one row per setting of its type.
-/// </summary>
+/// <summary>The settings page of a gauge: one row per setting of its type.</summary>
 public abstract class ConfigurationViewModel(IDashboardService dashboardService) : ObservableObject
 {
     public object? Settings { get; private set; }

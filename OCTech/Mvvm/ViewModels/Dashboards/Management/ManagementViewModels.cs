@@ -22,9 +22,7 @@ public sealed class ScrollRowIntoViewEventArgs(DashboardManagementRow row) : Eve
     public DashboardManagementRow Row { get; } = row;
 }
 
-/// <summary>
-/// The dashboards of a vehicle in a list: the user picks a row and acts on it; each change is saved.
-/// </summary>
+/// <summary>The dashboards of a vehicle in a list: the user picks a row and acts on it; each change is saved.</summary>
 public abstract partial class DashboardListViewModel(IDashboardService dashboardService) : ObservableObject
 {
     [ObservableProperty]
@@ -85,9 +83,7 @@ public abstract partial class DashboardListViewModel(IDashboardService dashboard
     }
 }
 
-/// <summary>
-/// The displays of a vehicle: add, rename, reorder and delete; a vehicle keeps at least one, and names are unique.
-/// </summary>
+/// <summary>The displays of a vehicle: add, rename, reorder and delete; a vehicle keeps at least one, and names are unique.</summary>
 public sealed partial class DashboardManagementViewModel(IDashboardService dashboardService) : DashboardListViewModel(dashboardService)
 {
     public override string? SelectedName
@@ -143,9 +139,7 @@ public sealed partial class DashboardManagementViewModel(IDashboardService dashb
     }
 }
 
-/// <summary>
-/// Brings the dashboards of other vehicles to a vehicle: a copy is the vehicle's own, a link shows the other vehicle's dashboard.
-/// </summary>
+/// <summary>Brings the dashboards of other vehicles to a vehicle: a copy is the vehicle's own, a link shows the other vehicle's dashboard.</summary>
 public sealed partial class CopyAndLinkDashboardsViewModel(IDashboardService dashboardService) : DashboardListViewModel(dashboardService)
 {
     [ObservableProperty]

@@ -165,9 +165,7 @@ public sealed class MapGaugeFrameViewModel(DashboardGaugeStyle style) : Observab
     }
 }
 
-/// <summary>
-/// Picks a style template; picking one closes the page with it.
-/// </summary>
+/// <summary>Picks a style template; picking one closes the page with it.</summary>
 public sealed class LoadTemplateViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     DashboardGaugeStyleRow? selected;
