@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Diagnostics;
+using OBDFusion.Pages.Dashboards;
 using OBDFusion.Pages.Main;
 using OBDFusion.Pages.Monitors;
 using OBDFusion.Services;
@@ -24,7 +25,10 @@ namespace OBDFusion;
 public static class MauiProgram
 {
     /// <summary>Creates the app with its services registered.</summary>
-    public static MauiApp CreateMauiApp()
+    public static MauiApp CreateMauiApp() => CreateMauiApp(_ => { });
+
+    /// <summary>Creates the app with its services registered, then <paramref name="configure"/>'s.</summary>
+    public static MauiApp CreateMauiApp(Action<IServiceCollection> configure)
     {
         var builder = MauiApp.CreateBuilder();
         builder.UseMauiApp<App>();
@@ -69,6 +73,8 @@ public static class MauiProgram
         services.AddSingleton<QuarterMileDetailsViewModel>();
         services.AddSingleton<CustomizeHistoryViewModel>();
         services.AddTransient<CustomizeViewModel>();
+        services.AddDashboards();
+        configure(services);
         return builder.Build();
     }
 }

@@ -20,6 +20,7 @@ namespace OBDFusion.Pages.Main
             Add("Monitors", ImageFiles.Images80.InstrumentCluster, typeof(MonitorsPage));
             Add("Dyno", ImageFiles.Images80.DynoHelp, typeof(Pages.Performance.PerformancePage));
             Add("Customize", ImageFiles.Images80.WirelessCameras, typeof(Pages.Customize.CustomizePage));
+            Add("Live Data", ImageFiles.Images80.LiveData, typeof(Dashboards.DashboardPage));
         }
 
         static class ImageFiles
