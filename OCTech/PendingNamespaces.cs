@@ -3,3 +3,7 @@ namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNames
 namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Locations { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Storage { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Localizables { internal static class PendingNamespace { } }
+namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Storage;
 using OCTech.AppCore.Services;
 using OCTech.Utilities.Storage;
 using OCTech.Utilities.Strings;

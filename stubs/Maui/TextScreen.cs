@@ -14,7 +14,7 @@ namespace Microsoft.Maui.Platform
     /// </summary>
     public sealed class TextScreen : IPlatformApplication, IDisposable
     {
-        public const string Help = "commands: tap <text> | type <field> <text> | set <field> <value> | back | wait [seconds] | show | quit";
+        public const string Help = "commands: tap <text> | type <field> <text> | set <field> <value> | back | wait [seconds] | show | car <text> | car back | quit";
 
         readonly Thread uiThread;
         readonly List<(string Text, Action Action)> targets = new();
@@ -197,6 +197,14 @@ namespace Microsoft.Maui.Platform
                     return null;
                 case "back":
                     return Back() ? null : "nothing to go back to";
+                case "car":
+                    var car = CarScreen;
+                    if (car == null)
+                    {
+                        return "no car screen is connected";
+                    }
+
+                    return (rest.Equals("back", StringComparison.OrdinalIgnoreCase) ? car.Back() : car.Tap(rest)) ? null : $"nothing on the car screen called '{rest}'";
                 default:
                     return $"unknown command '{verb}'. {Help}";
             }
@@ -251,6 +259,9 @@ namespace Microsoft.Maui.Platform
             return false;
         }
 
+        /// <summary>The head unit of the connected CarPlay scene, if the car is plugged in.</summary>
+        static CarPlay.CPInterfaceController? CarScreen => UIKit.UIApplication.SharedApplication.ConnectedScenes.OfType<CarPlay.CPTemplateApplicationScene>().FirstOrDefault()?.InterfaceController;
+
         static NavigationPage? Deepest(Page? page)
         {
             NavigationPage? found = null;
@@ -282,6 +293,11 @@ namespace Microsoft.Maui.Platform
             if (page != null)
             {
                 RenderPage(page, output);
+            }
+
+            if (CarScreen is { } carScreen)
+            {
+                output.AppendLine("==== car screen ====").AppendLine(carScreen.Describe());
             }
 
             foreach (var alert in Window.Alerts)

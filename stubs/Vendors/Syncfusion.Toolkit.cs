@@ -241,6 +241,13 @@ namespace Syncfusion.Maui.DataGrid
             Realize();
         };
 
+        public static readonly BindableProperty SelectedRowProperty = BindableProperty.Create(nameof(SelectedRow), typeof(object), typeof(SfDataGrid), null, BindingMode.TwoWay);
+
+        public object? SelectedRow { get => GetValue(SelectedRowProperty); set => SetValue(SelectedRowProperty, value); }
+
+        /// <summary>Selects the row, as a tap on it does.</summary>
+        public override void SendItemTapped(object? item) => SelectedRow = item;
+
         public event EventHandler<DataGridSwipeStartingEventArgs>? SwipingStarted;
         public event EventHandler<DataGridSwipeEndedEventArgs>? SwipingEnded;
 

@@ -23,6 +23,11 @@ namespace Foundation
         protected virtual void Dispose(bool disposing) { }
     }
 
+    public sealed class NSData(byte[] bytes) : NSObject
+    {
+        public Stream AsStream() => new MemoryStream(bytes, false);
+    }
+
     public sealed class NSString(string str) : NSObject
     {
         public static implicit operator string(NSString str) => str.ToString();

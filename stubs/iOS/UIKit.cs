@@ -198,6 +198,7 @@ namespace UIKit
         public UIImage(string filename) => Name = filename;
         public string? Name { get; }
         public static UIImage? GetSystemImage(string name) => string.IsNullOrEmpty(name) ? null : new UIImage(name);
+        public NSData? AsPNG() => new(System.Text.Encoding.UTF8.GetBytes(Name ?? string.Empty));
         public override string ToString() => Name ?? "image";
     }
 

@@ -6,9 +6,21 @@ namespace OCTech.AppCore.Interfaces;
 public delegate Task AsyncEventHandler(object? sender, EventArgs e);
 
 /// <summary>
+/// Something shown that its owner can ask to close.
+/// </summary>
+public interface ICloseableAsync
+{
+    /// <summary>Raised when the owner asks the view to close.</summary>
+    event AsyncEventHandler? CloseRequested;
+
+    /// <summary>Asks the view to close.</summary>
+    Task CloseAsync();
+}
+
+/// <summary>
 /// A dialog that can be closed by its caller.
 /// </summary>
-public interface ICloseableMessageDialog
+public interface ICloseableMessageDialog : ICloseableAsync
 {
     /// <summary>Raised when the user asks to close the dialog.</summary>
     event EventHandler? CloseRequested;
@@ -18,9 +30,6 @@ public interface ICloseableMessageDialog
 
     /// <summary>Closes the dialog.</summary>
     void Close();
-
-    /// <summary>Closes the dialog, once it is gone.</summary>
-    Task CloseAsync();
 }
 
 /// <summary>

@@ -73,3 +73,22 @@ public enum BasicServices
     /// <summary>The app's basic pages.</summary>
     BasicPages,
 }
+
+/// <summary>
+/// The answer to a yes/no question.
+/// </summary>
+public enum ConfirmResult
+{
+    Yes,
+    No,
+}
+
+/// <summary>
+/// The button the user chose on a three-button alert.
+/// </summary>
+public enum ThreeButtonAlertResult
+{
+    Positive,
+    Neutral,
+    Negative,
+}

@@ -99,6 +99,9 @@ public interface IUnitSystemProvider
     /// <summary>Gets the unit system values are shown in.</summary>
     UnitSystem UnitSystem { get; }
 
+    /// <summary>Gets the unit system values are shown in.</summary>
+    UnitSystem CurrentUnitSystem => UnitSystem;
+
     /// <summary>Occurs when the user chooses another unit system.</summary>
     event EventHandler? UnitSystemChanged;
 }

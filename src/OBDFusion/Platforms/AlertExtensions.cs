@@ -8,6 +8,7 @@ using OCTech.Core;
 using OCTech.Utilities;
 using UIKit;
 using E = OCTech.Utilities.Strings.Constants.Errors;
+using Extensions = OCTech.Core.Extensions;
 
 namespace OBDFusion.Platforms;
 
@@ -287,6 +288,14 @@ public static class AlertExtensions
             });
 
         async Task ICloseableAsync.CloseAsync() => await this.DismissViewControllerAsync();
+
+        public void Close() => _ = this.DismissViewControllerAsync();
+
+        event EventHandler? ICloseableMessageDialog.CloseRequested
+        {
+            add { }
+            remove { }
+        }
 
         private AsyncEventHandler? _closeRequested;
 

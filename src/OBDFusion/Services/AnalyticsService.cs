@@ -1,8 +1,15 @@
 namespace OBDFusion.Services;
 
+using System.Text.Json;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.OBD2;
+using OCTech.OBD2.TroubleCodes;
+using OCTech.Utilities.Settings;
+using OCTech.Utilities.VehicleManagement;
 
 public sealed class AnalyticsService : IAnalyticsService
 {

@@ -1,9 +1,14 @@
 namespace OBDFusion.Services;
 
+using CommunityToolkit.Mvvm.Messaging;
+using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Utilities.VehicleManagement;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 
-public abstract class BaseCarScreenService : ICarScreenService
+public abstract partial class BaseCarScreenService : ICarScreenService
 {
     readonly IVehicleManagementService vehicleManagementService;
     readonly IEnhancedDiagnosticService enhancedDiagnosticService;
@@ -59,7 +64,7 @@ public abstract class BaseCarScreenService : ICarScreenService
                 return;
             }
 
-            if (ReferenceEquals(currentConfiguration.VehiclePath, vehiclePath))
+            if (currentConfiguration.VehiclePath == vehiclePath)
             {
                 outstandingTasks.Add(Task.Run(() => this.OnConfigurationReloaded()));
             }
@@ -77,7 +82,7 @@ public abstract class BaseCarScreenService : ICarScreenService
         }
         else
         {
-            if (!ReferenceEquals(currentConfiguration.VehiclePath, vehiclePath))
+            if (currentConfiguration.VehiclePath != vehiclePath)
             {
                 currentConfiguration =
                     await CarScreenConfiguration.LoadFromJsonFileAsync(this.vehicleManagementService, vehiclePath);

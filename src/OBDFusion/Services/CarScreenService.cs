@@ -1,11 +1,20 @@
+using CarPlay;
+using CommunityToolkit.Mvvm.Messaging;
+using Foundation;
+using OBDFusion.Pages.Settings.CarScreen;
+using OBDFusion.Platforms.iOS;
 using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.PIDs;
+using OCTech.OBD2;
+using OCTech.OBD2.Enhanced;
+using OCTech.OBD2.Parameters.Responses;
+using OCTech.OBD2.PIDs;
+using OCTech.OBD2.TroubleCodes;
+using OCTech.OBD2.Type;
 using OCTech.Utilities;
 using OCTech.Utilities.Services;
-using OCTech.Utilities.FileSystem;
+using OCTech.Utilities.VehicleManagement;
 using OCTech.AppCore.Services;
-using OCTech.AppCore.Data;
-using OCTech.AppCore.UI;
-using OCTech.Utilities.Logging;
 
 #if ANDROID
 using Android;
@@ -19,6 +28,36 @@ namespace OBDFusion.Services
         readonly IDeviceInformationService deviceInformationService;
         readonly IPIDMonitor pidMonitor;
         readonly IFilePathService filePathService;
+        readonly IEnhancedDiagnosticService enhancedDiagnosticService;
+        readonly List<(CPListItem Row, int Index)> gridRows = [];
+        readonly List<(CPListItem Row, int Index)> listRows = [];
+        CarScreenConfiguration configuration;
+
+        public CarScreenService(IVehicleManagementService vehicleManagementService, IEnhancedDiagnosticService enhancedDiagnosticService, IErrorService errorService,
+            IMessenger messenger, IDeviceInformationService deviceInformationService, IPIDMonitor pidMonitor, IFilePathService filePathService)
+            : base(vehicleManagementService, enhancedDiagnosticService, errorService, messenger)
+        {
+            this.deviceInformationService = deviceInformationService;
+            this.pidMonitor = pidMonitor;
+            this.filePathService = filePathService;
+            this.enhancedDiagnosticService = enhancedDiagnosticService;
+            Name = deviceInformationService.IsAndroid ? "Android Auto" : "CarPlay";
+            IsSupported = deviceInformationService.IsiOS || deviceInformationService.IsAndroid;
+            MaxNumberOfScreens = base.MaxNumberOfScreens;
+            CarScreenConfiguration.Factory = () => new CarPlayConfiguration();
+            Configuration = CarScreenConfiguration.LoadFromJsonFileAsync(vehicleManagementService, filePathService.CreatePreferencesFilePath()).Result ?? CreateNewConfiguration();
+            IsConnectedChanged += (_, e) =>
+            {
+                if (e.Value)
+                {
+                    pidMonitor.Register(Configuration);
+                }
+                else
+                {
+                    pidMonitor.Unregister(Configuration);
+                }
+            };
+        }
 
         public override string Name
         {
@@ -34,6 +73,157 @@ namespace OBDFusion.Services
         {
 
             get;
+        }
+
+        /// <inheritdoc />
+        public override CarScreenConfiguration Configuration
+        {
+            get => configuration;
+            protected set
+            {
+                if (IsConnected && configuration != null)
+                {
+                    pidMonitor.Unregister(configuration);
+                    pidMonitor.Register(value);
+                }
+
+                configuration = value;
+            }
+        }
+
+        /// <inheritdoc />
+        public override IReadOnlyList<CarScreenLoggableItemConfiguration> ItemConfigurations => Configuration.ItemConfigurations;
+
+        /// <inheritdoc />
+        public override CarScreenLoggableItemConfiguration? ActiveConfiguration => Configuration.LoggableItemConfiguration;
+
+        /// <inheritdoc />
+        public override bool IsCarPlayController => deviceInformationService.IsiOS;
+
+        /// <summary>Creates the configuration of a vehicle that has none: one screen with the engine's main values.</summary>
+        protected override CarScreenConfiguration CreateNewConfiguration()
+        {
+            var newConfiguration = new CarPlayConfiguration { VehiclePath = enhancedDiagnosticService.EnhancedDiagnostics?.VehiclePath ?? filePathService.CreatePreferencesFilePath() };
+            var screen = newConfiguration.AddScreen("Screen 1");
+            foreach (var pid in new[] { 0x0C, 0x0D, 0x05, 0x04 }.Select(id => StandardPIDs.Get(id)!))
+            {
+                _ = screen.AddCarScreenConfigurationItem(new PIDLoggableItem(pid.Name, pid, new NSTimer()));
+            }
+
+            return newConfiguration;
+        }
+
+        /// <inheritdoc />
+        public override Task<CarScreenLoggableItemConfiguration> AddScreenConfiguration(string name) => Task.FromResult(Configuration.AddScreen(name));
+
+        /// <inheritdoc />
+        public override void RemoveScreen(CarScreenLoggableItemConfiguration screen) => Configuration.RemoveScreen(screen);
+
+        /// <inheritdoc />
+        public override void ClearAllScreens() => Configuration.ClearScreens();
+
+        /// <inheritdoc />
+        public override Task UpdateConfiguration(CarScreenLoggableItemConfiguration screen)
+        {
+            Configuration.Save();
+            return Task.CompletedTask;
+        }
+
+        /// <inheritdoc />
+        public override void SetConfiguration(CarScreenLoggableItemConfiguration screen)
+        {
+            Configuration.SetActiveScreen(screen);
+            OnConfigurationReloaded();
+        }
+
+        /// <inheritdoc />
+        public override CPListTemplate BuildGaugeGridTemplate()
+        {
+            gridRows.Clear();
+            var items = ActiveItems();
+            var rows = items.Chunk(2).Select((pair, row) =>
+            {
+                var item = new CPListItem(string.Join(" · ", pair.Select(i => i.Name)), null);
+                gridRows.AddRange(pair.Select((_, column) => (item, row * 2 + column)));
+                return item;
+            }).ToArray();
+            var template = new CPListTemplate(ActiveConfiguration?.Name, [new CPListSection(rows)]) { TabTitle = "Gauges" };
+            RefreshRows();
+            return template;
+        }
+
+        /// <inheritdoc />
+        public override CPListTemplate BuildGaugeListTemplate()
+        {
+            listRows.Clear();
+            var rows = ActiveItems().Select((i, index) =>
+            {
+                var item = new CPListItem(i.Name, null);
+                listRows.Add((item, index));
+                return item;
+            }).ToArray();
+            var template = new CPListTemplate(ActiveConfiguration?.Name, [new CPListSection(rows)]) { TabTitle = "List" };
+            RefreshRows();
+            return template;
+        }
+
+        /// <inheritdoc />
+        public override CPListTemplate BuildTroubleCodesListTemplate() => new("Trouble Codes", []);
+
+        /// <inheritdoc />
+        public override CPGridTemplate BuildActionsTemplate(params CPGridButton[] buttons) => new("Actions", buttons) { TabTitle = "Actions" };
+
+        /// <inheritdoc />
+        public override IEnumerable<ICPListTemplateItem> BuildTroubleCodeListItems(TroubleCodeGroup codeGroup, bool showNoCodesItem)
+        {
+            var troubleCodes = Configuration.TroubleCodeConfiguration;
+            var items = codeGroup.Codes
+                .Where(c => c.Type == TroubleCodeType.Stored || (c.Type == TroubleCodeType.Pending && troubleCodes.ShowPendingCodes) || (c.Type == TroubleCodeType.Permanent && troubleCodes.ShowPermanentCodes))
+                .Select(c => new CPListItem($"{c.Code} ({c.Type})", c.Description))
+                .ToList();
+            if (items.Count == 0 && showNoCodesItem)
+            {
+                items.Add(new CPListItem("No trouble codes", "The vehicle reported no trouble codes."));
+            }
+
+            return items;
+        }
+
+        /// <inheritdoc />
+        public override void UpdatePidData(PIDResponse pidResponse)
+        {
+            (ActiveConfiguration as CarPlayLoggableItemConfiguration)?.SetPidResponse(pidResponse);
+            RefreshRows();
+        }
+
+        /// <inheritdoc />
+        public override void RemoveAnyInvalidOrStalePidData()
+        {
+            if (ActiveItems().Count(i => i.ClearIfOlderThan(TimeSpan.FromSeconds(5))) > 0)
+            {
+                RefreshRows();
+            }
+        }
+
+        List<PIDLoggableItem> ActiveItems() => ActiveConfiguration?.LoggableItems.OfType<PIDLoggableItem>().ToList() ?? [];
+
+        void RefreshRows()
+        {
+            var items = ActiveItems();
+            var screenId = ActiveConfiguration?.Id ?? 0;
+            string Value(int index) => index >= items.Count ? string.Empty
+                : items[index].Response is { } response ? (AppSettings.GetShowUnitsButton(screenId, index) ? response.FormattedValue : response.Value.ToString("0.##"))
+                : AppSettings.GetNoDataText(screenId, index);
+
+            foreach (var group in gridRows.GroupBy(r => r.Row))
+            {
+                group.Key.SetDetailText(string.Join(" · ", group.Select(r => Value(r.Index))));
+            }
+
+            foreach (var (row, index) in listRows)
+            {
+                row.SetDetailText(Value(index));
+            }
         }
     }
 }

@@ -1,5 +1,5 @@
-using WelmeBex.AppCore.Services;
-using WelmeBex.InAppPurchasing;
+using OCTech.AppCore.Services;
+using OCTech.InAppPurchasing.Services;
 
 namespace OBDFusion.Services;
 
@@ -39,10 +39,10 @@ public sealed partial class CompatibilityService : ICompatibilityService
     /// <summary>
     /// Gets the version of the app that is currently running.
     /// </summary>
-    Version CurrentVersion => Version.Parse(versionTracking.CurrentVersion);
+    public Version CurrentVersion => Version.Parse(versionTracking.CurrentVersion);
 
     /// <summary>
     /// Gets the version of the app that was run before the current one, or the current version on the first launch.
     /// </summary>
-    Version PreviousVersion => Version.Parse(versionTracking.PreviousVersion ?? versionTracking.CurrentVersion);
+    public Version PreviousVersion => Version.Parse(versionTracking.PreviousVersion ?? versionTracking.CurrentVersion);
 }

@@ -1,7 +1,7 @@
-using WelmeBex.AppCore.Services;
-using WelmeBex.OBD2;
-using WelmeBex.OBD2.Adapters;
-using Preferences = WelmeBex.Utilities.Settings.Preferences;
+using OCTech.AppCore.Services;
+using OCTech.OBD2;
+using OCTech.OBD2.Adapters;
+using Preferences = OCTech.Utilities.Settings.Preferences;
 using iOSSpecificPage = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page;
 using StatusBarHiddenMode = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.StatusBarHiddenMode;
 
@@ -125,9 +125,11 @@ sealed partial class DeviceDisplayService : IDeviceDisplayService
             {
                 DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
                 DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
+                displayInfoChanged += value;
                 return;
             }
 
+            displayInfoChanged += value;
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
@@ -137,6 +139,7 @@ sealed partial class DeviceDisplayService : IDeviceDisplayService
 
         remove
         {
+            displayInfoChanged -= value;
             if (MainThread.IsMainThread)
             {
                 DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
@@ -159,6 +162,8 @@ sealed partial class DeviceDisplayService : IDeviceDisplayService
             DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
             DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
         }
+
+        displayInfoChanged?.Invoke(this, EventArgs.Empty);
     }
 
     /// <summary>

@@ -31,7 +31,11 @@ namespace OBDFusion.Services
 
 		protected MauiAppInformationService()
 		{
-
+			Name = AppInfo.Current.Name;
+			Version = AppInfo.Current.VersionString;
+			CompanyName = "OCTech, LLC";
+			CompanyBaseName = "OCTech";
+			Copyright = $"Copyright © {DateTime.Now.Year} {CompanyName}";
 		}
 
 		public abstract string PlatformName

@@ -11,6 +11,6 @@ public sealed class MauiClipboardService : IClipboardService
 {
     public bool HasText
     {
-        get;
+        get => Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.HasText;
     }
 }

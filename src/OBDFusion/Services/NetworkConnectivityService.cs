@@ -32,7 +32,7 @@ public sealed class NetworkConnectivityService : INetworkConnectivityService
 
     private IConnectivity ConnectivityInstance { get; } = Microsoft.Maui.Networking.Connectivity.Current;
 
-    public bool HasInternetAccess => this.ConnectivityInstance.NetworkAccess != NetworkAccess.None;
+    public bool HasInternetAccess => this.ConnectivityInstance.NetworkAccess == NetworkAccess.Internet;
 
     private void ConnectivityInstanceOnConnectivityChanged(object? sender, ConnectivityChangedEventArgs e) => this._connectivityChanged?.Invoke(sender, e);
 }

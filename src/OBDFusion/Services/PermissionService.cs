@@ -58,4 +58,36 @@ internal sealed class PermissionService : IPermissionService
 
         return new PermissionDetails(blePermission == PermissionStatus.Granted, blePermission);
     }
+
+    public Task<PermissionResult> RequestPermissionAsync(PermissionType permissionType) => this.RequestPermissionAsync(permissionType switch
+    {
+        PermissionType.Bluetooth => typeof(Permissions.Bluetooth),
+        PermissionType.Location => typeof(Permissions.LocationWhenInUse),
+        _ => typeof(Permissions.PostNotifications),
+    });
+
+    public async Task<PermissionResult> RequestPermissionAsync(Type permissionType, string? rationaleTitle = null, string? rationaleMessage = null)
+    {
+        if (rationaleMessage != null)
+        {
+            await this.dialogService.ShowMessageDialogAsync(rationaleTitle ?? string.Empty, rationaleMessage);
+        }
+
+        PermissionStatus status = await ((Permissions.BasePermission)Activator.CreateInstance(permissionType)!).RequestAsync();
+
+        return status switch
+        {
+            PermissionStatus.Granted => PermissionResult.Granted,
+            PermissionStatus.Denied => PermissionResult.Denied,
+            _ => PermissionResult.Unknown,
+        };
+    }
+
+    public async Task<PermissionDetails> CheckPermissionAsync(Type permissionType)
+    {
+        var permission = (Permissions.BasePermission)Activator.CreateInstance(permissionType)!;
+        PermissionStatus status = await permission.CheckStatusAsync();
+
+        return new PermissionDetails(status == PermissionStatus.Granted, status) { ShouldShowRationale = permission.ShouldShowRationale() };
+    }
 }

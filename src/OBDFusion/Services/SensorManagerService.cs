@@ -3,7 +3,6 @@ namespace OBDFusion.Services;
 using Microsoft.Maui.Devices.Sensors;
 using OCTech.AppCore.Services;
 using OCTech.Utilities.Locations;
-using OCTech.Utilities.Preferences;
 using OCTech.Utilities.Sensors;
 using OCTech.Utilities.Services;
 using Syncfusion.Maui.ListView;
@@ -65,6 +64,8 @@ public sealed class SensorManagerService : SensorManagerBase, ISensorManagerServ
         {
             stopMonitoringDevice(device);
         }
+
+        base.Stop();
     }
 
     private void stopMonitoringDevice(SensorMeasuringDevice device)

@@ -18,6 +18,8 @@ public sealed class CarPlayConfiguration : CarScreenConfiguration, IReadPIDs
 
     internal void SetInactive() => ActiveConfiguration = null;
 
+    protected override CarScreenLoggableItemConfiguration CreateItemConfiguration() => new CarPlayLoggableItemConfiguration();
+
     event EventHandler IReadPIDs.RequiredPIDsChanged
     {
         add { }

@@ -36,7 +36,7 @@ internal sealed class CarPlayLoggableItemConfiguration : CarScreenLoggableItemCo
 
         if (targetItem is PIDLoggableItem lItem)
         {
-            Console.WriteLine($"Setting {lItem.Name} to {pidResponse.Value} {pidResponse.Unit}");
+            System.Diagnostics.Debug.WriteLine($"Setting {lItem.Name} to {pidResponse.Value} {pidResponse.Unit}");
             lItem.SetPidResponse(pidResponse);
         }
     }

@@ -1,5 +1,5 @@
 using Foundation;
-using WelmeBex.MAUI.AppCore;
+using OCTech.MAUI.AppCore;
 using UserNotifications;
 
 namespace OBDFusion;

@@ -1067,6 +1067,14 @@ namespace Microsoft.Maui.Controls
     }
 }
 
+namespace Microsoft.Maui.Controls
+{
+    /// <summary>Holds an element's platform-specific settings; its name keys the mappings that customize them.</summary>
+    public class PlatformConfigurationRegistry
+    {
+    }
+}
+
 namespace Microsoft.Maui.Controls.PlatformConfiguration
 {
     public sealed class iOS : IConfigPlatform

@@ -44,6 +44,10 @@ namespace Microsoft.Maui.ApplicationModel
         public class LocationWhenInUse : BasePermission
         {
         }
+
+        public class PostNotifications : BasePermission
+        {
+        }
     }
 
     public enum BrowserLaunchMode { SystemPreferred, External }
@@ -104,5 +108,40 @@ namespace Microsoft.Maui.ApplicationModel.DataTransfer
         }
 
         public static Task<string?> GetTextAsync() => Task.FromResult(text);
+    }
+}
+
+namespace Microsoft.Maui.ApplicationModel.Communication
+{
+    public class EmailMessage
+    {
+        public string? Subject { get; set; }
+        public string? Body { get; set; }
+        public List<string>? To { get; set; }
+    }
+
+    public interface IEmail
+    {
+        bool IsComposeSupported { get; }
+        Task ComposeAsync(EmailMessage? message);
+    }
+
+    /// <summary>A mail composer that keeps each composed mail instead of opening the mail app.</summary>
+    public static class Email
+    {
+        public static IEmail Default { get; } = new EmailImplementation();
+
+        public static List<EmailMessage> Composed { get; } = new();
+
+        sealed class EmailImplementation : IEmail
+        {
+            public bool IsComposeSupported => true;
+
+            public Task ComposeAsync(EmailMessage? message)
+            {
+                lock (Composed) Composed.Add(message ?? new());
+                return Task.CompletedTask;
+            }
+        }
     }
 }

@@ -144,7 +144,10 @@ public interface IMagnetometer
 
 public static class Magnetometer
 {
-    public static IMagnetometer Default { get; } = new MagnetometerImplementation();
+    public static IMagnetometer Default { get; private set; } = new MagnetometerImplementation();
+
+    /// <summary>Replaces the default magnetometer, as a platform head does with its own implementation.</summary>
+    public static void SetDefault(IMagnetometer implementation) => Default = implementation;
 
     sealed class MagnetometerImplementation : SensorStandIn<MagnetometerChangedEventArgs>, IMagnetometer
     {

@@ -1,3 +1,5 @@
+using OCTech.AppCore.CarScreen;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
 public sealed class CarScreenActionOption
@@ -32,6 +34,7 @@ public sealed class CarScreenActionOption
 
     public bool IsEnabled
     {
+        get => userAction.Identifier == UserInitiatedAction.SelectIdentifier ? configuration.SingleOptionMode : configuration.HasAction(userAction);
         set
         {
             if (userAction.Identifier != UserInitiatedAction.SelectIdentifier)

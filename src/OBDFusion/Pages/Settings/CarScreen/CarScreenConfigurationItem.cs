@@ -1,3 +1,8 @@
+using System.ComponentModel;
+using OCTech.AppCore.PIDs;
+using OCTech.Mvvm.Core.ViewModels;
+using OCTech.OBD2.Units;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
 public sealed class CarScreenConfigurationItem : ObservableViewModel, IPidSelectorInformation
@@ -7,6 +12,8 @@ public sealed class CarScreenConfigurationItem : ObservableViewModel, IPidSelect
     private LoggableItem loggableItem;
 
     private bool isPidSupported;
+
+    private bool value;
 
     public CarScreenConfigurationItem(LoggableItem loggableItem, UnitSystem unitSystem)
     {
@@ -37,6 +44,19 @@ public sealed class CarScreenConfigurationItem : ObservableViewModel, IPidSelect
     }
 
     public string UnitsName => loggableItem.GetUnits(unitSystem).GetName(isLongName: false, isUptimeUnit: false, isAlwaysPlural: false);
+
+    public bool Value
+    {
+        get => value;
+        set
+        {
+            if (this.value != value)
+            {
+                this.value = value;
+                NotifyPropertyChanged();
+            }
+        }
+    }
 
     public bool IsPidSupported
     {

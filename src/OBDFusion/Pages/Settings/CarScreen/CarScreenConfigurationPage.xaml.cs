@@ -1,9 +1,7 @@
 using CommunityToolkit.Maui.Markup;
-using OBDFusion.Resources.Styles;
 using Syncfusion.Maui.DataSource;
 using CommunityToolkit.Maui.Extensions;
 using OBDFusion.Pages.Common;
-using OBDFusion.Strings;
 
 namespace OBDFusion.Pages.Settings.CarScreen;
 
@@ -11,6 +9,7 @@ public sealed partial class CarScreenConfigurationPage : ContentPage
 {
     public CarScreenConfigurationPage(CarScreenConfigurationViewModel viewModel)
     {
+        BindingContext = viewModel;
         InitializeComponent();
 
         this.OnDataTemplateUsed(items =>

@@ -1,3 +1,8 @@
+using System.ComponentModel;
+using OCTech.AppCore.CarScreen;
+using OCTech.Mvvm.Core.ViewModels;
+using Foundation;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
 public sealed class CarScreenConfigurationScreen : ObservableViewModel
@@ -10,6 +15,10 @@ public sealed class CarScreenConfigurationScreen : ObservableViewModel
     }
 
     internal CarScreenLoggableItemConfiguration Configuration => configuration;
+
+    public int ScreenId => configuration.Id;
+
+    public CarScreenConfigurationScreenRowEditMode CurrentRowInEditMode { get; set; }
 
     public string Name
     {

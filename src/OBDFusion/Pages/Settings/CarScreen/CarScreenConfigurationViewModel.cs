@@ -1,6 +1,14 @@
+using System.Collections.Specialized;
+using CommunityToolkit.Mvvm.Input;
+using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.PIDs;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.ViewModels;
+using OCTech.OBD2.Units;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
-public sealed class CarScreenConfigurationViewModel
+public sealed class CarScreenConfigurationViewModel : ObservableViewModel
 {
     private readonly IDialogService dialogService;
 
@@ -47,7 +55,7 @@ public sealed class CarScreenConfigurationViewModel
         ItemsOnCollectionChanged(Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
     }
 
-    public string ScreenName { get; }
+    public string ScreenName { get; private set; }
 
     public ObservableRangeCollection<CarScreenConfigurationItem> Items { get; }
 
@@ -68,6 +76,44 @@ public sealed class CarScreenConfigurationViewModel
     private void ItemsOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
         AddCommand.NotifyCanExecuteChanged();
+        Rows = [.. items.Select((item, index) => new CarScreenRowViewModel(configuration.Id, index, item, unitSystemProvider.CurrentUnitSystem))];
+        NotifyPropertyChanged(nameof(Rows));
+    }
+
+    /// <summary>Gets the rows of the screen's PIDs with their display options.</summary>
+    public List<CarScreenRowViewModel> Rows { get; private set; } = [];
+
+    /// <summary>Shows the PIDs of another screen.</summary>
+    public void Configure(CarScreenLoggableItemConfiguration screen)
+    {
+        configuration = screen;
+        ScreenName = screen.Name;
+        NotifyPropertyChanged(nameof(ScreenName));
+        items.Clear();
+        items.AddRange(screen.ConfigurationItems.Select(c => new CarScreenConfigurationItem(c, unitSystemProvider.CurrentUnitSystem)));
+    }
+
+    public void ToggleUnitsButtonConfigItemSwitched(int index) =>
+        AppSettings.SetShowUnitsButton(configuration.Id, index, Rows[index].ConfigurationItems[0].Value);
+
+    public void NoDataDashesConfigItemSwitched(int index)
+    {
+        var options = Rows[index].ConfigurationItems;
+        AppSettings.SetDisplayNoDataAsDashes(configuration.Id, index, options[1].Value);
+        if (options[1].Value)
+        {
+            options[2].Value = false;
+        }
+    }
+
+    public void NoDataDotsConfigItemSwitched(int index)
+    {
+        var options = Rows[index].ConfigurationItems;
+        AppSettings.SetDisplayNoDataAsDots(configuration.Id, index, options[2].Value);
+        if (options[2].Value)
+        {
+            options[1].Value = false;
+        }
     }
 
     public IAsyncRelayCommand AddCommand
@@ -76,7 +122,7 @@ public sealed class CarScreenConfigurationViewModel
         {
             if (addCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate
+                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
                 {
                     ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: false);
                     if (selectionResult is LoggableItemSelectionNewResult newResult)

@@ -1,6 +1,6 @@
 using OBDFusion.Pages.Common;
 using OBDFusion.Services.Interfaces;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Settings.CarScreen;
 
@@ -19,6 +19,7 @@ public sealed partial class CarScreenPage : LifecycleContentPage
             , viewModel.OnFocused
             , viewModel.OnLostFocus)
     {
+        BindingContext = viewModel;
         InitializeComponent();
 
         viewModel.PropertyChanged += (_, args) =>

@@ -2,11 +2,9 @@ using Syncfusion.Maui.DataSource;
 using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Markup;
 using OBDFusion.Pages.Common;
-using OBDFusion.Strings;
-using OBDFusion.Resources.Styles;
 using OBDFusion.Services.Interfaces;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Utilities.Settings;
+using OCTech.AppCore.Services;
+using OCTech.Utilities.Settings;
 
 namespace OBDFusion.Pages.Settings.CarScreen;
 
@@ -25,6 +23,7 @@ public sealed partial class CarScreenScreensPage : LifecycleContentPage
             , viewModel.OnFocused
             , viewModel.OnLostFocus)
     {
+        BindingContext = viewModel;
         InitializeComponent();
         
         this.OnDataTemplateUsed(items =>

@@ -1,3 +1,11 @@
+using System.Collections.Specialized;
+using CommunityToolkit.Mvvm.Input;
+using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.ViewModels;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
 public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleResponder
@@ -13,6 +21,8 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
     private bool isAddingScreen;
 
     private string emptyText;
+
+    private CarScreenConfigurationScreen? currentCarScreen;
 
     private readonly ObservableRangeCollection<CarScreenConfigurationScreen> screens;
 
@@ -42,6 +52,37 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         Screens = screens;
 
         Initialize();
+
+        Screens.CollectionChanged += ScreensOnCollectionChanged;
+        carScreenService.IsConnectedChanged += CarScreenServiceOnIsConnectedChanged;
+    }
+
+    /// <summary>Gets or sets the screen the mock car screen previews.</summary>
+    public CarScreenConfigurationScreen? CurrentCarScreen
+    {
+        get => currentCarScreen;
+        set
+        {
+            currentCarScreen = value;
+            NotifyPropertyChanged();
+        }
+    }
+
+    /// <summary>Gets a value indicating whether the car screen settings show the mock car screen.</summary>
+    public bool IsMockCarScreenEnabled => Microsoft.Maui.Storage.Preferences.Default.Get(CarScreenViewModel.MockCarScreenKey, false);
+
+    public void OnSetup()
+    {
+    }
+
+    public void OnTearDown() => carScreenService.IsConnectedChanged -= CarScreenServiceOnIsConnectedChanged;
+
+    public void OnFocused()
+    {
+    }
+
+    public void OnLostFocus()
+    {
     }
 
     public string EmptyText
@@ -132,7 +173,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         {
             if (addScreenCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate
+                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
                 {
                     if (CanAddScreen)
                     {
@@ -148,7 +189,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                                 CarScreenConfigurationScreen item2 = new CarScreenConfigurationScreen(item);
                                 screens.Add(item2);
                             }
-                            else
+                            else if (newScreenName != null)
                             {
                                 screens.Add(new CarScreenConfigurationScreen(await carScreenService.AddScreenConfiguration(AppStrings.NewCarScreen)));
                             }
@@ -190,6 +231,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                         if (flag)
                         {
                             carScreenService.ClearAllScreens();
+                            ClearAllScreens();
                         }
                     }
                 });
@@ -213,7 +255,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                         string newScreenName = await dialogService.PromptAsync(popupTitle: AppStrings.CarScreenEnterTheFullscreenName, message: null, value: screen.Configuration.Name);
                         if (!string.IsNullOrEmpty(newScreenName))
                         {
-                            screen.Configuration.Name = newScreenName;
+                            screen.Name = newScreenName;
                             await carScreenService.UpdateConfiguration(screen.Configuration);
                         }
                     }

@@ -1,3 +1,11 @@
+using CommunityToolkit.Mvvm.Input;
+using OBDFusion.Platforms.iOS;
+using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.ViewModels;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
 public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponder
@@ -26,6 +34,62 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
             new CarScreenActionOption(UserInitiatedAction.BackNext, carScreenService.Configuration),
             new CarScreenActionOption(UserInitiatedAction.Select, carScreenService.Configuration),
         ];
+
+        carScreenService.IsConnectedChanged += CarScreenServiceOnIsConnectedChanged;
+    }
+
+    internal const string MockCarScreenKey = "CarScreen.MockCarScreen";
+
+    /// <summary>Gets a value indicating whether the phone is paired with an Android Auto head unit; CarPlay needs no pairing.</summary>
+    public bool IsPaired => false;
+
+    public bool IsConnectedToCarScreen => carScreenService.IsConnected;
+
+    /// <summary>Gets a value indicating whether the phone mirrors its screen to an Android Auto head unit.</summary>
+    public bool IsMirroring => false;
+
+    /// <summary>Gets or sets a value indicating whether the car screen settings show the mock car screen.</summary>
+    public bool IsMockCarScreenEnabled
+    {
+        get => Microsoft.Maui.Storage.Preferences.Default.Get(MockCarScreenKey, false);
+        set
+        {
+            Microsoft.Maui.Storage.Preferences.Default.Set(MockCarScreenKey, value);
+            NotifyPropertyChanged();
+        }
+    }
+
+    /// <summary>Gets or sets a value indicating whether the simulated head unit is plugged in.</summary>
+    public bool IsSimulatedCarScreenEnabled
+    {
+        get => CarPlayHeadUnit.IsConnected;
+        set
+        {
+            if (value)
+            {
+                CarPlayHeadUnit.Connect();
+            }
+            else
+            {
+                CarPlayHeadUnit.Disconnect();
+            }
+
+            NotifyPropertyChanged();
+        }
+    }
+
+    public void OnSetup()
+    {
+    }
+
+    public void OnTearDown() => carScreenService.IsConnectedChanged -= CarScreenServiceOnIsConnectedChanged;
+
+    public void OnFocused()
+    {
+    }
+
+    public void OnLostFocus()
+    {
     }
 
     public string Name => carScreenService.Name;
@@ -42,6 +106,7 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         {
             ConfigureScreensCommand.NotifyCanExecuteChanged();
             NotifyPropertyChanged("IsCarScreenConnected");
+            NotifyPropertyChanged(nameof(IsConnectedToCarScreen));
         });
     }
 
@@ -51,7 +116,7 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         {
             if (configureScreensCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate
+                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
                 {
                     NavigationParameters navigation = new NavigationParameters();
                     navigation.Add(new NavigationParameter("CarScreenViewModel", this));

@@ -5,10 +5,4 @@ namespace OBDFusion.Pages.Settings.CarScreen;
 
 public partial class CarScreenConfigurationPage : ContentPage
 {
-    public CarScreenConfigurationPage(CarScreenConfigurationViewModel viewModel)
-    {
-        BindingContext = viewModel;
-        
-        InitializeComponent();
-    }
 }

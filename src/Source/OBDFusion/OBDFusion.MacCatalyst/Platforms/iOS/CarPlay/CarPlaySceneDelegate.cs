@@ -93,12 +93,15 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
 
         try
         {
-            gridTemplate = carScreenService.BuildActionsTemplate();
+            gridTemplate = carScreenService.BuildActionsTemplate(CreateGridButtons());
         }
         catch (Exception ex)
         {
             errorService.ShowError(NSLocalizedString("Error Building Action Buttons", "Error building action buttons template."), ex.Message);
         }
+
+        tabBarTemplate.UpdateTemplates([.. tabBarTemplates, gridTemplate]);
+        carplayInterfaceController?.SetRootTemplate(tabBarTemplate, false, null);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -259,6 +262,8 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
     public override void DidConnect(CPTemplateApplicationScene templateApplicationScene, CPInterfaceController interfaceController)
     {
         carplayInterfaceController = interfaceController;
+        BuildAllTemplates();
+        carScreenService.IsConnected = true;
 
         subscribeToEventsWhenActive();
     }
@@ -267,6 +272,7 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
     public override void DidDisconnect(CPTemplateApplicationScene templateApplicationScene, CPInterfaceController interfaceController)
     {
         unsubscribeFromEventsWhenNotActive();
+        carScreenService.IsConnected = false;
 
         carplayInterfaceController = null;
     }
@@ -456,7 +462,9 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
         await controller.PushTemplateAsync(alerts.First(), true);
         await controller.PresentTemplateAsync(new CPAlertTemplate(new[] { title }, alertActions), true);
 
-        return await tcs.Task;
+        bool result = await tcs.Task;
+        controller.PopTemplate(false, null);
+        return result;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,0 +1,269 @@
+using Foundation;
+using Newtonsoft.Json;
+using OCTech.AppCore.PIDs;
+using OCTech.OBD2.Parameters;
+using OCTech.OBD2.PIDs;
+using OCTech.Utilities.VehicleManagement;
+
+namespace OCTech.AppCore.CarScreen;
+
+/// <summary>
+/// The car screen of one vehicle: its screens, the active one, the actions offered and the trouble-code settings, stored as JSON in the vehicle's folder.
+/// </summary>
+public class CarScreenConfiguration : IReadPIDs
+{
+    const string FileName = "CarScreen.json";
+
+    readonly List<string> actions = [];
+    bool singleOptionMode;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="CarScreenConfiguration"/> class.
+    /// </summary>
+    public CarScreenConfiguration() => TroubleCodeConfiguration.Changed = Save;
+
+    /// <summary>Gets or sets what creates the configuration when it is loaded; the platform's car screen sets its own.</summary>
+    public static Func<CarScreenConfiguration> Factory { get; set; } = () => new CarScreenConfiguration();
+
+    /// <summary>Gets or sets the folder of the vehicle's files.</summary>
+    public string VehiclePath { get; set; } = string.Empty;
+
+    /// <summary>Gets the screens.</summary>
+    public List<CarScreenLoggableItemConfiguration> ItemConfigurations { get; } = [];
+
+    /// <summary>Gets the screen the scan tool reads, or null when there is none.</summary>
+    public CarScreenLoggableItemConfiguration? LoggableItemConfiguration => ItemConfigurations.FirstOrDefault(c => c.IsActiveOnScanTool) ?? ItemConfigurations.FirstOrDefault();
+
+    /// <summary>Gets which trouble codes the car screen lists.</summary>
+    public CarScreenTroubleCodeConfiguration TroubleCodeConfiguration { get; private set; } = new();
+
+    /// <summary>Gets the identifiers of the actions the car screen offers.</summary>
+    public IReadOnlyList<string> Actions => actions;
+
+    /// <summary>Gets or sets a value indicating whether the car screen's select button picks one option at a time.</summary>
+    public bool SingleOptionMode
+    {
+        get => singleOptionMode;
+        set
+        {
+            singleOptionMode = value;
+            Save();
+        }
+    }
+
+    /// <summary>Gets the PIDs of the active screen.</summary>
+    public IEnumerable<PID> RequiredPIDs => LoggableItemConfiguration?.LoggableItems.Select(i => i.Parameter).OfType<PID>().ToList() ?? [];
+
+    /// <inheritdoc />
+    public event EventHandler? RequiredPIDsChanged;
+
+    /// <summary>Gets a value indicating whether the car screen offers <paramref name="action"/>.</summary>
+    public bool HasAction(UserInitiatedAction action) => actions.Contains(action.Identifier);
+
+    /// <summary>Offers an action on the car screen.</summary>
+    public void AddAction(UserInitiatedAction action)
+    {
+        if (!HasAction(action))
+        {
+            actions.Add(action.Identifier);
+            Save();
+        }
+    }
+
+    /// <summary>Stops offering an action on the car screen.</summary>
+    public void RemoveAction(UserInitiatedAction action)
+    {
+        if (actions.Remove(action.Identifier))
+        {
+            Save();
+        }
+    }
+
+    /// <summary>Adds a screen and stores the configuration.</summary>
+    public CarScreenLoggableItemConfiguration AddScreen(string name)
+    {
+        var screen = Attach(CreateItemConfiguration());
+        screen.Name = name;
+        screen.Id = ItemConfigurations.Count == 0 ? 1 : ItemConfigurations.Max(c => c.Id) + 1;
+        ItemConfigurations.Add(screen);
+        Save();
+        return screen;
+    }
+
+    /// <summary>Removes a screen and stores the configuration.</summary>
+    public void RemoveScreen(CarScreenLoggableItemConfiguration screen)
+    {
+        if (ItemConfigurations.Remove(screen))
+        {
+            Save();
+        }
+    }
+
+    /// <summary>Removes every screen and stores the configuration.</summary>
+    public void ClearScreens()
+    {
+        ItemConfigurations.Clear();
+        Save();
+    }
+
+    /// <summary>Makes <paramref name="screen"/> the screen the scan tool reads.</summary>
+    public void SetActiveScreen(CarScreenLoggableItemConfiguration screen)
+    {
+        ItemConfigurations.ForEach(c => c.IsActiveOnScanTool = c == screen);
+        Save();
+    }
+
+    /// <summary>Writes the configuration to the vehicle's folder.</summary>
+    public void Save()
+    {
+        var stored = new Stored(
+            [.. ItemConfigurations.Select(c => new StoredScreen(c.Id, c.Name, c.IsActiveOnScanTool, [.. c.LoggableItems.Select(i => new StoredItem(i.DisplayName, i.Parameter?.Id ?? 0))]))],
+            [.. actions],
+            singleOptionMode,
+            TroubleCodeConfiguration);
+        Directory.CreateDirectory(VehiclePath);
+        File.WriteAllText(Path.Combine(VehiclePath, FileName), JsonConvert.SerializeObject(stored, Formatting.Indented));
+        RequiredPIDsChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>Reads the configuration stored in a vehicle's folder; null when there is none or it cannot be read.</summary>
+    public static Task<CarScreenConfiguration?> LoadFromJsonFileAsync(IVehicleManagementService vehicleManagementService, string vehiclePath)
+    {
+        var path = Path.Combine(vehiclePath, FileName);
+        Stored? stored;
+        try
+        {
+            stored = File.Exists(path) ? JsonConvert.DeserializeObject<Stored>(File.ReadAllText(path)) : null;
+        }
+        catch (JsonException)
+        {
+            stored = null;
+        }
+
+        if (stored == null)
+        {
+            return Task.FromResult<CarScreenConfiguration?>(null);
+        }
+
+        var configuration = Factory();
+        configuration.VehiclePath = vehiclePath;
+        configuration.actions.AddRange(stored.Actions);
+        configuration.singleOptionMode = stored.SingleOptionMode;
+        configuration.TroubleCodeConfiguration = stored.TroubleCodes ?? new();
+        configuration.TroubleCodeConfiguration.Changed = configuration.Save;
+        foreach (var s in stored.Screens)
+        {
+            var screen = configuration.Attach(configuration.CreateItemConfiguration());
+            (screen.Id, screen.Name, screen.IsActiveOnScanTool) = (s.Id, s.Name, s.Active);
+            foreach (var item in s.Items.Where(i => StandardPIDs.Get(i.Pid) != null))
+            {
+                var loggableItem = new PIDLoggableItem(item.Name, StandardPIDs.Get(item.Pid)!, new NSTimer()) { Order = screen.LoggableItems.Count };
+                screen.AllItems.Add(loggableItem);
+                screen.AddLoggableItem(loggableItem);
+            }
+
+            configuration.ItemConfigurations.Add(screen);
+        }
+
+        return Task.FromResult<CarScreenConfiguration?>(configuration);
+    }
+
+    /// <summary>Creates an empty screen of the platform's kind.</summary>
+    protected internal virtual CarScreenLoggableItemConfiguration CreateItemConfiguration() => new();
+
+    CarScreenLoggableItemConfiguration Attach(CarScreenLoggableItemConfiguration screen)
+    {
+        screen.Changed = Save;
+        return screen;
+    }
+
+    sealed record Stored(List<StoredScreen> Screens, List<string> Actions, bool SingleOptionMode, CarScreenTroubleCodeConfiguration? TroubleCodes);
+
+    sealed record StoredScreen(int Id, string Name, bool Active, List<StoredItem> Items);
+
+    sealed record StoredItem(string Name, int Pid);
+}
+
+/// <summary>
+/// Which trouble codes the car screen lists besides the stored ones.
+/// </summary>
+public sealed class CarScreenTroubleCodeConfiguration
+{
+    bool showPendingCodes = true;
+    bool showPermanentCodes = true;
+
+    internal Action? Changed;
+
+    /// <summary>Gets or sets a value indicating whether pending codes are listed.</summary>
+    public bool ShowPendingCodes
+    {
+        get => showPendingCodes;
+        set
+        {
+            showPendingCodes = value;
+            Changed?.Invoke();
+        }
+    }
+
+    /// <summary>Gets or sets a value indicating whether permanent codes are listed.</summary>
+    public bool ShowPermanentCodes
+    {
+        get => showPermanentCodes;
+        set
+        {
+            showPermanentCodes = value;
+            Changed?.Invoke();
+        }
+    }
+}
+
+/// <summary>
+/// What the car screen scene is given when the app's features load.
+/// </summary>
+public sealed class ApplicationContext
+{
+    /// <summary>Gets or sets what builds the car screen's menus once the configuration is known.</summary>
+    public Action? CarScreenSetConfigurationMenusCallback { get; set; }
+}
+
+/// <summary>
+/// An action the driver starts from the car screen, and what it needs.
+/// </summary>
+public class CarScreenAction(string title, string imageSource, bool requiredFileSystemContext, bool requiredRealConnection)
+{
+    /// <summary>Gets the button's title.</summary>
+    public string Title { get; } = title;
+
+    /// <summary>Gets the name of the button's system image.</summary>
+    public string ImageSource { get; } = imageSource;
+
+    /// <summary>Gets a value indicating whether the action writes files, which the licence must allow.</summary>
+    public bool RequiredFileSystemContext { get; } = requiredFileSystemContext;
+
+    /// <summary>Gets a value indicating whether the action needs a real vehicle connected.</summary>
+    public bool RequiredRealConnection { get; } = requiredRealConnection;
+}
+
+/// <summary>
+/// The actions the car screen can offer.
+/// </summary>
+public sealed class UserInitiatedAction(string identifier, string title, string imageSource, bool requiredFileSystemContext, bool requiredRealConnection)
+    : CarScreenAction(title, imageSource, requiredFileSystemContext, requiredRealConnection)
+{
+    public const string StartStopRecordDriveIdentifier = "StartStopRecordDrive";
+    public const string PauseResumeIdentifier = "PauseResume";
+    public const string SendScreenshotsIdentifier = "SendScreenshots";
+    public const string SelectIdentifier = "Select";
+
+    public static UserInitiatedAction DriveRecord { get; } = new(StartStopRecordDriveIdentifier, "Record Drive", "record.circle", true, true);
+    public static UserInitiatedAction PauseResume { get; } = new(PauseResumeIdentifier, "Pause/Resume", "playpause", false, true);
+    public static UserInitiatedAction SendScreenshot { get; } = new(SendScreenshotsIdentifier, "Screenshot", "camera", true, false);
+    public static UserInitiatedAction BackNext { get; } = new("Back/Next", "Back/Next", "arrow.left.arrow.right", false, false);
+    public static UserInitiatedAction Select { get; } = new(SelectIdentifier, "Select", "checkmark.circle", false, false);
+
+    /// <summary>Gets every action, in the order the settings list them.</summary>
+    public static IReadOnlyList<UserInitiatedAction> All { get; } = [DriveRecord, PauseResume, SendScreenshot, BackNext, Select];
+
+    /// <summary>Gets the action's identifier.</summary>
+    public string Identifier { get; } = identifier;
+}

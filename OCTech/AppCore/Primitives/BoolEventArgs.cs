@@ -1,0 +1,19 @@
+namespace OCTech.AppCore.Primitives;
+
+/// <summary>
+/// Carries a flag that changed.
+/// </summary>
+public sealed class BoolEventArgs(bool value) : EventArgs
+{
+    /// <summary>Gets the new value.</summary>
+    public bool Value { get; } = value;
+}
+
+/// <summary>
+/// Makes event arguments from flags.
+/// </summary>
+public static class BoolEventArgsExtensions
+{
+    /// <summary>Gets the flag as event arguments.</summary>
+    public static BoolEventArgs GetEventArgs(this bool value) => new(value);
+}

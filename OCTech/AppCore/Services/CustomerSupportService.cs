@@ -1,0 +1,33 @@
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.Communication;
+using Microsoft.Maui.Devices;
+using OCTech.AppCore.Primitives;
+
+namespace OCTech.AppCore.Services;
+
+/// <summary>
+/// Writes the user's message to support as an e-mail, with the app's version and platform.
+/// </summary>
+public abstract class CustomerSupportService
+{
+    /// <summary>The support team's address.</summary>
+    public const string SupportEmailAddress = "support@obdfusion.com";
+
+    /// <summary>Opens the mail composer with the user's message; true when the mail was handed over.</summary>
+    public async Task<bool> ContactSupportAsync(ContactSupportInformation information)
+    {
+        var message = new EmailMessage
+        {
+            Subject = $"{AppInfo.Current.Name} support",
+            Body = $"{information.Message}\n\n{AppInfo.Current.Name} {AppInfo.Current.VersionString} on {DeviceInfo.Current.Platform} ({DeviceInfo.Current.Idiom})\nReply to: {information.Email}",
+            To = [SupportEmailAddress],
+        };
+        if (Email.Default.IsComposeSupported)
+        {
+            await Email.Default.ComposeAsync(message);
+            information.WasSent = true;
+        }
+
+        return information.WasSent;
+    }
+}

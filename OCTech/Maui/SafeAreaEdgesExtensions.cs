@@ -1,0 +1,19 @@
+namespace OCTech.Maui;
+
+/// <summary>
+/// The edges of the device's safe area that a page keeps its content out of.
+/// </summary>
+public static class SafeAreaEdgesExtensions
+{
+    static readonly BindableProperty SafeAreaEdgesProperty = BindableProperty.CreateAttached("SafeAreaEdges", typeof(SafeAreaEdges), typeof(SafeAreaEdgesExtensions), SafeAreaEdges.Default);
+
+    extension(Page page)
+    {
+        /// <summary>Gets or sets the safe-area edges of the page.</summary>
+        public SafeAreaEdges SafeAreaEdges
+        {
+            get => (SafeAreaEdges)page.GetValue(SafeAreaEdgesProperty);
+            set => page.SetValue(SafeAreaEdgesProperty, value);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Devices.Sensors;
+using OCTech.Core.Logging;
+using UserNotifications;
+
+namespace OBDFusion.Platforms.iOS;
+
+/// <summary>
+/// What the iOS app delegate does once the app has launched.
+/// </summary>
+public static class IosPlatform
+{
+    /// <summary>Tracks the version, sets the notification delegate and the CoreMotion magnetometer, and plugs the car's head unit in when the app starts with <c>--carplay</c>.</summary>
+    public static void Start(IServiceProvider services, IReadOnlyList<string> arguments)
+    {
+        VersionTracking.Default.Track();
+        UNUserNotificationCenter.Current.Delegate = new UserNotificationCenterDelegate();
+        Magnetometer.SetDefault(new MagnetometeriOS(services.GetService<IMessageLogService>()));
+        if (arguments.Contains("--carplay"))
+        {
+            CarPlayHeadUnit.Connect();
+        }
+    }
+}

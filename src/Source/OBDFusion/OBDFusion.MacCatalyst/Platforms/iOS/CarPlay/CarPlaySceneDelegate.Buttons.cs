@@ -1,0 +1,33 @@
+using CarPlay;
+using OCTech.AppCore.CarScreen;
+using UIKit;
+
+namespace OBDFusion.Platforms.iOS;
+
+public sealed partial class CarPlaySceneDelegate
+{
+    static string NSLocalizedString(string key, string comment) => key;
+
+    /// <summary>Creates the buttons of the actions tab: connect, disconnect, trouble codes, then the actions the car screen settings offer.</summary>
+    CPGridButton[] CreateGridButtons()
+    {
+        connectButton = new([AppResources.Interface.ActionButtonConnect1], UIImage.GetSystemImage("car")!, ConnectButtonHandler);
+        disconnectButton = new([AppResources.Interface.ActionButtonDisconnect2], UIImage.GetSystemImage("xmark.circle")!, button => _ = scanToolHelperService.Adapter.DisconnectAsync());
+        CPGridButton troubleCodesButton = new([NSLocalizedString("Trouble Codes", "Read the trouble codes")], UIImage.GetSystemImage("exclamationmark.triangle")!, _ => BeginReadAndDisplayTroubleCodes(() => { }));
+        actionButtonTracker = new ActionButtonTracker(userInitiatedActionHandler, ActionButtonHandler, 0);
+        foreach (UserInitiatedAction action in UserInitiatedAction.All.Where(carScreenService.Configuration.HasAction))
+        {
+            actionButtonTracker.CreateAndAddButton(action);
+        }
+
+        SetGridButtonStates(scanToolHelperService.Adapter.Status.ConnectionStatus);
+        return [connectButton, disconnectButton, troubleCodesButton, .. actionButtonTracker.Buttons];
+    }
+
+    private sealed partial class ActionButtonTracker
+    {
+        internal IEnumerable<CPGridButton> Buttons => gridButtons.Select(g => g.Button);
+
+        internal IGridAction? FindGridAction(CPGridButton button) => gridButtons.FirstOrDefault(g => g.Button == button);
+    }
+}
