@@ -24,10 +24,8 @@ public sealed class App : Application
     /// <summary>Gets the service that reports errors.</summary>
     public static IErrorService? ErrorService { get; private set; }
 
-    /// <summary>Gives the car screen the app's features: its menus are built once they are known.</summary>
     public static void LoadFeatures(OCTech.AppCore.CarScreen.ApplicationContext context) => Current!.Dispatcher.Dispatch(() => context.CarScreenSetConfigurationMenusCallback?.Invoke());
 
-    /// <summary>Starts the app's services: analytics, the licence check, the language, the car screen's alerts and the display; on iOS, the platform's delegates and, with --carplay, the car's head unit.</summary>
     protected override void OnStart()
     {
         Services!.GetRequiredService<IAnalyticsService>().Initialize();
@@ -39,6 +37,12 @@ public sealed class App : Application
         {
             OBDFusion.Platforms.iOS.IosPlatform.Start(Services!, Microsoft.Maui.Platform.TextScreen.Arguments);
         }
+    }
+
+    public override void Quit()
+    {
+        OBDFusion.Platforms.iOS.CarPlayHeadUnit.Disconnect();
+        base.Quit();
     }
 
     /// <inheritdoc />

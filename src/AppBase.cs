@@ -5,6 +5,5 @@ namespace OBDFusion;
 /// </summary>
 public static class AppBase
 {
-    /// <summary>Gets the app's services.</summary>
     public static IServiceProvider ServiceProvider => App.Services!;
 }

@@ -46,7 +46,7 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
-        services.AddSingleton<IMessenger>(WeakReferenceMessenger.Default);
+        services.AddSingleton<IMessenger, WeakReferenceMessenger>();
         services.AddSingleton<IMainThreadService, MainThreadService>();
         services.AddSingleton<IAnalyticsService, AnalyticsService>();
         services.AddSingleton<IApplicationLicenseValidator, ApplicationLicenseValidator>();

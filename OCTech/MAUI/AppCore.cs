@@ -5,10 +5,8 @@ namespace OCTech.MAUI.AppCore;
 /// </summary>
 public static class Settings
 {
-    /// <summary>Gets a value indicating whether a value is stored under <paramref name="key"/>.</summary>
     public static bool HasValue(string key) => Microsoft.Maui.Storage.Preferences.Default.ContainsKey(key);
 
-    /// <summary>Gets the value stored under <paramref name="key"/>, or <paramref name="defaultValue"/>.</summary>
     public static T Get<T>(string key, T defaultValue) => Microsoft.Maui.Storage.Preferences.Default.Get(key, defaultValue);
 }
 
@@ -17,7 +15,6 @@ public static class Settings
 /// </summary>
 public sealed class ObdPreferences
 {
-    /// <summary>Gets or sets a value indicating whether diagnostic events are logged.</summary>
     public bool DebugMode { get; set; }
 }
 
@@ -26,10 +23,8 @@ public sealed class ObdPreferences
 /// </summary>
 public static class AppServices
 {
-    /// <summary>Gets a value indicating whether the services are set.</summary>
     public static bool IsInitialized => Logger != null;
 
-    /// <summary>Gets or sets the event log.</summary>
     public static IEventLogger? Logger { get; set; }
 }
 
@@ -38,7 +33,6 @@ public static class AppServices
 /// </summary>
 public interface IEventLogger
 {
-    /// <summary>Records an event.</summary>
     Task LogEventAsync(string eventName, EventProperties properties);
 }
 
@@ -47,6 +41,5 @@ public interface IEventLogger
 /// </summary>
 public sealed class EventProperties(DateTime time) : Dictionary<string, string>
 {
-    /// <summary>Gets when the event happened.</summary>
     public DateTime Time { get; } = time;
 }

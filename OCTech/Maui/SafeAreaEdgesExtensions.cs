@@ -9,7 +9,6 @@ public static class SafeAreaEdgesExtensions
 
     extension(Page page)
     {
-        /// <summary>Gets or sets the safe-area edges of the page.</summary>
         public SafeAreaEdges SafeAreaEdges
         {
             get => (SafeAreaEdges)page.GetValue(SafeAreaEdgesProperty);

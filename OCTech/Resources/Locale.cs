@@ -7,7 +7,6 @@ namespace OCTech.Resources;
 /// </summary>
 public static class Locale
 {
-    /// <summary>Gets or sets the app's culture; setting it applies it to the app's threads.</summary>
     public static CultureInfo? InvariantCulture
     {
         get => CultureInfo.DefaultThreadCurrentUICulture;

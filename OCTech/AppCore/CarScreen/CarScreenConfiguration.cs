@@ -17,30 +17,20 @@ public class CarScreenConfiguration : IReadPIDs
     readonly List<string> actions = [];
     bool singleOptionMode;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="CarScreenConfiguration"/> class.
-    /// </summary>
     public CarScreenConfiguration() => TroubleCodeConfiguration.Changed = Save;
 
-    /// <summary>Gets or sets what creates the configuration when it is loaded; the platform's car screen sets its own.</summary>
     public static Func<CarScreenConfiguration> Factory { get; set; } = () => new CarScreenConfiguration();
 
-    /// <summary>Gets or sets the folder of the vehicle's files.</summary>
     public string VehiclePath { get; set; } = string.Empty;
 
-    /// <summary>Gets the screens.</summary>
     public List<CarScreenLoggableItemConfiguration> ItemConfigurations { get; } = [];
 
-    /// <summary>Gets the screen the scan tool reads, or null when there is none.</summary>
     public CarScreenLoggableItemConfiguration? LoggableItemConfiguration => ItemConfigurations.FirstOrDefault(c => c.IsActiveOnScanTool) ?? ItemConfigurations.FirstOrDefault();
 
-    /// <summary>Gets which trouble codes the car screen lists.</summary>
     public CarScreenTroubleCodeConfiguration TroubleCodeConfiguration { get; private set; } = new();
 
-    /// <summary>Gets the identifiers of the actions the car screen offers.</summary>
     public IReadOnlyList<string> Actions => actions;
 
-    /// <summary>Gets or sets a value indicating whether the car screen's select button picks one option at a time.</summary>
     public bool SingleOptionMode
     {
         get => singleOptionMode;
@@ -51,16 +41,12 @@ public class CarScreenConfiguration : IReadPIDs
         }
     }
 
-    /// <summary>Gets the PIDs of the active screen.</summary>
     public IEnumerable<PID> RequiredPIDs => LoggableItemConfiguration?.LoggableItems.Select(i => i.Parameter).OfType<PID>().ToList() ?? [];
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <summary>Gets a value indicating whether the car screen offers <paramref name="action"/>.</summary>
     public bool HasAction(UserInitiatedAction action) => actions.Contains(action.Identifier);
 
-    /// <summary>Offers an action on the car screen.</summary>
     public void AddAction(UserInitiatedAction action)
     {
         if (!HasAction(action))
@@ -70,7 +56,6 @@ public class CarScreenConfiguration : IReadPIDs
         }
     }
 
-    /// <summary>Stops offering an action on the car screen.</summary>
     public void RemoveAction(UserInitiatedAction action)
     {
         if (actions.Remove(action.Identifier))
@@ -79,7 +64,6 @@ public class CarScreenConfiguration : IReadPIDs
         }
     }
 
-    /// <summary>Adds a screen and stores the configuration.</summary>
     public CarScreenLoggableItemConfiguration AddScreen(string name)
     {
         var screen = Attach(CreateItemConfiguration());
@@ -90,7 +74,6 @@ public class CarScreenConfiguration : IReadPIDs
         return screen;
     }
 
-    /// <summary>Removes a screen and stores the configuration.</summary>
     public void RemoveScreen(CarScreenLoggableItemConfiguration screen)
     {
         if (ItemConfigurations.Remove(screen))
@@ -99,21 +82,18 @@ public class CarScreenConfiguration : IReadPIDs
         }
     }
 
-    /// <summary>Removes every screen and stores the configuration.</summary>
     public void ClearScreens()
     {
         ItemConfigurations.Clear();
         Save();
     }
 
-    /// <summary>Makes <paramref name="screen"/> the screen the scan tool reads.</summary>
     public void SetActiveScreen(CarScreenLoggableItemConfiguration screen)
     {
         ItemConfigurations.ForEach(c => c.IsActiveOnScanTool = c == screen);
         Save();
     }
 
-    /// <summary>Writes the configuration to the vehicle's folder.</summary>
     public void Save()
     {
         var stored = new Stored(
@@ -126,7 +106,6 @@ public class CarScreenConfiguration : IReadPIDs
         RequiredPIDsChanged?.Invoke(this, EventArgs.Empty);
     }
 
-    /// <summary>Reads the configuration stored in a vehicle's folder; null when there is none or it cannot be read.</summary>
     public static Task<CarScreenConfiguration?> LoadFromJsonFileAsync(IVehicleManagementService vehicleManagementService, string vehiclePath)
     {
         var path = Path.Combine(vehiclePath, FileName);
@@ -168,7 +147,6 @@ public class CarScreenConfiguration : IReadPIDs
         return Task.FromResult<CarScreenConfiguration?>(configuration);
     }
 
-    /// <summary>Creates an empty screen of the platform's kind.</summary>
     protected internal virtual CarScreenLoggableItemConfiguration CreateItemConfiguration() => new();
 
     CarScreenLoggableItemConfiguration Attach(CarScreenLoggableItemConfiguration screen)
@@ -194,7 +172,6 @@ public sealed class CarScreenTroubleCodeConfiguration
 
     internal Action? Changed;
 
-    /// <summary>Gets or sets a value indicating whether pending codes are listed.</summary>
     public bool ShowPendingCodes
     {
         get => showPendingCodes;
@@ -205,7 +182,6 @@ public sealed class CarScreenTroubleCodeConfiguration
         }
     }
 
-    /// <summary>Gets or sets a value indicating whether permanent codes are listed.</summary>
     public bool ShowPermanentCodes
     {
         get => showPermanentCodes;
@@ -222,7 +198,6 @@ public sealed class CarScreenTroubleCodeConfiguration
 /// </summary>
 public sealed class ApplicationContext
 {
-    /// <summary>Gets or sets what builds the car screen's menus once the configuration is known.</summary>
     public Action? CarScreenSetConfigurationMenusCallback { get; set; }
 }
 
@@ -231,16 +206,12 @@ public sealed class ApplicationContext
 /// </summary>
 public class CarScreenAction(string title, string imageSource, bool requiredFileSystemContext, bool requiredRealConnection)
 {
-    /// <summary>Gets the button's title.</summary>
     public string Title { get; } = title;
 
-    /// <summary>Gets the name of the button's system image.</summary>
     public string ImageSource { get; } = imageSource;
 
-    /// <summary>Gets a value indicating whether the action writes files, which the licence must allow.</summary>
     public bool RequiredFileSystemContext { get; } = requiredFileSystemContext;
 
-    /// <summary>Gets a value indicating whether the action needs a real vehicle connected.</summary>
     public bool RequiredRealConnection { get; } = requiredRealConnection;
 }
 
@@ -261,9 +232,7 @@ public sealed class UserInitiatedAction(string identifier, string title, string 
     public static UserInitiatedAction BackNext { get; } = new("Back/Next", "Back/Next", "arrow.left.arrow.right", false, false);
     public static UserInitiatedAction Select { get; } = new(SelectIdentifier, "Select", "checkmark.circle", false, false);
 
-    /// <summary>Gets every action, in the order the settings list them.</summary>
     public static IReadOnlyList<UserInitiatedAction> All { get; } = [DriveRecord, PauseResume, SendScreenshot, BackNext, Select];
 
-    /// <summary>Gets the action's identifier.</summary>
     public string Identifier { get; } = identifier;
 }

@@ -11,7 +11,6 @@ namespace OCTech.AppCore.CarScreen;
 /// </summary>
 public interface ICarScreenLoggableItemConfiguration
 {
-    /// <summary>Gets a value indicating whether the scan tool reads this screen's PIDs.</summary>
     bool IsActiveOnScanTool { get; }
 }
 
@@ -33,7 +32,6 @@ public sealed record CarScreenConfigurationKind(ConfigurationType ConfigurationT
 /// </summary>
 public sealed class CarScreenConfigurationObject
 {
-    /// <summary>Gets or sets the screen's image.</summary>
     public UIImage Image { get; set; } = new("gauge");
 }
 
@@ -42,7 +40,6 @@ public sealed class CarScreenConfigurationObject
 /// </summary>
 public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfiguration
 {
-    /// <summary>The most PIDs a screen shows.</summary>
     public const int MaxItemCount = 6;
 
     internal Action? Changed;
@@ -50,31 +47,22 @@ public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfigur
     /// <summary>Gets or sets the screen's name.</summary>
     public string Name { get; set; } = string.Empty;
 
-    /// <summary>Gets or sets the screen's number, unique in its configuration.</summary>
     public int Id { get; set; }
 
-    /// <summary>Gets every item of the screen, shown or not.</summary>
     public List<LoggableItem> AllItems { get; } = [];
 
-    /// <summary>Gets the items whose values the screen shows.</summary>
     public List<LoggableItem> LoggableItems { get; } = [];
 
-    /// <summary>Gets the items the user configured.</summary>
     public IEnumerable<LoggableItem> ConfigurationItems => LoggableItems;
 
-    /// <summary>Gets the screen's picture.</summary>
     public CarScreenConfigurationObject ConfigurationObject { get; } = new();
 
-    /// <summary>Gets the kind of screen.</summary>
     public CarScreenConfigurationKind ConfigurationType { get; } = new(CarScreen.ConfigurationType.ScanTool);
 
-    /// <inheritdoc />
     public bool IsActiveOnScanTool { get; internal set; }
 
-    /// <summary>Adds an item whose value is shown.</summary>
     public void AddLoggableItem(LoggableItem item) => LoggableItems.Add(item);
 
-    /// <summary>Adds a PID to the screen and stores the configuration.</summary>
     public Task AddCarScreenConfigurationItem(LoggableItem item)
     {
         AllItems.Add(item);
@@ -83,7 +71,6 @@ public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfigur
         return Task.CompletedTask;
     }
 
-    /// <summary>Removes a PID from the screen and stores the configuration.</summary>
     public Task RemoveLoggableItem(LoggableItem item)
     {
         AllItems.Remove(item);
@@ -98,7 +85,6 @@ public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfigur
 /// </summary>
 public class PIDLoggableItem : LoggableItem
 {
-    /// <summary>Initializes an item that shows <paramref name="pid"/> under <paramref name="name"/>.</summary>
     public PIDLoggableItem(string name, PID pid, NSTimer timer)
     {
         DisplayName = name;
@@ -106,22 +92,16 @@ public class PIDLoggableItem : LoggableItem
         Timer = timer;
     }
 
-    /// <summary>Gets the item's name.</summary>
     public string Name => DisplayName;
 
-    /// <summary>Gets or sets the item's place on the screen.</summary>
     public int Order { get; set; }
 
-    /// <summary>Gets the timer of the item's refresh.</summary>
     public NSTimer Timer { get; }
 
-    /// <summary>Gets the last value read, or null.</summary>
     public PIDResponse? Response { get; private set; }
 
-    /// <summary>Keeps a value read.</summary>
     public void SetPidResponse(PIDResponse response) => Response = response;
 
-    /// <summary>Forgets a value older than <paramref name="maxAge"/>; true when it did.</summary>
     public bool ClearIfOlderThan(TimeSpan maxAge)
     {
         if (Response == null || DateTime.UtcNow - Response.Timestamp <= maxAge)

@@ -10,10 +10,8 @@ public delegate Task AsyncEventHandler(object? sender, EventArgs e);
 /// </summary>
 public interface ICloseableAsync
 {
-    /// <summary>Raised when the owner asks the view to close.</summary>
     event AsyncEventHandler? CloseRequested;
 
-    /// <summary>Asks the view to close.</summary>
     Task CloseAsync();
 }
 

@@ -1,4 +1,7 @@
+using Foundation;
+using OCTech.AppCore.CarScreen;
 using OCTech.AppCore.Services;
+using OCTech.OBD2.Parameters.PIDs;
 using OCTech.OBD2.Parameters;
 using OCTech.OBD2.Units;
 
@@ -12,14 +15,11 @@ public class LoggableItem
     /// <summary>Gets or sets the name shown.</summary>
     public string DisplayName { get; set; } = string.Empty;
 
-    /// <summary>Gets or sets the parameter read for the item.</summary>
     public PID? Parameter { get; set; }
 
-    /// <summary>Gets the name shown: the name given, else the parameter's.</summary>
     public string GetDisplayName(UnitSystem unitSystem, bool isLongTitle) =>
         !string.IsNullOrEmpty(DisplayName) ? DisplayName : isLongTitle && Parameter != null ? Parameter.ToString() : Parameter?.Name ?? string.Empty;
 
-    /// <summary>Gets the unit the item is shown in.</summary>
     public Unit GetUnits(UnitSystem unitSystem) => Parameter == null ? Unit.None : unitSystem[Parameter.BaseUnit.Category] ?? Parameter.BaseUnit;
 
     /// <inheritdoc />
@@ -31,7 +31,6 @@ public class LoggableItem
 /// </summary>
 public static class UnitNameExtensions
 {
-    /// <summary>Gets the unit's long name or symbol.</summary>
     public static string GetName(this Unit unit, bool isLongName, bool isUptimeUnit, bool isAlwaysPlural) => isLongName ? unit.Name : unit.Symbol;
 }
 
@@ -40,7 +39,6 @@ public static class UnitNameExtensions
 /// </summary>
 public class LoggableItemSelectionOptions
 {
-    /// <summary>Gets or sets a value indicating whether the user's own PIDs are offered.</summary>
     public bool IncludeCustomPidsGroup { get; set; } = true;
 }
 
@@ -64,7 +62,6 @@ public abstract class LoggableItemSelectionResult(IReadOnlyList<LoggableItem> it
     /// <summary>Gets the chosen items.</summary>
     public IReadOnlyList<LoggableItem> LoggableItems => SelectedItems;
 
-    /// <summary>Gets the first chosen item, or null.</summary>
     public LoggableItem? LoggableItem => SelectedItems.FirstOrDefault();
 }
 
@@ -83,7 +80,6 @@ public sealed class LoggableItemSelectionHistoryResult(IReadOnlyList<LoggableIte
 /// </summary>
 public interface ILoggableItemSupportService
 {
-    /// <summary>Lets the user pick PIDs; completes with the choice, or null when cancelled.</summary>
     Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options);
 }
 
@@ -93,10 +89,16 @@ public interface ILoggableItemSupportService
 public sealed class LoggableItemSupportService(IDialogService dialogService) : ILoggableItemSupportService
 {
     /// <inheritdoc />
-    public async Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options) =>
-        await dialogService.DisplayPidSelectorAsync(false, options, _ => false) is { SelectedItems.Count: > 0 } result
-            ? result as LoggableItemSelectionResult ?? new LoggableItemSelectionNewResult(result.SelectedItems)
-            : null;
+    public async Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options)
+    {
+        if (await dialogService.DisplayPidSelectorAsync(false, options, _ => false) is not { SelectedItems.Count: > 0 } result)
+        {
+            return null;
+        }
+
+        List<LoggableItem> items = [.. result.SelectedItems.Select(i => i as PIDLoggableItem ?? new PIDLoggableItem(i.GetDisplayName(UnitSystem.Metric, false), i.Parameter ?? new PID_NONE(), new NSTimer()))];
+        return result is LoggableItemSelectionHistoryResult ? new LoggableItemSelectionHistoryResult(items) : new LoggableItemSelectionNewResult(items);
+    }
 }
 
 /// <summary>

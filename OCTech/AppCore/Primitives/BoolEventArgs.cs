@@ -5,7 +5,6 @@ namespace OCTech.AppCore.Primitives;
 /// </summary>
 public sealed class BoolEventArgs(bool value) : EventArgs
 {
-    /// <summary>Gets the new value.</summary>
     public bool Value { get; } = value;
 }
 
@@ -14,6 +13,5 @@ public sealed class BoolEventArgs(bool value) : EventArgs
 /// </summary>
 public static class BoolEventArgsExtensions
 {
-    /// <summary>Gets the flag as event arguments.</summary>
     public static BoolEventArgs GetEventArgs(this bool value) => new(value);
 }

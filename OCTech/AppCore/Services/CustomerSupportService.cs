@@ -10,10 +10,8 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public abstract class CustomerSupportService
 {
-    /// <summary>The support team's address.</summary>
     public const string SupportEmailAddress = "support@obdfusion.com";
 
-    /// <summary>Opens the mail composer with the user's message; true when the mail was handed over.</summary>
     public async Task<bool> ContactSupportAsync(ContactSupportInformation information)
     {
         var message = new EmailMessage

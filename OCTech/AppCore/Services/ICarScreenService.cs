@@ -23,13 +23,10 @@ public sealed record TwoButtonAsyncAlertMessage(string Title, string Message, st
 /// </summary>
 public interface ICarScreenAlertHandler
 {
-    /// <summary>Shows an alert with two buttons; true when the positive one is chosen.</summary>
     Task<bool> PresentAlertAsync(string title, string message, string positiveButtonText, string negativeButtonText);
 
-    /// <summary>Shows an alert.</summary>
     Task DisplayAlert(AlertMessage message) => PresentAlertAsync(message.Title, message.Message, "OK", "Close");
 
-    /// <summary>Asks a question; true when the positive button is chosen.</summary>
     Task<bool> DisplayTwoButtonAlertAsync(TwoButtonAsyncAlertMessage message) =>
         PresentAlertAsync(message.Title, message.Message, message.PositiveButtonText, message.NegativeButtonText);
 }
@@ -47,7 +44,6 @@ public interface ICarScreenService
 
     int MaxNumberOfScreens { get; }
 
-    /// <summary>Gets the most screens the user can add.</summary>
     int MaxScreenCount => MaxNumberOfScreens;
 
     bool IsConnected { get; set; }
@@ -64,13 +60,10 @@ public interface ICarScreenService
 
     void SetAlertHandler(ICarScreenAlertHandler alertHander);
 
-    /// <summary>Gets the screens.</summary>
     IReadOnlyList<CarScreenLoggableItemConfiguration> ItemConfigurations { get; }
 
-    /// <summary>Gets the screens.</summary>
     IReadOnlyList<CarScreenLoggableItemConfiguration> Screens => ItemConfigurations;
 
-    /// <summary>Gets the screen the scan tool reads.</summary>
     CarScreenLoggableItemConfiguration? ActiveConfiguration { get; }
 
     Task<CarScreenLoggableItemConfiguration> AddScreenConfiguration(string name);
@@ -81,31 +74,22 @@ public interface ICarScreenService
 
     Task UpdateConfiguration(CarScreenLoggableItemConfiguration configuration);
 
-    /// <summary>Makes a screen the one the scan tool reads and the car screen shows.</summary>
     void SetConfiguration(CarScreenLoggableItemConfiguration configuration);
 
-    /// <summary>Gets a value indicating whether the car screen is CarPlay.</summary>
     bool IsCarPlayController { get; }
 
-    /// <summary>Builds the tab of the active screen's values, as gauges.</summary>
     CPListTemplate BuildGaugeGridTemplate();
 
-    /// <summary>Builds the tab of the active screen's values, as a list.</summary>
     CPListTemplate BuildGaugeListTemplate();
 
-    /// <summary>Builds the list the trouble codes are shown in.</summary>
     CPListTemplate BuildTroubleCodesListTemplate();
 
-    /// <summary>Builds the tab of action buttons.</summary>
     CPGridTemplate BuildActionsTemplate(params CPGridButton[] buttons);
 
-    /// <summary>Builds a row per trouble code, as the trouble-code configuration says.</summary>
     IEnumerable<ICPListTemplateItem> BuildTroubleCodeListItems(TroubleCodeGroup codeGroup, bool showNoCodesItem);
 
-    /// <summary>Shows a value read on the rows of its PID.</summary>
     void UpdatePidData(PIDResponse pidResponse);
 
-    /// <summary>Shows values that were not read again for a while as missing.</summary>
     void RemoveAnyInvalidOrStalePidData();
 }
 
@@ -119,7 +103,6 @@ public sealed record License(bool AccessServices, bool AccessFiles);
 /// </summary>
 public interface ILicenseService
 {
-    /// <summary>Gets the licence.</summary>
     License CurrentLicense { get; }
 }
 
@@ -128,7 +111,6 @@ public interface ILicenseService
 /// </summary>
 public sealed class LicenseService(IApplicationLicenseValidator licenseValidator) : ILicenseService
 {
-    /// <inheritdoc />
     public License CurrentLicense => new(licenseValidator.IsLicensed, LicenseServer.LicenseServerClient.IsFileAccessGranted());
 }
 
@@ -137,13 +119,11 @@ public sealed class LicenseService(IApplicationLicenseValidator licenseValidator
 /// </summary>
 public interface IEnhancedDiagnosticService
 {
-    /// <summary>Gets the enhanced diagnostics loaded, or null.</summary>
     EnhancedDiagnostic? EnhancedDiagnostics { get; }
 }
 
 /// <inheritdoc />
 public sealed class EnhancedDiagnosticService : IEnhancedDiagnosticService
 {
-    /// <inheritdoc />
     public EnhancedDiagnostic? EnhancedDiagnostics { get; set; }
 }

@@ -9,16 +9,12 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public interface IApplicationLicenseValidator
 {
-    /// <summary>Raised when the check is done.</summary>
     event EventHandler? LicenseCheckComplete;
 
-    /// <summary>Gets a value indicating whether the check is done.</summary>
     bool IsLicenseCheckComplete { get; }
 
-    /// <summary>Gets a value indicating whether the app is licensed.</summary>
     bool IsLicensed { get; }
 
-    /// <summary>Checks the licence.</summary>
     void PerformLicenseCheck();
 }
 
@@ -27,16 +23,12 @@ public interface IApplicationLicenseValidator
 /// </summary>
 public interface IAnalyticsService
 {
-    /// <summary>Gets a value indicating whether the user allows analytics.</summary>
     bool ShouldCollectAnalytics { get; }
 
-    /// <summary>Starts reporting, when allowed.</summary>
     void Initialize();
 
-    /// <summary>Reports the trouble codes read from a vehicle.</summary>
     void ReportTroubleCodes(TroubleCodeGroup troubleCodes, Vehicle vehicle);
 
-    /// <summary>Reports an event.</summary>
     void ReportEvent(string eventName, IDictionary<string, string> eventParameters = null);
 }
 
@@ -45,10 +37,8 @@ public interface IAnalyticsService
 /// </summary>
 public interface ICompatibilityService
 {
-    /// <summary>Gets the version that runs now.</summary>
     Version CurrentVersion { get; }
 
-    /// <summary>Gets the version that ran before, or the current one on the first launch.</summary>
     Version PreviousVersion { get; }
 }
 
@@ -57,10 +47,8 @@ public interface ICompatibilityService
 /// </summary>
 public interface IDeviceDisplayService
 {
-    /// <summary>Shows or hides the status bar as the connection and the device say.</summary>
     void ShowOrHideStatusBar();
 
-    /// <summary>Raised when the display's orientation, density or size changes.</summary>
     event EventHandler DisplayInfoChanged;
 }
 
@@ -69,7 +57,6 @@ public interface IDeviceDisplayService
 /// </summary>
 public interface IClipboardService
 {
-    /// <summary>Gets a value indicating whether the clipboard holds text.</summary>
     bool HasText { get; }
 }
 
@@ -78,10 +65,8 @@ public interface IClipboardService
 /// </summary>
 public interface INetworkConnectivityService
 {
-    /// <summary>Raised when the network access changes.</summary>
     event EventHandler? ConnectivityChanged;
 
-    /// <summary>Gets a value indicating whether the internet can be reached.</summary>
     bool HasInternetAccess { get; }
 }
 
@@ -97,13 +82,10 @@ public interface IPlatformDeviceSignatureProvider
 /// </summary>
 public interface ISecureKeyValueStore
 {
-    /// <summary>Gets a stored value, or null.</summary>
     Task<string?> GetValueAsync(string key);
 
-    /// <summary>Stores a value.</summary>
     Task SetValueAsync(string key, string value);
 
-    /// <summary>Removes a value; false when there was none.</summary>
     bool RemoveValue(string key);
 }
 
@@ -137,7 +119,6 @@ public enum PlatformOSType
 /// </summary>
 public sealed record PermissionDetails(bool IsGranted, PermissionStatus PermissionStatus)
 {
-    /// <summary>Gets a value indicating whether the app should explain why it asks.</summary>
     public bool ShouldShowRationale { get; init; }
 }
 
@@ -146,18 +127,13 @@ public sealed record PermissionDetails(bool IsGranted, PermissionStatus Permissi
 /// </summary>
 public interface IPermissionService
 {
-    /// <summary>Asks for Bluetooth, showing how to allow it when denied.</summary>
     Task<PermissionResult> GrantWithShowDialogAsync();
 
-    /// <summary>Asks for Bluetooth when it is not granted yet.</summary>
     Task<PermissionDetails> GrantAsync();
 
-    /// <summary>Asks for a permission by name.</summary>
     Task<PermissionResult> RequestPermissionAsync(PermissionType permissionType);
 
-    /// <summary>Asks for a permission, first explaining why when a rationale is given.</summary>
     Task<PermissionResult> RequestPermissionAsync(Type permissionType, string? rationaleTitle = null, string? rationaleMessage = null);
 
-    /// <summary>Gets the state of a permission.</summary>
     Task<PermissionDetails> CheckPermissionAsync(Type permissionType);
 }

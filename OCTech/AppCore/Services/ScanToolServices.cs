@@ -12,11 +12,8 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public interface IScanToolHelperService
 {
-    /// <summary>Gets the scan tool.</summary>
     ScanTool Adapter { get; }
 
-    /// <summary>Reads the trouble codes of the connected vehicle.</summary>
-    /// <exception cref="NotConnectedException">There is no connection.</exception>
     Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options);
 }
 
@@ -25,32 +22,24 @@ public interface IScanToolHelperService
 /// </summary>
 public interface IUserInitiatedActionHandler
 {
-    /// <summary>Gets what the user's licence allows.</summary>
     License CurrentLicense { get; }
 
-    /// <summary>Gets a value indicating whether a real vehicle (not the simulation) is connected.</summary>
     bool IsInRealEnvironment { get; }
 
-    /// <summary>Starts taking the user's requests.</summary>
     void StartEventsSubscription();
 
-    /// <summary>Stops taking the user's requests.</summary>
     void StopEventsSubscription();
 
-    /// <summary>Connects with the connection settings; a failure is shown as an alert unless <paramref name="isAutomaticConnection"/>.</summary>
     Task RequestInitializeScanToolAsync(bool isAutomaticConnection);
 
-    /// <summary>Runs an action when the licence and the connection allow it; false when not.</summary>
     Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action);
 }
 
 /// <inheritdoc />
 public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperService
 {
-    /// <inheritdoc />
     public ScanTool Adapter => scanTool;
 
-    /// <inheritdoc />
     public Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options) => scanTool.ReadTroubleCodesAsync(options);
 }
 
@@ -59,19 +48,14 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseServic
 {
     bool isSubscribed;
 
-    /// <inheritdoc />
     public License CurrentLicense => licenseService.CurrentLicense;
 
-    /// <inheritdoc />
     public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
 
-    /// <inheritdoc />
     public void StartEventsSubscription() => isSubscribed = true;
 
-    /// <inheritdoc />
     public void StopEventsSubscription() => isSubscribed = false;
 
-    /// <inheritdoc />
     public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
     {
         try
@@ -87,7 +71,6 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseServic
         }
     }
 
-    /// <inheritdoc />
     public Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action)
     {
         if (!isSubscribed || (action.RequiredRealConnection && !IsInRealEnvironment) || (action.RequiredFileSystemContext && !CurrentLicense.AccessFiles))

@@ -5,9 +5,7 @@ namespace OCTech.Core.Logging;
 /// </summary>
 public interface IMessageLogService
 {
-    /// <summary>Adds a message.</summary>
     void Log(string message);
 
-    /// <summary>Gets the messages logged so far.</summary>
     IReadOnlyList<string> GetMessages();
 }

@@ -5,7 +5,6 @@ namespace OCTech.Utilities.Extensions;
 /// </summary>
 public static class EnumerableExtensions
 {
-    /// <summary>Finds the first item that matches; false when none does.</summary>
     public static bool TryFindFirst<T>(this IEnumerable<T> items, Func<T, bool> predicate, out T item)
     {
         foreach (var candidate in items)

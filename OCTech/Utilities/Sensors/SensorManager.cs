@@ -16,28 +16,20 @@ public enum SensorMeasuringDevice
 /// </summary>
 public interface ISensorManagerService
 {
-    /// <summary>Gets or sets the receiver of accelerometer readings.</summary>
     EventHandler<AccelerometerChangedEventArgs>? OnAccelerometerReadingChanged { get; set; }
 
-    /// <summary>Gets or sets the receiver of gyroscope readings.</summary>
     EventHandler<GyroscopeChangedEventArgs>? OnGyroscopeReadingChanged { get; set; }
 
-    /// <summary>Gets or sets the receiver of orientation readings.</summary>
     EventHandler<OrientationSensorChangedEventArgs>? OnOrientationReadingChanged { get; set; }
 
-    /// <summary>Gets or sets the receiver of magnetometer readings.</summary>
     EventHandler<MagnetometerChangedEventArgs>? OnMagnetometerReadingChanged { get; set; }
 
-    /// <summary>Starts reading the devices.</summary>
     void Start(params SensorMeasuringDevice[] devices);
 
-    /// <summary>Stops reading every device.</summary>
     void Stop();
 
-    /// <summary>Prepares the sensors.</summary>
     void Initialize();
 
-    /// <summary>Takes the current readings as zero.</summary>
     void ZeroSensors(int sampleTime = 3000);
 }
 
@@ -55,7 +47,6 @@ public abstract class SensorManagerBase
     public bool IsMonitoringOrientation { get; protected set; }
     public bool IsMonitoringMagnetometer { get; protected set; }
 
-    /// <summary>Gets the devices that were asked for.</summary>
     public HashSet<SensorMeasuringDevice> SupportedDevices { get; } = [];
 
     public EventHandler<AccelerometerChangedEventArgs>? OnAccelerometerReadingChanged { get; set; }
@@ -63,9 +54,7 @@ public abstract class SensorManagerBase
     public EventHandler<OrientationSensorChangedEventArgs>? OnOrientationReadingChanged { get; set; }
     public EventHandler<MagnetometerChangedEventArgs>? OnMagnetometerReadingChanged { get; set; }
 
-    /// <summary>Starts reading the devices.</summary>
     public virtual void Start(params SensorMeasuringDevice[] devices) => SupportedDevices.UnionWith(devices);
 
-    /// <summary>Stops reading every device.</summary>
     public virtual void Stop() => SupportedDevices.Clear();
 }

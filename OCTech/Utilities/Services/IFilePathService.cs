@@ -7,13 +7,11 @@ namespace OCTech.Utilities.Services;
 /// </summary>
 public interface IFilePathService
 {
-    /// <summary>Gets the folder of the app's preferences and of the settings kept with them.</summary>
     string CreatePreferencesFilePath();
 }
 
 /// <inheritdoc />
 public sealed class FilePathService : IFilePathService
 {
-    /// <inheritdoc />
     public string CreatePreferencesFilePath() => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Preferences")).FullName;
 }

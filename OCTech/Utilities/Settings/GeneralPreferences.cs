@@ -7,6 +7,5 @@ namespace OCTech.Utilities.Settings;
 /// </summary>
 public class GeneralPreferences(Preferences preferences)
 {
-    /// <summary>Gets the culture the user chose, or null for the device's.</summary>
     public CultureInfo? Culture => preferences.Get<string?>(nameof(Culture)) is { Length: > 0 } name ? CultureInfo.GetCultureInfo(name) : null;
 }

@@ -5,7 +5,6 @@ namespace OCTech.Utilities.Strings;
 /// </summary>
 public static class Constants
 {
-    /// <summary>Error messages.</summary>
     public static class Errors
     {
         public const string ERR_BLUETOOTH_PERMISSION_IOS = "OBD Fusion is not allowed to use Bluetooth.";
@@ -13,7 +12,6 @@ public static class Constants
         public const string ERR_IOS_MAUI_SDK_BUG = "The keyboard could not be hidden.";
     }
 
-    /// <summary>How to fix what an error names.</summary>
     public static class Payloads
     {
         public const string BLUETOOTH_PERMISSION_IOS = "Open Settings > Privacy & Security > Bluetooth and turn on OBD Fusion.";

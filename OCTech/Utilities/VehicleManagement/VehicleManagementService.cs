@@ -5,9 +5,7 @@ namespace OCTech.Utilities.VehicleManagement;
 /// </summary>
 public sealed class VehicleManagementService : IVehicleManagementService
 {
-    /// <inheritdoc />
     public Vehicle? ActiveVehicle { get; set; }
 
-    /// <inheritdoc />
     public event EventHandler? NewEnhancedDiagnosticLoaded;
 }

@@ -71,7 +71,7 @@ public sealed class AnalyticsService : IAnalyticsService
                 new Dictionary<string, string>
                 {
                     ["VehicleMake"] = this.scanTool.VehicleMake,
-                    ["VehicleProtocol"] = this.scanTool.AdapterConnectionState.Protocol.Protocol,
+                    ["VehicleProtocol"] = this.scanTool.AdapterConnectionState?.Protocol.Protocol,
                     ["VehicleVIN"] = this.scanTool.VehicleVIN
                 }));
         };

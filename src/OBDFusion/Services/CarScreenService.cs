@@ -75,7 +75,6 @@ namespace OBDFusion.Services
             get;
         }
 
-        /// <inheritdoc />
         public override CarScreenConfiguration Configuration
         {
             get => configuration;
@@ -91,16 +90,12 @@ namespace OBDFusion.Services
             }
         }
 
-        /// <inheritdoc />
         public override IReadOnlyList<CarScreenLoggableItemConfiguration> ItemConfigurations => Configuration.ItemConfigurations;
 
-        /// <inheritdoc />
         public override CarScreenLoggableItemConfiguration? ActiveConfiguration => Configuration.LoggableItemConfiguration;
 
-        /// <inheritdoc />
         public override bool IsCarPlayController => deviceInformationService.IsiOS;
 
-        /// <summary>Creates the configuration of a vehicle that has none: one screen with the engine's main values.</summary>
         protected override CarScreenConfiguration CreateNewConfiguration()
         {
             var newConfiguration = new CarPlayConfiguration { VehiclePath = enhancedDiagnosticService.EnhancedDiagnostics?.VehiclePath ?? filePathService.CreatePreferencesFilePath() };
@@ -113,30 +108,24 @@ namespace OBDFusion.Services
             return newConfiguration;
         }
 
-        /// <inheritdoc />
         public override Task<CarScreenLoggableItemConfiguration> AddScreenConfiguration(string name) => Task.FromResult(Configuration.AddScreen(name));
 
-        /// <inheritdoc />
         public override void RemoveScreen(CarScreenLoggableItemConfiguration screen) => Configuration.RemoveScreen(screen);
 
-        /// <inheritdoc />
         public override void ClearAllScreens() => Configuration.ClearScreens();
 
-        /// <inheritdoc />
         public override Task UpdateConfiguration(CarScreenLoggableItemConfiguration screen)
         {
             Configuration.Save();
             return Task.CompletedTask;
         }
 
-        /// <inheritdoc />
         public override void SetConfiguration(CarScreenLoggableItemConfiguration screen)
         {
             Configuration.SetActiveScreen(screen);
             OnConfigurationReloaded();
         }
 
-        /// <inheritdoc />
         public override CPListTemplate BuildGaugeGridTemplate()
         {
             gridRows.Clear();
@@ -152,7 +141,6 @@ namespace OBDFusion.Services
             return template;
         }
 
-        /// <inheritdoc />
         public override CPListTemplate BuildGaugeListTemplate()
         {
             listRows.Clear();
@@ -167,13 +155,10 @@ namespace OBDFusion.Services
             return template;
         }
 
-        /// <inheritdoc />
         public override CPListTemplate BuildTroubleCodesListTemplate() => new("Trouble Codes", []);
 
-        /// <inheritdoc />
         public override CPGridTemplate BuildActionsTemplate(params CPGridButton[] buttons) => new("Actions", buttons) { TabTitle = "Actions" };
 
-        /// <inheritdoc />
         public override IEnumerable<ICPListTemplateItem> BuildTroubleCodeListItems(TroubleCodeGroup codeGroup, bool showNoCodesItem)
         {
             var troubleCodes = Configuration.TroubleCodeConfiguration;
@@ -189,14 +174,12 @@ namespace OBDFusion.Services
             return items;
         }
 
-        /// <inheritdoc />
         public override void UpdatePidData(PIDResponse pidResponse)
         {
             (ActiveConfiguration as CarPlayLoggableItemConfiguration)?.SetPidResponse(pidResponse);
             RefreshRows();
         }
 
-        /// <inheritdoc />
         public override void RemoveAnyInvalidOrStalePidData()
         {
             if (ActiveItems().Count(i => i.ClearIfOlderThan(TimeSpan.FromSeconds(5))) > 0)

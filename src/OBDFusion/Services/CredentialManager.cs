@@ -10,7 +10,6 @@ internal static class CredentialManager
         ["AppCenterApiKey"] = "obdfusion-appcenter-stand-in",
     };
 
-    /// <summary>Gets a credential, or null when the app has none of that name.</summary>
     internal static string? GetCredential(string name) => Credentials.GetValueOrDefault(name);
 }
 

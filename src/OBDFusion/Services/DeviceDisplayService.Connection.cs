@@ -6,9 +6,6 @@ sealed partial class DeviceDisplayService
 {
     EventHandler? displayInfoChanged;
 
-    /// <summary>
-    /// Handles a change of the connection state. Shows or hides the status bar and, once disconnected, lets the screen sleep again as it did before connecting.
-    /// </summary>
     async void Connection_OnConnectionStateChanged(object? sender, ConnectionStateChangedEventArgs e)
     {
         await MainThread.InvokeOnMainThreadAsync(() =>

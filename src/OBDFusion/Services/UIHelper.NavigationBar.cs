@@ -5,7 +5,6 @@ namespace OBDFusion.Services;
 /// </summary>
 internal interface INavigationBarColor
 {
-    /// <summary>Gets the background colour of the navigation bar.</summary>
     Color? NavigationBarBackgroundColor { get; }
 }
 
@@ -15,7 +14,6 @@ internal static partial class UIHelper
     {
         public Color? NavigationBarBackgroundColor => BarBackgroundColor;
 
-        /// <summary>Gives the navigation page its bar colour back.</summary>
         internal void RestoreNavigationBarColor()
         {
             if (NavigationPage != null)

@@ -10,7 +10,6 @@ namespace OBDFusion.Platforms.iOS;
 /// </summary>
 public static class IosPlatform
 {
-    /// <summary>Tracks the version, sets the notification delegate and the CoreMotion magnetometer, and plugs the car's head unit in when the app starts with <c>--carplay</c>.</summary>
     public static void Start(IServiceProvider services, IReadOnlyList<string> arguments)
     {
         VersionTracking.Default.Track();

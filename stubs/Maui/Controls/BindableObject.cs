@@ -242,6 +242,17 @@ public abstract class BindableObject : INotifyPropertyChanged
 
     protected void ApplyBindings() => OnBindingContextChangedInternal();
 
+    internal void ApplyRelativeBindings()
+    {
+        foreach (var (property, binding) in bindings.ToArray())
+        {
+            if (binding is Binding { Source: RelativeBindingSource })
+            {
+                binding.Apply(this, property);
+            }
+        }
+    }
+
     protected virtual void OnPropertyChanged([CallerMemberName] string? propertyName = null) =>
         PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 

@@ -93,6 +93,7 @@ namespace Microsoft.Maui.Controls
                 }
 
                 OnParentSet();
+                ReapplyRelativeBindings(this);
                 ParentChanged?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -116,6 +117,16 @@ namespace Microsoft.Maui.Controls
 
         /// <summary>The children in tree order, as the text screen and resource lookup walk them.</summary>
         public IReadOnlyList<Element> LogicalChildren => logicalChildren;
+
+        /// <summary>Finds the sources of the element's and its descendants' RelativeSource bindings again, as their ancestors changed.</summary>
+        static void ReapplyRelativeBindings(Element element)
+        {
+            element.ApplyRelativeBindings();
+            foreach (var child in element.logicalChildren.ToArray())
+            {
+                ReapplyRelativeBindings(child);
+            }
+        }
 
         protected internal virtual IEnumerable<Element> VisibleChildren => logicalChildren;
 

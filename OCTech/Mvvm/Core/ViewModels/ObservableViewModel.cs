@@ -11,7 +11,6 @@ namespace OCTech.Mvvm.Core.ViewModels;
 /// </summary>
 public interface IObservableViewModel : INotifyPropertyChanged
 {
-    /// <summary>Tells the children to refresh: raises a change of "Refresh".</summary>
     void Refresh();
 }
 
@@ -20,10 +19,8 @@ public interface IObservableViewModel : INotifyPropertyChanged
 /// </summary>
 public abstract class ObservableViewModel : ObservableObject, IObservableViewModel, IDisposable
 {
-    /// <inheritdoc />
     public void Refresh() => OnPropertyChanged(nameof(Refresh));
 
-    /// <summary>Stores a value and raises the change of <paramref name="propertyName"/> when it differs.</summary>
     protected void OnPropertyChanged<T>(string propertyName, ref T field, T value)
     {
         if (EqualityComparer<T>.Default.Equals(field, value))
@@ -33,13 +30,10 @@ public abstract class ObservableViewModel : ObservableObject, IObservableViewMod
         OnPropertyChanged(propertyName);
     }
 
-    /// <summary>Raises a property change.</summary>
     protected void Notify(PropertyChangedEventArgs e) => OnPropertyChanged(e);
 
-    /// <summary>Raises the change of <paramref name="propertyName"/>.</summary>
     protected void NotifyPropertyChanged([CallerMemberName] string? propertyName = null) => OnPropertyChanged(propertyName);
 
-    /// <summary>Lets go of what the view model holds.</summary>
     public virtual void Dispose()
     {
     }
@@ -50,7 +44,6 @@ public abstract class ObservableViewModel : ObservableObject, IObservableViewMod
 /// </summary>
 public class ObservableRangeCollection<T> : ObservableCollection<T>
 {
-    /// <summary>Adds the items, then raises one reset.</summary>
     public void AddRange(IEnumerable<T> items)
     {
         foreach (var item in items)

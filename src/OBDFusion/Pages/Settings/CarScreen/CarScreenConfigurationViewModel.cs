@@ -80,10 +80,8 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
         NotifyPropertyChanged(nameof(Rows));
     }
 
-    /// <summary>Gets the rows of the screen's PIDs with their display options.</summary>
     public List<CarScreenRowViewModel> Rows { get; private set; } = [];
 
-    /// <summary>Shows the PIDs of another screen.</summary>
     public void Configure(CarScreenLoggableItemConfiguration screen)
     {
         configuration = screen;

@@ -57,7 +57,6 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         carScreenService.IsConnectedChanged += CarScreenServiceOnIsConnectedChanged;
     }
 
-    /// <summary>Gets or sets the screen the mock car screen previews.</summary>
     public CarScreenConfigurationScreen? CurrentCarScreen
     {
         get => currentCarScreen;
@@ -68,7 +67,6 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         }
     }
 
-    /// <summary>Gets a value indicating whether the car screen settings show the mock car screen.</summary>
     public bool IsMockCarScreenEnabled => Microsoft.Maui.Storage.Preferences.Default.Get(CarScreenViewModel.MockCarScreenKey, false);
 
     public void OnSetup()

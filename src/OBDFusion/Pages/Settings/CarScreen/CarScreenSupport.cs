@@ -68,11 +68,9 @@ internal static class PopOnTimeoutOrConnectToCarScreen
 /// </summary>
 internal static class CarScreenPageExtensions
 {
-    /// <summary>Gets a colour of the app's resources, or null.</summary>
     internal static Color? ColorFromResources(this Application? application, string key) =>
         application != null && application.Resources.TryGetValue(key, out var value) ? value as Color : null;
 
-    /// <summary>Calls <paramref name="itemsUsed"/> with the rows of the page's data grid whenever the grid gets new rows.</summary>
     internal static void OnDataTemplateUsed(this ContentPage page, Action<object?> itemsUsed)
     {
         void Attach()
@@ -128,16 +126,12 @@ public sealed class CarScreenRowViewModel : ObservableViewModel
         ConfigurationItems[0].Value = AppSettings.GetShowUnitsButton(screenId, index);
     }
 
-    /// <summary>Gets the number of the screen.</summary>
     public int ScreenId { get; }
 
-    /// <summary>Gets the PID of the row.</summary>
     public CarScreenConfigurationItem Item { get; }
 
-    /// <summary>Gets the row's options: the units button, no data as dashes, no data as dots.</summary>
     public List<CarScreenConfigurationItem> ConfigurationItems { get; }
 
-    /// <summary>Gets or sets how the row is being edited.</summary>
     public CarScreenConfigurationRowEditMode CurrentRowInEditMode { get; set; }
 }
 
@@ -158,7 +152,6 @@ public static class AppSettings
 
     public static void SetDisplayNoDataAsDots(int screenId, int index, bool value) => Preferences.Default.Set(Key(screenId, index, "Dots"), value);
 
-    /// <summary>Gets what a row shows while its PID has no value: dots, dashes or nothing.</summary>
     public static string GetNoDataText(int screenId, int index) =>
         GetDisplayNoDataAsDots(screenId, index) ? "..." : GetDisplayNoDataAsDashes(screenId, index) ? "--" : string.Empty;
 

@@ -9,7 +9,6 @@ namespace OBDFusion.Pages.Dashboards;
 /// </summary>
 public sealed class ModalCarScreenSurfaceViewModel(ICarScreenService carScreenService)
 {
-    /// <summary>Gets the screen with <paramref name="screenId"/>, or null.</summary>
     public CarScreenLoggableItemConfiguration? GetScreen(int screenId) => carScreenService.Screens.FirstOrDefault(s => s.Id == screenId);
 }
 

@@ -38,17 +38,14 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         carScreenService.IsConnectedChanged += CarScreenServiceOnIsConnectedChanged;
     }
 
-    internal const string MockCarScreenKey = "CarScreen.MockCarScreen";
+    public const string MockCarScreenKey = "CarScreen.MockCarScreen";
 
-    /// <summary>Gets a value indicating whether the phone is paired with an Android Auto head unit; CarPlay needs no pairing.</summary>
     public bool IsPaired => false;
 
     public bool IsConnectedToCarScreen => carScreenService.IsConnected;
 
-    /// <summary>Gets a value indicating whether the phone mirrors its screen to an Android Auto head unit.</summary>
     public bool IsMirroring => false;
 
-    /// <summary>Gets or sets a value indicating whether the car screen settings show the mock car screen.</summary>
     public bool IsMockCarScreenEnabled
     {
         get => Microsoft.Maui.Storage.Preferences.Default.Get(MockCarScreenKey, false);
@@ -59,7 +56,6 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         }
     }
 
-    /// <summary>Gets or sets a value indicating whether the simulated head unit is plugged in.</summary>
     public bool IsSimulatedCarScreenEnabled
     {
         get => CarPlayHeadUnit.IsConnected;

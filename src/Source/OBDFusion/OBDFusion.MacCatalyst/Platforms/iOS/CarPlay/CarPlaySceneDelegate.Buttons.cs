@@ -8,7 +8,6 @@ public sealed partial class CarPlaySceneDelegate
 {
     static string NSLocalizedString(string key, string comment) => key;
 
-    /// <summary>Creates the buttons of the actions tab: connect, disconnect, trouble codes, then the actions the car screen settings offer.</summary>
     CPGridButton[] CreateGridButtons()
     {
         connectButton = new([AppResources.Interface.ActionButtonConnect1], UIImage.GetSystemImage("car")!, ConnectButtonHandler);
