@@ -29,8 +29,6 @@ public class CarScreenConfiguration : IReadPIDs
 
     public CarScreenTroubleCodeConfiguration TroubleCodeConfiguration { get; private set; } = new();
 
-    public IReadOnlyList<string> Actions => actions;
-
     public bool SingleOptionMode
     {
         get => singleOptionMode;
