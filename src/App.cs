@@ -24,6 +24,27 @@ public sealed class App : Application
     /// <summary>Gets the service that reports errors.</summary>
     public static IErrorService? ErrorService { get; private set; }
 
+    public static void LoadFeatures(OCTech.AppCore.CarScreen.ApplicationContext context) => Current!.Dispatcher.Dispatch(() => context.CarScreenSetConfigurationMenusCallback?.Invoke());
+
+    protected override void OnStart()
+    {
+        Services!.GetRequiredService<IAnalyticsService>().Initialize();
+        Services!.GetRequiredService<IApplicationLicenseValidator>().PerformLicenseCheck();
+        OBDFusion.Services.UIHelper.SetLanguage(Services!.GetRequiredService<OCTech.Utilities.Settings.GeneralPreferences>());
+        Services!.GetRequiredService<ICarScreenService>().SetAlertHandler(new OBDFusion.Platforms.iOS.ConnectedCarScreenAlertHandler());
+        Services!.GetRequiredService<IDeviceDisplayService>();
+        if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
+        {
+            OBDFusion.Platforms.iOS.IosPlatform.Start(Services!, Microsoft.Maui.Platform.TextScreen.Arguments);
+        }
+    }
+
+    public override void Quit()
+    {
+        OBDFusion.Platforms.iOS.CarPlayHeadUnit.Disconnect();
+        base.Quit();
+    }
+
     /// <inheritdoc />
     protected override Window CreateWindow(IActivationState? activationState)
     {

@@ -1,3 +1,10 @@
+using Foundation;
+using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.Services;
+using OCTech.OBD2.Parameters.PIDs;
+using OCTech.OBD2.Parameters;
+using OCTech.OBD2.Units;
+
 namespace OCTech.AppCore.PIDs;
 
 /// <summary>
@@ -8,8 +15,23 @@ public class LoggableItem
     /// <summary>Gets or sets the name shown.</summary>
     public string DisplayName { get; set; } = string.Empty;
 
+    public PID? Parameter { get; set; }
+
+    public string GetDisplayName(UnitSystem unitSystem, bool isLongTitle) =>
+        !string.IsNullOrEmpty(DisplayName) ? DisplayName : isLongTitle && Parameter != null ? Parameter.ToString() : Parameter?.Name ?? string.Empty;
+
+    public Unit GetUnits(UnitSystem unitSystem) => Parameter == null ? Unit.None : unitSystem[Parameter.BaseUnit.Category] ?? Parameter.BaseUnit;
+
     /// <inheritdoc />
     public override string ToString() => DisplayName;
+}
+
+/// <summary>
+/// Names units.
+/// </summary>
+public static class UnitNameExtensions
+{
+    public static string GetName(this Unit unit, bool isLongName, bool isUptimeUnit, bool isAlwaysPlural) => isLongName ? unit.Name : unit.Symbol;
 }
 
 /// <summary>
@@ -17,6 +39,7 @@ public class LoggableItem
 /// </summary>
 public class LoggableItemSelectionOptions
 {
+    public bool IncludeCustomPidsGroup { get; set; } = true;
 }
 
 /// <summary>
@@ -26,4 +49,61 @@ public interface ILoggableItemSelectionResult
 {
     /// <summary>Gets the chosen items.</summary>
     IReadOnlyList<LoggableItem> SelectedItems { get; }
+}
+
+/// <summary>
+/// The items the user chose in the PID picker.
+/// </summary>
+public abstract class LoggableItemSelectionResult(IReadOnlyList<LoggableItem> items) : ILoggableItemSelectionResult
+{
+    /// <inheritdoc />
+    public IReadOnlyList<LoggableItem> SelectedItems { get; } = items;
+
+    /// <summary>Gets the chosen items.</summary>
+    public IReadOnlyList<LoggableItem> LoggableItems => SelectedItems;
+
+    public LoggableItem? LoggableItem => SelectedItems.FirstOrDefault();
+}
+
+/// <summary>
+/// The items the user chose from the PID list.
+/// </summary>
+public sealed class LoggableItemSelectionNewResult(IReadOnlyList<LoggableItem> items) : LoggableItemSelectionResult(items);
+
+/// <summary>
+/// The items the user chose again from the recently chosen ones.
+/// </summary>
+public sealed class LoggableItemSelectionHistoryResult(IReadOnlyList<LoggableItem> items) : LoggableItemSelectionResult(items);
+
+/// <summary>
+/// Opens the PID picker.
+/// </summary>
+public interface ILoggableItemSupportService
+{
+    Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options);
+}
+
+/// <summary>
+/// Opens the PID picker of the dialog service.
+/// </summary>
+public sealed class LoggableItemSupportService(IDialogService dialogService) : ILoggableItemSupportService
+{
+    /// <inheritdoc />
+    public async Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options)
+    {
+        if (await dialogService.DisplayPidSelectorAsync(false, options, _ => false) is not { SelectedItems.Count: > 0 } result)
+        {
+            return null;
+        }
+
+        List<LoggableItem> items = [.. result.SelectedItems.Select(i => i as PIDLoggableItem ?? new PIDLoggableItem(i.GetDisplayName(UnitSystem.Metric, false), i.Parameter ?? new PID_NONE(), new NSTimer()))];
+        return result is LoggableItemSelectionHistoryResult ? new LoggableItemSelectionHistoryResult(items) : new LoggableItemSelectionNewResult(items);
+    }
+}
+
+/// <summary>
+/// A row the PID selector can show.
+/// </summary>
+public interface IPidSelectorInformation
+{
 }

@@ -1,7 +1,7 @@
-namespace OCTech.AppCore.Services;
+namespace OCTech.InAppPurchasing.Services;
 
 /// <summary>
-/// The app store: which paid extras the user owns.
+/// Buys and restores the app's extras through the platform's store.
 /// </summary>
 public interface IInAppPurchaseService
 {
