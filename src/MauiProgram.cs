@@ -1,4 +1,12 @@
+using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
+using OBDFusion.Pages.Dashboards;
+using OBDFusion.Pages.Settings.CarScreen;
+using OBDFusion.Platforms;
+using OCTech.AppCore.PIDs;
+using OCTech.Utilities.Services;
+using OCTech.Utilities.Sensors;
+using OCTech.Utilities.VehicleManagement;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Diagnostics;
 using OBDFusion.Pages.Main;
@@ -9,7 +17,6 @@ using OCTech.Mvvm.ViewModels.Settings;
 using OCTech.Mvvm.ViewModels.Settings.Alerts;
 using OCTech.Mvvm.ViewModels.Settings.Appearance;
 using OCTech.Mvvm.ViewModels.Settings.Extras;
-using OCTech.Utilities.Services;
 using OCTech.Utilities.Sync;
 using OCTech.Utilities.TripManagement;
 using OBDFusion.Pages.Monitors;
@@ -34,7 +41,10 @@ namespace OBDFusion;
 public static class MauiProgram
 {
     /// <summary>Creates the app with its services registered.</summary>
-    public static MauiApp CreateMauiApp()
+    public static MauiApp CreateMauiApp() => CreateMauiApp(_ => { });
+
+    /// <summary>Creates the app with its services registered, then <paramref name="configure"/>'s.</summary>
+    public static MauiApp CreateMauiApp(Action<IServiceCollection> configure)
     {
         var builder = MauiApp.CreateBuilder();
         builder.UseMauiApp<App>();
@@ -79,8 +89,40 @@ public static class MauiProgram
         services.AddSingleton<QuarterMileDetailsViewModel>();
         services.AddSingleton<CustomizeHistoryViewModel>();
         services.AddTransient<CustomizeViewModel>();
-        services.AddSingleton<AdapterSettings>();
+        services.AddDashboards();
+        services.AddSingleton<IMessenger, WeakReferenceMessenger>();
+        services.AddSingleton<IMainThreadService, MainThreadService>();
+        services.AddSingleton<IAnalyticsService, AnalyticsService>();
+        services.AddSingleton<IApplicationLicenseValidator, ApplicationLicenseValidator>();
+        services.AddSingleton<IAppInformationService, AppInformationService>();
+        services.AddSingleton(VersionTracking.Default);
+        services.AddSingleton<ICompatibilityService, CompatibilityService>();
+        services.AddSingleton<IDeviceDisplayService, DeviceDisplayService>();
+        services.AddSingleton<IClipboardService, MauiClipboardService>();
+        services.AddSingleton<INetworkConnectivityService, NetworkConnectivityService>();
+        services.AddSingleton<IPermissionService, PermissionService>();
+        services.AddSingleton<IPlatformDeviceSignatureProvider, PlatformDeviceSignatureProvider>();
+        services.AddSingleton<ISensorManagerService, SensorManagerService>();
+        services.AddSingleton<ISecureKeyValueStore, SecureKeyValueStore>();
+        services.AddSingleton<CustomerSupportService, MauiCustomerSupportService>();
+        services.AddSingleton<GeneralPreferences>();
         services.AddSingleton<IFilePathService, FilePathService>();
+        services.AddSingleton<IVehicleManagementService, VehicleManagementService>();
+        services.AddSingleton<IEnhancedDiagnosticService, EnhancedDiagnosticService>();
+        services.AddSingleton<ILicenseService, LicenseService>();
+        services.AddSingleton<IScanToolHelperService, ScanToolHelperService>();
+        services.AddSingleton<IUserInitiatedActionHandler, UserInitiatedActionHandler>();
+        services.AddSingleton<ILoggableItemSupportService, LoggableItemSupportService>();
+        services.AddSingleton<ICarScreenService, CarScreenService>();
+        services.AddTransient<ModalCarScreenSurfaceViewModel>();
+        services.AddTransient<CarScreenViewModel>();
+        services.AddTransient<CarScreenScreensViewModel>();
+        services.AddTransient<CarScreenConfigurationViewModel>();
+        services.AddTransient<CarScreenPage>();
+        services.AddTransient<CarScreenScreensPage>();
+        services.AddTransient<CarScreenConfigurationPage>();
+        Handlers.Customize();
+        services.AddSingleton<AdapterSettings>();
         services.AddSingleton<DropboxSyncProvider, MauiDropboxSyncProvider>();
         services.AddSingleton<ICloudSyncService, CloudSyncService>();
         services.AddSingleton<IExtrasRequestService, ExtrasRequestService>();
@@ -96,6 +138,7 @@ public static class MauiProgram
         services.AddTransient<ExtrasCategoriesViewModel>();
         services.AddTransient<ExtrasCategoryViewModel>();
         services.AddTransient<ExtrasProductViewModel>();
+        configure(services);
         var app = builder.Build();
         app.Services.GetRequiredService<AdapterSettings>().Apply();
         app.Services.GetRequiredService<AlertMonitor>();

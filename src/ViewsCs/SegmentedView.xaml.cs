@@ -12,8 +12,7 @@ public sealed partial class SegmentedView : ContentView
         InitializeComponent();
     }
 
-    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable<ISegmentedViewItem>), typeof(SegmentedView),
-        propertyChanged: OnItemsSourceChanged);
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable<ISegmentedViewItem>), typeof(SegmentedView), propertyChanged: OnItemsSourceChanged);
 
     public IEnumerable<ISegmentedViewItem> ItemsSource { set => SetValue(ItemsSourceProperty, value); }
 
@@ -45,12 +44,13 @@ public sealed partial class SegmentedView : ContentView
     private void RadioButton_CheckedChanged(object? sender, CheckedChangedEventArgs args)
     {
         var itemsSource = (IEnumerable<ISegmentedViewItem>?)GetValue(ItemsSourceProperty);
-        var newValue = itemsSource?.FirstOrDefault(c => args.Value && c == ((RadioButton)sender!).Value);
-        if (newValue is null)
+        var newValue = (sender as RadioButton)?.Value as ISegmentedViewItem;
+        if (newValue is null || !args.Value)
         {
             return;
         }
 
+        itemsSource!.ForEach(c => c.IsSelected = c == newValue);
         SelectedSegmentChanged?.Invoke(this, new(args.Value) { SelectedIndex = itemsSource!.ToList().IndexOf(newValue) });
     }
 
@@ -60,12 +60,12 @@ public sealed partial class SegmentedView : ContentView
 /// <inheritdoc />
 public sealed partial class SelectedSegmentChangedEventArgs : EventArgs
 {
+    public bool HasSegmentChanged { get; }
+
+    public int SelectedIndex { get; init; }
+
     internal SelectedSegmentChangedEventArgs(bool hasSegmentChanged)
     {
         HasSegmentChanged = hasSegmentChanged;
     }
-
-    public bool HasSegmentChanged { get; }
-
-    public int SelectedIndex { get; init; }
 }

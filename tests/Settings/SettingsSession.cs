@@ -2,7 +2,6 @@ using System.Reflection;
 using Elm327Simulator;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Hosting;
 using OBDFusion.Pages.Settings.Extras;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Primitives;
@@ -14,7 +13,7 @@ using OCTech.Utilities.Settings;
 namespace OBDFusion.Tests;
 
 /// <summary>
-/// The app past its start alert, with the adapter simulator; the navigation, dialog, main-thread and car-screen services that are not
+/// The app past its start alert, with the adapter simulator; the navigation and dialog services that are not
 /// in the build yet are test doubles: navigation opens the settings pages as the navigation service does, dialogs answer as told.
 /// </summary>
 public sealed class SettingsSession : IDisposable
@@ -24,16 +23,11 @@ public sealed class SettingsSession : IDisposable
     public SettingsSession()
     {
         server.Start(0);
-        MauiAppBuilder.ConfigureTestServices = services =>
+        App = new AppSession(services =>
         {
-            foreach (var type in new[] { typeof(INavigationService), typeof(IDialogService), typeof(IMainThreadService), typeof(ICarScreenService) })
-            {
-                if (!services.Any(s => s.ServiceType == type))
-                    services.AddSingleton(type, sp => Double.Create(type, this, sp));
-            }
-        };
-        App = new AppSession();
-        MauiAppBuilder.ConfigureTestServices = null;
+            foreach (var type in new[] { typeof(INavigationService), typeof(IDialogService) }.Where(t => !services.Any(s => s.ServiceType == t)))
+                services.AddSingleton(type, sp => Double.Create(type, this, sp));
+        });
         App.Screen.WaitFor("Caution");
         App.Send("tap OK");
     }

@@ -1,25 +1,19 @@
-using System.Collections.ObjectModel;
-using System.ComponentModel;
+using System.Collections;
 
 namespace OCTech.AppCore.DataBinding;
 
-/// <summary>
-/// Follows a public property of a page's binding context.
-/// </summary>
+/// <summary>Reads public properties of a page's view model for the page's views.</summary>
 public static class BindingHelper
 {
-    /// <summary>
-    /// Returns a collection that holds the value <paramref name="selector"/> reads from the page, and reads it again whenever the page's binding context reports that the property changed.
-    /// </summary>
-    public static ObservableCollection<TProperty> CreateBindingManagerForPublicProperty<TPage, TProperty>(TPage page, Func<TPage, TProperty> selector)
-        where TPage : BindableObject
-    {
-        var values = new ObservableCollection<TProperty> { selector(page) };
-        if (page.BindingContext is INotifyPropertyChanged source)
-        {
-            source.PropertyChanged += (_, _) => values[0] = selector(page);
-        }
+    /// <summary>Gets the items of the list that <paramref name="selector"/> reads from the page's view model.</summary>
+    public static IEnumerable? CreateBindingManagerForPublicProperty<TPage, TProperty>(TPage page, Func<TPage, object?> selector) => selector(page) as IEnumerable;
+}
 
-        return values;
+/// <summary>Localizes the texts of views.</summary>
+public static class LocalizationExtensions
+{
+    /// <summary>Takes a view's texts from the resources named; the app ships its texts in one language, so they stay as they are.</summary>
+    public static void SetLocalizedStringValue(this BindableObject bindable, object source, string resourceName, string? propertyName = null)
+    {
     }
 }

@@ -3,18 +3,15 @@ using Microsoft.Maui.Storage;
 namespace OCTech.Utilities.Services;
 
 /// <summary>
-/// Gives the paths of the app's files.
+/// Gives the folders the app keeps its files in.
 /// </summary>
 public interface IFilePathService
 {
-    /// <summary>Gets the path of the file the preferences are saved to.</summary>
     string CreatePreferencesFilePath();
 }
 
-/// <summary>
-/// The paths of the app's files in its data folder.
-/// </summary>
+/// <inheritdoc />
 public sealed class FilePathService : IFilePathService
 {
-    public string CreatePreferencesFilePath() => Path.Combine(FileSystem.AppDataDirectory, "settings.json");
+    public string CreatePreferencesFilePath() => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Preferences")).FullName;
 }

@@ -25,7 +25,7 @@ public interface IPreferenceRepository
 /// <summary>
 /// The app's settings: typed values by key, kept in memory and written through an <see cref="IPreferenceRepository"/>.
 /// </summary>
-public class Preferences
+public partial class Preferences
 {
     readonly IPreferenceRepository repository;
     readonly Dictionary<string, object?> cache = new();
@@ -65,12 +65,12 @@ public class Preferences
         }
     }
 
-    /// <summary>Writes every value read or set so far to a file.</summary>
-    public Task To(string path)
+    /// <summary>Writes every value read or set so far to settings.json in a folder.</summary>
+    public Task To(string folder)
     {
         lock (cache)
         {
-            return File.WriteAllTextAsync(path, JsonConvert.SerializeObject(cache, Formatting.Indented));
+            return File.WriteAllTextAsync(Path.Combine(folder, "settings.json"), JsonConvert.SerializeObject(cache, Formatting.Indented));
         }
     }
 
@@ -157,3 +157,6 @@ public class Preferences
         return JsonConvert.DeserializeObject<T>(text)!;
     }
 }
+
+/// <summary>How a map shows.</summary>
+public enum MapDisplayMode { Street, Satellite, Hybrid }

@@ -29,13 +29,18 @@ public abstract class LifecycleContentPage : ContentPage
     {
     }
 
+    protected LifecycleContentPage()
+        : this((ILifecycleResponder?)null!)
+    {
+    }
+
     protected LifecycleContentPage(IErrorService errorService)
         : this((ILifecycleResponder?)null!)
     {
     }
 
-    protected LifecycleContentPage()
-        : this((ILifecycleResponder?)null!)
+    protected LifecycleContentPage(ILifecycleResponder responder, IErrorService errorService)
+        : this(responder)
     {
     }
 

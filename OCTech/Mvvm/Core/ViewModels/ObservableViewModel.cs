@@ -1,10 +1,13 @@
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace OCTech.Mvvm.Core.ViewModels;
 
 /// <summary>
-/// A view model whose children refresh when it raises a change of "Refresh".
+/// A view model that tells its children when to refresh.
 /// </summary>
 public interface IObservableViewModel : INotifyPropertyChanged
 {
@@ -12,20 +15,46 @@ public interface IObservableViewModel : INotifyPropertyChanged
 }
 
 /// <summary>
-/// A view model that tells its bindings when a property changes, and its children when to refresh.
+/// The base of the app's view models: property changes, and a refresh request its children follow.
 /// </summary>
-public abstract class ObservableViewModel : ObservableObject, IObservableViewModel
+public abstract class ObservableViewModel : ObservableObject, IObservableViewModel, IDisposable
 {
-    /// <summary>Tells the children to refresh.</summary>
     public void Refresh() => OnPropertyChanged(nameof(Refresh));
 
-    /// <summary>Tells that a property changed.</summary>
-    protected void NotifyPropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
+    protected void OnPropertyChanged<T>(string propertyName, ref T field, T value)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, value))
+            return;
 
-    /// <summary>Sets a field and tells that its property changed, when the value differs.</summary>
-    protected bool SetField<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string? propertyName = null) =>
-        SetProperty(ref field, value, propertyName);
+        field = value;
+        OnPropertyChanged(propertyName);
+    }
 
-    /// <summary>Stores a value and raises the change of <paramref name="propertyName"/> when it differs.</summary>
-    protected void OnPropertyChanged<T>(string propertyName, ref T field, T value) => SetProperty(ref field, value, propertyName);
+    protected bool SetField<T>(ref T field, T value, [CallerMemberName] string? propertyName = null) => SetProperty(ref field, value, propertyName);
+
+    protected void Notify(PropertyChangedEventArgs e) => OnPropertyChanged(e);
+
+    protected void NotifyPropertyChanged([CallerMemberName] string? propertyName = null) => OnPropertyChanged(propertyName);
+
+    public virtual void Dispose()
+    {
+    }
+}
+
+/// <summary>
+/// An observable collection that adds many items with one change notice.
+/// </summary>
+public class ObservableRangeCollection<T> : ObservableCollection<T>
+{
+    public void AddRange(IEnumerable<T> items)
+    {
+        foreach (var item in items)
+        {
+            Items.Add(item);
+        }
+
+        OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+        OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+    }
 }

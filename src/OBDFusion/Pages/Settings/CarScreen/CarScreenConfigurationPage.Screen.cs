@@ -1,0 +1,7 @@
+namespace OBDFusion.Pages.Settings.CarScreen;
+
+public sealed partial class CarScreenConfigurationPage
+{
+    public CarScreenConfigurationPage(CarScreenConfigurationViewModel viewModel, CarScreenConfigurationScreen screen)
+        : this(viewModel) => viewModel.Configure(screen.Configuration);
+}
