@@ -24,7 +24,6 @@ public static class TaskUtils
         }
     }
 
-    /// <summary>Runs work without waiting for it.</summary>
     public static async void ProcessStatics(Func<Task> work)
     {
         try

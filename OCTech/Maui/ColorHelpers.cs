@@ -7,6 +7,5 @@ namespace OCTech.Maui;
 /// </summary>
 public static class ColorHelpers
 {
-    /// <summary>Gets a value indicating whether the app shows its dark theme.</summary>
     public static bool DarkMode => Application.Current?.RequestedTheme == AppTheme.Dark;
 }

@@ -18,6 +18,5 @@ public static class CultureSettingsManager
 
     public static CultureLocale GetLocale(CultureSetting value) => new(Languages[(int)value]);
 
-    /// <summary>Gets the language of a culture name; English when none matches.</summary>
     public static CultureSetting FromLanguage(string? name) => (CultureSetting)Math.Max(0, Array.IndexOf(Languages, name?.Split('-')[0]));
 }

@@ -10,11 +10,9 @@ namespace Dropbox.Api
     {
         public static string Folder => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Dropbox")).FullName;
 
-        /// <summary>Lists the account's files with when each was last written.</summary>
         public Task<Dictionary<string, DateTime>> ListFolderAsync() =>
             Online(() => Directory.EnumerateFiles(Folder, "*", SearchOption.AllDirectories).ToDictionary(f => Path.GetRelativePath(Folder, f), File.GetLastWriteTimeUtc));
 
-        /// <summary>Writes a file of the account from a stream, which it closes.</summary>
         public Task UploadAsync(string path, Stream body) => Online(() =>
         {
             var target = Path.Combine(Folder, path);

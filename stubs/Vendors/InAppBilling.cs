@@ -9,14 +9,12 @@ namespace Plugin.InAppBilling
 
         public static InAppBilling Current { get; } = new();
 
-        /// <summary>Marks a product purchased, as a test's own purchase does; the app never calls this.</summary>
         public static void SetPurchasedForTest(string productId)
         {
             lock (Purchased)
                 Purchased.Add(productId);
         }
 
-        /// <summary>Gets the ids of the products purchased.</summary>
         public Task<string[]> GetPurchasesAsync()
         {
             lock (Purchased)

@@ -56,7 +56,6 @@ public sealed class AlertState(PID pid, State state, string value, string thresh
     public bool IsTextToSpeechEnabled => true;
     public bool IsSoundEnabled => true;
 
-    /// <inheritdoc />
     public override string ToString() => $"{pid.Name} is {value}, past the {(state >= State.Red ? "alarm" : "warning")} value {threshold}.";
 }
 
@@ -75,7 +74,6 @@ public sealed record AlertThreshold(bool Enabled, string? Warning, string? Alarm
 {
     public static string Key(PID pid) => "Alert." + pid.FullPIDString;
 
-    /// <summary>Gets how far a value is past the thresholds: from above, or from below when the alarm value is below the warning one.</summary>
     public State StateOf(double value)
     {
         if (!Enabled || !double.TryParse(Warning, CultureInfo.InvariantCulture, out double warning))
@@ -127,10 +125,8 @@ public sealed class AlertMonitor : IReadPIDs
         pidMonitor.Register(this);
     }
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <inheritdoc />
     public IEnumerable<PID> RequiredPIDs => StandardPIDs.All.Where(p => Threshold(p).Enabled);
 
     AlertThreshold Threshold(PID pid) => preferences.Get(AlertThreshold.Key(pid), new AlertThreshold(false, null, null));

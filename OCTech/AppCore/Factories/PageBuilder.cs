@@ -10,10 +10,6 @@ namespace OCTech.AppCore.Factories;
 /// </summary>
 public static class PageBuilderExtensions
 {
-    /// <summary>
-    /// Runs the builders in order, shows their rows as the page's content, then its activation. The view model is the page's
-    /// binding context, or else one made with the app's services.
-    /// </summary>
     public static void Build<T>(this ContentPage page, Func<PageBuilder<T>, object>? bt = null, Func<PageBuilder<T>, object>? bttt = null,
         Func<PageBuilder<T>, object>? rud = null, Func<PageBuilder<T>, object>? ruu = null, Func<PageBuilder<T>, object>? rtr = null,
         Func<PageBuilder<T>, object>? ruur = null, Func<PageBuilder<T>, object>? bttv = null)
@@ -48,7 +44,6 @@ public sealed class PageBuilder<T>
 
     internal Func<Page, T, BuildContext, Task>? Activated { get; private set; }
 
-    /// <summary>Adds options, in the order given.</summary>
     public PageBuilder<T> HasOptions(Func<OptionBuilder<T>, OptionBuilder<T>>? s = null, Func<OptionBuilder<T>, OptionBuilder<T>>? cuu = null,
         Func<OptionBuilder<T>, OptionBuilder<T>>? cyy = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dff = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dll = null,
         Func<OptionBuilder<T>, OptionBuilder<T>>? dsg = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dtr = null, Func<OptionBuilder<T>, OptionBuilder<T>>? ds = null,
@@ -59,14 +54,12 @@ public sealed class PageBuilder<T>
         return this;
     }
 
-    /// <summary>Runs once the page shows its rows.</summary>
     public PageBuilder<T> OnActivated(Func<Page, T, BuildContext, Task> activated)
     {
         Activated = activated;
         return this;
     }
 
-    /// <summary>Describes an editor; the rows choose theirs by the type of their value.</summary>
     public PageBuilder<T> As<TValue>() => this;
 
     public PageBuilder<T> IsScrollableTextEntry() => this;
@@ -90,23 +83,18 @@ public class OptionBuilder<T>
 
     internal string Title => keys.FirstOrDefault()?.Title ?? string.Empty;
 
-    /// <summary>Adds a header: the fallback text, else the key's.</summary>
     public OptionBuilder<T> Header(string key, string? fallback = null) => With(() => headers.Add(fallback ?? key));
 
-    /// <summary>Adds a key with its title; the first key titles a value.</summary>
     public OptionBuilder<T> Key(string key, string? title = null) => With(() => keys.Add(new(key, title ?? key)));
 
     public OptionBuilder<T> Value(object? value) => this;
 
     public OptionBuilder<T> HelpText(string key) => With(() => help = key);
 
-    /// <summary>Gives the view model's current choice, by property name.</summary>
     public OptionBuilder<T> OnSelection(Func<T, Dictionary<string, object>> current) => With(() => selection = current);
 
-    /// <summary>Runs when the user chooses a key.</summary>
     public OptionBuilder<T> To(Action<T, KeyValueOption> chosen) => With(() => choose = chosen);
 
-    /// <summary>Binds the option to a value of the view model.</summary>
     public OptionBuilder<T, TValue> As<TValue>(Func<T, TValue> getter) => new(this, getter);
 
     internal virtual void AddRows(Layout rows, T viewModel)
@@ -142,7 +130,6 @@ public sealed class OptionBuilder<T, TValue>(OptionBuilder<T> option, Func<T, TV
 {
     Action<T, TValue>? setter;
 
-    /// <summary>Runs when the user changes the value.</summary>
     public OptionBuilder<T, TValue> To(Action<T, TValue> changed)
     {
         setter = changed;

@@ -18,7 +18,6 @@ public sealed record HelpTopic(string Title, string FilePath);
 /// </summary>
 public sealed record HelpFileCategory(string Name, HelpTopic[] Topics)
 {
-    /// <summary>Reads the categories and topics of the first of the locales whose folder exists under <paramref name="root"/>, less the excluded topics.</summary>
     public static HelpFileCategory[] GetTopicsFromLanguageFiles(string root, string[] locales, string[] excludedTopics) =>
         [.. locales.Select(locale => Path.Combine(root, locale)).Where(Directory.Exists).Take(1).SelectMany(Directory.GetDirectories).Order()
             .Select(folder => new HelpFileCategory(Path.GetFileName(folder), [.. Directory.GetFiles(folder).Order()

@@ -7,7 +7,6 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public class DropboxSyncProvider : DropboxClient
 {
-    /// <summary>Downloads a file of the account to a local file.</summary>
     public async Task DownloadAsync(string path, string file)
     {
         await using var stream = await DownloadAsync(path);

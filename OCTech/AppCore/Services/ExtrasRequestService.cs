@@ -12,7 +12,6 @@ public interface IExtrasRequestService
 
     ExtrasProduct[] Products { get; }
 
-    /// <summary>Fetches the catalogue, again when <paramref name="forceRefresh"/> is set; fails without Internet access.</summary>
     Task FetchStoreItemDefinitions(bool forceRefresh);
 }
 

@@ -7,10 +7,8 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public interface IDeviceManufacturerService
 {
-    /// <summary>Gets the service of the device.</summary>
     static IDeviceManufacturerService Instance { get; } = new BrowserService();
 
-    /// <summary>Opens a web page in the browser.</summary>
     void OpenURL(string url);
 
     private sealed class BrowserService : IDeviceManufacturerService

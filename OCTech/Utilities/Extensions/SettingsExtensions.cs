@@ -19,7 +19,6 @@ public static class SettingsExtensions
 /// </summary>
 public sealed class PageLifecycle(Page page)
 {
-    /// <summary>Runs work the first time the page appears; a failure is shown.</summary>
     public void OnFirstAppear(Func<Task> work)
     {
         async void Appeared(object? sender, EventArgs e)

@@ -17,7 +17,6 @@ public enum AlertsCategory
 /// </summary>
 public static class AlertsCategoryExtensions
 {
-    /// <summary>Gets a value indicating whether the category holds parameters measured in <paramref name="unit"/>.</summary>
     public static bool Contains(this AlertsCategory category, UnitCategory unit) => category switch
     {
         AlertsCategory.Temperatures => unit == UnitCategory.Temperature,

@@ -39,7 +39,6 @@ public class CloudSyncService : ICloudSyncService
 
     public bool IsLinked => true;
 
-    /// <summary>Turns synchronizing on, which synchronizes at once, or off.</summary>
     public async Task SetSyncEnabledAsync(bool enabled)
     {
         if (enabled)
@@ -48,7 +47,6 @@ public class CloudSyncService : ICloudSyncService
         Preferences.Default.Set("CloudSyncEnabled", enabled);
     }
 
-    /// <summary>Turns synchronizing at start on, which synchronizes at once when synchronizing is on, or off.</summary>
     public async Task SetAutoSyncEnabledAsync(bool enabled)
     {
         if (enabled && IsSyncEnabled)
@@ -57,7 +55,6 @@ public class CloudSyncService : ICloudSyncService
         Preferences.Default.Set("CloudAutoSyncEnabled", enabled);
     }
 
-    /// <summary>Uploads the files that are newer here and downloads the ones missing here.</summary>
     public async Task SyncAsync()
     {
         var root = FileSystem.AppDataDirectory;

@@ -5,6 +5,5 @@ namespace OBDFusion.Services;
 /// </summary>
 public interface IAppPlatformSettingsService
 {
-    /// <summary>Opens the settings.</summary>
     void ShowSettingsUI();
 }

@@ -7,7 +7,6 @@ public sealed partial class DefaultBindings
 {
     public static DefaultBindings Current { get; } = new();
 
-    /// <summary>Gets the text of a localization key: the key itself, in English.</summary>
     public LanguageTexts Language { get; } = new();
 
     /// <summary>

@@ -26,13 +26,10 @@ public sealed class AdapterSettings(ScanToolSettings scanTool, Preferences prefe
     public int EcuResponseWaitTime { get => Get(scanTool.EcuResponseTimeoutMs); set => Set(scanTool.EcuResponseTimeoutMs = value); }
     public int ElmAdaptiveTiming { get => Get(scanTool.AdaptiveTiming); set => Set(scanTool.AdaptiveTiming = value); }
 
-    /// <summary>Gets the protocol the next connection uses, by its ELM327 command.</summary>
     public KeyValueOption Protocol => new("AT SP " + preferences.Get("Obd2Protocol", scanTool.Protocol.ToString()), string.Empty);
 
-    /// <summary>Sets the protocol the next connection uses, by its ELM327 command (AT SP 0 to A).</summary>
     public void Obd2SetProtocol(string key) => preferences.Set("Obd2Protocol", (scanTool.Protocol = key[^1]).ToString());
 
-    /// <summary>Puts the stored values into the scan tool's settings.</summary>
     public void Apply()
     {
         (AutoScanDtcOnConnect, BluetoothRetries, DtcReadRetries) = (AutoScanDtcOnConnect, BluetoothRetries, DtcReadRetries);

@@ -5,6 +5,5 @@ namespace OBDFusion.Pages.Settings;
 /// </summary>
 public static class ExperimentalFeatures
 {
-    /// <summary>Turns on the features named in a comma-separated list, and the others off.</summary>
     public static void Set(string names) => App.Preferences!.General.ExperimentalFeatures.Value = string.Join(",", names.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
 }

@@ -4,9 +4,6 @@ public sealed partial class LoggingSettingsPage
 {
     private readonly PidSelectorViewPreference pidSelector = new();
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="LoggingSettingsPage"/> class.
-    /// </summary>
     public LoggingSettingsPage() => CreateCarScreenContent(App.Preferences);
 
     private void CreateCarScreenContent(OCTech.Utilities.Settings.Preferences preferences)
@@ -21,7 +18,6 @@ public sealed partial class LoggingSettingsPage
         Content = new ScrollView { Content = new VerticalStackLayout { Children = { view, new Label { Text = "Parameters to log" }, pidSelector } } };
     }
 
-    /// <inheritdoc />
     protected override void OnRefreshingPreferences() => pidSelector.RefreshValue();
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace OBDFusion.Pages.Settings;
 
 public sealed partial class PreferenceView
 {
-    /// <summary>Gets the preferences the view shows.</summary>
     public PreferencePage PreferencePage { get; private set; }
 
     private void Show(PreferencePage preferencePage)

@@ -53,7 +53,6 @@ public sealed class SearchView : ContentView
 
     public string Placeholder { get => search.Placeholder; set => search.Placeholder = value; }
 
-    /// <summary>Gets or sets the parameters searched.</summary>
     public IEnumerable DataSource
     {
         get;

@@ -54,9 +54,7 @@ public class SettingsCategoryPage : ContentPage
     {
     }
 
-    /// <summary>Gets the adapter settings the scan tool uses.</summary>
     protected static AdapterSettings Setting => App.Services!.GetRequiredService<AdapterSettings>();
 
-    /// <summary>Shows the category with a title and an icon.</summary>
     protected void Compress(string title, string icon) => (Title, IconImageSource) = (title, icon);
 }

@@ -39,7 +39,6 @@ public sealed class PIDAlertConfigurationItem : ObservableObject
         PropertyChanged += (_, _) => preferences.Set(AlertThreshold.Key(pid), new AlertThreshold(Enabled, WarningTriggerValue, AlarmTriggerValue));
     }
 
-    /// <summary>Gets the parameter's name and unit.</summary>
     public string PID => $"{pid.Name} ({pid.Unit})";
 
     public bool Enabled { get; set => SetProperty(ref field, value); }

@@ -52,14 +52,12 @@ public class ExtrasCategoriesViewModel(INavigationService navigationService, IIn
 {
     public ObservableCollection<ExtrasCategory> Categories { get; } = [];
 
-    /// <summary>Gets the products shown: the ones purchased here, the category's on a category page.</summary>
     public ObservableCollection<ExtrasProduct> Products { get; } = [];
 
     public bool HasProducts => Products.Count > 0;
 
     public IAsyncRelayCommand<ExtrasCategory> OpenCategoryCommand => field ??= new AsyncRelayCommand<ExtrasCategory>(c => navigationService.Settings.ShowExtrasCategory(c!));
 
-    /// <summary>Shows the store's categories, and the products the store has as purchased.</summary>
     public async void SetStoreItemDefinitions(ExtrasCategory[] categories)
     {
         Show(Categories, categories);
@@ -144,7 +142,6 @@ public sealed class ExtrasProductViewModel(IInAppPurchaseService inAppPurchaseSe
         }
     }
 
-    /// <summary>Asks the store whether the product is purchased; a free one is downloaded.</summary>
     public override async void OnSetup() => BuyButtonState = Product!.Price is null ? BuyButtonState.Download
         : await inAppPurchaseService.IsPurchasedAsync(Product.Id) ? BuyButtonState.Purchased : BuyButtonState.Buy;
 }

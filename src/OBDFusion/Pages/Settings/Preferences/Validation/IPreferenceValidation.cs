@@ -9,13 +9,11 @@ namespace OBDFusion.Pages.Settings;
 /// </summary>
 public interface IPreferenceValidation
 {
-    /// <summary>Gets why the text is refused, or null when it is valid.</summary>
     string Validate(string text);
 }
 
 internal sealed partial class IntPreferenceValidation
 {
-    /// <inheritdoc />
     public string Validate(string text) =>
         int.TryParse(text, NumberStyles.Integer, CultureInfo.CurrentCulture, out int value) && value >= minimumValue && value <= maximumValue
             ? null
@@ -24,7 +22,6 @@ internal sealed partial class IntPreferenceValidation
 
 internal sealed partial class IPAddressV4PreferenceValidation
 {
-    /// <inheritdoc />
     public string Validate(string text) =>
         text?.Split('.') is { Length: 4 } && IPAddress.TryParse(text, out var address) && address.AddressFamily == AddressFamily.InterNetwork
             ? null
@@ -33,6 +30,5 @@ internal sealed partial class IPAddressV4PreferenceValidation
 
 internal static class ArrayExtensions
 {
-    /// <summary>Gets the index of the first item that matches, or -1.</summary>
     public static int FindIndex<T>(this T[] items, Predicate<T> match) => Array.FindIndex(items, match);
 }
