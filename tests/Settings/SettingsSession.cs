@@ -13,8 +13,8 @@ using OCTech.Utilities.Settings;
 namespace OBDFusion.Tests;
 
 /// <summary>
-/// The app past its start alert, with the adapter simulator; the navigation and dialog services that are not
-/// in the build yet are test doubles: navigation opens the settings pages as the navigation service does, dialogs answer as told.
+/// The app past its start alert, with the adapter simulator. The navigation and dialog services, not in the build yet, are doubles:
+/// navigation opens the pages as NavigationService does, the single-selection dialog answers <see cref="Selection"/>, other dialogs are recorded.
 /// </summary>
 public sealed class SettingsSession : IDisposable
 {
@@ -34,26 +34,15 @@ public sealed class SettingsSession : IDisposable
 
     public AppSession App { get; }
 
-    /// <summary>Gets the dialog calls, as "Method: first argument".</summary>
     public List<string> Dialogs { get; } = [];
 
-    /// <summary>Gets or sets the title of the item the single-selection dialog answers.</summary>
-    public string? Selection { get; set; }
+    public string? Selection { get; init; }
 
     public T Get<T>() where T : notnull => App.Screen.Services.GetRequiredService<T>();
 
-    /// <summary>Opens a settings page from the main menu: Settings, then each button in turn.</summary>
     public string Open(params string[] path) => Send(["tap Settings", .. path]);
 
-    /// <summary>Runs commands in turn; returns the screen after the last.</summary>
-    public string Send(params string[] commands)
-    {
-        var screen = string.Empty;
-        foreach (var command in commands)
-            screen = App.Send(command);
-
-        return screen;
-    }
+    public string Send(params string[] commands) => commands.Aggregate(string.Empty, (_, command) => App.Send(command));
 
     public void Connect()
     {
@@ -74,7 +63,7 @@ public sealed class SettingsSession : IDisposable
 
         public static object Create(Type type, SettingsSession session, IServiceProvider services)
         {
-            var proxy = (Double)typeof(DispatchProxy).GetMethod(nameof(DispatchProxy.Create), 2, [])!.MakeGenericMethod(type, typeof(Double)).Invoke(null, null)!;
+            var proxy = (Double)typeof(DispatchProxy).GetMethod(nameof(Create), 2, [])!.MakeGenericMethod(type, typeof(Double)).Invoke(null, null)!;
             (proxy.session, proxy.services) = (session, services);
             return proxy;
         }
@@ -88,18 +77,18 @@ public sealed class SettingsSession : IDisposable
                     return Create(typeof(ISettingsNavigation), session, services);
                 case nameof(INavigationService.NavigateToAsync):
                     page = (Page)Activator.CreateInstance(typeof(App).Assembly.GetTypes().First(t => t.Name == (string)args![0]!))!;
-                    var (name, value) = (((string)args![1]!).Split('=')[0], ((string)args![1]!).Split('=')[1]);
-                    page.GetType().GetProperty(char.ToUpperInvariant(name[0]) + name[1..])!.SetValue(page, value);
+                    var query = ((string)args![1]!).Split('=');
+                    page.GetType().GetProperty(char.ToUpperInvariant(query[0][0]) + query[0][1..])!.SetValue(page, query[1]);
                     break;
                 case nameof(ISettingsNavigation.ShowExtrasCategory):
                     var category = services.GetRequiredService<ExtrasCategoryViewModel>();
                     category.SetExtrasCategory((ExtrasCategory)args![0]!);
-                    page = new ExtrasCategoryPage(category) { Title = ((ExtrasCategory)args[0]!).Caption };
+                    page = new ExtrasCategoryPage(category);
                     break;
                 case nameof(ISettingsNavigation.ShowExtrasProduct):
                     var product = services.GetRequiredService<ExtrasProductViewModel>();
                     product.SetExtrasProduct((ExtrasProduct)args![1]!);
-                    page = new ExtrasProductPage(product) { Title = ((ExtrasProduct)args[1]!).Name };
+                    page = new ExtrasProductPage(product);
                     break;
                 case nameof(IDialogService.DisplaySingleSelectionDialogAsync):
                     return Task.FromResult(((SingleOptionItem[])args![2]!).FirstOrDefault(i => i.Title == session.Selection));
@@ -112,11 +101,9 @@ public sealed class SettingsSession : IDisposable
             if (page != null)
                 return ((FlyoutPage)Application.Current!.Windows[0].Page!).Detail!.Navigation.PushAsync(page);
 
-            return method.ReturnType == typeof(Task) ? Task.CompletedTask
-                : method.ReturnType.IsGenericType && method.ReturnType.GetGenericTypeDefinition() == typeof(Task<>)
-                    ? typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(method.ReturnType.GetGenericArguments())
-                        .Invoke(null, [method.ReturnType.GetGenericArguments()[0] is { IsValueType: true } t ? Activator.CreateInstance(t) : null])
-                    : null;
+            var result = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : null;
+            return method.ReturnType == typeof(Task) ? Task.CompletedTask : result == null ? null
+                : typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(result).Invoke(null, [result.IsValueType ? Activator.CreateInstance(result) : null]);
         }
     }
 }

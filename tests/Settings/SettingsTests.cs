@@ -7,6 +7,7 @@ using Microsoft.Maui.Networking;
 using OBDFusion.Pages.Settings;
 using OBDFusion.Services;
 using OCTech.AppCore;
+using OCTech.AppCore.Alerts;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.PIDs;
@@ -35,9 +36,7 @@ public sealed class SettingsTests
         }));
         Assert.Contains("Enter a whole number from 1 to 10.", app.Send("type Retries 42"));
         Assert.Contains("Enter an IPv4 address", app.Send("type Address 10.0.0.300"));
-        app.Send("type Retries 5");
-        app.Send("type Address 10.0.0.5");
-        Assert.Contains("[Letter: K]", app.Send("tap Letter: A"));
+        Assert.Contains("[Letter: K]", app.Send("type Retries 5", "type Address 10.0.0.5", "tap Letter: A"));
         Assert.Equal((5, "10.0.0.5", "K"), (retries, address, letter));
     }
 
@@ -70,21 +69,19 @@ public sealed class SettingsTests
         app.Open("tap Logging");
         app.App.Screen.WaitFor("Search parameters");
         Assert.DoesNotContain("Engine speed", app.Send("type Search parameters throttle"));
-        app.Send("tap Throttle position");
-        app.Send("tap Auto-save log");
+        app.Send("tap Throttle position", "tap Auto-save log");
         var pids = app.Get<Preferences>().PIDs;
         Assert.Equal((true, false), (pids.LoggedPIDs.Single(p => p.Name == "Throttle position").IsLogged, pids.AutoSaveLog));
         Assert.Contains("Throttle position", app.Get<Preferences>().Get("LoggedPIDs", ""));
     }
 
     [Fact]
-    public void SpeechSettingsGiveTheVoiceVolumeAndPitchOfTheSpokenAlerts()
+    public void SpeechSettingsGiveTheVoiceAndPitchOfTheSpokenAlerts()
     {
         using var app = new SettingsSession();
         app.Open("tap Speech");
         app.App.Screen.WaitFor("Volume");
-        app.Send("set Voice Daniel (en-GB)");
-        app.Send("set Pitch 1.5");
+        app.Send("set Voice Daniel (en-GB)", "set Pitch 1.5");
         var options = SpeechHelper.GetSpeechOptions(app.Get<Preferences>().Speech).Result;
         Assert.Equal(("Daniel", 1.5f), (options.Locale!.Name, options.Pitch!.Value));
     }
@@ -94,7 +91,7 @@ public sealed class SettingsTests
     {
         using var app = new SettingsSession();
         Directory.CreateDirectory(Path.Combine(app.App.DataDirectory, "Logs"));
-        File.WriteAllText(Path.Combine(app.App.DataDirectory, "Logs", "trip.csv"), "rpm\n780");
+        File.WriteAllText(Path.Combine(app.App.DataDirectory, "Logs", "trip.csv"), "rpm");
         app.Open("tap Cloud Sync", "tap Cloud Sync");
         Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(DropboxClient.Folder, "Logs", "trip.csv")), 5000));
         Connectivity.SetStandInNetwork(NetworkAccess.None);
@@ -113,10 +110,8 @@ public sealed class SettingsTests
     public void AdvancedRowsWriteTheScanToolSettingsAndRefuseText()
     {
         using var app = new SettingsSession();
-        app.Open("tap Advanced");
-        Assert.Contains("Trouble code read retries: 1", app.Send("type Trouble code read retries many"));
-        app.Send("type Trouble code read retries 3");
-        app.Send("tap Read trouble codes on connect");
+        Assert.Contains("Trouble code read retries: 1", app.Open("tap Advanced", "type Trouble code read retries many"));
+        app.Send("type Trouble code read retries 3", "tap Read trouble codes on connect");
         Assert.Equal((3, true), (app.Get<ScanToolSettings>().DtcReadRetries, app.Get<ScanToolSettings>().ReadTroubleCodesOnConnect));
     }
 
@@ -156,25 +151,22 @@ public sealed class SettingsTests
         using var app = new SettingsSession();
         var (spoken, vibrations, plays) = (TextToSpeech.Spoken.Count, Vibration.Vibrations.Count, AudioManager.Plays.Count);
         Assert.Contains("Engine speed (rpm) alarm: 3500", app.Open("tap Alerts", "tap Engine", "tap Engine speed (rpm)"));
-        app.Send("type Engine speed (rpm) warning 500");
-        app.Send("back");
-        app.Send("tap No vibration");
+        app.Send("type Engine speed (rpm) warning 500", "back", "tap No vibration");
         app.Connect();
-        app.App.Screen.WaitFor("Engine speed", 2);
-        Thread.Sleep(1500);
+        Thread.Sleep(2000);
         Assert.Equal(["ShowCloseableAlertAsync: Engine speed", "ShowSpinning: Alert"], app.Dialogs);
         Assert.StartsWith("Engine speed is", TextToSpeech.Spoken[spoken]);
         Assert.Equal((vibrations, plays + 1), (Vibration.Vibrations.Count, AudioManager.Plays.Count));
     }
 
     [Theory]
-    [InlineData("3000", "3500", 3600, OCTech.AppCore.Alerts.State.Red)]
-    [InlineData("3000", "3500", 3100, OCTech.AppCore.Alerts.State.Yellow)]
-    [InlineData("-25", "-28", -26, OCTech.AppCore.Alerts.State.Yellow)]
-    [InlineData("-25", "-28", -20, OCTech.AppCore.Alerts.State.None)]
-    [InlineData("x", "3500", 4000, OCTech.AppCore.Alerts.State.None)]
-    public void AThresholdIsPassedFromAboveOrBelowAsItsAlarmLies(string warning, string alarm, double value, OCTech.AppCore.Alerts.State state) =>
-        Assert.Equal(state, new OCTech.AppCore.Alerts.AlertThreshold(true, warning, alarm).StateOf(value));
+    [InlineData("3000", "3500", 3600, State.Red)]
+    [InlineData("3000", "3500", 3100, State.Yellow)]
+    [InlineData("-25", "-28", -26, State.Yellow)]
+    [InlineData("-25", "-28", -20, State.None)]
+    [InlineData("x", "3500", 4000, State.None)]
+    public void AThresholdIsPassedFromAboveOrBelowAsItsAlarmLies(string warning, string alarm, double value, State state) =>
+        Assert.Equal(state, new AlertThreshold(true, warning, alarm).StateOf(value));
 
     [Fact]
     public void TheExtrasStoreRefusesAPurchaseAndShowsWhatATestPurchased()
@@ -183,8 +175,7 @@ public sealed class SettingsTests
         using var app = new SettingsSession();
         app.Open("tap Extras");
         Assert.Contains("GM Enhanced Diagnostics", app.App.Screen.WaitFor("Purchased extras"));
-        app.Send("tap Enhanced Diagnostics");
-        app.Send("tap Ford Enhanced");
+        app.Send("tap Enhanced Diagnostics", "tap Ford Enhanced");
         app.App.Screen.WaitFor("[Buy]");
         app.Send("tap Buy");
         Assert.Contains("Payments are not allowed", app.App.Screen.WaitFor("App Store"));

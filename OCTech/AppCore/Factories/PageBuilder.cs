@@ -10,9 +10,8 @@ namespace OCTech.AppCore.Factories;
 /// </summary>
 public static class PageBuilderExtensions
 {
-    public static void Build<T>(this ContentPage page, Func<PageBuilder<T>, object>? bt = null, Func<PageBuilder<T>, object>? bttt = null,
-        Func<PageBuilder<T>, object>? rud = null, Func<PageBuilder<T>, object>? ruu = null, Func<PageBuilder<T>, object>? rtr = null,
-        Func<PageBuilder<T>, object>? ruur = null, Func<PageBuilder<T>, object>? bttv = null)
+    public static void Build<T>(this ContentPage page, PageSetup<T>? bt = null, PageSetup<T>? bttt = null, PageSetup<T>? rud = null,
+        PageSetup<T>? ruu = null, PageSetup<T>? rtr = null, PageSetup<T>? ruur = null, PageSetup<T>? bttv = null)
         where T : class
     {
         var services = IPlatformApplication.Current!.Services;
@@ -35,6 +34,18 @@ public static class PageBuilderExtensions
 public sealed record BuildContext(AdapterSettings Setting);
 
 /// <summary>
+/// Declares part of a page.
+/// </summary>
+public delegate object PageSetup<T>(PageBuilder<T> page)
+    where T : class;
+
+/// <summary>
+/// Declares an option of a page.
+/// </summary>
+public delegate OptionBuilder<T> OptionSetup<T>(OptionBuilder<T> option)
+    where T : class;
+
+/// <summary>
 /// Declares the options of a page, its editors and what happens when it is activated.
 /// </summary>
 public sealed class PageBuilder<T>
@@ -44,13 +55,11 @@ public sealed class PageBuilder<T>
 
     internal Func<Page, T, BuildContext, Task>? Activated { get; private set; }
 
-    public PageBuilder<T> HasOptions(Func<OptionBuilder<T>, OptionBuilder<T>>? s = null, Func<OptionBuilder<T>, OptionBuilder<T>>? cuu = null,
-        Func<OptionBuilder<T>, OptionBuilder<T>>? cyy = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dff = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dll = null,
-        Func<OptionBuilder<T>, OptionBuilder<T>>? dsg = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dtr = null, Func<OptionBuilder<T>, OptionBuilder<T>>? ds = null,
-        Func<OptionBuilder<T>, OptionBuilder<T>>? dc = null, Func<OptionBuilder<T>, OptionBuilder<T>>? wrt = null, Func<OptionBuilder<T>, OptionBuilder<T>>? wrud = null,
-        Func<OptionBuilder<T>, OptionBuilder<T>>? wr = null, Func<OptionBuilder<T>, OptionBuilder<T>>? dz = null, Func<OptionBuilder<T>, OptionBuilder<T>>? drr = null)
+    public PageBuilder<T> HasOptions(OptionSetup<T>? s = null, OptionSetup<T>? cuu = null, OptionSetup<T>? cyy = null, OptionSetup<T>? dff = null,
+        OptionSetup<T>? dll = null, OptionSetup<T>? dsg = null, OptionSetup<T>? dtr = null, OptionSetup<T>? ds = null, OptionSetup<T>? dc = null,
+        OptionSetup<T>? wrt = null, OptionSetup<T>? wrud = null, OptionSetup<T>? wr = null, OptionSetup<T>? dz = null, OptionSetup<T>? drr = null)
     {
-        Options.AddRange(new[] { s, cuu, cyy, dff, dll, dsg, dtr, ds, dc, wrt, wrud, wr, dz, drr }.OfType<Func<OptionBuilder<T>, OptionBuilder<T>>>().Select(o => o(new())));
+        Options.AddRange(new[] { s, cuu, cyy, dff, dll, dsg, dtr, ds, dc, wrt, wrud, wr, dz, drr }.OfType<OptionSetup<T>>().Select(o => o(new())));
         return this;
     }
 
