@@ -76,9 +76,7 @@ public sealed class SettingsSession : IDisposable
                 case "get_Settings":
                     return Create(typeof(ISettingsNavigation), session, services);
                 case nameof(INavigationService.NavigateToAsync):
-                    page = (Page)Activator.CreateInstance(typeof(App).Assembly.GetTypes().First(t => t.Name == (string)args![0]!))!;
-                    var query = ((string)args![1]!).Split('=');
-                    page.GetType().GetProperty(char.ToUpperInvariant(query[0][0]) + query[0][1..])!.SetValue(page, query[1]);
+                    page = (Page)Activator.CreateInstance(typeof(App).Assembly.GetTypes().First(t => t.Name == (string)args![0]!), Uri.UnescapeDataString(((string)args[1]!).Split('=')[1]))!;
                     break;
                 case nameof(ISettingsNavigation.ShowExtrasCategory):
                     var category = services.GetRequiredService<ExtrasCategoryViewModel>();

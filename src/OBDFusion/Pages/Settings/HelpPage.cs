@@ -1,3 +1,6 @@
+using Microsoft.Extensions.DependencyInjection;
+using OCTech.AppCore.Services;
+
 namespace OBDFusion.Pages.Settings;
 
 /// <summary>
@@ -7,7 +10,7 @@ public sealed class HelpPage : ContentPage
 {
     public HelpPage(HelpPageViewModel viewModel)
     {
-        Routing.RegisterRoute(nameof(HelpDetailPage), typeof(HelpDetailPage));
+        App.Services!.GetService<INavigationService>()?.RegisterRoute(nameof(HelpDetailPage), typeof(HelpDetailPage));
         Title = Strings.Help;
         var topics = new VerticalStackLayout { Padding = 16, Spacing = 8 };
         foreach (var category in viewModel.Categories)
@@ -24,15 +27,12 @@ public sealed class HelpPage : ContentPage
 /// <summary>
 /// One help topic: the text of its file, which the route's "topic" query names.
 /// </summary>
-public sealed class HelpDetailPage : ContentPage
+public sealed class HelpDetailPage(string topic) : ContentPage
 {
-    public string Topic
+    protected override void OnAppearing()
     {
-        set
-        {
-            var path = Uri.UnescapeDataString(value);
-            Title = Path.GetFileNameWithoutExtension(path);
-            Content = new ScrollView { Content = new Label { Text = File.ReadAllText(path), Padding = 16 } };
-        }
+        base.OnAppearing();
+        Title = Path.GetFileNameWithoutExtension(topic);
+        Content = new ScrollView { Content = new Label { Text = File.ReadAllText(topic), Padding = 16 } };
     }
 }
