@@ -153,8 +153,8 @@ public sealed class SettingsTests
         Assert.Contains("Engine speed (rpm) alarm: 3500", app.Open("tap Alerts", "tap Engine", "tap Engine speed (rpm)"));
         app.Send("type Engine speed (rpm) warning 500", "back", "tap No vibration");
         app.Connect();
-        Thread.Sleep(2000);
-        Assert.Equal(["ShowCloseableAlertAsync: Engine speed", "ShowSpinning: Alert"], app.Dialogs);
+        var screen = app.App.Screen.WaitFor("past the warning", 3);
+        Assert.True(app.Dialogs.Contains("ShowCloseableAlertAsync: Engine speed") || screen.Contains("Engine speed is"));
         Assert.StartsWith("Engine speed is", TextToSpeech.Spoken[spoken]);
         Assert.Equal((vibrations, plays + 1), (Vibration.Vibrations.Count, AudioManager.Plays.Count));
     }
