@@ -1,13 +1,20 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
+using OBDFusion.Pages.Logs;
 using OBDFusion.Pages.Main;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
+using OCTech.Core.Logging;
+using OCTech.Mvvm.ViewModels.Logs;
+using OCTech.Mvvm.ViewModels.Logs.DataLogging;
+using OCTech.Mvvm.ViewModels.Logs.Graphing;
 using OCTech.Mvvm.ViewModels.Main;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
 using OCTech.OBD2.Units;
+using OCTech.Utilities.Logging;
+using OCTech.Utilities.Services;
 using OCTech.Utilities.Settings;
 
 namespace OBDFusion;
@@ -38,6 +45,28 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
-        return builder.Build();
+        services.AddSingleton<IDirectoryService, DirectoryService>();
+        services.AddSingleton<IMessageLogService, MessageLogService>();
+        services.AddSingleton<IPlatformLocationProvider>(sp => new AppleLocationProvider(sp.GetService<IMainThreadService>()!, sp.GetRequiredService<IMessageLogService>()));
+        services.AddSingleton(sp => new GeoLocationService(sp.GetRequiredService<IPlatformLocationProvider>()));
+        services.AddSingleton<GeoLocationServiceBase>(sp => sp.GetRequiredService<GeoLocationService>());
+        services.AddSingleton<IMapLocationProvider>(sp => sp.GetRequiredService<GeoLocationService>());
+        services.AddSingleton<LoggingManager>();
+        services.AddSingleton<DataLoggingPlaybackViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
+        services.AddTransient<LogFilesViewModel>();
+        services.AddTransient<LogFileDetailsViewModel>();
+        services.AddTransient<DataLogFileDetailsViewModel>();
+        services.AddTransient<MessagesViewModel>();
+        services.AddTransient<GraphsViewModel>();
+        services.AddTransient<EditGraphViewModel>();
+        services.AddSingleton<GraphConfigurationViewModel>();
+        services.AddTransient<LogsPage>();
+        services.AddTransient<LogFilesPage>();
+        services.AddTransient<GraphsPage>();
+        services.AddTransient<MessagesPage>();
+        var app = builder.Build();
+        app.Services.GetRequiredService<IMessageLogService>();
+        app.Services.GetRequiredService<LoggingManager>();
+        return app;
     }
 }

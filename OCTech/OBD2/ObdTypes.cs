@@ -89,6 +89,9 @@ public interface IPIDMonitor
 
     /// <summary>Removes a reader.</summary>
     void Unregister(IReadPIDs reader);
+
+    /// <summary>Raises <see cref="NewPIDResponseArrived"/> for a value from elsewhere, such as a data log played back.</summary>
+    void Publish(PIDResponse response);
 }
 
 /// <summary>Gives the scan tool the folder where it keeps its files.</summary>

@@ -1,4 +1,4 @@
-using WelmeBex.Utilities.Locations;
+using OCTech.Utilities.Locations;
 
 
 namespace OBDFusion.Services

@@ -1,4 +1,4 @@
-// Stand-in for Apple's CoreLocation (Xamarin/.NET iOS binding): a location manager that reports a car driving a slow circle, once a second, after when-in-use authorization.
+// Stand-in for Apple's CoreLocation (Xamarin/.NET iOS binding): a location manager that reports a car driving a slow circle, once a second, after when-in-use authorization (denied when the MAUI location permission stand-in is).
 using Foundation;
 using Microsoft.Maui.Dispatching;
 
@@ -45,7 +45,8 @@ namespace CoreLocation
         public void RequestWhenInUseAuthorization()
         {
             if (AuthorizationStatus != CLAuthorizationStatus.NotDetermined) return;
-            AuthorizationStatus = CLAuthorizationStatus.AuthorizedWhenInUse;
+            AuthorizationStatus = Microsoft.Maui.ApplicationModel.Permissions.CheckStatusAsync<Microsoft.Maui.ApplicationModel.Permissions.LocationWhenInUse>().Result
+                == Microsoft.Maui.ApplicationModel.PermissionStatus.Granted ? CLAuthorizationStatus.AuthorizedWhenInUse : CLAuthorizationStatus.Denied;
             Dispatcher.Main.Dispatch(() => Delegate?.DidChangeAuthorization(this));
         }
 

@@ -1,3 +1,4 @@
+using OCTech.OBD2.Parameters.Responses;
 using OCTech.OBD2.Parameters;
 using OCTech.OBD2.Parameters.PIDs;
 using OCTech.OBD2.Units;
@@ -64,6 +65,9 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
         reader.RequiredPIDsChanged -= OnRequiredPIDsChanged;
         Update();
     }
+
+    /// <inheritdoc />
+    public void Publish(PIDResponse response) => NewPIDResponseArrived?.Invoke(this, new(response));
 
     /// <inheritdoc />
     public void Dispose()

@@ -34,6 +34,9 @@ public class Preferences
     /// </summary>
     public Preferences(IPreferenceRepository repository) => this.repository = repository;
 
+    /// <summary>Gets the PID settings.</summary>
+    public PIDPreferences PIDs => new(this);
+
     /// <summary>Raised after a value changes, with its key.</summary>
     public event EventHandler<string>? PreferenceChanged;
 
@@ -115,5 +118,18 @@ public class Preferences
         }
 
         return JsonConvert.DeserializeObject<T>(text)!;
+    }
+}
+
+/// <summary>
+/// The PID settings: which PIDs the data logs record.
+/// </summary>
+public sealed class PIDPreferences(Preferences preferences)
+{
+    /// <summary>Gets or sets the PIDs the logs record, by mode and number ("010C"); engine speed, vehicle speed, coolant temperature, load and fuel rate unless chosen.</summary>
+    public List<string> LoggedPIDs
+    {
+        get => preferences.Get<List<string>?>(nameof(LoggedPIDs)) ?? ["010C", "010D", "0105", "0104", "015E"];
+        set => preferences.Set(nameof(LoggedPIDs), value);
     }
 }

@@ -9,6 +9,12 @@ namespace OBDFusion.Pages.Main
     /// </summary>
     public sealed class MauiLauncherPageManager : LauncherPageManager
     {
+        public MauiLauncherPageManager()
+        {
+            Add("Data Logging", ImageFiles.Images32.DataLogging, typeof(Logs.LogsPage));
+            Add("Playback", ImageFiles.Images32.PlaybackDataLogging, typeof(Logs.LogsPage));
+        }
+
         static class ImageFiles
         {
             public static class Images80

@@ -4,7 +4,7 @@ using Microsoft.Maui.Devices.Sensors;
 using OCTech.Utilities.Locations;
 using OCTech.Utilities.Services;
 
-public sealed class GeoLocationService : GeoLocationServiceBase
+public sealed partial class GeoLocationService : GeoLocationServiceBase
 {
     private void LocationProvider_LocationChanged(object? sender, LocationEventArgs e)
     {

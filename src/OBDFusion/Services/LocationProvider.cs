@@ -5,6 +5,7 @@ using OCTech.Core.UI;
 using UIKit;
 #endif
 
+using Microsoft.Maui.Devices.Sensors;
 using OCTech.AppCore.Services;
 using OCTech.Core.Logging;
 using OCTech.Utilities;
@@ -73,33 +74,59 @@ internal sealed class AppleLocationProvider : IPlatformLocationProvider
 
     public bool IsRunning
     {
-        get;
+        get => locationManager != null;
     }
 
     void RequestWhenInUseAuthorization()
     {
+        locationManager.RequestWhenInUseAuthorization();
     }
 
     public event EventHandler<LocationEventArgs> LocationChanged
     {
         add
         {
+            _locationChanged += value;
         }
         remove
         {
+            _locationChanged -= value;
         }
     }
 
     void OnLocationChanged(Location location)
     {
+        _locationChanged?.Invoke(this, new LocationEventArgs(location));
     }
 
     void StartLocationManager()
     {
+        locationManagerDelegate = new LocationManagerDelegate(OnLocationChanged, messageLogService);
+        locationManager = new CLLocationManager { Delegate = locationManagerDelegate };
+        RequestWhenInUseAuthorization();
+        locationManager.StartUpdatingLocation();
     }
 
     void StopLocationManager()
     {
+        locationManager?.StopUpdatingLocation();
+        locationManager = null;
+    }
+
+    public Task StartAsync(bool onlyOnce = true)
+    {
+        if (!IsRunning)
+        {
+            StartLocationManager();
+        }
+
+        return Task.CompletedTask;
+    }
+
+    public Task StopAsync()
+    {
+        StopLocationManager();
+        return Task.CompletedTask;
     }
 
     internal sealed class LocationManagerDelegate : CLLocationManagerDelegate
@@ -115,10 +142,14 @@ internal sealed class AppleLocationProvider : IPlatformLocationProvider
 
         public override void LocationsUpdated(CLLocationManager manager, CLLocation[] locations)
         {
+            CLLocation last = locations[^1];
+            onLocationUpdated(new Location(last.Coordinate.Latitude, last.Coordinate.Longitude) { Speed = last.Speed });
         }
 
         public override void Failed(CLLocationManager manager, NSError error)
         {
+            messageLogService.Log($"Location not available: {error.LocalizedDescription}");
+            manager.StopUpdatingLocation();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific;
 using OBDFusion.Services;
+using TabbedPage = Microsoft.Maui.Controls.TabbedPage;
 
 namespace OBDFusion.Pages.Common;
 

@@ -9,10 +9,11 @@ using Syncfusion.Maui.Toolkit.Charts;
 
 namespace OBDFusion.Pages.Logs;
 
-internal sealed class GraphRenderer : IGraphRenderer
+internal sealed partial class GraphRenderer : IGraphRenderer
 {
     public GraphRenderer(Grid grid)
     {
+        this.grid = grid;
     }
 
     public void CreateGraphs(GraphSettings settings, GraphCollection records)
@@ -26,10 +27,33 @@ internal sealed class GraphRenderer : IGraphRenderer
 
     private void ResetGraphLayout(GraphSettings settings)
     {
+        grid.Clear();
     }
 
     private void CreateAllGraphSeries(GraphSettings settings, GraphCollection records, Dictionary<GraphRowColumn, CartesianChart> charts, Dictionary<GraphRowColumn, FlexLayout> legends)
     {
+        var cell = new GraphRowColumn(0, 0);
+        var chart = charts[cell] = new CartesianChart { Title = settings.YAxisScaling == AxisScaling.Manual ? FormattableString.Invariant($"Y axis {settings.YAxisMin} to {settings.YAxisMax}") : null };
+        var legend = legends[cell] = new FlexLayout();
+        var colors = GraphColors.All;
+        foreach (var series in settings.SeriesKeys.Where(records.Series.ContainsKey).Select(k => records.Series[k]))
+        {
+            if (!chart.YAxes.OfType<DataAxis>().Any(a => a.UnitCategory == series.Unit.Category))
+            {
+                chart.AddYAxis(new DataAxis(settings, settings.YAxisScaling, series.Unit.Category)
+                {
+                    Minimum = settings.YAxisScaling == AxisScaling.Manual ? settings.YAxisMin : null,
+                    Maximum = settings.YAxisScaling == AxisScaling.Manual ? settings.YAxisMax : null,
+                });
+            }
+
+            chart.Series.Add(new GraphDataLineSeries { ItemsSource = series.Points, XBindingPath = nameof(GraphPoint.Time), YBindingPath = nameof(GraphPoint.Value), Label = series.Description });
+            AddSeriesToLegend(settings, legend, colors[(chart.Series.Count - 1) % colors.Length], series.Description);
+        }
+
+        chart.SynchronizeYAxes();
+        grid.Add(chart);
+        grid.Add(legend, 0, 1);
     }
 
     private static void AddSeriesToLegend(GraphSettings settings, FlexLayout legend, Color color, string description)
@@ -71,7 +95,7 @@ internal sealed class GraphRenderer : IGraphRenderer
                     HorizontalTextAlignment = TextAlignment.Center,
                     VerticalTextAlignment = TextAlignment.Center,
                 };
-                tooltipLabel.SetBinding(Label.TextProperty, nameof(TooltipInfo.Text));
+                tooltipLabel.SetBinding(Microsoft.Maui.Controls.Label.TextProperty, nameof(TooltipInfo.Text));
 
                 return new Border()
                 {

@@ -996,6 +996,7 @@ namespace Microsoft.Maui.Controls
     public class DragStartingEventArgs : EventArgs
     {
         public bool Cancel { get; set; }
+        public bool Handled { get; set; }
         public DataPackage Data { get; } = new();
     }
 

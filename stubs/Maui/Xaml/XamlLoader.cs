@@ -402,7 +402,7 @@ namespace Microsoft.Maui.Controls.Xaml
             }
 
             var clr = FindProperty(target.GetType(), propertyName);
-            var existing = clr?.GetValue(target);
+            var existing = clr?.CanRead == true ? clr.GetValue(target) : null;
             if (existing is ResourceDictionary dictionary && !(values.Count == 1 && values[0] is ResourceDictionary))
             {
                 var children = element.Elements().ToList();

@@ -7,4 +7,25 @@ public class CSVLogDisplayItem
 {
     /// <summary>Gets or sets the file's name.</summary>
     public string Name { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the file's path.</summary>
+    public string FullPath { get; set; } = string.Empty;
+
+    /// <summary>Reads the file: the column titles and the rows of values.</summary>
+    public (string[] Columns, List<string[]> Rows) Read()
+    {
+        var lines = File.ReadAllLines(FullPath);
+        if (lines.Length == 0 || !lines[0].StartsWith("\"Time\"", StringComparison.Ordinal))
+        {
+            throw new InvalidDataException($"{Name} is not an OBD Fusion CSV log.");
+        }
+
+        return (Fields(lines[0]), lines.Skip(1).Select(Fields).ToList());
+    }
+
+    static string[] Fields(string line) =>
+        System.Text.RegularExpressions.Regex.Matches(line, "(?<=^|,)(\"[^\"]*\"|[^,]*)").Select(m => m.Value.Trim('"')).ToArray();
+
+    /// <inheritdoc />
+    public override string ToString() => Name;
 }

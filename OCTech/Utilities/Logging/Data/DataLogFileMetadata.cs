@@ -1,10 +1,67 @@
+using Newtonsoft.Json;
+using OCTech.AppCore.Services;
+
 namespace OCTech.Utilities.Logging.Data;
 
 /// <summary>
-/// A data-log file and what it holds.
+/// A data-log file and what it holds: a first line listing the logged items, then one line per reading of all of them.
 /// </summary>
 public class DataLogFileMetadata
 {
+    /// <summary>The extension of data-log files.</summary>
+    public const string Extension = ".obdlog";
+
+    IReadOnlyList<DataLogEntry>? entries;
+
+    /// <summary>
+    /// Opens a data-log file and reads the items it logged.
+    /// </summary>
+    /// <exception cref="InvalidDataException">The file is not a data log.</exception>
+    public DataLogFileMetadata(string path, IErrorService? errorService, IMainThreadService? mainThreadService)
+    {
+        LogFileMetadata = new LogFileMetadata(path);
+        Name = Path.GetFileNameWithoutExtension(path);
+        using var reader = File.OpenText(path);
+        Items = Parse<List<DataLogItem>>(reader.ReadLine());
+    }
+
     /// <summary>Gets the file's name.</summary>
     public string Name { get; protected set; } = string.Empty;
+
+    /// <summary>Gets where the file is.</summary>
+    public LogFileMetadata LogFileMetadata { get; }
+
+    /// <summary>Gets the logged items.</summary>
+    public IReadOnlyList<DataLogItem> Items { get; }
+
+    /// <summary>Gets the readings, oldest first; read on first use.</summary>
+    public IReadOnlyList<DataLogEntry> Entries => entries ??= File.ReadLines(LogFileMetadata.FullPath).Skip(1).Select(Parse<DataLogEntry>).ToList();
+
+    static T Parse<T>(string? line)
+    {
+        try
+        {
+            return JsonConvert.DeserializeObject<T>(line ?? string.Empty) ?? throw new InvalidDataException("The data log is empty.");
+        }
+        catch (JsonException e)
+        {
+            throw new InvalidDataException("The file is not a data log: " + e.Message, e);
+        }
+    }
+
+    /// <inheritdoc />
+    public override string ToString() => Name;
 }
+
+/// <summary>Where a log file is.</summary>
+public sealed record LogFileMetadata(string FullPath);
+
+/// <summary>An item of a data log: its key, name and unit.</summary>
+public sealed record DataLogItem(string Key, string Name, string Unit)
+{
+    /// <inheritdoc />
+    public override string ToString() => Unit.Length == 0 ? Name : $"{Name} ({Unit})";
+}
+
+/// <summary>One reading of a data log: its time and the value of each item by key.</summary>
+public sealed record DataLogEntry(DateTime T, Dictionary<string, double> V);

@@ -1,4 +1,5 @@
 using OBDFusion.Pages.Common;
+using OCTech.Mvvm.ViewModels.Logs.Graphing;
 
 namespace OBDFusion.Pages.Logs
 {
@@ -7,5 +8,12 @@ namespace OBDFusion.Pages.Logs
     /// </summary>
     public sealed partial class GraphConfigurationPage : LifecycleContentPage
     {
+        public GraphConfigurationPage(GraphConfigurationViewModel viewModel)
+            : base(null!)
+        {
+            BindingContext = viewModel;
+            InitializeComponent();
+            viewModel.Closed += async (_, _) => await Navigation.PopAsync();
+        }
     }
 }

@@ -64,9 +64,11 @@ namespace OBDFusion.Pages.Logs
 
         private static void OnNumberOfRowsChanged(BindableObject bindable, object oldValue, object newValue)
         {
+            ((GraphLayoutView)bindable).rowCount = (int)newValue;
         }
         private static void OnNumberOfColumnsChanged(BindableObject bindable, object oldValue, object newValue)
         {
+            ((GraphLayoutView)bindable).columnCount = (int)newValue;
         }
         private static void OnLayoutRefreshRequired(BindableObject bindable, object oldValue, object newValue)
         {
@@ -100,6 +102,7 @@ namespace OBDFusion.Pages.Logs
                         x.View.ZIndex = x.Zindex;
                     }
                 });
+                arrange();
             }
         }        
 

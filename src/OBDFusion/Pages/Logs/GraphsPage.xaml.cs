@@ -14,5 +14,20 @@ namespace OBDFusion.Pages.Logs
     /// </summary>
     public sealed partial class GraphsPage : LifecycleContentPage
     {
+        readonly GraphsViewModel viewModel;
+
+        public GraphsPage(GraphsViewModel viewModel)
+            : base(viewModel)
+        {
+            this.viewModel = viewModel;
+            BindingContext = viewModel;
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewModel.OnSetup();
+        }
     }
 }

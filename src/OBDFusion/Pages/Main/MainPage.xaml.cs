@@ -196,7 +196,7 @@ public sealed partial class MainPage : ContentPage
                 {
                     Dispatcher.DispatchDelayed(TimeSpan.FromMilliseconds(5),
                         () => { TransitionoryContentHostFrame.IsVisible = false; });
-                    MainContentHostFrame.IsVisible = false;
+                    MainContentHostFrame.IsVisible = true;
                     TransitionoryContentHostFrame.IsVisible = true;
                 }
             }

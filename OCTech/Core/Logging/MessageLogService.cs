@@ -1,0 +1,53 @@
+using OCTech.OBD2;
+
+namespace OCTech.Core.Logging;
+
+/// <summary>
+/// The adapter's message log: what happened on the link and with the sensors, newest last.
+/// </summary>
+public interface IMessageLogService
+{
+    /// <summary>Adds a message.</summary>
+    void Log(string message);
+
+    /// <summary>Gets the messages logged so far.</summary>
+    IReadOnlyList<string> GetMessages();
+}
+
+/// <summary>
+/// Keeps the last messages of the scan tool's connection and of the app's sensors.
+/// </summary>
+public sealed class MessageLogService : IMessageLogService
+{
+    const int Capacity = 500;
+    readonly List<string> messages = [];
+
+    /// <summary>Initializes the log and follows the scan tool's connection.</summary>
+    public MessageLogService(ScanTool scanTool)
+    {
+        scanTool.ConnectionProgressChanged += (_, e) => Log(e.Message);
+        scanTool.ConnectionStatusDetailsStatusChanged += (_, e) => Log($"{e.ConnectionStatus}: {e.Message}");
+    }
+
+    /// <inheritdoc />
+    public void Log(string message)
+    {
+        lock (messages)
+        {
+            messages.Add($"{DateTime.Now:HH:mm:ss} {message}");
+            if (messages.Count > Capacity)
+            {
+                messages.RemoveAt(0);
+            }
+        }
+    }
+
+    /// <inheritdoc />
+    public IReadOnlyList<string> GetMessages()
+    {
+        lock (messages)
+        {
+            return [.. messages];
+        }
+    }
+}

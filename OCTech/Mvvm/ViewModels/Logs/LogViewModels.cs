@@ -1,0 +1,418 @@
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Devices;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Services;
+using OCTech.Core.Logging;
+using OCTech.Mvvm.ViewModels.Logs.DataLogging;
+using OCTech.OBD2;
+using OCTech.OBD2.Units;
+using OCTech.Utilities.Logging;
+using OCTech.Utilities.Logging.Csv;
+using OCTech.Utilities.Logging.Data;
+
+namespace OCTech.Mvvm.ViewModels.Logs;
+
+/// <summary>
+/// The log files: the CSV logs and the data logs, newest first. A tap opens a file's details; Play opens a data log for playback.
+/// </summary>
+public sealed class LogFilesViewModel : ObservableObject, ILifecycleResponder
+{
+    readonly LoggingManager loggingManager;
+    readonly IServiceProvider services;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="LogFilesViewModel"/> class.
+    /// </summary>
+    public LogFilesViewModel(LoggingManager loggingManager, IServiceProvider services)
+    {
+        this.loggingManager = loggingManager;
+        this.services = services;
+        loggingManager.LogFilesChanged += (_, _) => MainThread.BeginInvokeOnMainThread(Refresh);
+        OpenCommand = new AsyncRelayCommand<object>(OpenAsync);
+        PlayCommand = new RelayCommand<DataLogFileMetadata>(Play);
+    }
+
+    /// <summary>Occurs when a data log was opened for playback.</summary>
+    public event EventHandler? PlaybackOpened;
+
+    /// <summary>Gets the log files: <see cref="CSVLogDisplayItem"/> and <see cref="DataLogFileMetadata"/> items.</summary>
+    public ObservableCollection<object> LogFiles { get; } = [];
+
+    /// <summary>Gets a line that says what is being recorded.</summary>
+    public string Status => loggingManager.CurrentLogName is { } name ? $"Recording {name}" : $"{LogFiles.Count} log files";
+
+    public ICommand OpenCommand { get; }
+
+    public ICommand PlayCommand { get; }
+
+    /// <summary>Reads the log folders again.</summary>
+    public void Refresh()
+    {
+        LogFiles.Clear();
+        foreach (var file in loggingManager.CsvLogFiles.Cast<object>().Concat(loggingManager.DataLogFiles))
+        {
+            LogFiles.Add(file);
+        }
+
+        OnPropertyChanged(nameof(Status));
+    }
+
+    async Task OpenAsync(object? file)
+    {
+        var navigation = services.GetRequiredService<INavigationService>().Log;
+        if (file is CSVLogDisplayItem csv ? await navigation.ShowLogFileDetails(csv) : file is DataLogFileMetadata data && await navigation.ShowDataLogFileDetails(data))
+        {
+            loggingManager.NotifyLogFilesChanged();
+        }
+    }
+
+    void Play(DataLogFileMetadata? file)
+    {
+        try
+        {
+            services.GetRequiredService<DataLoggingPlaybackViewModel>().OpenDataLogFile(file!, services.GetRequiredService<IPIDMonitor>());
+            PlaybackOpened?.Invoke(this, EventArgs.Empty);
+        }
+        catch (Exception e) when (e is InvalidDataException or IOException)
+        {
+            services.GetRequiredService<IErrorService>().ShowError("Playback", e.Message);
+        }
+    }
+
+    /// <inheritdoc />
+    public void OnSetup() => Refresh();
+
+    /// <inheritdoc />
+    public void OnTearDown()
+    {
+    }
+
+    /// <inheritdoc />
+    public void OnFocused() => Refresh();
+
+    /// <inheritdoc />
+    public void OnLostFocus()
+    {
+    }
+}
+
+/// <summary>Tells how the device is held.</summary>
+public sealed class OrientationHelper
+{
+    /// <summary>Gets a value indicating whether the display is in portrait.</summary>
+    public bool IsPortrait() => DeviceDisplay.MainDisplayInfo.Orientation != DisplayOrientation.Landscape;
+}
+
+/// <summary>What the log details pages show of any log file.</summary>
+public interface ILogFileDetailsViewModel
+{
+    string FileName { get; }
+
+    OrientationHelper OrientationHelper { get; }
+}
+
+/// <summary>
+/// The details of a CSV log: its rows, the minimum and maximum of each column and the route; it renames and deletes the file.
+/// </summary>
+public sealed class LogFileDetailsViewModel : ObservableObject, ILogFileDetailsViewModel, IClosable<ClosedEventArgs>
+{
+    const int ShownRows = 20;
+    readonly IErrorService errorService;
+    CSVLogDisplayItem? logFile;
+    string newFileName = string.Empty;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="LogFileDetailsViewModel"/> class.
+    /// </summary>
+    public LogFileDetailsViewModel(IErrorService errorService)
+    {
+        this.errorService = errorService;
+        RenameCommand = new RelayCommand(Rename);
+        DeleteCommand = new RelayCommand(Delete);
+    }
+
+    /// <inheritdoc />
+    public event EventHandler<ClosedEventArgs>? Closed;
+
+    /// <inheritdoc />
+    public string FileName => logFile?.Name ?? string.Empty;
+
+    /// <inheritdoc />
+    public OrientationHelper OrientationHelper { get; } = new();
+
+    /// <summary>Gets a value indicating whether the file was renamed or deleted.</summary>
+    public bool DidFileChange { get; private set; }
+
+    /// <summary>Gets or sets the name to rename the file to.</summary>
+    public string NewFileName
+    {
+        get => newFileName;
+        set => SetProperty(ref newFileName, value);
+    }
+
+    /// <summary>Gets the count of rows and their time span.</summary>
+    public string Summary { get; private set; } = string.Empty;
+
+    /// <summary>Gets the first rows, one line each.</summary>
+    public IReadOnlyList<string> Rows { get; private set; } = [];
+
+    /// <summary>Gets the minimum and maximum of each column.</summary>
+    public IReadOnlyList<string> MinMaxValues { get; private set; } = [];
+
+    /// <summary>Gets the route: where the log starts and ends.</summary>
+    public string Route { get; private set; } = string.Empty;
+
+    public ICommand RenameCommand { get; }
+
+    public ICommand DeleteCommand { get; }
+
+    /// <summary>Reads a CSV log.</summary>
+    public void SetLogFile(CSVLogDisplayItem csvLogDisplayItem)
+    {
+        logFile = csvLogDisplayItem;
+        NewFileName = csvLogDisplayItem.Name;
+        try
+        {
+            var (columns, rows) = csvLogDisplayItem.Read();
+            double? Value(string[] row, int i) => i < row.Length && double.TryParse(row[i], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : null;
+            Summary = rows.Count == 0 ? "No rows" : $"{rows.Count} rows from {rows[0][0]} to {rows[^1][0]}";
+            Rows = [.. rows.Take(ShownRows).Select(r => string.Join("  ", r))];
+            MinMaxValues = [.. columns.Skip(1).Select((c, i) => rows.Select(r => Value(r, i + 1)).OfType<double>().ToList() is { Count: > 0 } values
+                ? string.Create(CultureInfo.CurrentCulture, $"{c}: min {values.Min():0.##}, max {values.Max():0.##}") : $"{c}: no values")];
+            var route = rows.Select(r => (Lat: Value(r, columns.Length - 2), Lon: Value(r, columns.Length - 1))).Where(p => p.Lat.HasValue).ToList();
+            Route = route.Count == 0 ? "No route" : FormattableString.Invariant($"Route: {route.Count} points from {route[0].Lat:0.0000}, {route[0].Lon:0.0000} to {route[^1].Lat:0.0000}, {route[^1].Lon:0.0000}");
+        }
+        catch (Exception e) when (e is InvalidDataException or IOException)
+        {
+            Summary = e.Message;
+        }
+    }
+
+    void Rename()
+    {
+        var name = NewFileName.Trim();
+        var path = Path.Combine(Path.GetDirectoryName(logFile!.FullPath)!, name + ".csv");
+        if (name.Length == 0 || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || File.Exists(path))
+        {
+            errorService.ShowError("Rename", $"\"{name}\" cannot be used as a file name.");
+            return;
+        }
+
+        File.Move(logFile.FullPath, path);
+        logFile.FullPath = path;
+        logFile.Name = name;
+        DidFileChange = true;
+        OnPropertyChanged(nameof(FileName));
+    }
+
+    void Delete()
+    {
+        File.Delete(logFile!.FullPath);
+        DidFileChange = true;
+        Closed?.Invoke(this, new ClosedEventArgs(true));
+    }
+}
+
+/// <summary>An item of a data log with its smallest and largest value.</summary>
+public sealed record ItemPropertyValuePair(DataLogItem Item, double Min, double Max)
+{
+    /// <inheritdoc />
+    public override string ToString() => string.Create(CultureInfo.CurrentCulture, $"{Item}: min {Min:0.##}, max {Max:0.##}");
+}
+
+/// <summary>The minimum and maximum of one item, shown on its own page.</summary>
+public sealed class MinMaxValue(ItemPropertyValuePair pair)
+{
+    /// <summary>Gets the item's minimum and maximum.</summary>
+    public ItemPropertyValuePair? CurrentItemPropertyValuePair => pair;
+
+    /// <inheritdoc />
+    public override string ToString() => pair.ToString();
+}
+
+/// <summary>The item shown last, and whether it shows.</summary>
+public sealed class LastUpdatedItemProperty : ObservableObject
+{
+    ItemPropertyValuePair? value;
+    bool isEnabled;
+
+    public ItemPropertyValuePair? Value
+    {
+        get => value;
+        set => SetProperty(ref this.value, value);
+    }
+
+    public bool IsEnabled
+    {
+        get => isEnabled;
+        set => SetProperty(ref isEnabled, value);
+    }
+}
+
+/// <summary>
+/// The readings of a data log, for the items it holds.
+/// </summary>
+public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSystem) : ObservableObject
+{
+    List<DataLogEntry> entryCollection = [];
+
+    /// <summary>Gets the unit system of the values.</summary>
+    public UnitSystem UnitsSystem => unitsSystem;
+
+    /// <summary>Gets or sets the items.</summary>
+    public IReadOnlyList<DataLogItem> Items { get; set; } = [];
+
+    /// <summary>Gets or sets the readings.</summary>
+    public List<DataLogEntry> EntryCollection
+    {
+        get => entryCollection;
+        set
+        {
+            entryCollection = value;
+            OnPropertyChanged(nameof(Readings));
+        }
+    }
+
+    /// <summary>Gets the item shown last.</summary>
+    public LastUpdatedItemProperty LastUpdatedItemProperty { get; } = new();
+
+    /// <summary>Gets the readings, one line each: the time and the values.</summary>
+    public IEnumerable<string> Readings => EntryCollection.Take(100).Select(e => string.Join("  ",
+        Items.Where(i => e.V.ContainsKey(i.Key)).Select(i => string.Create(CultureInfo.CurrentCulture, $"{e.V[i.Key]:0.##} {i.Unit}").TrimEnd()).Prepend($"{e.T.ToLocalTime():HH:mm:ss.f}")));
+
+    /// <summary>Copies the readings, so that the copy can be changed alone.</summary>
+    public TimestampedDataEntryCollectionViewModel CloneDeep() =>
+        new(unitsSystem) { Items = [.. Items], EntryCollection = [.. EntryCollection.Select(e => e with { V = new(e.V) })] };
+}
+
+/// <summary>
+/// The details of a data log: a page for the whole log, then one page per item with its minimum and maximum.
+/// </summary>
+public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemProvider) : ObservableObject, ILogFileDetailsViewModel
+{
+    int cutoff = 20;
+
+    /// <summary>Gets the data log.</summary>
+    public DataLogFileMetadata DataLogFileMetadata { get; private set; } = null!;
+
+    /// <inheritdoc />
+    public string FileName => DataLogFileMetadata?.Name ?? string.Empty;
+
+    /// <inheritdoc />
+    public OrientationHelper OrientationHelper { get; } = new();
+
+    /// <summary>Gets a value indicating whether the file changed.</summary>
+    public bool DidFileChange { get; private set; }
+
+    /// <summary>Gets the unit system the values show in.</summary>
+    public UnitSystem UnitsSystem => unitSystemProvider.UnitSystem;
+
+    /// <summary>Gets every reading of the log.</summary>
+    public TimestampedDataEntryCollectionViewModel TimestampedItem { get; private set; } = null!;
+
+    /// <summary>Gets each item's minimum and maximum, by key.</summary>
+    public List<(string, MinMaxValue)> CollectionOfMinMaxValues { get; private set; } = [];
+
+    /// <summary>Gets the pages: the whole log, then one per item.</summary>
+    public IReadOnlyList<string> Pages => [$"{FileName}: {TimestampedItem.EntryCollection.Count} readings of {CollectionOfMinMaxValues.Count} items", .. CollectionOfMinMaxValues.Select(m => m.Item2.ToString())];
+
+    /// <summary>Gets the number of pages.</summary>
+    public int Count => CollectionOfMinMaxValues.Count + 1;
+
+    /// <summary>Gets or sets how many readings are listed.</summary>
+    public double Cutoff
+    {
+        get => cutoff;
+        set
+        {
+            if (SetProperty(ref cutoff, Math.Max(1, (int)value)))
+            {
+                OnPropertyChanged(nameof(Readings));
+            }
+        }
+    }
+
+    /// <summary>Gets the first readings, up to <see cref="Cutoff"/>.</summary>
+    public IEnumerable<string> Readings => TimestampedItem.Readings.Take(cutoff);
+
+    /// <summary>Gets the route: where the log starts and ends.</summary>
+    public string Route => TimestampedItem.EntryCollection.Where(e => e.V.ContainsKey("LAT")).ToList() is { Count: > 0 } route
+        ? FormattableString.Invariant($"Route: {route.Count} points from {route[0].V["LAT"]:0.0000}, {route[0].V["LON"]:0.0000} to {route[^1].V["LAT"]:0.0000}, {route[^1].V["LON"]:0.0000}")
+        : "No route";
+
+    /// <summary>Reads a data log and each item's minimum and maximum.</summary>
+    public void SetLogFile(DataLogFileMetadata dataLogFileMetadata)
+    {
+        DataLogFileMetadata = dataLogFileMetadata;
+        TimestampedItem = new TimestampedDataEntryCollectionViewModel(UnitsSystem) { Items = dataLogFileMetadata.Items, EntryCollection = [.. dataLogFileMetadata.Entries] };
+        CollectionOfMinMaxValues = [.. dataLogFileMetadata.Items.Where(i => i.Key is not ("LAT" or "LON"))
+            .Select(i => (i, Values: dataLogFileMetadata.Entries.Where(e => e.V.ContainsKey(i.Key)).Select(e => e.V[i.Key]).ToList()))
+            .Where(p => p.Values.Count > 0)
+            .Select(p => (p.i.Key, new MinMaxValue(new ItemPropertyValuePair(p.i, p.Values.Min(), p.Values.Max()))))];
+    }
+}
+
+/// <summary>
+/// The adapter's message log, copied while its page shows.
+/// </summary>
+public sealed class MessagesViewModel(IMessageLogService messageLogService)
+{
+    CancellationTokenSource? polling;
+
+    /// <summary>Gets the messages, oldest first.</summary>
+    public ObservableCollection<string> Messages { get; } = [];
+
+    /// <summary>Copies the new messages now and every half second until <see cref="StopPolling"/>.</summary>
+    public Task StartPollingAsync()
+    {
+        StopPolling();
+        var cancellation = polling = new CancellationTokenSource();
+        Update();
+        _ = PollAsync(cancellation.Token);
+        return Task.CompletedTask;
+    }
+
+    /// <summary>Stops copying the messages.</summary>
+    public void StopPolling()
+    {
+        polling?.Cancel();
+        polling = null;
+    }
+
+    async Task PollAsync(CancellationToken token)
+    {
+        while (!token.IsCancellationRequested)
+        {
+            try
+            {
+                await Task.Delay(500, token);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
+
+            Update();
+        }
+    }
+
+    void Update()
+    {
+        var all = messageLogService.GetMessages();
+        if (all.Count < Messages.Count)
+        {
+            Messages.Clear();
+        }
+
+        foreach (var message in all.Skip(Messages.Count))
+        {
+            Messages.Add(message);
+        }
+    }
+}

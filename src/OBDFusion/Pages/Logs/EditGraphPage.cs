@@ -1,0 +1,6 @@
+namespace OBDFusion.Pages.Logs;
+
+public sealed partial class EditGraphPage
+{
+    async void OnSubmitClicked(object sender, EventArgs e) => await Navigation.PopAsync();
+}

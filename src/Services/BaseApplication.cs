@@ -1,0 +1,8 @@
+namespace OBDFusion.Services;
+
+/// <summary>
+/// The base of an app whose resources style the tabbed pages.
+/// </summary>
+public abstract class BaseApplication : Application
+{
+}
