@@ -17,3 +17,7 @@ namespace OBDFusion.HelpersFunctions { internal static class PendingNamespace { 
 namespace OBDFusion.Styles { internal static class PendingNamespace { } }
 namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
 namespace OCTech.Core.UI { internal static class PendingNamespace { } }
+namespace OBDFusion.Resources { internal static class PendingNamespace { } }
+namespace OBDFusion.Resources.Extensions { internal static class PendingNamespace { } }
+namespace OBDFusion.Views.Picker { internal static class PendingNamespace { } }
+namespace OCTech.AppCore.Services.Platform.Maps { internal static class PendingNamespace { } }

@@ -1,7 +1,11 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Logs;
+using OBDFusion.Maps;
+using OBDFusion.Maps.Handlers;
 using OBDFusion.Pages.Main;
+using OBDFusion.Pages.Maps;
+using OBDFusion.Pages.Trips;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
 using OCTech.Core.Logging;
@@ -9,6 +13,8 @@ using OCTech.Mvvm.ViewModels.Logs;
 using OCTech.Mvvm.ViewModels.Logs.DataLogging;
 using OCTech.Mvvm.ViewModels.Logs.Graphing;
 using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Mvvm.ViewModels.Maps;
+using OCTech.Mvvm.ViewModels.Trips;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -16,6 +22,7 @@ using OCTech.OBD2.Units;
 using OCTech.Utilities.Logging;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.Settings;
+using OCTech.Utilities.TripManagement;
 
 namespace OBDFusion;
 
@@ -64,9 +71,26 @@ public static class MauiProgram
         services.AddTransient<LogFilesPage>();
         services.AddTransient<GraphsPage>();
         services.AddTransient<MessagesPage>();
+        services.AddSingleton<TripManager>();
+        services.AddSingleton<ITripManager>(sp => sp.GetRequiredService<TripManager>());
+        services.AddSingleton<TripService>();
+        services.AddTransient<TripCollectionViewModel>();
+        services.AddTransient<TripStatisticsViewModel>();
+        services.AddTransient<TripMeterViewModel>();
+        services.AddTransient<TripFilterViewModel>();
+        services.AddSingleton<TripEventSelectionViewModel>();
+        services.AddTransient<TripTagSelectorViewModel>();
+        services.AddTransient<MapsViewModel>();
+        services.AddTransient<TripsPage>();
+        services.AddTransient<TripCollectionPage>();
+        services.AddTransient<TripStatisticsPage>();
+        services.AddTransient<TripMeterPage>();
+        services.AddTransient<MapsPage>();
+        builder.ConfigureMauiHandlers(handlers => handlers.AddHandler<OMap, CustomMapHandler>());
         var app = builder.Build();
         app.Services.GetRequiredService<IMessageLogService>();
         app.Services.GetRequiredService<LoggingManager>();
+        app.Services.GetRequiredService<TripManager>();
         return app;
     }
 }

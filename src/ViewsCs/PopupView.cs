@@ -1,11 +1,17 @@
 using CommunityToolkit.Maui.Views;
-using WelmeBex.AppCore.Interfaces;
+using OCTech.AppCore.Interfaces;
 
 namespace OBDFusion.Views;
 
 /// <inheritdoc />
 public class PopupView : Popup
 {
+    /// <inheritdoc />
+    public PopupView()
+        : this(null!)
+    {
+    }
+
     /// <inheritdoc />
     public PopupView(ICloseableAsync closeable)
     {

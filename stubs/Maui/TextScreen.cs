@@ -466,7 +466,7 @@ namespace Microsoft.Maui.Platform
                     Line(output, indent, graphics.Drawable.ToString() ?? string.Empty);
                     break;
                 case ItemsView list:
-                    foreach (var (item, view) in list.RealizedItems)
+                    foreach (var (item, view) in list is CarouselView carousel ? list.RealizedItems.Skip(carousel.Position).Take(1) : list.RealizedItems)
                     {
                         var itemStart = targets.Count;
                         var lineStart = output.Length;

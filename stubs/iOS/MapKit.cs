@@ -74,3 +74,11 @@ namespace MapKit
         public string Describe() => string.Join("\n", shown);
     }
 }
+
+namespace Microsoft.Maui.Maps.Platform
+{
+    /// <summary>On iOS the map's platform view is a MapKit map view.</summary>
+    public partial class MauiMKMapView : MapKit.MKMapView
+    {
+    }
+}

@@ -49,3 +49,12 @@ public interface IProgressBarView
     /// <summary>Closes the dialog.</summary>
     Task CloseAsync();
 }
+
+/// <summary>
+/// A view model whose popup closes asynchronously.
+/// </summary>
+public interface ICloseableAsync
+{
+    /// <summary>Called when the popup closed.</summary>
+    Task Close();
+}

@@ -123,7 +123,7 @@ public sealed class LoggingManager : IReadPIDs
     {
         lock (latest)
         {
-            if (csv == null || latest.Count == 0)
+            if (csv == null || latest.Count == 0 || columns == null && logged.Any(p => scanTool.SupportedPidNumbers.Contains((byte)p.Id) && !latest.ContainsKey(p.FullPIDString)))
             {
                 return;
             }

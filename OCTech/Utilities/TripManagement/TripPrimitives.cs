@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace OCTech.Utilities.TripManagement;
 
 /// <summary>
@@ -5,20 +7,127 @@ namespace OCTech.Utilities.TripManagement;
 /// </summary>
 public class TripFilter
 {
+    /// <summary>Gets or sets the earliest start of the trips shown.</summary>
+    public DateTime? From { get; set; }
+
+    /// <summary>Gets or sets the tag of the trips shown, or null for all.</summary>
+    public TripTag? Tag { get; set; }
+
+    /// <summary>Gets the event types whose pins show; all when empty.</summary>
+    public HashSet<TripEventType> EventTypes { get; } = [];
+
+    /// <summary>Gets a value indicating whether a trip passes the filter.</summary>
+    public bool Matches(Trip trip) => (From == null || trip.Start >= From) && (Tag == null || trip.Tag == Tag);
 }
 
 /// <summary>
 /// A tag the user gives a trip.
 /// </summary>
-public sealed record TripTag(int Id, string Name);
+public enum TripTag
+{
+    Unknown,
+    Work,
+    Errands,
+    Vacation,
+    Rideshare,
+    Personal,
+}
+
+/// <summary>The number of a trip tag, as the tag picker's route carries it.</summary>
+public static class TripTagExtensions
+{
+    extension(TripTag tag)
+    {
+        public int Id => (int)tag;
+    }
+}
 
 /// <summary>
 /// The kinds of events recorded on a trip.
 /// </summary>
 public enum TripEventType
 {
-    HardAcceleration,
-    HardBraking,
-    Speeding,
-    TroubleCode,
+    None,
+    OBDConnectionChanged,
+    HighGForce,
+    SpeedAlert,
+    Custom,
+}
+
+/// <summary>An event on a trip: when, what and where.</summary>
+public sealed record TripEvent(DateTime Time, TripEventType Type, string Description, double Latitude, double Longitude);
+
+/// <summary>A point of a trip's path.</summary>
+public sealed record TripPoint(double Latitude, double Longitude);
+
+/// <summary>
+/// A log of positions over a trip.
+/// </summary>
+public abstract class BaseTripLog
+{
+    /// <summary>Where in the log a position is taken.</summary>
+    public enum OffsetReference { BeginningOfTrip, EndOfTrip }
+
+    /// <summary>Gets the path, oldest point first.</summary>
+    public List<TripPoint> Path { get; init; } = [];
+}
+
+/// <summary>
+/// A recorded trip: its time, distance, speeds, fuel, path, events and tag.
+/// </summary>
+public sealed class Trip : BaseTripLog
+{
+    public Guid Id { get; init; } = Guid.NewGuid();
+
+    public DateTime Start { get; init; }
+
+    public DateTime End { get; set; }
+
+    /// <summary>Gets or sets the time the vehicle moved or idled while connected.</summary>
+    public TimeSpan DrivingTime { get; set; }
+
+    public double DistanceKm { get; set; }
+
+    public double MaxSpeedKmh { get; set; }
+
+    public double FuelUsedL { get; set; }
+
+    public TripTag Tag { get; set; }
+
+    public List<TripEvent> Events { get; init; } = [];
+
+    /// <summary>Gets the average speed over the driving time.</summary>
+    [JsonIgnore]
+    public double AverageSpeedKmh => DrivingTime.TotalHours > 0 ? DistanceKm / DrivingTime.TotalHours : 0;
+
+    /// <summary>Gets the fuel used per 100 km, or 0 before 100 m.</summary>
+    [JsonIgnore]
+    public double FuelEconomyLPer100Km => DistanceKm >= 0.1 ? FuelUsedL * 100 / DistanceKm : 0;
+}
+
+/// <summary>
+/// What the trip being recorded holds, for the alerts.
+/// </summary>
+public sealed class TripStatistics(Trip connectionStatsRecord)
+{
+    /// <summary>Gets the trip recorded over this connection.</summary>
+    public Trip ConnectionStatsRecord { get; } = connectionStatsRecord;
+}
+
+/// <summary>
+/// Records trips from the live values and the position, and keeps them.
+/// </summary>
+public interface ITripManager
+{
+    /// <summary>Gets the statistics of the trip being recorded, or null.</summary>
+    TripStatistics? TripStatistics { get; }
+
+    /// <summary>Gets the recorded trips, newest first.</summary>
+    IReadOnlyList<Trip> Trips { get; }
+
+    /// <summary>Occurs when a trip starts, changes or ends (on a background thread).</summary>
+    event EventHandler? TripsChanged;
+
+    /// <summary>Stores the trips after a change of a trip, such as its tag.</summary>
+    void Save();
 }

@@ -13,6 +13,8 @@ namespace OBDFusion.Pages.Main
         {
             Add("Data Logging", ImageFiles.Images32.DataLogging, typeof(Logs.LogsPage));
             Add("Playback", ImageFiles.Images32.PlaybackDataLogging, typeof(Logs.LogsPage));
+            Add("Test Drive", ImageFiles.Images80.TestDrive, typeof(Trips.TripsPage));
+            Add("Maps", ImageFiles.Images80.MapsPage, typeof(Maps.MapsPage));
         }
 
         static class ImageFiles

@@ -6,6 +6,11 @@ namespace OBDFusion.Pages.Common;
 
 public abstract class LifecycleContentPage : ContentPage
 {
+    protected LifecycleContentPage()
+        : this(null!)
+    {
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected LifecycleContentPage(ILifecycleResponder responder, bool hideNavigationBarButtons = false)
     {

@@ -2,6 +2,7 @@ using OCTech.AppCore.Maps;
 using OCTech.Graphing;
 using OCTech.OBD2.Units;
 using OCTech.Utilities;
+using Range = OCTech.Utilities.Range;
 
 namespace OBDFusion.Pages.Maps;
 
@@ -12,13 +13,13 @@ public sealed class ColorMapView : GraphicsView, IDrawable
     public static readonly BindableProperty MinValueProperty =
         BindableProperty.Create(nameof(MinValue),
                                 typeof(double),
-                                typeof(ColorMapView), 0,
+                                typeof(ColorMapView), 0d,
                                 propertyChanged: OnPropertyChanged);
 
     public static readonly BindableProperty MaxValueProperty =
         BindableProperty.Create(nameof(MaxValue),
                                 typeof(double),
-                                typeof(ColorMapView), 100,
+                                typeof(ColorMapView), 100d,
                                 propertyChanged: OnPropertyChanged);
 
     public static readonly BindableProperty FontSizeProperty =
@@ -86,9 +87,15 @@ public sealed class ColorMapView : GraphicsView, IDrawable
     {
         if (bindable is ColorMapView view)
         {
+            view.colorMap.CurrentRange = new Range((double)view.GetValue(MinValueProperty), (double)view.GetValue(MaxValueProperty));
+            view.colorMap.Settings.LabelStyle.FontSize = (float)view.GetValue(FontSizeProperty);
+            view.colorMap.ScaleColor = ((Microsoft.Maui.Graphics.Color)view.GetValue(ScaleColorProperty) ?? Colors.White).ToAppCoreColor();
+            view.colorMap.Settings.LabelStyle.TextColor = view.colorMap.ScaleColor;
             view.Invalidate();
         }
     }
 
     public void Draw(ICanvas canvas, Microsoft.Maui.Graphics.RectF dirtyRect) => colorMap.Draw(canvas.ToAppCore(), dirtyRect.ToAppCore());
+
+    public override string ToString() => colorMap.ToString();
 }

@@ -8,6 +8,15 @@ namespace OBDFusion.Pages.Trips;
 
 public sealed class TripFilterView : PopupView
 {
+	public TripFilterView( TripFilterViewModel viewModel )
+		: base( viewModel )
+	{
+		BindingContext = viewModel;
+		InitializeComponent();
+	}
+
+	void OnApplyClicked( object sender, EventArgs e ) => Close( true );
+
 	#region Methods
 
 	private void InitializeComponent()

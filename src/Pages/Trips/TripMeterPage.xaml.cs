@@ -8,6 +8,21 @@ namespace OBDFusion.Pages.Trips;
 
 public sealed class TripMeterPage : LifecycleContentPage
 {
+	readonly TripMeterViewModel viewModel;
+
+	public TripMeterPage( TripMeterViewModel viewModel )
+	{
+		this.viewModel = viewModel;
+		BindingContext = viewModel;
+		InitializeComponent();
+	}
+
+	protected override void OnAppearing()
+	{
+		base.OnAppearing();
+		viewModel.Refresh();
+	}
+
 	#region Methods
 
 	private void InitializeComponent()

@@ -434,6 +434,16 @@ namespace Microsoft.Maui.Controls
         public Thickness PeekAreaInsets { get; set; }
         public LinearItemsLayout ItemsLayout { get; set; } = LinearItemsLayout.Horizontal;
 
+        /// <summary>Scrolling to an item shows it: the position follows.</summary>
+        public CarouselView() => ScrollToRequested += (_, e) =>
+        {
+            var index = e.Item != null ? RealizedItems.ToList().FindIndex(r => Equals(r.Item, e.Item)) : e.Index;
+            if (index >= 0 && index < RealizedItems.Count)
+            {
+                Position = index;
+            }
+        };
+
         void OnPositionChanged(int old, int value)
         {
             var item = RealizedItems.ElementAtOrDefault(value).Item;

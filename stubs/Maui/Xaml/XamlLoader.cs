@@ -48,6 +48,38 @@ namespace Microsoft.Maui.Controls.Xaml
             XamlLoader.Load(view!, xaml);
             return view;
         }
+
+        static readonly Dictionary<Type, string> Registered = new();
+
+        /// <summary>Registers the XAML of a type that loads it with <see cref="LoadFromXaml{TXaml}(TXaml, Type)"/>.</summary>
+        public static void RegisterXaml(Type type, string xaml)
+        {
+            lock (Registered)
+            {
+                Registered[type] = xaml;
+            }
+        }
+
+        /// <summary>Loads the XAML registered for <paramref name="callingType"/> and sets that type's fields named in it.</summary>
+        public static TXaml LoadFromXaml<TXaml>(this TXaml view, Type callingType)
+        {
+            string xaml;
+            lock (Registered)
+            {
+                xaml = Registered.TryGetValue(callingType, out var text) ? text : throw new XamlParseException($"No XAML for {callingType.Name}");
+            }
+
+            XamlLoader.Load(view!, xaml);
+            foreach (var field in callingType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                if (view is Element element && element.FindByName(field.Name) is { } named && field.FieldType.IsInstanceOfType(named))
+                {
+                    field.SetValue(view, named);
+                }
+            }
+
+            return view;
+        }
     }
 
     /// <summary>Turns XAML text into objects: elements, properties, bindings, resources, templates and event handlers.</summary>

@@ -122,7 +122,7 @@ public interface ILogFileDetailsViewModel
 /// </summary>
 public sealed class LogFileDetailsViewModel : ObservableObject, ILogFileDetailsViewModel, IClosable<ClosedEventArgs>
 {
-    const int ShownRows = 20;
+    const int ShownRows = 5;
     readonly IErrorService errorService;
     CSVLogDisplayItem? logFile;
     string newFileName = string.Empty;
@@ -296,7 +296,7 @@ public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSyst
 /// </summary>
 public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemProvider) : ObservableObject, ILogFileDetailsViewModel
 {
-    int cutoff = 20;
+    int cutoff = 5;
 
     /// <summary>Gets the data log.</summary>
     public DataLogFileMetadata DataLogFileMetadata { get; private set; } = null!;

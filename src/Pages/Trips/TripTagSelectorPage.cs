@@ -1,0 +1,21 @@
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.Trips;
+
+namespace OBDFusion.Pages.Trips;
+
+public sealed partial class TripTagSelectorPage
+{
+    readonly INavigationService _navigationService;
+    readonly TripTagSelectorViewModel _tripTagSelectorViewModel;
+    readonly RadioListItemTemplateConverter _itemTemplateConverter;
+
+    void CheckUpdateMode() => _listView.ItemTemplate = _itemTemplateConverter.ItemTemplate;
+
+    void OnSelectionChanged(object sender, Syncfusion.Maui.ListView.ItemSelectionChangedEventArgs e)
+    {
+        if (_listView.SelectedItem is TripTagOption option)
+        {
+            _tripTagSelectorViewModel.Select(option);
+        }
+    }
+}
