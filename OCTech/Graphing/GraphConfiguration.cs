@@ -9,13 +9,10 @@ public class GraphConfiguration
 {
     GraphCollection? records;
 
-    /// <summary>Gets or sets the number of rows of graphs.</summary>
     public int NumberOfRows { get; set; } = 2;
 
-    /// <summary>Gets or sets the number of columns of graphs.</summary>
     public int NumberOfColumns { get; set; } = 1;
 
-    /// <summary>Gets the sections, one per graph; <see cref="Arrange"/> makes one per cell.</summary>
     public List<GraphSection> GraphSections { get; } = [];
 
     /// <summary>Gets or sets the log values the graphs draw.</summary>
@@ -46,15 +43,14 @@ public class GraphConfiguration
         a.RequiresRedraw = b.RequiresRedraw = true;
     }
 
-    /// <summary>Makes one section per cell; a new section draws the next series not drawn yet.</summary>
+    /// <summary>Makes one section per cell; a new section draws the first series that no other draws.</summary>
     public void Arrange()
     {
         int cells = Math.Max(1, NumberOfRows) * Math.Max(1, NumberOfColumns);
         GraphSections.RemoveAll(s => s.Zindex >= cells);
-        var keys = records?.Series.Keys.ToList() ?? [];
         for (int i = GraphSections.Count; i < cells; i++)
         {
-            var key = keys.FirstOrDefault(k => GraphSections.All(s => !s.Settings.SeriesKeys.Contains(k)));
+            var key = records?.Series.Keys.FirstOrDefault(k => GraphSections.All(s => !s.Settings.SeriesKeys.Contains(k)));
             GraphSections.Add(new GraphSection { Zindex = i, Settings = new GraphSettings { SeriesKeys = key == null ? [] : [key] } });
         }
 
@@ -67,23 +63,18 @@ public class GraphConfiguration
 }
 
 /// <summary>
-/// One graph of the layout: its place, its settings and the view that draws it.
+/// One graph of the layout: its place, its settings, its values and the view that draws it.
 /// </summary>
 public sealed class GraphSection
 {
-    /// <summary>Gets or sets the graph's place, row by row.</summary>
     public int Zindex { get; set; }
 
-    /// <summary>Gets or sets what the graph draws.</summary>
     public GraphSettings Settings { get; set; } = new();
 
-    /// <summary>Gets or sets the view that draws the graph.</summary>
-    public View? View { get; set; }
-
-    /// <summary>Gets or sets the log values the graph draws.</summary>
     public GraphCollection? Records { get; set; }
 
-    /// <summary>Gets or sets a value indicating whether the view must be drawn again.</summary>
+    public View? View { get; set; }
+
     public bool RequiresRedraw { get; set; }
 }
 
@@ -106,16 +97,12 @@ public readonly record struct GraphRowColumn(int Row, int Column);
 /// </summary>
 public class GraphSettings : IYAxisRange
 {
-    /// <summary>Gets or sets the keys of the series drawn.</summary>
     public List<string> SeriesKeys { get; set; } = [];
 
-    /// <summary>Gets or sets how the Y axes scale.</summary>
     public AxisScaling YAxisScaling { get; set; }
 
-    /// <inheritdoc />
     public double YAxisMin { get; set; }
 
-    /// <inheritdoc />
     public double YAxisMax { get; set; } = 100;
 
     /// <summary>Copies other settings.</summary>
@@ -129,11 +116,10 @@ public class GraphSettings : IYAxisRange
 }
 
 /// <summary>
-/// The values of a log by series: for each item its name, unit and points (seconds from the start, value).
+/// The values of a log by series, in log order.
 /// </summary>
 public sealed class GraphCollection
 {
-    /// <summary>Gets the series by key, in log order.</summary>
     public Dictionary<string, GraphSeries> Series { get; } = [];
 
     /// <summary>Adds a point to a series, making the series on first use.</summary>
@@ -148,17 +134,15 @@ public sealed class GraphCollection
     }
 }
 
-/// <summary>One series of a log.</summary>
+/// <summary>One series of a log: its name, unit and points.</summary>
 public sealed record GraphSeries(string Name, Unit Unit)
 {
-    /// <summary>Gets the points, oldest first.</summary>
     public List<GraphPoint> Points { get; } = [];
 
-    /// <summary>Gets the title shown in the legend.</summary>
     public string Description => Unit.Symbol.Length == 0 ? Name : $"{Name} ({Unit.Symbol})";
 }
 
-/// <summary>A point of a series: seconds from the start of the log and the value.</summary>
+/// <summary>A point of a series: seconds from the start of the log, and the value.</summary>
 public sealed record GraphPoint(double Time, double Value);
 
 /// <summary>

@@ -7,10 +7,8 @@ namespace OCTech.Core.Logging;
 /// </summary>
 public interface IMessageLogService
 {
-    /// <summary>Adds a message.</summary>
     void Log(string message);
 
-    /// <summary>Gets the messages logged so far.</summary>
     IReadOnlyList<string> GetMessages();
 }
 
@@ -22,14 +20,12 @@ public sealed class MessageLogService : IMessageLogService
     const int Capacity = 500;
     readonly List<string> messages = [];
 
-    /// <summary>Initializes the log and follows the scan tool's connection.</summary>
     public MessageLogService(ScanTool scanTool)
     {
         scanTool.ConnectionProgressChanged += (_, e) => Log(e.Message);
         scanTool.ConnectionStatusDetailsStatusChanged += (_, e) => Log($"{e.ConnectionStatus}: {e.Message}");
     }
 
-    /// <inheritdoc />
     public void Log(string message)
     {
         lock (messages)
@@ -42,7 +38,6 @@ public sealed class MessageLogService : IMessageLogService
         }
     }
 
-    /// <inheritdoc />
     public IReadOnlyList<string> GetMessages()
     {
         lock (messages)

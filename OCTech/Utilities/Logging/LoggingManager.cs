@@ -27,7 +27,6 @@ public sealed class LoggingManager : IReadPIDs
     StreamWriter? csv, data;
     string? name;
 
-    /// <summary>Initializes the manager; it starts logging when the scan tool connects and stops when it disconnects.</summary>
     public LoggingManager(ScanTool scanTool, IPIDMonitor monitor, Preferences preferences, IDirectoryService directoryService, GeoLocationServiceBase geoLocationService)
     {
         this.scanTool = scanTool;
@@ -43,27 +42,20 @@ public sealed class LoggingManager : IReadPIDs
         monitor.PIDFrameCompleted += (_, _) => WriteRow();
     }
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <summary>Occurs when a log file is added, renamed or removed.</summary>
     public event EventHandler? LogFilesChanged;
 
-    /// <inheritdoc />
     public IEnumerable<PID> RequiredPIDs => logged;
 
-    /// <summary>Gets the name of the log being recorded, or null.</summary>
     public string? CurrentLogName => name;
 
-    /// <summary>Gets the CSV logs, newest first.</summary>
     public IReadOnlyList<CSVLogDisplayItem> CsvLogFiles =>
         [.. Directory.GetFiles(directoryService.VehicleDataDirectory, "*.csv").OrderDescending().Select(p => new CSVLogDisplayItem { Name = Path.GetFileNameWithoutExtension(p), FullPath = p })];
 
-    /// <summary>Gets the data logs that can be read, newest first.</summary>
     public IReadOnlyList<DataLogFileMetadata> DataLogFiles =>
         [.. Directory.GetFiles(directoryService.DatabaseDirectory, "*" + DataLogFileMetadata.Extension).OrderDescending().Select(TryOpen).OfType<DataLogFileMetadata>()];
 
-    /// <summary>Tells the log lists that a file changed.</summary>
     public void NotifyLogFilesChanged() => LogFilesChanged?.Invoke(this, EventArgs.Empty);
 
     static DataLogFileMetadata? TryOpen(string path)

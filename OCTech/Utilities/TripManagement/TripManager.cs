@@ -2,14 +2,14 @@ using Newtonsoft.Json;
 using OCTech.OBD2;
 using OCTech.OBD2.Parameters;
 using OCTech.OBD2.PIDs;
-using OCTech.OBD2.Units;
+using OCTech.Utilities.Locations;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.TripManagement;
 
 /// <summary>
-/// Records a trip while the vehicle is connected: the distance from the speed, the fuel from the fuel rate (or the air flow), the driving time,
+/// Records a trip while the vehicle is connected: the distance from the speed, the fuel from the fuel rate (or else the air flow), the driving time,
 /// the path from the GPS and events. A trip ends at disconnect, or once the vehicle has stood still for the trip continuation time.
 /// </summary>
 public sealed class TripManager : ITripManager, IReadPIDs
@@ -23,11 +23,10 @@ public sealed class TripManager : ITripManager, IReadPIDs
     readonly List<Trip> trips;
     readonly Lock gate = new();
     Trip? current;
-    DateTime lastReading, stoppedSince;
+    DateTime lastReading, stoppedSince, notified;
     double speedKmh, fuelRateLh;
     bool speeding, waitForMovement;
 
-    /// <summary>Initializes the manager with the stored trips; it records while the scan tool is connected.</summary>
     public TripManager(ScanTool scanTool, IPIDMonitor monitor, GeoLocationServiceBase geoLocationService, IDirectoryService directoryService, Preferences preferences)
     {
         this.scanTool = scanTool;
@@ -47,23 +46,20 @@ public sealed class TripManager : ITripManager, IReadPIDs
         };
     }
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <inheritdoc />
     public event EventHandler? TripsChanged;
 
-    /// <inheritdoc />
     public IEnumerable<PID> RequiredPIDs => [Speed, FuelRate, AirFlow];
 
-    /// <summary>Gets or sets how long the vehicle may stand still before its trip ends (the trip continuation time); five minutes unless set.</summary>
+    /// <summary>Gets or sets how long the vehicle may stand still before its trip ends; five minutes unless set.</summary>
     public TimeSpan ContinuationTime
     {
         get => TimeSpan.FromSeconds(preferences.Get("TripContinuationSeconds", 300));
         set => preferences.Set("TripContinuationSeconds", (int)value.TotalSeconds);
     }
 
-    /// <summary>Gets or sets the speed above which a speed alert is recorded, in km/h.</summary>
+    /// <summary>Gets or sets the speed in km/h above which a speed alert is recorded.</summary>
     public double SpeedAlertKmh
     {
         get => preferences.Get("TripSpeedAlertKmh", 120.0);
@@ -73,10 +69,8 @@ public sealed class TripManager : ITripManager, IReadPIDs
     /// <summary>Gets the trip being recorded, or null.</summary>
     public Trip? CurrentTrip => current;
 
-    /// <inheritdoc />
     public TripStatistics? TripStatistics => current is { } trip ? new TripStatistics(trip) : null;
 
-    /// <inheritdoc />
     public IReadOnlyList<Trip> Trips
     {
         get
@@ -88,7 +82,6 @@ public sealed class TripManager : ITripManager, IReadPIDs
         }
     }
 
-    /// <inheritdoc />
     public void Save()
     {
         lock (gate)
@@ -103,22 +96,17 @@ public sealed class TripManager : ITripManager, IReadPIDs
     {
         lock (gate)
         {
-            if (pid.FullPIDString == Speed.FullPIDString)
+            if (pid.Id == Speed.Id)
             {
                 speedKmh = value;
             }
-            else if (pid.FullPIDString == FuelRate.FullPIDString)
+            else if (pid.Id == FuelRate.Id || pid.Id == AirFlow.Id && !scanTool.SupportedPidNumbers.Contains((byte)FuelRate.Id))
             {
-                fuelRateLh = value;
-            }
-            else if (pid.FullPIDString == AirFlow.FullPIDString && !scanTool.SupportedPidNumbers.Contains((byte)FuelRate.Id))
-            {
-                fuelRateLh = value * 3600 / (AirFuelRatio * PetrolGramsPerLiter);
+                fuelRateLh = pid.Id == FuelRate.Id ? value : value * 3600 / (AirFuelRatio * PetrolGramsPerLiter);
             }
         }
     }
 
-    /// <summary>Adds the readings of a round to the trip, starting one if none runs.</summary>
     void OnFrame(DateTime now)
     {
         lock (gate)
@@ -131,8 +119,7 @@ public sealed class TripManager : ITripManager, IReadPIDs
                 }
 
                 waitForMovement = false;
-                current = new Trip { Start = now, End = now };
-                trips.Add(current);
+                trips.Add(current = new Trip { Start = now, End = now });
                 lastReading = stoppedSince = now;
                 AddEvent(now, TripEventType.OBDConnectionChanged, "Trip started");
             }
@@ -143,8 +130,8 @@ public sealed class TripManager : ITripManager, IReadPIDs
             current.DistanceKm += speedKmh * elapsed.TotalHours;
             current.FuelUsedL += fuelRateLh * elapsed.TotalHours;
             current.MaxSpeedKmh = Math.Max(current.MaxSpeedKmh, speedKmh);
-            if (geoLocationService.CurrentLocation is { } location && current.Path.LastOrDefault() is var last
-                && (last == null || new Locations.Location(last.Latitude, last.Longitude).DistanceTo(location) > 5))
+            if (geoLocationService.CurrentLocation is { } location
+                && (current.Path.LastOrDefault() is not { } last || new Location(last.Latitude, last.Longitude).DistanceTo(location) > 5))
             {
                 current.Path.Add(new TripPoint(location.Latitude, location.Longitude));
             }
@@ -154,19 +141,18 @@ public sealed class TripManager : ITripManager, IReadPIDs
                 AddEvent(now, TripEventType.SpeedAlert, $"Speed over {SpeedAlertKmh:0} km/h");
             }
 
-            if (speedKmh > 0)
-            {
-                stoppedSince = now;
-            }
+            stoppedSince = speedKmh > 0 ? now : stoppedSince;
         }
 
         if (now - stoppedSince >= ContinuationTime)
         {
             EndTrip(now, "Stopped");
-            return;
         }
-
-        TripsChanged?.Invoke(this, EventArgs.Empty);
+        else if (now - notified >= TimeSpan.FromSeconds(1))
+        {
+            notified = now;
+            TripsChanged?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     void AddEvent(DateTime now, TripEventType type, string description)

@@ -7,10 +7,8 @@ namespace OCTech.Utilities.TripManagement;
 /// </summary>
 public class TripFilter
 {
-    /// <summary>Gets or sets the earliest start of the trips shown.</summary>
     public DateTime? From { get; set; }
 
-    /// <summary>Gets or sets the tag of the trips shown, or null for all.</summary>
     public TripTag? Tag { get; set; }
 
     /// <summary>Gets the event types whose pins show; all when empty.</summary>
@@ -68,7 +66,6 @@ public abstract class BaseTripLog
     /// <summary>Where in the log a position is taken.</summary>
     public enum OffsetReference { BeginningOfTrip, EndOfTrip }
 
-    /// <summary>Gets the path, oldest point first.</summary>
     public List<TripPoint> Path { get; init; } = [];
 }
 
@@ -83,7 +80,6 @@ public sealed class Trip : BaseTripLog
 
     public DateTime End { get; set; }
 
-    /// <summary>Gets or sets the time the vehicle moved or idled while connected.</summary>
     public TimeSpan DrivingTime { get; set; }
 
     public double DistanceKm { get; set; }
@@ -96,11 +92,9 @@ public sealed class Trip : BaseTripLog
 
     public List<TripEvent> Events { get; init; } = [];
 
-    /// <summary>Gets the average speed over the driving time.</summary>
     [JsonIgnore]
     public double AverageSpeedKmh => DrivingTime.TotalHours > 0 ? DistanceKm / DrivingTime.TotalHours : 0;
 
-    /// <summary>Gets the fuel used per 100 km, or 0 before 100 m.</summary>
     [JsonIgnore]
     public double FuelEconomyLPer100Km => DistanceKm >= 0.1 ? FuelUsedL * 100 / DistanceKm : 0;
 }
@@ -110,7 +104,6 @@ public sealed class Trip : BaseTripLog
 /// </summary>
 public sealed class TripStatistics(Trip connectionStatsRecord)
 {
-    /// <summary>Gets the trip recorded over this connection.</summary>
     public Trip ConnectionStatsRecord { get; } = connectionStatsRecord;
 }
 
@@ -119,15 +112,11 @@ public sealed class TripStatistics(Trip connectionStatsRecord)
 /// </summary>
 public interface ITripManager
 {
-    /// <summary>Gets the statistics of the trip being recorded, or null.</summary>
     TripStatistics? TripStatistics { get; }
 
-    /// <summary>Gets the recorded trips, newest first.</summary>
     IReadOnlyList<Trip> Trips { get; }
 
-    /// <summary>Occurs when a trip starts, changes or ends (on a background thread).</summary>
     event EventHandler? TripsChanged;
 
-    /// <summary>Stores the trips after a change of a trip, such as its tag.</summary>
     void Save();
 }

@@ -9,10 +9,8 @@ namespace OCTech.Utilities.TripManagement;
 /// </summary>
 public sealed class TripService(ITripManager tripManager, Preferences preferences)
 {
-    /// <summary>The values a trip meter can show.</summary>
     public static readonly string[] MeterItems = ["Distance", "Driving time", "Average speed", "Maximum speed", "Fuel used", "Fuel economy"];
 
-    /// <summary>Gets the trip manager.</summary>
     public ITripManager TripManager => tripManager;
 
     /// <summary>Gets or sets the values the trip meter shows.</summary>
@@ -22,13 +20,11 @@ public sealed class TripService(ITripManager tripManager, Preferences preference
         set => preferences.Set(nameof(ShownMeterItems), value);
     }
 
-    /// <summary>Gets where a trip's path begins or ends, or null when it has none.</summary>
     public static Task<Location?> GetInitialLocation(BaseTripLog? log, BaseTripLog.OffsetReference offset) =>
         Task.FromResult(log?.Path is { Count: > 0 } path && (offset == BaseTripLog.OffsetReference.BeginningOfTrip ? path[0] : path[^1]) is var point
             ? new Location(point.Latitude, point.Longitude)
             : null);
 
-    /// <summary>Gets the meter of a trip: each value it can show.</summary>
     public Task<TripMeter> GetTripMeter(Trip trip) => Task.FromResult(new TripMeter(trip, MeterItems.Select(item => (item, item switch
     {
         "Distance" => F($"{trip.DistanceKm:0.00} km"),

@@ -33,18 +33,14 @@ internal sealed partial class GraphRenderer : IGraphRenderer
     private void CreateAllGraphSeries(GraphSettings settings, GraphCollection records, Dictionary<GraphRowColumn, CartesianChart> charts, Dictionary<GraphRowColumn, FlexLayout> legends)
     {
         var cell = new GraphRowColumn(0, 0);
-        var chart = charts[cell] = new CartesianChart { Title = settings.YAxisScaling == AxisScaling.Manual ? FormattableString.Invariant($"Y axis {settings.YAxisMin} to {settings.YAxisMax}") : null };
+        var chart = charts[cell] = new CartesianChart();
         var legend = legends[cell] = new FlexLayout();
         var colors = GraphColors.All;
         foreach (var series in settings.SeriesKeys.Where(records.Series.ContainsKey).Select(k => records.Series[k]))
         {
             if (!chart.YAxes.OfType<DataAxis>().Any(a => a.UnitCategory == series.Unit.Category))
             {
-                chart.AddYAxis(new DataAxis(settings, settings.YAxisScaling, series.Unit.Category)
-                {
-                    Minimum = settings.YAxisScaling == AxisScaling.Manual ? settings.YAxisMin : null,
-                    Maximum = settings.YAxisScaling == AxisScaling.Manual ? settings.YAxisMax : null,
-                });
+                chart.AddYAxis(new DataAxis(settings, settings.YAxisScaling, series.Unit.Category));
             }
 
             chart.Series.Add(new GraphDataLineSeries { ItemsSource = series.Points, XBindingPath = nameof(GraphPoint.Time), YBindingPath = nameof(GraphPoint.Value), Label = series.Description });

@@ -32,7 +32,6 @@ public sealed class ArcGisMapLayerSelector
         Layout = picker;
     }
 
-    /// <summary>Gets the picker.</summary>
     public View Layout { get; }
 }
 
@@ -55,7 +54,6 @@ public sealed class TripMeterSettingsPage : ContentPage
         Content = layout;
     }
 
-    /// <summary>Shows the settings of the trip meter over the current page.</summary>
     public static void Show(TripMeterModel model, string caption) =>
         _ = Application.Current!.Windows[0].Page!.Navigation.PushModalAsync(new TripMeterSettingsPage(model, caption));
 }

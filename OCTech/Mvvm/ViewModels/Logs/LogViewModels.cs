@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
-using OCTech.AppCore.Interfaces;
 using OCTech.AppCore.Services;
 using OCTech.Core.Logging;
 using OCTech.Mvvm.ViewModels.Logs.DataLogging;
@@ -19,16 +18,13 @@ using OCTech.Utilities.Logging.Data;
 namespace OCTech.Mvvm.ViewModels.Logs;
 
 /// <summary>
-/// The log files: the CSV logs and the data logs, newest first. A tap opens a file's details; Play opens a data log for playback.
+/// The CSV logs and data logs, newest first: a tap opens a file's details, Play opens a data log for playback.
 /// </summary>
-public sealed class LogFilesViewModel : ObservableObject, ILifecycleResponder
+public sealed class LogFilesViewModel : ObservableObject
 {
     readonly LoggingManager loggingManager;
     readonly IServiceProvider services;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="LogFilesViewModel"/> class.
-    /// </summary>
     public LogFilesViewModel(LoggingManager loggingManager, IServiceProvider services)
     {
         this.loggingManager = loggingManager;
@@ -41,10 +37,8 @@ public sealed class LogFilesViewModel : ObservableObject, ILifecycleResponder
     /// <summary>Occurs when a data log was opened for playback.</summary>
     public event EventHandler? PlaybackOpened;
 
-    /// <summary>Gets the log files: <see cref="CSVLogDisplayItem"/> and <see cref="DataLogFileMetadata"/> items.</summary>
     public ObservableCollection<object> LogFiles { get; } = [];
 
-    /// <summary>Gets a line that says what is being recorded.</summary>
     public string Status => loggingManager.CurrentLogName is { } name ? $"Recording {name}" : $"{LogFiles.Count} log files";
 
     public ICommand OpenCommand { get; }
@@ -84,28 +78,11 @@ public sealed class LogFilesViewModel : ObservableObject, ILifecycleResponder
             services.GetRequiredService<IErrorService>().ShowError("Playback", e.Message);
         }
     }
-
-    /// <inheritdoc />
-    public void OnSetup() => Refresh();
-
-    /// <inheritdoc />
-    public void OnTearDown()
-    {
-    }
-
-    /// <inheritdoc />
-    public void OnFocused() => Refresh();
-
-    /// <inheritdoc />
-    public void OnLostFocus()
-    {
-    }
 }
 
 /// <summary>Tells how the device is held.</summary>
 public sealed class OrientationHelper
 {
-    /// <summary>Gets a value indicating whether the display is in portrait.</summary>
     public bool IsPortrait() => DeviceDisplay.MainDisplayInfo.Orientation != DisplayOrientation.Landscape;
 }
 
@@ -118,59 +95,39 @@ public interface ILogFileDetailsViewModel
 }
 
 /// <summary>
-/// The details of a CSV log: its rows, the minimum and maximum of each column and the route; it renames and deletes the file.
+/// The details of a CSV log: its first rows, the minimum and maximum of each column and the route; it renames and deletes the file.
 /// </summary>
-public sealed class LogFileDetailsViewModel : ObservableObject, ILogFileDetailsViewModel, IClosable<ClosedEventArgs>
+public sealed class LogFileDetailsViewModel(IErrorService errorService) : ObservableObject, ILogFileDetailsViewModel, IClosable<ClosedEventArgs>
 {
-    const int ShownRows = 5;
-    readonly IErrorService errorService;
     CSVLogDisplayItem? logFile;
-    string newFileName = string.Empty;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="LogFileDetailsViewModel"/> class.
-    /// </summary>
-    public LogFileDetailsViewModel(IErrorService errorService)
-    {
-        this.errorService = errorService;
-        RenameCommand = new RelayCommand(Rename);
-        DeleteCommand = new RelayCommand(Delete);
-    }
-
-    /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <inheritdoc />
     public string FileName => logFile?.Name ?? string.Empty;
 
-    /// <inheritdoc />
     public OrientationHelper OrientationHelper { get; } = new();
 
     /// <summary>Gets a value indicating whether the file was renamed or deleted.</summary>
     public bool DidFileChange { get; private set; }
 
-    /// <summary>Gets or sets the name to rename the file to.</summary>
-    public string NewFileName
-    {
-        get => newFileName;
-        set => SetProperty(ref newFileName, value);
-    }
+    public string NewFileName { get; set; } = string.Empty;
 
-    /// <summary>Gets the count of rows and their time span.</summary>
     public string Summary { get; private set; } = string.Empty;
 
-    /// <summary>Gets the first rows, one line each.</summary>
     public IReadOnlyList<string> Rows { get; private set; } = [];
 
-    /// <summary>Gets the minimum and maximum of each column.</summary>
     public IReadOnlyList<string> MinMaxValues { get; private set; } = [];
 
-    /// <summary>Gets the route: where the log starts and ends.</summary>
     public string Route { get; private set; } = string.Empty;
 
-    public ICommand RenameCommand { get; }
+    public ICommand RenameCommand => new RelayCommand(Rename);
 
-    public ICommand DeleteCommand { get; }
+    public ICommand DeleteCommand => new RelayCommand(() =>
+    {
+        File.Delete(logFile!.FullPath);
+        DidFileChange = true;
+        Closed?.Invoke(this, new ClosedEventArgs(true));
+    });
 
     /// <summary>Reads a CSV log.</summary>
     public void SetLogFile(CSVLogDisplayItem csvLogDisplayItem)
@@ -182,7 +139,7 @@ public sealed class LogFileDetailsViewModel : ObservableObject, ILogFileDetailsV
             var (columns, rows) = csvLogDisplayItem.Read();
             double? Value(string[] row, int i) => i < row.Length && double.TryParse(row[i], NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : null;
             Summary = rows.Count == 0 ? "No rows" : $"{rows.Count} rows from {rows[0][0]} to {rows[^1][0]}";
-            Rows = [.. rows.Take(ShownRows).Select(r => string.Join("  ", r))];
+            Rows = [.. rows.Take(5).Select(r => string.Join("  ", r))];
             MinMaxValues = [.. columns.Skip(1).Select((c, i) => rows.Select(r => Value(r, i + 1)).OfType<double>().ToList() is { Count: > 0 } values
                 ? string.Create(CultureInfo.CurrentCulture, $"{c}: min {values.Min():0.##}, max {values.Max():0.##}") : $"{c}: no values")];
             var route = rows.Select(r => (Lat: Value(r, columns.Length - 2), Lon: Value(r, columns.Length - 1))).Where(p => p.Lat.HasValue).ToList();
@@ -208,81 +165,43 @@ public sealed class LogFileDetailsViewModel : ObservableObject, ILogFileDetailsV
         logFile.FullPath = path;
         logFile.Name = name;
         DidFileChange = true;
-        OnPropertyChanged(nameof(FileName));
-    }
-
-    void Delete()
-    {
-        File.Delete(logFile!.FullPath);
-        DidFileChange = true;
-        Closed?.Invoke(this, new ClosedEventArgs(true));
     }
 }
 
 /// <summary>An item of a data log with its smallest and largest value.</summary>
 public sealed record ItemPropertyValuePair(DataLogItem Item, double Min, double Max)
 {
-    /// <inheritdoc />
     public override string ToString() => string.Create(CultureInfo.CurrentCulture, $"{Item}: min {Min:0.##}, max {Max:0.##}");
 }
 
 /// <summary>The minimum and maximum of one item, shown on its own page.</summary>
-public sealed class MinMaxValue(ItemPropertyValuePair pair)
+public sealed record MinMaxValue(ItemPropertyValuePair? CurrentItemPropertyValuePair)
 {
-    /// <summary>Gets the item's minimum and maximum.</summary>
-    public ItemPropertyValuePair? CurrentItemPropertyValuePair => pair;
-
-    /// <inheritdoc />
-    public override string ToString() => pair.ToString();
+    public override string ToString() => CurrentItemPropertyValuePair!.ToString();
 }
 
 /// <summary>The item shown last, and whether it shows.</summary>
-public sealed class LastUpdatedItemProperty : ObservableObject
+public sealed class LastUpdatedItemProperty
 {
-    ItemPropertyValuePair? value;
-    bool isEnabled;
+    public ItemPropertyValuePair? Value { get; set; }
 
-    public ItemPropertyValuePair? Value
-    {
-        get => value;
-        set => SetProperty(ref this.value, value);
-    }
-
-    public bool IsEnabled
-    {
-        get => isEnabled;
-        set => SetProperty(ref isEnabled, value);
-    }
+    public bool IsEnabled { get; set; }
 }
 
 /// <summary>
 /// The readings of a data log, for the items it holds.
 /// </summary>
-public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSystem) : ObservableObject
+public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSystem)
 {
-    List<DataLogEntry> entryCollection = [];
-
-    /// <summary>Gets the unit system of the values.</summary>
     public UnitSystem UnitsSystem => unitsSystem;
 
-    /// <summary>Gets or sets the items.</summary>
     public IReadOnlyList<DataLogItem> Items { get; set; } = [];
 
-    /// <summary>Gets or sets the readings.</summary>
-    public List<DataLogEntry> EntryCollection
-    {
-        get => entryCollection;
-        set
-        {
-            entryCollection = value;
-            OnPropertyChanged(nameof(Readings));
-        }
-    }
+    public List<DataLogEntry> EntryCollection { get; set; } = [];
 
-    /// <summary>Gets the item shown last.</summary>
     public LastUpdatedItemProperty LastUpdatedItemProperty { get; } = new();
 
-    /// <summary>Gets the readings, one line each: the time and the values.</summary>
+    /// <summary>Gets the first readings, one line each: the time and the values.</summary>
     public IEnumerable<string> Readings => EntryCollection.Take(100).Select(e => string.Join("  ",
         Items.Where(i => e.V.ContainsKey(i.Key)).Select(i => string.Create(CultureInfo.CurrentCulture, $"{e.V[i.Key]:0.##} {i.Unit}").TrimEnd()).Prepend($"{e.T.ToLocalTime():HH:mm:ss.f}")));
 
@@ -298,31 +217,23 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
 {
     int cutoff = 5;
 
-    /// <summary>Gets the data log.</summary>
     public DataLogFileMetadata DataLogFileMetadata { get; private set; } = null!;
 
-    /// <inheritdoc />
     public string FileName => DataLogFileMetadata?.Name ?? string.Empty;
 
-    /// <inheritdoc />
     public OrientationHelper OrientationHelper { get; } = new();
 
-    /// <summary>Gets a value indicating whether the file changed.</summary>
     public bool DidFileChange { get; private set; }
 
-    /// <summary>Gets the unit system the values show in.</summary>
     public UnitSystem UnitsSystem => unitSystemProvider.UnitSystem;
 
-    /// <summary>Gets every reading of the log.</summary>
     public TimestampedDataEntryCollectionViewModel TimestampedItem { get; private set; } = null!;
 
-    /// <summary>Gets each item's minimum and maximum, by key.</summary>
     public List<(string, MinMaxValue)> CollectionOfMinMaxValues { get; private set; } = [];
 
     /// <summary>Gets the pages: the whole log, then one per item.</summary>
     public IReadOnlyList<string> Pages => [$"{FileName}: {TimestampedItem.EntryCollection.Count} readings of {CollectionOfMinMaxValues.Count} items", .. CollectionOfMinMaxValues.Select(m => m.Item2.ToString())];
 
-    /// <summary>Gets the number of pages.</summary>
     public int Count => CollectionOfMinMaxValues.Count + 1;
 
     /// <summary>Gets or sets how many readings are listed.</summary>
@@ -331,17 +242,13 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
         get => cutoff;
         set
         {
-            if (SetProperty(ref cutoff, Math.Max(1, (int)value)))
-            {
-                OnPropertyChanged(nameof(Readings));
-            }
+            cutoff = Math.Max(1, (int)value);
+            OnPropertyChanged(nameof(Readings));
         }
     }
 
-    /// <summary>Gets the first readings, up to <see cref="Cutoff"/>.</summary>
     public IEnumerable<string> Readings => TimestampedItem.Readings.Take(cutoff);
 
-    /// <summary>Gets the route: where the log starts and ends.</summary>
     public string Route => TimestampedItem.EntryCollection.Where(e => e.V.ContainsKey("LAT")).ToList() is { Count: > 0 } route
         ? FormattableString.Invariant($"Route: {route.Count} points from {route[0].V["LAT"]:0.0000}, {route[0].V["LON"]:0.0000} to {route[^1].V["LAT"]:0.0000}, {route[^1].V["LON"]:0.0000}")
         : "No route";
@@ -350,69 +257,39 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
     public void SetLogFile(DataLogFileMetadata dataLogFileMetadata)
     {
         DataLogFileMetadata = dataLogFileMetadata;
-        TimestampedItem = new TimestampedDataEntryCollectionViewModel(UnitsSystem) { Items = dataLogFileMetadata.Items, EntryCollection = [.. dataLogFileMetadata.Entries] };
+        var entries = dataLogFileMetadata.Entries;
+        TimestampedItem = new(UnitsSystem) { Items = dataLogFileMetadata.Items, EntryCollection = [.. entries] };
         CollectionOfMinMaxValues = [.. dataLogFileMetadata.Items.Where(i => i.Key is not ("LAT" or "LON"))
-            .Select(i => (i, Values: dataLogFileMetadata.Entries.Where(e => e.V.ContainsKey(i.Key)).Select(e => e.V[i.Key]).ToList()))
+            .Select(i => (i, Values: entries.Where(e => e.V.ContainsKey(i.Key)).Select(e => e.V[i.Key]).ToList()))
             .Where(p => p.Values.Count > 0)
             .Select(p => (p.i.Key, new MinMaxValue(new ItemPropertyValuePair(p.i, p.Values.Min(), p.Values.Max()))))];
     }
 }
 
 /// <summary>
-/// The adapter's message log, copied while its page shows.
+/// The adapter's message log, copied every half second while its page shows.
 /// </summary>
 public sealed class MessagesViewModel(IMessageLogService messageLogService)
 {
     CancellationTokenSource? polling;
 
-    /// <summary>Gets the messages, oldest first.</summary>
     public ObservableCollection<string> Messages { get; } = [];
 
-    /// <summary>Copies the new messages now and every half second until <see cref="StopPolling"/>.</summary>
-    public Task StartPollingAsync()
+    public async Task StartPollingAsync()
     {
         StopPolling();
-        var cancellation = polling = new CancellationTokenSource();
-        Update();
-        _ = PollAsync(cancellation.Token);
-        return Task.CompletedTask;
-    }
-
-    /// <summary>Stops copying the messages.</summary>
-    public void StopPolling()
-    {
-        polling?.Cancel();
-        polling = null;
-    }
-
-    async Task PollAsync(CancellationToken token)
-    {
+        var token = (polling = new CancellationTokenSource()).Token;
         while (!token.IsCancellationRequested)
         {
-            try
+            var all = messageLogService.GetMessages();
+            foreach (var message in all.Skip(Messages.Count))
             {
-                await Task.Delay(500, token);
-            }
-            catch (OperationCanceledException)
-            {
-                return;
+                Messages.Add(message);
             }
 
-            Update();
+            await Task.Delay(500, CancellationToken.None);
         }
     }
 
-    void Update()
-    {
-        var all = messageLogService.GetMessages();
-        if (all.Count < Messages.Count)
-        {
-            Messages.Clear();
-        }
-
-        foreach (var message in all.Skip(Messages.Count))
-        {
-            Messages.Add(message);
-        }
-    }
+    public void StopPolling() => polling?.Cancel();
 }

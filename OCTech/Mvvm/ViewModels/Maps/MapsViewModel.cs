@@ -22,10 +22,8 @@ public sealed class MapsViewModel(LoggingManager loggingManager) : ObservableObj
     List<DataLogItem> items = [];
     int selectedLogIndex = -1, selectedItemIndex = -1;
 
-    /// <summary>Gets the names of the data logs.</summary>
     public ObservableCollection<string> LogFileNames { get; } = [];
 
-    /// <summary>Gets the names of the items of the chosen log.</summary>
     public ObservableCollection<string> ItemNames { get; } = [];
 
     /// <summary>Gets or sets the index of the chosen data log.</summary>
@@ -55,16 +53,12 @@ public sealed class MapsViewModel(LoggingManager loggingManager) : ObservableObj
         }
     }
 
-    /// <summary>Gets the lowest value of the item.</summary>
     public double MinValue { get; private set; }
 
-    /// <summary>Gets the highest value of the item.</summary>
     public double MaxValue { get; private set; } = 100;
 
-    /// <summary>Gets the waypoints: each reading with a position.</summary>
     public IReadOnlyList<MapWaypoint> Waypoints { get; private set; } = [];
 
-    /// <summary>Reads the list of data logs again.</summary>
     public void OnSetup()
     {
         files = [.. loggingManager.DataLogFiles];

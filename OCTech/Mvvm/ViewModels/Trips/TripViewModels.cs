@@ -16,74 +16,61 @@ namespace OCTech.Mvvm.ViewModels.Trips;
 /// </summary>
 public sealed class TripModel(Trip trip, TripFilter filter) : ObservableObject
 {
-    /// <summary>Gets the trip.</summary>
     public Trip Trip => trip;
 
-    /// <summary>Gets when the trip started.</summary>
     public string Title => trip.Start.ToLocalTime().ToString("g", CultureInfo.CurrentCulture);
 
-    /// <summary>Gets the distance, time, average speed and fuel of the trip.</summary>
     public string Summary => string.Create(CultureInfo.CurrentCulture,
         $"{trip.DistanceKm:0.00} km in {trip.DrivingTime:hh\\:mm\\:ss}, {trip.AverageSpeedKmh:0.0} km/h average, {trip.FuelUsedL:0.00} L");
 
-    /// <summary>Gets the trip's tag.</summary>
     public TripTag Tag => trip.Tag;
 
     /// <summary>Gets the events of the types the filter shows.</summary>
     public IReadOnlyList<string> Events => [.. trip.Events.Where(e => filter.EventTypes.Count == 0 || filter.EventTypes.Contains(e.Type))
         .Select(e => $"{e.Time.ToLocalTime():T} {e.Type}: {e.Description}")];
 
-    /// <summary>Raises <see cref="ObservableObject.PropertyChanging"/> for a property.</summary>
     public void TestOnPropertyChanging(string propertyName) => OnPropertyChanging(propertyName);
 
-    /// <summary>Raises <see cref="ObservableObject.PropertyChanged"/> for a property.</summary>
     public void TestOnPropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
 }
 
-/// <summary>
-/// Finds the properties of a view model that its views show.
-/// </summary>
+/// <summary>Finds the properties of a view model that its views show: those it declares.</summary>
 public static class ViewModelService
 {
-    /// <summary>Gets the names of the public properties declared by a view model type.</summary>
     public static IEnumerable<string> GetPropertiesBoundToUi(Type type) =>
         type.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly).Select(p => p.Name);
 }
 
 /// <summary>
-/// The recorded trips, filtered; the selected trip shows on a map and can be tagged.
+/// The recorded trips that pass the filter; the selected trip shows on a map and can be tagged.
 /// </summary>
 public sealed class TripCollectionViewModel : ObservableObject
 {
     readonly ITripManager tripManager;
-    readonly IServiceProvider services;
     TripModel? selectedTrip;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="TripCollectionViewModel"/> class.
-    /// </summary>
     public TripCollectionViewModel(ITripManager tripManager, IServiceProvider services)
     {
         this.tripManager = tripManager;
-        this.services = services;
+        var dialogs = new Lazy<IDialogService>(services.GetRequiredService<IDialogService>);
         tripManager.TripsChanged += (_, _) => MainThread.BeginInvokeOnMainThread(Refresh);
         FilterCommand = new AsyncRelayCommand(async () =>
         {
-            if (await Dialogs.DisplayTripFilterAsync(Filter))
+            if (await dialogs.Value.DisplayTripFilterAsync(Filter))
             {
                 Refresh();
             }
         });
         EventsCommand = new AsyncRelayCommand(async () =>
         {
-            await Dialogs.DisplayTripEventSelectionAsync(Enum.GetValues<TripEventType>()[1..], Filter.EventTypes);
+            await dialogs.Value.DisplayTripEventSelectionAsync(Enum.GetValues<TripEventType>()[1..], Filter.EventTypes);
             Filter.EventTypes.Clear();
             Filter.EventTypes.UnionWith(services.GetRequiredService<TripEventSelectionViewModel>().SelectedEventTypes);
             Refresh();
         });
         TagCommand = new AsyncRelayCommand(async () =>
         {
-            if (selectedTrip != null && await Dialogs.DisplayTripTagPickerAsync(selectedTrip.Tag) is { } tag)
+            if (selectedTrip != null && await dialogs.Value.DisplayTripTagPickerAsync(selectedTrip.Tag) is { } tag)
             {
                 selectedTrip.Trip.Tag = tag;
                 tripManager.Save();
@@ -92,13 +79,10 @@ public sealed class TripCollectionViewModel : ObservableObject
         Refresh();
     }
 
-    /// <summary>Gets the filter of the list.</summary>
     public TripFilter Filter { get; } = new();
 
-    /// <summary>Gets the trips that pass the filter, newest first.</summary>
     public ObservableCollection<TripModel> Trips { get; } = [];
 
-    /// <summary>Gets or sets the trip shown on the map.</summary>
     public TripModel? SelectedTrip
     {
         get => selectedTrip;
@@ -111,7 +95,6 @@ public sealed class TripCollectionViewModel : ObservableObject
         }
     }
 
-    /// <summary>Gets a value indicating whether a trip is selected.</summary>
     public bool HasSelectedTrip => selectedTrip != null;
 
     public ICommand FilterCommand { get; }
@@ -120,9 +103,7 @@ public sealed class TripCollectionViewModel : ObservableObject
 
     public ICommand TagCommand { get; }
 
-    IDialogService Dialogs => services.GetRequiredService<IDialogService>();
-
-    /// <summary>Reads the trips again.</summary>
+    /// <summary>Reads the trips again, keeping the selection.</summary>
     public void Refresh()
     {
         var selected = selectedTrip?.Trip.Id;
@@ -137,14 +118,12 @@ public sealed class TripCollectionViewModel : ObservableObject
 }
 
 /// <summary>
-/// The totals and averages over the recorded trips.
+/// The totals and averages over the recorded trips, and the trips per tag.
 /// </summary>
 public sealed class TripStatisticsViewModel(ITripManager tripManager) : ObservableObject
 {
-    /// <summary>Gets one line per total or average.</summary>
     public IReadOnlyList<string> Statistics { get; private set; } = [];
 
-    /// <summary>Computes the statistics again.</summary>
     public void Refresh()
     {
         var trips = tripManager.Trips;
@@ -173,9 +152,6 @@ public sealed class TripMeterViewModel : ObservableObject
     readonly TripManager tripManager;
     readonly TripService tripService;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="TripMeterViewModel"/> class.
-    /// </summary>
     public TripMeterViewModel(TripManager tripManager, TripService tripService)
     {
         this.tripManager = tripManager;
@@ -183,13 +159,10 @@ public sealed class TripMeterViewModel : ObservableObject
         tripManager.TripsChanged += (_, _) => MainThread.BeginInvokeOnMainThread(Refresh);
     }
 
-    /// <summary>Gets the state of the meter.</summary>
     public string Status { get; private set; } = string.Empty;
 
-    /// <summary>Gets the values shown, "name: value" each.</summary>
     public IReadOnlyList<string> Values { get; private set; } = [];
 
-    /// <summary>Reads the trip being recorded.</summary>
     public async void Refresh()
     {
         var trip = tripManager.CurrentTrip;
@@ -206,22 +179,14 @@ public sealed class TripMeterViewModel : ObservableObject
 /// </summary>
 public sealed class TripMeterModel
 {
-    readonly TripService tripService;
-
-    /// <summary>
-    /// Initializes a new instance of the <see cref="TripMeterModel"/> class.
-    /// </summary>
     public TripMeterModel(TripService tripService, TripMeter tripMeter)
     {
-        this.tripService = tripService;
         var shown = tripService.ShownMeterItems;
-        ConfigurationCriteria = [.. tripMeter.Values.Select(v => new MeterCriterion(v.Name, v.Value, shown.Contains(v.Name), Save))];
+        ConfigurationCriteria = [.. tripMeter.Values.Select(v => new MeterCriterion(v.Name, v.Value, shown.Contains(v.Name),
+            () => tripService.ShownMeterItems = [.. ConfigurationCriteria!.Where(c => c.IsShown).Select(c => c.Name)]))];
     }
 
-    /// <summary>Gets each value of the meter and whether it shows.</summary>
     public IReadOnlyList<MeterCriterion> ConfigurationCriteria { get; }
-
-    void Save() => tripService.ShownMeterItems = [.. ConfigurationCriteria.Where(c => c.IsShown).Select(c => c.Name)];
 }
 
 /// <summary>A value of the trip meter and whether it shows.</summary>
@@ -236,18 +201,15 @@ public sealed class MeterCriterion(string name, string value, bool isShown, Acti
         get => isShown;
         set
         {
-            if (SetProperty(ref isShown, value))
-            {
-                changed();
-            }
+            isShown = value;
+            changed();
         }
     }
 }
 
-/// <summary>The caption of the trip meter settings.</summary>
+/// <summary>The caption of the trip meter settings: the trip and how many of its values show.</summary>
 public static class CaptionModel
 {
-    /// <summary>Makes the caption: the trip and how many of its values show.</summary>
     public static string Create(TripMeter tripMeter, IReadOnlyList<MeterCriterion> criteria) =>
         $"Trip of {tripMeter.Trip.Start.ToLocalTime():g}: {criteria.Count(c => c.IsShown)} of {criteria.Count} values shown";
 }
@@ -255,56 +217,45 @@ public static class CaptionModel
 /// <summary>
 /// The trip filter: the earliest start and the tag of the trips shown.
 /// </summary>
-public sealed class TripFilterViewModel : ObservableObject, ICloseableAsync
+public sealed class TripFilterViewModel : ICloseableAsync
 {
-    TripFilter? filter;
+    TripFilter filter = new();
 
-    /// <summary>Gets the tag choices: "All", then each tag.</summary>
     public IReadOnlyList<string> TagNames { get; } = ["All", .. Enum.GetNames<TripTag>()];
 
-    /// <summary>Gets or sets the index of the chosen tag in <see cref="TagNames"/>.</summary>
     public int TagIndex { get; set; }
 
-    /// <summary>Gets or sets the earliest start.</summary>
     public DateTime From { get; set; }
 
-    /// <summary>Gets a value indicating whether the user applied the filter.</summary>
-    public bool Applied { get; private set; }
-
-    /// <summary>Gets the command that applies the filter.</summary>
     public ICommand ApplyCommand => new RelayCommand(() =>
     {
-        filter!.From = From == DateTime.MinValue ? null : From;
-        filter.Tag = TagIndex <= 0 ? null : Enum.GetValues<TripTag>()[TagIndex - 1];
-        Applied = true;
+        filter.From = From == DateTime.MinValue ? null : From;
+        filter.Tag = TagIndex <= 0 ? null : (TripTag)(TagIndex - 1);
     });
 
-    /// <summary>Shows a filter.</summary>
     public Task InitializeAsync(TripFilter tripFilter)
     {
         filter = tripFilter;
         From = tripFilter.From ?? DateTime.MinValue;
         TagIndex = tripFilter.Tag is { } tag ? (int)tag + 1 : 0;
-        Applied = false;
         return Task.CompletedTask;
     }
 
-    /// <inheritdoc />
     public Task Close() => Task.CompletedTask;
 }
 
 /// <summary>
-/// Chooses the event types whose pins show.
+/// Chooses the event types whose pins and rows show.
 /// </summary>
-public sealed class TripEventSelectionViewModel : ObservableObject, ICloseableAsync
+public sealed class TripEventSelectionViewModel : ICloseableAsync
 {
-    /// <summary>Gets the event types offered, marked when chosen.</summary>
+    TripEventType[] offered = [];
+
     public ObservableCollection<string> Options { get; } = [];
 
-    /// <summary>Gets the chosen event types.</summary>
     public HashSet<TripEventType> SelectedEventTypes { get; } = [];
 
-    /// <summary>Gets the command that chooses or unchooses an event type.</summary>
+    /// <summary>Gets the command that chooses or unchooses the event type of an option.</summary>
     public ICommand ToggleCommand => new RelayCommand<string>(option =>
     {
         var type = Enum.Parse<TripEventType>(option![4..]);
@@ -313,75 +264,66 @@ public sealed class TripEventSelectionViewModel : ObservableObject, ICloseableAs
             SelectedEventTypes.Add(type);
         }
 
-        Show(Options.Select(o => Enum.Parse<TripEventType>(o[4..])).ToArray());
+        Show();
     });
 
-    /// <summary>Offers event types.</summary>
     public Task InitializeAsync(TripEventType[] allEventTypes)
     {
-        Show(allEventTypes);
-        return Task.CompletedTask;
+        offered = allEventTypes;
+        return UpdateEventFilters([]);
     }
 
-    /// <summary>Marks the chosen event types.</summary>
     public Task UpdateEventFilters(TripEventType[] eventTypes)
     {
         SelectedEventTypes.Clear();
         SelectedEventTypes.UnionWith(eventTypes);
-        Show(Options.Select(o => Enum.Parse<TripEventType>(o[4..])).ToArray());
+        Show();
         return Task.CompletedTask;
     }
 
-    /// <summary>Lets go of the offered types once the selector has closed.</summary>
     public Task CleanupAsync()
     {
         Options.Clear();
         return Task.CompletedTask;
     }
 
-    /// <inheritdoc />
     public Task Close() => Task.CompletedTask;
 
-    void Show(TripEventType[] types)
+    void Show()
     {
         Options.Clear();
-        foreach (var type in types)
+        foreach (var type in offered)
         {
             Options.Add((SelectedEventTypes.Contains(type) ? "[x] " : "[ ] ") + type);
         }
     }
 }
 
-/// <summary>The tags offered by the tag picker, as one group.</summary>
+/// <summary>The tags the tag picker offers, as one group.</summary>
 public sealed class TripTagOptionGroup(string key, IEnumerable<TripTagOption> options) : List<TripTagOption>(options)
 {
     public string Key => key;
 }
 
 /// <summary>A tag the picker offers, and whether it is the trip's.</summary>
-public sealed record TripTagOption(TripTag Tag, bool IsSelected)
-{
-    /// <inheritdoc />
-    public override string ToString() => Tag.ToString();
-}
+public sealed record TripTagOption(TripTag Tag, bool IsSelected);
 
 /// <summary>
 /// Picks a trip's tag: Work, Errands, Vacation, Rideshare or Personal.
 /// </summary>
-public sealed class TripTagSelectorViewModel : ObservableObject, IClosable<ClosedEventArgs>
+public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
 {
     TripTag? selectedTag;
 
-    /// <inheritdoc />
+    public TripTagSelectorViewModel() => SelectedTag = null;
+
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets or sets the page the picker shows on.</summary>
     public Page? StartPage { get; set; }
 
-    /// <summary>Gets the tag options, the current one last.</summary>
     public ObservableCollection<TripTagOptionGroup> TripTagOptions { get; } = [];
 
-    /// <summary>Gets or sets the trip's tag; setting it offers the options again.</summary>
+    /// <summary>Gets or sets the trip's tag; setting it offers the tags again.</summary>
     public TripTag? SelectedTag
     {
         get => selectedTag;

@@ -26,6 +26,5 @@ public class CSVLogDisplayItem
     static string[] Fields(string line) =>
         System.Text.RegularExpressions.Regex.Matches(line, "(?<=^|,)(\"[^\"]*\"|[^,]*)").Select(m => m.Value.Trim('"')).ToArray();
 
-    /// <inheritdoc />
     public override string ToString() => Name;
 }

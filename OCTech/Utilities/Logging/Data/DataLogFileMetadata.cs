@@ -8,7 +8,6 @@ namespace OCTech.Utilities.Logging.Data;
 /// </summary>
 public class DataLogFileMetadata
 {
-    /// <summary>The extension of data-log files.</summary>
     public const string Extension = ".obdlog";
 
     IReadOnlyList<DataLogEntry>? entries;
@@ -25,16 +24,12 @@ public class DataLogFileMetadata
         Items = Parse<List<DataLogItem>>(reader.ReadLine());
     }
 
-    /// <summary>Gets the file's name.</summary>
     public string Name { get; protected set; } = string.Empty;
 
-    /// <summary>Gets where the file is.</summary>
     public LogFileMetadata LogFileMetadata { get; }
 
-    /// <summary>Gets the logged items.</summary>
     public IReadOnlyList<DataLogItem> Items { get; }
 
-    /// <summary>Gets the readings, oldest first; read on first use.</summary>
     public IReadOnlyList<DataLogEntry> Entries => entries ??= File.ReadLines(LogFileMetadata.FullPath).Skip(1).Select(Parse<DataLogEntry>).ToList();
 
     static T Parse<T>(string? line)
@@ -49,7 +44,6 @@ public class DataLogFileMetadata
         }
     }
 
-    /// <inheritdoc />
     public override string ToString() => Name;
 }
 
@@ -59,7 +53,6 @@ public sealed record LogFileMetadata(string FullPath);
 /// <summary>An item of a data log: its key, name and unit.</summary>
 public sealed record DataLogItem(string Key, string Name, string Unit)
 {
-    /// <inheritdoc />
     public override string ToString() => Unit.Length == 0 ? Name : $"{Name} ({Unit})";
 }
 

@@ -9,7 +9,6 @@ namespace OBDFusion.Pages.Logs
     public sealed partial class GraphConfigurationPage : LifecycleContentPage
     {
         public GraphConfigurationPage(GraphConfigurationViewModel viewModel)
-            : base(null!)
         {
             BindingContext = viewModel;
             InitializeComponent();

@@ -5,30 +5,22 @@ namespace OBDFusion.Pages.Logs
 {
     public sealed partial class GraphLayoutView
     {
-        public static readonly BindableProperty NumberOfRowsProperty =
-            BindableProperty.Create(nameof(NumberOfRows), typeof(int), typeof(GraphLayoutView), 1, propertyChanged: OnNumberOfRowsChanged);
+        public static readonly BindableProperty NumberOfRowsProperty = Create(nameof(NumberOfRows), typeof(int), OnNumberOfRowsChanged);
+        public static readonly BindableProperty NumberOfColumnsProperty = Create(nameof(NumberOfColumns), typeof(int), OnNumberOfColumnsChanged);
+        public static readonly BindableProperty GraphConfigurationProperty = Create(nameof(GraphConfiguration), typeof(GraphConfiguration), (b, o, n) => ((GraphLayoutView)b).graphConfiguration = (GraphConfiguration)n);
+        public static readonly BindableProperty EditGraphCommandProperty = Create(nameof(EditGraphCommand), typeof(ICommand), (b, o, n) => ((GraphLayoutView)b).editGraphCommand = (ICommand)n);
+        public static readonly BindableProperty MoveGraphCommandProperty = Create(nameof(MoveGraphCommand), typeof(ICommand), (b, o, n) => ((GraphLayoutView)b).moveGraphCommand = (ICommand)n);
+        public static readonly BindableProperty LayoutRefreshRequiredProperty = Create(nameof(LayoutRefreshRequired), typeof(bool), OnLayoutRefreshRequired);
 
-        public static readonly BindableProperty NumberOfColumnsProperty =
-            BindableProperty.Create(nameof(NumberOfColumns), typeof(int), typeof(GraphLayoutView), 1, propertyChanged: OnNumberOfColumnsChanged);
-
-        public static readonly BindableProperty GraphConfigurationProperty = BindableProperty.Create(nameof(GraphConfiguration), typeof(GraphConfiguration), typeof(GraphLayoutView),
-            propertyChanged: (b, o, n) => ((GraphLayoutView)b).graphConfiguration = (GraphConfiguration)n);
-
-        public static readonly BindableProperty EditGraphCommandProperty = BindableProperty.Create(nameof(EditGraphCommand), typeof(ICommand), typeof(GraphLayoutView),
-            propertyChanged: (b, o, n) => ((GraphLayoutView)b).editGraphCommand = (ICommand)n);
-
-        public static readonly BindableProperty MoveGraphCommandProperty = BindableProperty.Create(nameof(MoveGraphCommand), typeof(ICommand), typeof(GraphLayoutView),
-            propertyChanged: (b, o, n) => ((GraphLayoutView)b).moveGraphCommand = (ICommand)n);
-
-        public static readonly BindableProperty LayoutRefreshRequiredProperty =
-            BindableProperty.Create(nameof(LayoutRefreshRequired), typeof(bool), typeof(GraphLayoutView), false, propertyChanged: OnLayoutRefreshRequired);
+        static BindableProperty Create(string name, Type type, BindingPropertyChangedDelegate changed) =>
+            BindableProperty.Create(name, type, typeof(GraphLayoutView), type.IsValueType ? Activator.CreateInstance(type) : null, propertyChanged: changed);
 
         void arrange()
         {
             var grid = new Grid();
             foreach (var section in graphConfiguration.GraphSections)
             {
-                if (section.View is GraphBorder border && border.GestureRecognizers.Count == 0)
+                if (section.View is GraphBorder { GestureRecognizers.Count: 0 } border)
                 {
                     var drag = new DragGestureRecognizer();
                     drag.DragStarting += DragGesture_DragStarting;
@@ -47,7 +39,7 @@ namespace OBDFusion.Pages.Logs
     }
 
     /// <summary>
-    /// One graph of the layout, with its edit and move buttons.
+    /// One graph of the layout, drawn by a <see cref="GraphRenderer"/>, with its edit and move buttons.
     /// </summary>
     public sealed class GraphBorder : Border
     {
@@ -64,17 +56,11 @@ namespace OBDFusion.Pages.Logs
 
             Content = new VerticalStackLayout
             {
-                Children =
+                chart,
+                new HorizontalStackLayout
                 {
-                    chart,
-                    new HorizontalStackLayout
-                    {
-                        Children =
-                        {
-                            new Button { Text = $"Edit graph {section.Zindex + 1}", Command = editGraphCommand, CommandParameter = section },
-                            new Button { Text = $"Move graph {section.Zindex + 1}", Command = moveGraphCommand, CommandParameter = section },
-                        },
-                    },
+                    new Button { Text = $"Edit graph {section.Zindex + 1}", Command = editGraphCommand, CommandParameter = section },
+                    new Button { Text = $"Move graph {section.Zindex + 1}", Command = moveGraphCommand, CommandParameter = section },
                 },
             };
         }

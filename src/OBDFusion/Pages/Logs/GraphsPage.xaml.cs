@@ -17,7 +17,6 @@ namespace OBDFusion.Pages.Logs
         readonly GraphsViewModel viewModel;
 
         public GraphsPage(GraphsViewModel viewModel)
-            : base(viewModel)
         {
             this.viewModel = viewModel;
             BindingContext = viewModel;
@@ -27,7 +26,7 @@ namespace OBDFusion.Pages.Logs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            viewModel.OnSetup();
+            viewModel.Refresh();
         }
     }
 }

@@ -12,7 +12,6 @@ namespace OBDFusion.Pages.Logs
         readonly LogFilesViewModel viewModel;
 
         public LogFilesPage(LogFilesViewModel viewModel)
-            : base(viewModel)
         {
             this.viewModel = viewModel;
             BindingContext = viewModel;
@@ -23,7 +22,7 @@ namespace OBDFusion.Pages.Logs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            viewModel.OnFocused();
+            viewModel.Refresh();
         }
 
         void OnPlayClicked(object sender, EventArgs e) => viewModel.PlayCommand.Execute(((BindableObject)sender).BindingContext);

@@ -62,7 +62,6 @@ public class OMapPin : Pin
 
     public Color? Color { get; set; }
 
-    /// <inheritdoc />
     public override string ToString() => base.ToString() + (Color != null ? " " + Color.ToArgbHex() : string.Empty);
 }
 

@@ -15,7 +15,6 @@ namespace OCTech.Mvvm.ViewModels.Logs.DataLogging;
 /// </summary>
 public interface IHasDataLogging
 {
-    /// <summary>Gets a value indicating whether a data-log file is open for playback.</summary>
     bool OpenedDataLoggingAsFile { get; }
 }
 
@@ -32,43 +31,27 @@ public class DataLoggingPlaybackViewModel : ObservableObject, IHasDataLogging
     int playbackSpeed = 1;
     CancellationTokenSource? playing;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="DataLoggingPlaybackViewModel"/> class.
-    /// </summary>
-    public DataLoggingPlaybackViewModel()
-    {
-        PlayCommand = new RelayCommand(Play);
-        PauseCommand = new RelayCommand(Pause);
-        StopCommand = new RelayCommand(CloseDataLogFile);
-        StepBackCommand = new RelayCommand(() => MoveTo(position - 1));
-        StepForwardCommand = new RelayCommand(() => MoveTo(position + 1));
-        RewindCommand = new RelayCommand(() => MoveTo(position - FastStep));
-        FastForwardCommand = new RelayCommand(() => MoveTo(position + FastStep));
-        PlaybackSpeedCommand = new RelayCommand(() => PlaybackSpeed = playbackSpeed >= 8 ? 1 : playbackSpeed * 2);
-    }
-
-    /// <inheritdoc />
     public bool OpenedDataLoggingAsFile
     {
         get => openedDataLoggingAsFile;
         protected set => SetProperty(ref openedDataLoggingAsFile, value);
     }
 
-    public ICommand PlayCommand { get; }
+    public ICommand PlayCommand => new RelayCommand(Play);
 
-    public ICommand PauseCommand { get; }
+    public ICommand PauseCommand => new RelayCommand(Pause);
 
-    public ICommand StopCommand { get; }
+    public ICommand StopCommand => new RelayCommand(CloseDataLogFile);
 
-    public ICommand StepBackCommand { get; }
+    public ICommand StepBackCommand => new RelayCommand(() => MoveTo(position - 1));
 
-    public ICommand StepForwardCommand { get; }
+    public ICommand StepForwardCommand => new RelayCommand(() => MoveTo(position + 1));
 
-    public ICommand RewindCommand { get; }
+    public ICommand RewindCommand => new RelayCommand(() => MoveTo(position - FastStep));
 
-    public ICommand FastForwardCommand { get; }
+    public ICommand FastForwardCommand => new RelayCommand(() => MoveTo(position + FastStep));
 
-    public ICommand PlaybackSpeedCommand { get; }
+    public ICommand PlaybackSpeedCommand => new RelayCommand(() => PlaybackSpeed = playbackSpeed >= 8 ? 1 : playbackSpeed * 2);
 
     /// <summary>Gets or sets how many times faster than recorded the log plays: 1, 2, 4 or 8.</summary>
     public int PlaybackSpeed
@@ -77,24 +60,19 @@ public class DataLoggingPlaybackViewModel : ObservableObject, IHasDataLogging
         set => SetProperty(ref playbackSpeed, value);
     }
 
-    /// <summary>Gets a value indicating whether the log is playing.</summary>
     public bool IsPlaying => playing != null;
 
-    /// <summary>Gets the name of the open data log.</summary>
     public string? PlaybackFileName => playbackFile?.Name;
 
-    /// <summary>Gets where the playback is: the reading's number and its time from the start.</summary>
     public string PlaybackPosition => playbackFile is { Entries.Count: > 0 } file
         ? $"{position + 1}/{file.Entries.Count} {file.Entries[position].T - file.Entries[0].T:mm\\:ss}"
         : string.Empty;
 
-    /// <summary>Gets the values of the current reading, one "name: value unit" each.</summary>
     public IReadOnlyList<string> PlaybackValues => playbackFile is { Entries.Count: > 0 } file
         ? [.. file.Items.Where(i => file.Entries[position].V.ContainsKey(i.Key))
             .Select(i => string.Create(CultureInfo.CurrentCulture, $"{i.Name}: {file.Entries[position].V[i.Key]:0.##} {i.Unit}").TrimEnd())]
         : [];
 
-    /// <summary>Opens a data log for playback at its first reading; its readings go to <paramref name="pidMonitor"/>.</summary>
     public void OpenDataLogFile(DataLogFileMetadata file, IPIDMonitor pidMonitor)
     {
         Pause();
@@ -110,7 +88,6 @@ public class DataLoggingPlaybackViewModel : ObservableObject, IHasDataLogging
         OpenedDataLoggingAsFile = true;
     }
 
-    /// <summary>Stops the playback and closes the data log.</summary>
     public void CloseDataLogFile()
     {
         Pause();

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
-using OCTech.AppCore.Interfaces;
 using OCTech.AppCore.Services;
 using OCTech.Graphing;
 using OCTech.Utilities.Logging;
@@ -16,30 +15,44 @@ namespace OCTech.Mvvm.ViewModels.Logs.Graphing;
 /// <summary>
 /// The graphs of a log file: the log chosen, its layout and the commands that edit and move its graphs.
 /// </summary>
-public sealed class GraphsViewModel : ObservableObject, ILifecycleResponder
+public sealed class GraphsViewModel : ObservableObject
 {
     readonly LoggingManager loggingManager;
     readonly IServiceProvider services;
     List<object> files = [];
     int selectedIndex = -1;
-    bool layoutRefreshRequired;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="GraphsViewModel"/> class.
-    /// </summary>
     public GraphsViewModel(LoggingManager loggingManager, IServiceProvider services)
     {
         this.loggingManager = loggingManager;
         this.services = services;
-        EditGraphCommand = new AsyncRelayCommand<GraphSection>(EditGraphAsync);
-        MoveGraphCommand = new RelayCommand<GraphSection>(MoveGraph);
-        ConfigureCommand = new AsyncRelayCommand(ConfigureAsync);
+        EditGraphCommand = new AsyncRelayCommand<GraphSection>(async section =>
+        {
+            if (await Navigation.ShowEditGraph(GraphConfiguration, section!.Settings))
+            {
+                section.Settings.CopyFrom(services.GetRequiredService<GraphConfigurationViewModel>().GraphSettings);
+                section.RequiresRedraw = true;
+                Redraw();
+            }
+        });
+        MoveGraphCommand = new RelayCommand<GraphSection>(section =>
+        {
+            var sections = GraphConfiguration.GraphSections.OrderBy(s => s.Zindex).ToList();
+            GraphConfiguration.Swap(section!, sections[(sections.IndexOf(section!) + 1) % sections.Count]);
+            Redraw();
+        });
+        ConfigureCommand = new AsyncRelayCommand(async () =>
+        {
+            if (await Navigation.ShowGraphConfiguration(GraphConfiguration, 1))
+            {
+                GraphConfiguration.Arrange();
+                Redraw();
+            }
+        });
     }
 
-    /// <summary>Gets the layout of the graphs.</summary>
     public GraphConfiguration GraphConfiguration { get; } = new();
 
-    /// <summary>Gets the names of the log files.</summary>
     public ObservableCollection<string> LogFileNames { get; } = [];
 
     /// <summary>Gets or sets the index of the log file the graphs draw.</summary>
@@ -55,12 +68,8 @@ public sealed class GraphsViewModel : ObservableObject, ILifecycleResponder
         }
     }
 
-    /// <summary>Gets a value that becomes true when the layout must be drawn again.</summary>
-    public bool LayoutRefreshRequired
-    {
-        get => layoutRefreshRequired;
-        private set => SetProperty(ref layoutRefreshRequired, value);
-    }
+    /// <summary>Gets a value that turns true when the layout must be drawn again.</summary>
+    public bool LayoutRefreshRequired { get; private set; }
 
     public ICommand EditGraphCommand { get; }
 
@@ -68,10 +77,20 @@ public sealed class GraphsViewModel : ObservableObject, ILifecycleResponder
 
     public ICommand ConfigureCommand { get; }
 
+    ILogNavigation Navigation => services.GetRequiredService<INavigationService>().Log;
+
+    /// <summary>Reads the list of log files again.</summary>
+    public void Refresh()
+    {
+        files = [.. loggingManager.DataLogFiles, .. loggingManager.CsvLogFiles];
+        LogFileNames.Clear();
+        files.ForEach(f => LogFileNames.Add(f.ToString()!));
+    }
+
     /// <summary>Chooses the log file the graphs draw.</summary>
     public void SelectLogFile(string name)
     {
-        OnSetup();
+        Refresh();
         SelectedIndex = files.FindIndex(f => f.ToString() == name);
     }
 
@@ -80,28 +99,26 @@ public sealed class GraphsViewModel : ObservableObject, ILifecycleResponder
         var records = new GraphCollection();
         if (file is DataLogFileMetadata data)
         {
-            var entries = data.Entries;
-            foreach (var entry in entries)
+            foreach (var entry in data.Entries)
             {
                 foreach (var item in data.Items.Where(i => entry.V.ContainsKey(i.Key) && i.Key is not ("LAT" or "LON")))
                 {
-                    records.Add(item.Key, item.Name, item.Unit, (entry.T - entries[0].T).TotalSeconds, entry.V[item.Key]);
+                    records.Add(item.Key, item.Name, item.Unit, (entry.T - data.Entries[0].T).TotalSeconds, entry.V[item.Key]);
                 }
             }
         }
         else if (file is CSVLogDisplayItem csv)
         {
             var (columns, rows) = csv.Read();
-            var start = rows.Count > 0 ? DateTime.Parse(rows[0][0], CultureInfo.InvariantCulture) : default;
             foreach (var row in rows)
             {
                 for (int i = 1; i < columns.Length - 2 && i < row.Length; i++)
                 {
+                    var unitAt = columns[i].LastIndexOf(" (", StringComparison.Ordinal);
                     if (double.TryParse(row[i], NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
                     {
-                        var unit = columns[i].EndsWith(')') ? columns[i][(columns[i].LastIndexOf('(') + 1)..^1] : string.Empty;
-                        records.Add(columns[i], unit.Length == 0 ? columns[i] : columns[i][..(columns[i].LastIndexOf('(') - 1)], unit,
-                            (DateTime.Parse(row[0], CultureInfo.InvariantCulture) - start).TotalSeconds, value);
+                        records.Add(columns[i], unitAt < 0 ? columns[i] : columns[i][..unitAt], unitAt < 0 ? string.Empty : columns[i][(unitAt + 2)..^1],
+                            (DateTime.Parse(row[0], CultureInfo.InvariantCulture) - DateTime.Parse(rows[0][0], CultureInfo.InvariantCulture)).TotalSeconds, value);
                     }
                 }
             }
@@ -109,161 +126,69 @@ public sealed class GraphsViewModel : ObservableObject, ILifecycleResponder
 
         GraphConfiguration.GraphSections.Clear();
         GraphConfiguration.Records = records;
-        Refresh();
+        Redraw();
     }
 
-    void Refresh()
+    void Redraw()
     {
+        OnPropertyChanged(nameof(GraphConfiguration));
         LayoutRefreshRequired = false;
+        OnPropertyChanged(nameof(LayoutRefreshRequired));
         LayoutRefreshRequired = true;
-    }
-
-    async Task EditGraphAsync(GraphSection? section)
-    {
-        if (await services.GetRequiredService<INavigationService>().Log.ShowEditGraph(GraphConfiguration, section!.Settings))
-        {
-            section.Settings.CopyFrom(services.GetRequiredService<GraphConfigurationViewModel>().GraphSettings);
-            section.RequiresRedraw = true;
-            Refresh();
-        }
-    }
-
-    void MoveGraph(GraphSection? section)
-    {
-        var next = GraphConfiguration.GraphSections.OrderBy(s => s.Zindex).SkipWhile(s => s != section).Skip(1).FirstOrDefault()
-            ?? GraphConfiguration.GraphSections.OrderBy(s => s.Zindex).First();
-        GraphConfiguration.Swap(section!, next);
-        Refresh();
-    }
-
-    async Task ConfigureAsync()
-    {
-        if (await services.GetRequiredService<INavigationService>().Log.ShowGraphConfiguration(GraphConfiguration, 1))
-        {
-            GraphConfiguration.Arrange();
-            Refresh();
-        }
-    }
-
-    /// <inheritdoc />
-    public void OnSetup()
-    {
-        files = [.. loggingManager.DataLogFiles, .. loggingManager.CsvLogFiles];
-        LogFileNames.Clear();
-        files.ForEach(f => LogFileNames.Add(f.ToString()!));
-    }
-
-    /// <inheritdoc />
-    public void OnTearDown()
-    {
-    }
-
-    /// <inheritdoc />
-    public void OnFocused()
-    {
-    }
-
-    /// <inheritdoc />
-    public void OnLostFocus()
-    {
+        OnPropertyChanged(nameof(LayoutRefreshRequired));
     }
 }
 
 /// <summary>
 /// Edits the layout of the graphs: how many rows and columns.
 /// </summary>
-public sealed class EditGraphViewModel : ObservableObject, IClosable<ClosedEventArgs>
+public sealed class EditGraphViewModel : IClosable<ClosedEventArgs>
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="EditGraphViewModel"/> class.
-    /// </summary>
-    public EditGraphViewModel() => SubmitCommand = new RelayCommand(Submit);
-
-    /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets the layout being edited.</summary>
     public GraphConfiguration GraphConfiguration { get; } = new();
 
     /// <summary>Gets a value indicating whether the user saved the layout.</summary>
     public bool GraphConfigurationSubmited { get; private set; }
 
-    /// <summary>Gets or sets the number of rows, 1 to 4.</summary>
     public double NumberOfRows
     {
         get => GraphConfiguration.NumberOfRows;
         set => GraphConfiguration.NumberOfRows = Math.Clamp((int)value, 1, 4);
     }
 
-    /// <summary>Gets or sets the number of columns, 1 to 2.</summary>
     public double NumberOfColumns
     {
         get => GraphConfiguration.NumberOfColumns;
         set => GraphConfiguration.NumberOfColumns = Math.Clamp((int)value, 1, 2);
     }
 
-    public ICommand SubmitCommand { get; }
-
-    void Submit()
+    public ICommand SubmitCommand => new RelayCommand(() =>
     {
         GraphConfigurationSubmited = true;
         Closed?.Invoke(this, new ClosedEventArgs(true));
-    }
+    });
 }
 
 /// <summary>
-/// Edits one graph: which series it draws and how its Y axis scales.
+/// Edits one graph: the series it draws.
 /// </summary>
 public sealed class GraphConfigurationViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="GraphConfigurationViewModel"/> class.
-    /// </summary>
-    public GraphConfigurationViewModel()
-    {
-        SaveCommand = new RelayCommand(() => Closed?.Invoke(this, new ClosedEventArgs(true)));
-        ToggleSeriesCommand = new RelayCommand<string>(Toggle);
-    }
-
-    /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets the layout, whose log gives the series.</summary>
     public GraphConfiguration GraphConfiguration { get; } = new();
 
-    /// <summary>Gets the graph's settings being edited.</summary>
     public GraphSettings GraphSettings { get; } = new();
 
     /// <summary>Gets each series of the log, marked when the graph draws it.</summary>
     public IReadOnlyList<string> Series => GraphConfiguration.Records?.Series
         .Select(s => (GraphSettings.SeriesKeys.Contains(s.Key) ? "[x] " : "[ ] ") + s.Value.Description).ToList() ?? [];
 
-    /// <summary>Gets or sets a value indicating whether the Y axis has the range below instead of fitting the values.</summary>
-    public bool IsManualScaling
-    {
-        get => GraphSettings.YAxisScaling == AxisScaling.Manual;
-        set => GraphSettings.YAxisScaling = value ? AxisScaling.Manual : AxisScaling.Automatic;
-    }
+    public ICommand SaveCommand => new RelayCommand(() => Closed?.Invoke(this, new ClosedEventArgs(true)));
 
-    /// <summary>Gets or sets the lowest value of a manual Y axis.</summary>
-    public string YAxisMin
-    {
-        get => GraphSettings.YAxisMin.ToString(CultureInfo.CurrentCulture);
-        set => GraphSettings.YAxisMin = double.TryParse(value, CultureInfo.CurrentCulture, out var v) ? v : GraphSettings.YAxisMin;
-    }
-
-    /// <summary>Gets or sets the highest value of a manual Y axis.</summary>
-    public string YAxisMax
-    {
-        get => GraphSettings.YAxisMax.ToString(CultureInfo.CurrentCulture);
-        set => GraphSettings.YAxisMax = double.TryParse(value, CultureInfo.CurrentCulture, out var v) && v > GraphSettings.YAxisMin ? v : GraphSettings.YAxisMax;
-    }
-
-    public ICommand SaveCommand { get; }
-
-    public ICommand ToggleSeriesCommand { get; }
-
-    void Toggle(string? line)
+    /// <summary>Gets the command that draws or stops drawing a series, given its line.</summary>
+    public ICommand ToggleSeriesCommand => new RelayCommand<string>(line =>
     {
         var key = GraphConfiguration.Records?.Series.FirstOrDefault(s => line!.EndsWith(s.Value.Description, StringComparison.Ordinal)).Key;
         if (key != null && !GraphSettings.SeriesKeys.Remove(key))
@@ -272,5 +197,5 @@ public sealed class GraphConfigurationViewModel : ObservableObject, IClosable<Cl
         }
 
         OnPropertyChanged(nameof(Series));
-    }
+    });
 }
