@@ -64,7 +64,7 @@ public static class MauiProgram
         services.AddTransient<LogFileDetailsViewModel>();
         services.AddTransient<DataLogFileDetailsViewModel>();
         services.AddTransient<MessagesViewModel>();
-        services.AddTransient<GraphsViewModel>();
+        services.AddSingleton<GraphsViewModel>();
         services.AddTransient<EditGraphViewModel>();
         services.AddSingleton<GraphConfigurationViewModel>();
         services.AddTransient<LogsPage>();

@@ -67,7 +67,7 @@ public sealed class TripsJobTests
         Assert.Equal(TripTag.Work, tags.TripTagOptions[0].Single(o => o.IsSelected).Tag);
         tags.Select(tags.TripTagOptions[0].Last());
         Assert.Equal(TripTag.Personal, tags.SelectedTag);
-        Assert.Equal(5, TripTag.Personal.Id);
+        Assert.Equal(5, ((TripTag?)TripTag.Personal)?.Id);
     }
 
     [Fact]
