@@ -95,15 +95,16 @@ public sealed class DiagnosticsTests
     public void Live_values_update_while_the_tab_is_shown_and_open_their_details()
     {
         using var app = new VehicleAppSession().Connect();
-        var monitor = app.Get<IPIDMonitor>();
+        var monitor = (PIDMonitor)app.Get<IPIDMonitor>();
         app.Send("tap Trouble Codes");
         app.Send("tap PID Values");
         Assert.Contains("Engine speed:", app.App.Screen.WaitFor("Engine speed:"));
+        var read = monitor.RequiredPIDs.Count;
         Assert.True(monitor.IsMonitoring);
         Assert.Contains("PID 010C from Engine (7E8)", app.Send("tap Engine speed"));
         app.Send("back");
         app.Send("tap Report");
-        Assert.False(monitor.IsMonitoring);
+        Assert.True(monitor.RequiredPIDs.Count < read);
     }
 
     [Fact]

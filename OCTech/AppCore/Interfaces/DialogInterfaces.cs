@@ -13,6 +13,9 @@ public interface ICloseableAsync
     event AsyncEventHandler? CloseRequested;
 
     Task CloseAsync();
+
+    /// <summary>Called when the popup closed.</summary>
+    Task Close() => CloseAsync();
 }
 
 /// <summary>
@@ -56,3 +59,4 @@ public interface IProgressBarView
     /// <summary>Closes the dialog.</summary>
     Task CloseAsync();
 }
+

@@ -34,6 +34,9 @@ public partial class Preferences
     /// </summary>
     public Preferences(IPreferenceRepository repository) => this.repository = repository;
 
+    /// <summary>Gets the PID settings.</summary>
+    public PIDPreferences PIDs => new(this);
+
     /// <summary>Raised after a value changes, with its key.</summary>
     public event EventHandler<string>? PreferenceChanged;
 
@@ -120,3 +123,16 @@ public partial class Preferences
 
 /// <summary>How a map shows.</summary>
 public enum MapDisplayMode { Street, Satellite, Hybrid }
+
+/// <summary>
+/// The PID settings: which PIDs the data logs record.
+/// </summary>
+public sealed class PIDPreferences(Preferences preferences)
+{
+    /// <summary>Gets or sets the PIDs the logs record, by mode and number ("010C"); engine speed, vehicle speed, coolant temperature, load and fuel rate unless chosen.</summary>
+    public List<string> LoggedPIDs
+    {
+        get => preferences.Get<List<string>?>(nameof(LoggedPIDs)) ?? ["010C", "010D", "0105", "0104", "015E"];
+        set => preferences.Set(nameof(LoggedPIDs), value);
+    }
+}

@@ -21,6 +21,10 @@ namespace OBDFusion.Pages.Main
             Add("Dyno", ImageFiles.Images80.DynoHelp, typeof(Pages.Performance.PerformancePage));
             Add("Customize", ImageFiles.Images80.WirelessCameras, typeof(Pages.Customize.CustomizePage));
             Add("Live Data", ImageFiles.Images80.LiveData, typeof(Dashboards.DashboardPage));
+            Add("Data Logging", ImageFiles.Images32.DataLogging, typeof(Logs.LogsPage));
+            Add("Playback", ImageFiles.Images32.PlaybackDataLogging, typeof(Logs.LogsPage));
+            Add("Test Drive", ImageFiles.Images80.TestDrive, typeof(Trips.TripsPage));
+            Add("Maps", ImageFiles.Images80.MapsPage, typeof(Maps.MapsPage));
         }
 
         static class ImageFiles

@@ -8,6 +8,10 @@ namespace OBDFusion.Pages.Common;
 public abstract class LifecycleContentPage : ContentPage
 {
     readonly ILifecycleResponder? responder;
+    protected LifecycleContentPage()
+        : this((ILifecycleResponder)null!)
+    {
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected LifecycleContentPage(ILifecycleResponder responder, bool hideNavigationBarButtons = false)

@@ -1,4 +1,5 @@
 using OBDFusion.Pages.Common;
+using OCTech.Mvvm.ViewModels.Logs.Graphing;
 
 namespace OBDFusion.Pages.Logs
 {
@@ -7,5 +8,11 @@ namespace OBDFusion.Pages.Logs
     /// </summary>
     public sealed partial class GraphConfigurationPage : LifecycleContentPage
     {
+        public GraphConfigurationPage(GraphConfigurationViewModel viewModel)
+        {
+            BindingContext = viewModel;
+            InitializeComponent();
+            viewModel.Closed += async (_, _) => await Navigation.PopAsync();
+        }
     }
 }

@@ -14,5 +14,19 @@ namespace OBDFusion.Pages.Logs
     /// </summary>
     public sealed partial class GraphsPage : LifecycleContentPage
     {
+        readonly GraphsViewModel viewModel;
+
+        public GraphsPage(GraphsViewModel viewModel)
+        {
+            this.viewModel = viewModel;
+            BindingContext = viewModel;
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewModel.Refresh();
+        }
     }
 }
