@@ -3,3 +3,7 @@ namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNames
 namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Extensions { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Methods { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Core.Messaging { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Interfaces.Services { internal static class PendingNamespace { } }

@@ -16,6 +16,7 @@ public sealed class App : Application
     {
         Services = services;
         ErrorService = services.GetRequiredService<IErrorService>();
+        Resources.MergedDictionaries.Add(new OBDFusion.Resources.Styles.ExplicitStyles());
     }
 
     /// <summary>Gets the app's services.</summary>

@@ -7,6 +7,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
+using OBDFusion.Common;
 using OCTech.AppCore.Connection;
 using OCTech.AppCore.Interfaces;
 using OCTech.AppCore.PIDs;
@@ -55,10 +56,10 @@ internal sealed class DialogService : IDialogService
     }
 
     /// <inheritdoc />
-    public bool IsInPresentableState { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public bool IsInPresentableState { [MethodImpl(MethodImplOptions.NoInlining)] get => RouteTable.CurrentPage() is { Window: not null }; }
 
     /// <inheritdoc />
-    public bool IsPresentingDialog { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    public bool IsPresentingDialog { [MethodImpl(MethodImplOptions.NoInlining)] get => this.dialogTracker.IsDisplayingAlertOrPopup; }
 
     /// <summary>
     /// Represents a result for the file explorer.
@@ -86,9 +87,9 @@ internal sealed class DialogService : IDialogService
         private readonly Lock newTaskCompletionSourceSyncLock = new();
         private TaskCompletionSource? activeDialogTaskCompletionSource;
 
-        private bool IsiOSorMacCatalyst { [MethodImpl(MethodImplOptions.NoInlining)]  get; }
+        private bool IsiOSorMacCatalyst { [MethodImpl(MethodImplOptions.NoInlining)]  get; } = DeviceInfo.Platform == DevicePlatform.iOS || DeviceInfo.Platform == DevicePlatform.MacCatalyst;
 
-        internal bool IsDisplayingAlertOrPopup { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        internal bool IsDisplayingAlertOrPopup { [MethodImpl(MethodImplOptions.NoInlining)] get => this.activeDialogTaskCompletionSource != null; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DialogTracker() { }
@@ -413,9 +414,9 @@ internal sealed class DialogService : IDialogService
     {
         var viewModel = this.serviceProvider.GetRequiredService<ProgressViewModel>();
 
-        await this.DisplayProgressAsync(viewModel).ConfigureAwait(false);
-
         viewModel.SetIndeterminateProgressState(statusMessage, null);
+
+        _ = this.DisplayProgressAsync(viewModel);
 
         return viewModel;
     }
@@ -436,7 +437,7 @@ internal sealed class DialogService : IDialogService
         viewModel.PercentComplete = 0.0;
 
         await this.navigationService.UpdatePageTitle(title);
-        await this.ExecuteFunctionAsync(async () =>
+        _ = this.ExecuteFunctionAsync(async () =>
         {
             await this.navigationService.MauiShellNavigateToModalAsync(route, options).ConfigureAwait(false);
         });
@@ -449,7 +450,7 @@ internal sealed class DialogService : IDialogService
     [MethodImpl(MethodImplOptions.NoInlining)]
     public async Task<IFileResult?> PickFileAsync(PickerFileType fileType, string title)
     {
-        PermissionResult result = await Permissions.Instance.CheckAndRequestStoragePermissions().ConfigureAwait(false);
+        PermissionResult result = await OCTech.Maui.Services.Permissions.Instance.CheckAndRequestStoragePermissions().ConfigureAwait(false);
 
         if (result != PermissionResult.Granted)
         {
@@ -602,6 +603,7 @@ internal sealed class DialogService : IDialogService
     public async Task<MultipleOptionItem[]> DisplayMultipleOptionSelector<T>(IEnumerable<T> items, Func<T, bool> isItemSelected, string title) where T : MultipleOptionItem
     {
         var model = this.serviceProvider.GetRequiredService<MultipleOptionSelectorViewModel>();
+        foreach (var item in items) item.IsSelected = isItemSelected(item);
         await model.UpdateList(items, title);
 
         var route = AppShellBasePage.Route.MultipleOptionSelectorModal.AsRoute();
@@ -619,12 +621,12 @@ internal sealed class DialogService : IDialogService
     [MethodImpl(MethodImplOptions.NoInlining)]
     public async Task<ILoggableItemSelectionResult?> DisplayPidSelectorAsync(bool isSingleSelection, LoggableItemSelectionOptions options, Func<LoggableItem, bool> isItemSelected)
     {
-        var result = await DisplayDialogAsync(async () =>
+        var model = new LoggableItemSelector(isSingleSelection, options, isItemSelected, this.navigationService, this.messenger);
+
+        model.ShowFooter = OCTech.Maui.Core.DeviceInfo.Current.DevicePlatform != Microsoft.Maui.Devices.DevicePlatform.iOS;
+
+        var pageAppearingAwaiter = await DisplayDialogAsync(async () =>
         {
-            var model = new LoggableItemSelector(isSingleSelection, options, isItemSelected, this.navigationService, this.messenger);
-
-            model.ShowFooter = OCTech.Maui.Core.DeviceInfo.Current.DevicePlatform != Microsoft.Maui.Devices.DevicePlatform.iOS;
-
             var pageAppearingAwaiter = this.serviceProvider.GetRequiredService<IPageAppearingAwaiter>();
 
             var route = AppShell.Route.PidSelectorPage.AsRoute() + $"?returnRoute={AppShell.Route.StreamingPidValuesPage.AsRoute()}";
@@ -638,11 +640,69 @@ internal sealed class DialogService : IDialogService
 
             await this.navigationService.MauiShellNavigateWithParametersAsync(route, pageParams).ConfigureAwait(false);
 
-            await pageAppearingAwaiter.AwaitPageAppearingAsync(AppShell.Route.PidSelectorPage.AsRoute());
-
-            return model.SelectionResult;
+            return pageAppearingAwaiter;
         }).ConfigureAwait(false);
 
-        return result;
+        await pageAppearingAwaiter!.AwaitPageAppearingAsync(AppShell.Route.PidSelectorPage.AsRoute());
+
+        return model.SelectionResult;
+    }
+
+    /// <inheritdoc />
+    public Task ShowMessageDialogAsync(string title, string message) =>
+        DialogQueue.Instance.EnqueueActionAsync(() => MainThread.InvokeOnMainThreadAsync(async () =>
+        {
+            await RouteTable.CurrentPage()!.DisplayAlertAsync(title, message, "OK");
+            return true;
+        }));
+
+    /// <inheritdoc />
+    public Task ShowCloseableAlertAsync(string title, string message, string closeButtonText, string? cancelButtonText, bool closeOnTap) =>
+        DialogQueue.Instance.EnqueueActionAsync(() => MainThread.InvokeOnMainThreadAsync(() =>
+            RouteTable.CurrentPage()!.DisplayAlertAsync(title, message, cancelButtonText == null ? null : closeButtonText, cancelButtonText ?? closeButtonText)));
+
+    /// <inheritdoc />
+    public async Task<ICloseableMessageDialog> ShowSpinning(string title, string message) =>
+        new SpinnerDialog((ProgressViewModel)await this.DisplayProgressDialogAsync(message).ConfigureAwait(false));
+
+    /// <inheritdoc />
+    public Task<string?> PromptAsync(string popupTitle, string? message = null, string? value = null) => this.DisplayPromptAsync(popupTitle, message, value);
+
+    /// <inheritdoc />
+    public Task<bool> ConfirmAsync(string message) => this.DisplayConfirmationAsync(string.Empty, message);
+
+    /// <inheritdoc />
+    public async Task<SingleOptionItem?> DisplaySingleSelectionDialogAsync(BasicServices host, string title, SingleOptionItem[]? items, SingleOptionSelectorDialogOptions? options = null)
+    {
+        var model = this.serviceProvider.GetRequiredService<SingleOptionSelectorViewModel>();
+        model.UpdateList(items ?? [], title);
+        var parameters = new Dictionary<string, object> { { "viewModel", model } };
+        return await DisplayDialogAsync(() => this.navigationService.MauiShellNavigateToModalAsync<SingleOptionItem?>(AppShellBasePage.Route.SingleOptionSelectorModal.AsRoute(), parameters));
+    }
+
+    /// <inheritdoc />
+    public Task<bool> DisplayConfirmation(string category, string key, string title, string message, CancellationToken cancellationToken) =>
+        this.DisplayConfirmationAsync(title, message).WaitAsync(cancellationToken);
+
+    /// <inheritdoc />
+    public Task ShowFlyoutFrameAsync((string Title, string Subtitle) header, (string Title, string Message) body, string buttonText) =>
+        DialogQueue.Instance.EnqueueActionAsync(() => MainThread.InvokeOnMainThreadAsync(async () =>
+        {
+            await RouteTable.CurrentPage()!.DisplayAlertAsync($"{header.Title} - {header.Subtitle}", $"{body.Title}\n{body.Message}", buttonText);
+            return true;
+        }));
+
+    /// <summary>
+    /// A spinner dialog that its caller closes.
+    /// </summary>
+    private sealed class SpinnerDialog(ProgressViewModel viewModel) : ICloseableMessageDialog
+    {
+        public event EventHandler? CloseRequested;
+
+        public void SetMessage(string message) => viewModel.SetIndeterminateProgressState(message, null);
+
+        public void Close() => _ = this.CloseAsync();
+
+        public Task CloseAsync() => viewModel.CloseAsync();
     }
 }

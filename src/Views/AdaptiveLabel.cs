@@ -1,5 +1,5 @@
 using System.Timers;
-using WelmeBex.Utilities.Helpers;
+using OCTech.Utilities.Helpers;
 
 namespace OBDFusion.Views;
 

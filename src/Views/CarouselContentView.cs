@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Specialized;
 using Microsoft.Maui.Controls.Internals;
-using WelmeBex.Utilities.Helpers;
+using OCTech.Utilities.Helpers;
 
 namespace OBDFusion.Views;
 

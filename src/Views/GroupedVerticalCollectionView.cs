@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Specialized;
-using WelmeBex.Mvvm.Core.Primitives;
+using OCTech.Mvvm.Core.Primitives;
 
 namespace OBDFusion.Views;
 

@@ -1,4 +1,4 @@
-using WelmeBex.Mvvm.Core.Primitives;
+using OCTech.Mvvm.Core.Primitives;
 
 namespace OBDFusion.Views;
 

@@ -1,10 +1,10 @@
 using System.Windows.Input;
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Maui.Views;
-using WelmeBex.AppCore;
-using WelmeBex.AppCore.Converters;
-using WelmeBex.AppCore.Extensions;
-using WelmeBex.Maui.Core.Localization;
+using OCTech.AppCore;
+using OCTech.AppCore.Converters;
+using OCTech.AppCore.Extensions;
+using OCTech.Maui.Core.Localization;
 
 namespace OBDFusion.Views;
 

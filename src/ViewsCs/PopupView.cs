@@ -1,5 +1,5 @@
 using CommunityToolkit.Maui.Views;
-using WelmeBex.AppCore.Interfaces;
+using OCTech.AppCore.Interfaces;
 
 namespace OBDFusion.Views;
 
@@ -16,7 +16,18 @@ public class PopupView : Popup
                 return;
             }
 
-            await closeable.Close();
+            await closeable.CloseAsync();
         };
+
+        if (closeable != null)
+        {
+            closeable.CloseRequested += (_, _) => CloseAsync();
+        }
+    }
+
+    /// <inheritdoc />
+    public PopupView()
+        : this(null!)
+    {
     }
 }

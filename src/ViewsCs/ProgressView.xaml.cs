@@ -1,4 +1,4 @@
-using WelmeBex.Mvvm.ViewModels.Progress;
+using OCTech.Mvvm.ViewModels.Progress;
 
 namespace OBDFusion.Views;
 

@@ -1,4 +1,4 @@
-using WelmeBex.AppCore.Extensions;
+using OCTech.AppCore.Extensions;
 
 namespace OBDFusion.Views;
 

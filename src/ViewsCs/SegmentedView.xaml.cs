@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Maui.Layouts;
-using WelmeBex.AppCore.Extensions;
+using OCTech.AppCore.Extensions;
 
 namespace OBDFusion.Views;
 

@@ -108,6 +108,7 @@ namespace CommunityToolkit.Maui.Views
         public View? Content { get => (View?)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
         public Color Color { get => (Color)GetValue(ColorProperty)!; set => SetValue(ColorProperty, value); }
         public Size Size { get => (Size)GetValue(SizeProperty)!; set => SetValue(SizeProperty, value); }
+        public bool IsVisible { get; set; } = true;
         public bool CanBeDismissedByTappingOutsideOfPopup { get; set; } = true;
         public object? ResultWhenUserTapsOutsideOfPopup { get; set; }
         public Task<object?> Result => result.Task;

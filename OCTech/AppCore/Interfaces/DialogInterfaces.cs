@@ -49,3 +49,40 @@ public interface IProgressBarView
     /// <summary>Closes the dialog.</summary>
     Task CloseAsync();
 }
+
+/// <summary>
+/// Something shown that its owner can ask to close.
+/// </summary>
+public interface ICloseableAsync
+{
+    /// <summary>Raised when the owner asks the view to close.</summary>
+    event AsyncEventHandler? CloseRequested;
+
+    /// <summary>Asks the view to close.</summary>
+    Task CloseAsync();
+}
+
+/// <summary>
+/// Told when a page it follows has closed.
+/// </summary>
+public interface INotifyClosed
+{
+    /// <summary>Tells that the page closed.</summary>
+    void NotifyClosed();
+}
+
+/// <summary>
+/// A page that keeps its content clear of the screen's safe-area insets.
+/// </summary>
+public interface IHandleSafeArea
+{
+}
+
+/// <summary>
+/// Shows short notices that go away by themselves.
+/// </summary>
+public interface IToastNotificationService
+{
+    /// <summary>Shows a notice for a while.</summary>
+    void Show(string message, TimeSpan duration);
+}

@@ -17,6 +17,8 @@ public class LoggableItem
 /// </summary>
 public class LoggableItemSelectionOptions
 {
+    /// <summary>Gets the items offered; the standard PIDs when none are given.</summary>
+    public IReadOnlyList<LoggableItem>? Items { get; init; }
 }
 
 /// <summary>

@@ -22,6 +22,9 @@ public sealed record ActionSheetResult(string? Button)
 
     /// <inheritdoc />
     public override string ToString() => Button ?? string.Empty;
+
+    /// <summary>Gets the chosen button's text, to compare it with the buttons.</summary>
+    public static implicit operator string?(ActionSheetResult? result) => result?.Button;
 }
 
 /// <summary>

@@ -23,3 +23,12 @@ public interface IDeviceInformationService
     /// <summary>Gets a value indicating whether the device is a phone.</summary>
     bool IsPhone { get; }
 }
+
+/// <summary>
+/// Follows the device's display.
+/// </summary>
+public interface IDeviceDisplayService
+{
+    /// <summary>Raised when the display's size or orientation changes.</summary>
+    event EventHandler DisplayInfoChanged;
+}

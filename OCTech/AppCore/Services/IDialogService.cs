@@ -98,3 +98,20 @@ public interface IDialogService
     /// <summary>Shows a framed message over the flyout, with a button.</summary>
     Task ShowFlyoutFrameAsync((string Title, string Subtitle) header, (string Title, string Message) body, string buttonText);
 }
+
+/// <summary>
+/// What the user answered to a permission request.
+/// </summary>
+public enum PermissionResult
+{
+    Unknown,
+    Granted,
+    Denied,
+}
+
+/// <summary>
+/// Follows the app's lifecycle.
+/// </summary>
+public interface IAppLifecycleService
+{
+}

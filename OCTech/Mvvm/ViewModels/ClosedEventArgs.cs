@@ -17,3 +17,31 @@ public interface IClosable<TEventArgs> where TEventArgs : ClosedEventArgs
     /// <summary>Raised when the page closes.</summary>
     event EventHandler<TEventArgs>? Closed;
 }
+
+/// <summary>
+/// A view model whose page returns a result to its caller: the page closes when the view model raises Closed, or when the user goes back.
+/// </summary>
+public interface IModalResult : IClosable<ClosedEventArgs>
+{
+    /// <summary>Gets what the page returns when it closes; null when the user chose nothing.</summary>
+    object? Result { get; }
+}
+
+/// <summary>
+/// The base of the view models of pages that return a result.
+/// </summary>
+public abstract class ModalViewModel : CommunityToolkit.Mvvm.ComponentModel.ObservableObject, IModalResult
+{
+    /// <inheritdoc />
+    public event EventHandler<ClosedEventArgs>? Closed;
+
+    /// <inheritdoc />
+    public virtual object? Result { get; protected set; }
+
+    /// <summary>Closes the page with a result.</summary>
+    protected void Close(bool dialogResult, object? result = null)
+    {
+        Result = result;
+        Closed?.Invoke(this, new ClosedEventArgs(dialogResult));
+    }
+}

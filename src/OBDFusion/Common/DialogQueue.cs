@@ -1,6 +1,6 @@
-using WelmeBex.AppCore;
-using WelmeBex.AppCore.Interfaces;
-using WelmeBex.Resources.Resources;
+using OCTech.AppCore;
+using OCTech.AppCore.Interfaces;
+using OCTech.Resources.Resources;
 
 namespace OBDFusion.Common;
 
@@ -34,13 +34,22 @@ internal sealed class DialogQueue
     {
         try
         {
-            Task tcsTask;
-            lock (newTaskCompletionSourceSyncLock)
+            while (true)
             {
-                tcsTask = activeDialogTaskCompletionSource?.Task ?? Task.CompletedTask;
-            }
+                Task tcsTask;
+                lock (newTaskCompletionSourceSyncLock)
+                {
+                    if (activeDialogTaskCompletionSource is null)
+                    {
+                        activeDialogTaskCompletionSource = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                        break;
+                    }
 
-            await tcsTask.ConfigureAwait(false);
+                    tcsTask = activeDialogTaskCompletionSource.Task;
+                }
+
+                await tcsTask.ConfigureAwait(false);
+            }
 
             return await EnqueueActionInternalAsync(displayDialog).ConfigureAwait(false);
         }

@@ -29,4 +29,16 @@ internal sealed class MainThreadService : IMainThreadService
             }
         });
     }
+
+    public async Task BeginInvokeOnMainThreadAsync(Func<Task> action)
+    {
+        try
+        {
+            await MainThread.InvokeOnMainThreadAsync(action);
+        }
+        catch (Exception ex)
+        {
+            errorService.HandleError("An unknown error occurred", ex);
+        }
+    }
 }

@@ -43,7 +43,7 @@ namespace OBDFusion.Services;
 /// <summary>
 /// Navigation service for OBDFusion app. Provides typed navigation methods for all pages.
 /// </summary>
-sealed class NavigationService : INavigationService
+sealed partial class NavigationService : INavigationService
 {
     private readonly IServiceProvider serviceProvider;
     private IDashboardNavigation? dashboardNavigation;
@@ -81,7 +81,7 @@ sealed class NavigationService : INavigationService
         ActivePage = page;
     }
 
-    INavigation Navigation => Application.Current!.MainPage!.Navigation;
+    INavigation Navigation => ((FlyoutPage)Application.Current!.MainPage!).Detail.Navigation;
 
     #region INavigationService Implementation
 
@@ -575,7 +575,7 @@ sealed class NavigationService : INavigationService
             vehicle.VehicleReport.ClearSupportedPidsReport();
 
             await TaskCompletionSourceHelper.RunAwaiterOnPageAppearing(navigationService.Navigation,
-                new Pages.VehicleEditor.EnhancedNetworkViewerPage(viewModel));
+                new Pages.Common.EnhancedNetworkViewerPage(viewModel));
             diagnostic.AdapterCommunication.OnDisconnect();
         }
 
@@ -588,7 +588,7 @@ sealed class NavigationService : INavigationService
             var viewModel = serviceProvider.GetService<EnhancedFeatureViewerViewModel>()!;
 
             await TaskCompletionSourceHelper.RunAwaiterOnPageAppearing(navigationService.Navigation,
-                new Pages.VehicleEditor.EnhancedFeatureViewerPage(viewModel));
+                new Pages.Common.EnhancedFeatureViewerPage(viewModel));
             diagnostic.AdapterCommunication.OnDisconnect();
         }
 
@@ -666,7 +666,7 @@ sealed class NavigationService : INavigationService
                     AppResources.TroubleCode);
 
                 await navigationService.Navigation.PushAsync(
-                    new Pages.NameDetailsCollectionPage(viewModel)
+                    new Pages.Common.NameDetailsCollectionViewPage(viewModel)
                     {
                         Title = troubleCode.FullCode,
                     });
@@ -1053,7 +1053,7 @@ sealed class NavigationService : INavigationService
                 waitForCloseCompletionSource = new OCTech.AppCore.Primitives.ClosedCompletionSource();
             }
 
-            var webView = new Pages.Common.HtmlWebViewPage(html, errorService, waitForCloseCompletionSource);
+            var webView = new Pages.Common.WebViewPage(html, errorService, waitForCloseCompletionSource);
 
             var page = displayOptions?.CustomPage ?? webView;
             if (string.IsNullOrWhiteSpace(page.Title))
@@ -1071,6 +1071,9 @@ sealed class NavigationService : INavigationService
             {
                 await navigationService.Navigation.PushAsync(page);
             }
+
+            if (displayOptions?.WaitForClosedEvent == true)
+                await waitForCloseCompletionSource!.Task;
         }
 
         /// <summary>
@@ -1080,7 +1083,7 @@ sealed class NavigationService : INavigationService
         public async Task ShowNameDetailsCollection(NameDetailsCollectionViewModel viewModel, string? title = null)
         {
             await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent<OCTech.Mvvm.ViewModels.ClosedEventArgs>(viewModel,
-                navigationService.Navigation.PushAsync(new Pages.NameDetailsCollectionPage(viewModel)
+                navigationService.Navigation.PushAsync(new Pages.Common.NameDetailsCollectionViewPage(viewModel)
                 {
                     Title = title ?? AppResources.HelpTopics,
                 }));
@@ -1093,7 +1096,7 @@ sealed class NavigationService : INavigationService
         public async Task ShowNameDetailsImageGrouped(NameDetailsImageGroupedViewModel viewModel, string? title = null)
         {
             await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent<OCTech.Mvvm.ViewModels.ClosedEventArgs>(viewModel,
-                navigationService.Navigation.PushAsync(new Pages.NameDetailsCollectionPage(viewModel)
+                navigationService.Navigation.PushAsync(new Pages.Common.NameDetailsImageGroupedCollectionPage(viewModel)
                 {
                     Title = title ?? AppResources.HelpTopics,
                 }));
@@ -1106,7 +1109,7 @@ sealed class NavigationService : INavigationService
         public async Task ShowSimpleListPage(SimpleListViewModel viewModel)
         {
             await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent<OCTech.Mvvm.ViewModels.ClosedEventArgs>(viewModel,
-                navigationService.Navigation.PushAsync(new Pages.SimpleListPage(viewModel)));
+                navigationService.Navigation.PushAsync(new Pages.Common.SimpleListViewPage(viewModel, true)));
         }
 
         #endregion
@@ -1161,44 +1164,20 @@ sealed class NavigationService : INavigationService
         public async Task ShowTermsOfUse(bool showAgreeButtons)
         {
             var viewModel = serviceProvider.GetRequiredService<Pages.Common.TermsOfUseViewModel>();
+            viewModel.ShowAgreeButtons = showAgreeButtons;
 
             if (showAgreeButtons)
             {
-                await navigationService.Navigation.PushModalAsync(
-                    new Pages.Common.TermsOfUsePage(viewModel));
+                await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent(viewModel, navigationService.Navigation.PushModalAsync(
+                    new Pages.Common.TermsOfUsePage(viewModel)));
                 return;
             }
 
-            await navigationService.Navigation.PushAsync(
-                new Pages.Common.TermsOfUsePage(viewModel));
+            await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent(viewModel, navigationService.Navigation.PushAsync(
+                new Pages.Common.TermsOfUsePage(viewModel)));
         }
 
         #endregion
-    }
-
-    #endregion
-
-    #region Page Appearing Awaiter
-
-    /// <summary>
-    /// IPageAppearingAwaiter implementation for OBDFusion.
-    /// </summary>
-    sealed class PageAppearingAwaiter : IPageAppearingAwaiter
-    {
-        readonly TaskCompletionSource tcs = new();
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal PageAppearingAwaiter(Page c)
-        {
-            c.Appearing += OnAppearing;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        void OnAppearing(object? sender, EventArgs e)
-        {
-            ((Page)sender!).Appearing -= OnAppearing;
-            tcs.SetResult();
-        }
     }
 
     #endregion

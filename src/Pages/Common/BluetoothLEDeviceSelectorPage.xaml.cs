@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using OBDFusion.Resources.Localization;
-using OBDFusion.Wrappers;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Settings;
 using System.Runtime.CompilerServices;
@@ -17,4 +16,6 @@ public sealed partial class BluetoothLEDeviceSelectorPage : ContentPage
         MyNavigationService = navigationService;
         Title = Localization.BluetoothLE_DeviceSelector;
     }
+
+    private INavigationService MyNavigationService { get; }
 }

@@ -1,6 +1,8 @@
 using OCTech.AppCore.Extensions;
 using OCTech.AppCore.Services;
 using OCTech.Core.Graphics;
+using Color = OCTech.Core.Graphics.Color;
+using Colors = OCTech.Core.Graphics.Colors;
 using OCTech.Resources;
 using OCTech.Utilities;
 
@@ -38,6 +40,8 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
             Invalidate();
         }
     }
+
+    internal (float Hue, float Saturation, float Brightness) DisplayColor => (hue, 1, 1);
 
     internal event EventHandler HueChanged;
 

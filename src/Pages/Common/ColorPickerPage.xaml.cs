@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using OBDFusion.Resources.Localization;
-using OBDFusion.Wrappers;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Color;
 using OCTech.Resources.Extensions;
@@ -18,7 +17,14 @@ public sealed partial class ColorPickerPage : ContentPage
         BindingContext = viewModel;
         Title = Localization.ColorPicker;
         MyNavigationService = navigationService;
+        HueSelector.ErrorService = SatBrightnessSelector.ErrorService = errorService;
+        HueSelector.Hue = (float)viewModel.Hue;
+        SatBrightnessSelector.DisplayColor = viewModel.Color;
+        HueSelector.HueChanged += HueSelector_HueChanged;
+        SatBrightnessSelector.SelectedColorChanged += (_, _) => ColSelection.Color = SatBrightnessSelector.DisplayColor;
     }
+
+    private INavigationService MyNavigationService { get; }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void UnsubscribeEvents()
@@ -35,7 +41,7 @@ public sealed partial class ColorPickerPage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void HueSelector_HueChanged(object sender, EventArgs e)
     {
-        var color = Microsoft.Maui.Graphics.Color.FromHsla(HueSelector.DisplayColor.Hue, 1.0, ColSelection.Brightness, ColSelection.Opacity);
+        var color = Microsoft.Maui.Graphics.Color.FromHsva(HueSelector.DisplayColor.Hue, ColSelection.Saturation, ColSelection.Brightness, (float)ColSelection.Opacity);
         SatBrightnessSelector.DisplayColor = color;
         ColSelection.Color = color;
     }

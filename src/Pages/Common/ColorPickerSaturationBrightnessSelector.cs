@@ -51,6 +51,16 @@ public sealed class ColorPickerSaturationBrightnessSelector : GraphicsView, IDra
     internal float Saturation { set => saturation = value; }
     internal float Brightness { set => brightness = value; }
 
+    internal Microsoft.Maui.Graphics.Color DisplayColor
+    {
+        get => Microsoft.Maui.Graphics.Color.FromHsva(hue, saturation, brightness, alpha);
+        set
+        {
+            var (h, s, b, a) = OCTech.Mvvm.ViewModels.Color.ColorPickerViewModel.ToHsba(value);
+            SetHSBA((float)h, (float)s, (float)b, a);
+        }
+    }
+
     internal event EventHandler SelectedColorChanged;
 
 

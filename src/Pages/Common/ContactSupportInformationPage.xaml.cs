@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 using OBDFusion.Resources.Localization;
 using OBDFusion.Resources.Styles;
-using OBDFusion.Wrappers;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Interfaces.Services;
 using OCTech.Mvvm.ViewModels.Support;
@@ -21,4 +20,6 @@ public sealed partial class ContactSupportInformationPage : ContentPage
         MyNavigationService = navigationService;
         Title = Localization.ContactSupportWithImages;
     }
+
+    private INavigationService MyNavigationService { get; }
 }

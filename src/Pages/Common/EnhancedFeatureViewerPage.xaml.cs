@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using OBDFusion.Resources.Localization;
-using OBDFusion.Wrappers;
 using OCTech.Mvvm.ViewModels.Enhanced;
 using OCTech.Resources.Methods;
 using System.Runtime.CompilerServices;

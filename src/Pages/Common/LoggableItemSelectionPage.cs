@@ -1,13 +1,13 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using WelmeBex.AppCore.Handlers;
-using WelmeBex.AppCore.Interfaces;
-using WelmeBex.AppCore.PIDs;
-using WelmeBex.AppCore.Resources;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.Core.Messaging;
-using WelmeBex.Mvvm.ViewModels.LoggableItems;
-using WelmeBex.Resources.Assets.Literals;
+using OCTech.AppCore.Handlers;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.PIDs;
+using OCTech.AppCore.Resources;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.Messaging;
+using OCTech.Mvvm.ViewModels.LoggableItems;
+using OCTech.Resources.Assets.Literals;
 
 namespace OBDFusion.Pages.Common;
 
@@ -32,10 +32,33 @@ public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafe
         NavigationPage.SetBackButtonTitle(this, "Done");
     }
 
+    public LoggableItemSelectionPage(
+        LoggableItemSelector viewModel,
+        IErrorService errorService,
+        IDialogService dialogService,
+        INavigationService navigationService,
+        IDeviceDisplayService deviceDisplayService,
+        IServiceProvider serviceProvider)
+        : this(errorService, dialogService, navigationService, deviceDisplayService, serviceProvider)
+    {
+        var container = viewModel.Container;
+        container.Selector = viewModel.IsSingleSelection ? new SingleLoggableItemSelectorView() : new MultipleLoggableItemSelectorView();
+        container.Selector.BindingContext = container;
+        SetPageContent(container);
+    }
+
+    private readonly IErrorService _errorService;
+    private readonly IDialogService _dialogService;
+    private readonly INavigationService _navigationService;
+    private readonly IDeviceDisplayService _deviceDisplayService;
+    private readonly IServiceProvider _serviceProvider;
+
+    private void UpdateLayout() => ForceLayout();
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void OnAppearing()
     {
-        _deviceDisplayService.MainDisplayInfoChanged += DeviceDisplayServiceOnDisplayInfoChanged;
+        _deviceDisplayService.DisplayInfoChanged += DeviceDisplayServiceOnDisplayInfoChanged;
 
         base.OnAppearing();
 
@@ -45,7 +68,7 @@ public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafe
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void OnDisappearing()
     {
-        _deviceDisplayService.MainDisplayInfoChanged -= DeviceDisplayServiceOnDisplayInfoChanged;
+        _deviceDisplayService.DisplayInfoChanged -= DeviceDisplayServiceOnDisplayInfoChanged;
 
         base.OnDisappearing();
     }

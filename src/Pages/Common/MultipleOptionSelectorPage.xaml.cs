@@ -1,12 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls;
-using WelmeBex.AppCore.Extensions;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.Core.Primitives;
-using WelmeBex.Mvvm.ViewModels.Selection;
-using WelmeBex.Resources.Assets.Literals;
-using IconSource = WelmeBex.AppCore.Resources.IconSource;
+using OCTech.AppCore.Extensions;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.Primitives;
+using OCTech.Mvvm.ViewModels.Selection;
+using OCTech.Resources.Assets.Literals;
+using IconSource = OCTech.AppCore.Resources.IconSource;
 
 namespace OBDFusion.Pages.Common;
 
@@ -91,6 +91,7 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
             var itemCheckBox = new CheckBox();
             Microsoft.Maui.Controls.Grid.SetRowSpan(itemCheckBox, 2);
             itemCheckBox.SetBinding(CheckBox.IsCheckedProperty, "IsSelected");
+            itemCheckBox.SetBinding(AutomationIdProperty, "Name");
             var itemNameLabel = new Label { FontAttributes = FontAttributes.Bold };
             Microsoft.Maui.Controls.Grid.SetColumn(itemNameLabel, 1);
             itemNameLabel.SetBinding(Label.TextProperty, "Name");
@@ -162,5 +163,17 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
         generatedRefreshView.Content = generatedCollectionView;
         page_items.Children.Add(generatedRefreshView);
         page_items.Children.Add(footer);
+    }
+
+    private readonly INavigationService _navigationService;
+    private readonly Grid page_items = new();
+    private readonly TaskCompletionSource _uiAvailable = new();
+
+    private Task GetUiAvailable() => _uiAvailable.Task;
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        _uiAvailable.TrySetResult();
     }
 }

@@ -1,9 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using WelmeBex.AppCore.Extensions;
-using WelmeBex.Mvvm.Core.Primitives;
-using WelmeBex.Mvvm.Core.ViewModels;
-using WelmeBex.Resources.Assets.Literals;
+using OCTech.AppCore.Extensions;
+using OCTech.Mvvm.Core.Primitives;
+using OCTech.Mvvm.Core.ViewModels;
+using OCTech.Resources.Assets.Literals;
 
 namespace OBDFusion.Pages.Common;
 

@@ -1,11 +1,11 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using WelmeBex.AppCore.Controls;
-using WelmeBex.AppCore.Extensions;
-using WelmeBex.Mvvm.Core.Layouts;
-using WelmeBex.Mvvm.Core.Primitives;
-using WelmeBex.Mvvm.Core.ViewModels;
-using WelmeBex.Resources.Assets.Literals;
+using OCTech.AppCore.Controls;
+using OCTech.AppCore.Extensions;
+using OCTech.Mvvm.Core.Layouts;
+using OCTech.Mvvm.Core.Primitives;
+using OCTech.Mvvm.Core.ViewModels;
+using OCTech.Resources.Assets.Literals;
 
 namespace OBDFusion.Pages.Common;
 

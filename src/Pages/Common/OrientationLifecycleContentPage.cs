@@ -1,11 +1,11 @@
 // Ignore Spelling: dali, Syncfusion
 using OBDFusion.Pages.Common;
-using WelmeBex.AppCore.Dispose;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Dispose;
+using OCTech.AppCore.Services;
 using Syncfusion.Maui.ListView;
 using Syncfusion.Maui.Toolkit.Sliders;
 using System.Diagnostics.CodeAnalysis;
-using SystemException = WelmeBex.AppCore.SystemException;
+using SystemException = OCTech.AppCore.SystemException;
 
 namespace OBDFusion.Pages.Dashboards.Management;
 

@@ -1,10 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using WelmeBex.AppCore.Extensions;
-using WelmeBex.AppCore.Resources;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.Core.ViewModels;
-using WelmeBex.Resources.Assets.Literals;
+using OCTech.AppCore.Extensions;
+using OCTech.AppCore.Resources;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.ViewModels;
+using OCTech.Resources.Assets.Literals;
 
 namespace OBDFusion.Pages.Common;
 

@@ -1,12 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls;
-using WelmeBex.AppCore.Extensions;
-using WelmeBex.AppCore.Resources;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.Core.Primitives;
-using WelmeBex.Mvvm.ViewModels.Selection;
-using WelmeBex.Resources.Assets.Literals;
+using OCTech.AppCore.Extensions;
+using OCTech.AppCore.Resources;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.Primitives;
+using OCTech.Mvvm.ViewModels.Selection;
+using OCTech.Resources.Assets.Literals;
 
 namespace OBDFusion.Pages.Common;
 
@@ -117,7 +117,7 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
         {
             EdgeFilter = [SafeAreaEdges.Bottom]
         });
-        footer.SetBinding(VisualElement.MarginProperty, "Value.ButtonPanelMargin");
+        footer.SetBinding(View.MarginProperty, "Value.ButtonPanelMargin");
         var generatedButton = new Button
         {
             ImageSource = IconSource.Create(MaterialSymbolsRounded.Cancel, Colors.White, buttonFontSize: 15),
@@ -138,5 +138,17 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
         collection.Add(generatedGrid);
         _stackPanel.Children.Add(generatedCollectionView);
         _stackPanel.Children.Add(footer);
+    }
+
+    private readonly INavigationService _navigationService;
+    private readonly Grid _stackPanel = new();
+    private readonly TaskCompletionSource _uiAvailable = new();
+
+    private Task GetUiAvailable() => _uiAvailable.Task;
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        _uiAvailable.TrySetResult();
     }
 }

@@ -2,17 +2,16 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific;
-using OBDFusion.Services;
 
 namespace OBDFusion.Pages.Common;
 
 [SuppressMessage("Performance", "CA1812:Avoid uninstantiated internal classes")]
-public abstract class StyledTabbedPage : TabbedPage
+public abstract class StyledTabbedPage : Microsoft.Maui.Controls.TabbedPage
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected StyledTabbedPage()
     {
-        if (Application.Current is not BaseApplication baseApplication)
+        if (Application.Current is not Application baseApplication)
         {
             return;
         }

@@ -1,9 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.DependencyInjection;
-using WelmeBex.AppCore.Controls;
-using WelmeBex.AppCore.Interfaces;
-using WelmeBex.AppCore.Services;
+using OCTech.AppCore.Controls;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Common;
 

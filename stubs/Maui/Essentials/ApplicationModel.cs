@@ -44,6 +44,10 @@ namespace Microsoft.Maui.ApplicationModel
         public class LocationWhenInUse : BasePermission
         {
         }
+
+        public class StorageRead : BasePermission
+        {
+        }
     }
 
     public enum BrowserLaunchMode { SystemPreferred, External }

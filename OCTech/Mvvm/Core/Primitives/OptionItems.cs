@@ -22,6 +22,12 @@ public class SingleOptionItem : ObservableObject
         set => SetProperty(ref isSelected, value);
     }
 
+    /// <summary>Gets the item's title, as the selector pages show it.</summary>
+    public string Name => Title;
+
+    /// <summary>Gets the item's details, as the selector pages show them.</summary>
+    public string? Description => Detail;
+
     /// <inheritdoc />
     public override string ToString() => Title;
 }
@@ -31,4 +37,16 @@ public class SingleOptionItem : ObservableObject
 /// </summary>
 public class MultipleOptionItem : SingleOptionItem
 {
+}
+
+/// <summary>
+/// Tells whether a list has items: true when the count is above zero.
+/// </summary>
+public sealed class SelectableItemsToBooleanValueConverter : IValueConverter
+{
+    /// <inheritdoc />
+    public object? Convert(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture) => value is int count && count > 0;
+
+    /// <inheritdoc />
+    public object? ConvertBack(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
 }

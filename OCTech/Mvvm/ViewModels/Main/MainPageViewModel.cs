@@ -8,6 +8,8 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Main;
 
+using Color = Microsoft.Maui.Graphics.Color;
+
 /// <summary>
 /// The view model of the main menu and its flyout: the menu entries, the background, the usage messages and the device detection.
 /// </summary>

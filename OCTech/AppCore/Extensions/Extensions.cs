@@ -1,0 +1,36 @@
+namespace OCTech.AppCore.Extensions;
+
+/// <summary>
+/// Small helpers the views and view models share.
+/// </summary>
+public static class Extensions
+{
+    /// <summary>Runs an action on each item.</summary>
+    public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+    {
+        foreach (var item in items.ToList())
+        {
+            action(item);
+        }
+    }
+
+    /// <summary>Runs an action on an object and returns the object, to set it up inside an expression.</summary>
+    public static T Invoke<T>(this T self, Action<T> action)
+    {
+        action(self);
+        return self;
+    }
+
+    /// <summary>Returns the object, or throws when it is null.</summary>
+    public static T ThrowIfNull<T>(this T? self) where T : class => self ?? throw new ArgumentNullException(nameof(self));
+}
+
+/// <summary>
+/// Reads values from the app's resources.
+/// </summary>
+public static class ConverterExtensions
+{
+    /// <summary>Gets a resource of the app by key, or null when there is none.</summary>
+    public static T? GetFromResource<T>(string key) where T : class =>
+        Application.Current?.Resources.TryGetValue(key, out var value) == true ? value as T : null;
+}

@@ -1,0 +1,38 @@
+using CommunityToolkit.Mvvm.Messaging;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels.LoggableItems;
+using OCTech.OBD2.PIDs;
+
+namespace OCTech.AppCore.PIDs;
+
+/// <summary>
+/// The PID selector: the items offered, those selected, and the result once the page is left.
+/// With single selection, selecting an item closes the page.
+/// </summary>
+public sealed class LoggableItemSelector
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="LoggableItemSelector"/> class.
+    /// </summary>
+    public LoggableItemSelector(bool isSingleSelection, LoggableItemSelectionOptions options, Func<LoggableItem, bool> isItemSelected, INavigationService navigationService, IMessenger messenger)
+    {
+        IsSingleSelection = isSingleSelection;
+        var items = options.Items ?? [.. StandardPIDs.All.Where(p => p.Id % 0x20 != 0).Select(p => new LoggableItem { DisplayName = p.Name })];
+        Container = new(LoggableItemCategory.PidsAndCommands, items.Select(i => new LoggableItemOption(i) { IsSelected = isItemSelected(i) }), isSingleSelection);
+        Container.SingleItemSelected += async (_, _) => await navigationService.PopAsync();
+    }
+
+    /// <summary>Gets a value indicating whether one item is selected, rather than several.</summary>
+    public bool IsSingleSelection { get; }
+
+    /// <summary>Gets the items and their selection.</summary>
+    public LoggableItemCategoryContainer Container { get; }
+
+    /// <summary>Gets or sets a value indicating whether the page shows its footer.</summary>
+    public bool ShowFooter { get; set; }
+
+    /// <summary>Gets the selected items.</summary>
+    public ILoggableItemSelectionResult SelectionResult => new Result([.. Container.Items.Where(i => i.IsSelected).Select(i => i.Item)]);
+
+    sealed record Result(IReadOnlyList<LoggableItem> SelectedItems) : ILoggableItemSelectionResult;
+}

@@ -1,0 +1,26 @@
+using Microsoft.Maui.ApplicationModel;
+using OCTech.AppCore.Services;
+using MauiPermissions = Microsoft.Maui.ApplicationModel.Permissions;
+
+namespace OCTech.Maui.Services;
+
+/// <summary>
+/// The permissions the app asks for before it reads the user's files.
+/// </summary>
+public sealed class Permissions
+{
+    /// <summary>Gets the permissions.</summary>
+    public static Permissions Instance { get; } = new();
+
+    /// <summary>Asks for the storage permission unless it is granted already.</summary>
+    public async Task<PermissionResult> CheckAndRequestStoragePermissions()
+    {
+        var status = await MauiPermissions.CheckStatusAsync<MauiPermissions.StorageRead>();
+        if (status != PermissionStatus.Granted)
+        {
+            status = await MauiPermissions.RequestAsync<MauiPermissions.StorageRead>();
+        }
+
+        return status == PermissionStatus.Granted ? PermissionResult.Granted : PermissionResult.Denied;
+    }
+}

@@ -1,0 +1,38 @@
+using System.Collections.ObjectModel;
+using OCTech.AppCore.Primitives;
+using OCTech.OBD2.Protocol;
+
+namespace OCTech.Mvvm.ViewModels.Enhanced;
+
+/// <summary>
+/// Lets the user pick the network to talk to the vehicle on: any OBD-II protocol, or a CAN network for enhanced diagnostics.
+/// Picking one closes the page with it.
+/// </summary>
+public class EnhancedNetworkSelectorViewModel : ModalViewModel
+{
+    NetworkType networkType;
+
+    /// <summary>Gets the names of the networks offered.</summary>
+    public ObservableCollection<string> Networks { get; } = [];
+
+    /// <summary>Sets the picked network, which closes the page with it.</summary>
+    public string? SelectedNetwork
+    {
+        get => (Result as EnhancedNetworkSelectionResult)?.NetworkName;
+        set => Close(value != null, value == null ? null : new EnhancedNetworkSelectionResult(value, networkType));
+    }
+
+    /// <summary>Lists the networks of a kind.</summary>
+    public Task InitializeAsync(NetworkType networkType)
+    {
+        this.networkType = networkType;
+        Result = null;
+        Networks.Clear();
+        foreach (var protocol in ObdProtocol.All.Where(p => networkType == NetworkType.Obd2 || p.IsCan))
+        {
+            Networks.Add(protocol.Protocol);
+        }
+
+        return Task.CompletedTask;
+    }
+}

@@ -1,0 +1,38 @@
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
+using OCTech.AppCore.Primitives;
+
+namespace OCTech.Mvvm.ViewModels.Support;
+
+/// <summary>
+/// The contact form: the user's e-mail address and message. Sending needs an address with '@' and a message;
+/// the page then closes with what the user entered.
+/// </summary>
+public class ContactSupportInformationViewModel : ModalViewModel
+{
+    string email = string.Empty;
+    string message = string.Empty;
+    string? error;
+
+    /// <summary>Gets or sets the user's e-mail address.</summary>
+    public string Email { get => email; set => SetProperty(ref email, value); }
+
+    /// <summary>Gets or sets the message to support.</summary>
+    public string Message { get => message; set => SetProperty(ref message, value); }
+
+    /// <summary>Gets what is missing from the form, or null.</summary>
+    public string? Error { get => error; private set => SetProperty(ref error, value); }
+
+    /// <summary>Gets the command that sends the form.</summary>
+    public ICommand SendCommand => new RelayCommand(() =>
+    {
+        Error = !Email.Contains('@') ? "Enter your e-mail address." : string.IsNullOrWhiteSpace(Message) ? "Enter a message." : null;
+        if (Error == null)
+        {
+            Close(true, new ContactSupportInformation { Email = Email.Trim(), Message = Message.Trim(), WasSent = true });
+        }
+    });
+
+    /// <summary>Gets the command that closes the form without sending it.</summary>
+    public ICommand CancelCommand => new RelayCommand(() => Close(false));
+}
