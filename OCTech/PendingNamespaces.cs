@@ -7,3 +7,5 @@ namespace OCTech.Resources.Extensions { internal static class PendingNamespace {
 namespace OCTech.Resources.Methods { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Core.Messaging { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Interfaces.Services { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Core.Layouts { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Helpers { internal static class PendingNamespace { } }

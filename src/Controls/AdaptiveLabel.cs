@@ -1,29 +1,8 @@
 using Microsoft.Maui.Controls;
 
 namespace OBDFusion.Views;
-public sealed class AdaptiveLabel : Label
+public sealed partial class AdaptiveLabel : Label
 {
-    public bool DisplayLargeText
-    {
-        set
-        {
-            ChangeTextSize(value);
-        }
-    }
-
-
-
-    static void OnDisplayLargeTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
-    {
-        if (bindable is AdaptiveLabel label)
-        {
-            if (newValue is bool c)
-            {
-                label.ChangeTextSize(c);
-            }
-        }
-    }
-
     private void ChangeTextSize(bool c)
     {
         object? value = null;
@@ -47,6 +26,6 @@ public sealed class AdaptiveLabel : Label
     }
 
 }
-public class Button : Microsoft.Maui.Controls.Button
+public partial class Button : Microsoft.Maui.Controls.Button
 {
 }

@@ -6,7 +6,7 @@ namespace OBDFusion.Views;
 /// <summary>
 /// A Label that can resize text based on the Driving State
 /// </summary>
-public sealed class AdaptiveLabel : Label
+public sealed partial class AdaptiveLabel : Label
 {
 	/// <summary>
 	/// The display large text property
@@ -27,20 +27,5 @@ public sealed class AdaptiveLabel : Label
 		}
 
 		thisLabel.ChangeTextSize(displayLargeText);
-	}
-
-	private void ChangeTextSize(bool changeToSmall)
-	{
-		if(changeToSmall)
-		{
-			UserPreferencesCache.CacheDouble(nameof(FontSize), FontSize);
-			FontSize = 14;
-		}
-		else
-		{
-			FontSize = Convert.ToDouble(
-			   UserPreferencesCache.RetrieveDouble(nameof(FontSize),
-				  FontSize));
-		}
 	}
 }

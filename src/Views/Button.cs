@@ -1,6 +1,6 @@
 namespace OBDFusion.Views
 {
-	public class Button : Microsoft.Maui.Controls.Button
+	public partial class Button : Microsoft.Maui.Controls.Button
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Button"/> class.

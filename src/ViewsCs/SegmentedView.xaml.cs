@@ -12,6 +12,8 @@ public sealed partial class SegmentedView : ContentView
         InitializeComponent();
     }
 
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable<ISegmentedViewItem>), typeof(SegmentedView), propertyChanged: OnItemsSourceChanged);
+
     public IEnumerable<ISegmentedViewItem> ItemsSource { set => SetValue(ItemsSourceProperty, value); }
 
     private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
@@ -32,6 +34,7 @@ public sealed partial class SegmentedView : ContentView
                 GroupName = "SegmentedViewRadioButtonGroup",
                 IsChecked = c.IsSelected,
                 Value = c,
+                Content = c.Name,
             };
             radioButton.CheckedChanged += source.RadioButton_CheckedChanged;
             source.SegmentedLayout.Add(radioButton);
@@ -41,13 +44,14 @@ public sealed partial class SegmentedView : ContentView
     private void RadioButton_CheckedChanged(object? sender, CheckedChangedEventArgs args)
     {
         var itemsSource = (IEnumerable<ISegmentedViewItem>?)GetValue(ItemsSourceProperty);
-        var newValue = itemsSource?.FirstOrDefault(c => c.IsSelected == args.Value);
+        var newValue = args.Value ? (sender as RadioButton)?.Value as ISegmentedViewItem : null;
         if (newValue is null)
         {
             return;
         }
 
-        SelectedSegmentChanged?.Invoke(this, new(args.Value));
+        itemsSource!.ForEach(c => c.IsSelected = c == newValue);
+        SelectedSegmentChanged?.Invoke(this, new(args.Value) { SelectedIndex = itemsSource!.ToList().IndexOf(newValue) });
     }
 
     public event EventHandler<SelectedSegmentChangedEventArgs> SelectedSegmentChanged = null!;
@@ -60,4 +64,8 @@ public sealed partial class SelectedSegmentChangedEventArgs : EventArgs
     {
         HasSegmentChanged = hasSegmentChanged;
     }
+
+    public bool HasSegmentChanged { get; }
+
+    public int SelectedIndex { get; init; }
 }

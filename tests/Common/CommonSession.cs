@@ -11,6 +11,8 @@ namespace OBDFusion.Tests;
 /// </summary>
 sealed class CommonSession : IDisposable, INavigationService, IDeviceDisplayService
 {
+    public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
     public CommonSession()
     {
         Dialogs = new DialogService(this, WeakReferenceMessenger.Default, Services);

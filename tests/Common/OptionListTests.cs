@@ -5,8 +5,6 @@ namespace OBDFusion.Tests;
 
 public sealed class OptionListTests
 {
-    static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
-
     [Fact]
     public async Task SingleSelectionReturnsTheTappedItem()
     {
@@ -17,7 +15,33 @@ public sealed class OptionListTests
 
         app.Send("tap Transmission");
 
-        Assert.Same(items[1], await pick.WaitAsync(Timeout));
+        Assert.Same(items[1], await pick.WaitAsync(CommonSession.Timeout));
         Assert.DoesNotContain("7E9", app.Send("show"));
+    }
+
+    [Fact]
+    public async Task MultipleSelectionStartsFromTheCallersChoiceAndReturnsTheCheckedItemsOnBack()
+    {
+        using var app = new CommonSession();
+        MultipleOptionItem[] items = [new() { Title = "Engine" }, new() { Title = "Transmission" }, new() { Title = "ABS" }];
+        var pick = app.Dialogs.DisplayMultipleOptionSelector(items, i => i.Title == "ABS", "Pick ECUs");
+        Assert.Contains("[x] ABS", app.WaitFor("Pick ECUs"));
+
+        app.Send("tap Engine");
+        app.Send("back");
+
+        Assert.Equal(["Engine", "ABS"], (await pick.WaitAsync(CommonSession.Timeout)).Select(i => i.Title));
+    }
+
+    [Fact]
+    public async Task SingleSelectionCancelReturnsNothing()
+    {
+        using var app = new CommonSession();
+        var pick = app.Dialogs.DisplayListAsync("Help topics", () => Task.FromResult(new List<(Uri, string)> { (new Uri("https://example.com/a"), "Connecting") }));
+        Assert.Contains("https://example.com/a", app.WaitFor("Connecting"));
+
+        app.Send("tap Cancel");
+
+        Assert.Null(await pick.WaitAsync(CommonSession.Timeout));
     }
 }

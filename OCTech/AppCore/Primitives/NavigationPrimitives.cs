@@ -30,7 +30,7 @@ public sealed class ManuallyAddVehicleResult(bool wasSaved)
 /// <summary>
 /// Completes when a page closes.
 /// </summary>
-public sealed class ClosedCompletionSource
+public sealed class ClosedCompletionSource : Interfaces.INotifyClosed
 {
     readonly TaskCompletionSource completion = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
@@ -39,6 +39,9 @@ public sealed class ClosedCompletionSource
 
     /// <summary>Tells that the page closed.</summary>
     public void SetClosed() => completion.TrySetResult();
+
+    /// <inheritdoc />
+    public void NotifyClosed() => SetClosed();
 }
 
 /// <summary>

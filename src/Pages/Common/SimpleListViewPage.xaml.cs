@@ -155,4 +155,6 @@ public sealed partial class SimpleListViewPage : ContentPage
             scrollView.Content = generatedGrid;
         });
     }
+
+    private readonly bool _showCancel;
 }

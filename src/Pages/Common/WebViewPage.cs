@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Extensions.DependencyInjection;
 using OCTech.AppCore.Controls;
 using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
 
 namespace OBDFusion.Pages.Common;
@@ -33,6 +34,23 @@ public sealed partial class WebViewPage : ContentPage
             ShowCloseButton = showCloseButton
         };
     }
+
+    public WebViewPage(string html, IErrorService errorService, ClosedCompletionSource? closedCompletionSource)
+        : this(string.Empty, string.Empty, false, errorService, closedCompletionSource)
+    {
+        ((OCWebView)Content).Html = html;
+    }
+
+    private readonly IErrorService _errorService;
+    private readonly string _uri;
+    private readonly IDialogService _dialogService;
+    private readonly INotifyClosed? _notifyClosed;
+
+    /// <summary>Gets or sets a value indicating whether the page adds the tap script to the HTML.</summary>
+    public bool InjectEnkoTapScript { get; set; }
+
+    /// <summary>Shows the close button, once the page is shown modally.</summary>
+    public void OnModalAppearing() => ((OCWebView)Content).ShowCloseButton = true;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void OnNavigatedFrom(NavigatedFromEventArgs e)
