@@ -9,3 +9,8 @@ namespace OCTech.Mvvm.Core.Messaging { internal static class PendingNamespace { 
 namespace OCTech.Mvvm.Interfaces.Services { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Core.Layouts { internal static class PendingNamespace { } }
 namespace OCTech.Utilities.Helpers { internal static class PendingNamespace { } }
+namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }
+namespace OBDFusion.Resources.Styles { internal static class PendingNamespace { } }
+namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Core.Primitives { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Localisation.Constants { internal static class PendingNamespace { } }

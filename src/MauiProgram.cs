@@ -2,7 +2,9 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Common;
+using OBDFusion.Pages.Diagnostics;
 using OBDFusion.Pages.Main;
+using OBDFusion.Pages.Monitors;
 using OBDFusion.Services;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Color;
@@ -14,6 +16,11 @@ using OCTech.Mvvm.ViewModels.Selection;
 using OCTech.Mvvm.ViewModels.Settings;
 using OCTech.Mvvm.ViewModels.Support;
 using OCTech.Mvvm.ViewModels.Trips;
+using OCTech.Mvvm.ViewModels.Diagnostics;
+using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Mvvm.ViewModels.Monitors;
+using OCTech.Mvvm.ViewModels.Customize;
+using OCTech.Mvvm.ViewModels.Performance;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -64,6 +71,31 @@ public static class MauiProgram
         services.AddTransient<TripFilterViewModel>();
         services.AddTransient<TripEventSelectionViewModel>();
         services.AddTransient<TermsOfUseViewModel>();
+        services.AddTransient<TroubleCodesViewerViewModel>();
+        services.AddTransient<FreezeFrameViewModel>();
+        services.AddTransient<PIDValuesViewModel>();
+        services.AddTransient<DiagnosticReportViewModel>();
+        services.AddTransient<TroubleCodesPage>();
+        services.AddTransient<FreezeFramePage>();
+        services.AddTransient<PIDValuesPage>();
+        services.AddTransient<DiagnosticReportPage>();
+        services.AddTransient<IMReadinessViewModel>();
+        services.AddTransient<OxygenSensorsViewModel>();
+        services.AddTransient<OnBoardMonitoringViewModel>();
+        services.AddTransient<VehicleInformationViewModel>();
+        services.AddTransient(sp => new IMReadinessPage(sp.GetRequiredService<IMReadinessViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient(sp => new OxygenSensorsPage(sp.GetRequiredService<OxygenSensorsViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient(sp => new OnBoardMonitoringPage(sp.GetRequiredService<OnBoardMonitoringViewModel>(), sp.GetService<INavigationService>()!,
+            sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
+        services.AddTransient<VehicleInformationPage>();
+        services.AddSingleton<PerformanceViewModel>();
+        services.AddSingleton<QuarterMileViewModel>();
+        services.AddSingleton<DeltaSpeedViewModel>();
+        services.AddSingleton<QuarterMileDetailsViewModel>();
+        services.AddSingleton<CustomizeHistoryViewModel>();
+        services.AddTransient<CustomizeViewModel>();
         return builder.Build();
     }
 }

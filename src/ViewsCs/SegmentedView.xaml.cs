@@ -12,7 +12,8 @@ public sealed partial class SegmentedView : ContentView
         InitializeComponent();
     }
 
-    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable<ISegmentedViewItem>), typeof(SegmentedView), propertyChanged: OnItemsSourceChanged);
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable<ISegmentedViewItem>), typeof(SegmentedView),
+        propertyChanged: OnItemsSourceChanged);
 
     public IEnumerable<ISegmentedViewItem> ItemsSource { set => SetValue(ItemsSourceProperty, value); }
 
@@ -44,7 +45,7 @@ public sealed partial class SegmentedView : ContentView
     private void RadioButton_CheckedChanged(object? sender, CheckedChangedEventArgs args)
     {
         var itemsSource = (IEnumerable<ISegmentedViewItem>?)GetValue(ItemsSourceProperty);
-        var newValue = args.Value ? (sender as RadioButton)?.Value as ISegmentedViewItem : null;
+        var newValue = itemsSource?.FirstOrDefault(c => args.Value && c == ((RadioButton)sender!).Value);
         if (newValue is null)
         {
             return;

@@ -5,15 +5,6 @@ namespace OCTech.AppCore.Extensions;
 /// </summary>
 public static class Extensions
 {
-    /// <summary>Runs an action on each item.</summary>
-    public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
-    {
-        foreach (var item in items.ToList())
-        {
-            action(item);
-        }
-    }
-
     /// <summary>Runs an action on an object and returns the object, to set it up inside an expression.</summary>
     public static T Invoke<T>(this T self, Action<T> action)
     {

@@ -7,7 +7,7 @@ namespace OBDFusion.Pages.Common;
 
 public abstract class LifecycleContentPage : ContentPage
 {
-    private readonly ILifecycleResponder? responder;
+    readonly ILifecycleResponder? responder;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected LifecycleContentPage(ILifecycleResponder responder, bool hideNavigationBarButtons = false)
@@ -23,20 +23,27 @@ public abstract class LifecycleContentPage : ContentPage
         Loaded += LifecycleContentPage_Loaded;
     }
 
-    protected LifecycleContentPage()
-        : this((ILifecycleResponder)null!)
+    protected LifecycleContentPage(INavigationService navigationService, INotificationService notificationService, IErrorService errorService,
+        IDispatcherService dispatcherService, ILoggerService loggerService, Action onTearDown, Action onSetup, Action onFocused, Action onLostFocus)
+        : this(new LifecycleCallbacks(onSetup, onTearDown, onFocused, onLostFocus))
     {
     }
 
     protected LifecycleContentPage(IErrorService errorService)
-        : this((ILifecycleResponder)null!)
+        : this((ILifecycleResponder?)null!)
     {
     }
 
-    protected LifecycleContentPage(object viewModel, IErrorService errorService)
-        : this((viewModel as ILifecycleResponder)!)
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void LifecycleContentPage_Unloaded(object? sender, EventArgs e)
     {
-        BindingContext = viewModel;
+        responder?.OnTearDown();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void LifecycleContentPage_Loaded(object? sender, EventArgs e)
+    {
+        responder?.OnSetup();
     }
 
     protected override void OnAppearing()
@@ -52,20 +59,17 @@ public abstract class LifecycleContentPage : ContentPage
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void LifecycleContentPage_Unloaded(object? sender, EventArgs e)
-    {
-        responder?.OnTearDown();
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private void LifecycleContentPage_Loaded(object? sender, EventArgs e)
-    {
-        responder?.OnSetup();
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
     protected static void LogError(Exception ex)
+    { }
+
+    sealed class LifecycleCallbacks(Action onSetup, Action onTearDown, Action onFocused, Action onLostFocus) : ILifecycleResponder
     {
-        App.ErrorService?.LogError(ex);
+        public void OnSetup() => onSetup();
+
+        public void OnTearDown() => onTearDown();
+
+        public void OnFocused() => onFocused();
+
+        public void OnLostFocus() => onLostFocus();
     }
 }

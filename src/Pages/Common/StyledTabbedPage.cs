@@ -2,11 +2,13 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific;
+using OBDFusion.Services;
+using TabbedPage = Microsoft.Maui.Controls.TabbedPage;
 
 namespace OBDFusion.Pages.Common;
 
 [SuppressMessage("Performance", "CA1812:Avoid uninstantiated internal classes")]
-public abstract class StyledTabbedPage : Microsoft.Maui.Controls.TabbedPage
+public abstract class StyledTabbedPage : TabbedPage
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected StyledTabbedPage()
