@@ -7,6 +7,7 @@ using OCTech.AppCore.PIDs;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Primitives;
 using OCTech.Mvvm.Core.ViewModels;
+using OCTech.Utilities.SavedCodes;
 using OCTech.Utilities.Settings;
 using Colors = OCTech.Core.Graphics.Colors;
 
@@ -18,7 +19,7 @@ public sealed class CommonPageTests
     public async Task PushedPagesReturnWhenTheyClose()
     {
         using var app = new CommonSession();
-        var model = new NameDetailsCollectionViewModel(app.Services.GetRequiredService<IErrorService>(), [new() { GroupingName = "P0133", FixedName = "Cause", FixedValue = "Slow O2 sensor" }], "Trouble code");
+        var model = new NameDetailsCollectionViewModel(app.Services.GetRequiredService<IErrorService>(), [new SelfHelpItem("P0133", "Cause", "Slow O2 sensor")], "Trouble code");
         Task<bool> Show() => MainThread.InvokeOnMainThreadAsync(() =>
             TaskCompletionSourceHelper.RunAwaiterOnClosedEvent(model, ((FlyoutPage)Application.Current!.MainPage!).Detail.Navigation.PushAsync(new NameDetailsCollectionViewPage(model))));
 

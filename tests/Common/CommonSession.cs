@@ -47,7 +47,7 @@ sealed class CommonSession : IDisposable, INavigationService, IDeviceDisplayServ
         await RouteTable.ShowModalAsync(Services, route, parameters, this, this, Dialogs) is true;
 
     public Task MauiShellNavigateWithParametersAsync(string route, IDictionary<string, object> parameters) =>
-        MainThread.InvokeOnMainThreadAsync(() => RouteTable.PushAsync(Services, Detail, route, parameters, true, this, this, Dialogs));
+        MainThread.InvokeOnMainThreadAsync(() => Detail.PushAsync((Page)RouteTable.CreatePage(Services, route, parameters, this, this, Dialogs)));
 
     public Task NavigateBackAsync() => HasModalPagesCurrentlyInStack ? Detail.PopModalAsync() : Detail.PopAsync();
 
@@ -60,32 +60,18 @@ sealed class CommonSession : IDisposable, INavigationService, IDeviceDisplayServ
     public Task StopShimmerAsync() => Task.CompletedTask;
 
     public void Initialize(Application c) => throw new NotSupportedException();
-
     public IDashboardNavigation Dashboard => throw new NotSupportedException();
-
     public IVehicleEditorNavigation VehicleEditor => throw new NotSupportedException();
-
     public ITroubleCodeNavigation TroubleCode => throw new NotSupportedException();
-
     public IPerformanceNavigation Performance => throw new NotSupportedException();
-
     public ILogNavigation Log => throw new NotSupportedException();
-
     public IDiagnosticNavigation Diagnostic => throw new NotSupportedException();
-
     public ISettingsNavigation Settings => throw new NotSupportedException();
-
     public ICustomizeNavigation Customize => throw new NotSupportedException();
-
     public IHelpNavigation Help => throw new NotSupportedException();
-
     public IViewNavigation View => throw new NotSupportedException();
-
     public void RegisterRoute(string route, Type pageType) => throw new NotSupportedException();
-
     public void AddPagesToNavigation(Application application) => throw new NotSupportedException();
-
     public Task NavigateToAsync(string route, string? action = null, bool animation = true) => throw new NotSupportedException();
-
     public Task NavigateToPage<T>(NavigationParameters? parameters = null) => throw new NotSupportedException();
 }

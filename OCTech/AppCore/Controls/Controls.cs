@@ -10,7 +10,7 @@ public class GroupedCollectionView : CollectionView
 }
 
 /// <summary>
-/// A web view of an address or of HTML, with a close button that closes the page it is on.
+/// A web view of an address or of HTML, with a close button that closes the modal page it is on.
 /// </summary>
 public class OCWebView : ContentView
 {
@@ -22,19 +22,7 @@ public class OCWebView : ContentView
     /// </summary>
     public OCWebView()
     {
-        closeButton.Clicked += async (_, _) =>
-        {
-            Element? element = this;
-            while (element is not null and not Page)
-            {
-                element = element.Parent;
-            }
-
-            if (element is Page page)
-            {
-                await (page.Navigation.ModalStack.LastOrDefault() == page ? page.Navigation.PopModalAsync() : page.Navigation.PopAsync());
-            }
-        };
+        closeButton.Clicked += async (_, _) => await Navigation.PopModalAsync();
         Content = new VerticalStackLayout { Children = { closeButton, webView } };
     }
 

@@ -25,10 +25,10 @@ partial class NavigationService
         await RouteTable.ShowModalAsync(serviceProvider, route, parameters, this) is true;
 
     public Task MauiShellNavigateWithParametersAsync(string route, IDictionary<string, object> parameters) =>
-        RouteTable.PushAsync(serviceProvider, Navigation, route, parameters, true, this);
+        Navigation.PushAsync((Page)RouteTable.CreatePage(serviceProvider, route, parameters, this));
 
     public Task NavigateToAsync(string route, string? action = null, bool animation = true) =>
-        RouteTable.PushAsync(serviceProvider, Navigation, action == null ? route : $"{route}?{action}", null, animation, this);
+        Navigation.PushAsync((Page)RouteTable.CreatePage(serviceProvider, action == null ? route : $"{route}?{action}", null, this), animation);
 
     public Task NavigateToPage<T>(NavigationParameters? parameters = null) =>
         Navigation.PushAsync((Page)ActivatorUtilities.CreateInstance(serviceProvider, typeof(T), [.. parameters?.Select(p => p.Value) ?? []]));

@@ -5,6 +5,7 @@ using OBDFusion.Pages.Common;
 using OBDFusion.Views;
 using OCTech.AppCore.Primitives;
 using OCTech.Mvvm.ViewModels;
+using R = OBDFusion.AppShellBasePage.Route;
 
 namespace OBDFusion.Services;
 
@@ -16,15 +17,15 @@ internal static class RouteTable
 {
     static readonly Dictionary<string, Type> Routes = new()
     {
-        [nameof(AppShellBasePage.Route.ColorPickerModal)] = typeof(ColorPickerPage),
-        [nameof(AppShellBasePage.Route.ContactUsDialog)] = typeof(ContactSupportInformationPage),
-        [nameof(AppShellBasePage.Route.EnhancedNetworkSelector)] = typeof(EnhancedNetworkSelectorPage),
-        [nameof(AppShellBasePage.Route.LegalPageModal)] = typeof(TermsOfUsePage),
-        [nameof(AppShellBasePage.Route.MultipleOptionSelectorModal)] = typeof(MultipleOptionSelectorPage),
-        [nameof(AppShellBasePage.Route.ProgressBarDialog)] = typeof(ProgressBarView),
-        [nameof(AppShellBasePage.Route.ProgressDialog)] = typeof(ProgressView),
-        [nameof(AppShellBasePage.Route.ScanForDevicesModal)] = typeof(BluetoothLEDeviceSelectorPage),
-        [nameof(AppShellBasePage.Route.SingleOptionSelectorModal)] = typeof(SingleOptionSelectorPage),
+        [nameof(R.ColorPickerModal)] = typeof(ColorPickerPage),
+        [nameof(R.ContactUsDialog)] = typeof(ContactSupportInformationPage),
+        [nameof(R.EnhancedNetworkSelector)] = typeof(EnhancedNetworkSelectorPage),
+        [nameof(R.LegalPageModal)] = typeof(TermsOfUsePage),
+        [nameof(R.MultipleOptionSelectorModal)] = typeof(MultipleOptionSelectorPage),
+        [nameof(R.ProgressBarDialog)] = typeof(ProgressBarView),
+        [nameof(R.ProgressDialog)] = typeof(ProgressView),
+        [nameof(R.ScanForDevicesModal)] = typeof(BluetoothLEDeviceSelectorPage),
+        [nameof(R.SingleOptionSelectorModal)] = typeof(SingleOptionSelectorPage),
         [nameof(AppShell.Route.PidSelectorPage)] = typeof(LoggableItemSelectionPage),
     };
 
@@ -38,12 +39,7 @@ internal static class RouteTable
         var page = window?.ModalStack.LastOrDefault() ?? window?.Page;
         while (page is FlyoutPage or NavigationPage or TabbedPage)
         {
-            page = page switch
-            {
-                FlyoutPage flyout => flyout.Detail,
-                NavigationPage navigation => navigation.CurrentPage,
-                _ => ((TabbedPage)page).CurrentPage,
-            };
+            page = page is FlyoutPage flyout ? flyout.Detail : page is NavigationPage navigation ? navigation.CurrentPage : ((TabbedPage)page).CurrentPage;
         }
 
         return page;
@@ -53,19 +49,18 @@ internal static class RouteTable
     public static IEnumerable<Page> OpenPages()
     {
         var window = Application.Current?.Windows.FirstOrDefault();
-        var detail = (window?.Page as FlyoutPage)?.Detail?.Navigation.NavigationStack ?? [];
-        return detail.Concat(window?.ModalStack ?? []);
+        return ((window?.Page as FlyoutPage)?.Detail?.Navigation.NavigationStack ?? []).Concat(window?.ModalStack ?? []);
     }
 
     /// <summary>
-    /// Creates the page of a route with its longest constructor: each parameter takes the first unused value, of the route's parameters then <paramref name="more"/>,
-    /// that fits its type, else a service.
+    /// Creates the page of a route, with its query's parameters, by its longest constructor: each parameter takes the first unused value
+    /// of the parameters, then of <paramref name="more"/>, that fits its type, else a service.
     /// </summary>
     public static object CreatePage(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more)
     {
-        var type = Routes.TryGetValue(route, out var found) ? found : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route));
+        var type = Routes.TryGetValue(Split(route, parameters, out var query), out var found) ? found : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route));
         var constructor = type.GetConstructors().MaxBy(c => c.GetParameters().Length)!;
-        var values = (parameters?.Values ?? []).Concat(more).ToList();
+        var values = query.Values.Concat(more).ToList();
         object? Argument(ParameterInfo parameter) =>
             values.FirstOrDefault(parameter.ParameterType.IsInstanceOfType) is { } value && values.Remove(value) ? value
             : parameter.HasDefaultValue ? services.GetService(parameter.ParameterType) ?? parameter.DefaultValue
@@ -73,38 +68,26 @@ internal static class RouteTable
         return constructor.Invoke([.. constructor.GetParameters().Select(Argument)]);
     }
 
-    /// <summary>Splits a route from its query: "Route?key=value&amp;…" gives the route and the query's values added to the parameters.</summary>
-    public static string SplitQuery(string route, ref IDictionary<string, object>? parameters)
+    /// <summary>Splits "Route?key=value&amp;…" into the route and its parameters, with those given.</summary>
+    static string Split(string route, IDictionary<string, object>? given, out Dictionary<string, object> parameters)
     {
         var parts = route.Split('?', 2);
-        if (parts.Length == 2)
+        parameters = new(given ?? new Dictionary<string, object>());
+        foreach (var pair in (parts.ElementAtOrDefault(1) ?? string.Empty).Split('&', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2)))
         {
-            parameters = new Dictionary<string, object>(parameters ?? new Dictionary<string, object>());
-            foreach (var pair in parts[1].Split('&', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2)))
-            {
-                parameters[Uri.UnescapeDataString(pair[0])] = Uri.UnescapeDataString(pair.ElementAtOrDefault(1) ?? string.Empty);
-            }
+            parameters[Uri.UnescapeDataString(pair[0])] = Uri.UnescapeDataString(pair.ElementAtOrDefault(1) ?? string.Empty);
         }
 
         return parts[0];
     }
 
-    /// <summary>Pushes the page of a route, with the parameters of the route's query, onto a navigation stack.</summary>
-    public static Task PushAsync(IServiceProvider services, INavigation navigation, string route, IDictionary<string, object>? parameters, bool animated, params object[] more)
-    {
-        route = SplitQuery(route, ref parameters);
-        return navigation.PushAsync((Page)CreatePage(services, route, parameters, more), animated);
-    }
-
     /// <summary>Shows the page of a route modally; completes with its result when it closes.</summary>
     public static async Task<object?> ShowModalAsync(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more)
     {
-        route = SplitQuery(route, ref parameters);
         var host = CurrentPage() ?? throw new InvalidOperationException("There is no page to show the dialog on.");
-        if (Enum.TryParse<AppShellBasePage.Route>(route, out var alert) && alert is AppShellBasePage.Route.AlertModal or AppShellBasePage.Route.ConfirmDialog
-            or AppShellBasePage.Route.ActionSheet or AppShellBasePage.Route.PromptForTextDialogBox)
+        if (Enum.TryParse<R>(Split(route, parameters, out var query), out var alert) && alert is R.AlertModal or R.ConfirmDialog or R.ActionSheet or R.PromptForTextDialogBox)
         {
-            return await ShowAlertAsync(host, alert, parameters ?? new Dictionary<string, object>());
+            return await ShowAlertAsync(host, alert, query);
         }
 
         switch (CreatePage(services, route, parameters, more))
@@ -114,39 +97,32 @@ internal static class RouteTable
             case Page { BindingContext: IModalResult viewModel } page:
                 await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent(viewModel, host.Navigation.PushModalAsync(page));
                 return viewModel.Result;
-            case Page page:
-                var closed = TaskCompletionSourceHelper.WhenClosed(page);
-                await host.Navigation.PushModalAsync(page);
+            case var page:
+                var closed = TaskCompletionSourceHelper.WhenClosed((Page)page);
+                await host.Navigation.PushModalAsync((Page)page);
                 await closed;
                 return null;
-            default:
-                throw new InvalidOperationException($"The route {route} opens no page.");
         }
     }
 
-    static async Task<object?> ShowAlertAsync(Page host, AppShellBasePage.Route route, IDictionary<string, object> parameters)
+    static async Task<object?> ShowAlertAsync(Page host, R alert, Dictionary<string, object> parameters)
     {
-        string? Text(string key) => parameters.TryGetValue(key, out var value) && value is string { Length: > 0 } text ? text : null;
-        var title = Text("title") ?? string.Empty;
-        var message = Text("message") ?? string.Empty;
-        switch (route)
+        string? Text(string key) => parameters.GetValueOrDefault(key) is string { Length: > 0 } text ? text : null;
+        string title = Text("title") ?? string.Empty, message = Text("message") ?? string.Empty, positive = Text("positiveButtonText") ?? "OK";
+        switch (alert)
         {
-            case AppShellBasePage.Route.ActionSheet:
+            case R.ActionSheet:
                 var button = await host.DisplayActionSheetAsync(title, Text("cancel"), Text("destruction"), (string[])parameters["buttons"]);
                 return new ActionSheetResult(button == Text("cancel") ? null : button);
-            case AppShellBasePage.Route.PromptForTextDialogBox:
+            case R.PromptForTextDialogBox:
                 return await host.DisplayPromptAsync(title, message, initialValue: Text("initialValue") ?? string.Empty);
-            case AppShellBasePage.Route.AlertModal when Text("positiveButtonText") == null:
-                await host.DisplayAlertAsync(title, message, "OK");
+            case R.AlertModal when Text("positiveButtonText") == null:
+                await host.DisplayAlertAsync(title, message, positive);
                 return true;
         }
 
-        if (Text("neutralButtonText") is { } neutral)
-        {
-            var positive = Text("positiveButtonText")!;
-            return await host.DisplayActionSheetAsync($"{title}\n{message}", Text("negativeButtonText"), null, positive, neutral) == positive;
-        }
-
-        return await host.DisplayAlertAsync(title, message, Text("positiveButtonText") ?? "OK", Text("negativeButtonText") ?? "Cancel");
+        return Text("neutralButtonText") is { } neutral
+            ? await host.DisplayActionSheetAsync($"{title}\n{message}", Text("negativeButtonText"), null, positive, neutral) == positive
+            : await host.DisplayAlertAsync(title, message, positive, Text("negativeButtonText") ?? "Cancel");
     }
 }

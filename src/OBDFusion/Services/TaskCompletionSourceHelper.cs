@@ -20,11 +20,11 @@ internal static class TaskCompletionSourceHelper
     public static Task<bool> RunAwaiterOnClosedEvent<TArgs>(IClosable<TArgs> viewModel, Task push)
         where TArgs : ClosedEventArgs => RunAwaiterOnClosedEvent(viewModel, push, null);
 
-    /// <summary>Completes when the page of a view model closes, handing the callback how it closed; <paramref name="defaultArgs"/> when the user went back.</summary>
+    /// <inheritdoc cref="RunAwaiterOnClosedEvent{TArgs}(IClosable{TArgs}, Task, TArgs, Action{TArgs})"/>
     public static Task<bool> RunAwaiterOnPageAppearing<TArgs>(IClosable<TArgs> viewModel, Task push, TArgs defaultArgs, Action<TArgs> callback)
         where TArgs : ClosedEventArgs => RunAwaiterOnClosedEvent(viewModel, push, defaultArgs, callback);
 
-    /// <summary>Completes when the page of a view model closes, handing the callback how it closed; <paramref name="defaultArgs"/> when the user went back.</summary>
+    /// <summary>Completes when the page of a view model closes, handing the callback how it closed, or <paramref name="defaultArgs"/> when the user went back.</summary>
     public static async Task<bool> RunAwaiterOnClosedEvent<TArgs>(IClosable<TArgs> viewModel, Task push, TArgs? defaultArgs, Action<TArgs>? callback = null)
         where TArgs : ClosedEventArgs
     {
@@ -89,10 +89,7 @@ internal static class TaskCompletionSourceHelper
         return closed.Task;
     }
 
-    /// <summary>Closes a page: pops it from the modal stack or from its navigation page.</summary>
-    public static Task Close(Page page) =>
-        page.Navigation.ModalStack.Contains(page) ? page.Navigation.PopModalAsync() : page.Navigation.PopAsync();
+    static Task Close(Page page) => page.Navigation.ModalStack.LastOrDefault() == page ? page.Navigation.PopModalAsync() : page.Navigation.PopAsync();
 
-    /// <summary>Gets the open page whose binding context is the view model.</summary>
     static Page? FindPage(object viewModel) => RouteTable.OpenPages().LastOrDefault(p => p.BindingContext == viewModel);
 }

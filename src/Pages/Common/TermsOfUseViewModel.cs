@@ -19,19 +19,17 @@ public sealed class TermsOfUseViewModel(Preferences preferences) : ModalViewMode
     /// <summary>Gets or sets a value indicating whether the accept and refuse buttons show.</summary>
     public bool ShowAgreeButtons { get; set; } = true;
 
-    public string TermsOfUse => "OBD Fusion reads and clears diagnostic data of your vehicle through an OBD-II adapter. " +
-        "Do not use the app while driving. Clearing trouble codes turns off the check-engine light and resets the emission monitors; " +
-        "the app's maker is not liable for damage to the vehicle, the adapter or other property, or for any loss that comes from using the app.";
+    public string TermsOfUse => "Do not use the app while driving. Clearing trouble codes resets the emission monitors. The app's maker is not liable for damage or loss from its use.";
 
     public bool PolicyIsVisible => true;
 
     public string PolicyTitle => "Privacy Policy";
 
-    public string PolicyLine1 => "The app keeps your vehicles, logs and trips on this device.";
+    public string PolicyLine1 => "Your vehicles, logs and trips stay on this device.";
 
     public bool PolicyLine2Visible => true;
 
-    public string PolicyLine2 => "Analytics and crash reports are sent only when you allow them in the settings.";
+    public string PolicyLine2 => "Analytics are sent only when you allow them.";
 
     public bool ShowRefuseButton => ShowAgreeButtons;
 

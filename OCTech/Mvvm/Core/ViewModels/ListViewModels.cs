@@ -16,17 +16,17 @@ public class NameDetailsCollectionViewModel : ObservableObject, IClosable<Closed
     /// <summary>
     /// Initializes a new instance of the <see cref="NameDetailsCollectionViewModel"/> class.
     /// </summary>
-    public NameDetailsCollectionViewModel(IErrorService errorService, IEnumerable<NameDetails> rows, string title)
+    public NameDetailsCollectionViewModel(IErrorService errorService, IEnumerable<object> rows, string title)
     {
-        Rows = [.. rows];
+        Rows = [.. rows.Select(row => new { Value = row })];
         Title = title;
     }
 
     /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets the rows.</summary>
-    public IReadOnlyList<NameDetails> Rows { get; }
+    /// <summary>Gets the rows, each as the Value the list shows: a group name, a name and a value.</summary>
+    public IReadOnlyList<object> Rows { get; }
 
     /// <summary>Gets the title of the list.</summary>
     public string Title { get; }

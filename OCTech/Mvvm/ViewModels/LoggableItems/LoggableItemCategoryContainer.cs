@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Reflection;
 using CommunityToolkit.Mvvm.ComponentModel;
 using OCTech.AppCore.PIDs;
 
@@ -11,19 +12,18 @@ namespace OCTech.Mvvm.ViewModels.LoggableItems;
 public enum LoggableItemCategory
 {
     /// <summary>The PIDs and commands that can be logged.</summary>
+    [Description("Loggable PIDs & Commands")]
     PidsAndCommands,
 }
 
 /// <summary>
-/// The names of the categories.
+/// Names the categories.
 /// </summary>
 public static class LoggableItemCategoryExtensions
 {
-    /// <summary>Gets the name of a category.</summary>
-    public static string Description(this LoggableItemCategory category) => category switch
-    {
-        _ => "Loggable PIDs & Commands",
-    };
+    /// <summary>Gets the name of a category: its Description attribute.</summary>
+    public static string Description(this LoggableItemCategory category) =>
+        typeof(LoggableItemCategory).GetField(category.ToString())!.GetCustomAttribute<DescriptionAttribute>()!.Description;
 }
 
 /// <summary>
@@ -47,22 +47,22 @@ public class LoggableItemOption(LoggableItem item) : ObservableObject
     }
 }
 
-/// <summary>An item that a dashboard shows as a picture.</summary>
+/// <summary>Items that a dashboard shows as a picture, a graph, a gauge, text, a linear progress bar or a circular health bar.</summary>
 public class PictureOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <summary>An item that a dashboard shows as a graph.</summary>
+/// <inheritdoc cref="PictureOption"/>
 public class GraphOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <summary>An item that a dashboard shows as a gauge.</summary>
+/// <inheritdoc cref="PictureOption"/>
 public class GaugeOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <summary>An item that a dashboard shows as text.</summary>
+/// <inheritdoc cref="PictureOption"/>
 public class TextOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <summary>An item that a dashboard shows as a linear progress bar.</summary>
+/// <inheritdoc cref="PictureOption"/>
 public class ProgressBarOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <summary>An item that a dashboard shows as a circular health bar.</summary>
+/// <inheritdoc cref="PictureOption"/>
 public class UICircularProgressBarOption(LoggableItem item) : LoggableItemOption(item);
 
 /// <summary>

@@ -6,7 +6,7 @@ using OCTech.AppCore.Interfaces;
 namespace OCTech.Mvvm.ViewModels.Progress;
 
 /// <summary>
-/// The state of a progress dialog without a percentage.
+/// The state of a progress dialog without a percentage; it can cancel the work when a cancel action is given.
 /// </summary>
 public class ProgressViewModel : ObservableObject, IProgressView, ICloseableAsync
 {
@@ -17,11 +17,7 @@ public class ProgressViewModel : ObservableObject, IProgressView, ICloseableAsyn
     public event AsyncEventHandler? CloseRequested;
 
     /// <summary>Gets the status shown.</summary>
-    public string Text
-    {
-        get => text;
-        private set => SetProperty(ref text, value);
-    }
+    public string Text { get => text; private set => SetProperty(ref text, value); }
 
     /// <summary>Gets a value indicating whether the user can cancel the work.</summary>
     public bool CanCancel => cancel != null;
@@ -45,18 +41,16 @@ public class ProgressViewModel : ObservableObject, IProgressView, ICloseableAsyn
     }
 
     /// <inheritdoc />
-    public async Task CloseAsync()
+    public Task CloseAsync()
     {
-        if (!IsClosed)
-        {
-            IsClosed = true;
-            await (CloseRequested?.Invoke(this, EventArgs.Empty) ?? Task.CompletedTask);
-        }
+        var first = !IsClosed;
+        IsClosed = true;
+        return first ? CloseRequested?.Invoke(this, EventArgs.Empty) ?? Task.CompletedTask : Task.CompletedTask;
     }
 }
 
 /// <summary>
-/// The state of a progress dialog with a percentage and a cancel button.
+/// The state of a progress dialog with a percentage and a cancel button, which cancels the token source.
 /// </summary>
 public class ProgressBarViewModel : ObservableObject, IProgressBarView, ICloseableAsync
 {
@@ -70,27 +64,10 @@ public class ProgressBarViewModel : ObservableObject, IProgressBarView, ICloseab
     public CancellationTokenSource? CancellationTokenSource { get; set; }
 
     /// <inheritdoc />
-    public string StatusMessage
-    {
-        get => statusMessage;
-        set
-        {
-            SetProperty(ref statusMessage, value);
-            OnPropertyChanged(nameof(ProgressIndicatorText));
-        }
-    }
+    public string StatusMessage { get => statusMessage; set => SetProperty(ref statusMessage, value); }
 
     /// <inheritdoc />
-    public double PercentComplete
-    {
-        get => percentComplete;
-        set
-        {
-            SetProperty(ref percentComplete, Math.Clamp(value, 0, 100));
-            OnPropertyChanged(nameof(Progress));
-            OnPropertyChanged(nameof(ProgressText));
-        }
-    }
+    public double PercentComplete { get => percentComplete; set => SetProperty(ref percentComplete, Math.Clamp(value, 0, 100)); }
 
     /// <summary>Gets the status shown above the bar.</summary>
     public string ProgressIndicatorText => StatusMessage;
@@ -101,7 +78,7 @@ public class ProgressBarViewModel : ObservableObject, IProgressBarView, ICloseab
     /// <summary>Gets the percentage as text.</summary>
     public string ProgressText => $"{PercentComplete:0}%";
 
-    /// <summary>Gets a value indicating whether the dialog is shown.</summary>
+    /// <summary>Gets a value indicating whether the dialog shows.</summary>
     public bool IsVisible => !IsClosed;
 
     /// <summary>Gets a value indicating whether the dialog was closed.</summary>
@@ -115,13 +92,11 @@ public class ProgressBarViewModel : ObservableObject, IProgressBarView, ICloseab
     });
 
     /// <inheritdoc />
-    public async Task CloseAsync()
+    public Task CloseAsync()
     {
-        if (!IsClosed)
-        {
-            IsClosed = true;
-            OnPropertyChanged(nameof(IsVisible));
-            await (CloseRequested?.Invoke(this, EventArgs.Empty) ?? Task.CompletedTask);
-        }
+        var first = !IsClosed;
+        IsClosed = true;
+        OnPropertyChanged(nameof(IsVisible));
+        return first ? CloseRequested?.Invoke(this, EventArgs.Empty) ?? Task.CompletedTask : Task.CompletedTask;
     }
 }
