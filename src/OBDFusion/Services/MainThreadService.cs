@@ -30,15 +30,15 @@ internal sealed class MainThreadService : IMainThreadService
         });
     }
 
-    public async Task BeginInvokeOnMainThreadAsync(Func<Task> action)
+    public Task BeginInvokeOnMainThreadAsync(Func<Task> action) => MainThread.InvokeOnMainThreadAsync(async () =>
     {
         try
         {
-            await MainThread.InvokeOnMainThreadAsync(action);
+            await action();
         }
         catch (Exception ex)
         {
             errorService.HandleError("An unknown error occurred", ex);
         }
-    }
+    });
 }
