@@ -663,7 +663,7 @@ internal sealed class DialogService : IDialogService
 
     /// <inheritdoc />
     public async Task<ICloseableMessageDialog> ShowSpinning(string title, string message) =>
-        new SpinnerDialog((ProgressViewModel)await this.DisplayProgressDialogAsync(message).ConfigureAwait(false));
+        new SpinnerDialog((ProgressViewModel)await this.DisplayProgressDialogAsync($"{title}: {message}").ConfigureAwait(false));
 
     /// <inheritdoc />
     public Task<string?> PromptAsync(string popupTitle, string? message = null, string? value = null) => this.DisplayPromptAsync(popupTitle, message, value);

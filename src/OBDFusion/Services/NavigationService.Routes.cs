@@ -1,4 +1,3 @@
-using Microsoft.Extensions.DependencyInjection;
 using OCTech.AppCore.Services;
 
 namespace OBDFusion.Services;
@@ -31,7 +30,7 @@ partial class NavigationService
         Navigation.PushAsync((Page)RouteTable.CreatePage(serviceProvider, action == null ? route : $"{route}?{action}", null, this), animation);
 
     public Task NavigateToPage<T>(NavigationParameters? parameters = null) =>
-        Navigation.PushAsync((Page)ActivatorUtilities.CreateInstance(serviceProvider, typeof(T), [.. parameters?.Select(p => p.Value) ?? []]));
+        Navigation.PushAsync((Page)RouteTable.Create(serviceProvider, typeof(T), [.. parameters?.Select(p => p.Value) ?? [], this]));
 
     public Task NavigateBackAsync() => HasModalPagesCurrentlyInStack ? Navigation.PopModalAsync() : Navigation.PopAsync();
 

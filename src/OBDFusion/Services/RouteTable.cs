@@ -52,17 +52,20 @@ internal static class RouteTable
         return ((window?.Page as FlyoutPage)?.Detail?.Navigation.NavigationStack ?? []).Concat(window?.ModalStack ?? []);
     }
 
+    /// <summary>Creates the page of a route, with the parameters of its query.</summary>
+    public static object CreatePage(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more) =>
+        Create(services, Routes.TryGetValue(Split(route, parameters, out var query), out var type) ? type : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route)),
+            query.Values.Concat(more));
+
     /// <summary>
-    /// Creates the page of a route, with its query's parameters, by its longest constructor: each parameter takes the first unused value
-    /// of the parameters, then of <paramref name="more"/>, that fits its type, else a service.
+    /// Creates a page by its longest constructor: each parameter takes the first unused value that fits its type, else a service.
     /// </summary>
-    public static object CreatePage(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more)
+    public static object Create(IServiceProvider services, Type type, IEnumerable<object> values)
     {
-        var type = Routes.TryGetValue(Split(route, parameters, out var query), out var found) ? found : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route));
         var constructor = type.GetConstructors().MaxBy(c => c.GetParameters().Length)!;
-        var values = query.Values.Concat(more).ToList();
+        var unused = values.ToList();
         object? Argument(ParameterInfo parameter) =>
-            values.FirstOrDefault(parameter.ParameterType.IsInstanceOfType) is { } value && values.Remove(value) ? value
+            unused.FirstOrDefault(parameter.ParameterType.IsInstanceOfType) is { } value && unused.Remove(value) ? value
             : parameter.HasDefaultValue ? services.GetService(parameter.ParameterType) ?? parameter.DefaultValue
             : services.GetRequiredService(parameter.ParameterType);
         return constructor.Invoke([.. constructor.GetParameters().Select(Argument)]);
