@@ -17,3 +17,6 @@ namespace OCTech.Dashboards.Items.Style { internal static class PendingNamespace
 namespace OCTech.Dashboards.Providers { internal static class PendingNamespace { } }
 namespace OCTech.Maui.Services.SharePoint.Sample { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.ViewModels.Fuse { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Locations { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Storage { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Localizables { internal static class PendingNamespace { } }

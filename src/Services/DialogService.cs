@@ -699,6 +699,12 @@ internal sealed class DialogService : IDialogService
     {
         public event EventHandler? CloseRequested;
 
+        event AsyncEventHandler? ICloseableAsync.CloseRequested
+        {
+            add => viewModel.CloseRequested += value;
+            remove => viewModel.CloseRequested -= value;
+        }
+
         public void SetMessage(string message) => viewModel.SetIndeterminateProgressState(message, null);
 
         public void Close() => _ = this.CloseAsync();

@@ -34,6 +34,10 @@ sealed class CommonSession : IDisposable, INavigationService, IDeviceDisplayServ
 
     public event EventHandler? DisplayInfoChanged;
 
+    public void ShowOrHideStatusBar()
+    {
+    }
+
     INavigation Detail => ((FlyoutPage)Application.Current!.MainPage!).Detail.Navigation;
 
     public Page? ActivePage => RouteTable.CurrentPage();

@@ -3,6 +3,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using OBDFusion.Pages.Customize;
 using OCTech.AppCore.Services;
+using OCTech.InAppPurchasing.Services;
 using OCTech.Mvvm.ViewModels.Customize;
 
 namespace OBDFusion.Tests;

@@ -100,16 +100,6 @@ public interface IDialogService
 }
 
 /// <summary>
-/// What the user answered to a permission request.
-/// </summary>
-public enum PermissionResult
-{
-    Unknown,
-    Granted,
-    Denied,
-}
-
-/// <summary>
 /// Follows the app's lifecycle.
 /// </summary>
 public interface IAppLifecycleService

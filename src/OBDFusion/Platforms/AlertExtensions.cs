@@ -11,6 +11,8 @@ using E = OCTech.Utilities.Strings.Constants.Errors;
 
 namespace OBDFusion.Platforms;
 
+using Extensions = OCTech.Core.Extensions;
+
 /// <summary>
 /// Provides extension methods for displaying alerts in an iOS application using UIAlertController.
 /// </summary>
@@ -287,6 +289,14 @@ public static class AlertExtensions
             });
 
         async Task ICloseableAsync.CloseAsync() => await this.DismissViewControllerAsync();
+
+        public void Close() => _ = this.DismissViewControllerAsync();
+
+        event EventHandler? ICloseableMessageDialog.CloseRequested
+        {
+            add { }
+            remove { }
+        }
 
         private AsyncEventHandler? _closeRequested;
 

@@ -1,14 +1,60 @@
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace OCTech.Mvvm.Core.ViewModels;
 
-/// <summary>A view model that tells when its properties change.</summary>
-public class ObservableViewModel : ObservableObject
+/// <summary>
+/// A view model that tells its children when to refresh.
+/// </summary>
+public interface IObservableViewModel : INotifyPropertyChanged
 {
-    /// <summary>Sets a field and tells that the property changed, when the value is new.</summary>
+    void Refresh();
+}
+
+/// <summary>
+/// The base of the app's view models: property changes, and a refresh request its children follow.
+/// </summary>
+public abstract class ObservableViewModel : ObservableObject, IObservableViewModel, IDisposable
+{
+    public void Refresh() => OnPropertyChanged(nameof(Refresh));
+
+    protected void OnPropertyChanged<T>(string propertyName, ref T field, T value)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, value))
+            return;
+
+        field = value;
+        OnPropertyChanged(propertyName);
+    }
+
     protected bool SetField<T>(ref T field, T value, [CallerMemberName] string? propertyName = null) => SetProperty(ref field, value, propertyName);
 
-    /// <summary>Tells that a property changed.</summary>
-    protected void NotifyPropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
+    protected void Notify(PropertyChangedEventArgs e) => OnPropertyChanged(e);
+
+    protected void NotifyPropertyChanged([CallerMemberName] string? propertyName = null) => OnPropertyChanged(propertyName);
+
+    public virtual void Dispose()
+    {
+    }
+}
+
+/// <summary>
+/// An observable collection that adds many items with one change notice.
+/// </summary>
+public class ObservableRangeCollection<T> : ObservableCollection<T>
+{
+    public void AddRange(IEnumerable<T> items)
+    {
+        foreach (var item in items)
+        {
+            Items.Add(item);
+        }
+
+        OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+        OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+    }
 }

@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using OCTech.AppCore.Services;
+using OCTech.InAppPurchasing.Services;
 
 namespace OCTech.Mvvm.ViewModels.Customize;
 

@@ -1,0 +1,84 @@
+using CommunityToolkit.Mvvm.Messaging;
+using OCTech.AppCore.CarScreen;
+using OCTech.OBD2;
+using OCTech.OBD2.Exceptions;
+using OCTech.OBD2.TroubleCodes;
+using OCTech.Utilities.Actions;
+
+namespace OCTech.AppCore.Services;
+
+/// <summary>
+/// Gives the screens the app's scan tool and its common reads.
+/// </summary>
+public interface IScanToolHelperService
+{
+    ScanTool Adapter { get; }
+
+    Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options);
+}
+
+/// <summary>
+/// Carries out what the user asks of the vehicle: connecting, and the car screen's actions that the licence and the connection allow.
+/// </summary>
+public interface IUserInitiatedActionHandler
+{
+    License CurrentLicense { get; }
+
+    bool IsInRealEnvironment { get; }
+
+    void StartEventsSubscription();
+
+    void StopEventsSubscription();
+
+    Task RequestInitializeScanToolAsync(bool isAutomaticConnection);
+
+    Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action);
+}
+
+/// <inheritdoc />
+public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperService
+{
+    public ScanTool Adapter => scanTool;
+
+    public Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options) => scanTool.ReadTroubleCodesAsync(options);
+}
+
+/// <inheritdoc />
+public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseService licenseService, IMessenger messenger) : IUserInitiatedActionHandler
+{
+    bool isSubscribed;
+
+    public License CurrentLicense => licenseService.CurrentLicense;
+
+    public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
+
+    public void StartEventsSubscription() => isSubscribed = true;
+
+    public void StopEventsSubscription() => isSubscribed = false;
+
+    public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
+    {
+        try
+        {
+            await scanTool.ConnectAsync();
+        }
+        catch (ObdConnectionException e) when (!isAutomaticConnection)
+        {
+            messenger.Send(new AlertMessage("Connection Failed", e.Message), nameof(AlertMessage));
+        }
+        catch (ObdConnectionException)
+        {
+        }
+    }
+
+    public Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action)
+    {
+        if (!isSubscribed || (action.RequiredRealConnection && !IsInRealEnvironment) || (action.RequiredFileSystemContext && !CurrentLicense.AccessFiles))
+        {
+            return Task.FromResult(false);
+        }
+
+        messenger.Send(new UserInitiatedActionMessage(action));
+        return Task.FromResult(true);
+    }
+}
