@@ -2,6 +2,12 @@ namespace OCTech.Mvvm.Converters { internal static class PendingNamespace { } }
 namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Extensions { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Methods { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Core.Messaging { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Interfaces.Services { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Core.Layouts { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Helpers { internal static class PendingNamespace { } }
 namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }
 namespace OBDFusion.Resources.Styles { internal static class PendingNamespace { } }
 namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
@@ -22,7 +28,6 @@ namespace OCTech.Maui.Localisation { internal static class PendingNamespace { } 
 namespace OCTech.Mvvm.Core.Helpers { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Services.PidConfiguration { internal static class PendingNamespace { } }
 namespace OCTech.Services.DataProvider.Interfaces { internal static class PendingNamespace { } }
-namespace OCTech.Utilities.Helpers { internal static class PendingNamespace { } }
 namespace OBDFusion.Converters { internal static class PendingNamespace { } }
 namespace OBDFusion.HelpersFunctions { internal static class PendingNamespace { } }
 namespace OBDFusion.Styles { internal static class PendingNamespace { } }

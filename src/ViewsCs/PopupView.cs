@@ -24,5 +24,10 @@ public class PopupView : Popup
 
             await closeable.Close();
         };
+
+        if (closeable != null)
+        {
+            closeable.CloseRequested += (_, _) => CloseAsync();
+        }
     }
 }

@@ -108,11 +108,3 @@ namespace OCTech.AppCore.Maps
         public static RectF ToAppCore(this RectF rect) => rect;
     }
 }
-
-namespace OCTech.AppCore.Interfaces
-{
-    /// <summary>A page that keeps its content in the safe area of the screen itself.</summary>
-    public interface IHandleSafeArea
-    {
-    }
-}

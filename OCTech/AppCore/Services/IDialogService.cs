@@ -98,3 +98,10 @@ public interface IDialogService
     /// <summary>Shows a framed message over the flyout, with a button.</summary>
     Task ShowFlyoutFrameAsync((string Title, string Subtitle) header, (string Title, string Message) body, string buttonText);
 }
+
+/// <summary>
+/// Follows the app's lifecycle.
+/// </summary>
+public interface IAppLifecycleService
+{
+}

@@ -45,6 +45,10 @@ namespace Microsoft.Maui.ApplicationModel
         {
         }
 
+        public class StorageRead : BasePermission
+        {
+        }
+
         public class PostNotifications : BasePermission
         {
         }

@@ -9,6 +9,8 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Maps;
 
+using Color = Microsoft.Maui.Graphics.Color;
+
 /// <summary>A point on a map: where, its value, its label and its colour.</summary>
 public sealed record MapWaypoint(double Latitude, double Longitude, string Label, Color? Color = null);
 
