@@ -20,6 +20,7 @@ public sealed class App : Application
         ErrorService = services.GetRequiredService<IErrorService>();
         Preferences = services.GetRequiredService<Preferences>();
         Logger = services.GetRequiredService<ILogger<App>>();
+        Resources.MergedDictionaries.Add(new OBDFusion.Resources.Styles.ExplicitStyles());
     }
 
     /// <summary>Gets the app's services.</summary>

@@ -1,23 +1,162 @@
+using OCTech.OBD2.Units;
+
 namespace OCTech.Graphing;
 
 /// <summary>
-/// The layout of the graphs of a log.
+/// The layout of the graphs of a log: rows and columns of sections, each drawing one graph.
 /// </summary>
 public class GraphConfiguration
 {
+    GraphCollection? records;
+
+    public int NumberOfRows { get; set; } = 2;
+
+    public int NumberOfColumns { get; set; } = 1;
+
+    public List<GraphSection> GraphSections { get; } = [];
+
+    /// <summary>Gets or sets the log values the graphs draw.</summary>
+    public GraphCollection? Records
+    {
+        get => records;
+        set
+        {
+            records = value;
+            Arrange();
+        }
+    }
+
     /// <summary>Copies another configuration.</summary>
     public virtual void CopyFrom(GraphConfiguration configuration)
     {
+        NumberOfRows = configuration.NumberOfRows;
+        NumberOfColumns = configuration.NumberOfColumns;
+        GraphSections.Clear();
+        GraphSections.AddRange(configuration.GraphSections.Select(s => new GraphSection { Zindex = s.Zindex, Settings = s.Settings }));
+        Records = configuration.Records;
+    }
+
+    /// <summary>Swaps the places of two sections.</summary>
+    public void Swap(GraphSection a, GraphSection b)
+    {
+        (a.Zindex, b.Zindex) = (b.Zindex, a.Zindex);
+        a.RequiresRedraw = b.RequiresRedraw = true;
+    }
+
+    /// <summary>Makes one section per cell; a new section draws the first series that no other draws.</summary>
+    public void Arrange()
+    {
+        int cells = Math.Max(1, NumberOfRows) * Math.Max(1, NumberOfColumns);
+        GraphSections.RemoveAll(s => s.Zindex >= cells);
+        for (int i = GraphSections.Count; i < cells; i++)
+        {
+            var key = records?.Series.Keys.FirstOrDefault(k => GraphSections.All(s => !s.Settings.SeriesKeys.Contains(k)));
+            GraphSections.Add(new GraphSection { Zindex = i, Settings = new GraphSettings { SeriesKeys = key == null ? [] : [key] } });
+        }
+
+        GraphSections.ForEach(s =>
+        {
+            s.Records = records;
+            s.RequiresRedraw = true;
+        });
     }
 }
 
 /// <summary>
-/// The settings of one graph.
+/// One graph of the layout: its place, its settings, its values and the view that draws it.
 /// </summary>
-public class GraphSettings
+public sealed class GraphSection
 {
+    public int Zindex { get; set; }
+
+    public GraphSettings Settings { get; set; } = new();
+
+    public GraphCollection? Records { get; set; }
+
+    public View? View { get; set; }
+
+    public bool RequiresRedraw { get; set; }
+}
+
+/// <summary>How a Y axis is scaled.</summary>
+public enum AxisScaling { Automatic, Manual }
+
+/// <summary>The range of a Y axis.</summary>
+public interface IYAxisRange
+{
+    double YAxisMin { get; }
+
+    double YAxisMax { get; }
+}
+
+/// <summary>A cell of a graph grid.</summary>
+public readonly record struct GraphRowColumn(int Row, int Column);
+
+/// <summary>
+/// The settings of one graph: the series it draws and how its Y axes scale.
+/// </summary>
+public class GraphSettings : IYAxisRange
+{
+    public List<string> SeriesKeys { get; set; } = [];
+
+    public AxisScaling YAxisScaling { get; set; }
+
+    public double YAxisMin { get; set; }
+
+    public double YAxisMax { get; set; } = 100;
+
     /// <summary>Copies other settings.</summary>
     public virtual void CopyFrom(GraphSettings settings)
     {
+        SeriesKeys = [.. settings.SeriesKeys];
+        YAxisScaling = settings.YAxisScaling;
+        YAxisMin = settings.YAxisMin;
+        YAxisMax = settings.YAxisMax;
     }
+}
+
+/// <summary>
+/// The values of a log by series, in log order.
+/// </summary>
+public sealed class GraphCollection
+{
+    public Dictionary<string, GraphSeries> Series { get; } = [];
+
+    /// <summary>Adds a point to a series, making the series on first use.</summary>
+    public void Add(string key, string name, string unit, double seconds, double value)
+    {
+        if (!Series.TryGetValue(key, out var series))
+        {
+            Series[key] = series = new GraphSeries(name, Unit.FromSymbol(unit));
+        }
+
+        series.Points.Add(new GraphPoint(seconds, value));
+    }
+}
+
+/// <summary>One series of a log: its name, unit and points.</summary>
+public sealed record GraphSeries(string Name, Unit Unit)
+{
+    public List<GraphPoint> Points { get; } = [];
+
+    public string Description => Unit.Symbol.Length == 0 ? Name : $"{Name} ({Unit.Symbol})";
+}
+
+/// <summary>A point of a series: seconds from the start of the log, and the value.</summary>
+public sealed record GraphPoint(double Time, double Value);
+
+/// <summary>
+/// Draws graph settings and log values into charts.
+/// </summary>
+public interface IGraphRenderer
+{
+    void CreateGraphs(GraphSettings settings, GraphCollection records);
+
+    void PrepareForStart(GraphCollection records);
+
+    void NotifyFrameComplete();
+
+    void EnableZoomingAndPanning();
+
+    void DisableZoomingAndPanning();
 }

@@ -13,7 +13,7 @@ using OCTech.Utilities.Settings;
 namespace OBDFusion.Tests;
 
 /// <summary>
-/// The app past its start alert, with the adapter simulator. The navigation and dialog services, not in the build yet, are doubles:
+/// The app past its start alert, with the adapter simulator. Until the navigation service is in the build, it and the dialogs it shows are doubles:
 /// navigation opens the pages as NavigationService does, the single-selection dialog answers <see cref="Selection"/>, other dialogs are recorded.
 /// </summary>
 public sealed class SettingsSession : IDisposable
@@ -25,7 +25,7 @@ public sealed class SettingsSession : IDisposable
         server.Start(0);
         App = new AppSession(services =>
         {
-            foreach (var type in new[] { typeof(INavigationService), typeof(IDialogService) }.Where(t => !services.Any(s => s.ServiceType == t)))
+            foreach (var type in services.Any(s => s.ServiceType == typeof(INavigationService)) ? [] : new[] { typeof(INavigationService), typeof(IDialogService) })
                 services.AddSingleton(type, sp => Double.Create(type, this, sp));
         });
         App.Screen.WaitFor("Caution");

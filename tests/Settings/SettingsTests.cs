@@ -22,9 +22,9 @@ public sealed class SettingsTests
     [Fact]
     public void PreferenceRowsWriteTheirValuesRefuseInvalidEntriesAndSelectLongListsInTheDialog()
     {
-        using var app = new SettingsSession { Selection = "K" };
-        var (retries, address, letter) = (2, "127.0.0.1", "A");
-        string[] letters = [.. "ABCDEFGHIJKLMNO".Select(c => c.ToString())];
+        using var app = new SettingsSession { Selection = "Item 11" };
+        var (retries, address, letter) = (2, "127.0.0.1", "Item 01");
+        string[] letters = [.. Enumerable.Range(1, 15).Select(i => $"Item {i:00}")];
         Dispatcher.Main.Invoke(() => ((FlyoutPage)app.App.Screen.Window.Page!).Detail!.Navigation.PushAsync(new ContentPage
         {
             Content = new PreferenceView(new PreferencePage("Test")
@@ -36,8 +36,8 @@ public sealed class SettingsTests
         }));
         Assert.Contains("Enter a whole number from 1 to 10.", app.Send("type Retries 42"));
         Assert.Contains("Enter an IPv4 address", app.Send("type Address 10.0.0.300"));
-        Assert.Contains("[Letter: K]", app.Send("type Retries 5", "type Address 10.0.0.5", "tap Letter: A"));
-        Assert.Equal((5, "10.0.0.5", "K"), (retries, address, letter));
+        Assert.Contains("[Letter: Item 11]", app.Send("type Retries 5", "type Address 10.0.0.5", "tap Letter: Item 01", "tap Item 11"));
+        Assert.Equal((5, "10.0.0.5", "Item 11"), (retries, address, letter));
     }
 
     [Fact]
@@ -71,8 +71,7 @@ public sealed class SettingsTests
         Assert.DoesNotContain("Engine speed", app.Send("type Search parameters throttle"));
         app.Send("tap Throttle position", "tap Auto-save log");
         var pids = app.Get<Preferences>().PIDs;
-        Assert.Equal((true, false), (pids.LoggedPIDs.Single(p => p.Name == "Throttle position").IsLogged, pids.AutoSaveLog));
-        Assert.Contains("Throttle position", app.Get<Preferences>().Get("LoggedPIDs", ""));
+        Assert.Equal((true, false), (pids.LoggedPIDs.Contains("0111"), pids.AutoSaveLog));
     }
 
     [Fact]

@@ -13,6 +13,9 @@ public interface ICloseableAsync
     event AsyncEventHandler? CloseRequested;
 
     Task CloseAsync();
+
+    /// <summary>Called when the popup closed.</summary>
+    Task Close() => CloseAsync();
 }
 
 /// <summary>
@@ -55,4 +58,29 @@ public interface IProgressBarView
 
     /// <summary>Closes the dialog.</summary>
     Task CloseAsync();
+}
+
+/// <summary>
+/// Told when a page it follows has closed.
+/// </summary>
+public interface INotifyClosed
+{
+    /// <summary>Tells that the page closed.</summary>
+    void NotifyClosed();
+}
+
+/// <summary>
+/// A page that keeps its content clear of the screen's safe-area insets.
+/// </summary>
+public interface IHandleSafeArea
+{
+}
+
+/// <summary>
+/// Shows short notices that go away by themselves.
+/// </summary>
+public interface IToastNotificationService
+{
+    /// <summary>Shows a notice for a while.</summary>
+    void Show(string message, TimeSpan duration);
 }

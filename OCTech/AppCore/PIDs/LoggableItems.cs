@@ -39,6 +39,9 @@ public static class UnitNameExtensions
 /// </summary>
 public class LoggableItemSelectionOptions
 {
+    /// <summary>Gets the items offered; the standard PIDs when none are given.</summary>
+    public IReadOnlyList<LoggableItem>? Items { get; init; }
+
     public bool IncludeCustomPidsGroup { get; set; } = true;
 }
 

@@ -1,3 +1,5 @@
+using OCTech.OBD2;
+
 namespace OCTech.Core.Logging;
 
 /// <summary>
@@ -8,4 +10,39 @@ public interface IMessageLogService
     void Log(string message);
 
     IReadOnlyList<string> GetMessages();
+}
+
+/// <summary>
+/// Keeps the last messages of the scan tool's connection and of the app's sensors.
+/// </summary>
+public sealed class MessageLogService : IMessageLogService
+{
+    const int Capacity = 500;
+    readonly List<string> messages = [];
+
+    public MessageLogService(ScanTool scanTool)
+    {
+        scanTool.ConnectionProgressChanged += (_, e) => Log(e.Message);
+        scanTool.ConnectionStatusDetailsStatusChanged += (_, e) => Log($"{e.ConnectionStatus}: {e.Message}");
+    }
+
+    public void Log(string message)
+    {
+        lock (messages)
+        {
+            messages.Add($"{DateTime.Now:HH:mm:ss} {message}");
+            if (messages.Count > Capacity)
+            {
+                messages.RemoveAt(0);
+            }
+        }
+    }
+
+    public IReadOnlyList<string> GetMessages()
+    {
+        lock (messages)
+        {
+            return [.. messages];
+        }
+    }
 }

@@ -1,15 +1,14 @@
 namespace OCTech.Resources.Resources;
 
 /// <summary>
-/// The texts of the app's dialogs.
+/// The library's texts.
 /// </summary>
 public static partial class Strings
 {
+    public const string Error_Exception_Title = "Error.";
+    public const string Error_Exception_Message = "Something went wrong:";
     public const string Title_Alert = "Alert";
-
     public const string Dismiss = "Dismiss";
-
     public const string Alert = "Alert";
-
     public const string Loading = "Loading...";
 }

@@ -62,37 +62,6 @@ public sealed class SpeechPreferences(Preferences preferences)
 }
 
 /// <summary>
-/// The parameters the data log records, and whether the log is saved when the connection ends.
-/// </summary>
-public sealed class PidPreferences(Preferences preferences)
-{
-    /// <summary>Gets every known parameter with whether it is logged; a change is stored.</summary>
-    public List<LoggedPid> LoggedPIDs => field ??= [.. OBD2.PIDs.StandardPIDs.All.Where(p => p.BaseUnit != OBD2.Units.Unit.None)
-        .Select(p => new LoggedPid(p.Name, preferences.Get(nameof(LoggedPIDs), "Engine speed,Vehicle speed").Split(',').Contains(p.Name), () =>
-            preferences.Set(nameof(LoggedPIDs), string.Join(",", LoggedPIDs.Where(l => l.IsLogged).Select(l => l.Name)))))];
-
-    public bool AutoSaveLog { get => preferences.Get(nameof(AutoSaveLog), true); set => preferences.Set(nameof(AutoSaveLog), value); }
-}
-
-/// <summary>
-/// A parameter and whether the data log records it.
-/// </summary>
-public sealed class LoggedPid(string name, bool isLogged, Action changed) : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
-{
-    public string Name => name;
-
-    public bool IsLogged
-    {
-        get => isLogged;
-        set
-        {
-            if (SetProperty(ref isLogged, value))
-                changed();
-        }
-    }
-}
-
-/// <summary>
 /// The languages of the app; the last one asks for help with a translation.
 /// </summary>
 public enum CultureSetting

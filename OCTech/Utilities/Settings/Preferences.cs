@@ -29,21 +29,20 @@ public partial class Preferences
 {
     readonly IPreferenceRepository repository;
     readonly Dictionary<string, object?> cache = new();
-    PidPreferences? pids;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="Preferences"/> class.
     /// </summary>
     public Preferences(IPreferenceRepository repository) => this.repository = repository;
 
+    /// <summary>Gets the PID settings.</summary>
+    public PIDPreferences PIDs => new(this);
+
     /// <summary>Gets the general settings.</summary>
     public GeneralPreferences General => new(this);
 
     /// <summary>Gets the speech settings.</summary>
     public SpeechPreferences Speech => new(this);
-
-    /// <summary>Gets the settings of the parameters.</summary>
-    public PidPreferences PIDs => pids ??= new(this);
 
     /// <summary>Gets the quantities whose unit the user chooses.</summary>
     public static UnitCategory[] UnitCategories { get; } =
@@ -160,3 +159,19 @@ public partial class Preferences
 
 /// <summary>How a map shows.</summary>
 public enum MapDisplayMode { Street, Satellite, Hybrid }
+
+/// <summary>
+/// The PID settings: which PIDs the data logs record.
+/// </summary>
+public sealed class PIDPreferences(Preferences preferences)
+{
+    /// <summary>Gets or sets the PIDs the logs record, by mode and number ("010C"); engine speed, vehicle speed, coolant temperature, load and fuel rate unless chosen.</summary>
+    public List<string> LoggedPIDs
+    {
+        get => preferences.Get<List<string>?>(nameof(LoggedPIDs)) ?? ["010C", "010D", "0105", "0104", "015E"];
+        set => preferences.Set(nameof(LoggedPIDs), value);
+    }
+
+    /// <summary>Gets or sets whether a log is saved when the connection ends.</summary>
+    public bool AutoSaveLog { get => preferences.Get(nameof(AutoSaveLog), true); set => preferences.Set(nameof(AutoSaveLog), value); }
+}

@@ -8,6 +8,7 @@ using OCTech.Utilities.Logging;
 using OCTech.AppCore.Models;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.Storage;
+using OCTech.Utilities.VehicleManagement;
 using OCTech.AppCore.Services.MemberPricing;
 using Preferences = OCTech.Utilities.Settings.Preferences;
 

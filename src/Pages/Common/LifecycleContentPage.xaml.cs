@@ -8,6 +8,10 @@ namespace OBDFusion.Pages.Common;
 public abstract class LifecycleContentPage : ContentPage
 {
     readonly ILifecycleResponder? responder;
+    protected LifecycleContentPage()
+        : this((ILifecycleResponder)null!)
+    {
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected LifecycleContentPage(ILifecycleResponder responder, bool hideNavigationBarButtons = false)
@@ -26,11 +30,6 @@ public abstract class LifecycleContentPage : ContentPage
     protected LifecycleContentPage(INavigationService navigationService, INotificationService notificationService, IErrorService errorService,
         IDispatcherService dispatcherService, ILoggerService loggerService, Action onTearDown, Action onSetup, Action onFocused, Action onLostFocus)
         : this(new LifecycleCallbacks(onSetup, onTearDown, onFocused, onLostFocus))
-    {
-    }
-
-    protected LifecycleContentPage()
-        : this((ILifecycleResponder?)null!)
     {
     }
 

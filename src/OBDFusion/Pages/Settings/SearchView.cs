@@ -1,5 +1,7 @@
 using System.Collections;
-using OCTech.Utilities.Settings;
+using CommunityToolkit.Mvvm.ComponentModel;
+using OCTech.OBD2.Parameters;
+using OCTech.OBD2.PIDs;
 
 namespace OBDFusion.Pages.Settings;
 
@@ -13,7 +15,8 @@ public enum SearchBehavior
 }
 
 /// <summary>
-/// A search box over the parameters: the text filters the list, and a tap on a parameter turns its logging on or off.
+/// A search box over the parameters, each checked when the data source (the logged PIDs) holds it: the text filters the list,
+/// and a tap on a parameter turns its logging on or off.
 /// </summary>
 public sealed class SearchView : ContentView
 {
@@ -25,16 +28,16 @@ public sealed class SearchView : ContentView
         results.ItemTemplate = new DataTemplate(() =>
         {
             var check = new CheckBox();
-            check.SetBinding(CheckBox.IsCheckedProperty, new Binding(nameof(LoggedPid.IsLogged), BindingMode.TwoWay));
+            check.SetBinding(CheckBox.IsCheckedProperty, new Binding(nameof(Row.IsLogged), BindingMode.TwoWay));
             var name = new Label();
-            name.SetBinding(Label.TextProperty, nameof(LoggedPid.Name));
+            name.SetBinding(Label.TextProperty, nameof(Row.Name));
             return new HorizontalStackLayout { Children = { check, name } };
         });
         results.SelectionChanged += (_, e) =>
         {
-            if (e.CurrentSelection.FirstOrDefault() is LoggedPid pid)
+            if (e.CurrentSelection.FirstOrDefault() is Row row)
             {
-                pid.IsLogged = !pid.IsLogged;
+                row.IsLogged = !row.IsLogged;
                 results.SelectedItem = null;
             }
         };
@@ -59,7 +62,31 @@ public sealed class SearchView : ContentView
         set
         {
             field = value;
-            results.ItemsSource = value?.OfType<LoggedPid>().Where(pid => pid.Name.Contains(search.Text ?? string.Empty, StringComparison.OrdinalIgnoreCase)).ToList();
+            results.ItemsSource = StandardPIDs.All.Where(p => p.BaseUnit.Category != OCTech.OBD2.Units.UnitCategory.None && p.Name.Contains(search.Text ?? string.Empty, StringComparison.OrdinalIgnoreCase))
+                .Select(p => new Row(p, (List<string>)value)).ToList();
+        }
+    }
+
+    private sealed class Row(PID pid, List<string> logged) : ObservableObject
+    {
+        public string Name => pid.Name;
+
+        public bool IsLogged
+        {
+            get => logged.Contains(pid.FullPIDString);
+            set
+            {
+                if (value == IsLogged)
+                    return;
+
+                if (value)
+                    logged.Add(pid.FullPIDString);
+                else
+                    logged.Remove(pid.FullPIDString);
+
+                App.Preferences!.PIDs.LoggedPIDs = logged;
+                OnPropertyChanged();
+            }
         }
     }
 }
