@@ -48,15 +48,13 @@ public enum State
 /// <summary>
 /// An alert: the parameter, its value and the threshold it passed.
 /// </summary>
-public sealed class AlertState(PID pid, State state, string value, string threshold)
+public sealed record AlertState(PID Pid, State State, string Value, string Threshold)
 {
-    public PID Pid => pid;
-    public State State => state;
     public string DimissText => null;
     public bool IsTextToSpeechEnabled => true;
     public bool IsSoundEnabled => true;
 
-    public override string ToString() => $"{pid.Name} is {value}, past the {(state >= State.Red ? "alarm" : "warning")} value {threshold}.";
+    public override string ToString() => $"{Pid.Name} is {Value}, past the {(State >= State.Red ? "alarm" : "warning")} value {Threshold}.";
 }
 
 /// <summary>

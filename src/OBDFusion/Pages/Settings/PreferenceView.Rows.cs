@@ -83,7 +83,6 @@ public sealed partial class PreferenceView
         selector.SetBinding(IsVisibleProperty, new Binding(nameof(Preference.IsVisible), converter: new InvertedBoolConverter()));
         return new VerticalStackLayout { Children = { picker, selector } };
     }
-
 }
 
 /// <summary>

@@ -27,21 +27,10 @@ public enum BuyButtonState
 /// </summary>
 public abstract class ExtrasViewModel : ObservableObject, ILifecycleResponder
 {
-    public virtual void OnSetup()
-    {
-    }
-
-    public void OnTearDown()
-    {
-    }
-
-    public void OnFocused()
-    {
-    }
-
-    public void OnLostFocus()
-    {
-    }
+    public virtual void OnSetup() { }
+    public void OnTearDown() { }
+    public void OnFocused() { }
+    public void OnLostFocus() { }
 }
 
 /// <summary>
