@@ -2,6 +2,7 @@ using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Main;
 using OBDFusion.Services;
+using OCTech.AppCore.Connection;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Main;
 using OCTech.OBD2;
@@ -9,6 +10,7 @@ using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
 using OCTech.OBD2.Units;
 using OCTech.Utilities.Settings;
+using OCTech.Utilities.VehicleManagement;
 
 namespace OBDFusion;
 
@@ -27,10 +29,18 @@ public static class MauiProgram
         services.AddSingleton<IPreferenceRepository, MauiPreferenceRepository>();
         services.AddSingleton<Preferences>();
         services.AddSingleton<IDeviceInformationService, DeviceInformationService>();
-        services.AddSingleton<ScanToolSettings>();
-        services.AddSingleton<IUnitSystemProvider, UnitSystemProvider>();
+        services.AddSingleton(sp =>
+        {
+            var settings = new ScanToolSettings();
+            sp.GetRequiredService<Preferences>().Apply(settings);
+            return settings;
+        });
+        services.AddSingleton<IUnitSystemProvider>(sp => AppInformationCache.Instance.LoadFromPreferences(sp.GetRequiredService<Preferences>(), new UnitSystemProvider()));
         services.AddSingleton<ScanTool>();
         services.AddSingleton<IPIDMonitor, PIDMonitor>();
+        services.AddSingleton<IVehicleManagementService, VehicleManagementService>();
+        services.AddSingleton<IScanToolHelperService, ScanToolHelperService>();
+        services.AddSingleton<IUserInitiatedActionHandler, UserInitiatedActionHandler>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
         services.AddSingleton<OpenPageService>();
         services.AddSingleton<LaunchPageService>();

@@ -20,6 +20,7 @@ namespace OCTech.OBD2;
 public abstract class BasicScanTool
 {
     readonly HashSet<byte> supported = [];
+    readonly Dictionary<string, SortedSet<byte>> supportedByEcu = [];
 
     /// <summary>Initializes the services.</summary>
     /// <param name="settings">The connection and reading settings.</param>
@@ -43,6 +44,9 @@ public abstract class BasicScanTool
 
     /// <summary>Gets the mode 01 PID numbers that some control unit supports (read on connect).</summary>
     public IReadOnlySet<byte> SupportedPidNumbers => supported;
+
+    /// <summary>Gets the mode 01 PID numbers each control unit supports (read on connect), by control unit address.</summary>
+    public IReadOnlyDictionary<string, SortedSet<byte>> SupportedPidNumbersByEcu => supportedByEcu;
 
     /// <summary>Gets the known mode 01 parameters the vehicle supports, without the support bitmaps.</summary>
     public IReadOnlyList<PID> SupportedPIDs => [.. supported.Where(p => p % 0x20 != 0).Order().Select(p => StandardPIDs.Get(p)).OfType<PID>()];
@@ -89,19 +93,24 @@ public abstract class BasicScanTool
     /// <summary>Reads which mode 01 PIDs the control units support (PIDs 00, 20, 40… while the last bit says more follow).</summary>
     public async Task<IReadOnlySet<byte>> ReadSupportedPIDsAsync(CancellationToken cancellationToken = default)
     {
-        var found = await SupportedAsync(r => [1, r], 1, null, cancellationToken);
+        supportedByEcu.Clear();
+        var found = await SupportedAsync(r => [1, r], 1, null, cancellationToken, supportedByEcu);
         supported.Clear();
         supported.UnionWith(found);
         return supported;
     }
 
-    async Task<SortedSet<byte>> SupportedAsync(Func<byte, byte[]> request, int skip, string? ecu, CancellationToken ct)
+    async Task<SortedSet<byte>> SupportedAsync(Func<byte, byte[]> request, int skip, string? ecu, CancellationToken ct, Dictionary<string, SortedSet<byte>>? perEcu = null)
     {
         var set = new SortedSet<byte>();
         for (int range = 0; range < 0x100; range += 0x20)
         {
             foreach (var (e, d) in await AskAsync(request((byte)range), ct))
-                if (ecu is null || e == ecu) set.UnionWith(StandardPIDs.DecodeSupported(range, d[skip..]));
+                if (ecu is null || e == ecu)
+                {
+                    set.UnionWith(StandardPIDs.DecodeSupported(range, d[skip..]));
+                    if (perEcu is not null) (perEcu.TryGetValue(e, out var own) ? own : perEcu[e] = []).UnionWith(StandardPIDs.DecodeSupported(range, d[skip..]));
+                }
             if (!set.Contains((byte)(range + 0x20))) break;
         }
         return set;

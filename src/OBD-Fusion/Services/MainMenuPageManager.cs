@@ -9,6 +9,11 @@ namespace OBDFusion.Pages.Main
     /// </summary>
     public sealed class MauiLauncherPageManager : LauncherPageManager
     {
+        public MauiLauncherPageManager()
+        {
+            Add("Vehicle Device", ImageFiles.Images80.VehicleDevice, typeof(Pages.Setup.VehicleDevicePage));
+        }
+
         static class ImageFiles
         {
             public static class Images80

@@ -274,7 +274,7 @@ namespace Microsoft.Maui.Controls
         {
             SetColumn((BindableObject)view, column);
             SetRow((BindableObject)view, row);
-            Add(view);
+            base.Add(view);
         }
 
         public void AddWithSpan(IView view, int row = 0, int column = 0, int rowSpan = 1, int columnSpan = 1)

@@ -1,0 +1,108 @@
+using OCTech.AppCore.Connection;
+using OCTech.OBD2;
+using OCTech.OBD2.Exceptions;
+using OCTech.OBD2.TroubleCodes;
+using OCTech.Utilities.Settings;
+
+namespace OCTech.AppCore.Services;
+
+/// <summary>
+/// Gives the screens the app's scan tool and its common reads.
+/// </summary>
+public interface IScanToolHelperService
+{
+    /// <summary>Gets the scan tool.</summary>
+    ScanTool Adapter { get; }
+
+    /// <summary>Reads the trouble codes of the connected vehicle.</summary>
+    /// <exception cref="NotConnectedException">There is no connection.</exception>
+    Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options);
+}
+
+/// <summary>
+/// Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails.
+/// </summary>
+public interface IUserInitiatedActionHandler
+{
+    /// <summary>Gets a value indicating whether a real vehicle (not the simulation) is connected.</summary>
+    bool IsInRealEnvironment { get; }
+
+    /// <summary>Starts showing the connection's events: a lost connection is reported.</summary>
+    void StartEventsSubscription();
+
+    /// <summary>Stops showing the connection's events.</summary>
+    void StopEventsSubscription();
+
+    /// <summary>Connects with the connection settings of the preferences, showing the progress; a failure is shown unless <paramref name="isAutomaticConnection"/>.</summary>
+    Task RequestInitializeScanToolAsync(bool isAutomaticConnection);
+}
+
+/// <inheritdoc />
+public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperService
+{
+    /// <inheritdoc />
+    public ScanTool Adapter => scanTool;
+
+    /// <inheritdoc />
+    public Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options) => scanTool.ReadTroubleCodesAsync(options);
+}
+
+/// <inheritdoc />
+public sealed class UserInitiatedActionHandler(ScanTool scanTool, Preferences preferences, IErrorService errorService, IDialogService? dialogService = null)
+    : IUserInitiatedActionHandler
+{
+    bool requesting;
+
+    /// <inheritdoc />
+    public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
+
+    /// <inheritdoc />
+    public void StartEventsSubscription() => scanTool.ConnectionStatusDetailsStatusChanged += OnStatusChanged;
+
+    /// <inheritdoc />
+    public void StopEventsSubscription() => scanTool.ConnectionStatusDetailsStatusChanged -= OnStatusChanged;
+
+    /// <inheritdoc />
+    public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
+    {
+        if (scanTool.IsConnected || requesting)
+        {
+            return;
+        }
+
+        requesting = true;
+        preferences.Apply(scanTool.Settings);
+        var progress = new ConnectionProgressHandler();
+        void Report(object? sender, ConnectionProgressEventArgs e) => progress.Report(e.Message);
+        scanTool.ConnectionProgressChanged += Report;
+        _ = dialogService?.DisplayProcessAsync(progress);
+        try
+        {
+            await scanTool.ConnectAsync();
+        }
+        catch (ObdConnectionException e) when (!isAutomaticConnection)
+        {
+            errorService.ShowError("Connection Failed", e.Message);
+        }
+        catch (ObdConnectionException)
+        {
+        }
+        finally
+        {
+            requesting = false;
+            scanTool.ConnectionProgressChanged -= Report;
+            if (dialogService != null)
+            {
+                await dialogService.DismissConnectionProgressDialogAsync();
+            }
+        }
+    }
+
+    void OnStatusChanged(object? sender, ConnectionStatusDetailsEventArgs e)
+    {
+        if (!requesting && e.ConnectionStatus == ConnectionStatus.Disconnected && e.Message != "Disconnected")
+        {
+            errorService.ShowError("Connection Lost", e.Message ?? string.Empty);
+        }
+    }
+}
