@@ -3,3 +3,4 @@ namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNames
 namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Services { internal static class PendingNamespace { } }

@@ -5,6 +5,7 @@ using OBDFusion.Services;
 using OCTech.AppCore.Connection;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Main;
+using OCTech.Mvvm.ViewModels.Settings;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -41,6 +42,9 @@ public static class MauiProgram
         services.AddSingleton<IVehicleManagementService, VehicleManagementService>();
         services.AddSingleton<IScanToolHelperService, ScanToolHelperService>();
         services.AddSingleton<IUserInitiatedActionHandler, UserInitiatedActionHandler>();
+        services.AddTransient<VehicleEditorViewModel>();
+        services.AddTransient<ManuallyAddVehicleViewModel>();
+        services.AddTransient<UserDefinedPidsViewModel>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
         services.AddSingleton<OpenPageService>();
         services.AddSingleton<LaunchPageService>();

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
 using OCTech.Utilities.VehicleReporting;
 
@@ -6,13 +7,25 @@ namespace OCTech.Utilities.VehicleManagement;
 /// <summary>
 /// A vehicle of the garage: its name, identity and what the car reported.
 /// </summary>
-public class Vehicle
+public class Vehicle : ObservableObject
 {
+    string name = string.Empty;
+
     /// <summary>Gets the vehicle's identifier.</summary>
     public string Id { get; init; } = Guid.NewGuid().ToString("N");
 
     /// <summary>Gets or sets the vehicle's name.</summary>
-    public string Name { get; set; } = string.Empty;
+    public string Name
+    {
+        get => name;
+        set
+        {
+            if (SetProperty(ref name, value))
+            {
+                OnPropertyChanged(nameof(VehicleNickname));
+            }
+        }
+    }
 
     /// <summary>Gets the vehicle's nickname, as the garage shows it.</summary>
     [JsonIgnore]
@@ -31,19 +44,22 @@ public class Vehicle
 /// <summary>
 /// The identity of a vehicle, entered by the user or read from the car.
 /// </summary>
-public class VehicleSpecificConfiguration
+public class VehicleSpecificConfiguration : ObservableObject
 {
+    int? carYear;
+    string? carMake, carModel;
+
     /// <summary>Gets or sets the vehicle identification number.</summary>
     public string? Vin { get; set; }
 
     /// <summary>Gets or sets the model year.</summary>
-    public int? CarYear { get; set; }
+    public int? CarYear { get => carYear; set => SetProperty(ref carYear, value); }
 
     /// <summary>Gets or sets the maker.</summary>
-    public string? CarMake { get; set; }
+    public string? CarMake { get => carMake; set => SetProperty(ref carMake, value); }
 
     /// <summary>Gets or sets the model.</summary>
-    public string? CarModel { get; set; }
+    public string? CarModel { get => carModel; set => SetProperty(ref carModel, value); }
 }
 
 /// <summary>

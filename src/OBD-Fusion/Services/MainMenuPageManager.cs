@@ -12,6 +12,7 @@ namespace OBDFusion.Pages.Main
         public MauiLauncherPageManager()
         {
             Add("Vehicle Device", ImageFiles.Images80.VehicleDevice, typeof(Pages.Setup.VehicleDevicePage));
+            Add("Garage", ImageFiles.Images80.Garage, typeof(Pages.Settings.VehicleEditorPage));
         }
 
         static class ImageFiles

@@ -19,6 +19,17 @@ public abstract class LifecycleContentPage : ContentPage
         Loaded += LifecycleContentPage_Loaded;
     }
 
+    protected LifecycleContentPage()
+        : this((ILifecycleResponder)null!)
+    {
+    }
+
+    /// <summary>Sets the page's view model: the app's service of this type.</summary>
+    protected Type ViewModelType
+    {
+        set => BindingContext = App.Services!.GetService(value);
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LifecycleContentPage_Unloaded(object? sender, EventArgs e)
     {

@@ -11,4 +11,11 @@ public sealed partial class UserDefinedPidEditorPage : LifecycleContentPage
     {
         InitializeComponent();
     }
+
+    public UserDefinedPidEditorPage(UserDefinedPidEditorViewModel viewModel)
+        : this()
+    {
+        BindingContext = viewModel;
+        viewModel.Closed += (_, _) => Navigation.PopAsync();
+    }
 }

@@ -16,4 +16,16 @@ public sealed partial class UserDefinedPidsPage : LifecycleContentPage
         InitializeComponent();
         ViewModelType = typeof(OCTech.Mvvm.ViewModels.Settings.UserDefinedPidsViewModel);
     }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        ((OCTech.Mvvm.ViewModels.Settings.UserDefinedPidsViewModel)BindingContext).StartMonitoring();
+    }
+
+    protected override void OnDisappearing()
+    {
+        ((OCTech.Mvvm.ViewModels.Settings.UserDefinedPidsViewModel)BindingContext).StopMonitoring();
+        base.OnDisappearing();
+    }
 }

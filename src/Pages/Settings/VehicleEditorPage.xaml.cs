@@ -13,4 +13,12 @@ public sealed partial class VehicleEditorPage : LifecycleContentPage
     {
         InitializeComponent();
     }
+
+    public VehicleEditorPage(VehicleEditorViewModel viewModel)
+        : this() => BindingContext = viewModel;
+
+    private void SupportedPidsButtonOnClicked(object? sender, EventArgs e) =>
+        Navigation.PushAsync(new SupportedPidsPage(((VehicleEditorViewModel)BindingContext).SupportedPids));
+
+    private void UserDefinedPidsButtonOnClicked(object? sender, EventArgs e) => Navigation.PushAsync(new UserDefinedPidsPage());
 }

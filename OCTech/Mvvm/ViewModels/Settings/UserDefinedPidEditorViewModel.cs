@@ -1,4 +1,7 @@
+using System.Globalization;
+using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using OCTech.OBD2.Parameters;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
@@ -6,8 +9,73 @@ namespace OCTech.Mvvm.ViewModels.Settings;
 /// <summary>
 /// Edits one user-defined PID.
 /// </summary>
-public class UserDefinedPidEditorViewModel : ObservableObject
+public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
+    string? message;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="UserDefinedPidEditorViewModel"/> class for a new PID, or to edit <paramref name="pid"/>.
+    /// </summary>
+    public UserDefinedPidEditorViewModel(AdvancedUserPID? pid = null)
+    {
+        Name = pid?.Name;
+        Mode = (pid?.Mode ?? 1).ToString("X2");
+        Pid = pid?.Id.ToString(pid.Id > 0xFF ? "X4" : "X2");
+        Formula = pid?.Formula;
+        Units = pid?.Units;
+        Header = pid?.CustomHeader;
+        SaveCommand = new RelayCommand(Save);
+    }
+
+    /// <summary>Raised when the PID is saved.</summary>
+    public event EventHandler<ClosedEventArgs>? Closed;
+
     /// <summary>Gets the PID being edited.</summary>
     public AdvancedUserPID? AdvancedUserPID { get; protected set; }
+
+    /// <summary>Gets or sets the name.</summary>
+    public string? Name { get; set; }
+
+    /// <summary>Gets or sets the mode, in hexadecimal.</summary>
+    public string? Mode { get; set; }
+
+    /// <summary>Gets or sets the PID number, in hexadecimal.</summary>
+    public string? Pid { get; set; }
+
+    /// <summary>Gets or sets the formula over the data bytes A, B, C…</summary>
+    public string? Formula { get; set; }
+
+    /// <summary>Gets or sets the unit symbol.</summary>
+    public string? Units { get; set; }
+
+    /// <summary>Gets or sets the CAN header, or empty to broadcast.</summary>
+    public string? Header { get; set; }
+
+    /// <summary>Gets what is wrong with the PID, if anything.</summary>
+    public string? Message { get => message; private set => SetProperty(ref message, value); }
+
+    /// <summary>Gets the command that checks and saves the PID.</summary>
+    public ICommand SaveCommand { get; }
+
+    void Save()
+    {
+        if (string.IsNullOrWhiteSpace(Name) || !byte.TryParse(Mode, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var mode)
+            || !ushort.TryParse(Pid, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var id))
+        {
+            Message = "Enter a name, and the mode and PID in hexadecimal, such as 01 and 0C.";
+            return;
+        }
+
+        try
+        {
+            AdvancedUserPID = new AdvancedUserPID(Name.Trim(), mode, id, Formula ?? string.Empty, Units, Header);
+        }
+        catch (FormatException e)
+        {
+            Message = e.Message;
+            return;
+        }
+
+        Closed?.Invoke(this, new ClosedEventArgs(true));
+    }
 }

@@ -1,0 +1,125 @@
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Storage;
+using OCTech.AppCore.Services;
+using OCTech.OBD2;
+using OCTech.OBD2.Parameters;
+using OCTech.OBD2.PluginModule;
+
+namespace OCTech.Mvvm.ViewModels.Settings;
+
+/// <summary>
+/// The user's PIDs, kept in UserDefinedPIDs.json under the app data folder, with their live values while connected.
+/// </summary>
+public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
+{
+    readonly string path = Path.Combine(FileSystem.AppDataDirectory, "UserDefinedPIDs.json");
+    readonly IPIDMonitor pidMonitor;
+    readonly INavigationService? navigationService;
+    readonly UserPidModule module;
+    PID[] requiredPids;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="UserDefinedPidsViewModel"/> class with the stored PIDs.
+    /// </summary>
+    public UserDefinedPidsViewModel(IPIDMonitor pidMonitor, INavigationService? navigationService = null)
+    {
+        this.pidMonitor = pidMonitor;
+        this.navigationService = navigationService;
+        module = File.Exists(path) ? UserPidModule.FromJson(File.ReadAllText(path)) : new UserPidModule { Name = "User-defined PIDs" };
+        Items = [.. module.Pids.Select(p => new UserPidItem(p))];
+        requiredPids = [.. module.Pids];
+        AddCommand = new AsyncRelayCommand(() => EditAsync(null));
+        EditCommand = new AsyncRelayCommand<UserPidItem>(EditAsync);
+        DeleteCommand = new RelayCommand<UserPidItem>(item =>
+        {
+            Items.Remove(item!);
+            Save();
+        });
+    }
+
+    /// <inheritdoc />
+    public event EventHandler? RequiredPIDsChanged;
+
+    /// <summary>Gets the user's PIDs.</summary>
+    public ObservableCollection<UserPidItem> Items { get; }
+
+    /// <inheritdoc />
+    public IEnumerable<PID> RequiredPIDs => requiredPids;
+
+    public ICommand AddCommand { get; }
+
+    public ICommand EditCommand { get; }
+
+    public ICommand DeleteCommand { get; }
+
+    /// <summary>Starts reading the PIDs' values while connected.</summary>
+    public void StartMonitoring()
+    {
+        pidMonitor.NewPIDResponseArrived += OnResponse;
+        pidMonitor.Register(this);
+    }
+
+    /// <summary>Stops reading the PIDs' values.</summary>
+    public void StopMonitoring()
+    {
+        pidMonitor.Unregister(this);
+        pidMonitor.NewPIDResponseArrived -= OnResponse;
+    }
+
+    void OnResponse(object? sender, PIDResponseEventArgs e) => MainThread.BeginInvokeOnMainThread(() =>
+    {
+        foreach (var item in Items.Where(i => i.Pid == e.PIDData.PID))
+        {
+            item.Value = e.PIDData.FormattedValue;
+        }
+    });
+
+    async Task EditAsync(UserPidItem? item)
+    {
+        if (await navigationService!.Settings.ShowUserDefinedPidEditor(new UserDefinedPidEditorViewModel(item?.Pid)) is not { } pid)
+        {
+            return;
+        }
+
+        if (item == null)
+        {
+            Items.Add(new UserPidItem(pid));
+        }
+        else
+        {
+            Items[Items.IndexOf(item)] = new UserPidItem(pid);
+        }
+
+        Save();
+    }
+
+    void Save()
+    {
+        module.Pids.Clear();
+        module.Pids.AddRange(Items.Select(i => i.Pid));
+        File.WriteAllText(path, module.ToJson());
+        requiredPids = [.. module.Pids];
+        RequiredPIDsChanged?.Invoke(this, EventArgs.Empty);
+    }
+}
+
+/// <summary>
+/// A user-defined PID and its last value.
+/// </summary>
+public sealed class UserPidItem(AdvancedUserPID pid) : ObservableObject
+{
+    string? value;
+
+    /// <summary>Gets the PID.</summary>
+    public AdvancedUserPID Pid => pid;
+
+    /// <summary>Gets the PID's name, request, formula and unit.</summary>
+    public string Description => $"{pid.Name} ({pid.FullPIDString}: {pid.Formula} {pid.Units})".Replace(" )", ")");
+
+    /// <summary>Gets the last value read, with its unit.</summary>
+    public string? Value { get => value; set => SetProperty(ref this.value, value); }
+}

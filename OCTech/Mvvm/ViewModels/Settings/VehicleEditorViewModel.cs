@@ -1,0 +1,196 @@
+using System.Windows.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using OCTech.AppCore.Services;
+using OCTech.OBD2.Primitives;
+using OCTech.Utilities.VehicleManagement;
+using OCTech.Utilities.VehicleReporting;
+
+namespace OCTech.Mvvm.ViewModels.Settings;
+
+/// <summary>
+/// The garage: lists the vehicles, edits the selected one, makes it active or deletes it, and adds vehicles.
+/// </summary>
+public sealed class VehicleEditorViewModel : ObservableObject
+{
+    readonly IVehicleManagementService vehicleManagementService;
+    readonly INavigationService? navigationService;
+    Vehicle? selectedVehicle;
+    string? nickname, year, make, model, vin, message;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="VehicleEditorViewModel"/> class.
+    /// </summary>
+    public VehicleEditorViewModel(IVehicleManagementService vehicleManagementService, INavigationService? navigationService = null)
+    {
+        this.vehicleManagementService = vehicleManagementService;
+        this.navigationService = navigationService;
+        selectedVehicle = vehicleManagementService.ActiveVehicle;
+        Load();
+        SaveCommand = new RelayCommand(Save);
+        MakeActiveCommand = new RelayCommand(() => Change(vehicleManagementService.SelectVehicle));
+        DeleteCommand = new RelayCommand(() => Change(v =>
+        {
+            vehicleManagementService.DeleteVehicle(v);
+            selectedVehicle = vehicleManagementService.ActiveVehicle;
+            Load();
+        }));
+        ManuallyAddVehicleCommand = new AsyncRelayCommand(async () =>
+        {
+            var result = await navigationService!.VehicleEditor.ShowManuallyAddVehicle();
+            Message = result.WasSaved ? "The vehicle was saved." : "The vehicle was not saved.";
+            Refresh();
+        });
+    }
+
+    /// <summary>Gets the garage's vehicles.</summary>
+    public IReadOnlyList<Vehicle> Vehicles => [.. vehicleManagementService.Vehicles];
+
+    /// <summary>Gets the active vehicle's line.</summary>
+    public string ActiveVehicle => $"Active vehicle: {vehicleManagementService.ActiveVehicle?.Name ?? "none"}";
+
+    /// <summary>Gets or sets the vehicle being edited.</summary>
+    public Vehicle? SelectedVehicle
+    {
+        get => selectedVehicle;
+        set
+        {
+            if (SetProperty(ref selectedVehicle, value))
+            {
+                Load();
+            }
+        }
+    }
+
+    /// <summary>Gets or sets the nickname being edited.</summary>
+    public string? Nickname { get => nickname; set => SetProperty(ref nickname, value); }
+
+    /// <summary>Gets or sets the model year being edited.</summary>
+    public string? Year { get => year; set => SetProperty(ref year, value); }
+
+    /// <summary>Gets or sets the maker being edited.</summary>
+    public string? Make { get => make; set => SetProperty(ref make, value); }
+
+    /// <summary>Gets or sets the model being edited.</summary>
+    public string? Model { get => model; set => SetProperty(ref model, value); }
+
+    /// <summary>Gets the VIN of the vehicle being edited, as the car reported it.</summary>
+    public string? Vin { get => vin; private set => SetProperty(ref vin, value); }
+
+    /// <summary>Gets the result of the last action.</summary>
+    public string? Message { get => message; private set => SetProperty(ref message, value); }
+
+    /// <summary>Gets the supported PIDs of the vehicle being edited, one group per control unit.</summary>
+    public List<EcuSupportedItemsViewModel> SupportedPids =>
+        [.. (selectedVehicle?.VehicleReport.SupportedPids ?? []).Select(e => new EcuSupportedItemsViewModel($"{EcuMessage.NameOf(e.Key)} ({e.Key})", e.Value))];
+
+    public ICommand SaveCommand { get; }
+
+    public ICommand MakeActiveCommand { get; }
+
+    public ICommand DeleteCommand { get; }
+
+    public ICommand ManuallyAddVehicleCommand { get; }
+
+    void Save()
+    {
+        if (selectedVehicle == null)
+        {
+            return;
+        }
+
+        int? carYear = int.TryParse(Year, out var parsed) ? parsed : null;
+        if (string.IsNullOrWhiteSpace(Nickname) || (!string.IsNullOrWhiteSpace(Year) && carYear is null or < 1900))
+        {
+            Message = "Enter a nickname, and the year as a number such as 2019.";
+            return;
+        }
+
+        selectedVehicle.Name = Nickname.Trim();
+        var configuration = selectedVehicle.VehicleSpecificConfiguration;
+        configuration.CarYear = carYear;
+        configuration.CarMake = Make;
+        configuration.CarModel = Model;
+        vehicleManagementService.SaveVehicle(selectedVehicle);
+        Message = $"{selectedVehicle.Name} saved.";
+        Refresh();
+    }
+
+    void Change(Action<Vehicle> change)
+    {
+        if (selectedVehicle != null)
+        {
+            change(selectedVehicle);
+            Refresh();
+        }
+    }
+
+    void Load()
+    {
+        var configuration = selectedVehicle?.VehicleSpecificConfiguration;
+        Nickname = selectedVehicle?.Name;
+        Year = configuration?.CarYear?.ToString();
+        Make = configuration?.CarMake;
+        Model = configuration?.CarModel;
+        Vin = configuration?.Vin;
+        OnPropertyChanged(nameof(SupportedPids));
+    }
+
+    void Refresh()
+    {
+        OnPropertyChanged(nameof(Vehicles));
+        OnPropertyChanged(nameof(ActiveVehicle));
+        OnPropertyChanged(nameof(SelectedVehicle));
+    }
+}
+
+/// <summary>
+/// Adds a vehicle the user describes, with the PIDs the user marks as supported.
+/// </summary>
+public sealed class ManuallyAddVehicleViewModel(IVehicleManagementService vehicleManagementService) : ObservableObject
+{
+    /// <summary>Raised when the user saves.</summary>
+    public event EventHandler? SaveClicked;
+
+    /// <summary>Gets or sets the nickname.</summary>
+    public string? Nickname { get; set; }
+
+    /// <summary>Gets or sets the model year.</summary>
+    public string? Year { get; set; }
+
+    /// <summary>Gets or sets the maker.</summary>
+    public string? Make { get; set; }
+
+    /// <summary>Gets or sets the model.</summary>
+    public string? Model { get; set; }
+
+    /// <summary>Gets the PID ranges to mark.</summary>
+    public List<EcuSupportedItemsViewModel> SupportedSaePids { get; private set; } = [];
+
+    /// <summary>Gets the command that saves.</summary>
+    public ICommand SaveCommand => new RelayCommand(() => SaveClicked?.Invoke(this, EventArgs.Empty));
+
+    /// <summary>Sets the PID ranges to mark.</summary>
+    public void SetSupportedSaePids(List<EcuSupportedItemsViewModel> supportedSaePids)
+    {
+        SupportedSaePids = supportedSaePids;
+        OnPropertyChanged(nameof(SupportedSaePids));
+    }
+
+    /// <summary>Adds the vehicle with the marked PIDs; false when it has no nickname.</summary>
+    public Task<bool> SaveVehicle(List<EcuSupportedItemsViewModel> supportedSaePids)
+    {
+        if (string.IsNullOrWhiteSpace(Nickname))
+        {
+            return Task.FromResult(false);
+        }
+
+        var vehicle = new Vehicle { Name = Nickname.Trim() };
+        vehicle.VehicleSpecificConfiguration.CarYear = int.TryParse(Year, out var year) ? year : null;
+        vehicle.VehicleSpecificConfiguration.CarMake = Make;
+        vehicle.VehicleSpecificConfiguration.CarModel = Model;
+        vehicle.VehicleReport.SupportedPids["Manual"] = [.. supportedSaePids.SelectMany(s => s.GpsPrata).Where(p => p.IsSupported).Select(p => p.Pid)];
+        vehicleManagementService.AddVehicle(vehicle);
+        return Task.FromResult(true);
+    }
+}
