@@ -6,6 +6,7 @@ using OCTech.AppCore.Connection;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Main;
 using OCTech.Mvvm.ViewModels.Settings;
+using OCTech.Mvvm.ViewModels.Setup;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Services;
@@ -45,6 +46,9 @@ public static class MauiProgram
         services.AddTransient<VehicleEditorViewModel>();
         services.AddTransient<ManuallyAddVehicleViewModel>();
         services.AddTransient<UserDefinedPidsViewModel>();
+        services.AddTransient<SetupAssistantUnitsViewModel>();
+        services.AddTransient<IOnboardingUnitsViewModel, SetupAssistantUnitsViewModel>();
+        services.AddTransient<SetupAssistantAdapterSelectionViewModel>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
         services.AddSingleton<OpenPageService>();
         services.AddSingleton<LaunchPageService>();

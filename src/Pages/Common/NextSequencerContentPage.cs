@@ -1,18 +1,24 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using WelmeBex.AppCore.Services;
-using WelmeBex.Mvvm.ViewModels;
+using System.Windows.Input;
+using Microsoft.Extensions.DependencyInjection;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.ViewModels;
 
 namespace OBDFusion.Pages.Common;
 
 [SuppressMessage("Performance", "CA1812:Avoid uninstantiated internal classes")]
 public abstract partial class NextSequencerContentPage : ContentPage
 {
+    readonly IErrorService? _errorService;
+    readonly bool _showSkipButton;
+    readonly bool _showCloseButton;
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected NextSequencerContentPage(
         NextSequencerViewModel viewModel,
         IErrorService errorService,
-        bool showSkipButton,
+        bool showSkipButton = false,
         bool showCloseButton = false)
     {
         _errorService = errorService;
@@ -20,5 +26,72 @@ public abstract partial class NextSequencerContentPage : ContentPage
         _showCloseButton = showCloseButton;
 
         BindingContext = viewModel;
+        AddButtons(viewModel.NextCommand, viewModel.SkipCommand);
+    }
+
+    protected NextSequencerContentPage(ICommand nextCommand)
+    {
+        _showSkipButton = true;
+        AddButtons(nextCommand, null);
+    }
+
+    protected NextSequencerContentPage()
+    {
+        _showSkipButton = true;
+        AddButtons(null, null);
+    }
+
+    protected override void OnBindingContextChanged()
+    {
+        base.OnBindingContextChanged();
+        if (BindingContext is NextSequencerViewModel viewModel)
+        {
+            viewModel.Next -= OnNext;
+            viewModel.Next += OnNext;
+        }
+    }
+
+    void AddButtons(ICommand? nextCommand, ICommand? skipCommand)
+    {
+        var next = new ToolbarItem { Text = "Next", Command = nextCommand };
+        var skip = new ToolbarItem { Text = "Skip", Command = skipCommand };
+        if (nextCommand is null)
+        {
+            next.SetBinding(MenuItem.CommandProperty, nameof(NextSequencerViewModel.NextCommand));
+        }
+
+        if (skipCommand is null)
+        {
+            skip.SetBinding(MenuItem.CommandProperty, nameof(NextSequencerViewModel.SkipCommand));
+        }
+
+        ToolbarItems.Add(next);
+        if (_showSkipButton)
+        {
+            ToolbarItems.Add(skip);
+        }
+
+        if (_showCloseButton)
+        {
+            ToolbarItems.Add(new ToolbarItem { Text = "Close", Command = new Command(async () => await Navigation.PopModalAsync()) });
+        }
+    }
+
+    async void OnNext(object? sender, NextSequencerViewModel? next)
+    {
+        if (next is null)
+        {
+            while (Navigation.ModalStack.Count > 0)
+            {
+                await Navigation.PopModalAsync();
+            }
+
+            return;
+        }
+
+        var pageType = GetType().Assembly.GetTypes().First(t => t.Name == next.GetType().Name.Replace("ViewModel", "Page"));
+        var page = (Page)(pageType.GetConstructor(Type.EmptyTypes) is not null ? Activator.CreateInstance(pageType)! : ActivatorUtilities.CreateInstance(App.Services!, pageType, next));
+        page.BindingContext ??= next;
+        await Navigation.PushModalAsync(page);
     }
 }

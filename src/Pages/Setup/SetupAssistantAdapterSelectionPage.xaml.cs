@@ -1,5 +1,7 @@
 using Microsoft.Maui.Controls.Xaml;
 using OBDFusion.Pages.Common;
+using OCTech.Mvvm.ViewModels;
+using OCTech.Mvvm.ViewModels.Setup;
 
 namespace OBDFusion.Pages.Setup;
 
@@ -8,6 +10,9 @@ namespace OBDFusion.Pages.Setup;
 /// </summary>
 public sealed class SetupAssistantAdapterSelectionPage : NextSequencerContentPage
 {
+	public SetupAssistantAdapterSelectionPage(IOnboardingAdaptersViewModel viewModel)
+		: base((NextSequencerViewModel)viewModel, App.ErrorService!, false) => InitializeComponent();
+
 	#region Methods
 
 	private void InitializeComponent()

@@ -12,6 +12,17 @@ namespace OBDFusion.Pages.Setup
 {
     public sealed partial class SetupAssistantConnectionPage : NextSequencerContentPage
     {
+        public SetupAssistantConnectionPage(SetupAssistantConnectionViewModel viewModel)
+            : base(viewModel, App.ErrorService!, false) => InitializeComponent();
+
+        object? _dataContext => BindingContext;
+
+        Label SeLabel => this.FindByName<Label>(nameof(SeLabel));
+
+        Label ConnectionInstructionHeader => this.FindByName<Label>(nameof(ConnectionInstructionHeader));
+
+        Label ConnectionInstructionBody => this.FindByName<Label>(nameof(ConnectionInstructionBody));
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -3,6 +3,7 @@ using OCTech.AppCore.Factories;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Primitives;
 using OCTech.Mvvm.Core.Resources;
+using OCTech.Mvvm.ViewModels;
 using OCTech.Mvvm.ViewModels.Setup;
 using OCTech.Resources.Constants;
 using OCTech.Resources.Delegates;
@@ -11,6 +12,9 @@ namespace OBDFusion.Pages.Setup
 {
     public sealed class SetupAssistantUnitsPage : NextSequencerContentPage
     {
+        public SetupAssistantUnitsPage(IOnboardingUnitsViewModel viewModel)
+            : base((NextSequencerViewModel)viewModel, App.ErrorService!, false) => InitializeComponent();
+
         #region Component Definition
 
         private void InitializeComponent()

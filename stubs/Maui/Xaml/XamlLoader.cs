@@ -48,6 +48,19 @@ namespace Microsoft.Maui.Controls.Xaml
             XamlLoader.Load(view!, xaml);
             return view;
         }
+
+        /// <summary>Builds the view from the XAML resource of <paramref name="callingType"/> (its name + ".xaml"), when it has one.</summary>
+        public static TXaml LoadFromXaml<TXaml>(this TXaml view, Type callingType)
+        {
+            var name = callingType.Assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith("." + callingType.Name + ".xaml", StringComparison.Ordinal));
+            if (name != null)
+            {
+                using var reader = new StreamReader(callingType.Assembly.GetManifestResourceStream(name)!);
+                XamlLoader.Load(view!, reader.ReadToEnd());
+            }
+
+            return view;
+        }
     }
 
     /// <summary>Turns XAML text into objects: elements, properties, bindings, resources, templates and event handlers.</summary>

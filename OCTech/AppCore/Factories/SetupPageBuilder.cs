@@ -1,0 +1,281 @@
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq.Expressions;
+using System.Windows.Input;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.Resources;
+
+namespace OCTech.AppCore.Factories;
+
+/// <summary>
+/// Builds the setup assistant's pages from their view model, the page's binding context: the title, one row per key under the page's content, and the activation.
+/// </summary>
+public static class SetupPageBuilderExtensions
+{
+    /// <summary>Starts describing the page; each call applies at once.</summary>
+    public static SetupPageBuilder<T> Build<T>(this ContentPage page)
+        where T : class => new(page);
+
+    /// <summary>Describes the page (<paramref name="bttt"/>), its rows (<paramref name="bttu"/>) and its events (<paramref name="bttv"/>), then shows the rows and activates the page.</summary>
+    public static void Build<T>(this ContentPage page, Func<SetupPageBuilder<T>, object>? bttt = null, Func<SetupPageBuilder<T>, object>? bttu = null,
+        Func<SetupPageBuilder<T>, object>? bttv = null)
+        where T : class
+    {
+        var builder = new SetupPageBuilder<T>(page);
+        bttt?.Invoke(builder);
+        bttu?.Invoke(builder);
+        bttv?.Invoke(builder);
+        builder.Show();
+    }
+}
+
+/// <summary>
+/// Describes a setup page: its texts, its rows and its activation.
+/// </summary>
+public sealed class SetupPageBuilder<T>(ContentPage page)
+    where T : class
+{
+    readonly List<KeyBuilder<T>> keys = [];
+    IDictionary<string, string> language = DefaultBindings.Current.Language;
+    string? help;
+    Action<dynamic, T, SetupPageBuilder<T>>? activated;
+
+    /// <summary>Gets the measurement system the page uses.</summary>
+    public string? MeasurementSystem { get; private set; }
+
+    /// <summary>Sets the title, by key.</summary>
+    public SetupPageBuilder<T> LocalizedTitle(string key)
+    {
+        page.Title = Text(key);
+        return this;
+    }
+
+    /// <summary>Sets the texts of the keys.</summary>
+    public SetupPageBuilder<T> Language(IDictionary<string, string> texts)
+    {
+        language = texts;
+        return this;
+    }
+
+    /// <summary>Sets the texts of the keys.</summary>
+    public SetupPageBuilder<T> StringFrom(IDictionary<string, string> texts) => Language(texts);
+
+    /// <summary>Adds a help text under the rows, by key.</summary>
+    public SetupPageBuilder<T> HelpText(string key)
+    {
+        help = key;
+        return this;
+    }
+
+    /// <summary>Shows a title view, by key, in place of the title.</summary>
+    public SetupPageBuilder<T> HasTitleView(out View titleView, string key)
+    {
+        titleView = new Label { Text = Text(key) };
+        NavigationPage.SetTitleView(page, titleView);
+        page.Title = Text(key);
+        return this;
+    }
+
+    /// <summary>Adds a Done button that goes back.</summary>
+    public SetupPageBuilder<T> UsesNavigation(INavigationService navigationService)
+    {
+        page.ToolbarItems.Add(new ToolbarItem { Text = "Done", Command = new Command(async () => await navigationService.NavigateBackAsync()) });
+        return this;
+    }
+
+    /// <summary>Sets the measurement system the page uses.</summary>
+    public SetupPageBuilder<T> UsesMeasurementSystem(string measurementSystem)
+    {
+        MeasurementSystem = measurementSystem;
+        return this;
+    }
+
+    /// <summary>Adds the options, in the order given; headers go first.</summary>
+    public SetupPageBuilder<T> HasOptions(Func<KeyBuilder<T>, KeyBuilder<T>>? cttt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cutt = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cuut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cuuu = null) => HasKeys(cttt, cutt, cuut, cuuu);
+
+    /// <summary>Adds the keys, in the order given; headers go first.</summary>
+    public SetupPageBuilder<T> HasKeys(Func<KeyBuilder<T>, KeyBuilder<T>>? cttt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cutt = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cuut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cuuu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cvut = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cvvt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cvvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cvvv = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cwtt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwuu = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cwvt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwvv = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cxtt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxuu = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cxvt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxvv = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cyvv = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cyvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cyyt = null,
+        Func<KeyBuilder<T>, KeyBuilder<T>>? cyyu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? ctytt = null)
+    {
+        foreach (var key in new[] { cttt, cutt, cuut, cuuu, cvut, cvvt, cvvu, cvvv, cwtt, cwut, cwuu, cwvt, cwvu, cwvv, cxtt, cxut, cxuu, cxvt, cxvu, cxvv, cyvv, cyvu, cyyt, cyyu, ctytt })
+        {
+            if (key?.Invoke(new KeyBuilder<T>()) is { KeyName: not null } built)
+            {
+                keys.Add(built);
+            }
+        }
+
+        return this;
+    }
+
+    /// <summary>Runs once the rows show, with the page, its view model and this builder.</summary>
+    public SetupPageBuilder<T> OnActivated(Action<dynamic, T, SetupPageBuilder<T>> handler)
+    {
+        activated = handler;
+        return this;
+    }
+
+    internal string Text(string key) => language.TryGetValue(key, out var text) ? text : key;
+
+    internal void Show()
+    {
+        var viewModel = (T)page.BindingContext;
+        var rows = new VerticalStackLayout();
+        var content = page.Content;
+        page.Content = null;
+        if (content != null)
+        {
+            rows.Add(content);
+        }
+
+        foreach (var key in keys.OrderBy(k => !k.IsHeaderKey))
+        {
+            rows.Add(key.Create(viewModel, this));
+        }
+
+        if (help != null)
+        {
+            rows.Add(new Label { Text = Text(help) });
+        }
+
+        page.Content = new ScrollView { Content = rows };
+        activated?.Invoke(page, viewModel, this);
+    }
+}
+
+/// <summary>
+/// One row of a setup page: a header, a command button, or a value of the view model.
+/// </summary>
+public class KeyBuilder<T>
+    where T : class
+{
+    Func<T, ICommand?>? command;
+
+    internal string? KeyName { get; set; }
+
+    internal object? ChoiceValue { get; set; }
+
+    internal bool IsHeaderKey { get; private set; }
+
+    /// <summary>Sets the row's key, its text.</summary>
+    public KeyBuilder<T> Key(string key)
+    {
+        KeyName = key;
+        return this;
+    }
+
+    /// <summary>Makes a flag row one choice of a group, standing for <paramref name="value"/>.</summary>
+    public KeyBuilder<T> Value(object? value)
+    {
+        ChoiceValue = value;
+        return this;
+    }
+
+    /// <summary>Makes the row a header.</summary>
+    public KeyBuilder<T> IsHeader()
+    {
+        IsHeaderKey = true;
+        return this;
+    }
+
+    /// <summary>Makes the row a button that runs the view model's command.</summary>
+    public KeyBuilder<T> Command(Func<T, ICommand?> getter)
+    {
+        command = getter;
+        return this;
+    }
+
+    /// <summary>Binds the row to a property of the view model.</summary>
+    public KeyBuilder<T, TValue> As<TValue>(Expression<Func<T, TValue>> property) => new(this, property);
+
+    internal virtual View Create(T viewModel, SetupPageBuilder<T> builder) => IsHeaderKey
+        ? new Label { Text = builder.Text(KeyName!), FontAttributes = FontAttributes.Bold }
+        : new Button { Text = builder.Text(KeyName!), Command = command?.Invoke(viewModel) };
+}
+
+/// <summary>
+/// A row bound to a property of the view model: a choice or a switch for a flag, a picker for an enumeration, an entry for other values.
+/// </summary>
+public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
+    where T : class
+{
+    readonly Func<T, TValue> getter;
+    readonly string name;
+    Action<T, TValue>? setter;
+
+    internal KeyBuilder(KeyBuilder<T> key, Expression<Func<T, TValue>> property)
+    {
+        KeyName = key.KeyName;
+        ChoiceValue = key.ChoiceValue;
+        getter = property.Compile();
+        name = ((MemberExpression)property.Body).Member.Name;
+    }
+
+    /// <summary>Sets how a value the user enters reaches the view model.</summary>
+    public KeyBuilder<T, TValue> To(Action<T, TValue> changed)
+    {
+        setter = changed;
+        return this;
+    }
+
+    internal override View Create(T viewModel, SetupPageBuilder<T> builder)
+    {
+        var title = builder.Text(KeyName!);
+        View view;
+        Action refresh;
+        if (typeof(TValue) == typeof(bool) && ChoiceValue != null)
+        {
+            var radio = new RadioButton { Content = title };
+            radio.CheckedChanged += (_, e) => Set(e.Value ? true : getter(viewModel));
+            (view, refresh) = (radio, () => radio.IsChecked = (bool)(object)getter(viewModel)!);
+        }
+        else if (typeof(TValue) == typeof(bool))
+        {
+            var toggle = new Switch { AutomationId = title };
+            toggle.Toggled += (_, e) => Set(e.Value);
+            (view, refresh) = (toggle, () => toggle.IsToggled = (bool)(object)getter(viewModel)!);
+        }
+        else if (typeof(TValue).IsEnum)
+        {
+            var picker = new Picker { Title = title, ItemsSource = Enum.GetNames(typeof(TValue)) };
+            picker.SelectedIndexChanged += (_, _) => Set(Enum.Parse(typeof(TValue), (string)picker.SelectedItem!));
+            (view, refresh) = (picker, () => picker.SelectedItem = getter(viewModel)!.ToString());
+        }
+        else
+        {
+            var entry = new Entry { Placeholder = title };
+            entry.Completed += (_, _) => Set(Convert.ChangeType(entry.Text, typeof(TValue), CultureInfo.InvariantCulture));
+            (view, refresh) = (entry, () => entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture));
+        }
+
+        refresh();
+        if (viewModel is INotifyPropertyChanged notifying)
+        {
+            notifying.PropertyChanged += (_, e) =>
+            {
+                if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name)
+                {
+                    view.Dispatcher.Dispatch(refresh);
+                }
+            };
+        }
+
+        return view;
+
+        void Set(object? value)
+        {
+            if (!Equals(value, getter(viewModel)))
+            {
+                setter?.Invoke(viewModel, (TValue)value!);
+            }
+        }
+    }
+}
