@@ -7,8 +7,12 @@ using OCTech.Mvvm.Core.Resources;
 
 namespace OCTech.AppCore.Factories;
 
+/// <summary>Describes one row of a setup page.</summary>
+public delegate KeyBuilder<T> KeyRow<T>(KeyBuilder<T> key)
+    where T : class;
+
 /// <summary>
-/// Builds the setup assistant's pages from their view model, the page's binding context: the title, one row per key under the page's content, and the activation.
+/// Builds the setup assistant's pages from their view model (the binding context): the title, one row per key under the page's content, and the activation.
 /// </summary>
 public static class SetupPageBuilderExtensions
 {
@@ -16,7 +20,7 @@ public static class SetupPageBuilderExtensions
     public static SetupPageBuilder<T> Build<T>(this ContentPage page)
         where T : class => new(page);
 
-    /// <summary>Describes the page (<paramref name="bttt"/>), its rows (<paramref name="bttu"/>) and its events (<paramref name="bttv"/>), then shows the rows and activates the page.</summary>
+    /// <summary>Describes the page (<paramref name="bttt"/>), its rows (<paramref name="bttu"/>) and its events (<paramref name="bttv"/>), then shows the rows.</summary>
     public static void Build<T>(this ContentPage page, Func<SetupPageBuilder<T>, object>? bttt = null, Func<SetupPageBuilder<T>, object>? bttu = null,
         Func<SetupPageBuilder<T>, object>? bttv = null)
         where T : class
@@ -40,88 +44,46 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     string? help;
     Action<dynamic, T, SetupPageBuilder<T>>? activated;
 
-    /// <summary>Gets the measurement system the page uses.</summary>
-    public string? MeasurementSystem { get; private set; }
-
     /// <summary>Sets the title, by key.</summary>
-    public SetupPageBuilder<T> LocalizedTitle(string key)
-    {
-        page.Title = Text(key);
-        return this;
-    }
+    public SetupPageBuilder<T> LocalizedTitle(string key) => Apply(() => page.Title = Text(key));
 
     /// <summary>Sets the texts of the keys.</summary>
-    public SetupPageBuilder<T> Language(IDictionary<string, string> texts)
-    {
-        language = texts;
-        return this;
-    }
+    public SetupPageBuilder<T> Language(IDictionary<string, string> texts) => Apply(() => language = texts);
 
     /// <summary>Sets the texts of the keys.</summary>
     public SetupPageBuilder<T> StringFrom(IDictionary<string, string> texts) => Language(texts);
 
     /// <summary>Adds a help text under the rows, by key.</summary>
-    public SetupPageBuilder<T> HelpText(string key)
-    {
-        help = key;
-        return this;
-    }
+    public SetupPageBuilder<T> HelpText(string key) => Apply(() => help = key);
 
     /// <summary>Shows a title view, by key, in place of the title.</summary>
     public SetupPageBuilder<T> HasTitleView(out View titleView, string key)
     {
-        titleView = new Label { Text = Text(key) };
-        NavigationPage.SetTitleView(page, titleView);
-        page.Title = Text(key);
-        return this;
+        NavigationPage.SetTitleView(page, titleView = new Label { Text = Text(key) });
+        return LocalizedTitle(key);
     }
 
     /// <summary>Adds a Done button that goes back.</summary>
-    public SetupPageBuilder<T> UsesNavigation(INavigationService navigationService)
-    {
-        page.ToolbarItems.Add(new ToolbarItem { Text = "Done", Command = new Command(async () => await navigationService.NavigateBackAsync()) });
-        return this;
-    }
+    public SetupPageBuilder<T> UsesNavigation(INavigationService navigationService) =>
+        Apply(() => page.ToolbarItems.Add(new ToolbarItem { Text = "Done", Command = new Command(async () => await navigationService.NavigateBackAsync()) }));
 
-    /// <summary>Sets the measurement system the page uses.</summary>
-    public SetupPageBuilder<T> UsesMeasurementSystem(string measurementSystem)
-    {
-        MeasurementSystem = measurementSystem;
-        return this;
-    }
+    /// <summary>Uses a measurement system; the setup rows carry no units.</summary>
+    public SetupPageBuilder<T> UsesMeasurementSystem(string measurementSystem) => this;
 
-    /// <summary>Adds the options, in the order given; headers go first.</summary>
-    public SetupPageBuilder<T> HasOptions(Func<KeyBuilder<T>, KeyBuilder<T>>? cttt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cutt = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cuut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cuuu = null) => HasKeys(cttt, cutt, cuut, cuuu);
+    /// <summary>Adds the options in the order given; headers go first.</summary>
+    public SetupPageBuilder<T> HasOptions(KeyRow<T>? cttt = null, KeyRow<T>? cutt = null, KeyRow<T>? cuut = null, KeyRow<T>? cuuu = null) => HasKeys(cttt, cutt, cuut, cuuu);
 
-    /// <summary>Adds the keys, in the order given; headers go first.</summary>
-    public SetupPageBuilder<T> HasKeys(Func<KeyBuilder<T>, KeyBuilder<T>>? cttt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cutt = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cuut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cuuu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cvut = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cvvt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cvvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cvvv = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cwtt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwuu = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cwvt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cwvv = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cxtt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxut = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxuu = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cxvt = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cxvv = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cyvv = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cyvu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? cyyt = null,
-        Func<KeyBuilder<T>, KeyBuilder<T>>? cyyu = null, Func<KeyBuilder<T>, KeyBuilder<T>>? ctytt = null)
-    {
-        foreach (var key in new[] { cttt, cutt, cuut, cuuu, cvut, cvvt, cvvu, cvvv, cwtt, cwut, cwuu, cwvt, cwvu, cwvv, cxtt, cxut, cxuu, cxvt, cxvu, cxvv, cyvv, cyvu, cyyt, cyyu, ctytt })
-        {
-            if (key?.Invoke(new KeyBuilder<T>()) is { KeyName: not null } built)
-            {
-                keys.Add(built);
-            }
-        }
-
-        return this;
-    }
+    /// <summary>Adds the keys in the order given; headers go first.</summary>
+    public SetupPageBuilder<T> HasKeys(KeyRow<T>? cttt = null, KeyRow<T>? cutt = null, KeyRow<T>? cuut = null, KeyRow<T>? cuuu = null, KeyRow<T>? cvut = null,
+        KeyRow<T>? cvvt = null, KeyRow<T>? cvvu = null, KeyRow<T>? cvvv = null, KeyRow<T>? cwtt = null, KeyRow<T>? cwut = null, KeyRow<T>? cwuu = null,
+        KeyRow<T>? cwvt = null, KeyRow<T>? cwvu = null, KeyRow<T>? cwvv = null, KeyRow<T>? cxtt = null, KeyRow<T>? cxut = null, KeyRow<T>? cxuu = null,
+        KeyRow<T>? cxvt = null, KeyRow<T>? cxvu = null, KeyRow<T>? cxvv = null, KeyRow<T>? cyvv = null, KeyRow<T>? cyvu = null, KeyRow<T>? cyyt = null,
+        KeyRow<T>? cyyu = null, KeyRow<T>? ctytt = null) =>
+        Apply(() => keys.AddRange(new[] { cttt, cutt, cuut, cuuu, cvut, cvvt, cvvu, cvvv, cwtt, cwut, cwuu, cwvt, cwvu, cwvv, cxtt, cxut, cxuu, cxvt, cxvu, cxvv, cyvv, cyvu, cyyt, cyyu, ctytt }
+            .Select(row => row?.Invoke(new KeyBuilder<T>())).OfType<KeyBuilder<T>>().Where(k => k.KeyName != null)));
 
     /// <summary>Runs once the rows show, with the page, its view model and this builder.</summary>
-    public SetupPageBuilder<T> OnActivated(Action<dynamic, T, SetupPageBuilder<T>> handler)
-    {
-        activated = handler;
-        return this;
-    }
+    public SetupPageBuilder<T> OnActivated(Action<dynamic, T, SetupPageBuilder<T>> handler) => Apply(() => activated = handler);
 
     internal string Text(string key) => language.TryGetValue(key, out var text) ? text : key;
 
@@ -129,10 +91,9 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     {
         var viewModel = (T)page.BindingContext;
         var rows = new VerticalStackLayout();
-        var content = page.Content;
-        page.Content = null;
-        if (content != null)
+        if (page.Content is { } content)
         {
+            page.Content = null;
             rows.Add(content);
         }
 
@@ -148,6 +109,12 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
 
         page.Content = new ScrollView { Content = rows };
         activated?.Invoke(page, viewModel, this);
+    }
+
+    SetupPageBuilder<T> Apply(Action change)
+    {
+        change();
+        return this;
     }
 }
 
@@ -165,33 +132,17 @@ public class KeyBuilder<T>
 
     internal bool IsHeaderKey { get; private set; }
 
-    /// <summary>Sets the row's key, its text.</summary>
-    public KeyBuilder<T> Key(string key)
-    {
-        KeyName = key;
-        return this;
-    }
+    /// <summary>Sets the row's key.</summary>
+    public KeyBuilder<T> Key(string key) => Apply(() => KeyName = key);
 
     /// <summary>Makes a flag row one choice of a group, standing for <paramref name="value"/>.</summary>
-    public KeyBuilder<T> Value(object? value)
-    {
-        ChoiceValue = value;
-        return this;
-    }
+    public KeyBuilder<T> Value(object? value) => Apply(() => ChoiceValue = value);
 
     /// <summary>Makes the row a header.</summary>
-    public KeyBuilder<T> IsHeader()
-    {
-        IsHeaderKey = true;
-        return this;
-    }
+    public KeyBuilder<T> IsHeader() => Apply(() => IsHeaderKey = true);
 
     /// <summary>Makes the row a button that runs the view model's command.</summary>
-    public KeyBuilder<T> Command(Func<T, ICommand?> getter)
-    {
-        command = getter;
-        return this;
-    }
+    public KeyBuilder<T> Command(Func<T, ICommand?> getter) => Apply(() => command = getter);
 
     /// <summary>Binds the row to a property of the view model.</summary>
     public KeyBuilder<T, TValue> As<TValue>(Expression<Func<T, TValue>> property) => new(this, property);
@@ -199,6 +150,12 @@ public class KeyBuilder<T>
     internal virtual View Create(T viewModel, SetupPageBuilder<T> builder) => IsHeaderKey
         ? new Label { Text = builder.Text(KeyName!), FontAttributes = FontAttributes.Bold }
         : new Button { Text = builder.Text(KeyName!), Command = command?.Invoke(viewModel) };
+
+    KeyBuilder<T> Apply(Action change)
+    {
+        change();
+        return this;
+    }
 }
 
 /// <summary>
@@ -213,10 +170,7 @@ public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
 
     internal KeyBuilder(KeyBuilder<T> key, Expression<Func<T, TValue>> property)
     {
-        KeyName = key.KeyName;
-        ChoiceValue = key.ChoiceValue;
-        getter = property.Compile();
-        name = ((MemberExpression)property.Body).Member.Name;
+        (KeyName, ChoiceValue, getter, name) = (key.KeyName, key.ChoiceValue, property.Compile(), ((MemberExpression)property.Body).Member.Name);
     }
 
     /// <summary>Sets how a value the user enters reaches the view model.</summary>
@@ -257,17 +211,13 @@ public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
         }
 
         refresh();
-        if (viewModel is INotifyPropertyChanged notifying)
+        ((INotifyPropertyChanged)viewModel).PropertyChanged += (_, e) =>
         {
-            notifying.PropertyChanged += (_, e) =>
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name)
             {
-                if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name)
-                {
-                    view.Dispatcher.Dispatch(refresh);
-                }
-            };
-        }
-
+                view.Dispatcher.Dispatch(refresh);
+            }
+        };
         return view;
 
         void Set(object? value)
