@@ -5,3 +5,8 @@ namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } 
 namespace OCTech.Utilities { internal static class PendingNamespace { } }
 namespace OCTech.Utilities.Services { internal static class PendingNamespace { } }
 namespace OCTech.Resources.Delegates { internal static class PendingNamespace { } }
+namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }
+namespace OBDFusion.Resources.Styles { internal static class PendingNamespace { } }
+namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
+namespace OCTech.Core.Primitives { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Localisation.Constants { internal static class PendingNamespace { } }
