@@ -45,6 +45,11 @@ public abstract class LifecycleContentPage : ContentPage
     {
     }
 
+    protected LifecycleContentPage(ILifecycleResponder responder, IErrorService errorService)
+        : this(responder)
+    {
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void LifecycleContentPage_Unloaded(object? sender, EventArgs e)
     {
