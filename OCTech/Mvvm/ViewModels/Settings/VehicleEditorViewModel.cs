@@ -1,7 +1,11 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Microsoft.Maui.Storage;
+using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
+using OCTech.OBD2;
+using OCTech.OBD2.Enhanced;
 using OCTech.OBD2.Primitives;
 using OCTech.Utilities.VehicleManagement;
 using OCTech.Utilities.VehicleReporting;
@@ -13,6 +17,8 @@ namespace OCTech.Mvvm.ViewModels.Settings;
 /// </summary>
 public sealed class VehicleEditorViewModel : ObservableObject
 {
+    /// <summary>The store's product that unlocks enhanced diagnostics.</summary>
+    public const string EnhancedDiagnosticsProductId = "enhanced_diagnostics";
     readonly IVehicleManagementService vehicleManagementService;
     readonly INavigationService? navigationService;
     Vehicle? selectedVehicle;
@@ -21,7 +27,8 @@ public sealed class VehicleEditorViewModel : ObservableObject
     /// <summary>
     /// Initializes a new instance of the <see cref="VehicleEditorViewModel"/> class.
     /// </summary>
-    public VehicleEditorViewModel(IVehicleManagementService vehicleManagementService, INavigationService? navigationService = null)
+    public VehicleEditorViewModel(IVehicleManagementService vehicleManagementService, ScanTool scanTool, INavigationService? navigationService = null,
+        IInAppPurchaseService? purchases = null, IDialogService? dialogService = null)
     {
         this.vehicleManagementService = vehicleManagementService;
         this.navigationService = navigationService;
@@ -40,6 +47,22 @@ public sealed class VehicleEditorViewModel : ObservableObject
             var result = await navigationService!.VehicleEditor.ShowManuallyAddVehicle();
             Message = result.WasSaved ? "The vehicle was saved." : "The vehicle was not saved.";
             Refresh();
+        });
+        EnhancedDiagnosticsCommand = new AsyncRelayCommand(async () =>
+        {
+            if (purchases == null || !await purchases.IsPurchasedAsync(EnhancedDiagnosticsProductId))
+            {
+                Message = "Enhanced diagnostics is an extra: buy it in Settings, Extras.";
+            }
+            else if (!scanTool.IsConnected || selectedVehicle == null)
+            {
+                Message = "Connect to the vehicle first.";
+            }
+            else if (await dialogService!.DisplayNetworkSelectionAsync(NetworkType.Enhanced) != null)
+            {
+                await navigationService!.VehicleEditor.ShowNetworkViewer(selectedVehicle,
+                    new EnhancedDiagnostic(Path.Combine(FileSystem.AppDataDirectory, "Vehicles", selectedVehicle.Id), scanTool));
+            }
         });
     }
 
@@ -91,6 +114,8 @@ public sealed class VehicleEditorViewModel : ObservableObject
     public ICommand DeleteCommand { get; }
 
     public ICommand ManuallyAddVehicleCommand { get; }
+
+    public ICommand EnhancedDiagnosticsCommand { get; }
 
     void Save()
     {
