@@ -1,4 +1,11 @@
+using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
+using OBDFusion.Pages.Dashboards;
+using OBDFusion.Pages.Settings.CarScreen;
+using OBDFusion.Platforms;
+using OCTech.AppCore.PIDs;
+using OCTech.Utilities.Services;
+using OCTech.Utilities.Sensors;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Diagnostics;
 using OBDFusion.Pages.Dashboards;
@@ -44,15 +51,12 @@ public static class MauiProgram
         services.AddSingleton(sp =>
         {
             var settings = new ScanToolSettings();
-            sp.GetRequiredService<Preferences>().Apply(settings);
+            sp.GetRequiredService<Preferences>().Bind(settings);
             return settings;
         });
         services.AddSingleton<IUnitSystemProvider>(sp => AppInformationCache.Instance.LoadFromPreferences(sp.GetRequiredService<Preferences>(), new UnitSystemProvider()));
         services.AddSingleton<ScanTool>();
         services.AddSingleton<IPIDMonitor, PIDMonitor>();
-        services.AddSingleton<IVehicleManagementService, VehicleManagementService>();
-        services.AddSingleton<IScanToolHelperService, ScanToolHelperService>();
-        services.AddSingleton<IUserInitiatedActionHandler, UserInitiatedActionHandler>();
         services.AddTransient<VehicleEditorViewModel>();
         services.AddTransient<ManuallyAddVehicleViewModel>();
         services.AddTransient<UserDefinedPidsViewModel>();
@@ -92,6 +96,38 @@ public static class MauiProgram
         services.AddSingleton<CustomizeHistoryViewModel>();
         services.AddTransient<CustomizeViewModel>();
         services.AddDashboards();
+        services.AddSingleton<IMessenger, WeakReferenceMessenger>();
+        services.AddSingleton<IMainThreadService, MainThreadService>();
+        services.AddSingleton<IAnalyticsService, AnalyticsService>();
+        services.AddSingleton<IApplicationLicenseValidator, ApplicationLicenseValidator>();
+        services.AddSingleton<IAppInformationService, AppInformationService>();
+        services.AddSingleton(VersionTracking.Default);
+        services.AddSingleton<ICompatibilityService, CompatibilityService>();
+        services.AddSingleton<IDeviceDisplayService, DeviceDisplayService>();
+        services.AddSingleton<IClipboardService, MauiClipboardService>();
+        services.AddSingleton<INetworkConnectivityService, NetworkConnectivityService>();
+        services.AddSingleton<IPermissionService, PermissionService>();
+        services.AddSingleton<IPlatformDeviceSignatureProvider, PlatformDeviceSignatureProvider>();
+        services.AddSingleton<ISensorManagerService, SensorManagerService>();
+        services.AddSingleton<ISecureKeyValueStore, SecureKeyValueStore>();
+        services.AddSingleton<CustomerSupportService, MauiCustomerSupportService>();
+        services.AddSingleton<GeneralPreferences>();
+        services.AddSingleton<IFilePathService, FilePathService>();
+        services.AddSingleton<IVehicleManagementService, VehicleManagementService>();
+        services.AddSingleton<IEnhancedDiagnosticService, EnhancedDiagnosticService>();
+        services.AddSingleton<ILicenseService, LicenseService>();
+        services.AddSingleton<IScanToolHelperService, ScanToolHelperService>();
+        services.AddSingleton<IUserInitiatedActionHandler, UserInitiatedActionHandler>();
+        services.AddSingleton<ILoggableItemSupportService, LoggableItemSupportService>();
+        services.AddSingleton<ICarScreenService, CarScreenService>();
+        services.AddTransient<ModalCarScreenSurfaceViewModel>();
+        services.AddTransient<CarScreenViewModel>();
+        services.AddTransient<CarScreenScreensViewModel>();
+        services.AddTransient<CarScreenConfigurationViewModel>();
+        services.AddTransient<CarScreenPage>();
+        services.AddTransient<CarScreenScreensPage>();
+        services.AddTransient<CarScreenConfigurationPage>();
+        Handlers.Customize();
         configure(services);
         return builder.Build();
     }

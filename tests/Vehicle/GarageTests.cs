@@ -5,7 +5,7 @@ using Microsoft.Maui.Dispatching;
 using OBDFusion.Pages.Settings;
 using OBDFusion.Pages.VehicleEditor;
 using OCTech.AppCore.Connection;
-using OCTech.AppCore.Services;
+using OCTech.InAppPurchasing.Services;
 using OCTech.Mvvm.ViewModels.Settings;
 using OCTech.OBD2;
 using OCTech.OBD2.PluginModule;

@@ -42,8 +42,20 @@ public static class ScanToolPreferences
     /// <summary>The default Wi-Fi port.</summary>
     public const int DefaultWiFiPort = 35000;
 
-    /// <summary>Fills the scan tool's settings from the preferences.</summary>
-    public static void Apply(this Preferences preferences, ScanToolSettings settings)
+    /// <summary>Fills the scan tool's settings from the preferences, and again whenever one of these preferences changes.</summary>
+    public static void Bind(this Preferences preferences, ScanToolSettings settings)
+    {
+        Apply(preferences, settings);
+        preferences.PreferenceChanged += (_, key) =>
+        {
+            if (key is ConnectionType or WiFiAddress or WiFiPort or BluetoothDeviceId or BluetoothDeviceName or Protocol or ConnectTimeout or EcuResponseTimeout or UseFastPolling)
+            {
+                Apply(preferences, settings);
+            }
+        };
+    }
+
+    static void Apply(Preferences preferences, ScanToolSettings settings)
     {
         settings.ConnectionType = preferences.Get(ConnectionType, OBD2.Communications.ConnectionType.WiFi);
         settings.Host = preferences.Get(WiFiAddress, DefaultWiFiAddress);

@@ -1,8 +1,10 @@
+using CommunityToolkit.Mvvm.Messaging;
+using OCTech.AppCore.CarScreen;
 using OCTech.AppCore.Connection;
 using OCTech.OBD2;
 using OCTech.OBD2.Exceptions;
 using OCTech.OBD2.TroubleCodes;
-using OCTech.Utilities.Settings;
+using OCTech.Utilities.Actions;
 
 namespace OCTech.AppCore.Services;
 
@@ -20,21 +22,25 @@ public interface IScanToolHelperService
 }
 
 /// <summary>
-/// Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails.
+/// Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails, and the car screen's actions that the licence and the connection allow.
 /// </summary>
 public interface IUserInitiatedActionHandler
 {
+    License CurrentLicense { get; }
+
     /// <summary>Gets a value indicating whether a real vehicle (not the simulation) is connected.</summary>
     bool IsInRealEnvironment { get; }
 
-    /// <summary>Starts showing the connection's events: a lost connection is reported.</summary>
+    /// <summary>Starts taking the car screen's actions and reporting a lost connection.</summary>
     void StartEventsSubscription();
 
-    /// <summary>Stops showing the connection's events.</summary>
+    /// <summary>Stops taking the car screen's actions and reporting a lost connection.</summary>
     void StopEventsSubscription();
 
-    /// <summary>Connects with the connection settings of the preferences, showing the progress; a failure is shown unless <paramref name="isAutomaticConnection"/>.</summary>
+    /// <summary>Connects with the connection settings, showing the progress; a failure is shown unless <paramref name="isAutomaticConnection"/>.</summary>
     Task RequestInitializeScanToolAsync(bool isAutomaticConnection);
+
+    Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action);
 }
 
 /// <inheritdoc />
@@ -48,19 +54,30 @@ public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperSe
 }
 
 /// <inheritdoc />
-public sealed class UserInitiatedActionHandler(ScanTool scanTool, Preferences preferences, IErrorService errorService, IDialogService? dialogService = null)
-    : IUserInitiatedActionHandler
+public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseService licenseService, IMessenger messenger, IErrorService errorService,
+    IDialogService? dialogService = null) : IUserInitiatedActionHandler
 {
+    bool isSubscribed;
     bool requesting;
+
+    public License CurrentLicense => licenseService.CurrentLicense;
 
     /// <inheritdoc />
     public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
 
     /// <inheritdoc />
-    public void StartEventsSubscription() => scanTool.ConnectionStatusDetailsStatusChanged += OnStatusChanged;
+    public void StartEventsSubscription()
+    {
+        isSubscribed = true;
+        scanTool.ConnectionStatusDetailsStatusChanged += OnStatusChanged;
+    }
 
     /// <inheritdoc />
-    public void StopEventsSubscription() => scanTool.ConnectionStatusDetailsStatusChanged -= OnStatusChanged;
+    public void StopEventsSubscription()
+    {
+        isSubscribed = false;
+        scanTool.ConnectionStatusDetailsStatusChanged -= OnStatusChanged;
+    }
 
     /// <inheritdoc />
     public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
@@ -71,7 +88,6 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, Preferences pr
         }
 
         requesting = true;
-        preferences.Apply(scanTool.Settings);
         var progress = new ConnectionProgressHandler();
         void Report(object? sender, ConnectionProgressEventArgs e) => progress.Report(e.Message);
         scanTool.ConnectionProgressChanged += Report;
@@ -83,6 +99,7 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, Preferences pr
         catch (ObdConnectionException e) when (!isAutomaticConnection)
         {
             errorService.ShowError("Connection Failed", e.Message);
+            messenger.Send(new AlertMessage("Connection Failed", e.Message), nameof(AlertMessage));
         }
         catch (ObdConnectionException)
         {
@@ -96,6 +113,17 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, Preferences pr
                 await dialogService.DismissConnectionProgressDialogAsync();
             }
         }
+    }
+
+    public Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action)
+    {
+        if (!isSubscribed || (action.RequiredRealConnection && !IsInRealEnvironment) || (action.RequiredFileSystemContext && !CurrentLicense.AccessFiles))
+        {
+            return Task.FromResult(false);
+        }
+
+        messenger.Send(new UserInitiatedActionMessage(action));
+        return Task.FromResult(true);
     }
 
     void OnStatusChanged(object? sender, ConnectionStatusDetailsEventArgs e)

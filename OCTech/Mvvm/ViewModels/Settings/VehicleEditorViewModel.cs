@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Storage;
 using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
+using OCTech.InAppPurchasing.Services;
 using OCTech.OBD2;
 using OCTech.OBD2.Enhanced;
 using OCTech.OBD2.Primitives;

@@ -1,3 +1,11 @@
+using CommunityToolkit.Mvvm.Input;
+using OBDFusion.Platforms.iOS;
+using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.Interfaces;
+using OCTech.AppCore.Primitives;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.ViewModels;
+
 namespace OBDFusion.Pages.Settings.CarScreen;
 
 public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponder
@@ -26,6 +34,58 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
             new CarScreenActionOption(UserInitiatedAction.BackNext, carScreenService.Configuration),
             new CarScreenActionOption(UserInitiatedAction.Select, carScreenService.Configuration),
         ];
+
+        carScreenService.IsConnectedChanged += CarScreenServiceOnIsConnectedChanged;
+    }
+
+    public const string MockCarScreenKey = "CarScreen.MockCarScreen";
+
+    public bool IsPaired => false;
+
+    public bool IsConnectedToCarScreen => carScreenService.IsConnected;
+
+    public bool IsMirroring => false;
+
+    public bool IsMockCarScreenEnabled
+    {
+        get => Microsoft.Maui.Storage.Preferences.Default.Get(MockCarScreenKey, false);
+        set
+        {
+            Microsoft.Maui.Storage.Preferences.Default.Set(MockCarScreenKey, value);
+            NotifyPropertyChanged();
+        }
+    }
+
+    public bool IsSimulatedCarScreenEnabled
+    {
+        get => CarPlayHeadUnit.IsConnected;
+        set
+        {
+            if (value)
+            {
+                CarPlayHeadUnit.Connect();
+            }
+            else
+            {
+                CarPlayHeadUnit.Disconnect();
+            }
+
+            NotifyPropertyChanged();
+        }
+    }
+
+    public void OnSetup()
+    {
+    }
+
+    public void OnTearDown() => carScreenService.IsConnectedChanged -= CarScreenServiceOnIsConnectedChanged;
+
+    public void OnFocused()
+    {
+    }
+
+    public void OnLostFocus()
+    {
     }
 
     public string Name => carScreenService.Name;
@@ -42,6 +102,7 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         {
             ConfigureScreensCommand.NotifyCanExecuteChanged();
             NotifyPropertyChanged("IsCarScreenConnected");
+            NotifyPropertyChanged(nameof(IsConnectedToCarScreen));
         });
     }
 
@@ -51,7 +112,7 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         {
             if (configureScreensCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate
+                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
                 {
                     NavigationParameters navigation = new NavigationParameters();
                     navigation.Add(new NavigationParameter("CarScreenViewModel", this));

@@ -1,0 +1,30 @@
+using OCTech.AppCore.Services;
+
+namespace OCTech.Utilities.Services;
+
+/// <summary>
+/// Tells the app's name, version, maker and platform.
+/// </summary>
+public interface IAppInformationService
+{
+    string Name { get; }
+
+    string Version { get; }
+
+    string CompanyName { get; }
+
+    string CompanyBaseName { get; }
+
+    string Copyright { get; }
+
+    string PlatformName { get; }
+}
+
+/// <summary>
+/// Answers questions about the app's platform.
+/// </summary>
+public static class AppInformationServiceExtensions
+{
+    public static bool RunningPlatform(this IAppInformationService service, PlatformOSType platform) =>
+        string.Equals(service.PlatformName, platform.ToString(), StringComparison.OrdinalIgnoreCase);
+}
