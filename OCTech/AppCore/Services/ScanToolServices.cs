@@ -31,10 +31,8 @@ public interface IUserInitiatedActionHandler
     /// <summary>Gets a value indicating whether a real vehicle (not the simulation) is connected.</summary>
     bool IsInRealEnvironment { get; }
 
-    /// <summary>Starts taking the car screen's actions and reporting a lost connection.</summary>
     void StartEventsSubscription();
 
-    /// <summary>Stops taking the car screen's actions and reporting a lost connection.</summary>
     void StopEventsSubscription();
 
     /// <summary>Connects with the connection settings, showing the progress; a failure is shown unless <paramref name="isAutomaticConnection"/>.</summary>
@@ -65,19 +63,9 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseServic
     /// <inheritdoc />
     public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
 
-    /// <inheritdoc />
-    public void StartEventsSubscription()
-    {
-        isSubscribed = true;
-        scanTool.ConnectionStatusDetailsStatusChanged += OnStatusChanged;
-    }
+    public void StartEventsSubscription() => isSubscribed = true;
 
-    /// <inheritdoc />
-    public void StopEventsSubscription()
-    {
-        isSubscribed = false;
-        scanTool.ConnectionStatusDetailsStatusChanged -= OnStatusChanged;
-    }
+    public void StopEventsSubscription() => isSubscribed = false;
 
     /// <inheritdoc />
     public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
@@ -124,13 +112,5 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseServic
 
         messenger.Send(new UserInitiatedActionMessage(action));
         return Task.FromResult(true);
-    }
-
-    void OnStatusChanged(object? sender, ConnectionStatusDetailsEventArgs e)
-    {
-        if (!requesting && e.ConnectionStatus == ConnectionStatus.Disconnected && e.Message != "Disconnected")
-        {
-            errorService.ShowError("Connection Lost", e.Message ?? string.Empty);
-        }
     }
 }

@@ -7,7 +7,7 @@ using OCTech.OBD2.Parameters;
 namespace OCTech.Mvvm.ViewModels.Settings;
 
 /// <summary>
-/// Edits one user-defined PID.
+/// Edits one user-defined PID: its name, mode and PID number in hexadecimal, formula over the data bytes A, B, C…, unit symbol and CAN header.
 /// </summary>
 public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
@@ -33,22 +33,16 @@ public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedE
     /// <summary>Gets the PID being edited.</summary>
     public AdvancedUserPID? AdvancedUserPID { get; protected set; }
 
-    /// <summary>Gets or sets the name.</summary>
     public string? Name { get; set; }
 
-    /// <summary>Gets or sets the mode, in hexadecimal.</summary>
     public string? Mode { get; set; }
 
-    /// <summary>Gets or sets the PID number, in hexadecimal.</summary>
     public string? Pid { get; set; }
 
-    /// <summary>Gets or sets the formula over the data bytes A, B, C…</summary>
     public string? Formula { get; set; }
 
-    /// <summary>Gets or sets the unit symbol.</summary>
     public string? Units { get; set; }
 
-    /// <summary>Gets or sets the CAN header, or empty to broadcast.</summary>
     public string? Header { get; set; }
 
     /// <summary>Gets what is wrong with the PID, if anything.</summary>

@@ -23,7 +23,7 @@ public sealed class VehicleEditorViewModel : ObservableObject
     readonly IVehicleManagementService vehicleManagementService;
     readonly INavigationService? navigationService;
     Vehicle? selectedVehicle;
-    string? nickname, year, make, model, vin, message;
+    string? nickname, year, make, model, message;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="VehicleEditorViewModel"/> class.
@@ -67,13 +67,11 @@ public sealed class VehicleEditorViewModel : ObservableObject
         });
     }
 
-    /// <summary>Gets the garage's vehicles.</summary>
     public IReadOnlyList<Vehicle> Vehicles => [.. vehicleManagementService.Vehicles];
 
     /// <summary>Gets the active vehicle's line.</summary>
     public string ActiveVehicle => $"Active vehicle: {vehicleManagementService.ActiveVehicle?.Name ?? "none"}";
 
-    /// <summary>Gets or sets the vehicle being edited.</summary>
     public Vehicle? SelectedVehicle
     {
         get => selectedVehicle;
@@ -86,20 +84,13 @@ public sealed class VehicleEditorViewModel : ObservableObject
         }
     }
 
-    /// <summary>Gets or sets the nickname being edited.</summary>
     public string? Nickname { get => nickname; set => SetProperty(ref nickname, value); }
 
-    /// <summary>Gets or sets the model year being edited.</summary>
     public string? Year { get => year; set => SetProperty(ref year, value); }
 
-    /// <summary>Gets or sets the maker being edited.</summary>
     public string? Make { get => make; set => SetProperty(ref make, value); }
 
-    /// <summary>Gets or sets the model being edited.</summary>
     public string? Model { get => model; set => SetProperty(ref model, value); }
-
-    /// <summary>Gets the VIN of the vehicle being edited, as the car reported it.</summary>
-    public string? Vin { get => vin; private set => SetProperty(ref vin, value); }
 
     /// <summary>Gets the result of the last action.</summary>
     public string? Message { get => message; private set => SetProperty(ref message, value); }
@@ -158,7 +149,6 @@ public sealed class VehicleEditorViewModel : ObservableObject
         Year = configuration?.CarYear?.ToString();
         Make = configuration?.CarMake;
         Model = configuration?.CarModel;
-        Vin = configuration?.Vin;
         OnPropertyChanged(nameof(SupportedPids));
     }
 
@@ -178,22 +168,11 @@ public sealed class ManuallyAddVehicleViewModel(IVehicleManagementService vehicl
     /// <summary>Raised when the user saves.</summary>
     public event EventHandler? SaveClicked;
 
-    /// <summary>Gets or sets the nickname.</summary>
     public string? Nickname { get; set; }
-
-    /// <summary>Gets or sets the model year.</summary>
-    public string? Year { get; set; }
-
-    /// <summary>Gets or sets the maker.</summary>
-    public string? Make { get; set; }
-
-    /// <summary>Gets or sets the model.</summary>
-    public string? Model { get; set; }
 
     /// <summary>Gets the PID ranges to mark.</summary>
     public List<EcuSupportedItemsViewModel> SupportedSaePids { get; private set; } = [];
 
-    /// <summary>Gets the command that saves.</summary>
     public ICommand SaveCommand => new RelayCommand(() => SaveClicked?.Invoke(this, EventArgs.Empty));
 
     /// <summary>Sets the PID ranges to mark.</summary>
@@ -212,9 +191,6 @@ public sealed class ManuallyAddVehicleViewModel(IVehicleManagementService vehicl
         }
 
         var vehicle = new Vehicle { Name = Nickname.Trim() };
-        vehicle.VehicleSpecificConfiguration.CarYear = int.TryParse(Year, out var year) ? year : null;
-        vehicle.VehicleSpecificConfiguration.CarMake = Make;
-        vehicle.VehicleSpecificConfiguration.CarModel = Model;
         vehicle.VehicleReport.SupportedPids["Manual"] = [.. supportedSaePids.SelectMany(s => s.GpsPrata).Where(p => p.IsSupported).Select(p => p.Pid)];
         vehicleManagementService.AddVehicle(vehicle);
         return Task.FromResult(true);

@@ -10,20 +10,13 @@ using OCTech.Utilities.Settings;
 namespace OCTech.Mvvm.ViewModels.Setup;
 
 /// <summary>
-/// What the user sets up the connection for.
+/// What the user sets up the connection for: an adapter, the app's simulated vehicle, imported data, or details the user enters.
 /// </summary>
 public enum ConnectionDuty
 {
-    /// <summary>Connect to the vehicle through an adapter.</summary>
     Connect,
-
-    /// <summary>Use the app's simulated vehicle.</summary>
     Simulate,
-
-    /// <summary>Work with imported data.</summary>
     Import,
-
-    /// <summary>Connect with details the user enters.</summary>
     External,
 }
 
@@ -34,20 +27,16 @@ public class SetupAssistantMeasurementViewModel : NextSequencerViewModel
 {
     bool isMetric = AppInformationCache.Instance.IsMetric;
 
-    /// <summary>Gets or sets a value indicating whether metric units are chosen.</summary>
     public bool IsMetric
     {
         get => isMetric;
         set
         {
-            if (SetProperty(ref isMetric, value))
-            {
-                OnPropertyChanged(nameof(IsImperial));
-            }
+            SetProperty(ref isMetric, value);
+            OnPropertyChanged(nameof(IsImperial));
         }
     }
 
-    /// <summary>Gets or sets a value indicating whether imperial units are chosen.</summary>
     public bool IsImperial { get => !IsMetric; set => IsMetric = !value; }
 
     /// <inheritdoc />
@@ -66,7 +55,6 @@ public sealed class SetupAssistantUnitsViewModel : SetupAssistantMeasurementView
     /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets a value indicating whether the user confirmed the choice.</summary>
     public bool StatusOkPressed { get; private set; }
 
     /// <inheritdoc />
@@ -85,10 +73,8 @@ public sealed class SetupAssistantUnitsViewModel : SetupAssistantMeasurementView
 public sealed class SetupAssistantAdapterSelectionViewModel(Preferences preferences, ScanTool scanTool, IUserInitiatedActionHandler userInitiatedActionHandler)
     : NextSequencerViewModel, IOnboardingAdaptersViewModel
 {
-    /// <summary>Gets the ways to reach an adapter.</summary>
     public IReadOnlyList<ConnectionType> ConnectionTypes { get; } = Enum.GetValues<ConnectionType>();
 
-    /// <summary>Gets or sets the chosen way.</summary>
     public ConnectionType ConnectionType { get; set; } = preferences.Get(ScanToolPreferences.ConnectionType, ConnectionType.WiFi);
 
     /// <inheritdoc />
@@ -114,7 +100,6 @@ public sealed class SetupAssistantBluetoothPairingViewModel(NextSequencerViewMod
 /// </summary>
 public sealed class SetupAssistantContactSupportViewModel(string? details) : NextSequencerViewModel
 {
-    /// <summary>Gets what the failed test reported.</summary>
     public string? Details => details;
 
     /// <inheritdoc />
@@ -180,7 +165,6 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel
 
     public bool ConnectionInstructionIsError { get => Get<bool>(); set => Set(value); }
 
-    /// <summary>Gets the state of the instruction: Ok, Error or None.</summary>
     public string ConnectionInstructionState => ConnectionInstructionIsOk ? "Ok" : ConnectionInstructionIsError ? "Error" : "None";
 
     public string? CurrentAdapter { get => Get<string?>(); set => Set(value); }
@@ -199,7 +183,7 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel
 
     public bool NeedMoreInfoForIp { get => Get<bool>(); set => Set(value); }
 
-    /// <summary>Gets the command that finds Bluetooth adapters when none is chosen, or else tests the connection.</summary>
+    /// <summary>Gets the command that finds Bluetooth adapters when none is chosen, or else connects, reports and disconnects.</summary>
     public IAsyncRelayCommand TestOrFetchDevicesCommand { get; }
 
     /// <inheritdoc />
