@@ -1,4 +1,4 @@
-// Stand-in for the MAUI XAML compiler: emits InitializeComponent() and the x:Name fields of each .xaml; the tree is built at run time from the same XAML.
+// Stand-in for the MAUI XAML compiler: emits InitializeComponent() and the x:Name fields of each .xaml (or, for a class that loads its XAML itself with LoadFromXaml(typeof(...)), registers the XAML and emits the fields); the tree is built at run time from the same XAML.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -69,6 +69,20 @@ public sealed class XamlSourceGenerator : IIncrementalGenerator
         }
 
         var literal = "@\"" + text.Replace("\"", "\"\"") + "\"";
+        if (compilation.GetTypeByMetadataName(className)?.GetMembers("InitializeComponent").Length > 0)
+        {
+            var registration = $@"    internal static class XamlOf{name}
+    {{
+        [global::System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Register() => global::Microsoft.Maui.Controls.Xaml.Extensions.RegisterXaml(typeof({name}), {literal});
+    }}
+" + (fields.Length == 0 ? "" : $@"    partial class {name}
+    {{
+{fields}    }}
+");
+            return "#nullable disable\n" + (ns == null ? registration : $"namespace {ns}\n{{\n{registration}}}\n");
+        }
+
         var body = $@"    partial class {name}
     {{
 {fields}

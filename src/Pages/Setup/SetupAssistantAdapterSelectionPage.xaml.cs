@@ -8,7 +8,7 @@ namespace OBDFusion.Pages.Setup;
 /// <summary>
 /// Setup Assistant Adapter Selection Page.
 /// </summary>
-public sealed class SetupAssistantAdapterSelectionPage : NextSequencerContentPage
+public sealed partial class SetupAssistantAdapterSelectionPage : NextSequencerContentPage
 {
 	public SetupAssistantAdapterSelectionPage(IOnboardingAdaptersViewModel viewModel)
 		: base((NextSequencerViewModel)viewModel, App.ErrorService!, false) => InitializeComponent();

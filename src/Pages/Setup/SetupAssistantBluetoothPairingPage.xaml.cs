@@ -4,7 +4,7 @@ using OCTech.Mvvm.ViewModels.Setup;
 
 namespace OBDFusion.Pages.Setup;
 
-public sealed class SetupAssistantBluetoothPairingPage : NextSequencerContentPage
+public sealed partial class SetupAssistantBluetoothPairingPage : NextSequencerContentPage
 {
 	public SetupAssistantBluetoothPairingPage(SetupAssistantBluetoothPairingViewModel viewModel)
 		: base(viewModel, App.ErrorService!, false) => InitializeComponent();

@@ -17,12 +17,6 @@ namespace OBDFusion.Pages.Setup
 
         object? _dataContext => BindingContext;
 
-        Label SeLabel => this.FindByName<Label>(nameof(SeLabel));
-
-        Label ConnectionInstructionHeader => this.FindByName<Label>(nameof(ConnectionInstructionHeader));
-
-        Label ConnectionInstructionBody => this.FindByName<Label>(nameof(ConnectionInstructionBody));
-
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -6,7 +6,7 @@ using OCTech.Resources.Constants;
 
 namespace OBDFusion.Pages.Setup
 {
-    public sealed class SetupAssistantContactSupportPage : ContentPage
+    public sealed partial class SetupAssistantContactSupportPage : ContentPage
     {
         public SetupAssistantContactSupportPage(SetupAssistantContactSupportViewModel viewModel, INavigationService navigationService)
         {

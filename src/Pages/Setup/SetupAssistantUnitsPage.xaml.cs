@@ -10,7 +10,7 @@ using OCTech.Resources.Delegates;
 
 namespace OBDFusion.Pages.Setup
 {
-    public sealed class SetupAssistantUnitsPage : NextSequencerContentPage
+    public sealed partial class SetupAssistantUnitsPage : NextSequencerContentPage
     {
         public SetupAssistantUnitsPage(IOnboardingUnitsViewModel viewModel)
             : base((NextSequencerViewModel)viewModel, App.ErrorService!, false) => InitializeComponent();

@@ -49,14 +49,33 @@ namespace Microsoft.Maui.Controls.Xaml
             return view;
         }
 
-        /// <summary>Builds the view from the XAML resource of <paramref name="callingType"/> (its name + ".xaml"), when it has one.</summary>
+        static readonly Dictionary<Type, string> Registered = new();
+
+        /// <summary>Registers the XAML of a type that loads it with <see cref="LoadFromXaml{TXaml}(TXaml, Type)"/>.</summary>
+        public static void RegisterXaml(Type type, string xaml)
+        {
+            lock (Registered)
+            {
+                Registered[type] = xaml;
+            }
+        }
+
+        /// <summary>Loads the XAML registered for <paramref name="callingType"/> and sets that type's fields named in it.</summary>
         public static TXaml LoadFromXaml<TXaml>(this TXaml view, Type callingType)
         {
-            var name = callingType.Assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith("." + callingType.Name + ".xaml", StringComparison.Ordinal));
-            if (name != null)
+            string xaml;
+            lock (Registered)
             {
-                using var reader = new StreamReader(callingType.Assembly.GetManifestResourceStream(name)!);
-                XamlLoader.Load(view!, reader.ReadToEnd());
+                xaml = Registered.TryGetValue(callingType, out var text) ? text : throw new XamlParseException($"No XAML for {callingType.Name}");
+            }
+
+            XamlLoader.Load(view!, xaml);
+            foreach (var field in callingType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            {
+                if (view is Element element && element.FindByName(field.Name) is { } named && field.FieldType.IsInstanceOfType(named))
+                {
+                    field.SetValue(view, named);
+                }
             }
 
             return view;
@@ -415,7 +434,7 @@ namespace Microsoft.Maui.Controls.Xaml
             }
 
             var clr = FindProperty(target.GetType(), propertyName);
-            var existing = clr?.GetValue(target);
+            var existing = clr?.CanRead == true ? clr.GetValue(target) : null;
             if (existing is ResourceDictionary dictionary && !(values.Count == 1 && values[0] is ResourceDictionary))
             {
                 var children = element.Elements().ToList();
