@@ -37,7 +37,7 @@ public sealed class SetupAssistantTests
         AppInformationCache.Instance.UpdateUnitSystem();
         AppInformationCache.Instance.SaveToPreferences(preferences);
         Assert.Equal("Imperial", app.Screen.Services.GetRequiredService<IUnitSystemProvider>().UnitSystem.Name);
-        Assert.Equal("Imperial", preferences.Get<string>(AppInformationCache.UnitSystemKey));
+        Assert.Equal("mph", preferences.Get<string>("Unit.Speed"));
         Assert.False(AppInformationCache.Instance.UnitSystemDefaultValue);
     }
 

@@ -40,7 +40,7 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     where T : class
 {
     readonly List<KeyBuilder<T>> keys = [];
-    IDictionary<string, string> language = DefaultBindings.Current.Language;
+    DefaultBindings.LanguageTexts language = DefaultBindings.Current.Language;
     string? help;
     Action<dynamic, T, SetupPageBuilder<T>>? activated;
 
@@ -48,10 +48,10 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     public SetupPageBuilder<T> LocalizedTitle(string key) => Apply(() => page.Title = Text(key));
 
     /// <summary>Sets the texts of the keys.</summary>
-    public SetupPageBuilder<T> Language(IDictionary<string, string> texts) => Apply(() => language = texts);
+    public SetupPageBuilder<T> Language(DefaultBindings.LanguageTexts texts) => Apply(() => language = texts);
 
     /// <summary>Sets the texts of the keys.</summary>
-    public SetupPageBuilder<T> StringFrom(IDictionary<string, string> texts) => Language(texts);
+    public SetupPageBuilder<T> StringFrom(DefaultBindings.LanguageTexts texts) => Language(texts);
 
     /// <summary>Adds a help text under the rows, by key.</summary>
     public SetupPageBuilder<T> HelpText(string key) => Apply(() => help = key);
@@ -85,7 +85,7 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     /// <summary>Runs once the rows show, with the page, its view model and this builder.</summary>
     public SetupPageBuilder<T> OnActivated(Action<dynamic, T, SetupPageBuilder<T>> handler) => Apply(() => activated = handler);
 
-    internal string Text(string key) => language.TryGetValue(key, out var text) ? text : key;
+    internal string Text(string key) => language[key];
 
     internal void Show()
     {

@@ -7,8 +7,8 @@ public static partial class LocalizationKeys
         public const string PAGE_TITLE_SETUP_ASSISTANT = "Setup Assistant";
         public const string PAGE_TITLE_MEASUREMENTS = "Measurements";
         public const string PAGE_TITLE_ADAPTER_CONNECTION = "Adapter Connection";
-        public const string KEY_SETUP_ASSISTANT_MEASUREMENT_SYSTEM_METRIC = nameof(KEY_SETUP_ASSISTANT_MEASUREMENT_SYSTEM_METRIC);
-        public const string KEY_SETUP_ASSISTANT_MEASUREMENT_SYSTEM_IMPERIAL = nameof(KEY_SETUP_ASSISTANT_MEASUREMENT_SYSTEM_IMPERIAL);
+        public const string KEY_SETUP_ASSISTANT_MEASUREMENT_SYSTEM_METRIC = "Metric";
+        public const string KEY_SETUP_ASSISTANT_MEASUREMENT_SYSTEM_IMPERIAL = "Imperial";
         public const string KEY_SETUP_ASSISTANT_CONTACT_SUPPORT_PAGE_TITLE = "Need help with your adapter?";
         public const string KEY_SETUP_MODE_CONNECTION_TYPE = "Connection";
         public const string KEY_SETUP_MODE_CONNECTION_TYPE_ONLINE = "Connect to my vehicle";

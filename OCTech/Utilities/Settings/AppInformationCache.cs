@@ -9,9 +9,6 @@ namespace OCTech.Utilities.Settings;
 /// </summary>
 public sealed class AppInformationCache
 {
-    /// <summary>The preference key of the unit system's name.</summary>
-    public const string UnitSystemKey = "UnitSystem";
-
     UnitSystemProvider? unitSystemProvider;
 
     /// <summary>Gets the app's cache.</summary>
@@ -23,14 +20,19 @@ public sealed class AppInformationCache
     /// <summary>Gets or sets a value indicating whether the chosen unit system is metric (else imperial).</summary>
     public bool IsMetric { get; set; } = true;
 
-    /// <summary>Reads the saved unit system, or the region's when none is saved, into the provider.</summary>
+    /// <summary>Reads the saved units ("Unit." and the quantity, as the units settings store them), or the region's system when none is saved, into the provider.</summary>
     public UnitSystemProvider LoadFromPreferences(Preferences preferences, UnitSystemProvider provider)
     {
         unitSystemProvider = provider;
-        var saved = preferences.Get<string?>(UnitSystemKey, null);
-        UnitSystemDefaultValue = saved == null;
-        IsMetric = saved == null ? RegionInfo.CurrentRegion.IsMetric : saved != nameof(UnitSystem.Imperial);
+        var speed = preferences.Get<string?>(Key(UnitCategory.Speed), null);
+        UnitSystemDefaultValue = speed == null;
+        IsMetric = speed == null ? RegionInfo.CurrentRegion.IsMetric : speed != Unit.MilesPerHour.Symbol;
         UpdateUnitSystem();
+        foreach (var unit in Unit.All.Where(u => preferences.Get<string?>(Key(u.Category), null) == u.Symbol))
+        {
+            provider.UnitSystem.SetUnit(unit.Category, unit);
+        }
+
         return provider;
     }
 
@@ -43,10 +45,20 @@ public sealed class AppInformationCache
         }
     }
 
-    /// <summary>Saves the chosen unit system.</summary>
+    /// <summary>Saves the chosen unit system, one unit per quantity.</summary>
     public void SaveToPreferences(Preferences preferences)
     {
-        preferences.Set(UnitSystemKey, IsMetric ? nameof(UnitSystem.Metric) : nameof(UnitSystem.Imperial));
+        var system = IsMetric ? UnitSystem.Metric : UnitSystem.Imperial;
+        foreach (var category in Enum.GetValues<UnitCategory>())
+        {
+            if (system[category] is { } unit)
+            {
+                preferences.Set(Key(category), unit.Symbol);
+            }
+        }
+
         UnitSystemDefaultValue = false;
     }
+
+    static string Key(UnitCategory category) => "Unit." + category;
 }
