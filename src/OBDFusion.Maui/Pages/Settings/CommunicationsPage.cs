@@ -1,9 +1,10 @@
 using OBDFusion.Resources.Resx;
-using WelmeBex.AppCore.Services;
-using WelmeBex.OBD2.Communications;
-using WelmeBex.OBD2.Communications.Drivers.BluetoothLE;
-using WelmeBex.OBD2.Communications.Drivers.WiFi;
-using WelmeBex.OBD2.CommunicationStrategies;
+using OCTech.AppCore;
+using OCTech.AppCore.Services;
+using OCTech.OBD2.Communications;
+using OCTech.OBD2.Communications.Drivers.BluetoothLE;
+using OCTech.OBD2.Communications.Drivers.WiFi;
+using OCTech.OBD2.CommunicationStrategies;
 
 namespace OBDFusion.Pages.Settings;
 

@@ -1,3 +1,5 @@
+using OCTech.AppCore.Connection;
+using OCTech.AppCore.Errors;
 using OCTech.AppCore.Primitives;
 using OCTech.AppCore.Services;
 using OCTech.OBD2.Communications;
@@ -14,6 +16,28 @@ internal sealed partial class BluetoothLEDevicePreference : Preference
     private readonly IDialogService dialogService;
     private readonly IErrorService errorService;
     private CommunityToolkit.Mvvm.Input.AsyncRelayCommand displaySelectorCommand;
+
+    internal BluetoothLEDevicePreference(OCTech.Utilities.Settings.Preferences preferences, IDialogService dialogService, IErrorService errorService)
+        : base("Bluetooth LE adapter")
+    {
+        this.preferences = preferences;
+        this.dialogService = dialogService;
+        this.errorService = errorService;
+        OnValueChanged = preference => preference.RefreshValue();
+    }
+
+    /// <summary>
+    /// Gets or sets the chosen device, as the preferences keep it.
+    /// </summary>
+    private DiscoveredBleDevice StoredDevice
+    {
+        get => new(preferences.Get(ScanToolPreferences.BluetoothDeviceId, string.Empty), preferences.Get(ScanToolPreferences.BluetoothDeviceName, string.Empty));
+        set
+        {
+            preferences.Set(ScanToolPreferences.BluetoothDeviceId, value.ID);
+            preferences.Set(ScanToolPreferences.BluetoothDeviceName, value.Name);
+        }
+    }
 
     /// <summary>
     /// Gets the name of the Bluetooth LE device.
@@ -33,6 +57,7 @@ internal sealed partial class BluetoothLEDevicePreference : Preference
     internal sealed override void ConfigureParent(Microsoft.Maui.Controls.Layout parent)
     {
         base.ConfigureParent(parent);
+        parent.Add(new Button { Text = "Choose the Bluetooth LE adapter", Command = DisplaySelectorCommand });
 
         PropertyChanged += (sender, e) =>
         {
