@@ -46,7 +46,9 @@ public sealed class SetupAssistantTests
     {
         using var app = Start(s => new SetupAssistantAdapterSelectionPage(s.GetRequiredService<SetupAssistantAdapterSelectionViewModel>()));
         Assert.Contains("Connection type: WiFi", app.Send("show"));
-        Assert.Contains("Let's get Simulated", app.Send("tap Next") + app.Send("tap Simulate a vehicle"));
+        app.Send("tap Next");
+        app.Screen.WaitFor("[Test Connection]");
+        Assert.Contains("Let's get Simulated", app.Send("tap Simulate a vehicle"));
         app.Send("tap Test Connection");
         var screen = app.Screen.WaitFor("VIN:");
         Assert.Contains("Connected to Volkswagen", screen);
@@ -68,7 +70,9 @@ public sealed class SetupAssistantTests
             return new SetupAssistantAdapterSelectionPage(s.GetRequiredService<SetupAssistantAdapterSelectionViewModel>());
         });
         app.Send("tap Next");
-        Assert.Contains("Let's get Connected", app.Send("tap Simulate a vehicle") + app.Send("tap Connect to my vehicle"));
+        app.Screen.WaitFor("[Test Connection]");
+        app.Send("tap Simulate a vehicle");
+        Assert.Contains("Let's get Connected", app.Send("tap Connect to my vehicle"));
         app.Send("tap Test Connection");
         var screen = app.Screen.WaitFor("Connection failed");
         Assert.Contains($"No OBD-II adapter answers at 127.0.0.1:{closedPort}", screen);
