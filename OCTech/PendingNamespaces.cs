@@ -8,6 +8,8 @@ namespace OCTech.Mvvm.Core.Messaging { internal static class PendingNamespace { 
 namespace OCTech.Mvvm.Interfaces.Services { internal static class PendingNamespace { } }
 namespace OCTech.Mvvm.Core.Layouts { internal static class PendingNamespace { } }
 namespace OCTech.Utilities.Helpers { internal static class PendingNamespace { } }
+namespace OCTech.Utilities.Services { internal static class PendingNamespace { } }
+namespace OCTech.Resources.Delegates { internal static class PendingNamespace { } }
 namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }
 namespace OCTech.Resources.Resx { internal static class PendingNamespace { } }
 namespace OBDFusion.Resources.Resx { internal static class PendingNamespace { } }
@@ -58,3 +60,4 @@ namespace OCTech.AppCore.Services.Platform.Maps { internal static class PendingN
 namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Models { internal static class PendingNamespace { } }
 namespace OCTech.AppCore.Services.MemberPricing { internal static class PendingNamespace { } }
+namespace OCTech.Graphing.Controls { internal static class PendingNamespace { } }

@@ -42,6 +42,7 @@ public sealed class App : Application
 
     protected override void OnStart()
     {
+        OBDFusion.Services.Extensions.NavigationServiceExtensions.Initialize(Services!.GetRequiredService<INavigationService>(), this);
         Services!.GetRequiredService<IAnalyticsService>().Initialize();
         Services!.GetRequiredService<IApplicationLicenseValidator>().PerformLicenseCheck();
         OBDFusion.Services.UIHelper.SetLanguage(Services!.GetRequiredService<OCTech.Utilities.Settings.GeneralPreferences>());

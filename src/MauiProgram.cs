@@ -6,7 +6,6 @@ using OBDFusion.Platforms;
 using OCTech.AppCore.PIDs;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.Sensors;
-using OCTech.Utilities.VehicleManagement;
 using OBDFusion.Controls;
 using OBDFusion.Pages.Common;
 using OBDFusion.Pages.Diagnostics;
@@ -22,6 +21,7 @@ using OCTech.Utilities.Sync;
 using OCTech.Utilities.TripManagement;
 using OBDFusion.Pages.Monitors;
 using OBDFusion.Services;
+using OCTech.AppCore.Connection;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Color;
 using OCTech.Mvvm.ViewModels.Dialogs;
@@ -33,6 +33,7 @@ using OCTech.Mvvm.ViewModels.Settings;
 using OCTech.Mvvm.ViewModels.Support;
 using OCTech.Mvvm.ViewModels.Trips;
 using OCTech.Mvvm.ViewModels.Diagnostics;
+using OCTech.Mvvm.ViewModels.Setup;
 using OCTech.Mvvm.ViewModels.Monitors;
 using OCTech.Mvvm.ViewModels.Customize;
 using OCTech.Mvvm.ViewModels.Performance;
@@ -55,6 +56,7 @@ using OCTech.Utilities.Logging;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.Settings;
 using OCTech.Utilities.TripManagement;
+using OCTech.Utilities.VehicleManagement;
 
 namespace OBDFusion;
 
@@ -76,10 +78,22 @@ public static class MauiProgram
         services.AddSingleton<IPreferenceRepository, MauiPreferenceRepository>();
         services.AddSingleton<Preferences>();
         services.AddSingleton<IDeviceInformationService, DeviceInformationService>();
-        services.AddSingleton<ScanToolSettings>();
-        services.AddSingleton<IUnitSystemProvider>(sp => new UnitSystemProvider(sp.GetRequiredService<Preferences>().UnitSystem));
+        services.AddSingleton(sp =>
+        {
+            var settings = new ScanToolSettings();
+            sp.GetRequiredService<Preferences>().Bind(settings);
+            return settings;
+        });
+        services.AddSingleton<IUnitSystemProvider>(sp => AppInformationCache.Instance.LoadFromPreferences(sp.GetRequiredService<Preferences>(), new UnitSystemProvider()));
         services.AddSingleton<ScanTool>();
         services.AddSingleton<IPIDMonitor, PIDMonitor>();
+        services.AddTransient<VehicleEditorViewModel>();
+        services.AddTransient<ManuallyAddVehicleViewModel>();
+        services.AddTransient<UserDefinedPidsViewModel>();
+        services.AddTransient<SetupAssistantUnitsViewModel>();
+        services.AddTransient<IOnboardingUnitsViewModel, SetupAssistantUnitsViewModel>();
+        services.AddTransient<SetupAssistantAdapterSelectionViewModel>();
+        services.AddTransient<IOnboardingVehicleViewModel, SetupAssistantConnectionViewModel>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
         services.AddSingleton<OpenPageService>();
         services.AddSingleton<LaunchPageService>();
@@ -87,7 +101,9 @@ public static class MauiProgram
         services.AddSingleton<MainPageViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
         services.AddSingleton<MainFlyoutPage>();
         services.AddSingleton<MainPage>();
+        services.AddSingleton<INavigationService, NavigationService>();
         services.AddSingleton<IDialogService, DialogService>();
+        services.AddSingleton<INotificationService, NotificationService>();
         services.AddTransient<IPageAppearingAwaiter, PageAppearingAwaiter>();
         services.AddTransient<AlertViewModel>();
         services.AddTransient<ProgressViewModel>();

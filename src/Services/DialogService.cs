@@ -368,6 +368,11 @@ internal sealed class DialogService : IDialogService
 
             await this.ExecuteFunctionAsync(async () =>
             {
+                if (this.connectionProgressDialog != handler)
+                {
+                    return;
+                }
+
                 var route = AppShellBasePage.Route.HandshakingProgress.AsRoute();
                 var options = new Dictionary<string, object>
                 {
@@ -383,7 +388,7 @@ internal sealed class DialogService : IDialogService
     [MethodImpl(MethodImplOptions.NoInlining)]
     public async Task DismissConnectionProgressDialogAsync()
     {
-        if (this.navigationService.HasModalPagesCurrentlyInStack)
+        if (this.navigationService.HasModalPagesCurrentlyInStack && RouteTable.CurrentPage() is OBDFusion.Pages.Common.ConnectionProgressPage)
         {
             await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(() => this.navigationService.NavigateBackAsync()).ConfigureAwait(false);
         }

@@ -92,7 +92,9 @@ public sealed class DashboardJobTests : IDisposable
 
         var layout = Ui(() => (DashboardLayout)((Pages.Dashboards.SingleDashboardPage)Top).TabContentView.Content!);
         Assert.True(Ui(() => layout.ChildrenAsViews<GridLinesView>()[0].ShowGridLines));
+        var hud = Ui(() => ((Pages.Dashboards.SingleDashboardPage)Top).ToolbarItems.First(t => t.Text == "HUD").Command!);
         Assert.Contains("mpr", app.Send("tap HUD"));
+        SpinWait.SpinUntil(() => Ui(() => hud.CanExecute(null)), 5000);
         Assert.DoesNotContain("mpr", app.Send("tap HUD"));
 
         Assert.Contains("[Style]", app.Send("tap Engine speed"));
@@ -264,7 +266,19 @@ public sealed class DashboardJobTests : IDisposable
     {
         public Vehicle? ActiveVehicle { get; } = new() { Name = "Civic" };
 
+        public IReadOnlyList<Vehicle> Vehicles => [ActiveVehicle!];
+
         public event EventHandler? NewEnhancedDiagnosticLoaded;
+
+        public event EventHandler? VehiclesChanged;
+
+        public void AddVehicle(Vehicle vehicle) => throw new NotSupportedException();
+
+        public void SaveVehicle(Vehicle vehicle) => throw new NotSupportedException();
+
+        public void SelectVehicle(Vehicle vehicle) => throw new NotSupportedException();
+
+        public void DeleteVehicle(Vehicle vehicle) => throw new NotSupportedException();
     }
 
     public class ColorPicker : DispatchProxy

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using OCTech.AppCore.CarScreen;
+using OCTech.AppCore.Connection;
 using OCTech.OBD2;
 using OCTech.OBD2.Exceptions;
 using OCTech.OBD2.TroubleCodes;
@@ -12,24 +13,29 @@ namespace OCTech.AppCore.Services;
 /// </summary>
 public interface IScanToolHelperService
 {
+    /// <summary>Gets the scan tool.</summary>
     ScanTool Adapter { get; }
 
+    /// <summary>Reads the trouble codes of the connected vehicle.</summary>
+    /// <exception cref="NotConnectedException">There is no connection.</exception>
     Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options);
 }
 
 /// <summary>
-/// Carries out what the user asks of the vehicle: connecting, and the car screen's actions that the licence and the connection allow.
+/// Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails, and the car screen's actions that the licence and the connection allow.
 /// </summary>
 public interface IUserInitiatedActionHandler
 {
     License CurrentLicense { get; }
 
+    /// <summary>Gets a value indicating whether a real vehicle (not the simulation) is connected.</summary>
     bool IsInRealEnvironment { get; }
 
     void StartEventsSubscription();
 
     void StopEventsSubscription();
 
+    /// <summary>Connects with the connection settings, showing the progress; a failure is shown unless <paramref name="isAutomaticConnection"/>.</summary>
     Task RequestInitializeScanToolAsync(bool isAutomaticConnection);
 
     Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action);
@@ -38,36 +44,62 @@ public interface IUserInitiatedActionHandler
 /// <inheritdoc />
 public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperService
 {
+    /// <inheritdoc />
     public ScanTool Adapter => scanTool;
 
+    /// <inheritdoc />
     public Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options) => scanTool.ReadTroubleCodesAsync(options);
 }
 
 /// <inheritdoc />
-public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseService licenseService, IMessenger messenger) : IUserInitiatedActionHandler
+public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseService licenseService, IMessenger messenger, IErrorService errorService,
+    IDialogService? dialogService = null) : IUserInitiatedActionHandler
 {
     bool isSubscribed;
+    bool requesting;
 
     public License CurrentLicense => licenseService.CurrentLicense;
 
+    /// <inheritdoc />
     public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
 
     public void StartEventsSubscription() => isSubscribed = true;
 
     public void StopEventsSubscription() => isSubscribed = false;
 
+    /// <inheritdoc />
     public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
     {
+        if (scanTool.IsConnected || requesting)
+        {
+            return;
+        }
+
+        requesting = true;
+        var progress = new ConnectionProgressHandler();
+        void Report(object? sender, ConnectionProgressEventArgs e) => progress.Report(e.Message);
+        scanTool.ConnectionProgressChanged += Report;
+        _ = dialogService?.DisplayProcessAsync(progress);
         try
         {
             await scanTool.ConnectAsync();
         }
         catch (ObdConnectionException e) when (!isAutomaticConnection)
         {
+            errorService.ShowError("Connection Failed", e.Message);
             messenger.Send(new AlertMessage("Connection Failed", e.Message), nameof(AlertMessage));
         }
         catch (ObdConnectionException)
         {
+        }
+        finally
+        {
+            requesting = false;
+            scanTool.ConnectionProgressChanged -= Report;
+            if (dialogService != null)
+            {
+                await dialogService.DismissConnectionProgressDialogAsync();
+            }
         }
     }
 

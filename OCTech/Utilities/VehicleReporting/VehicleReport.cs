@@ -7,13 +7,14 @@ namespace OCTech.Utilities.VehicleReporting;
 /// </summary>
 public class VehicleReport
 {
+    /// <summary>Gets the mode 01 PIDs each control unit supports, by control unit address.</summary>
+    public Dictionary<string, List<byte>> SupportedPids { get; init; } = [];
+
     /// <summary>Gets the report's rows: vehicle, VIN, protocol, codes and monitor status.</summary>
     public IReadOnlyList<VehicleReportRow> Rows { get; private set; } = [];
 
     /// <summary>Forgets the supported PIDs, so the next connection reads them again.</summary>
-    public virtual void ClearSupportedPidsReport()
-    {
-    }
+    public virtual void ClearSupportedPidsReport() => SupportedPids.Clear();
 
     /// <summary>Reads the report of the connected vehicle: its identity, trouble codes and monitor status.</summary>
     public static async Task<VehicleReport> ReadAsync(ScanTool scanTool)

@@ -27,6 +27,8 @@ namespace OBDFusion.Pages.Main
             Add("Playback", ImageFiles.Images32.PlaybackDataLogging, typeof(Logs.LogsPage));
             Add("Test Drive", ImageFiles.Images80.TestDrive, typeof(Trips.TripsPage));
             Add("Maps", ImageFiles.Images80.MapsPage, typeof(Maps.MapsPage));
+            Add("Vehicle Device", ImageFiles.Images80.VehicleDevice, typeof(Pages.Setup.VehicleDevicePage));
+            Add("Garage", ImageFiles.Images80.Garage, typeof(Pages.Settings.VehicleEditorPage));
         }
 
         static class ImageFiles

@@ -33,6 +33,7 @@ using OCTech.Utilities.VehicleManagement;
 using OCTech.Utilities.VehicleReporting;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
+using Microsoft.Maui.Storage;
 using AppInfoService = OCTech.Utilities.Settings.AppInfoService;
 using Color = OCTech.Core.Graphics.Color;
 using ICommunicationInterfaceFactory = OCTech.OBD2.Communications.ICommunicationInterfaceFactory;
@@ -559,7 +560,7 @@ sealed partial class NavigationService : INavigationService
         {
             var viewModel = serviceProvider.GetService<VehicleEditorViewModel>()!;
             await navigationService.Navigation.PushAsync(
-                new Pages.VehicleEditor.VehicleEditorPage(viewModel)
+                new Pages.Settings.VehicleEditorPage(viewModel)
                 {
                     Title = AppResources.VehicleEditor,
                 });
@@ -645,7 +646,7 @@ sealed partial class NavigationService : INavigationService
             var viewModel = serviceProvider.GetService<TroubleCodesViewerViewModel>()!;
             viewModel.QuickEnsureInitialised();
             await navigationService.Navigation.PushAsync(
-                new Pages.Diagnostics.TroubleCodesViewerPage(viewModel)
+                new Pages.Diagnostics.TroubleCodesPage(viewModel)
                 {
                     Title = AppResources.TroubleCodes,
                 });
@@ -770,6 +771,27 @@ sealed partial class NavigationService : INavigationService
             return false;
         }
 
+        /// <summary>
+        /// Shows the graphs of a CSV log file.
+        /// </summary>
+        public Task ShowSelectCSVChartToEdit(CSVLogDisplayItem csvLogDisplayItem) => ShowGraphsOf(csvLogDisplayItem.Name);
+
+        /// <summary>
+        /// Shows the graphs of a data log file.
+        /// </summary>
+        public Task ShowSelectDataLogFileToEdit(OCTech.Utilities.Logging.Data.DataLogFileMetadata dataLogFileMetadata) => ShowGraphsOf(dataLogFileMetadata.Name);
+
+        Task ShowGraphsOf(string name)
+        {
+            serviceProvider.GetRequiredService<GraphsViewModel>().SelectLogFile(name);
+            if (navigationService.Navigation.NavigationStack.OfType<Pages.Logs.LogsPage>().LastOrDefault() is { } logsPage)
+            {
+                logsPage.CurrentPage = logsPage.Children.OfType<Pages.Logs.GraphsPage>().First();
+            }
+
+            return Task.CompletedTask;
+        }
+
         #region Graphing
 
         /// <summary>
@@ -783,7 +805,7 @@ sealed partial class NavigationService : INavigationService
             viewModel.GraphConfiguration.CopyFrom(graphConfiguration);
 
             await TaskCompletionSourceHelper.RunAwaiterOnPageAppearing(navigationService.Navigation,
-                new Pages.Logs.Graphing.EditGraphPage(viewModel)
+                new Pages.Logs.EditGraphPage(viewModel)
                 {
                     Title = graphNumber == 1 ? AppResources.ConfigureTitle : AppResources.ConfigureGraphTitle,
                 });
@@ -805,7 +827,7 @@ sealed partial class NavigationService : INavigationService
             viewModel.GraphSettings.CopyFrom(graphSettings);
 
             return await TaskCompletionSourceHelper.RunAwaiterOnClosedEvent<OCTech.Mvvm.ViewModels.ClosedEventArgs>(viewModel,
-                navigationService.Navigation.PushAsync(new Pages.Logs.Graphing.GraphConfigurationPage(viewModel)
+                navigationService.Navigation.PushAsync(new Pages.Logs.GraphConfigurationPage(viewModel)
                 {
                     Title = AppResources.EditGraphTitle,
                 }));
@@ -973,7 +995,7 @@ sealed partial class NavigationService : INavigationService
             {
                 var unitsViewModel = serviceProvider.GetRequiredService<SetupAssistantUnitsViewModel>();
                 var unitsPageReady = TaskCompletionSourceHelper.RunAwaiterOnPageAppearing(navigationService.Navigation,
-                    new Pages.Setup.OnboardingUnitsPage(unitsViewModel)
+                    new Pages.Setup.SetupAssistantUnitsPage(unitsViewModel)
                     {
                         Title = AppResources.SetupAssistantTitle,
                     });
@@ -994,7 +1016,7 @@ sealed partial class NavigationService : INavigationService
                     // Show adapter page regardless of status when prompted by main menu
                     var promptAdapterViewModel = serviceProvider.GetRequiredService<SetupAssistantAdapterSelectionViewModel>();
                     await TaskCompletionSourceHelper.RunAwaiterOnPageAppearing(navigationService.Navigation,
-                        new Pages.Setup.OnboardingAdaptersPage(promptAdapterViewModel)
+                        new Pages.Setup.SetupAssistantAdapterSelectionPage(promptAdapterViewModel)
                         {
                             Title = AppResources.SetupAssistantTitle,
                         });
@@ -1006,7 +1028,7 @@ sealed partial class NavigationService : INavigationService
             {
                 var adapterViewModel = serviceProvider.GetRequiredService<SetupAssistantAdapterSelectionViewModel>();
                 await TaskCompletionSourceHelper.RunAwaiterOnPageAppearing(navigationService.Navigation,
-                    new Pages.Setup.OnboardingAdaptersPage(adapterViewModel)
+                    new Pages.Setup.SetupAssistantAdapterSelectionPage(adapterViewModel)
                     {
                         Title = AppResources.SetupAssistantTitle,
                     });
@@ -1122,7 +1144,7 @@ sealed partial class NavigationService : INavigationService
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task ShowOnboardingWelcome()
         {
-            await navigationService.Navigation.PushAsync(new Pages.Setup.OnboardingWelcomePage());
+            await navigationService.Navigation.PushAsync(new Pages.Setup.SetupAssistantUnitsPage());
         }
         /// <summary>
         /// Shows the onboarding units page.
@@ -1131,7 +1153,7 @@ sealed partial class NavigationService : INavigationService
         public async Task ShowOnboardingUnits()
         {
             await navigationService.Navigation.PushAsync(
-                new Pages.Setup.OnboardingUnitsPage(
+                new Pages.Setup.SetupAssistantUnitsPage(
                     serviceProvider.GetRequiredService<IOnboardingUnitsViewModel>()));
         }
 
@@ -1142,7 +1164,7 @@ sealed partial class NavigationService : INavigationService
         public async Task ShowOnboardingVehicle()
         {
             await navigationService.Navigation.PushAsync(
-                new Pages.Setup.OnboardingVehiclePage(
+                new Pages.Setup.SetupAssistantConnectionPage(
                     serviceProvider.GetRequiredService<IOnboardingVehicleViewModel>()));
         }
 
@@ -1153,7 +1175,7 @@ sealed partial class NavigationService : INavigationService
         public async Task ShowOnboardingAdapters(IOnboardingAdaptersViewModel viewModel)
         {
             await navigationService.Navigation.PushAsync(
-                new Pages.Setup.OnboardingAdaptersPage(viewModel));
+                new Pages.Setup.SetupAssistantAdapterSelectionPage(viewModel));
         }
 
         /// <summary>

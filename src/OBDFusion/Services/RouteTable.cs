@@ -19,6 +19,7 @@ internal static class RouteTable
     {
         [nameof(R.ColorPickerModal)] = typeof(ColorPickerPage),
         [nameof(R.ContactUsDialog)] = typeof(ContactSupportInformationPage),
+        [nameof(R.HandshakingProgress)] = typeof(ConnectionProgressPage),
         [nameof(R.EnhancedNetworkSelector)] = typeof(EnhancedNetworkSelectorPage),
         [nameof(R.LegalPageModal)] = typeof(TermsOfUsePage),
         [nameof(R.MultipleOptionSelectorModal)] = typeof(MultipleOptionSelectorPage),

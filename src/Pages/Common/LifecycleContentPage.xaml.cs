@@ -27,6 +27,12 @@ public abstract class LifecycleContentPage : ContentPage
         Loaded += LifecycleContentPage_Loaded;
     }
 
+    /// <summary>Sets the page's view model: the app's service of this type.</summary>
+    protected Type ViewModelType
+    {
+        set => BindingContext = App.Services!.GetService(value);
+    }
+
     protected LifecycleContentPage(INavigationService navigationService, INotificationService notificationService, IErrorService errorService,
         IDispatcherService dispatcherService, ILoggerService loggerService, Action onTearDown, Action onSetup, Action onFocused, Action onLostFocus)
         : this(new LifecycleCallbacks(onSetup, onTearDown, onFocused, onLostFocus))

@@ -12,6 +12,17 @@ namespace OBDFusion.Pages.Setup
 {
     public sealed partial class SetupAssistantConnectionPage : NextSequencerContentPage
     {
+        public SetupAssistantConnectionPage(IOnboardingVehicleViewModel viewModel)
+            : this((SetupAssistantConnectionViewModel)viewModel)
+        {
+        }
+
+        [Microsoft.Extensions.DependencyInjection.ActivatorUtilitiesConstructor]
+        public SetupAssistantConnectionPage(SetupAssistantConnectionViewModel viewModel)
+            : base(viewModel, App.ErrorService!, false) => InitializeComponent();
+
+        object? _dataContext => BindingContext;
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

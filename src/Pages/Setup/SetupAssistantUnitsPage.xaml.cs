@@ -1,16 +1,26 @@
+using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Pages.Common;
 using OCTech.AppCore.Factories;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Primitives;
 using OCTech.Mvvm.Core.Resources;
+using OCTech.Mvvm.ViewModels;
 using OCTech.Mvvm.ViewModels.Setup;
 using OCTech.Resources.Constants;
 using OCTech.Resources.Delegates;
 
 namespace OBDFusion.Pages.Setup
 {
-    public sealed class SetupAssistantUnitsPage : NextSequencerContentPage
+    public sealed partial class SetupAssistantUnitsPage : NextSequencerContentPage
     {
+        public SetupAssistantUnitsPage()
+            : this(App.Services!.GetRequiredService<IOnboardingUnitsViewModel>())
+        {
+        }
+
+        public SetupAssistantUnitsPage(IOnboardingUnitsViewModel viewModel)
+            : base((NextSequencerViewModel)viewModel, App.ErrorService!, false) => InitializeComponent();
+
         #region Component Definition
 
         private void InitializeComponent()

@@ -17,7 +17,7 @@ public class SettingsCategoryPage : ContentPage
     {
         [typeof(PreferencesPage)] =
         [
-            (() => Strings.General, typeof(GeneralPage)), (() => Strings.Units, typeof(UnitsPage)), (() => Strings.Logging, typeof(LoggingSettingsPage)),
+            (() => Strings.General, typeof(GeneralPage)), (() => Strings.Units, typeof(UnitsPage)), (() => "Communications", typeof(CommunicationsPage)), (() => Strings.Logging, typeof(LoggingSettingsPage)),
             (() => Strings.Speech, typeof(SpeechPage)), (() => Strings.CloudSync, typeof(CloudSettingsPage)), (() => Strings.ResourceStrings.Appearance_Settings, typeof(AppearancePage)),
             (() => Strings.Alerts, typeof(AlertsPage)), (() => Strings.Extras, typeof(ExtrasCategoriesPage)), (() => Strings.Advanced, typeof(AdvancedPage)),
             (() => Strings.Protocol, typeof(AboutPage)), (() => Strings.Help, typeof(HelpPage)),

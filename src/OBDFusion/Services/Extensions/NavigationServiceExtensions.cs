@@ -7,7 +7,7 @@ internal static partial class NavigationServiceExtensions
 {
     internal static void Initialize(this INavigationService navigationService, Application application)
     {
-        navigationService.RegisterRoute(Routes.Dashboard, typeof(MainMenuPage));
+        navigationService.RegisterRoute(Routes.Dashboard, typeof(Pages.Main.MainPage));
 
         navigationService.AddPagesToNavigation(application);
     }

@@ -1,0 +1,231 @@
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq.Expressions;
+using System.Windows.Input;
+using OCTech.AppCore.Services;
+using OCTech.Mvvm.Core.Resources;
+
+namespace OCTech.AppCore.Factories;
+
+/// <summary>Describes one row of a setup page.</summary>
+public delegate KeyBuilder<T> KeyRow<T>(KeyBuilder<T> key)
+    where T : class;
+
+/// <summary>
+/// Builds the setup assistant's pages from their view model (the binding context): the title, one row per key under the page's content, and the activation.
+/// </summary>
+public static class SetupPageBuilderExtensions
+{
+    /// <summary>Starts describing the page; each call applies at once.</summary>
+    public static SetupPageBuilder<T> Build<T>(this ContentPage page)
+        where T : class => new(page);
+
+    /// <summary>Describes the page (<paramref name="bttt"/>), its rows (<paramref name="bttu"/>) and its events (<paramref name="bttv"/>), then shows the rows.</summary>
+    public static void Build<T>(this ContentPage page, Func<SetupPageBuilder<T>, object>? bttt = null, Func<SetupPageBuilder<T>, object>? bttu = null,
+        Func<SetupPageBuilder<T>, object>? bttv = null)
+        where T : class
+    {
+        var builder = new SetupPageBuilder<T>(page);
+        bttt?.Invoke(builder);
+        bttu?.Invoke(builder);
+        bttv?.Invoke(builder);
+        builder.Show();
+    }
+}
+
+/// <summary>
+/// Describes a setup page: its texts, its rows and its activation.
+/// </summary>
+public sealed class SetupPageBuilder<T>(ContentPage page)
+    where T : class
+{
+    readonly List<KeyBuilder<T>> keys = [];
+    DefaultBindings.LanguageTexts language = DefaultBindings.Current.Language;
+    string? help;
+    Action<dynamic, T, SetupPageBuilder<T>>? activated;
+
+    /// <summary>Sets the title, by key.</summary>
+    public SetupPageBuilder<T> LocalizedTitle(string key) => Apply(() => page.Title = Text(key));
+
+    /// <summary>Sets the texts of the keys.</summary>
+    public SetupPageBuilder<T> Language(DefaultBindings.LanguageTexts texts) => Apply(() => language = texts);
+
+    /// <summary>Sets the texts of the keys.</summary>
+    public SetupPageBuilder<T> StringFrom(DefaultBindings.LanguageTexts texts) => Language(texts);
+
+    /// <summary>Adds a help text under the rows, by key.</summary>
+    public SetupPageBuilder<T> HelpText(string key) => Apply(() => help = key);
+
+    /// <summary>Shows a title view, by key, in place of the title.</summary>
+    public SetupPageBuilder<T> HasTitleView(out View titleView, string key)
+    {
+        NavigationPage.SetTitleView(page, titleView = new Label { Text = Text(key) });
+        return LocalizedTitle(key);
+    }
+
+    /// <summary>Adds a Done button that goes back.</summary>
+    public SetupPageBuilder<T> UsesNavigation(INavigationService navigationService) =>
+        Apply(() => page.ToolbarItems.Add(new ToolbarItem { Text = "Done", Command = new Command(async () => await navigationService.NavigateBackAsync()) }));
+
+    /// <summary>Uses a measurement system; the setup rows carry no units.</summary>
+    public SetupPageBuilder<T> UsesMeasurementSystem(string measurementSystem) => this;
+
+    /// <summary>Adds the options in the order given; headers go first.</summary>
+    public SetupPageBuilder<T> HasOptions(KeyRow<T>? cttt = null, KeyRow<T>? cutt = null, KeyRow<T>? cuut = null, KeyRow<T>? cuuu = null) => HasKeys(cttt, cutt, cuut, cuuu);
+
+    /// <summary>Adds the keys in the order given; headers go first.</summary>
+    public SetupPageBuilder<T> HasKeys(KeyRow<T>? cttt = null, KeyRow<T>? cutt = null, KeyRow<T>? cuut = null, KeyRow<T>? cuuu = null, KeyRow<T>? cvut = null,
+        KeyRow<T>? cvvt = null, KeyRow<T>? cvvu = null, KeyRow<T>? cvvv = null, KeyRow<T>? cwtt = null, KeyRow<T>? cwut = null, KeyRow<T>? cwuu = null,
+        KeyRow<T>? cwvt = null, KeyRow<T>? cwvu = null, KeyRow<T>? cwvv = null, KeyRow<T>? cxtt = null, KeyRow<T>? cxut = null, KeyRow<T>? cxuu = null,
+        KeyRow<T>? cxvt = null, KeyRow<T>? cxvu = null, KeyRow<T>? cxvv = null, KeyRow<T>? cyvv = null, KeyRow<T>? cyvu = null, KeyRow<T>? cyyt = null,
+        KeyRow<T>? cyyu = null, KeyRow<T>? ctytt = null) =>
+        Apply(() => keys.AddRange(new[] { cttt, cutt, cuut, cuuu, cvut, cvvt, cvvu, cvvv, cwtt, cwut, cwuu, cwvt, cwvu, cwvv, cxtt, cxut, cxuu, cxvt, cxvu, cxvv, cyvv, cyvu, cyyt, cyyu, ctytt }
+            .Select(row => row?.Invoke(new KeyBuilder<T>())).OfType<KeyBuilder<T>>().Where(k => k.KeyName != null)));
+
+    /// <summary>Runs once the rows show, with the page, its view model and this builder.</summary>
+    public SetupPageBuilder<T> OnActivated(Action<dynamic, T, SetupPageBuilder<T>> handler) => Apply(() => activated = handler);
+
+    internal string Text(string key) => language[key];
+
+    internal void Show()
+    {
+        var viewModel = (T)page.BindingContext;
+        var rows = new VerticalStackLayout();
+        if (page.Content is { } content)
+        {
+            page.Content = null;
+            rows.Add(content);
+        }
+
+        foreach (var key in keys.OrderBy(k => !k.IsHeaderKey))
+        {
+            rows.Add(key.Create(viewModel, this));
+        }
+
+        if (help != null)
+        {
+            rows.Add(new Label { Text = Text(help) });
+        }
+
+        page.Content = new ScrollView { Content = rows };
+        activated?.Invoke(page, viewModel, this);
+    }
+
+    SetupPageBuilder<T> Apply(Action change)
+    {
+        change();
+        return this;
+    }
+}
+
+/// <summary>
+/// One row of a setup page: a header, a command button, or a value of the view model.
+/// </summary>
+public class KeyBuilder<T>
+    where T : class
+{
+    Func<T, ICommand?>? command;
+
+    internal string? KeyName { get; set; }
+
+    internal object? ChoiceValue { get; set; }
+
+    internal bool IsHeaderKey { get; private set; }
+
+    /// <summary>Sets the row's key.</summary>
+    public KeyBuilder<T> Key(string key) => Apply(() => KeyName = key);
+
+    /// <summary>Makes a flag row one choice of a group, standing for <paramref name="value"/>.</summary>
+    public KeyBuilder<T> Value(object? value) => Apply(() => ChoiceValue = value);
+
+    /// <summary>Makes the row a header.</summary>
+    public KeyBuilder<T> IsHeader() => Apply(() => IsHeaderKey = true);
+
+    /// <summary>Makes the row a button that runs the view model's command.</summary>
+    public KeyBuilder<T> Command(Func<T, ICommand?> getter) => Apply(() => command = getter);
+
+    /// <summary>Binds the row to a property of the view model.</summary>
+    public KeyBuilder<T, TValue> As<TValue>(Expression<Func<T, TValue>> property) => new(this, property);
+
+    internal virtual View Create(T viewModel, SetupPageBuilder<T> builder) => IsHeaderKey
+        ? new Label { Text = builder.Text(KeyName!), FontAttributes = FontAttributes.Bold }
+        : new Button { Text = builder.Text(KeyName!), Command = command?.Invoke(viewModel) };
+
+    KeyBuilder<T> Apply(Action change)
+    {
+        change();
+        return this;
+    }
+}
+
+/// <summary>
+/// A row bound to a property of the view model: a choice or a switch for a flag, a picker for an enumeration, an entry for other values.
+/// </summary>
+public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
+    where T : class
+{
+    readonly Func<T, TValue> getter;
+    readonly string name;
+    Action<T, TValue>? setter;
+
+    internal KeyBuilder(KeyBuilder<T> key, Expression<Func<T, TValue>> property)
+    {
+        (KeyName, ChoiceValue, getter, name) = (key.KeyName, key.ChoiceValue, property.Compile(), ((MemberExpression)property.Body).Member.Name);
+    }
+
+    /// <summary>Sets how a value the user enters reaches the view model.</summary>
+    public KeyBuilder<T, TValue> To(Action<T, TValue> changed)
+    {
+        setter = changed;
+        return this;
+    }
+
+    internal override View Create(T viewModel, SetupPageBuilder<T> builder)
+    {
+        var title = builder.Text(KeyName!);
+        View view;
+        Action refresh;
+        if (typeof(TValue) == typeof(bool) && ChoiceValue != null)
+        {
+            var radio = new RadioButton { Content = title };
+            radio.CheckedChanged += (_, e) => Set(e.Value ? true : getter(viewModel));
+            (view, refresh) = (radio, () => radio.IsChecked = (bool)(object)getter(viewModel)!);
+        }
+        else if (typeof(TValue) == typeof(bool))
+        {
+            var toggle = new Switch { AutomationId = title };
+            toggle.Toggled += (_, e) => Set(e.Value);
+            (view, refresh) = (toggle, () => toggle.IsToggled = (bool)(object)getter(viewModel)!);
+        }
+        else if (typeof(TValue).IsEnum)
+        {
+            var picker = new Picker { Title = title, ItemsSource = Enum.GetNames(typeof(TValue)) };
+            picker.SelectedIndexChanged += (_, _) => Set(Enum.Parse(typeof(TValue), (string)picker.SelectedItem!));
+            (view, refresh) = (picker, () => picker.SelectedItem = getter(viewModel)!.ToString());
+        }
+        else
+        {
+            var entry = new Entry { Placeholder = title };
+            entry.Completed += (_, _) => Set(Convert.ChangeType(entry.Text, typeof(TValue), CultureInfo.InvariantCulture));
+            (view, refresh) = (entry, () => entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture));
+        }
+
+        refresh();
+        ((INotifyPropertyChanged)viewModel).PropertyChanged += (_, e) =>
+        {
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name)
+            {
+                view.Dispatcher.Dispatch(refresh);
+            }
+        };
+        return view;
+
+        void Set(object? value)
+        {
+            if (!Equals(value, getter(viewModel)))
+            {
+                setter?.Invoke(viewModel, (TValue)value!);
+            }
+        }
+    }
+}
