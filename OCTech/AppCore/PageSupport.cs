@@ -18,7 +18,6 @@ namespace OCTech.AppCore.Services
     /// <summary>A control that works with the list view it sits in.</summary>
     public interface ListViewAwareControl
     {
-        /// <summary>Gives the control its list view.</summary>
         void SetListView(SfListView? listView);
     }
 
@@ -51,17 +50,14 @@ namespace OCTech.Dashboards.Items
     /// <summary>A settings row's view, with the value's inline editor.</summary>
     public class ConfigurationListViewRowView : ContentView
     {
-        /// <summary>Gets the view whose editor closes.</summary>
         public ConfigurationListViewRowView GetModelListView() => this;
 
-        /// <summary>Closes the inline editor.</summary>
         public Task CloseEditor()
         {
             Unfocus();
             return Task.CompletedTask;
         }
 
-        /// <inheritdoc />
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();

@@ -4,9 +4,7 @@ using UIKit;
 
 namespace OCTech.Core;
 
-/// <summary>
-/// Runs work on the main thread and sorts exceptions.
-/// </summary>
+/// <summary>Runs work on the main thread and sorts exceptions.</summary>
 public static class Extensions
 {
     public static T DetectMainThread<T>(Func<T> func) => MainThread.IsMainThread ? func() : MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
@@ -18,9 +16,7 @@ public static class Extensions
     public static bool IsFatal(Exception exception) => exception is OutOfMemoryException or StackOverflowException or AccessViolationException;
 }
 
-/// <summary>
-/// Native alerts over a view controller.
-/// </summary>
+/// <summary>Native alerts over a view controller.</summary>
 public static class UIViewControllerExtensions
 {
     public static Task ShowAlertInfoAsync(this UIViewController viewController, string? title, string message, Action<ConfirmResult> result) =>

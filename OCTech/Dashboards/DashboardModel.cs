@@ -3,14 +3,10 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.Dashboards;
 
-/// <summary>
-/// The kinds of gauge a dashboard shows.
-/// </summary>
+/// <summary>The kinds of gauge a dashboard shows.</summary>
 public enum GaugeType { Radial, Digital, Graph, PushButton, Arc, Map, Clock, Compass }
 
-/// <summary>
-/// One page of a dashboard: its gauges and its background.
-/// </summary>
+/// <summary>One page of a dashboard: its gauges and its background.</summary>
 public class SingleDashboardPage
 {
     public AppCoreColor PageBackgroundColor { get; set; } = Core.Graphics.Colors.Black;
@@ -20,9 +16,7 @@ public class SingleDashboardPage
     public List<GaugeConfiguration> Gauges { get; set; } = new();
 }
 
-/// <summary>
-/// A dashboard of a vehicle, by name.
-/// </summary>
+/// <summary>A dashboard of a vehicle, by name.</summary>
 public class DashboardItem
 {
     public string Name { get; set; } = string.Empty;
@@ -32,9 +26,7 @@ public class DashboardItem
     public string? LinkedVehicle { get; set; }
 }
 
-/// <summary>
-/// The choices of the add-a-display wizard, filled in step by step.
-/// </summary>
+/// <summary>The choices of the add-a-display wizard, filled in step by step.</summary>
 public class AddNewDisplayState
 {
     public SingleDashboardPage? Page { get; set; }
@@ -47,7 +39,6 @@ public class AddNewDisplayState
 
     public event EventHandler? Completed;
 
-    /// <summary>Adds the gauge to the page and tells that the wizard finished.</summary>
     public void Complete()
     {
         Page?.Gauges.Add(Configuration);

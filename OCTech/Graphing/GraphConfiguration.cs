@@ -2,9 +2,7 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Graphing;
 
-/// <summary>
-/// The layout of the graphs of a log: rows and columns of sections, each drawing one graph.
-/// </summary>
+/// <summary>The layout of the graphs of a log: rows and columns of sections, each drawing one graph.</summary>
 public class GraphConfiguration
 {
     GraphCollection? records;
@@ -15,7 +13,6 @@ public class GraphConfiguration
 
     public List<GraphSection> GraphSections { get; } = [];
 
-    /// <summary>Gets or sets the log values the graphs draw.</summary>
     public GraphCollection? Records
     {
         get => records;
@@ -26,7 +23,6 @@ public class GraphConfiguration
         }
     }
 
-    /// <summary>Copies another configuration.</summary>
     public virtual void CopyFrom(GraphConfiguration configuration)
     {
         NumberOfRows = configuration.NumberOfRows;
@@ -36,14 +32,12 @@ public class GraphConfiguration
         Records = configuration.Records;
     }
 
-    /// <summary>Swaps the places of two sections.</summary>
     public void Swap(GraphSection a, GraphSection b)
     {
         (a.Zindex, b.Zindex) = (b.Zindex, a.Zindex);
         a.RequiresRedraw = b.RequiresRedraw = true;
     }
 
-    /// <summary>Makes one section per cell; a new section draws the first series that no other draws.</summary>
     public void Arrange()
     {
         int cells = Math.Max(1, NumberOfRows) * Math.Max(1, NumberOfColumns);
@@ -62,9 +56,7 @@ public class GraphConfiguration
     }
 }
 
-/// <summary>
-/// One graph of the layout: its place, its settings, its values and the view that draws it.
-/// </summary>
+/// <summary>One graph of the layout: its place, its settings, its values and the view that draws it.</summary>
 public sealed class GraphSection
 {
     public int Zindex { get; set; }
@@ -92,9 +84,7 @@ public interface IYAxisRange
 /// <summary>A cell of a graph grid.</summary>
 public readonly record struct GraphRowColumn(int Row, int Column);
 
-/// <summary>
-/// The settings of one graph: the series it draws and how its Y axes scale.
-/// </summary>
+/// <summary>The settings of one graph: the series it draws and how its Y axes scale.</summary>
 public class GraphSettings : IYAxisRange
 {
     public List<string> SeriesKeys { get; set; } = [];
@@ -105,7 +95,6 @@ public class GraphSettings : IYAxisRange
 
     public double YAxisMax { get; set; } = 100;
 
-    /// <summary>Copies other settings.</summary>
     public virtual void CopyFrom(GraphSettings settings)
     {
         SeriesKeys = [.. settings.SeriesKeys];
@@ -115,14 +104,11 @@ public class GraphSettings : IYAxisRange
     }
 }
 
-/// <summary>
-/// The values of a log by series, in log order.
-/// </summary>
+/// <summary>The values of a log by series, in log order.</summary>
 public sealed class GraphCollection
 {
     public Dictionary<string, GraphSeries> Series { get; } = [];
 
-    /// <summary>Adds a point to a series, making the series on first use.</summary>
     public void Add(string key, string name, string unit, double seconds, double value)
     {
         if (!Series.TryGetValue(key, out var series))
@@ -145,9 +131,7 @@ public sealed record GraphSeries(string Name, Unit Unit)
 /// <summary>A point of a series: seconds from the start of the log, and the value.</summary>
 public sealed record GraphPoint(double Time, double Value);
 
-/// <summary>
-/// Draws graph settings and log values into charts.
-/// </summary>
+/// <summary>Draws graph settings and log values into charts.</summary>
 public interface IGraphRenderer
 {
     void CreateGraphs(GraphSettings settings, GraphCollection records);

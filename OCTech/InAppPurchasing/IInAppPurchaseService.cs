@@ -2,21 +2,15 @@ using Plugin.InAppBilling;
 
 namespace OCTech.InAppPurchasing.Services;
 
-/// <summary>
-/// Buys and restores the app's extras through the platform's store.
-/// </summary>
+/// <summary>Buys and restores the app's extras through the platform's store.</summary>
 public interface IInAppPurchaseService
 {
-    /// <summary>Gets a value indicating whether the store has the product as purchased.</summary>
     Task<bool> IsPurchasedAsync(string productId);
 
-    /// <summary>Buys a product; throws when the store refuses.</summary>
     Task PurchaseAsync(string productId);
 }
 
-/// <summary>
-/// Buys through the App Store.
-/// </summary>
+/// <summary>Buys through the App Store.</summary>
 public sealed class InAppPurchaseService : IInAppPurchaseService
 {
     public async Task<bool> IsPurchasedAsync(string productId) => (await InAppBilling.Current.GetPurchasesAsync()).Contains(productId);

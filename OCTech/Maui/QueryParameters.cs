@@ -1,11 +1,8 @@
 namespace OCTech.Maui;
 
-/// <summary>
-/// Writes objects as the query of a route.
-/// </summary>
+/// <summary>Writes objects as the query of a route.</summary>
 public static class QueryParameters
 {
-    /// <summary>Gets the object's text properties as "name=value&amp;…", each name starting in lower case.</summary>
     public static string ToCommunityToolkitQueryParameterString(this object source) =>
         string.Join("&", source.GetType().GetProperties().Where(p => p.PropertyType == typeof(string))
             .Select(p => $"{char.ToLowerInvariant(p.Name[0])}{p.Name[1..]}={Uri.EscapeDataString((string?)p.GetValue(source) ?? string.Empty)}"));

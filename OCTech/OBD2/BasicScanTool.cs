@@ -22,10 +22,6 @@ public abstract class BasicScanTool
     readonly HashSet<byte> supported = [];
     readonly Dictionary<string, SortedSet<byte>> supportedByEcu = [];
 
-    /// <summary>Initializes the services.</summary>
-    /// <param name="settings">The connection and reading settings.</param>
-    /// <param name="unitSystemProvider">Gives the unit system values are converted into.</param>
-    /// <param name="messenger">Receives the app messages (codes read or cleared, status changes), if any.</param>
     protected BasicScanTool(ScanToolSettings settings, IUnitSystemProvider unitSystemProvider, IMessenger? messenger)
     {
         Settings = settings;
@@ -33,44 +29,28 @@ public abstract class BasicScanTool
         Messenger = messenger;
     }
 
-    /// <summary>Gets the connection and reading settings.</summary>
     public ScanToolSettings Settings { get; }
 
-    /// <summary>Gets the provider of the unit system values are converted into.</summary>
     public IUnitSystemProvider UnitSystemProvider { get; }
 
-    /// <summary>Gets the adapter, protocol and link once connected, or null.</summary>
     public AdapterConnectionState? AdapterConnectionState { get; protected set; }
 
-    /// <summary>Gets the mode 01 PID numbers that some control unit supports (read on connect).</summary>
     public IReadOnlySet<byte> SupportedPidNumbers => supported;
 
-    /// <summary>Gets the mode 01 PID numbers each control unit supports (read on connect), by control unit address.</summary>
     public IReadOnlyDictionary<string, SortedSet<byte>> SupportedPidNumbersByEcu => supportedByEcu;
 
-    /// <summary>Gets the known mode 01 parameters the vehicle supports, without the support bitmaps.</summary>
     public IReadOnlyList<PID> SupportedPIDs => [.. supported.Where(p => p % 0x20 != 0).Order().Select(p => StandardPIDs.Get(p)).OfType<PID>()];
 
-    /// <summary>Gets the codes of the last read, or null after a clear or before any read.</summary>
     public TroubleCodeGroup? LastTroubleCodes { get; private set; }
 
-    /// <summary>Gets the app messenger, if any.</summary>
     protected IMessenger? Messenger { get; }
 
-    /// <summary>Gets the way to the vehicle while connected.</summary>
     protected IObdTransport? Transport { get; set; }
 
-    /// <summary>Gets whether the status is a connection to a real vehicle (not the simulation).</summary>
     public static bool IsRealConnection(ConnectionStatus status) => status == ConnectionStatus.Connected;
 
-    /// <summary>Called when the link broke during a request; the scan tool disconnects.</summary>
     protected abstract void OnConnectionLost(ObdConnectionException error);
 
-    /// <summary>Sends a raw OBD request and returns each control unit's answer.</summary>
-    /// <param name="request">The request bytes (service, then data).</param>
-    /// <param name="header">The CAN header to send to, or null to broadcast.</param>
-    /// <exception cref="NotConnectedException">There is no connection.</exception>
-    /// <exception cref="ObdConnectionException">The link broke; the scan tool is now disconnected.</exception>
     public async Task<IReadOnlyList<EcuMessage>> RequestAsync(byte[] request, string? header = null, CancellationToken cancellationToken = default)
     {
         var transport = Transport ?? throw new NotConnectedException();
@@ -90,7 +70,6 @@ public abstract class BasicScanTool
             .Where(m => m.Data.Length >= Math.Min(request.Length, 2) && m.Data[0] == request[0] + 0x40 && (request.Length < 2 || m.Data[1] == request[1]))
             .Select(m => (m.Ecu, m.Data[1..]))];
 
-    /// <summary>Reads which mode 01 PIDs the control units support (PIDs 00, 20, 40… while the last bit says more follow).</summary>
     public async Task<IReadOnlySet<byte>> ReadSupportedPIDsAsync(CancellationToken cancellationToken = default)
     {
         supportedByEcu.Clear();
@@ -116,11 +95,9 @@ public abstract class BasicScanTool
         return set;
     }
 
-    /// <summary>Reads one parameter; null when no control unit answers it.</summary>
     public async Task<PIDResponse?> ReadPIDAsync(PID pid, CancellationToken cancellationToken = default) =>
         (await ReadPIDsAsync([pid], cancellationToken)).FirstOrDefault();
 
-    /// <summary>Reads parameters (grouped per <see cref="ScanToolSettings.PollingStrategy"/>) and converts them into the user's unit system. Unanswered parameters are left out.</summary>
     public async Task<IReadOnlyList<PIDResponse>> ReadPIDsAsync(IEnumerable<PID> pids, CancellationToken cancellationToken = default)
     {
         var results = new List<PIDResponse>();
@@ -155,7 +132,6 @@ public abstract class BasicScanTool
         return new PIDResponse(pid, ecu, data, value, unit, DateTime.UtcNow);
     }
 
-    /// <summary>Reads the freeze frame (mode 02, frame 0): the code that stored it (PID 02) and every saved value; null when none is stored.</summary>
     public async Task<FreezeFrame?> ReadFreezeFrameAsync(CancellationToken cancellationToken = default)
     {
         var (ecu, dtc) = (await AskAsync([2, 2, 0], cancellationToken)).FirstOrDefault(a => a.Data.Length >= 4 && (a.Data[2] | a.Data[3]) != 0);
@@ -169,7 +145,6 @@ public abstract class BasicScanTool
         return new FreezeFrame(new TroubleCode(TroubleCode.Decode(dtc[2], dtc[3]), TroubleCodeType.Stored, ecu), ecu, values);
     }
 
-    /// <summary>Reads trouble codes of every control unit, retrying a failed read <see cref="ScanToolSettings.DtcReadRetries"/> times.</summary>
     public async Task<TroubleCodeGroup> ReadTroubleCodesAsync(ReadCodeOptions options = ReadCodeOptions.DefaultForRead, CancellationToken cancellationToken = default)
     {
         var perEcu = new SortedDictionary<string, List<TroubleCode>>(StringComparer.Ordinal);
@@ -197,7 +172,6 @@ public abstract class BasicScanTool
         return group;
     }
 
-    /// <summary>Clears stored and pending codes, freeze frames and monitor results (mode 04); true when every control unit accepted.</summary>
     public async Task<bool> ClearTroubleCodesAsync(CancellationToken cancellationToken = default)
     {
         var answers = await RequestAsync([4], null, cancellationToken);
@@ -207,11 +181,9 @@ public abstract class BasicScanTool
         return ok;
     }
 
-    /// <summary>Reads the MIL, code count and readiness monitors (PID 01, or PID 41 for this drive cycle) of the first control unit that answers.</summary>
     public async Task<MonitorStatus?> ReadMonitorStatusAsync(bool thisDriveCycle = false, CancellationToken cancellationToken = default) =>
         (await AskAsync([1, (byte)(thisDriveCycle ? 0x41 : 0x01)], cancellationToken)).FirstOrDefault(a => a.Data.Length >= 5).Data is { } d ? MonitorStatus.Decode(d[1..]) : null;
 
-    /// <summary>Reads the oxygen sensor tests (mode 05) of every sensor PID 13 reports; empty on vehicles without mode 05 (CAN).</summary>
     public async Task<IReadOnlyList<OxygenSensorTest>> ReadOxygenSensorTestsAsync(CancellationToken cancellationToken = default)
     {
         int present = supported.Contains(0x13) && await ReadPIDAsync(StandardPIDs.Get(0x13)!, cancellationToken) is { } r ? (int)r.Value : 1;
@@ -226,7 +198,6 @@ public abstract class BasicScanTool
         return tests;
     }
 
-    /// <summary>Reads the on-board monitoring test results (mode 06, CAN format) of every control unit.</summary>
     public async Task<IReadOnlyList<UnitTest>> ReadOnBoardTestsAsync(CancellationToken cancellationToken = default)
     {
         var mids = await SupportedAsync(r => [6, r], 1, null, cancellationToken);
@@ -236,11 +207,9 @@ public abstract class BasicScanTool
         return tests;
     }
 
-    /// <summary>Reads the VIN (mode 09 PID 02), or null when no control unit reports it.</summary>
     public async Task<string?> ReadVinAsync(CancellationToken cancellationToken = default) =>
         (await AskAsync([9, 2], cancellationToken)).Select(a => new string(Text(a.Data[2..]).Where(char.IsLetterOrDigit).ToArray())).FirstOrDefault(v => v.Length > 0);
 
-    /// <summary>Reads the vehicle information (mode 09): VIN, and per control unit its calibration IDs, CVNs and name.</summary>
     public async Task<VehicleInformation> ReadVehicleInformationAsync(CancellationToken cancellationToken = default)
     {
         string? vin = await ReadVinAsync(cancellationToken);

@@ -24,42 +24,28 @@ public sealed class ScanTool(ScanToolSettings settings, IUnitSystemProvider unit
 {
     readonly ICommunicationInterfaceFactory factory = communicationInterfaceFactory ?? new CommunicationInterfaceFactory();
 
-    /// <summary>Gets the link's state and the events around connecting.</summary>
     public AdapterConnection Connection { get; } = new();
 
-    /// <summary>Gets whether a vehicle (real or simulated) is connected.</summary>
     public bool IsConnected => Connection.ConnectionState == ConnectionState.Connected;
 
-    /// <summary>Gets the connection status with a user-readable detail.</summary>
     public ConnectionStatusDetails Status { get; private set; } = new(ConnectionStatus.Disconnected, null);
 
-    /// <summary>Gets the VIN read on connect, or null.</summary>
     public string? VehicleVIN { get; private set; }
 
-    /// <summary>Gets the maker the VIN names, or "Unknown".</summary>
     public string VehicleMake => Vin.GetMake(VehicleVIN);
 
-    /// <summary>Occurs when <see cref="AdapterConnection.ConnectionState"/> changes.</summary>
     public event EventHandler<ConnectionStateChangedEventArgs>? OnConnectionStateChanged
     {
         add => Connection.OnConnectionStateChanged += value;
         remove => Connection.OnConnectionStateChanged -= value;
     }
 
-    /// <summary>Occurs when <see cref="Status"/> changes.</summary>
     public event EventHandler<ConnectionStatusDetailsEventArgs>? ConnectionStatusDetailsStatusChanged;
 
-    /// <summary>Occurs for each step of a connection attempt.</summary>
     public event EventHandler<ConnectionProgressEventArgs>? ConnectionProgressChanged;
 
-    /// <summary>Occurs when a connection attempt has its result.</summary>
     public event EventHandler<ConnectResultEventArgs>? ConnectResultObtained;
 
-    /// <summary>
-    /// Connects: opens the link (retrying <see cref="ScanToolSettings.ConnectionRetries"/> times), starts the adapter, finds the protocol,
-    /// reads the supported PIDs and the VIN, and the trouble codes when <see cref="ScanToolSettings.ReadTroubleCodesOnConnect"/> is set.
-    /// </summary>
-    /// <exception cref="ObdConnectionException">The adapter or the vehicle cannot be reached; the message says why, for the user.</exception>
     public async Task ConnectAsync(CancellationToken cancellationToken = default)
     {
         if (Connection.ConnectionState is ConnectionState.Connected or ConnectionState.Connecting) return;
@@ -103,7 +89,6 @@ public sealed class ScanTool(ScanToolSettings settings, IUnitSystemProvider unit
         }
     }
 
-    /// <summary>Disconnects from the vehicle and closes the link.</summary>
     public Task DisconnectAsync()
     {
         if (Connection.ConnectionState == ConnectionState.Disconnected) return Task.CompletedTask;
@@ -112,7 +97,6 @@ public sealed class ScanTool(ScanToolSettings settings, IUnitSystemProvider unit
         return Task.CompletedTask;
     }
 
-    /// <inheritdoc />
     protected override void OnConnectionLost(ObdConnectionException error) => TearDown(error.Message);
 
     async Task<ICommunicationInterface> OpenLinkAsync(CancellationToken cancellationToken)

@@ -1,8 +1,6 @@
 namespace OCTech.Resources;
 
-/// <summary>
-/// The icon files of the menus.
-/// </summary>
+/// <summary>The icon files of the menus.</summary>
 public static class IconImageFiles
 {
     /// <summary>The main-menu icons.</summary>
@@ -41,9 +39,7 @@ public static class IconImageFiles
     }
 }
 
-/// <summary>
-/// The font families that the app ships.
-/// </summary>
+/// <summary>The font families that the app ships.</summary>
 public static class LocalizedFontResources
 {
     public const string MarquisDoodle = "MarquisDoodle";

@@ -2,9 +2,7 @@ using System.Globalization;
 
 namespace OCTech.Resources;
 
-/// <summary>
-/// The culture the app's texts, numbers and dates are shown in.
-/// </summary>
+/// <summary>The culture the app's texts, numbers and dates are shown in.</summary>
 public static class Locale
 {
     public static CultureInfo? InvariantCulture

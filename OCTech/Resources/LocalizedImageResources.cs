@@ -1,8 +1,6 @@
 namespace OCTech.Resources;
 
-/// <summary>
-/// The image files of the pages.
-/// </summary>
+/// <summary>The image files of the pages.</summary>
 public static class LocalizedImageResources
 {
     public const string MapMarker = "map_marker.png";

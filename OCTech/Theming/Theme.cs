@@ -1,14 +1,11 @@
 namespace OCTech.Theming;
 
-/// <summary>
-/// The app's layout theme.
-/// </summary>
+/// <summary>The app's layout theme.</summary>
 public static class Theme
 {
     /// <summary>The layout measures.</summary>
     public static class Style
     {
-        /// <summary>The margin around laid-out tiles.</summary>
         public const double LayoutMargins = 6;
     }
 }

@@ -1,8 +1,6 @@
 namespace OCTech.Utilities;
 
-/// <summary>
-/// Limits how often a display is refreshed.
-/// </summary>
+/// <summary>Limits how often a display is refreshed.</summary>
 public sealed class RefreshLimiter
 {
 }

@@ -278,9 +278,6 @@ namespace Microsoft.Maui.ApplicationModel
 
         public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => IsMainThread ? funcTask() : Dispatcher.Main.DispatchAsync(funcTask);
 
-        public static Task<SynchronizationContext> GetMainThreadSynchronizationContextAsync() =>
-            InvokeOnMainThreadAsync(() => SynchronizationContext.Current!);
-
         static Task Run(Action action)
         {
             action();

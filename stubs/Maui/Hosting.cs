@@ -38,8 +38,6 @@ namespace Microsoft.Maui.Hosting
             return new MauiApp(Services.BuildServiceProvider());
         }
 
-        public MauiAppBuilder ConfigureContainer<TBuilder>(IServiceProviderFactory<TBuilder> factory, Action<TBuilder>? configure = null) where TBuilder : notnull => this;
-
         sealed class LoggingBuilder(IServiceCollection services) : ILoggingBuilder
         {
             public IServiceCollection Services { get; } = services;
@@ -84,19 +82,11 @@ namespace Microsoft.Maui.Hosting
             return builder;
         }
 
-        public static MauiAppBuilder ConfigureFonts(this MauiAppBuilder builder, Action<IFontCollection>? configureDelegate = null)
-        {
-            configureDelegate?.Invoke(new FontCollection());
-            return builder;
-        }
-
         public static MauiAppBuilder ConfigureMauiHandlers(this MauiAppBuilder builder, Action<IMauiHandlersCollection>? configureDelegate)
         {
             configureDelegate?.Invoke(builder.Handlers);
             return builder;
         }
-
-        public static MauiAppBuilder ConfigureLifecycleEvents(this MauiAppBuilder builder, Action<ILifecycleBuilder>? configureDelegate) => builder;
 
         public static IMauiHandlersCollection AddHandler<TType, TTypeRender>(this IMauiHandlersCollection handlersCollection)
         {

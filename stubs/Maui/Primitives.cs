@@ -88,8 +88,6 @@ namespace Microsoft.Maui
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
         public bool IsEmpty => Left == 0 && Top == 0 && Right == 0 && Bottom == 0;
         public static Thickness Zero => new(0);
 
@@ -168,9 +166,6 @@ namespace Microsoft.Maui
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
         public static GridLength Auto => new(1, GridUnitType.Auto);
         public static GridLength Star => new(1, GridUnitType.Star);
 
@@ -205,10 +200,6 @@ namespace Microsoft.Maui
         public static Font Default => default;
         public string? Family { get; init; }
         public double Size { get; init; }
-
-        public static Font OfSize(string? name, double size) => new() { Family = name, Size = size };
-
-        public static Font SystemFontOfSize(double size) => new() { Size = size };
     }
 
     public enum FontWeight { Thin = 100, Light = 300, Regular = 400, Medium = 500, Semibold = 600, Bold = 700, Black = 900 }
@@ -220,11 +211,8 @@ namespace Microsoft.Maui
         Keyboard(string name) => this.name = name;
 
         public static Keyboard Default { get; } = new("Default");
-        public static Keyboard Plain { get; } = new("Plain");
-        public static Keyboard Chat { get; } = new("Chat");
         public static Keyboard Email { get; } = new("Email");
         public static Keyboard Numeric { get; } = new("Numeric");
-        public static Keyboard Telephone { get; } = new("Telephone");
         public static Keyboard Text { get; } = new("Text");
         public static Keyboard Url { get; } = new("Url");
 
@@ -263,15 +251,8 @@ namespace Microsoft.Maui.Controls
         public const string Android = "Android";
         public const string WinUI = "WinUI";
         public const string MacCatalyst = "MacCatalyst";
-        public const string Tizen = "Tizen";
-
-        public static string RuntimePlatform => iOS;
 
         public static TargetIdiom Idiom => TargetIdiom.Phone;
-
-        public static double GetNamedSize(NamedSize size, Type targetElementType) => FontSizes.Named(size);
-
-        public static double GetNamedSize(NamedSize size, Element targetElement) => FontSizes.Named(size);
 
         public static void BeginInvokeOnMainThread(Action action) => ApplicationModel.MainThread.BeginInvokeOnMainThread(action);
 
@@ -309,8 +290,6 @@ namespace Microsoft.Maui.Controls
         public static LayoutOptions End => new(LayoutAlignment.End, false);
         public static LayoutOptions Fill => new(LayoutAlignment.Fill, false);
         public static LayoutOptions StartAndExpand => new(LayoutAlignment.Start, true);
-        public static LayoutOptions CenterAndExpand => new(LayoutAlignment.Center, true);
-        public static LayoutOptions EndAndExpand => new(LayoutAlignment.End, true);
         public static LayoutOptions FillAndExpand => new(LayoutAlignment.Fill, true);
 
         public bool Equals(LayoutOptions other) => Alignment == other.Alignment && Expands == other.Expands;
@@ -419,8 +398,6 @@ namespace Microsoft.Maui.Controls
 
         public static ImageSource FromStream(Func<CancellationToken, Task<Stream>> stream) => new StreamImageSource { Stream = stream };
 
-        public static ImageSource FromResource(string resource, Type? resolvingType = null) => new FileImageSource { File = resource };
-
         public static implicit operator ImageSource(string source) =>
             Uri.TryCreate(source, UriKind.Absolute, out var uri) && uri.Scheme is "http" or "https" ? FromUri(uri) : FromFile(source);
 
@@ -447,8 +424,6 @@ namespace Microsoft.Maui.Controls
     public sealed class UriImageSource : ImageSource
     {
         public Uri? Uri { get; set; }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; } = TimeSpan.FromDays(1);
 
         public override string Describe() => Uri?.ToString() ?? string.Empty;
     }

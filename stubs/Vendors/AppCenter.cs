@@ -64,8 +64,5 @@ namespace Microsoft.AppCenter.Crashes
     public class Crashes
     {
         public static List<(Exception Exception, IDictionary<string, string>? Properties)> TrackedErrors { get; } = new();
-
-        public static void TrackError(Exception exception, IDictionary<string, string>? properties = null) =>
-            AppCenter.Record(TrackedErrors, (exception, properties), typeof(Crashes), "error", exception.GetType().FullName!, properties, exception.Message);
     }
 }

@@ -9,7 +9,6 @@ namespace CommunityToolkit.Maui
 {
     public static class AppBuilderExtensions
     {
-        public static MauiAppBuilder UseMauiCommunityToolkit(this MauiAppBuilder builder) => builder;
     }
 }
 
@@ -20,7 +19,6 @@ namespace CommunityToolkit.Maui.Core
     public sealed class PopupClosedEventArgs(object? result, bool wasDismissedByTappingOutsideOfPopup) : EventArgs
     {
         public object? Result { get; } = result;
-        public bool WasDismissedByTappingOutsideOfPopup { get; } = wasDismissedByTappingOutsideOfPopup;
     }
 
     public enum ToastDuration { Short, Long }
@@ -61,11 +59,6 @@ namespace CommunityToolkit.Maui.Core.Platform
 {
     public static class KeyboardExtensions
     {
-        public static Task<bool> HideKeyboardAsync(this InputView textInput, CancellationToken token)
-        {
-            textInput.Unfocus();
-            return Task.FromResult(true);
-        }
     }
 }
 
@@ -149,7 +142,6 @@ namespace CommunityToolkit.Maui.Views
 
     public static class PopupExtensions
     {
-        public static void ShowPopup<TPopup>(this Page page, TPopup popup) where TPopup : Popup => popup.Open(page);
 
         public static Task<object?> ShowPopupAsync<TPopup>(this Page page, TPopup popup, CancellationToken token = default) where TPopup : Popup
         {
@@ -166,8 +158,6 @@ namespace CommunityToolkit.Maui.Layouts
         public static readonly BindableProperty StateKeyProperty = BindableProperty.CreateAttached("StateKey", typeof(string), typeof(StateView), null);
 
         public static string? GetStateKey(BindableObject b) => (string?)b.GetValue(StateKeyProperty);
-
-        public static void SetStateKey(BindableObject b, string? value) => b.SetValue(StateKeyProperty, value);
     }
 
     public static class StateContainer
@@ -180,8 +170,6 @@ namespace CommunityToolkit.Maui.Layouts
             propertyChanged: (b, _, n) => Show(b as Layout, (string?)n));
 
         public static IList<View> GetStateViews(BindableObject b) => (IList<View>)b.GetValue(StateViewsProperty)!;
-
-        public static string? GetCurrentState(BindableObject b) => (string?)b.GetValue(CurrentStateProperty);
 
         public static void SetCurrentState(BindableObject b, string? value) => b.SetValue(CurrentStateProperty, value);
 
@@ -224,7 +212,6 @@ namespace CommunityToolkit.Maui.Storage
 {
     public sealed record FileSaverResult(string? FilePath, Exception? Exception)
     {
-        public bool IsSuccessful => Exception == null;
     }
 
     /// <summary>Saves into the initial folder, as a user accepting the save dialog does.</summary>
@@ -253,7 +240,6 @@ namespace CommunityToolkit.Maui.Extensions
 {
     public static class ColorConversionExtensions
     {
-        public static Color ToBlackOrWhite(this Color baseColor) => baseColor.GetLuminosity() < 0.5 ? Colors.Black : Colors.White;
     }
 }
 

@@ -34,15 +34,12 @@ namespace Syncfusion.Maui.ListView
 
     public sealed class ItemTappedEventArgs(object? dataItem, ItemType itemType) : EventArgs
     {
-        public object? DataItem { get; } = dataItem;
         public ItemType ItemType { get; } = itemType;
         public bool Handled { get; set; }
     }
 
     public class ItemSelectionChangedEventArgs(IList<object> addedItems, IList<object> removedItems) : EventArgs
     {
-        public IList<object> AddedItems { get; } = addedItems;
-        public IList<object> RemovedItems { get; } = removedItems;
     }
 
     public sealed class ItemSelectionChangingEventArgs(IList<object> addedItems, IList<object> removedItems) : ItemSelectionChangedEventArgs(addedItems, removedItems)
@@ -210,6 +207,5 @@ namespace Syncfusion.Maui.ListView.Helpers
 
     public static class ListViewHelper
     {
-        public static VisualContainer GetVisualContainer(this SfListView listView) => new(listView);
     }
 }

@@ -110,8 +110,6 @@ namespace Syncfusion.Maui.Toolkit.TabView
 {
     public sealed class TabSelectionChangedEventArgs(int oldIndex, int newIndex) : EventArgs
     {
-        public int OldIndex { get; } = oldIndex;
-        public int NewIndex { get; } = newIndex;
     }
 
     public class SfTabItem : ContentView
@@ -217,15 +215,11 @@ namespace Syncfusion.Maui.DataGrid
 
     public sealed class DataGridSwipeStartingEventArgs(object? rowData, int rowIndex) : EventArgs
     {
-        public object? RowData { get; } = rowData;
-        public int RowIndex { get; } = rowIndex;
         public bool Cancel { get; set; }
     }
 
     public sealed class DataGridSwipeEndedEventArgs(object? rowData, int rowIndex) : EventArgs
     {
-        public object? RowData { get; } = rowData;
-        public int RowIndex { get; } = rowIndex;
     }
 
     /// <summary>A grid shown as a line of column titles, then a line per cell of each row.</summary>
@@ -290,7 +284,6 @@ namespace Syncfusion.Maui.Themes
 
     public class SyncfusionThemeResourceDictionary : ResourceDictionary
     {
-        public SfVisuals VisualTheme { get; set; }
     }
 }
 

@@ -134,7 +134,6 @@ namespace CarPlay
     public class CPTextButton(string title, CPTextButtonStyle textStyle, Action<CPTextButton> handler) : NSObject
     {
         public string Title { get; set; } = title;
-        public CPTextButtonStyle TextStyle { get; set; } = textStyle;
 
         /// <summary>Presses the button, as the driver would: its handler runs.</summary>
         public bool Press()
@@ -195,7 +194,6 @@ namespace CarPlay
     {
         readonly List<CPTemplate> stack = new();
 
-        public CPTemplate? RootTemplate => stack.FirstOrDefault();
         public CPTemplate? TopTemplate => stack.LastOrDefault();
         public CPTemplate? PresentedTemplate { get; private set; }
         public CPTemplate[] TemplateStack => stack.ToArray();

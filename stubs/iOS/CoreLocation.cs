@@ -18,7 +18,6 @@ namespace CoreLocation
         public CLLocationCoordinate2D Coordinate { get; } = coordinate;
         public double Altitude { get; } = altitude;
         public double HorizontalAccuracy { get; } = hAccuracy;
-        public double VerticalAccuracy { get; } = vAccuracy;
         public double Course { get; } = course;
         public double Speed { get; } = speed;
         public NSDate Timestamp { get; } = timestamp;

@@ -32,9 +32,7 @@ namespace CoreMotion
         readonly DateTime started = DateTime.UtcNow;
         Timer? timer;
 
-        public bool DeviceMotionAvailable => true;
         public bool MagnetometerAvailable => true;
-        public bool DeviceMotionActive => timer != null;
         public double DeviceMotionUpdateInterval { get; set; } = 0.01;
         public double MagnetometerUpdateInterval { get; set; } = 0.01;
 

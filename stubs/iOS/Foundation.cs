@@ -18,7 +18,6 @@ namespace Foundation
         public virtual Class Class => new(GetType());
         public bool IsMemberOfClass(Class aClass) => Class.Equals(aClass);
         public virtual void SetValueForKey(NSObject? value, NSString key) => (values ??= new())[key] = value;
-        public virtual NSObject? ValueForKey(NSString key) => values?.GetValueOrDefault(key);
         public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
         protected virtual void Dispose(bool disposing) { }
     }
@@ -144,10 +143,7 @@ namespace Foundation
             return t;
         }
 
-        public static NSTimer CreateRepeatingScheduledTimer(double seconds, Action<NSTimer> action) => CreateScheduledTimer(seconds, true, action);
-
         public double TimeInterval { get; private set; }
-        public bool IsValid => block != null;
 
         public virtual void Fire()
         {

@@ -30,7 +30,6 @@ namespace MapKit
     public class MKMarkerAnnotationView(IMKAnnotation annotation, string? reuseIdentifier) : MKAnnotationView(annotation, reuseIdentifier)
     {
         public UIColor? MarkerTintColor { get; set; }
-        public UIImage? GlyphImage { get; set; }
         public override string ToString() => base.ToString() + (MarkerTintColor != null ? $" {MarkerTintColor}" : "");
     }
 

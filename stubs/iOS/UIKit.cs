@@ -81,7 +81,6 @@ namespace UIKit
         public virtual bool Hidden { get; set; }
         public virtual UIColor? BackgroundColor { get; set; }
         public virtual UIColor? TintColor { get; set; }
-        public virtual void AddSubview(UIView view) => subviews.Add(view);
     }
 
     public class UIWindow : UIView
@@ -242,16 +241,5 @@ namespace UIKit
         public event EventHandler? DecelerationEnded;
 
         public virtual void SetContentOffset(CGPoint contentOffset, bool animated) => ContentOffset = contentOffset;
-
-        /// <summary>Ends a drag by the user's finger at <paramref name="contentOffset"/>, as UIKit reports it; with <paramref name="willDecelerate"/> the deceleration ends right after.</summary>
-        public void EndDragging(CGPoint contentOffset, bool willDecelerate)
-        {
-            ContentOffset = contentOffset;
-            (Delegate as UIScrollViewDelegate)?.DraggingEnded(this, willDecelerate);
-            DraggingEnded?.Invoke(this, new DraggingEventArgs(willDecelerate));
-            if (!willDecelerate) return;
-            (Delegate as UIScrollViewDelegate)?.DecelerationEnded(this);
-            DecelerationEnded?.Invoke(this, EventArgs.Empty);
-        }
     }
 }

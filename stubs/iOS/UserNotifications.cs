@@ -30,9 +30,6 @@ namespace UserNotifications
     public class UNTimeIntervalNotificationTrigger : UNNotificationTrigger
     {
         public double TimeInterval { get; private init; }
-
-        public static UNTimeIntervalNotificationTrigger CreateTrigger(double timeInterval, bool repeats) =>
-            timeInterval <= 0 || repeats && timeInterval < 60 ? throw new ArgumentException("time interval must be greater than 0, and at least 60 if repeating") : new() { TimeInterval = timeInterval, Repeats = repeats };
     }
 
     public class UNNotificationRequest : NSObject

@@ -6,9 +6,7 @@ using UIKit;
 
 namespace OCTech.AppCore.CarScreen;
 
-/// <summary>
-/// A screen as the car screen knows it: whether it is the one the scan tool reads.
-/// </summary>
+/// <summary>A screen as the car screen knows it: whether it is the one the scan tool reads.</summary>
 public interface ICarScreenLoggableItemConfiguration
 {
     bool IsActiveOnScanTool { get; }
@@ -22,29 +20,22 @@ public enum ConfigurationType
     ScanTool,
 }
 
-/// <summary>
-/// The kind of a car screen.
-/// </summary>
+/// <summary>The kind of a car screen.</summary>
 public sealed record CarScreenConfigurationKind(ConfigurationType ConfigurationType);
 
-/// <summary>
-/// The picture a screen is shown with.
-/// </summary>
+/// <summary>The picture a screen is shown with.</summary>
 public sealed class CarScreenConfigurationObject
 {
     public UIImage Image { get; set; } = new("gauge");
 }
 
-/// <summary>
-/// One screen of the car screen: its name and the PIDs it shows.
-/// </summary>
+/// <summary>One screen of the car screen: its name and the PIDs it shows.</summary>
 public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfiguration
 {
     public const int MaxItemCount = 6;
 
     internal Action? Changed;
 
-    /// <summary>Gets or sets the screen's name.</summary>
     public string Name { get; set; } = string.Empty;
 
     public int Id { get; set; }
@@ -80,9 +71,7 @@ public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfigur
     }
 }
 
-/// <summary>
-/// A PID shown on the car screen with the last value read.
-/// </summary>
+/// <summary>A PID shown on the car screen with the last value read.</summary>
 public class PIDLoggableItem : LoggableItem
 {
     public PIDLoggableItem(string name, PID pid, NSTimer timer)

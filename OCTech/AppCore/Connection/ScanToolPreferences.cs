@@ -20,7 +20,6 @@ public static class ScanToolPreferences
     public const string EcuResponseTimeout = "EcuResponseWaitTime";
     public const string UseFastPolling = "UseFastPolling";
 
-    /// <summary>Fills the scan tool's settings from the preferences, and again whenever one of these preferences changes.</summary>
     public static void Bind(this Preferences preferences, ScanToolSettings settings)
     {
         Apply(preferences, settings);

@@ -1,11 +1,8 @@
 namespace OCTech.AppCore.Extensions;
 
-/// <summary>
-/// Helpers for sequences.
-/// </summary>
+/// <summary>Helpers for sequences.</summary>
 public static class EnumerableExtensions
 {
-    /// <summary>Runs <paramref name="action"/> on each item.</summary>
     public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
     {
         foreach (var item in items)

@@ -1,11 +1,8 @@
 namespace OCTech.AppCore.Extensions;
 
-/// <summary>
-/// Small helpers the views and view models share.
-/// </summary>
+/// <summary>Small helpers the views and view models share.</summary>
 public static class Extensions
 {
-    /// <summary>Runs an action on an object and returns the object, to set it up inside an expression.</summary>
     public static T Invoke<T>(this T self, Action<T> action)
     {
         action(self);
@@ -16,9 +13,7 @@ public static class Extensions
     public static T ThrowIfNull<T>(this T? self) where T : class => self ?? throw new ArgumentNullException(nameof(self));
 }
 
-/// <summary>
-/// Reads values from the app's resources.
-/// </summary>
+/// <summary>Reads values from the app's resources.</summary>
 public static class ConverterExtensions
 {
     /// <summary>Gets a resource of the app by key, or null when there is none.</summary>

@@ -11,16 +11,12 @@ namespace OCTech.AppCore.Factories;
 public delegate KeyBuilder<T> KeyRow<T>(KeyBuilder<T> key)
     where T : class;
 
-/// <summary>
-/// Builds the setup assistant's pages from their view model (the binding context): the title, one row per key under the page's content, and the activation.
-/// </summary>
+/// <summary>Builds the setup assistant's pages from their view model (the binding context): the title, one row per key under the page's content, and the activation.</summary>
 public static class SetupPageBuilderExtensions
 {
-    /// <summary>Starts describing the page; each call applies at once.</summary>
     public static SetupPageBuilder<T> Build<T>(this ContentPage page)
         where T : class => new(page);
 
-    /// <summary>Describes the page (<paramref name="bttt"/>), its rows (<paramref name="bttu"/>) and its events (<paramref name="bttv"/>), then shows the rows.</summary>
     public static void Build<T>(this ContentPage page, Func<SetupPageBuilder<T>, object>? bttt = null, Func<SetupPageBuilder<T>, object>? bttu = null,
         Func<SetupPageBuilder<T>, object>? bttv = null)
         where T : class
@@ -33,9 +29,7 @@ public static class SetupPageBuilderExtensions
     }
 }
 
-/// <summary>
-/// Describes a setup page: its texts, its rows and its activation.
-/// </summary>
+/// <summary>Describes a setup page: its texts, its rows and its activation.</summary>
 public sealed class SetupPageBuilder<T>(ContentPage page)
     where T : class
 {
@@ -44,36 +38,27 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     string? help;
     Action<dynamic, T, SetupPageBuilder<T>>? activated;
 
-    /// <summary>Sets the title, by key.</summary>
     public SetupPageBuilder<T> LocalizedTitle(string key) => Apply(() => page.Title = Text(key));
 
-    /// <summary>Sets the texts of the keys.</summary>
     public SetupPageBuilder<T> Language(DefaultBindings.LanguageTexts texts) => Apply(() => language = texts);
 
-    /// <summary>Sets the texts of the keys.</summary>
     public SetupPageBuilder<T> StringFrom(DefaultBindings.LanguageTexts texts) => Language(texts);
 
-    /// <summary>Adds a help text under the rows, by key.</summary>
     public SetupPageBuilder<T> HelpText(string key) => Apply(() => help = key);
 
-    /// <summary>Shows a title view, by key, in place of the title.</summary>
     public SetupPageBuilder<T> HasTitleView(out View titleView, string key)
     {
         NavigationPage.SetTitleView(page, titleView = new Label { Text = Text(key) });
         return LocalizedTitle(key);
     }
 
-    /// <summary>Adds a Done button that goes back.</summary>
     public SetupPageBuilder<T> UsesNavigation(INavigationService navigationService) =>
         Apply(() => page.ToolbarItems.Add(new ToolbarItem { Text = "Done", Command = new Command(async () => await navigationService.NavigateBackAsync()) }));
 
-    /// <summary>Uses a measurement system; the setup rows carry no units.</summary>
     public SetupPageBuilder<T> UsesMeasurementSystem(string measurementSystem) => this;
 
-    /// <summary>Adds the options in the order given; headers go first.</summary>
     public SetupPageBuilder<T> HasOptions(KeyRow<T>? cttt = null, KeyRow<T>? cutt = null, KeyRow<T>? cuut = null, KeyRow<T>? cuuu = null) => HasKeys(cttt, cutt, cuut, cuuu);
 
-    /// <summary>Adds the keys in the order given; headers go first.</summary>
     public SetupPageBuilder<T> HasKeys(KeyRow<T>? cttt = null, KeyRow<T>? cutt = null, KeyRow<T>? cuut = null, KeyRow<T>? cuuu = null, KeyRow<T>? cvut = null,
         KeyRow<T>? cvvt = null, KeyRow<T>? cvvu = null, KeyRow<T>? cvvv = null, KeyRow<T>? cwtt = null, KeyRow<T>? cwut = null, KeyRow<T>? cwuu = null,
         KeyRow<T>? cwvt = null, KeyRow<T>? cwvu = null, KeyRow<T>? cwvv = null, KeyRow<T>? cxtt = null, KeyRow<T>? cxut = null, KeyRow<T>? cxuu = null,
@@ -82,7 +67,6 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
         Apply(() => keys.AddRange(new[] { cttt, cutt, cuut, cuuu, cvut, cvvt, cvvu, cvvv, cwtt, cwut, cwuu, cwvt, cwvu, cwvv, cxtt, cxut, cxuu, cxvt, cxvu, cxvv, cyvv, cyvu, cyyt, cyyu, ctytt }
             .Select(row => row?.Invoke(new KeyBuilder<T>())).OfType<KeyBuilder<T>>().Where(k => k.KeyName != null)));
 
-    /// <summary>Runs once the rows show, with the page, its view model and this builder.</summary>
     public SetupPageBuilder<T> OnActivated(Action<dynamic, T, SetupPageBuilder<T>> handler) => Apply(() => activated = handler);
 
     internal string Text(string key) => language[key];
@@ -118,9 +102,7 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     }
 }
 
-/// <summary>
-/// One row of a setup page: a header, a command button, or a value of the view model.
-/// </summary>
+/// <summary>One row of a setup page: a header, a command button, or a value of the view model.</summary>
 public class KeyBuilder<T>
     where T : class
 {
@@ -132,19 +114,14 @@ public class KeyBuilder<T>
 
     internal bool IsHeaderKey { get; private set; }
 
-    /// <summary>Sets the row's key.</summary>
     public KeyBuilder<T> Key(string key) => Apply(() => KeyName = key);
 
-    /// <summary>Makes a flag row one choice of a group, standing for <paramref name="value"/>.</summary>
     public KeyBuilder<T> Value(object? value) => Apply(() => ChoiceValue = value);
 
-    /// <summary>Makes the row a header.</summary>
     public KeyBuilder<T> IsHeader() => Apply(() => IsHeaderKey = true);
 
-    /// <summary>Makes the row a button that runs the view model's command.</summary>
     public KeyBuilder<T> Command(Func<T, ICommand?> getter) => Apply(() => command = getter);
 
-    /// <summary>Binds the row to a property of the view model.</summary>
     public KeyBuilder<T, TValue> As<TValue>(Expression<Func<T, TValue>> property) => new(this, property);
 
     internal virtual View Create(T viewModel, SetupPageBuilder<T> builder) => IsHeaderKey
@@ -158,9 +135,7 @@ public class KeyBuilder<T>
     }
 }
 
-/// <summary>
-/// A row bound to a property of the view model: a choice or a switch for a flag, a picker for an enumeration, an entry for other values.
-/// </summary>
+/// <summary>A row bound to a property of the view model: a choice or a switch for a flag, a picker for an enumeration, an entry for other values.</summary>
 public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
     where T : class
 {
@@ -173,7 +148,6 @@ public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
         (KeyName, ChoiceValue, getter, name) = (key.KeyName, key.ChoiceValue, property.Compile(), ((MemberExpression)property.Body).Member.Name);
     }
 
-    /// <summary>Sets how a value the user enters reaches the view model.</summary>
     public KeyBuilder<T, TValue> To(Action<T, TValue> changed)
     {
         setter = changed;

@@ -2,12 +2,9 @@ using OCTech.AppCore.Primitives;
 
 namespace OCTech.AppCore.Factories;
 
-/// <summary>
-/// Makes the views of the app's primitives.
-/// </summary>
+/// <summary>Makes the views of the app's primitives.</summary>
 public static class ViewFactory
 {
-    /// <summary>Makes the main-menu tile of an entry; a tap on it runs the entry's command.</summary>
     public static View FromFactory(LauncherPageItem launcherPageItem)
     {
         var view = new LauncherPageItemView { BindingContext = launcherPageItem };

@@ -2,12 +2,9 @@ using OCTech.Dashboards.Gauges;
 
 namespace OCTech.AppCore.Interfaces;
 
-/// <summary>
-/// A gauge on a dashboard, with the configuration its settings page edits.
-/// </summary>
+/// <summary>A gauge on a dashboard, with the configuration its settings page edits.</summary>
 public interface IGaugeViewModel
 {
-    /// <summary>Gets the gauge's configuration.</summary>
     GaugeConfiguration GaugeConfiguration { get; }
 }
 

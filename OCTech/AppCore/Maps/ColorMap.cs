@@ -9,7 +9,6 @@ namespace OCTech.Utilities
     /// <summary>A range of values.</summary>
     public readonly record struct Range(double Minimum, double Maximum)
     {
-        /// <summary>Gets where a value lies in the range, from 0 to 1.</summary>
         public double Fraction(double value) => Maximum > Minimum ? Math.Clamp((value - Minimum) / (Maximum - Minimum), 0, 1) : 0;
     }
 }
@@ -46,9 +45,7 @@ namespace OCTech.AppCore.Maps
         public LabelStyle LabelStyle { get; } = new();
     }
 
-    /// <summary>
-    /// A colour scale: maps a value of a range to a colour from blue (low) through green and yellow to red (high), and draws itself in segments with labels.
-    /// </summary>
+    /// <summary>A colour scale: maps a value of a range to a colour from blue (low) through green and yellow to red (high), and draws itself in segments with labels.</summary>
     public sealed class ColorMap(bool showLabels, GraphMapping mapping)
     {
         readonly Dictionary<Type, (Range Range, int Steps)> presets = [];
@@ -61,7 +58,6 @@ namespace OCTech.AppCore.Maps
 
         public AppCoreColor ScaleColor { get; set; } = Core.Graphics.Colors.White;
 
-        /// <summary>Sets the range and segments shown for values of a unit.</summary>
         public void RangeForCategory<TUnit>(Range range, int steps) where TUnit : Unit => presets[typeof(TUnit)] = (range, steps);
 
         public Color ColorOf(double value)
@@ -94,7 +90,6 @@ namespace OCTech.AppCore.Maps
         IEnumerable<string> Labels => Enumerable.Range(0, Steps + 1).Select(i =>
             (CurrentRange.Minimum + (CurrentRange.Maximum - CurrentRange.Minimum) * i / Steps).ToString(Settings.LabelStyle.Decimals.Count == 0 ? "F1" : "F0", CultureInfo.CurrentCulture));
 
-        /// <summary>Gets the scale as text: its boundaries from low (blue) to high (red).</summary>
         public override string ToString() => "Scale (blue to red): " + string.Join(" | ", Labels);
     }
 

@@ -1,6 +1,4 @@
 namespace OCTech.AppCore.Notifications;
 
-/// <summary>
-/// A local notification: its title and text.
-/// </summary>
+/// <summary>A local notification: its title and text.</summary>
 public sealed record Notification(string Title, string Message);

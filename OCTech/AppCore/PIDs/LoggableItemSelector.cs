@@ -11,9 +11,6 @@ namespace OCTech.AppCore.PIDs;
 /// </summary>
 public sealed class LoggableItemSelector
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="LoggableItemSelector"/> class.
-    /// </summary>
     public LoggableItemSelector(bool isSingleSelection, LoggableItemSelectionOptions options, Func<LoggableItem, bool> isItemSelected, INavigationService navigationService, IMessenger messenger)
     {
         IsSingleSelection = isSingleSelection;
@@ -22,16 +19,12 @@ public sealed class LoggableItemSelector
         Container.SingleItemSelected += async (_, _) => await navigationService.PopAsync();
     }
 
-    /// <summary>Gets a value indicating whether one item is selected, rather than several.</summary>
     public bool IsSingleSelection { get; }
 
-    /// <summary>Gets the items and their selection.</summary>
     public LoggableItemCategoryContainer Container { get; }
 
-    /// <summary>Gets or sets a value indicating whether the page shows its footer.</summary>
     public bool ShowFooter { get; set; }
 
-    /// <summary>Gets the selected items.</summary>
     public ILoggableItemSelectionResult SelectionResult => new Result([.. Container.Items.Where(i => i.IsSelected).Select(i => i.Item)]);
 
     sealed record Result(IReadOnlyList<LoggableItem> SelectedItems) : ILoggableItemSelectionResult;

@@ -7,12 +7,9 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.AppCore.PIDs;
 
-/// <summary>
-/// A value that can be logged or shown: a PID or a computed item.
-/// </summary>
+/// <summary>A value that can be logged or shown: a PID or a computed item.</summary>
 public class LoggableItem
 {
-    /// <summary>Gets or sets the name shown.</summary>
     public string DisplayName { get; set; } = string.Empty;
 
     public PID? Parameter { get; set; }
@@ -22,76 +19,54 @@ public class LoggableItem
 
     public Unit GetUnits(UnitSystem unitSystem) => Parameter == null ? Unit.None : unitSystem[Parameter.BaseUnit.Category] ?? Parameter.BaseUnit;
 
-    /// <inheritdoc />
     public override string ToString() => DisplayName;
 }
 
-/// <summary>
-/// Names units.
-/// </summary>
+/// <summary>Names units.</summary>
 public static class UnitNameExtensions
 {
     public static string GetName(this Unit unit, bool isLongName, bool isUptimeUnit, bool isAlwaysPlural) => isLongName ? unit.Name : unit.Symbol;
 }
 
-/// <summary>
-/// Which items the PID selector offers.
-/// </summary>
+/// <summary>Which items the PID selector offers.</summary>
 public class LoggableItemSelectionOptions
 {
-    /// <summary>Gets the items offered; the standard PIDs when none are given.</summary>
     public IReadOnlyList<LoggableItem>? Items { get; init; }
 
     public bool IncludeCustomPidsGroup { get; set; } = true;
 }
 
-/// <summary>
-/// The items the user chose in the PID selector.
-/// </summary>
+/// <summary>The items the user chose in the PID selector.</summary>
 public interface ILoggableItemSelectionResult
 {
-    /// <summary>Gets the chosen items.</summary>
     IReadOnlyList<LoggableItem> SelectedItems { get; }
 }
 
-/// <summary>
-/// The items the user chose in the PID picker.
-/// </summary>
+/// <summary>The items the user chose in the PID picker.</summary>
 public abstract class LoggableItemSelectionResult(IReadOnlyList<LoggableItem> items) : ILoggableItemSelectionResult
 {
-    /// <inheritdoc />
     public IReadOnlyList<LoggableItem> SelectedItems { get; } = items;
 
-    /// <summary>Gets the chosen items.</summary>
     public IReadOnlyList<LoggableItem> LoggableItems => SelectedItems;
 
     public LoggableItem? LoggableItem => SelectedItems.FirstOrDefault();
 }
 
-/// <summary>
-/// The items the user chose from the PID list.
-/// </summary>
+/// <summary>The items the user chose from the PID list.</summary>
 public sealed class LoggableItemSelectionNewResult(IReadOnlyList<LoggableItem> items) : LoggableItemSelectionResult(items);
 
-/// <summary>
-/// The items the user chose again from the recently chosen ones.
-/// </summary>
+/// <summary>The items the user chose again from the recently chosen ones.</summary>
 public sealed class LoggableItemSelectionHistoryResult(IReadOnlyList<LoggableItem> items) : LoggableItemSelectionResult(items);
 
-/// <summary>
-/// Opens the PID picker.
-/// </summary>
+/// <summary>Opens the PID picker.</summary>
 public interface ILoggableItemSupportService
 {
     Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options);
 }
 
-/// <summary>
-/// Opens the PID picker of the dialog service.
-/// </summary>
+/// <summary>Opens the PID picker of the dialog service.</summary>
 public sealed class LoggableItemSupportService(IDialogService dialogService) : ILoggableItemSupportService
 {
-    /// <inheritdoc />
     public async Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options)
     {
         if (await dialogService.DisplayPidSelectorAsync(false, options, _ => false) is not { SelectedItems.Count: > 0 } result)
@@ -104,9 +79,7 @@ public sealed class LoggableItemSupportService(IDialogService dialogService) : I
     }
 }
 
-/// <summary>
-/// A row the PID selector can show.
-/// </summary>
+/// <summary>A row the PID selector can show.</summary>
 public interface IPidSelectorInformation
 {
 }

@@ -1,16 +1,12 @@
 namespace OCTech.AppCore.Primitives;
 
-/// <summary>
-/// Carries a flag that changed.
-/// </summary>
+/// <summary>Carries a flag that changed.</summary>
 public sealed class BoolEventArgs(bool value) : EventArgs
 {
     public bool Value { get; } = value;
 }
 
-/// <summary>
-/// Makes event arguments from flags.
-/// </summary>
+/// <summary>Makes event arguments from flags.</summary>
 public static class BoolEventArgsExtensions
 {
     public static BoolEventArgs GetEventArgs(this bool value) => new(value);

@@ -3,26 +3,20 @@ using OCTech.AppCore.Extensions;
 
 namespace OCTech.AppCore.Resources;
 
-/// <summary>
-/// Makes images from the glyphs of the app's icon font.
-/// </summary>
+/// <summary>Makes images from the glyphs of the app's icon font.</summary>
 public static class IconSource
 {
     const string FontFamily = "MaterialSymbolsRounded";
 
-    /// <summary>Makes the image of a glyph in a colour and size.</summary>
     public static FontImageSource Create(string glyph, Color? color = null, double buttonFontSize = 20) =>
         new() { Glyph = glyph, Color = color, Size = buttonFontSize, FontFamily = FontFamily };
 
-    /// <summary>Makes the image of a glyph in the colour an app resource names, and a size.</summary>
     public static FontImageSource Create(string glyph, string colorResourceKey, int size) =>
         Create(glyph, ConverterExtensions.GetFromResource<Color>(colorResourceKey), size);
 
-    /// <summary>Lays an icon out beside a formatted text.</summary>
     public static HorizontalStackLayout CreateStackLayout(this ImageSource icon, FormattedString text, string pixelSize, int spacing) =>
         new() { Spacing = spacing, WidthRequest = double.Parse(pixelSize, CultureInfo.InvariantCulture), Children = { new Image { Source = icon }, new Label { FormattedText = text } } };
 
-    /// <summary>Gets the text of an icon layout, as an action sheet shows it.</summary>
     public static string CreateLayoutString(this Layout layout) =>
         string.Concat(layout.Children.OfType<Label>().Select(l => l.DisplayText));
 }

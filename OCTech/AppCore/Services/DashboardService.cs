@@ -9,16 +9,12 @@ namespace OCTech.AppCore.Services;
 /// <summary>Keeps the dashboards of each vehicle, as a JSON file per vehicle under the app's data folder.</summary>
 public interface IDashboardService
 {
-    /// <summary>Gets the dashboards of a vehicle, read from its file the first time; a vehicle without a file gets the default dashboard.</summary>
     List<DashboardItem> GetDashboards(Vehicle vehicle);
 
-    /// <summary>Gets the names of the vehicles that have dashboards.</summary>
     IEnumerable<string> GetVehicleNames();
 
-    /// <summary>Gets the dashboards of a vehicle by its name.</summary>
     List<DashboardItem> GetDashboards(string vehicleName);
 
-    /// <summary>Writes the dashboards of every vehicle read so far.</summary>
     Task PersistAsync();
 }
 
@@ -31,10 +27,8 @@ public sealed class DashboardService : IDashboardService
 
     static string FileOf(string vehicleName) => Path.Combine(Folder, Uri.EscapeDataString(vehicleName) + ".json");
 
-    /// <inheritdoc />
     public List<DashboardItem> GetDashboards(Vehicle vehicle) => GetDashboards(vehicle.Name);
 
-    /// <inheritdoc />
     public List<DashboardItem> GetDashboards(string vehicleName)
     {
         lock (dashboards)
@@ -53,7 +47,6 @@ public sealed class DashboardService : IDashboardService
         }
     }
 
-    /// <inheritdoc />
     public IEnumerable<string> GetVehicleNames()
     {
         var saved = Directory.Exists(Folder) ? Directory.GetFiles(Folder, "*.json").Select(f => Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(f))) : [];
@@ -63,7 +56,6 @@ public sealed class DashboardService : IDashboardService
         }
     }
 
-    /// <inheritdoc />
     public async Task PersistAsync()
     {
         Directory.CreateDirectory(Folder);

@@ -2,9 +2,7 @@ using Dropbox.Api;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Reads and writes the files of the linked Dropbox account.
-/// </summary>
+/// <summary>Reads and writes the files of the linked Dropbox account.</summary>
 public class DropboxSyncProvider : DropboxClient
 {
     public async Task DownloadAsync(string path, string file)

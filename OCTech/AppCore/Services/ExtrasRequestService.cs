@@ -3,9 +3,7 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Gets the store's catalogue of extras: its categories and products.
-/// </summary>
+/// <summary>Gets the store's catalogue of extras: its categories and products.</summary>
 public interface IExtrasRequestService
 {
     ExtrasCategory[] Categories { get; }
@@ -15,9 +13,7 @@ public interface IExtrasRequestService
     Task FetchStoreItemDefinitions(bool forceRefresh);
 }
 
-/// <summary>
-/// The catalogue of the extras the app offers.
-/// </summary>
+/// <summary>The catalogue of the extras the app offers.</summary>
 public sealed class ExtrasRequestService : IExtrasRequestService
 {
     public ExtrasCategory[] Categories { get; private set; } = [];

@@ -11,15 +11,11 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Shows the app's dialogs, one at a time, and returns what the user chose.
-/// </summary>
+/// <summary>Shows the app's dialogs, one at a time, and returns what the user chose.</summary>
 public interface IDialogService
 {
-    /// <summary>Gets a value indicating whether a dialog can be shown now.</summary>
     bool IsInPresentableState { get; }
 
-    /// <summary>Gets a value indicating whether a dialog is shown.</summary>
     bool IsPresentingDialog { get; }
 
     Task<ContactSupportInformation> DisplayContactSupportDialogAsync();
@@ -74,34 +70,24 @@ public interface IDialogService
 
     Task<ILoggableItemSelectionResult?> DisplayPidSelectorAsync(bool isSingleSelection, LoggableItemSelectionOptions options, Func<LoggableItem, bool> isItemSelected);
 
-    /// <summary>Shows a message with an OK button.</summary>
     Task ShowMessageDialogAsync(string title, string message);
 
-    /// <summary>Shows an alert that the user, or the caller, closes.</summary>
     Task ShowCloseableAlertAsync(string title, string message, string closeButtonText, string? cancelButtonText, bool closeOnTap);
 
-    /// <summary>Shows a spinner with a message until the returned dialog is closed.</summary>
     Task<ICloseableMessageDialog> ShowSpinning(string title, string message);
 
-    /// <summary>Asks for a text; returns null when cancelled.</summary>
     Task<string?> PromptAsync(string popupTitle, string? message = null, string? value = null);
 
-    /// <summary>Asks the user to confirm a message.</summary>
     Task<bool> ConfirmAsync(string message);
 
-    /// <summary>Lets the user pick one of the items.</summary>
     Task<SingleOptionItem?> DisplaySingleSelectionDialogAsync(BasicServices host, string title, SingleOptionItem[]? items, SingleOptionSelectorDialogOptions? options = null);
 
-    /// <summary>Asks the user to confirm; the category and key name the question.</summary>
     Task<bool> DisplayConfirmation(string category, string key, string title, string message, CancellationToken cancellationToken);
 
-    /// <summary>Shows a framed message over the flyout, with a button.</summary>
     Task ShowFlyoutFrameAsync((string Title, string Subtitle) header, (string Title, string Message) body, string buttonText);
 }
 
-/// <summary>
-/// Follows the app's lifecycle.
-/// </summary>
+/// <summary>Follows the app's lifecycle.</summary>
 public interface IAppLifecycleService
 {
 }

@@ -18,113 +18,76 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Opens the app's pages: one group of typed methods per area, and route-based navigation for the dialogs.
-/// </summary>
+/// <summary>Opens the app's pages: one group of typed methods per area, and route-based navigation for the dialogs.</summary>
 public interface INavigationService
 {
-    /// <summary>Gets the page the user is on.</summary>
     Page? ActivePage { get; }
 
-    /// <summary>Follows the pages that appear, so that <see cref="ActivePage"/> is current.</summary>
     void Initialize(Application c);
 
-    /// <summary>Gets the dashboard pages.</summary>
     IDashboardNavigation Dashboard { get; }
 
-    /// <summary>Gets the vehicle editor pages.</summary>
     IVehicleEditorNavigation VehicleEditor { get; }
 
-    /// <summary>Gets the trouble-code pages.</summary>
     ITroubleCodeNavigation TroubleCode { get; }
 
-    /// <summary>Gets the performance pages.</summary>
     IPerformanceNavigation Performance { get; }
 
-    /// <summary>Gets the log pages.</summary>
     ILogNavigation Log { get; }
 
-    /// <summary>Gets the diagnostic pages.</summary>
     IDiagnosticNavigation Diagnostic { get; }
 
-    /// <summary>Gets the settings pages.</summary>
     ISettingsNavigation Settings { get; }
 
-    /// <summary>Gets the customize pages.</summary>
     ICustomizeNavigation Customize { get; }
 
-    /// <summary>Gets the help pages.</summary>
     IHelpNavigation Help { get; }
 
-    /// <summary>Gets the general views: setup, web, lists, onboarding, terms.</summary>
     IViewNavigation View { get; }
 
-    /// <summary>Gets a value indicating whether a modal page is shown.</summary>
     bool HasModalPagesCurrentlyInStack { get; }
 
-    /// <summary>Registers the page a route opens.</summary>
     void RegisterRoute(string route, Type pageType);
 
-    /// <summary>Registers the app's routes and follows its pages.</summary>
     void AddPagesToNavigation(Application application);
 
-    /// <summary>Opens the page of a route modally; completes with the page's result when it closes.</summary>
     Task<T?> MauiShellNavigateToModalAsync<T>(string route, IDictionary<string, object>? parameters = null);
 
-    /// <summary>Opens the page of a route modally; completes when it closes, true when it closed with a positive result.</summary>
     Task<bool> MauiShellNavigateToModalAsync(string route, IDictionary<string, object>? parameters = null);
 
-    /// <summary>Opens the page of a route with parameters, without waiting for it to close.</summary>
     Task MauiShellNavigateWithParametersAsync(string route, IDictionary<string, object> parameters);
 
-    /// <summary>Opens a page by route, with a query.</summary>
     Task NavigateToAsync(string route, string? action = null, bool animation = true);
 
-    /// <summary>Opens a page by type, with parameters.</summary>
     Task NavigateToPage<T>(NavigationParameters? parameters = null);
 
-    /// <summary>Closes the top modal page, or else the top page.</summary>
     Task NavigateBackAsync();
 
-    /// <summary>Closes the top page.</summary>
     Task PopAsync();
 
-    /// <summary>Sets the title of the page the user is on.</summary>
     Task UpdatePageTitle(string title);
 
-    /// <summary>Shows the loading placeholder of the page the user is on.</summary>
     Task StartShimmerAsync();
 
-    /// <summary>Hides the loading placeholder of the page the user is on.</summary>
     Task StopShimmerAsync();
 }
 
-/// <summary>
-/// One parameter handed to a page that <see cref="INavigationService.NavigateToPage{T}"/> opens.
-/// </summary>
+/// <summary>One parameter handed to a page that <see cref="INavigationService.NavigateToPage{T}"/> opens.</summary>
 public sealed record NavigationParameter(string Key, object Value);
 
-/// <summary>
-/// The parameters handed to a page that <see cref="INavigationService.NavigateToPage{T}"/> opens.
-/// </summary>
+/// <summary>The parameters handed to a page that <see cref="INavigationService.NavigateToPage{T}"/> opens.</summary>
 public sealed class NavigationParameters : List<NavigationParameter>
 {
-    /// <summary>Gets the value of a parameter, or null.</summary>
     public object? this[string key] => this.FirstOrDefault(p => p.Key == key)?.Value;
 }
 
-/// <summary>
-/// Waits until the page of a route appears.
-/// </summary>
+/// <summary>Waits until the page of a route appears.</summary>
 public interface IPageAppearingAwaiter
 {
-    /// <summary>Completes when the page of <paramref name="route"/> next appears.</summary>
     Task AwaitPageAppearingAsync(string route);
 }
 
-/// <summary>
-/// The dashboard pages: gauge configuration, designers, management and settings.
-/// </summary>
+/// <summary>The dashboard pages: gauge configuration, designers, management and settings.</summary>
 public interface IDashboardNavigation
 {
     Task ShowRadialGaugeConfiguration(IRadialGaugeViewModel gaugeViewModel);
@@ -170,9 +133,7 @@ public interface IDashboardNavigation
     Task<AppCoreColor?> ShowDashboardSettings(SingleDashboardPage dashboardPage);
 }
 
-/// <summary>
-/// The vehicle editor pages.
-/// </summary>
+/// <summary>The vehicle editor pages.</summary>
 public interface IVehicleEditorNavigation
 {
     Task ShowVehicleEditor();
@@ -184,9 +145,7 @@ public interface IVehicleEditorNavigation
     Task<ManuallyAddVehicleResult> ShowManuallyAddVehicle();
 }
 
-/// <summary>
-/// The trouble-code pages.
-/// </summary>
+/// <summary>The trouble-code pages.</summary>
 public interface ITroubleCodeNavigation
 {
     Task ShowTroubleCodesViewer();
@@ -194,17 +153,13 @@ public interface ITroubleCodeNavigation
     Task ShowTroubleCodeDetails(TroubleCodeModel troubleCode);
 }
 
-/// <summary>
-/// The performance pages.
-/// </summary>
+/// <summary>The performance pages.</summary>
 public interface IPerformanceNavigation
 {
     Task ShowQuarterMileDetails();
 }
 
-/// <summary>
-/// The log and graph pages.
-/// </summary>
+/// <summary>The log and graph pages.</summary>
 public interface ILogNavigation
 {
     Task<bool> ShowLogFileDetails(CSVLogDisplayItem csvLogDisplayItem);
@@ -220,17 +175,13 @@ public interface ILogNavigation
     Task<bool> ShowEditGraph(GraphConfiguration graphConfiguration, GraphSettings graphSettings);
 }
 
-/// <summary>
-/// The diagnostic pages.
-/// </summary>
+/// <summary>The diagnostic pages.</summary>
 public interface IDiagnosticNavigation
 {
     Task ShowMonitorTestResults(UnitTest item);
 }
 
-/// <summary>
-/// The settings pages.
-/// </summary>
+/// <summary>The settings pages.</summary>
 public interface ISettingsNavigation
 {
     Task ShowCarScreenConfiguration(CarScreen.CarScreenLoggableItemConfiguration configuration);
@@ -242,24 +193,18 @@ public interface ISettingsNavigation
     Task<AdvancedUserPID?> ShowUserDefinedPidEditor(UserDefinedPidEditorViewModel viewModel);
 }
 
-/// <summary>
-/// The customize pages.
-/// </summary>
+/// <summary>The customize pages.</summary>
 public interface ICustomizeNavigation
 {
     Task ShowCustomizeHistory();
 }
 
-/// <summary>
-/// The help pages.
-/// </summary>
+/// <summary>The help pages.</summary>
 public interface IHelpNavigation
 {
 }
 
-/// <summary>
-/// The general views: the setup assistant, web content, lists, onboarding and terms of use.
-/// </summary>
+/// <summary>The general views: the setup assistant, web content, lists, onboarding and terms of use.</summary>
 public interface IViewNavigation
 {
     Task<bool> ShowSetupAssistant(bool fullSetup);

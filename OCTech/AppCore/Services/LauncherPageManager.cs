@@ -3,20 +3,15 @@ using OCTech.AppCore.Primitives;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Builds the main-menu entries. An app's subclass adds one entry per page it offers; the host decides how a page opens.
-/// </summary>
+/// <summary>Builds the main-menu entries. An app's subclass adds one entry per page it offers; the host decides how a page opens.</summary>
 public abstract class LauncherPageManager
 {
     readonly List<LauncherPageItem> items = new();
 
-    /// <summary>Gets the main-menu entries, in order.</summary>
     public IReadOnlyList<LauncherPageItem> Items => items;
 
-    /// <summary>Gets or sets how an entry's page opens; the host that shows the menu sets it.</summary>
     public Func<LauncherPageItem, Task>? OpenPage { get; set; }
 
-    /// <summary>Adds an entry whose command opens <paramref name="pageType"/>.</summary>
     protected LauncherPageItem Add(string title, string icon, Type pageType)
     {
         LauncherPageItem? item = null;

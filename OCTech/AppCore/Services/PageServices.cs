@@ -1,24 +1,17 @@
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Shows local notifications to the user.
-/// </summary>
+/// <summary>Shows local notifications to the user.</summary>
 public interface INotificationService
 {
-    /// <summary>Shows a notification, once the user allows notifications.</summary>
     Task ShowAsync(Notifications.Notification notification);
 }
 
-/// <summary>
-/// Runs a page's work on its dispatcher.
-/// </summary>
+/// <summary>Runs a page's work on its dispatcher.</summary>
 public interface IDispatcherService
 {
 }
 
-/// <summary>
-/// Logs a page's events.
-/// </summary>
+/// <summary>Logs a page's events.</summary>
 public interface ILoggerService
 {
 }

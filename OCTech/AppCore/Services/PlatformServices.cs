@@ -4,9 +4,7 @@ using OCTech.Utilities.VehicleManagement;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Checks that the app is used by a licensed user.
-/// </summary>
+/// <summary>Checks that the app is used by a licensed user.</summary>
 public interface IApplicationLicenseValidator
 {
     event EventHandler? LicenseCheckComplete;
@@ -18,9 +16,7 @@ public interface IApplicationLicenseValidator
     void PerformLicenseCheck();
 }
 
-/// <summary>
-/// Reports how the app is used, when the user allows it.
-/// </summary>
+/// <summary>Reports how the app is used, when the user allows it.</summary>
 public interface IAnalyticsService
 {
     bool ShouldCollectAnalytics { get; }
@@ -32,9 +28,7 @@ public interface IAnalyticsService
     void ReportEvent(string eventName, IDictionary<string, string> eventParameters = null);
 }
 
-/// <summary>
-/// Tells which version of the app runs now and which ran before.
-/// </summary>
+/// <summary>Tells which version of the app runs now and which ran before.</summary>
 public interface ICompatibilityService
 {
     Version CurrentVersion { get; }
@@ -42,9 +36,7 @@ public interface ICompatibilityService
     Version PreviousVersion { get; }
 }
 
-/// <summary>
-/// Keeps the display on and shows or hides the status bar around a connection.
-/// </summary>
+/// <summary>Keeps the display on and shows or hides the status bar around a connection.</summary>
 public interface IDeviceDisplayService
 {
     void ShowOrHideStatusBar();
@@ -52,17 +44,13 @@ public interface IDeviceDisplayService
     event EventHandler DisplayInfoChanged;
 }
 
-/// <summary>
-/// Reads the clipboard.
-/// </summary>
+/// <summary>Reads the clipboard.</summary>
 public interface IClipboardService
 {
     bool HasText { get; }
 }
 
-/// <summary>
-/// Tells whether the device reaches the internet.
-/// </summary>
+/// <summary>Tells whether the device reaches the internet.</summary>
 public interface INetworkConnectivityService
 {
     event EventHandler? ConnectivityChanged;
@@ -70,16 +58,12 @@ public interface INetworkConnectivityService
     bool HasInternetAccess { get; }
 }
 
-/// <summary>
-/// Identifies the device to the app's servers.
-/// </summary>
+/// <summary>Identifies the device to the app's servers.</summary>
 public interface IPlatformDeviceSignatureProvider
 {
 }
 
-/// <summary>
-/// Keeps secrets in the platform's secure storage.
-/// </summary>
+/// <summary>Keeps secrets in the platform's secure storage.</summary>
 public interface ISecureKeyValueStore
 {
     Task<string?> GetValueAsync(string key);
@@ -114,17 +98,13 @@ public enum PlatformOSType
     WinUI,
 }
 
-/// <summary>
-/// The state of a permission.
-/// </summary>
+/// <summary>The state of a permission.</summary>
 public sealed record PermissionDetails(bool IsGranted, PermissionStatus PermissionStatus)
 {
     public bool ShouldShowRationale { get; init; }
 }
 
-/// <summary>
-/// Asks the platform for permissions; a denial shows the platform's message.
-/// </summary>
+/// <summary>Asks the platform for permissions; a denial shows the platform's message.</summary>
 public interface IPermissionService
 {
     Task<PermissionResult> GrantWithShowDialogAsync();

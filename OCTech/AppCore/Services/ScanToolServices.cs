@@ -8,34 +8,25 @@ using OCTech.Utilities.Actions;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>
-/// Gives the screens the app's scan tool and its common reads.
-/// </summary>
+/// <summary>Gives the screens the app's scan tool and its common reads.</summary>
 public interface IScanToolHelperService
 {
-    /// <summary>Gets the scan tool.</summary>
     ScanTool Adapter { get; }
 
-    /// <summary>Reads the trouble codes of the connected vehicle.</summary>
-    /// <exception cref="NotConnectedException">There is no connection.</exception>
     Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options);
 }
 
-/// <summary>
-/// Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails, and the car screen's actions that the licence and the connection allow.
-/// </summary>
+/// <summary>Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails, and the car screen's actions that the licence and the connection allow.</summary>
 public interface IUserInitiatedActionHandler
 {
     License CurrentLicense { get; }
 
-    /// <summary>Gets a value indicating whether a real vehicle (not the simulation) is connected.</summary>
     bool IsInRealEnvironment { get; }
 
     void StartEventsSubscription();
 
     void StopEventsSubscription();
 
-    /// <summary>Connects with the connection settings, showing the progress; a failure is shown unless <paramref name="isAutomaticConnection"/>.</summary>
     Task RequestInitializeScanToolAsync(bool isAutomaticConnection);
 
     Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action);
@@ -44,10 +35,8 @@ public interface IUserInitiatedActionHandler
 /// <inheritdoc />
 public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperService
 {
-    /// <inheritdoc />
     public ScanTool Adapter => scanTool;
 
-    /// <inheritdoc />
     public Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options) => scanTool.ReadTroubleCodesAsync(options);
 }
 
@@ -60,14 +49,12 @@ public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseServic
 
     public License CurrentLicense => licenseService.CurrentLicense;
 
-    /// <inheritdoc />
     public bool IsInRealEnvironment => BasicScanTool.IsRealConnection(scanTool.Status.ConnectionStatus);
 
     public void StartEventsSubscription() => isSubscribed = true;
 
     public void StopEventsSubscription() => isSubscribed = false;
 
-    /// <inheritdoc />
     public async Task RequestInitializeScanToolAsync(bool isAutomaticConnection)
     {
         if (scanTool.IsConnected || requesting)

@@ -1,17 +1,12 @@
 namespace OCTech.Core.IO;
 
-/// <summary>
-/// A file the user picked.
-/// </summary>
+/// <summary>A file the user picked.</summary>
 public interface IFileResult
 {
-    /// <summary>Gets the file's name.</summary>
     string FileName { get; }
 }
 
-/// <summary>
-/// The kinds of files the user can pick.
-/// </summary>
+/// <summary>The kinds of files the user can pick.</summary>
 public enum PickerFileType
 {
     Csv,

@@ -8,9 +8,7 @@ namespace OCTech.Dashboards.Gauges;
 /// <summary>Where a gauge sits on its page, in one layout, as fractions of the page.</summary>
 public record struct GaugeLocation(double X, double Y, double Width = 0.5, double Height = 0.25);
 
-/// <summary>
-/// The settings of one gauge on a dashboard.
-/// </summary>
+/// <summary>The settings of one gauge on a dashboard.</summary>
 public class GaugeConfiguration
 {
     public GaugeType GaugeType { get; set; }
@@ -43,26 +41,18 @@ public class GaugeConfiguration
     public override string ToString() => Title;
 }
 
-/// <summary>
-/// Draws the map of a map gauge.
-/// </summary>
+/// <summary>Draws the map of a map gauge.</summary>
 public interface IMapProvider
 {
-    /// <summary>Centres the map on a location.</summary>
     void SetCenterLocation(double latitude, double longitude);
 
-    /// <summary>Sets how the map shows.</summary>
     void SetMapType(MapDisplayMode mapDisplayMode);
 
-    /// <summary>Tells the provider that the gauge's view is loaded.</summary>
     void OnContainerViewLoaded();
 }
 
-/// <summary>
-/// Makes the map provider of the platform.
-/// </summary>
+/// <summary>Makes the map provider of the platform.</summary>
 public static class MapProviderFactory
 {
-    /// <summary>Makes the platform's map provider, or null where there is none.</summary>
     public static IMapProvider? Create() => null;
 }

@@ -25,7 +25,6 @@ public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
     readonly GraphicsView face;
     readonly HorizontalStackLayout actions = new() { IsVisible = false };
 
-    /// <summary>Initializes a view of a gauge with its edit actions, each a command that takes the gauge.</summary>
     public GaugeContainerView(GaugeViewModel gauge, IEnumerable<(string Text, ICommand Command)> editActions)
     {
         Gauge = gauge;
@@ -48,10 +47,8 @@ public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
         gauge.PropertyChanged += (_, _) => face.Invalidate();
     }
 
-    /// <inheritdoc />
     public GaugeViewModel Gauge { get; }
 
-    /// <inheritdoc />
     public bool IsEditing
     {
         get => actions.IsVisible;
@@ -62,7 +59,6 @@ public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
         }
     }
 
-    /// <summary>Draws the gauge for a head-up display, or not.</summary>
     public void ApplyHudStyling(bool value)
     {
         Gauge.IsHud = value;
@@ -73,10 +69,8 @@ public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
 /// <summary>Draws a gauge's face; its text is the gauge's text.</summary>
 public sealed class GaugeDrawable(GaugeViewModel gauge) : IDrawable
 {
-    /// <inheritdoc />
     public void Draw(ICanvas canvas, RectF dirtyRect) => canvas.DrawString(gauge.Text, dirtyRect, HorizontalAlignment.Center, VerticalAlignment.Center);
 
-    /// <inheritdoc />
     public override string ToString() => gauge.Text;
 }
 
@@ -85,7 +79,6 @@ public sealed class GridLinesView : GraphicsView
 {
     const int Cells = 8;
 
-    /// <summary>Initializes a new instance of the <see cref="GridLinesView"/> class.</summary>
     public GridLinesView() => Drawable = new Grid(this);
 
     public bool ShowGridLines

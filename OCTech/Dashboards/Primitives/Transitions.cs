@@ -1,48 +1,33 @@
 namespace OCTech.Dashboards.Primitives;
 
-/// <summary>
-/// An animation that a <see cref="TransitionContentView"/> runs on the content it receives.
-/// </summary>
+/// <summary>An animation that a <see cref="TransitionContentView"/> runs on the content it receives.</summary>
 public abstract class Transition
 {
-    /// <summary>Gets or sets how long the animation runs.</summary>
     public TimeSpan Duration { get; set; } = TimeSpan.FromMilliseconds(250);
 
-    /// <summary>Gets or sets the easing of the animation.</summary>
     public Easing Easing { get; set; } = Easing.Linear;
 
-    /// <summary>Runs the animation on a view.</summary>
     public abstract Task RunAsync(VisualElement view);
 }
 
-/// <summary>
-/// Turns the content around its vertical axis.
-/// </summary>
+/// <summary>Turns the content around its vertical axis.</summary>
 public sealed class RotationYTransition : Transition
 {
-    /// <summary>Gets or sets the final rotation, in degrees.</summary>
     public double EndRotationY { get; set; }
 
-    /// <inheritdoc />
     public override Task RunAsync(VisualElement view) => view.RotateYTo(EndRotationY, (uint)Duration.TotalMilliseconds, Easing);
 }
 
-/// <summary>
-/// The transitions of a <see cref="TransitionContentView"/>.
-/// </summary>
+/// <summary>The transitions of a <see cref="TransitionContentView"/>.</summary>
 public sealed class TransitionCollection : List<Transition>
 {
 }
 
-/// <summary>
-/// A content view that animates each new content with its transitions.
-/// </summary>
+/// <summary>A content view that animates each new content with its transitions.</summary>
 public class TransitionContentView : ContentView
 {
-    /// <summary>Gets or sets the transitions run when the content changes.</summary>
     public TransitionCollection Transitions { get; set; } = new();
 
-    /// <inheritdoc />
     protected override void OnPropertyChanged(string? propertyName = null)
     {
         base.OnPropertyChanged(propertyName);

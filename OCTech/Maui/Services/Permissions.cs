@@ -4,15 +4,11 @@ using MauiPermissions = Microsoft.Maui.ApplicationModel.Permissions;
 
 namespace OCTech.Maui.Services;
 
-/// <summary>
-/// The permissions the app asks for before it reads the user's files.
-/// </summary>
+/// <summary>The permissions the app asks for before it reads the user's files.</summary>
 public sealed class Permissions
 {
-    /// <summary>Gets the permissions.</summary>
     public static Permissions Instance { get; } = new();
 
-    /// <summary>Asks for the storage permission unless it is granted already.</summary>
     public async Task<PermissionResult> CheckAndRequestStoragePermissions()
     {
         var status = await MauiPermissions.CheckStatusAsync<MauiPermissions.StorageRead>();

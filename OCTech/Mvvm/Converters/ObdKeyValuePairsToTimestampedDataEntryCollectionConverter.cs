@@ -3,15 +3,11 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.Converters;
 
-/// <summary>
-/// Narrows a collection of readings to some items, in a unit system.
-/// </summary>
+/// <summary>Narrows a collection of readings to some items, in a unit system.</summary>
 public sealed class ObdKeyValuePairsToTimestampedDataEntryCollectionConverter
 {
-    /// <summary>Gets or sets the unit system the values are converted into.</summary>
     public UnitSystem UnitsSystem { get; set; } = UnitSystem.Metric;
 
-    /// <summary>Keeps in <paramref name="target"/> only the items of <paramref name="pairs"/>, with their values converted.</summary>
     public void ConvertToDataEntryCollection(IEnumerable<ItemPropertyValuePair> pairs, TimestampedDataEntryCollectionViewModel target)
     {
         var items = pairs.Select(p => p.Item).ToList();

@@ -1,6 +1,4 @@
 namespace OCTech.Mvvm.Messages;
 
-/// <summary>
-/// Sent when a long task that a dialog showed has finished, with its result.
-/// </summary>
+/// <summary>Sent when a long task that a dialog showed has finished, with its result.</summary>
 public sealed record TaskCompletedMessage(bool Result);

@@ -9,7 +9,6 @@ public abstract class NextSequencerViewModel : ObservableObject
 {
     string? error;
 
-    /// <summary>Initializes a new instance of the <see cref="NextSequencerViewModel"/> class.</summary>
     protected NextSequencerViewModel()
     {
         NextCommand = new RelayCommand(() => Go(OnNext));
@@ -24,11 +23,8 @@ public abstract class NextSequencerViewModel : ObservableObject
 
     public string? Error { get => error; protected set => SetProperty(ref error, value); }
 
-    /// <summary>Takes the choice; returns the step that follows, or null when done.</summary>
-    /// <exception cref="InvalidOperationException">The choice is missing or not valid; its message is shown.</exception>
     protected abstract NextSequencerViewModel? OnNext();
 
-    /// <summary>Goes on without a choice.</summary>
     protected virtual NextSequencerViewModel? OnSkip() => OnNext();
 
     void Go(Func<NextSequencerViewModel?> step)
@@ -56,7 +52,6 @@ public interface INotifyModelChanged
 {
     event EventHandler? NotifyModelChanged;
 
-    /// <summary>Saves the edits.</summary>
     Task SaveChanges();
 }
 
@@ -65,6 +60,5 @@ public class ListViewRowViewModel : ObservableObject
 {
     public object? RowControl { get; set; }
 
-    /// <summary>Gets the view that shows the row.</summary>
     public object? GetRowControl() => RowControl;
 }

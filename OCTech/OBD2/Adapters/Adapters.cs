@@ -7,56 +7,43 @@ namespace OCTech.OBD2.Adapters;
 /// <summary>The state of the link to the adapter.</summary>
 public enum ConnectionState
 {
-    /// <summary>No link.</summary>
     Disconnected,
-    /// <summary>Opening the link, starting the adapter and finding the vehicle.</summary>
     Connecting,
-    /// <summary>Connected to the vehicle.</summary>
     Connected,
-    /// <summary>Closing the link.</summary>
     Disconnecting,
 }
 
 /// <summary>Raised before a connection attempt starts.</summary>
 public sealed class BeforeConnectingEventArgs(ConnectionType connectionType) : EventArgs
 {
-    /// <summary>Gets how the adapter will be reached.</summary>
     public ConnectionType ConnectionType { get; } = connectionType;
 }
 
 /// <summary>Raised when a connection attempt ends.</summary>
 public sealed class IsConnectedEventArgs(bool isConnected, Exception? error = null) : EventArgs
 {
-    /// <summary>Gets whether the vehicle is now connected.</summary>
     public bool IsConnected { get; } = isConnected;
 
-    /// <summary>Gets why the attempt failed, or null.</summary>
     public Exception? Error { get; } = error;
 }
 
 /// <summary>Raised when <see cref="AdapterConnection.ConnectionState"/> changes.</summary>
 public sealed class ConnectionStateChangedEventArgs(ConnectionState oldState, ConnectionState newState) : EventArgs
 {
-    /// <summary>Gets the state before.</summary>
     public ConnectionState OldState { get; } = oldState;
 
-    /// <summary>Gets the state now.</summary>
     public ConnectionState NewState { get; } = newState;
 }
 
 /// <summary>The scan tool's link to the adapter: its state and the events around connecting.</summary>
 public sealed class AdapterConnection
 {
-    /// <summary>Gets the link's state.</summary>
     public ConnectionState ConnectionState { get; private set; }
 
-    /// <summary>Occurs before a connection attempt starts.</summary>
     public event EventHandler<BeforeConnectingEventArgs>? OnBeforeConnecting;
 
-    /// <summary>Occurs when a connection attempt ends, connected or not.</summary>
     public event EventHandler<IsConnectedEventArgs>? OnIsConnected;
 
-    /// <summary>Occurs when <see cref="ConnectionState"/> changes.</summary>
     public event EventHandler<ConnectionStateChangedEventArgs>? OnConnectionStateChanged;
 
     internal void BeforeConnecting(ConnectionType type) => OnBeforeConnecting?.Invoke(this, new(type));

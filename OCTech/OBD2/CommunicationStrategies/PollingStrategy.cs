@@ -5,19 +5,15 @@ namespace OCTech.OBD2.CommunicationStrategies;
 /// <summary>How live values are requested.</summary>
 public enum PollingStrategy
 {
-    /// <summary>One request per parameter.</summary>
     Standard,
-    /// <summary>On CAN, up to six mode 01 parameters in one request.</summary>
     Fast,
 }
 
 /// <summary>Groups parameters into requests for a polling strategy.</summary>
 public static class PollingPlan
 {
-    /// <summary>The most PIDs one mode 01 request may carry (ISO 15765-4).</summary>
     public const int MaxPidsPerRequest = 6;
 
-    /// <summary>Groups the parameters: with <see cref="PollingStrategy.Fast"/> on CAN, broadcast mode 01 PIDs share requests; all others go alone.</summary>
     public static IEnumerable<IReadOnlyList<PID>> Plan(IEnumerable<PID> pids, PollingStrategy strategy, bool isCan)
     {
         var list = pids.ToList();
@@ -26,10 +22,8 @@ public static class PollingPlan
         foreach (var p in list.Where(p => !Shared(p))) yield return [p];
     }
 
-    /// <summary>The request bytes for a group: the mode, then each PID number.</summary>
     public static byte[] Request(IReadOnlyList<PID> group) => group.Count == 1 ? group[0].Request : [1, .. group.Select(p => (byte)p.Id)];
 
-    /// <summary>Splits a combined mode 01 answer (after 0x41: PID, data, PID, data…) into each parameter's data.</summary>
     public static IEnumerable<(PID Pid, byte[] Data)> Split(IReadOnlyList<PID> group, IReadOnlyList<byte> answer)
     {
         for (int i = 0; i < answer.Count;)

@@ -3,13 +3,9 @@ namespace OCTech.OBD2.Exceptions;
 /// <summary>Why a connection failed or ended.</summary>
 public enum ConnectionFailure
 {
-    /// <summary>Nothing answers at the configured address, port or Bluetooth device.</summary>
     AdapterNotFound,
-    /// <summary>The link is open but the adapter does not answer its commands.</summary>
     AdapterNotResponding,
-    /// <summary>The adapter answers but no control unit of the vehicle does.</summary>
     VehicleNotResponding,
-    /// <summary>The link to the adapter broke while connected.</summary>
     ConnectionLost,
 }
 
@@ -19,7 +15,6 @@ public enum ConnectionFailure
 /// <param name="inner">The underlying error, if any.</param>
 public sealed class ObdConnectionException(ConnectionFailure reason, string message, Exception? inner = null) : Exception(message, inner)
 {
-    /// <summary>Gets why the connection failed.</summary>
     public ConnectionFailure Reason { get; } = reason;
 }
 
@@ -28,7 +23,6 @@ public sealed class ObdConnectionException(ConnectionFailure reason, string mess
 /// <param name="response">What the adapter answered.</param>
 public sealed class ObdResponseException(string request, string response) : Exception($"The adapter answered \"{response}\" to {request}.")
 {
-    /// <summary>Gets the adapter's answer.</summary>
     public string Response { get; } = response;
 }
 

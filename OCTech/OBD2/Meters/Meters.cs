@@ -18,10 +18,8 @@ public sealed record MonitorStatus(bool MilOn, int DtcCount, bool IsCompressionI
     static readonly string?[] Spark = ["Catalyst", "Heated catalyst", "Evaporative system", "Secondary air system", "A/C refrigerant", "Oxygen sensor", "Oxygen sensor heater", "EGR system"];
     static readonly string?[] Compression = ["NMHC catalyst", "NOx/SCR aftertreatment", null, "Boost pressure", null, "Exhaust gas sensor", "PM filter", "EGR/VVT system"];
 
-    /// <summary>Gets the supported monitors that have not completed.</summary>
     public IEnumerable<MonitorTest> Incomplete => Monitors.Where(m => m.Supported && !m.Complete);
 
-    /// <summary>Decodes the four data bytes A-D of PID 01 or 41.</summary>
     public static MonitorStatus Decode(IReadOnlyList<byte> d)
     {
         if (d.Count < 4) throw new FormatException("Monitor status needs 4 data bytes.");
@@ -54,7 +52,6 @@ public sealed record UnitTest(string Ecu, byte MonitorId, byte TestId, double Va
         [0x25] = (1, "km", 0), [0x27] = (0.01, "g/s", 0), [0x2F] = (0.01, "%", 0),
     };
 
-    /// <summary>Gets the name of the monitor.</summary>
     public string MonitorName => MonitorId switch
     {
         >= 0x01 and <= 0x10 => $"Oxygen sensor monitor Bank {(MonitorId - 1) / 4 + 1} - Sensor {(MonitorId - 1) % 4 + 1}",
@@ -72,7 +69,6 @@ public sealed record UnitTest(string Ecu, byte MonitorId, byte TestId, double Va
         _ => $"Monitor ${MonitorId:X2}",
     };
 
-    /// <summary>Gets the name of the test.</summary>
     public string TestName => TestId switch
     {
         >= 0x01 and <= 0x0A => OxygenSensorTest.TestNames[TestId - 1],
@@ -81,13 +77,10 @@ public sealed record UnitTest(string Ecu, byte MonitorId, byte TestId, double Va
         _ => $"Manufacturer test ${TestId:X2}",
     };
 
-    /// <summary>Gets a description of the test: monitor and test name.</summary>
     public string Description => $"{MonitorName}: {TestName}";
 
-    /// <summary>Gets whether the value is within its limits.</summary>
     public bool Passed => Value >= Min && Value <= Max;
 
-    /// <summary>Reads the test records of a CAN mode 06 answer (after the 0x46 byte): 9 bytes each (MID, TID, unit and scaling ID, value, min, max).</summary>
     public static IEnumerable<UnitTest> Decode(string ecu, IReadOnlyList<byte> data)
     {
         for (int i = 0; i + 9 <= data.Count; i += 9)
@@ -117,19 +110,14 @@ public sealed record OxygenSensorTest(byte TestId, byte Sensor, double Value, do
         "Minimum sensor voltage for test cycle", "Maximum sensor voltage for test cycle", "Time between sensor transitions", "Sensor period",
     ];
 
-    /// <summary>Gets the test's name.</summary>
     public string Description => TestId is >= 1 and <= 10 ? TestNames[TestId - 1] : $"Manufacturer test ${TestId:X2}";
 
-    /// <summary>Gets where the sensor sits, e.g. "Bank 1 - Sensor 2".</summary>
     public string Location => $"Bank {(Sensor - 1) / 4 + 1} - Sensor {(Sensor - 1) % 4 + 1}";
 
-    /// <summary>Gets the unit of the values: volts or seconds.</summary>
     public string Units => TestId is 5 or 6 or 9 or 10 ? "s" : "V";
 
-    /// <summary>Gets whether the value is within its limits (constants always pass).</summary>
     public bool Passed => (Min is null || Value >= Min) && (Max is null || Value <= Max);
 
-    /// <summary>Reads a mode 05 answer's data after the 0x45 byte: TID, sensor, value, min, max.</summary>
     public static OxygenSensorTest? Decode(IReadOnlyList<byte> d)
     {
         if (d.Count < 3) return null;

@@ -76,15 +76,10 @@ public static class StandardPIDs
     .Concat(Enumerable.Range(0, 7).Select(i => P(i * 0x20, $"PIDs supported [{i * 0x20 + 1:X2}-{i * 0x20 + 0x20:X2}]", Unit.None, 4, Bits)))
     .ToDictionary(p => (int)p.Id);
 
-    /// <summary>Gets every parameter, ordered by PID number.</summary>
     public static IReadOnlyList<PID> All { get; } = [.. ById.Values.OrderBy(p => p.Id)];
 
-    /// <summary>Gets the mode 01 parameter with the given number, or null when it is not known here.</summary>
     public static PID? Get(int pid) => ById.GetValueOrDefault(pid);
 
-    /// <summary>Reads a "PIDs supported" bitmap (PIDs 00, 20, 40…): the numbers of the PIDs it marks as supported.</summary>
-    /// <param name="basePid">The PID that was asked (0x00, 0x20…).</param>
-    /// <param name="bitmap">Its four data bytes.</param>
     public static IEnumerable<byte> DecodeSupported(int basePid, IReadOnlyList<byte> bitmap)
     {
         for (int i = 0; i < 32 && i / 8 < bitmap.Count; i++)

@@ -9,10 +9,6 @@ namespace OCTech.OBD2.Parameters;
 /// </summary>
 public static class Formula
 {
-    /// <summary>Compiles a formula.</summary>
-    /// <param name="text">The formula, e.g. "(A*256+B)/4".</param>
-    /// <param name="bytesUsed">The number of data bytes the formula reads (the highest letter used).</param>
-    /// <exception cref="FormatException">The formula is not valid; the message names the position.</exception>
     public static Func<IReadOnlyList<byte>, double> Compile(string text, out int bytesUsed)
     {
         var parser = new Parser(text ?? "");

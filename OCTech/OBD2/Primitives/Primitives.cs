@@ -5,7 +5,6 @@ namespace OCTech.OBD2.Primitives;
 /// <param name="Data">The answer, starting with the service byte (request mode + 0x40, or 0x7F for a refusal).</param>
 public sealed record EcuMessage(string Ecu, byte[] Data)
 {
-    /// <summary>Names a control unit by its OBD-II address.</summary>
     public static string NameOf(string ecu) => ecu.ToUpperInvariant() switch
     {
         "7E8" or "18DAF110" or "10" => "Engine",
@@ -30,14 +29,11 @@ public static class Vin
         ("ZFA", "Fiat"), ("ZAR", "Alfa Romeo"), ("SAJ", "Jaguar"), ("SAL", "Land Rover"), ("YV", "Volvo"), ("YS3", "Saab"),
     ];
 
-    /// <summary>Gets whether the text is 17 VIN characters (no I, O or Q).</summary>
     public static bool IsWellFormed(string? vin) => vin is { Length: 17 } && vin.All(c => c is (>= '0' and <= '9') or (>= 'A' and <= 'Z') and not ('I' or 'O' or 'Q'));
 
-    /// <summary>Gets the maker from the world manufacturer identifier (the first characters), or "Unknown".</summary>
     public static string GetMake(string? vin) =>
         vin is { Length: >= 3 } ? Makers.Where(m => vin.StartsWith(m.Wmi, StringComparison.OrdinalIgnoreCase)).Select(m => m.Make).FirstOrDefault() ?? "Unknown" : "Unknown";
 
-    /// <summary>Gets the model year from position 10 (a letter in position 7 marks the 2010-2039 cycle), or null.</summary>
     public static int? GetModelYear(string? vin)
     {
         if (!IsWellFormed(vin)) return null;
@@ -58,9 +54,7 @@ public sealed record EcuInformation(string Ecu, string? Name, IReadOnlyList<stri
 /// <param name="Ecus">What each control unit reports.</param>
 public sealed record VehicleInformation(string? Vin, IReadOnlyList<EcuInformation> Ecus)
 {
-    /// <summary>Gets the maker the VIN names.</summary>
     public string Make => Primitives.Vin.GetMake(Vin);
 
-    /// <summary>Gets the model year the VIN names.</summary>
     public int? ModelYear => Primitives.Vin.GetModelYear(Vin);
 }

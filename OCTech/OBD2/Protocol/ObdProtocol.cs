@@ -5,7 +5,6 @@ namespace OCTech.OBD2.Protocol;
 /// <param name="Protocol">The protocol's name, e.g. "ISO 15765-4 (CAN 11/500)".</param>
 public sealed record ObdProtocol(char Number, string Protocol)
 {
-    /// <summary>Gets every protocol, '0' (automatic detection) first.</summary>
     public static IReadOnlyList<ObdProtocol> All { get; } =
     [
         new('0', "Automatic"), new('1', "SAE J1850 PWM"), new('2', "SAE J1850 VPW"), new('3', "ISO 9141-2"), new('4', "ISO 14230-4 (KWP 5BAUD)"),
@@ -13,17 +12,12 @@ public sealed record ObdProtocol(char Number, string Protocol)
         new('9', "ISO 15765-4 (CAN 29/250)"), new('A', "SAE J1939 (CAN 29/250)"), new('B', "USER1 CAN (11/125)"), new('C', "USER2 CAN (11/50)"),
     ];
 
-    /// <summary>Gets whether the protocol is a CAN protocol (ISO-TP framing, counted code lists).</summary>
     public bool IsCan => Number >= '6';
 
-    /// <summary>Gets whether CAN identifiers are 29 bits long.</summary>
     public bool Is29Bit => Number is '7' or '9' or 'A';
 
-    /// <summary>Gets the number of hex characters of a header as the adapter prints it with spaces off.</summary>
     public int HeaderLength => !IsCan ? 6 : Is29Bit ? 8 : 3;
 
-    /// <summary>Gets the protocol with the given ELM327 number (as ATDPN prints it, a leading "A" meaning found automatically).</summary>
-    /// <exception cref="FormatException">The number is not a protocol.</exception>
     public static ObdProtocol FromNumber(string number)
     {
         string n = number.Trim().ToUpperInvariant();
@@ -31,6 +25,5 @@ public sealed record ObdProtocol(char Number, string Protocol)
         return All.FirstOrDefault(p => n.Length == 1 && p.Number == n[0]) ?? throw new FormatException($"Unknown protocol number \"{number}\".");
     }
 
-    /// <inheritdoc />
     public override string ToString() => Protocol;
 }

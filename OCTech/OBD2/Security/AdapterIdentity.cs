@@ -7,10 +7,8 @@ public sealed record AdapterIdentity(string Version, string? Description)
 {
     static readonly string[] GenuineElmVersions = ["1.0", "1.0a", "1.1", "1.2", "1.2a", "1.3", "1.3a", "1.4", "1.4b", "2.0", "2.1", "2.2", "2.3"];
 
-    /// <summary>Gets whether the adapter is an OBDLink/STN device (faster, genuine firmware).</summary>
     public bool IsStn => Version.Contains("STN", StringComparison.OrdinalIgnoreCase) || Version.Contains("OBDLink", StringComparison.OrdinalIgnoreCase);
 
-    /// <summary>Whether the adapter is most likely a clone: it claims an ELM327 version never released (such as v1.5), or v2.1 without AT@1.</summary>
     public bool IsLikelyClone
     {
         get
@@ -22,10 +20,8 @@ public sealed record AdapterIdentity(string Version, string? Description)
         }
     }
 
-    /// <summary>Builds the identity from the adapter's answers; a "?" description means the command is not supported.</summary>
     public static AdapterIdentity Parse(string version, string? description) =>
         new(version.Trim(), string.IsNullOrWhiteSpace(description) || description.Trim() == "?" ? null : description.Trim());
 
-    /// <inheritdoc />
     public override string ToString() => Description is null ? Version : $"{Version} ({Description})";
 }

@@ -14,26 +14,20 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
     CancellationTokenSource? loop;
     int frame;
 
-    /// <summary>Initializes a monitor over the scan tool; it starts and stops with the connection.</summary>
     public PIDMonitor(ScanTool scanTool)
     {
         this.scanTool = scanTool;
         scanTool.OnConnectionStateChanged += (_, _) => Update();
     }
 
-    /// <inheritdoc />
     public bool IsMonitoring { get; private set; }
 
-    /// <inheritdoc />
     public event EventHandler? IsMonitoringChanged;
 
-    /// <inheritdoc />
     public event EventHandler<PIDResponseEventArgs>? NewPIDResponseArrived;
 
-    /// <inheritdoc />
     public event EventHandler<PIDFrameCompletedEventArgs>? PIDFrameCompleted;
 
-    /// <summary>Gets the parameters that will be read: those the readers require that the vehicle supports (any other mode or PID size is tried).</summary>
     public IReadOnlyList<PID> RequiredPIDs
     {
         get
@@ -45,7 +39,6 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
         }
     }
 
-    /// <inheritdoc />
     public void Register(IReadPIDs reader)
     {
         lock (gate)
@@ -57,7 +50,6 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
         Update();
     }
 
-    /// <inheritdoc />
     public void Unregister(IReadPIDs reader)
     {
         lock (gate)
@@ -66,10 +58,8 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
         Update();
     }
 
-    /// <inheritdoc />
     public void Publish(PIDResponse response) => NewPIDResponseArrived?.Invoke(this, new(response));
 
-    /// <inheritdoc />
     public void Dispose()
     {
         lock (gate) readers.Clear();
@@ -134,7 +124,6 @@ public sealed class UnitSystemProvider(UnitSystem? unitSystem = null) : IUnitSys
 {
     UnitSystem current = unitSystem ?? UnitSystem.Metric;
 
-    /// <inheritdoc />
     public UnitSystem UnitSystem
     {
         get => current;
@@ -145,6 +134,5 @@ public sealed class UnitSystemProvider(UnitSystem? unitSystem = null) : IUnitSys
         }
     }
 
-    /// <inheritdoc />
     public event EventHandler? UnitSystemChanged;
 }

@@ -21,25 +21,21 @@ public sealed class SimulatedVehicle : IObdTransport
     double kmAtClear = -212;
     bool hasFreezeFrame = true;
 
-    /// <summary>Gets the simulated vehicle's VIN.</summary>
     public string Vin { get; } = "WVWZZZ1K00W123456";
 
     double Seconds => (DateTime.UtcNow - start).TotalSeconds;
 
     double Speed(double t) => Math.Max(0, 45 + 40 * Math.Sin(t / 15) + 10 * Math.Sin(t / 4));
 
-    /// <inheritdoc />
     public Task<AdapterConnectionState> OpenAsync(ScanToolSettings settings, IProgress<string>? progress, CancellationToken cancellationToken) =>
         Task.FromResult(new AdapterConnectionState(ObdProtocol.All[6], new AdapterIdentity("Simulated vehicle", null), "13.9V", "Simulation", true));
 
-    /// <inheritdoc />
     public Task<IReadOnlyList<EcuMessage>> RequestAsync(byte[] request, string? header, CancellationToken cancellationToken)
     {
         lock (gate)
             return Task.FromResult<IReadOnlyList<EcuMessage>>(header is null or "7E0" && request.Length > 0 && Answer(request) is { } d ? [new EcuMessage(Ecu, d)] : []);
     }
 
-    /// <inheritdoc />
     public void Dispose() { }
 
     byte[]? Answer(byte[] r) => r[0] switch

@@ -8,15 +8,10 @@ namespace OCTech.OBD2.TroubleCodes;
 [Flags]
 public enum ReadCodeOptions
 {
-    /// <summary>Nothing.</summary>
     None = 0,
-    /// <summary>Stored (confirmed) codes, mode 03.</summary>
     Stored = 1,
-    /// <summary>Pending codes, mode 07.</summary>
     Pending = 2,
-    /// <summary>Permanent codes, mode 0A.</summary>
     Permanent = 4,
-    /// <summary>What a "read codes" action reads: stored, pending and permanent codes.</summary>
     DefaultForRead = Stored | Pending | Permanent,
 }
 
@@ -26,25 +21,18 @@ public enum ReadCodeOptions
 /// <param name="Ecu">The control unit that reported it (e.g. "7E8").</param>
 public sealed record TroubleCode(string Code, TroubleCodeType Type, string Ecu)
 {
-    /// <summary>Gets what the code means.</summary>
     public string Description => TroubleCodeDescriptions.Describe(Code);
 
-    /// <summary>Gets whether SAE defines the code (as opposed to the vehicle maker).</summary>
     public bool IsGeneric => !TroubleCodeDescriptions.IsManufacturerSpecific(Code);
 
-    /// <summary>Decodes the two bytes of a code: bits 7-6 of the first give P, C, B or U, bits 5-4 the first digit, then three hex digits.</summary>
     public static string Decode(byte a, byte b) => $"{"PCBU"[a >> 6]}{(a >> 4) & 3}{a & 0xF:X}{b:X2}";
 
-    /// <summary>Reads the codes of a mode 03/07/0A answer (the bytes after the service byte), skipping empty 0000 slots.</summary>
-    /// <param name="data">The answer's data.</param>
-    /// <param name="hasCount">Whether the first byte is the number of codes (CAN protocols).</param>
     public static IEnumerable<string> DecodeAll(IReadOnlyList<byte> data, bool hasCount)
     {
         for (int i = hasCount ? 1 : 0; i + 1 < data.Count; i += 2)
             if (data[i] != 0 || data[i + 1] != 0) yield return Decode(data[i], data[i + 1]);
     }
 
-    /// <inheritdoc />
     public override string ToString() => $"{Code} {Description}";
 }
 
@@ -53,7 +41,6 @@ public sealed record TroubleCode(string Code, TroubleCodeType Type, string Ecu)
 /// <param name="Codes">Its codes.</param>
 public sealed record EcuTroubleCodes(string Ecu, IReadOnlyList<TroubleCode> Codes)
 {
-    /// <summary>Gets the control unit's name (e.g. "Engine").</summary>
     public string EcuName => EcuMessage.NameOf(Ecu);
 }
 
@@ -62,16 +49,12 @@ public sealed record EcuTroubleCodes(string Ecu, IReadOnlyList<TroubleCode> Code
 /// <param name="ReadAt">When the codes were read (UTC).</param>
 public sealed record TroubleCodeGroup(IReadOnlyList<EcuTroubleCodes> Ecus, DateTime ReadAt)
 {
-    /// <summary>Gets every code of every control unit.</summary>
     public IEnumerable<TroubleCode> Codes => Ecus.SelectMany(e => e.Codes);
 
-    /// <summary>Gets the number of codes.</summary>
     public int Count => Ecus.Sum(e => e.Codes.Count);
 
-    /// <summary>Gets whether no control unit reported a code.</summary>
     public bool IsEmpty => Count == 0;
 
-    /// <summary>Gets the codes of one kind.</summary>
     public IEnumerable<TroubleCode> GetCodes(TroubleCodeType type) => Codes.Where(c => c.Type == type);
 }
 
@@ -107,11 +90,9 @@ public static class TroubleCodeDescriptions
         "Computer and auxiliary outputs", "Transmission", "Transmission", "Transmission", "Hybrid propulsion", "Hybrid propulsion", "Hybrid propulsion",
     ];
 
-    /// <summary>Gets whether the vehicle maker, not SAE, defines the code (P1xxx, P30xx-P33xx, C/B/U 1xxx and 2xxx).</summary>
     public static bool IsManufacturerSpecific(string code) =>
         code.Length == 5 && (code[1] == '1' || (code[1] == '2' && code[0] != 'P') || (code[1] == '3' && code[0] == 'P' && code[2] < '4'));
 
-    /// <summary>Describes a code such as "P0301".</summary>
     public static string Describe(string code)
     {
         code = code.Trim().ToUpperInvariant();

@@ -11,7 +11,6 @@ public enum UnitCategory { None, Percent, Temperature, Pressure, Speed, Distance
 /// <param name="Offset">Added after scaling (temperatures).</param>
 public record Unit(string Symbol, string Name, UnitCategory Category, double Factor = 1, double Offset = 0)
 {
-    /// <summary>The units the scan tool uses; the ones whose category a unit system chooses are converted.</summary>
     public static readonly Unit None = new("", "none", UnitCategory.None), Percent = new("%", "percent", UnitCategory.Percent),
         Celsius = new CelsiusUnit(), Fahrenheit = new("°F", "degrees Fahrenheit", UnitCategory.Temperature, 5.0 / 9, -160.0 / 9),
         Kilopascal = new KilopascalUnit(), Pascal = new("Pa", "pascals", UnitCategory.Pressure, 0.001), Psi = new("psi", "pounds per square inch", UnitCategory.Pressure, 6.894757293168),
@@ -24,16 +23,12 @@ public record Unit(string Symbol, string Name, UnitCategory Category, double Fac
         Second = new("s", "seconds", UnitCategory.Time), Minute = new("min", "minutes", UnitCategory.Time, 60), Ratio = new("λ", "ratio", UnitCategory.Ratio),
         Count = new("", "count", UnitCategory.Count);
 
-    /// <summary>Gets every unit defined here.</summary>
     public static IReadOnlyList<Unit> All { get; } = [None, Percent, Celsius, Fahrenheit, Kilopascal, Pascal, Psi, KilometersPerHour, MilesPerHour, Kilometer, Mile,
         Liter, Gallon, LitersPerHour, GallonsPerHour, GramsPerSecond, PoundsPerMinute, RevolutionsPerMinute, Degree, Volt, Second, Minute, Ratio, Count];
 
-    /// <summary>Finds a unit by its symbol, or returns a new unit of no category with that symbol.</summary>
     public static Unit FromSymbol(string? symbol) =>
         string.IsNullOrWhiteSpace(symbol) ? None : All.FirstOrDefault(u => string.Equals(u.Symbol, symbol.Trim(), StringComparison.OrdinalIgnoreCase)) ?? new Unit(symbol.Trim(), symbol.Trim(), UnitCategory.None);
 
-    /// <summary>Converts a value in this unit into <paramref name="target"/>.</summary>
-    /// <exception cref="ArgumentException">The units measure different quantities.</exception>
     public double ConvertTo(double value, Unit target)
     {
         if (target == this) return value;
@@ -41,7 +36,6 @@ public record Unit(string Symbol, string Name, UnitCategory Category, double Fac
         return (value * Factor + Offset - target.Offset) / target.Factor;
     }
 
-    /// <summary>Returns the symbol.</summary>
     public sealed override string ToString() => Symbol;
 }
 
@@ -59,49 +53,38 @@ public sealed class UnitSystem
 {
     readonly Dictionary<UnitCategory, Unit> units;
 
-    /// <summary>Initializes a unit system with one unit per category.</summary>
     public UnitSystem(string name, IEnumerable<Unit> units)
     {
         Name = name;
         this.units = units.ToDictionary(u => u.Category);
     }
 
-    /// <summary>Gets the metric system (°C, kPa, km/h, km, L, L/h, g/s).</summary>
     public static UnitSystem Metric => new(nameof(Metric), [Unit.Celsius, Unit.Kilopascal, Unit.KilometersPerHour, Unit.Kilometer, Unit.Liter, Unit.LitersPerHour, Unit.GramsPerSecond]);
 
-    /// <summary>Gets the imperial (US) system (°F, psi, mph, mi, gal, gal/h, lb/min).</summary>
     public static UnitSystem Imperial => new(nameof(Imperial), [Unit.Fahrenheit, Unit.Psi, Unit.MilesPerHour, Unit.Mile, Unit.Gallon, Unit.GallonsPerHour, Unit.PoundsPerMinute]);
 
-    /// <summary>Gets the system's name.</summary>
     public string Name { get; }
 
-    /// <summary>Gets the unit chosen for a category, or null when values of that category keep their own unit.</summary>
     public Unit? this[UnitCategory category] => units.GetValueOrDefault(category);
 
-    /// <summary>Chooses the unit for its category.</summary>
     public void SetUnit(UnitCategory category, Unit unit)
     {
         if (unit.Category != category) throw new ArgumentException($"{unit.Name} does not measure {category}.", nameof(unit));
         units[category] = unit;
     }
 
-    /// <summary>Converts a value into the unit this system chooses for its category.</summary>
     public (double Value, Unit Unit) Convert(double value, Unit unit) =>
         this[unit.Category] is { } target && target != unit ? (unit.ConvertTo(value, target), target) : (value, unit);
 
-    /// <inheritdoc />
     public override string ToString() => Name;
 }
 
 /// <summary>Gives the unit system the user chose.</summary>
 public interface IUnitSystemProvider
 {
-    /// <summary>Gets the unit system values are shown in.</summary>
     UnitSystem UnitSystem { get; }
 
-    /// <summary>Gets the unit system values are shown in.</summary>
     UnitSystem CurrentUnitSystem => UnitSystem;
 
-    /// <summary>Occurs when the user chooses another unit system.</summary>
     event EventHandler? UnitSystemChanged;
 }

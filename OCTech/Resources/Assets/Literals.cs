@@ -1,8 +1,6 @@
 namespace OCTech.Resources.Assets.Literals;
 
-/// <summary>
-/// The glyphs of the Material Symbols Rounded icon font.
-/// </summary>
+/// <summary>The glyphs of the Material Symbols Rounded icon font.</summary>
 public static class MaterialSymbolsRounded
 {
     public const string Cancel = "\ue5c9";
@@ -13,9 +11,7 @@ public static class MaterialSymbolsRounded
     public const string Select_all = "\ue162";
 }
 
-/// <summary>
-/// The app's fixed texts and addresses.
-/// </summary>
+/// <summary>The app's fixed texts and addresses.</summary>
 public static class Literals
 {
     /// <summary>Button texts.</summary>
@@ -35,9 +31,7 @@ public static class Literals
     }
 }
 
-/// <summary>
-/// The app's translatable texts.
-/// </summary>
+/// <summary>The app's translatable texts.</summary>
 public static class Texts
 {
     /// <summary>Button texts.</summary>
@@ -49,9 +43,7 @@ public static class Texts
     }
 }
 
-/// <summary>
-/// The names that UI tests and screen readers find the views by.
-/// </summary>
+/// <summary>The names that UI tests and screen readers find the views by.</summary>
 public static class AutomationIdentifiers
 {
     public const string LoggableItemSelectionPage_DoneButton = nameof(LoggableItemSelectionPage_DoneButton);

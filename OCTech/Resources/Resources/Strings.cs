@@ -1,8 +1,6 @@
 namespace OCTech.Resources.Resources;
 
-/// <summary>
-/// The library's texts.
-/// </summary>
+/// <summary>The library's texts.</summary>
 public static partial class Strings
 {
     public const string Error_Exception_Title = "Error.";

@@ -2,14 +2,11 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace OCTech.Utilities.Locations
 {
-    /// <summary>
-    /// A position on the earth, in degrees, with the speed in metres per second when known.
-    /// </summary>
+    /// <summary>A position on the earth, in degrees, with the speed in metres per second when known.</summary>
     public sealed record Location(double Latitude, double Longitude)
     {
         public double? Speed { get; init; }
 
-        /// <summary>Gets the distance to another position in metres.</summary>
         public double DistanceTo(Location other)
         {
             const double R = 6_371_000, Rad = Math.PI / 180;
@@ -36,15 +33,11 @@ namespace OCTech.Utilities.Services
 {
     using OCTech.Utilities.Locations;
 
-    /// <summary>
-    /// Keeps the device's last position for the trips, the logs and the maps.
-    /// </summary>
+    /// <summary>Keeps the device's last position for the trips, the logs and the maps.</summary>
     public abstract class GeoLocationServiceBase : OCTech.AppCore.Services.IMapLocationProvider
     {
-        /// <summary>Gets the last position, or null before the first one or when location is not permitted.</summary>
         public Location? CurrentLocation { get; protected set; }
 
-        /// <summary>Starts following the position, once the user permits it.</summary>
         public abstract Task StartAsync();
 
         public abstract Task StopAsync();

@@ -4,21 +4,16 @@ using OCTech.OBD2.TroubleCodes;
 
 namespace OCTech.Utilities.SavedCodes;
 
-/// <summary>
-/// The user's memos and explanations of trouble codes, kept per code in a file under the app data folder.
-/// </summary>
+/// <summary>The user's memos and explanations of trouble codes, kept per code in a file under the app data folder.</summary>
 public static class SavedTroubleCodes
 {
     static readonly SemaphoreSlim Gate = new(1, 1);
 
     static string FilePath => Path.Combine(FileSystem.AppDataDirectory, "TroubleCodeMemos.json");
 
-    /// <summary>Gets the memo and explanation saved for a code; empty when there are none.</summary>
     public static (string Memo, string Explanation) Get(string code) =>
         Load().TryGetValue(code.ToUpperInvariant(), out var saved) ? saved : (string.Empty, string.Empty);
 
-    /// <summary>Saves the memo and explanation of a code.</summary>
-    /// <exception cref="IOException">The file cannot be written.</exception>
     public static async Task SaveAsync(string code, string memo, string explanation)
     {
         await Gate.WaitAsync();
@@ -34,10 +29,6 @@ public static class SavedTroubleCodes
         }
     }
 
-    /// <summary>Gets the self-help rows of a code: its description, and the user's memo and explanation.</summary>
-    /// <param name="code">The code, e.g. P0301.</param>
-    /// <param name="assignedTo">The heading the rows are grouped under.</param>
-    /// <param name="includeEmpty">Whether to list a memo or explanation that is empty.</param>
     public static Task<IReadOnlyList<SelfHelpItem>> GetEnthusiastSelfHelpDashboardItems(string code, string assignedTo, bool includeEmpty)
     {
         var (memo, explanation) = Get(code);

@@ -11,9 +11,7 @@ public enum SensorMeasuringDevice
     Magnetometer,
 }
 
-/// <summary>
-/// Starts and stops the motion sensors and forwards their readings.
-/// </summary>
+/// <summary>Starts and stops the motion sensors and forwards their readings.</summary>
 public interface ISensorManagerService
 {
     EventHandler<AccelerometerChangedEventArgs>? OnAccelerometerReadingChanged { get; set; }
@@ -33,9 +31,7 @@ public interface ISensorManagerService
     void ZeroSensors(int sampleTime = 3000);
 }
 
-/// <summary>
-/// What every sensor manager keeps: which sensors exist, which are read, and who receives the readings.
-/// </summary>
+/// <summary>What every sensor manager keeps: which sensors exist, which are read, and who receives the readings.</summary>
 public abstract class SensorManagerBase
 {
     public bool IsAccelerometerAvailable { get; protected set; } = Accelerometer.Default.IsSupported;

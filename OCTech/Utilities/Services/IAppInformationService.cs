@@ -2,9 +2,7 @@ using OCTech.AppCore.Services;
 
 namespace OCTech.Utilities.Services;
 
-/// <summary>
-/// Tells the app's name, version, maker and platform.
-/// </summary>
+/// <summary>Tells the app's name, version, maker and platform.</summary>
 public interface IAppInformationService
 {
     string Name { get; }
@@ -20,9 +18,7 @@ public interface IAppInformationService
     string PlatformName { get; }
 }
 
-/// <summary>
-/// Answers questions about the app's platform.
-/// </summary>
+/// <summary>Answers questions about the app's platform.</summary>
 public static class AppInformationServiceExtensions
 {
     public static bool RunningPlatform(this IAppInformationService service, PlatformOSType platform) =>

@@ -2,9 +2,7 @@ using Microsoft.Maui.Storage;
 
 namespace OCTech.Utilities.Services;
 
-/// <summary>
-/// Gives the folders the app keeps its files in.
-/// </summary>
+/// <summary>Gives the folders the app keeps its files in.</summary>
 public interface IFilePathService
 {
     string CreatePreferencesFilePath();

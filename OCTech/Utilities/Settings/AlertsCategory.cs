@@ -2,9 +2,7 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Utilities.Settings;
 
-/// <summary>
-/// The categories of parameters that can raise alerts.
-/// </summary>
+/// <summary>The categories of parameters that can raise alerts.</summary>
 public enum AlertsCategory
 {
     Engine,
@@ -12,9 +10,7 @@ public enum AlertsCategory
     Pressures,
 }
 
-/// <summary>
-/// What each alerts category holds.
-/// </summary>
+/// <summary>What each alerts category holds.</summary>
 public static class AlertsCategoryExtensions
 {
     public static bool Contains(this AlertsCategory category, UnitCategory unit) => category switch

@@ -4,51 +4,35 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Utilities.Settings;
 
-/// <summary>
-/// Stores the values of a preference store, one key a value.
-/// </summary>
+/// <summary>Stores the values of a preference store, one key a value.</summary>
 public interface IPreferenceRepository
 {
-    /// <summary>Gets the stored text of a key, or null.</summary>
     string? GetString(string preferenceSection);
 
-    /// <summary>Stores a text.</summary>
     void SetString(string preferenceSection, string value);
 
-    /// <summary>Stores a whole number.</summary>
     void SetInt(string preferenceSection, int value);
 
-    /// <summary>Stores a flag.</summary>
     void SetBool(string preferenceSection, bool value);
 }
 
-/// <summary>
-/// The app's settings: typed values by key, kept in memory and written through an <see cref="IPreferenceRepository"/>.
-/// </summary>
+/// <summary>The app's settings: typed values by key, kept in memory and written through an <see cref="IPreferenceRepository"/>.</summary>
 public partial class Preferences
 {
     readonly IPreferenceRepository repository;
     readonly Dictionary<string, object?> cache = new();
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="Preferences"/> class.
-    /// </summary>
     public Preferences(IPreferenceRepository repository) => this.repository = repository;
 
-    /// <summary>Gets the PID settings.</summary>
     public PIDPreferences PIDs => new(this);
 
-    /// <summary>Gets the general settings.</summary>
     public GeneralPreferences General => new(this);
 
-    /// <summary>Gets the speech settings.</summary>
     public SpeechPreferences Speech => new(this);
 
-    /// <summary>Gets the quantities whose unit the user chooses.</summary>
     public static UnitCategory[] UnitCategories { get; } =
         [UnitCategory.Temperature, UnitCategory.Pressure, UnitCategory.Speed, UnitCategory.Distance, UnitCategory.Volume, UnitCategory.VolumeFlow, UnitCategory.MassFlow];
 
-    /// <summary>Gets the unit system the user chose: the metric one with the stored unit of each quantity.</summary>
     public UnitSystem UnitSystem
     {
         get
@@ -64,7 +48,6 @@ public partial class Preferences
         }
     }
 
-    /// <summary>Writes every value read or set so far to settings.json in a folder.</summary>
     public Task To(string folder)
     {
         lock (cache)
@@ -73,10 +56,8 @@ public partial class Preferences
         }
     }
 
-    /// <summary>Raised after a value changes, with its key.</summary>
     public event EventHandler<string>? PreferenceChanged;
 
-    /// <summary>Gets the value of a key, or <paramref name="defaultValue"/> when none is stored.</summary>
     public T Get<T>(string key, T defaultValue = default!)
     {
         lock (cache)
@@ -97,7 +78,6 @@ public partial class Preferences
         return value;
     }
 
-    /// <summary>Stores the value of a key.</summary>
     public void Set<T>(string key, T value)
     {
         lock (cache)
@@ -160,18 +140,14 @@ public partial class Preferences
 /// <summary>How a map shows.</summary>
 public enum MapDisplayMode { Street, Satellite, Hybrid }
 
-/// <summary>
-/// The PID settings: which PIDs the data logs record.
-/// </summary>
+/// <summary>The PID settings: which PIDs the data logs record.</summary>
 public sealed class PIDPreferences(Preferences preferences)
 {
-    /// <summary>Gets or sets the PIDs the logs record, by mode and number ("010C"); engine speed, vehicle speed, coolant temperature, load and fuel rate unless chosen.</summary>
     public List<string> LoggedPIDs
     {
         get => preferences.Get<List<string>?>(nameof(LoggedPIDs)) ?? ["010C", "010D", "0105", "0104", "015E"];
         set => preferences.Set(nameof(LoggedPIDs), value);
     }
 
-    /// <summary>Gets or sets whether a log is saved when the connection ends.</summary>
     public bool AutoSaveLog { get => preferences.Get(nameof(AutoSaveLog), true); set => preferences.Set(nameof(AutoSaveLog), value); }
 }

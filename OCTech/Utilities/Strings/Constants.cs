@@ -1,8 +1,6 @@
 namespace OCTech.Utilities.Strings;
 
-/// <summary>
-/// Texts the app shows.
-/// </summary>
+/// <summary>Texts the app shows.</summary>
 public static class Constants
 {
     public static class Errors

@@ -52,21 +52,18 @@ public sealed class TripManager : ITripManager, IReadPIDs
 
     public IEnumerable<PID> RequiredPIDs => [Speed, FuelRate, AirFlow];
 
-    /// <summary>Gets or sets how long the vehicle may stand still before its trip ends; five minutes unless set.</summary>
     public TimeSpan ContinuationTime
     {
         get => TimeSpan.FromSeconds(preferences.Get("TripContinuationSeconds", 300));
         set => preferences.Set("TripContinuationSeconds", (int)value.TotalSeconds);
     }
 
-    /// <summary>Gets or sets the speed in km/h above which a speed alert is recorded.</summary>
     public double SpeedAlertKmh
     {
         get => preferences.Get("TripSpeedAlertKmh", 120.0);
         set => preferences.Set("TripSpeedAlertKmh", value);
     }
 
-    /// <summary>Gets the trip being recorded, or null.</summary>
     public Trip? CurrentTrip => current;
 
     public TripStatistics? TripStatistics => current is { } trip ? new TripStatistics(trip) { PreferencesRecord = preferences.Speech } : null;

@@ -2,25 +2,19 @@ using Newtonsoft.Json;
 
 namespace OCTech.Utilities.TripManagement;
 
-/// <summary>
-/// Which trips the trip list shows.
-/// </summary>
+/// <summary>Which trips the trip list shows.</summary>
 public class TripFilter
 {
     public DateTime? From { get; set; }
 
     public TripTag? Tag { get; set; }
 
-    /// <summary>Gets the event types whose pins show; all when empty.</summary>
     public HashSet<TripEventType> EventTypes { get; } = [];
 
-    /// <summary>Gets a value indicating whether a trip passes the filter.</summary>
     public bool Matches(Trip trip) => (From == null || trip.Start >= From) && (Tag == null || trip.Tag == Tag);
 }
 
-/// <summary>
-/// A tag the user gives a trip.
-/// </summary>
+/// <summary>A tag the user gives a trip.</summary>
 public enum TripTag
 {
     Unknown,
@@ -40,9 +34,7 @@ public static class TripTagExtensions
     }
 }
 
-/// <summary>
-/// The kinds of events recorded on a trip.
-/// </summary>
+/// <summary>The kinds of events recorded on a trip.</summary>
 public enum TripEventType
 {
     None,
@@ -58,9 +50,7 @@ public sealed record TripEvent(DateTime Time, TripEventType Type, string Descrip
 /// <summary>A point of a trip's path.</summary>
 public sealed record TripPoint(double Latitude, double Longitude);
 
-/// <summary>
-/// A log of positions over a trip.
-/// </summary>
+/// <summary>A log of positions over a trip.</summary>
 public abstract class BaseTripLog
 {
     /// <summary>Where in the log a position is taken.</summary>
@@ -69,9 +59,7 @@ public abstract class BaseTripLog
     public List<TripPoint> Path { get; init; } = [];
 }
 
-/// <summary>
-/// A recorded trip: its time, distance, speeds, fuel, path, events and tag.
-/// </summary>
+/// <summary>A recorded trip: its time, distance, speeds, fuel, path, events and tag.</summary>
 public sealed class Trip : BaseTripLog
 {
     public Guid Id { get; init; } = Guid.NewGuid();
@@ -99,9 +87,7 @@ public sealed class Trip : BaseTripLog
     public double FuelEconomyLPer100Km => DistanceKm >= 0.1 ? FuelUsedL * 100 / DistanceKm : 0;
 }
 
-/// <summary>
-/// What the trip being recorded holds, for the alerts.
-/// </summary>
+/// <summary>What the trip being recorded holds, for the alerts.</summary>
 public sealed class TripStatistics(Trip connectionStatsRecord)
 {
     public Trip ConnectionStatsRecord { get; } = connectionStatsRecord;
@@ -109,9 +95,7 @@ public sealed class TripStatistics(Trip connectionStatsRecord)
     public Settings.SpeechPreferences? PreferencesRecord { get; init; }
 }
 
-/// <summary>
-/// Records trips from the live values and the position, and keeps them.
-/// </summary>
+/// <summary>Records trips from the live values and the position, and keeps them.</summary>
 public interface ITripManager
 {
     TripStatistics? TripStatistics { get; }
@@ -123,9 +107,7 @@ public interface ITripManager
     void Save();
 }
 
-/// <summary>
-/// How long after a disconnect a new connection continues the same trip.
-/// </summary>
+/// <summary>How long after a disconnect a new connection continues the same trip.</summary>
 public enum TripContinuationTime
 {
     Never,

@@ -4,16 +4,13 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.TripManagement;
 
-/// <summary>
-/// The trip meter: the values of a trip, and which of them the meter shows.
-/// </summary>
+/// <summary>The trip meter: the values of a trip, and which of them the meter shows.</summary>
 public sealed class TripService(ITripManager tripManager, Preferences preferences)
 {
     public static readonly string[] MeterItems = ["Distance", "Driving time", "Average speed", "Maximum speed", "Fuel used", "Fuel economy"];
 
     public ITripManager TripManager => tripManager;
 
-    /// <summary>Gets or sets the values the trip meter shows.</summary>
     public List<string> ShownMeterItems
     {
         get => preferences.Get<List<string>?>(nameof(ShownMeterItems)) ?? [.. MeterItems];

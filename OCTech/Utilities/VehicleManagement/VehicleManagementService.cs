@@ -5,17 +5,12 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Utilities.VehicleManagement;
 
-/// <summary>
-/// Keeps the garage in vehicles.json under the app data folder, and fills the active vehicle's VIN, make, year and supported PIDs when the scan tool connects.
-/// </summary>
+/// <summary>Keeps the garage in vehicles.json under the app data folder, and fills the active vehicle's VIN, make, year and supported PIDs when the scan tool connects.</summary>
 public sealed class VehicleManagementService : IVehicleManagementService
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "vehicles.json");
     readonly Garage garage;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="VehicleManagementService"/> class with the stored garage.
-    /// </summary>
     public VehicleManagementService(ScanTool scanTool)
     {
         garage = File.Exists(path) ? JsonConvert.DeserializeObject<Garage>(File.ReadAllText(path)) ?? new() : new();
@@ -28,19 +23,14 @@ public sealed class VehicleManagementService : IVehicleManagementService
         };
     }
 
-    /// <inheritdoc />
     public Vehicle? ActiveVehicle => garage.Vehicles.FirstOrDefault(v => v.Id == garage.ActiveVehicleId);
 
-    /// <inheritdoc />
     public IReadOnlyList<Vehicle> Vehicles => garage.Vehicles;
 
-    /// <inheritdoc />
     public event EventHandler? NewEnhancedDiagnosticLoaded;
 
-    /// <inheritdoc />
     public event EventHandler? VehiclesChanged;
 
-    /// <inheritdoc />
     public void AddVehicle(Vehicle vehicle)
     {
         garage.Vehicles.Add(vehicle);
@@ -48,17 +38,14 @@ public sealed class VehicleManagementService : IVehicleManagementService
         Save();
     }
 
-    /// <inheritdoc />
     public void SaveVehicle(Vehicle vehicle) => Save();
 
-    /// <inheritdoc />
     public void SelectVehicle(Vehicle vehicle)
     {
         garage.ActiveVehicleId = vehicle.Id;
         Save();
     }
 
-    /// <inheritdoc />
     public void DeleteVehicle(Vehicle vehicle)
     {
         garage.Vehicles.Remove(vehicle);

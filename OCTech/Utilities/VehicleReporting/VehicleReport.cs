@@ -2,21 +2,15 @@ using OCTech.OBD2;
 
 namespace OCTech.Utilities.VehicleReporting;
 
-/// <summary>
-/// What a vehicle reported: its supported PIDs and identity.
-/// </summary>
+/// <summary>What a vehicle reported: its supported PIDs and identity.</summary>
 public class VehicleReport
 {
-    /// <summary>Gets the mode 01 PIDs each control unit supports, by control unit address.</summary>
     public Dictionary<string, List<byte>> SupportedPids { get; init; } = [];
 
-    /// <summary>Gets the report's rows: vehicle, VIN, protocol, codes and monitor status.</summary>
     public IReadOnlyList<VehicleReportRow> Rows { get; private set; } = [];
 
-    /// <summary>Forgets the supported PIDs, so the next connection reads them again.</summary>
     public virtual void ClearSupportedPidsReport() => SupportedPids.Clear();
 
-    /// <summary>Reads the report of the connected vehicle: its identity, trouble codes and monitor status.</summary>
     public static async Task<VehicleReport> ReadAsync(ScanTool scanTool)
     {
         var codes = await scanTool.ReadTroubleCodesAsync();
@@ -43,6 +37,5 @@ public class VehicleReport
 /// <param name="Value">Its value.</param>
 public sealed record VehicleReportRow(string Name, string Value)
 {
-    /// <inheritdoc />
     public override string ToString() => $"{Name}: {Value}";
 }

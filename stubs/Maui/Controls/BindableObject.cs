@@ -66,18 +66,6 @@ public sealed class BindableProperty
         CoerceValueDelegate? coerceValue = null, CreateDefaultValueDelegate? defaultValueCreator = null) =>
         Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
 
-    public static BindablePropertyKey CreateReadOnly(string propertyName, Type returnType, Type declaringType, object? defaultValue,
-        BindingMode defaultBindingMode = BindingMode.OneWayToSource, ValidateValueDelegate? validateValue = null,
-        BindingPropertyChangedDelegate? propertyChanged = null, BindingPropertyChangingDelegate? propertyChanging = null,
-        CoerceValueDelegate? coerceValue = null, CreateDefaultValueDelegate? defaultValueCreator = null) =>
-        new(new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true));
-
-    public static BindablePropertyKey CreateAttachedReadOnly(string propertyName, Type returnType, Type declaringType, object? defaultValue,
-        BindingMode defaultBindingMode = BindingMode.OneWayToSource, ValidateValueDelegate? validateValue = null,
-        BindingPropertyChangedDelegate? propertyChanged = null, BindingPropertyChangingDelegate? propertyChanging = null,
-        CoerceValueDelegate? coerceValue = null, CreateDefaultValueDelegate? defaultValueCreator = null) =>
-        CreateReadOnly(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
-
     public override string ToString() => $"{DeclaringType.Name}.{PropertyName}";
 }
 
@@ -138,15 +126,6 @@ public abstract class BindableObject : INotifyPropertyChanged
     }
 
     public void SetValue(BindablePropertyKey propertyKey, object? value) => SetValueCore(propertyKey.BindableProperty, value, false);
-
-    public void ClearValue(BindableProperty property)
-    {
-        var old = GetValue(property);
-        values.Remove(property);
-        RaiseChanged(property, old, GetValue(property));
-    }
-
-    public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
 
     internal void SetValueCore(BindableProperty property, object? value, bool fromBinding)
     {
@@ -771,10 +750,4 @@ public static class BindableObjectExtensions
             Mode = mode, Converter = converter, ConverterParameter = converterParameter, StringFormat = stringFormat, Source = source,
             FallbackValue = fallbackValue, TargetNullValue = targetNullValue,
         });
-
-    public static void SetAppThemeColor(this BindableObject self, BindableProperty targetProperty, Graphics.Color? light, Graphics.Color? dark) =>
-        self.SetValue(targetProperty, Application.Current?.RequestedTheme == ApplicationModel.AppTheme.Dark ? dark : light);
-
-    public static void SetAppTheme<T>(this BindableObject self, BindableProperty targetProperty, T light, T dark) =>
-        self.SetValue(targetProperty, Application.Current?.RequestedTheme == ApplicationModel.AppTheme.Dark ? dark : light);
 }

@@ -17,16 +17,12 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Label), FontAttributes.None);
         public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(Label));
         public static readonly BindableProperty LineBreakModeProperty = BindableProperty.Create(nameof(LineBreakMode), typeof(LineBreakMode), typeof(Label), LineBreakMode.WordWrap);
-        public static readonly BindableProperty MaxLinesProperty = BindableProperty.Create(nameof(MaxLines), typeof(int), typeof(Label), -1);
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
         public static readonly BindableProperty VerticalTextAlignmentProperty = BindableProperty.Create(nameof(VerticalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
         public static readonly BindableProperty TextTypeProperty = BindableProperty.Create(nameof(TextType), typeof(TextType), typeof(Label), TextType.Text);
         public static readonly BindableProperty TextDecorationsProperty = BindableProperty.Create(nameof(TextDecorations), typeof(TextDecorations), typeof(Label), TextDecorations.None);
         public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(Label), TextTransform.Default);
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Label), Thickness.Zero);
-        public static readonly BindableProperty LineHeightProperty = BindableProperty.Create(nameof(LineHeight), typeof(double), typeof(Label), -1d);
-        public static readonly BindableProperty CharacterSpacingProperty = BindableProperty.Create(nameof(CharacterSpacing), typeof(double), typeof(Label), 0d);
-        public static readonly BindableProperty FontAutoScalingEnabledProperty = BindableProperty.Create(nameof(FontAutoScalingEnabled), typeof(bool), typeof(Label), true);
 
         public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public FormattedString? FormattedText { get => (FormattedString?)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
@@ -36,16 +32,12 @@ namespace Microsoft.Maui.Controls
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
         public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty)!; set => SetValue(LineBreakModeProperty, value); }
-        public int MaxLines { get => (int)GetValue(MaxLinesProperty)!; set => SetValue(MaxLinesProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty)!; set => SetValue(HorizontalTextAlignmentProperty, value); }
         public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty)!; set => SetValue(VerticalTextAlignmentProperty, value); }
         public TextType TextType { get => (TextType)GetValue(TextTypeProperty)!; set => SetValue(TextTypeProperty, value); }
         public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty)!; set => SetValue(TextDecorationsProperty, value); }
         public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
-        public double LineHeight { get => (double)GetValue(LineHeightProperty)!; set => SetValue(LineHeightProperty, value); }
-        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty)!; set => SetValue(CharacterSpacingProperty, value); }
-        public bool FontAutoScalingEnabled { get => (bool)GetValue(FontAutoScalingEnabledProperty)!; set => SetValue(FontAutoScalingEnabledProperty, value); }
 
         void ReplaceFormatted(FormattedString? old, FormattedString? value)
         {
@@ -130,7 +122,6 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Button), Thickness.Zero);
         public static readonly BindableProperty LineBreakModeProperty = BindableProperty.Create(nameof(LineBreakMode), typeof(LineBreakMode), typeof(Button), LineBreakMode.NoWrap);
         public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(Button), TextTransform.Default);
-        public static readonly BindableProperty CharacterSpacingProperty = BindableProperty.Create(nameof(CharacterSpacing), typeof(double), typeof(Button), 0d);
 
         public event EventHandler? Clicked;
         public event EventHandler? Pressed;
@@ -151,8 +142,6 @@ namespace Microsoft.Maui.Controls
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
         public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty)!; set => SetValue(LineBreakModeProperty, value); }
         public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
-        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty)!; set => SetValue(CharacterSpacingProperty, value); }
-        public ButtonContentLayout? ContentLayout { get; set; }
         public bool IsPressed { get; private set; }
 
         /// <summary>Presses and releases the button, as a tap does: Pressed, Released, Clicked and the command.</summary>
@@ -223,13 +212,10 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image));
         public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(Image), Aspect.AspectFit);
-        public static readonly BindableProperty IsAnimationPlayingProperty = BindableProperty.Create(nameof(IsAnimationPlaying), typeof(bool), typeof(Image), false);
 
         public ImageSource? Source { get => (ImageSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public Aspect Aspect { get => (Aspect)GetValue(AspectProperty)!; set => SetValue(AspectProperty, value); }
-        public bool IsAnimationPlaying { get => (bool)GetValue(IsAnimationPlayingProperty)!; set => SetValue(IsAnimationPlayingProperty, value); }
         public bool IsLoading => false;
-        public bool IsOpaque { get; set; }
     }
 
     public sealed class TextChangedEventArgs(string? oldTextValue, string? newTextValue) : EventArgs
@@ -243,28 +229,20 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(InputView), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((InputView)b).OnTextChanged((string?)o, (string?)n));
         public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(InputView));
-        public static readonly BindableProperty PlaceholderColorProperty = BindableProperty.Create(nameof(PlaceholderColor), typeof(Color), typeof(InputView));
         public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(InputView));
-        public static readonly BindableProperty MaxLengthProperty = BindableProperty.Create(nameof(MaxLength), typeof(int), typeof(InputView), int.MaxValue);
         public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(nameof(IsReadOnly), typeof(bool), typeof(InputView), false);
         public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(InputView), Keyboard.Default);
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(InputView), 14d);
         public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(InputView), FontAttributes.None);
         public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(InputView));
         public static readonly BindableProperty CursorPositionProperty = BindableProperty.Create(nameof(CursorPosition), typeof(int), typeof(InputView), 0);
-        public static readonly BindableProperty SelectionLengthProperty = BindableProperty.Create(nameof(SelectionLength), typeof(int), typeof(InputView), 0);
-        public static readonly BindableProperty IsSpellCheckEnabledProperty = BindableProperty.Create(nameof(IsSpellCheckEnabled), typeof(bool), typeof(InputView), true);
-        public static readonly BindableProperty IsTextPredictionEnabledProperty = BindableProperty.Create(nameof(IsTextPredictionEnabled), typeof(bool), typeof(InputView), true);
         public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(InputView), TextTransform.Default);
-        public static readonly BindableProperty CharacterSpacingProperty = BindableProperty.Create(nameof(CharacterSpacing), typeof(double), typeof(InputView), 0d);
 
         public event EventHandler<TextChangedEventArgs>? TextChanged;
 
         public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string? Placeholder { get => (string?)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
-        public Color? PlaceholderColor { get => (Color?)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
         public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public int MaxLength { get => (int)GetValue(MaxLengthProperty)!; set => SetValue(MaxLengthProperty, value); }
         public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty)!; set => SetValue(IsReadOnlyProperty, value); }
         public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty)!; set => SetValue(KeyboardProperty, value); }
         [System.ComponentModel.TypeConverter(typeof(FontSizeConverter))]
@@ -272,11 +250,7 @@ namespace Microsoft.Maui.Controls
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
         public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public int CursorPosition { get => (int)GetValue(CursorPositionProperty)!; set => SetValue(CursorPositionProperty, value); }
-        public int SelectionLength { get => (int)GetValue(SelectionLengthProperty)!; set => SetValue(SelectionLengthProperty, value); }
-        public bool IsSpellCheckEnabled { get => (bool)GetValue(IsSpellCheckEnabledProperty)!; set => SetValue(IsSpellCheckEnabledProperty, value); }
-        public bool IsTextPredictionEnabled { get => (bool)GetValue(IsTextPredictionEnabledProperty)!; set => SetValue(IsTextPredictionEnabledProperty, value); }
         public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
-        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty)!; set => SetValue(CharacterSpacingProperty, value); }
         public TextAlignment HorizontalTextAlignment { get; set; }
         public TextAlignment VerticalTextAlignment { get; set; }
 
@@ -328,13 +302,11 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty SearchCommandProperty = BindableProperty.Create(nameof(SearchCommand), typeof(ICommand), typeof(SearchBar));
         public static readonly BindableProperty SearchCommandParameterProperty = BindableProperty.Create(nameof(SearchCommandParameter), typeof(object), typeof(SearchBar));
-        public static readonly BindableProperty CancelButtonColorProperty = BindableProperty.Create(nameof(CancelButtonColor), typeof(Color), typeof(SearchBar));
 
         public event EventHandler? SearchButtonPressed;
 
         public ICommand? SearchCommand { get => (ICommand?)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
         public object? SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
-        public Color? CancelButtonColor { get => (Color?)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
 
         public override void SendCompleted()
         {
@@ -355,14 +327,10 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty IsToggledProperty = BindableProperty.Create(nameof(IsToggled), typeof(bool), typeof(Switch), false, BindingMode.TwoWay,
             propertyChanged: (b, _, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
-        public static readonly BindableProperty OnColorProperty = BindableProperty.Create(nameof(OnColor), typeof(Color), typeof(Switch));
-        public static readonly BindableProperty ThumbColorProperty = BindableProperty.Create(nameof(ThumbColor), typeof(Color), typeof(Switch));
 
         public event EventHandler<ToggledEventArgs>? Toggled;
 
         public bool IsToggled { get => (bool)GetValue(IsToggledProperty)!; set => SetValue(IsToggledProperty, value); }
-        public Color? OnColor { get => (Color?)GetValue(OnColorProperty); set => SetValue(OnColorProperty, value); }
-        public Color? ThumbColor { get => (Color?)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
     }
 
     public sealed class CheckedChangedEventArgs(bool value) : EventArgs
@@ -430,7 +398,6 @@ namespace Microsoft.Maui.Controls
     public static class RadioButtonGroup
     {
         public static readonly BindableProperty GroupNameProperty = BindableProperty.CreateAttached("GroupName", typeof(string), typeof(RadioButtonGroup), null);
-        public static readonly BindableProperty SelectedValueProperty = BindableProperty.CreateAttached("SelectedValue", typeof(object), typeof(RadioButtonGroup), null, BindingMode.TwoWay);
     }
 
     public sealed class ValueChangedEventArgs(double oldValue, double newValue) : EventArgs
@@ -446,9 +413,6 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(Slider), 0d, BindingMode.TwoWay,
             coerceValue: (b, v) => Math.Clamp((double)v, ((Slider)b).Minimum, Math.Max(((Slider)b).Minimum, ((Slider)b).Maximum)),
             propertyChanged: (b, o, n) => ((Slider)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
-        public static readonly BindableProperty MinimumTrackColorProperty = BindableProperty.Create(nameof(MinimumTrackColor), typeof(Color), typeof(Slider));
-        public static readonly BindableProperty MaximumTrackColorProperty = BindableProperty.Create(nameof(MaximumTrackColor), typeof(Color), typeof(Slider));
-        public static readonly BindableProperty ThumbColorProperty = BindableProperty.Create(nameof(ThumbColor), typeof(Color), typeof(Slider));
 
         public Slider()
         {
@@ -468,9 +432,6 @@ namespace Microsoft.Maui.Controls
         public double Minimum { get => (double)GetValue(MinimumProperty)!; set => SetValue(MinimumProperty, value); }
         public double Maximum { get => (double)GetValue(MaximumProperty)!; set => SetValue(MaximumProperty, value); }
         public double Value { get => (double)GetValue(ValueProperty)!; set => SetValue(ValueProperty, value); }
-        public Color? MinimumTrackColor { get => (Color?)GetValue(MinimumTrackColorProperty); set => SetValue(MinimumTrackColorProperty, value); }
-        public Color? MaximumTrackColor { get => (Color?)GetValue(MaximumTrackColorProperty); set => SetValue(MaximumTrackColorProperty, value); }
-        public Color? ThumbColor { get => (Color?)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
         public ICommand? DragCompletedCommand { get; set; }
 
         /// <summary>Moves the thumb to a value, as a drag does.</summary>
@@ -509,7 +470,6 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(Picker), null, BindingMode.TwoWay,
             propertyChanged: (b, _, n) => ((Picker)b).SelectedIndex = ((Picker)b).ItemsSource?.IndexOf(n) ?? ((Picker)b).Items.IndexOf(n?.ToString() ?? string.Empty));
         public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Picker));
-        public static readonly BindableProperty TitleColorProperty = BindableProperty.Create(nameof(TitleColor), typeof(Color), typeof(Picker));
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Picker), 14d);
 
         public event EventHandler? SelectedIndexChanged;
@@ -520,7 +480,6 @@ namespace Microsoft.Maui.Controls
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty)!; set => SetValue(SelectedIndexProperty, value); }
         public object? SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public Color? TitleColor { get => (Color?)GetValue(TitleColorProperty); set => SetValue(TitleColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
         public BindingBase? ItemDisplayBinding { get; set; }
         public TextAlignment HorizontalTextAlignment { get; set; }
@@ -554,8 +513,6 @@ namespace Microsoft.Maui.Controls
 
     public sealed class DateChangedEventArgs(DateTime oldDate, DateTime newDate) : EventArgs
     {
-        public DateTime OldDate { get; } = oldDate;
-        public DateTime NewDate { get; } = newDate;
     }
 
     public class DatePicker : View
@@ -566,8 +523,6 @@ namespace Microsoft.Maui.Controls
         public event EventHandler<DateChangedEventArgs>? DateSelected;
 
         public DateTime Date { get => (DateTime)GetValue(DateProperty)!; set => SetValue(DateProperty, value); }
-        public DateTime MinimumDate { get; set; } = new(1900, 1, 1);
-        public DateTime MaximumDate { get; set; } = new(2100, 12, 31);
         public string? Format { get; set; }
     }
 
@@ -592,16 +547,8 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty ProgressProperty = BindableProperty.Create(nameof(Progress), typeof(double), typeof(ProgressBar), 0d,
             coerceValue: (_, v) => Math.Clamp((double)v, 0, 1));
-        public static readonly BindableProperty ProgressColorProperty = BindableProperty.Create(nameof(ProgressColor), typeof(Color), typeof(ProgressBar));
 
         public double Progress { get => (double)GetValue(ProgressProperty)!; set => SetValue(ProgressProperty, value); }
-        public Color? ProgressColor { get => (Color?)GetValue(ProgressColorProperty); set => SetValue(ProgressColorProperty, value); }
-
-        public Task<bool> ProgressTo(double value, uint length, Easing easing)
-        {
-            Progress = value;
-            return Task.FromResult(true);
-        }
     }
 
     public class BoxView : View
@@ -619,25 +566,11 @@ namespace Microsoft.Maui.Controls
 
         public IDrawable? Drawable { get => (IDrawable?)GetValue(DrawableProperty); set => SetValue(DrawableProperty, value); }
 
-        public event EventHandler<TouchEventArgs>? StartInteraction;
-        public event EventHandler<TouchEventArgs>? DragInteraction;
-        public event EventHandler<TouchEventArgs>? EndInteraction;
-        public event EventHandler? CancelInteraction;
-
         public void Invalidate() => OnPropertyChanged(nameof(Drawable));
-
-        public void SendTouch(PointF point)
-        {
-            var args = new TouchEventArgs([point], true);
-            StartInteraction?.Invoke(this, args);
-            EndInteraction?.Invoke(this, args);
-        }
     }
 
     public sealed class TouchEventArgs(PointF[] points, bool isInsideBounds) : EventArgs
     {
-        public PointF[] Touches { get; } = points;
-        public bool IsInsideBounds { get; } = isInsideBounds;
     }
 
     public abstract class WebViewSource : BindableObject
@@ -655,7 +588,6 @@ namespace Microsoft.Maui.Controls
     public sealed class HtmlWebViewSource : WebViewSource
     {
         public string? Html { get; set; }
-        public string? BaseUrl { get; set; }
     }
 
     public enum WebNavigationEvent { Back = 1, Forward, NewPage, Refresh }
@@ -664,7 +596,6 @@ namespace Microsoft.Maui.Controls
 
     public class WebNavigationEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url) : EventArgs
     {
-        public WebNavigationEvent NavigationEvent { get; } = navigationEvent;
         public WebViewSource Source { get; } = source;
         public string Url { get; } = url;
     }
@@ -688,8 +619,6 @@ namespace Microsoft.Maui.Controls
         public event EventHandler<WebNavigatedEventArgs>? Navigated;
 
         public WebViewSource? Source { get => (WebViewSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-        public bool CanGoBack => false;
-        public bool CanGoForward => false;
 
         /// <summary>The page's text, as far as the text screen can show it.</summary>
         public string DisplayText => Source switch
@@ -715,16 +644,6 @@ namespace Microsoft.Maui.Controls
             }
         }
 
-        public Task<string?> EvaluateJavaScriptAsync(string script) => Task.FromResult<string?>(null);
-
-        public void Eval(string script)
-        {
-        }
-
-        public void GoBack()
-        {
-        }
-
         public void Reload() => Load(Source);
     }
 
@@ -743,7 +662,6 @@ namespace Microsoft.Maui.Controls
         public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public ImageSource? IconImageSource { get => (ImageSource?)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty)!; set => SetValue(IsEnabledProperty, value); }
-        public bool IsDestructive { get; set; }
 
         protected void OnClicked() => Clicked?.Invoke(this, EventArgs.Empty);
 
@@ -787,6 +705,8 @@ namespace Microsoft.Maui.Controls
 
     public sealed class Command : ICommand
     {
+        public event EventHandler? CanExecuteChanged;
+
         readonly Action<object?> execute;
         readonly Func<object?, bool>? canExecute;
 
@@ -804,17 +724,15 @@ namespace Microsoft.Maui.Controls
             this.canExecute = canExecute;
         }
 
-        public event EventHandler? CanExecuteChanged;
-
         public bool CanExecute(object? parameter) => canExecute?.Invoke(parameter) ?? true;
 
         public void Execute(object? parameter) => execute(parameter);
-
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class Command<T> : ICommand
     {
+        public event EventHandler? CanExecuteChanged;
+
         readonly Action<T> execute;
         readonly Func<T, bool>? canExecute;
 
@@ -824,13 +742,9 @@ namespace Microsoft.Maui.Controls
             this.canExecute = canExecute;
         }
 
-        public event EventHandler? CanExecuteChanged;
-
         public bool CanExecute(object? parameter) => canExecute?.Invoke((T)parameter!) ?? true;
 
         public void Execute(object? parameter) => execute((T)parameter!);
-
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class OnPlatform<T>
@@ -880,8 +794,6 @@ namespace Microsoft.Maui.Controls.Shapes
 
     public class Rectangle : Shape
     {
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
     }
 
     public class RoundRectangle : Shape
@@ -897,10 +809,7 @@ namespace Microsoft.Maui.Controls.Shapes
 
     public class Line : Shape
     {
-        public double X1 { get; set; }
-        public double Y1 { get; set; }
         public double X2 { get; set; }
-        public double Y2 { get; set; }
     }
 
     public class Polyline : Shape
@@ -934,7 +843,5 @@ namespace Microsoft.Maui.Controls.Shapes
     public sealed class EllipseGeometry : Geometry
     {
         public Point Center { get; set; }
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
     }
 }

@@ -45,7 +45,6 @@ namespace Microsoft.Maui.Controls
     public abstract class Element : BindableObject, IElement
     {
         public static readonly BindableProperty AutomationIdProperty = BindableProperty.Create(nameof(AutomationId), typeof(string), typeof(Element));
-        public static readonly BindableProperty ClassIdProperty = BindableProperty.Create(nameof(ClassId), typeof(string), typeof(Element));
 
         readonly List<Element> logicalChildren = new();
         Element? parent;
@@ -61,9 +60,7 @@ namespace Microsoft.Maui.Controls
 
         public Guid Id { get; } = Guid.NewGuid();
         public string? AutomationId { get => (string?)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
-        public string? ClassId { get => (string?)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
         public string? StyleId { get; set; }
-        public IList<Effect> Effects { get; } = new List<Effect>();
 
         /// <summary>The name scope that XAML registers x:Name values in; the root of a loaded XAML file owns one.</summary>
         internal INameScope? NameScope { get; set; }
@@ -293,8 +290,6 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty BackgroundProperty = BindableProperty.Create(nameof(Background), typeof(Brush), typeof(VisualElement));
         public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create(nameof(WidthRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
-        public static readonly BindableProperty MinimumWidthRequestProperty = BindableProperty.Create(nameof(MinimumWidthRequest), typeof(double), typeof(VisualElement), -1d);
-        public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create(nameof(MinimumHeightRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty MaximumWidthRequestProperty = BindableProperty.Create(nameof(MaximumWidthRequest), typeof(double), typeof(VisualElement), double.PositiveInfinity);
         public static readonly BindableProperty MaximumHeightRequestProperty = BindableProperty.Create(nameof(MaximumHeightRequest), typeof(double), typeof(VisualElement), double.PositiveInfinity);
         public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(double), typeof(VisualElement), -1d);
@@ -302,21 +297,15 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty XProperty = BindableProperty.Create(nameof(X), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty YProperty = BindableProperty.Create(nameof(Y), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
-        public static readonly BindableProperty RotationXProperty = BindableProperty.Create(nameof(RotationX), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty RotationYProperty = BindableProperty.Create(nameof(RotationY), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
-        public static readonly BindableProperty ScaleXProperty = BindableProperty.Create(nameof(ScaleX), typeof(double), typeof(VisualElement), 1d);
-        public static readonly BindableProperty ScaleYProperty = BindableProperty.Create(nameof(ScaleY), typeof(double), typeof(VisualElement), 1d);
         public static readonly BindableProperty TranslationXProperty = BindableProperty.Create(nameof(TranslationX), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
-        public static readonly BindableProperty AnchorXProperty = BindableProperty.Create(nameof(AnchorX), typeof(double), typeof(VisualElement), 0.5d);
-        public static readonly BindableProperty AnchorYProperty = BindableProperty.Create(nameof(AnchorY), typeof(double), typeof(VisualElement), 0.5d);
         public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create(nameof(IsFocused), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty FlowDirectionProperty = BindableProperty.Create(nameof(FlowDirection), typeof(FlowDirection), typeof(VisualElement), FlowDirection.MatchParent);
         public static readonly BindableProperty ZIndexProperty = BindableProperty.Create(nameof(ZIndex), typeof(int), typeof(VisualElement), 0);
         public static readonly BindableProperty ShadowProperty = BindableProperty.Create(nameof(Shadow), typeof(Shadow), typeof(VisualElement));
-        public static readonly BindableProperty ClipProperty = BindableProperty.Create(nameof(Clip), typeof(object), typeof(VisualElement));
         public static readonly BindableProperty BehaviorsProperty = BindableProperty.Create(nameof(Behaviors), typeof(IList<Behavior>), typeof(VisualElement));
         public static readonly BindableProperty TriggersProperty = BindableProperty.Create(nameof(Triggers), typeof(IList<TriggerBase>), typeof(VisualElement));
 
@@ -340,8 +329,6 @@ namespace Microsoft.Maui.Controls
         public Brush? Background { get => (Brush?)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
         public double WidthRequest { get => (double)GetValue(WidthRequestProperty)!; set => SetValue(WidthRequestProperty, value); }
         public double HeightRequest { get => (double)GetValue(HeightRequestProperty)!; set => SetValue(HeightRequestProperty, value); }
-        public double MinimumWidthRequest { get => (double)GetValue(MinimumWidthRequestProperty)!; set => SetValue(MinimumWidthRequestProperty, value); }
-        public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty)!; set => SetValue(MinimumHeightRequestProperty, value); }
         public double MaximumWidthRequest { get => (double)GetValue(MaximumWidthRequestProperty)!; set => SetValue(MaximumWidthRequestProperty, value); }
         public double MaximumHeightRequest { get => (double)GetValue(MaximumHeightRequestProperty)!; set => SetValue(MaximumHeightRequestProperty, value); }
         public double Width => (double)GetValue(WidthProperty)!;
@@ -350,25 +337,16 @@ namespace Microsoft.Maui.Controls
         public double Y => (double)GetValue(YProperty)!;
         public Rect Bounds => new(X, Y, Width, Height);
         public Rect Frame => Bounds;
-        public Size DesiredSize => new(Width, Height);
         public double Rotation { get => (double)GetValue(RotationProperty)!; set => SetValue(RotationProperty, value); }
-        public double RotationX { get => (double)GetValue(RotationXProperty)!; set => SetValue(RotationXProperty, value); }
         public double RotationY { get => (double)GetValue(RotationYProperty)!; set => SetValue(RotationYProperty, value); }
         public double Scale { get => (double)GetValue(ScaleProperty)!; set => SetValue(ScaleProperty, value); }
-        public double ScaleX { get => (double)GetValue(ScaleXProperty)!; set => SetValue(ScaleXProperty, value); }
-        public double ScaleY { get => (double)GetValue(ScaleYProperty)!; set => SetValue(ScaleYProperty, value); }
         public double TranslationX { get => (double)GetValue(TranslationXProperty)!; set => SetValue(TranslationXProperty, value); }
         public double TranslationY { get => (double)GetValue(TranslationYProperty)!; set => SetValue(TranslationYProperty, value); }
-        public double AnchorX { get => (double)GetValue(AnchorXProperty)!; set => SetValue(AnchorXProperty, value); }
-        public double AnchorY { get => (double)GetValue(AnchorYProperty)!; set => SetValue(AnchorYProperty, value); }
         public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty)!; set => SetValue(InputTransparentProperty, value); }
         public bool IsFocused => (bool)GetValue(IsFocusedProperty)!;
         public FlowDirection FlowDirection { get => (FlowDirection)GetValue(FlowDirectionProperty)!; set => SetValue(FlowDirectionProperty, value); }
         public int ZIndex { get => (int)GetValue(ZIndexProperty)!; set => SetValue(ZIndexProperty, value); }
         public Shadow? Shadow { get => (Shadow?)GetValue(ShadowProperty); set => SetValue(ShadowProperty, value); }
-        public object? Clip { get => GetValue(ClipProperty); set => SetValue(ClipProperty, value); }
-        public bool IsLoaded => loaded;
-        public IVisual? Visual { get; set; }
 
         public IList<Behavior> Behaviors => behaviors ??= new BehaviorCollection(this);
         public IList<TriggerBase> Triggers => triggers ??= CreateTriggers();
@@ -421,14 +399,6 @@ namespace Microsoft.Maui.Controls
         public void InvalidateMeasureNonVirtual(Internals.InvalidationTrigger trigger) => InvalidateMeasure();
 
         protected virtual void InvalidateMeasureOverride() => InvalidateMeasure();
-
-        public void BatchBegin()
-        {
-        }
-
-        public void BatchCommit()
-        {
-        }
 
         public bool Focus()
         {
@@ -636,9 +606,6 @@ namespace Microsoft.Maui.Controls
 
         public Type TargetType { get; }
         public Style? BasedOn { get; set; }
-        public string? BaseResourceKey { get; set; }
-        public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
         public string? Class { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
         public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
@@ -698,8 +665,6 @@ namespace Microsoft.Maui.Controls
     {
         public Type? TargetType { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public IList<TriggerAction> EnterActions { get; } = new List<TriggerAction>();
-        public IList<TriggerAction> ExitActions { get; } = new List<TriggerAction>();
 
         internal abstract void Attach(BindableObject target);
     }
@@ -902,13 +867,11 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(TapGestureRecognizer));
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(TapGestureRecognizer));
-        public static readonly BindableProperty NumberOfTapsRequiredProperty = BindableProperty.Create(nameof(NumberOfTapsRequired), typeof(int), typeof(TapGestureRecognizer), 1);
 
         public event EventHandler<TappedEventArgs>? Tapped;
 
         public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public int NumberOfTapsRequired { get => (int)GetValue(NumberOfTapsRequiredProperty)!; set => SetValue(NumberOfTapsRequiredProperty, value); }
         public ButtonsMask Buttons { get; set; } = ButtonsMask.Primary;
 
         /// <summary>Runs the tap as the platform would when the user taps the view.</summary>
@@ -928,7 +891,6 @@ namespace Microsoft.Maui.Controls
     public sealed class PanUpdatedEventArgs(GestureStatus type, int gestureId, double totalX = 0, double totalY = 0) : EventArgs
     {
         public GestureStatus StatusType { get; } = type;
-        public int GestureId { get; } = gestureId;
         public double TotalX { get; } = totalX;
         public double TotalY { get; } = totalY;
     }
@@ -936,15 +898,6 @@ namespace Microsoft.Maui.Controls
     public sealed class PanGestureRecognizer : GestureRecognizer
     {
         public event EventHandler<PanUpdatedEventArgs>? PanUpdated;
-
-        public int TouchPoints { get; set; } = 1;
-
-        public void SendPan(View sender, double totalX, double totalY)
-        {
-            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Started, 1));
-            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Running, 1, totalX, totalY));
-            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Completed, 1));
-        }
     }
 
     public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
@@ -960,13 +913,6 @@ namespace Microsoft.Maui.Controls
         public SwipeDirection Direction { get; set; }
         public ICommand? Command { get; set; }
         public object? CommandParameter { get; set; }
-        public event EventHandler<SwipedEventArgs>? Swiped;
-
-        public void SendSwiped(View sender, SwipeDirection direction)
-        {
-            Command?.Execute(CommandParameter);
-            Swiped?.Invoke(sender, new SwipedEventArgs(CommandParameter, direction));
-        }
     }
 
     public sealed class PointerEventArgs : EventArgs
@@ -976,11 +922,6 @@ namespace Microsoft.Maui.Controls
 
     public sealed class PointerGestureRecognizer : GestureRecognizer
     {
-        public event EventHandler<PointerEventArgs>? PointerEntered;
-        public event EventHandler<PointerEventArgs>? PointerExited;
-        public event EventHandler<PointerEventArgs>? PointerMoved;
-        public event EventHandler<PointerEventArgs>? PointerPressed;
-        public event EventHandler<PointerEventArgs>? PointerReleased;
     }
 
     public sealed class LongPressGestureRecognizer : GestureRecognizer
@@ -991,12 +932,6 @@ namespace Microsoft.Maui.Controls
         public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public event EventHandler<LongPressedEventArgs>? LongPressed;
-
-        public void SendLongPressed(View sender)
-        {
-            Command?.Execute(CommandParameter);
-            LongPressed?.Invoke(sender, new LongPressedEventArgs(CommandParameter));
-        }
     }
 
     public sealed class LongPressedEventArgs(object? parameter) : EventArgs
@@ -1014,7 +949,6 @@ namespace Microsoft.Maui.Controls
     public class DragEventArgs : EventArgs
     {
         public DataPackage Data { get; } = new();
-        public DataPackageOperation AcceptedOperation { get; set; } = DataPackageOperation.Copy;
     }
 
     public sealed class DropEventArgs : EventArgs
@@ -1065,38 +999,23 @@ namespace Microsoft.Maui.Controls
 
     public sealed class DragGestureRecognizer : GestureRecognizer
     {
-        public bool CanDrag { get; set; } = true;
         public event EventHandler<DragStartingEventArgs>? DragStarting;
-        public event EventHandler<DropCompletedEventArgs>? DropCompleted;
-
-        public DataPackage SendDragStarting(View sender)
-        {
-            var args = new DragStartingEventArgs();
-            DragStarting?.Invoke(sender, args);
-            return args.Data;
-        }
     }
 
     public sealed class DropGestureRecognizer : GestureRecognizer
     {
         public bool AllowDrop { get; set; } = true;
-        public event EventHandler<DragEventArgs>? DragOver;
-        public event EventHandler<DragEventArgs>? DragLeave;
         public event EventHandler<DropEventArgs>? Drop;
-
-        public void SendDrop(View sender, DropEventArgs args) => Drop?.Invoke(sender, args);
     }
 
     public sealed class PinchGestureUpdatedEventArgs : EventArgs
     {
         public GestureStatus Status { get; init; }
         public double Scale { get; init; } = 1;
-        public Point ScaleOrigin { get; init; }
     }
 
     public sealed class PinchGestureRecognizer : GestureRecognizer
     {
-        public event EventHandler<PinchGestureUpdatedEventArgs>? PinchUpdated;
     }
 
     public static class VisualStateManager
@@ -1110,12 +1029,9 @@ namespace Microsoft.Maui.Controls
             public const string Disabled = "Disabled";
             public const string Focused = "Focused";
             public const string Selected = "Selected";
-            public const string PointerOver = "PointerOver";
         }
 
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement) => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty)!;
-
-        public static void SetVisualStateGroups(VisualElement visualElement, IList<VisualStateGroup> value) => visualElement.SetValue(VisualStateGroupsProperty, value);
 
         public static bool GoToState(VisualElement visualElement, string name)
         {
@@ -1168,30 +1084,11 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty HelpTextProperty = BindableProperty.CreateAttached("HelpText", typeof(string), typeof(AutomationProperties), null);
         public static readonly BindableProperty NameProperty = BindableProperty.CreateAttached("Name", typeof(string), typeof(AutomationProperties), null);
         public static readonly BindableProperty IsInAccessibleTreeProperty = BindableProperty.CreateAttached("IsInAccessibleTree", typeof(bool?), typeof(AutomationProperties), null);
-        public static readonly BindableProperty ExcludedWithChildrenProperty = BindableProperty.CreateAttached("ExcludedWithChildren", typeof(bool?), typeof(AutomationProperties), null);
-
-        public static void SetHelpText(BindableObject bindable, string? value) => bindable.SetValue(HelpTextProperty, value);
-
-        public static void SetName(BindableObject bindable, string? value) => bindable.SetValue(NameProperty, value);
-
-        public static void SetIsInAccessibleTree(BindableObject bindable, bool? value) => bindable.SetValue(IsInAccessibleTreeProperty, value);
-
-        public static void SetExcludedWithChildren(BindableObject bindable, bool? value) => bindable.SetValue(ExcludedWithChildrenProperty, value);
     }
 
     public static class SemanticProperties
     {
         public static readonly BindableProperty DescriptionProperty = BindableProperty.CreateAttached("Description", typeof(string), typeof(SemanticProperties), null);
-        public static readonly BindableProperty HintProperty = BindableProperty.CreateAttached("Hint", typeof(string), typeof(SemanticProperties), null);
-        public static readonly BindableProperty HeadingLevelProperty = BindableProperty.CreateAttached("HeadingLevel", typeof(SemanticHeadingLevel), typeof(SemanticProperties), SemanticHeadingLevel.None);
-
-        public static void SetDescription(BindableObject bindable, string? value) => bindable.SetValue(DescriptionProperty, value);
-
-        public static string? GetDescription(BindableObject bindable) => (string?)bindable.GetValue(DescriptionProperty);
-
-        public static void SetHint(BindableObject bindable, string? value) => bindable.SetValue(HintProperty, value);
-
-        public static void SetHeadingLevel(BindableObject bindable, SemanticHeadingLevel value) => bindable.SetValue(HeadingLevelProperty, value);
     }
 
     public enum SemanticHeadingLevel { None, Level1, Level2, Level3 }
@@ -1203,37 +1100,10 @@ namespace Microsoft.Maui.Controls
 
     public static class ViewExtensions
     {
-        public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing? easing = null) => Set(() => view.Opacity = opacity);
-
-        public static Task<bool> FadeToAsync(this VisualElement view, double opacity, uint length = 250, Easing? easing = null) => view.FadeTo(opacity, length, easing);
 
         public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Set(() => view.Rotation = rotation);
 
-        public static Task<bool> RotateToAsync(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => view.RotateTo(rotation, length, easing);
-
-        public static Task<bool> RelRotateTo(this VisualElement view, double drotation, uint length = 250, Easing? easing = null) => Set(() => view.Rotation += drotation);
-
         public static Task<bool> RotateYTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Set(() => view.RotationY = rotation);
-
-        public static Task<bool> RotateXTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Set(() => view.RotationX = rotation);
-
-        public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing? easing = null) => Set(() => view.Scale = scale);
-
-        public static Task<bool> ScaleToAsync(this VisualElement view, double scale, uint length = 250, Easing? easing = null) => view.ScaleTo(scale, length, easing);
-
-        public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing? easing = null) => Set(() =>
-        {
-            view.TranslationX = x;
-            view.TranslationY = y;
-        });
-
-        public static Task<bool> TranslateToAsync(this VisualElement view, double x, double y, uint length = 250, Easing? easing = null) => view.TranslateTo(x, y, length, easing);
-
-        public static Task<bool> LayoutTo(this VisualElement view, Rect bounds, uint length = 250, Easing? easing = null) => Set(() => view.Layout(bounds));
-
-        public static void CancelAnimations(this VisualElement view)
-        {
-        }
 
         static Task<bool> Set(Action action)
         {
@@ -1248,19 +1118,8 @@ namespace Microsoft.Maui.Controls
 
         public Easing(Func<double, double> easingFunc) => function = easingFunc;
 
-        public double Ease(double v) => function(v);
-
         public static readonly Easing Linear = new(x => x);
         public static readonly Easing SinIn = new(x => 1 - Math.Cos(x * Math.PI / 2));
-        public static readonly Easing SinOut = new(x => Math.Sin(x * Math.PI / 2));
-        public static readonly Easing SinInOut = new(x => -(Math.Cos(Math.PI * x) - 1) / 2);
-        public static readonly Easing CubicIn = new(x => x * x * x);
-        public static readonly Easing CubicOut = new(x => 1 - Math.Pow(1 - x, 3));
-        public static readonly Easing CubicInOut = new(x => x < 0.5 ? 4 * x * x * x : 1 - Math.Pow(-2 * x + 2, 3) / 2);
-        public static readonly Easing BounceIn = Linear;
-        public static readonly Easing BounceOut = Linear;
-        public static readonly Easing SpringIn = Linear;
-        public static readonly Easing SpringOut = Linear;
     }
 
     public class Animation
@@ -1279,12 +1138,6 @@ namespace Microsoft.Maui.Controls
             this.start = start;
             this.end = end;
         }
-
-        public void Commit(IAnimatable owner, string name, uint rate = 16, uint length = 250, Easing? easing = null, Action<double, bool>? finished = null, Func<bool>? repeat = null)
-        {
-            callback?.Invoke(end);
-            finished?.Invoke(end, false);
-        }
     }
 
     public interface IAnimatable
@@ -1293,9 +1146,6 @@ namespace Microsoft.Maui.Controls
 
     public static class AnimationExtensions
     {
-        public static bool AbortAnimation(this IAnimatable self, string handle) => true;
-
-        public static bool AnimationIsRunning(this IAnimatable self, string handle) => false;
     }
 }
 

@@ -79,7 +79,6 @@ namespace Microsoft.Maui.Controls
 
     public sealed class SelectionChangedEventArgs(IReadOnlyList<object> previousSelection, IReadOnlyList<object> currentSelection) : EventArgs
     {
-        public IReadOnlyList<object> PreviousSelection { get; } = previousSelection;
         public IReadOnlyList<object> CurrentSelection { get; } = currentSelection;
     }
 
@@ -113,7 +112,6 @@ namespace Microsoft.Maui.Controls
 
         public ItemsLayoutOrientation Orientation { get; }
         public int Span { get; set; } = 1;
-        public double HorizontalItemSpacing { get; set; }
         public double VerticalItemSpacing { get; set; }
     }
 
@@ -131,9 +129,6 @@ namespace Microsoft.Maui.Controls
 
     public sealed class ItemsViewScrolledEventArgs : EventArgs
     {
-        public int FirstVisibleItemIndex { get; init; }
-        public int LastVisibleItemIndex { get; init; }
-        public double VerticalOffset { get; init; }
     }
 
     /// <summary>A view that shows one child per item of its ItemsSource, made from ItemTemplate.</summary>
@@ -145,23 +140,16 @@ namespace Microsoft.Maui.Controls
             propertyChanged: (b, _, _) => ((ItemsView)b).Realize());
         public static readonly BindableProperty EmptyViewProperty = BindableProperty.Create(nameof(EmptyView), typeof(object), typeof(ItemsView),
             propertyChanged: (b, _, _) => ((ItemsView)b).Realize());
-        public static readonly BindableProperty EmptyViewTemplateProperty = BindableProperty.Create(nameof(EmptyViewTemplate), typeof(DataTemplate), typeof(ItemsView));
-        public static readonly BindableProperty RemainingItemsThresholdProperty = BindableProperty.Create(nameof(RemainingItemsThreshold), typeof(int), typeof(ItemsView), -1);
-        public static readonly BindableProperty RemainingItemsThresholdReachedCommandProperty = BindableProperty.Create(nameof(RemainingItemsThresholdReachedCommand), typeof(ICommand), typeof(ItemsView));
 
         readonly List<(object? Item, Element View)> realized = new();
         INotifyCollectionChanged? observed;
 
         public event EventHandler<ItemsViewScrolledEventArgs>? Scrolled;
         public event EventHandler<ScrollToRequestEventArgs>? ScrollToRequested;
-        public event EventHandler? RemainingItemsThresholdReached;
 
         public IEnumerable? ItemsSource { get => (IEnumerable?)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate? ItemTemplate { get => (DataTemplate?)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
         public object? EmptyView { get => GetValue(EmptyViewProperty); set => SetValue(EmptyViewProperty, value); }
-        public DataTemplate? EmptyViewTemplate { get => (DataTemplate?)GetValue(EmptyViewTemplateProperty); set => SetValue(EmptyViewTemplateProperty, value); }
-        public int RemainingItemsThreshold { get => (int)GetValue(RemainingItemsThresholdProperty)!; set => SetValue(RemainingItemsThresholdProperty, value); }
-        public ICommand? RemainingItemsThresholdReachedCommand { get => (ICommand?)GetValue(RemainingItemsThresholdReachedCommandProperty); set => SetValue(RemainingItemsThresholdReachedCommandProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
         public ItemsUpdatingScrollMode ItemsUpdatingScrollMode { get; set; }
@@ -299,8 +287,6 @@ namespace Microsoft.Maui.Controls
 
         public object? Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         public object? Footer { get => GetValue(FooterProperty); set => SetValue(FooterProperty, value); }
-        public DataTemplate? HeaderTemplate { get; set; }
-        public DataTemplate? FooterTemplate { get; set; }
         public ItemsLayout ItemsLayout { get => (ItemsLayout)GetValue(ItemsLayoutProperty)!; set => SetValue(ItemsLayoutProperty, value); }
         public ItemSizingStrategy ItemSizingStrategy { get; set; }
 
@@ -363,15 +349,6 @@ namespace Microsoft.Maui.Controls
                     break;
             }
         }
-
-        public void UpdateSelectedItems(IList<object> newSelection)
-        {
-            SelectedItems.Clear();
-            foreach (var item in newSelection)
-            {
-                SelectedItems.Add(item);
-            }
-        }
     }
 
     public class GroupableItemsView : SelectableItemsView
@@ -379,11 +356,9 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty IsGroupedProperty = BindableProperty.Create(nameof(IsGrouped), typeof(bool), typeof(GroupableItemsView), false,
             propertyChanged: (b, _, _) => ((ItemsView)b).Realize());
         public static readonly BindableProperty GroupHeaderTemplateProperty = BindableProperty.Create(nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(GroupableItemsView));
-        public static readonly BindableProperty GroupFooterTemplateProperty = BindableProperty.Create(nameof(GroupFooterTemplate), typeof(DataTemplate), typeof(GroupableItemsView));
 
         public bool IsGrouped { get => (bool)GetValue(IsGroupedProperty)!; set => SetValue(IsGroupedProperty, value); }
         public DataTemplate? GroupHeaderTemplate { get => (DataTemplate?)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
-        public DataTemplate? GroupFooterTemplate { get => (DataTemplate?)GetValue(GroupFooterTemplateProperty); set => SetValue(GroupFooterTemplateProperty, value); }
 
         protected override IEnumerable<(object? Item, DataTemplate? Template)> ItemsToShow()
         {
@@ -411,8 +386,6 @@ namespace Microsoft.Maui.Controls
     public class CollectionView : GroupableItemsView
     {
         public bool CanReorderItems { get; set; }
-        public bool CanMixGroups { get; set; }
-        public event EventHandler? ReorderCompleted;
     }
 
     public class CarouselView : ItemsView
@@ -430,8 +403,6 @@ namespace Microsoft.Maui.Controls
         public IndicatorView? IndicatorView { get => (IndicatorView?)GetValue(IndicatorViewProperty); set => SetValue(IndicatorViewProperty, value); }
         public bool Loop { get; set; }
         public bool IsSwipeEnabled { get; set; } = true;
-        public bool IsBounceEnabled { get; set; }
-        public Thickness PeekAreaInsets { get; set; }
         public LinearItemsLayout ItemsLayout { get; set; } = LinearItemsLayout.Horizontal;
 
         /// <summary>Scrolling to an item shows it: the position follows.</summary>
@@ -463,13 +434,11 @@ namespace Microsoft.Maui.Controls
 
     public sealed class PositionChangedEventArgs(int previousPosition, int currentPosition) : EventArgs
     {
-        public int PreviousPosition { get; } = previousPosition;
         public int CurrentPosition { get; } = currentPosition;
     }
 
     public sealed class CurrentItemChangedEventArgs(object? previousItem, object? currentItem) : EventArgs
     {
-        public object? PreviousItem { get; } = previousItem;
         public object? CurrentItem { get; } = currentItem;
     }
 
@@ -480,16 +449,12 @@ namespace Microsoft.Maui.Controls
 
         public int Position { get => (int)GetValue(PositionProperty)!; set => SetValue(PositionProperty, value); }
         public int Count { get => (int)GetValue(CountProperty)!; set => SetValue(CountProperty, value); }
-        public Color? IndicatorColor { get; set; }
-        public Color? SelectedIndicatorColor { get; set; }
-        public double IndicatorSize { get; set; }
         public IEnumerable? ItemsSource { get; set; }
     }
 
     public abstract class Cell : Element
     {
         public event EventHandler? Tapped;
-        public IList<MenuItem> ContextActions { get; } = new List<MenuItem>();
         public double Height { get; set; } = -1;
         public bool IsEnabled { get; set; } = true;
 
@@ -530,7 +495,6 @@ namespace Microsoft.Maui.Controls
         public string? Detail { get => (string?)GetValue(DetailProperty); set => SetValue(DetailProperty, value); }
         public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public Color? TextColor { get; set; }
-        public Color? DetailColor { get; set; }
 
         protected internal override void OnTapped()
         {
@@ -557,7 +521,6 @@ namespace Microsoft.Maui.Controls
     {
         public object? Group { get; } = group;
         public object? Item { get; } = item;
-        public int ItemIndex { get; } = itemIndex;
     }
 
     public sealed class SelectedItemChangedEventArgs(object? selectedItem, int selectedItemIndex) : EventArgs
@@ -578,7 +541,6 @@ namespace Microsoft.Maui.Controls
             propertyChanged: (b, _, n) => ((ListView)b).ItemSelected?.Invoke(b, new SelectedItemChangedEventArgs(n, -1)));
         public static readonly BindableProperty IsGroupingEnabledProperty = BindableProperty.Create(nameof(IsGroupingEnabled), typeof(bool), typeof(ListView), false);
         public static readonly BindableProperty IsRefreshingProperty = BindableProperty.Create(nameof(IsRefreshing), typeof(bool), typeof(ListView), false, BindingMode.TwoWay);
-        public static readonly BindableProperty RefreshCommandProperty = BindableProperty.Create(nameof(RefreshCommand), typeof(ICommand), typeof(ListView));
 
         public ListView()
         {
@@ -595,17 +557,11 @@ namespace Microsoft.Maui.Controls
         public object? SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public bool IsGroupingEnabled { get => (bool)GetValue(IsGroupingEnabledProperty)!; set => SetValue(IsGroupingEnabledProperty, value); }
         public bool IsRefreshing { get => (bool)GetValue(IsRefreshingProperty)!; set => SetValue(IsRefreshingProperty, value); }
-        public ICommand? RefreshCommand { get => (ICommand?)GetValue(RefreshCommandProperty); set => SetValue(RefreshCommandProperty, value); }
-        public bool HasUnevenRows { get; set; }
-        public int RowHeight { get; set; } = -1;
-        public bool IsPullToRefreshEnabled { get; set; }
         public ListViewSelectionMode SelectionMode { get; set; } = ListViewSelectionMode.Single;
         public SeparatorVisibility SeparatorVisibility { get; set; }
-        public Color? SeparatorColor { get; set; }
         public object? Header { get; set; }
         public object? Footer { get; set; }
         public DataTemplate? GroupHeaderTemplate { get; set; }
-        public BindingBase? GroupDisplayBinding { get; set; }
 
         protected override IEnumerable<(object? Item, DataTemplate? Template)> ItemsToShow()
         {
@@ -641,15 +597,6 @@ namespace Microsoft.Maui.Controls
             (RealizedItems.ElementAtOrDefault(index).View as Cell)?.OnTapped();
         }
 
-        public void BeginRefresh()
-        {
-            IsRefreshing = true;
-            Refreshing?.Invoke(this, EventArgs.Empty);
-            RefreshCommand?.Execute(null);
-        }
-
-        public void EndRefresh() => IsRefreshing = false;
-
         public void ScrollTo(object item, ScrollToPosition position, bool animated)
         {
         }
@@ -658,8 +605,6 @@ namespace Microsoft.Maui.Controls
     public sealed class TableView : View
     {
         public TableRoot Root { get; set; } = new();
-        public TableIntent Intent { get; set; }
-        public bool HasUnevenRows { get; set; }
     }
 
     public enum TableIntent { Menu, Settings, Form, Data }
@@ -690,11 +635,7 @@ namespace Microsoft.Maui.Controls
 
         public static IEnumerable? GetItemsSource(BindableObject b) => (IEnumerable?)b.GetValue(ItemsSourceProperty);
 
-        public static void SetItemTemplate(BindableObject b, DataTemplate? value) => b.SetValue(ItemTemplateProperty, value);
-
         public static DataTemplate? GetItemTemplate(BindableObject b) => (DataTemplate?)b.GetValue(ItemTemplateProperty);
-
-        public static void SetItemTemplateSelector(BindableObject b, DataTemplateSelector? value) => b.SetValue(ItemTemplateSelectorProperty, value);
 
         static void Subscribe(Layout layout, IEnumerable? old, IEnumerable? value)
         {

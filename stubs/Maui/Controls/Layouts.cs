@@ -13,7 +13,6 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout), Thickness.Zero);
         public static readonly BindableProperty IsClippedToBoundsProperty = BindableProperty.Create(nameof(IsClippedToBounds), typeof(bool), typeof(Layout), false);
-        public static readonly BindableProperty CascadeInputTransparentProperty = BindableProperty.Create(nameof(CascadeInputTransparent), typeof(bool), typeof(Layout), true);
 
         readonly ObservableCollection<IView> children = new();
 
@@ -25,7 +24,6 @@ namespace Microsoft.Maui.Controls
         public IList<IView> Children => this;
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
         public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty)!; set => SetValue(IsClippedToBoundsProperty, value); }
-        public bool CascadeInputTransparent { get => (bool)GetValue(CascadeInputTransparentProperty)!; set => SetValue(CascadeInputTransparentProperty, value); }
         public int Count => children.Count;
         public bool IsReadOnly => false;
 
@@ -96,22 +94,6 @@ namespace Microsoft.Maui.Controls
 
         public void ForceLayout()
         {
-        }
-
-        public void RaiseChild(View view)
-        {
-            if (children.Remove(view))
-            {
-                children.Add(view);
-            }
-        }
-
-        public void LowerChild(View view)
-        {
-            if (children.Remove(view))
-            {
-                children.Insert(0, view);
-            }
         }
     }
 
@@ -230,8 +212,6 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty ColumnProperty = BindableProperty.CreateAttached("Column", typeof(int), typeof(Grid), 0);
         public static readonly BindableProperty RowSpanProperty = BindableProperty.CreateAttached("RowSpan", typeof(int), typeof(Grid), 1);
         public static readonly BindableProperty ColumnSpanProperty = BindableProperty.CreateAttached("ColumnSpan", typeof(int), typeof(Grid), 1);
-        public static readonly BindableProperty RowSpacingProperty = BindableProperty.Create(nameof(RowSpacing), typeof(double), typeof(Grid), 0d);
-        public static readonly BindableProperty ColumnSpacingProperty = BindableProperty.Create(nameof(ColumnSpacing), typeof(double), typeof(Grid), 0d);
         public static readonly BindableProperty RowDefinitionsProperty = BindableProperty.Create(nameof(RowDefinitions), typeof(RowDefinitionCollection), typeof(Grid), null,
             defaultValueCreator: _ => new RowDefinitionCollection());
         public static readonly BindableProperty ColumnDefinitionsProperty = BindableProperty.Create(nameof(ColumnDefinitions), typeof(ColumnDefinitionCollection), typeof(Grid), null,
@@ -239,16 +219,10 @@ namespace Microsoft.Maui.Controls
 
         public RowDefinitionCollection RowDefinitions { get => (RowDefinitionCollection)GetValue(RowDefinitionsProperty)!; set => SetValue(RowDefinitionsProperty, value); }
         public ColumnDefinitionCollection ColumnDefinitions { get => (ColumnDefinitionCollection)GetValue(ColumnDefinitionsProperty)!; set => SetValue(ColumnDefinitionsProperty, value); }
-        public double RowSpacing { get => (double)GetValue(RowSpacingProperty)!; set => SetValue(RowSpacingProperty, value); }
-        public double ColumnSpacing { get => (double)GetValue(ColumnSpacingProperty)!; set => SetValue(ColumnSpacingProperty, value); }
 
         public static int GetRow(BindableObject bindable) => (int)bindable.GetValue(RowProperty)!;
 
         public static int GetColumn(BindableObject bindable) => (int)bindable.GetValue(ColumnProperty)!;
-
-        public static int GetRowSpan(BindableObject bindable) => (int)bindable.GetValue(RowSpanProperty)!;
-
-        public static int GetColumnSpan(BindableObject bindable) => (int)bindable.GetValue(ColumnSpanProperty)!;
 
         public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
 
@@ -277,15 +251,6 @@ namespace Microsoft.Maui.Controls
             base.Add(view);
         }
 
-        public void AddWithSpan(IView view, int row = 0, int column = 0, int rowSpan = 1, int columnSpan = 1)
-        {
-            SetRowSpan((BindableObject)view, rowSpan);
-            SetColumnSpan((BindableObject)view, columnSpan);
-            Add(view, column, row);
-        }
-
-        public void AddRowDefinition(RowDefinition definition) => RowDefinitions.Add(definition);
-
         public void AddColumnDefinition(ColumnDefinition definition) => ColumnDefinitions.Add(definition);
 
         protected internal override IEnumerable<Element> VisibleChildren =>
@@ -304,33 +269,17 @@ namespace Microsoft.Maui.Controls
 
         public static void SetLayoutBounds(BindableObject bindable, Rect bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
 
-        public static Rect GetLayoutBounds(BindableObject bindable) => (Rect)bindable.GetValue(LayoutBoundsProperty)!;
-
         public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
-
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty)!;
 
         public void SetLayoutBounds(IView view, Rect bounds) => SetLayoutBounds((BindableObject)view, bounds);
 
         public void SetLayoutFlags(IView view, AbsoluteLayoutFlags flags) => SetLayoutFlags((BindableObject)view, flags);
-
-        public Rect GetLayoutBounds(IView view) => GetLayoutBounds((BindableObject)view);
     }
 
     public class FlexLayout : Layout
     {
         public Layouts.FlexDirection Direction { get; set; }
         public Layouts.FlexWrap Wrap { get; set; }
-        public Layouts.FlexJustify JustifyContent { get; set; }
-        public Layouts.FlexAlignItems AlignItems { get; set; }
-        public Layouts.FlexAlignContent AlignContent { get; set; }
-
-        public static readonly BindableProperty BasisProperty = BindableProperty.CreateAttached("Basis", typeof(Layouts.FlexBasis), typeof(FlexLayout), Layouts.FlexBasis.Auto);
-        public static readonly BindableProperty GrowProperty = BindableProperty.CreateAttached("Grow", typeof(float), typeof(FlexLayout), 0f);
-
-        public static void SetBasis(BindableObject bindable, Layouts.FlexBasis value) => bindable.SetValue(BasisProperty, value);
-
-        public static void SetGrow(BindableObject bindable, float value) => bindable.SetValue(GrowProperty, value);
     }
 
     [ContentProperty(nameof(Content))]
@@ -471,12 +420,10 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty IsRefreshingProperty = BindableProperty.Create(nameof(IsRefreshing), typeof(bool), typeof(RefreshView), false, BindingMode.TwoWay);
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(RefreshView));
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(RefreshView));
-        public static readonly BindableProperty RefreshColorProperty = BindableProperty.Create(nameof(RefreshColor), typeof(Color), typeof(RefreshView));
 
         public bool IsRefreshing { get => (bool)GetValue(IsRefreshingProperty)!; set => SetValue(IsRefreshingProperty, value); }
         public ICommand? Command { get => (ICommand?)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public Color? RefreshColor { get => (Color?)GetValue(RefreshColorProperty); set => SetValue(RefreshColorProperty, value); }
         public event EventHandler? Refreshing;
 
         public void Refresh()
@@ -573,7 +520,6 @@ namespace Microsoft.Maui.Layouts
     {
         public static FlexBasis Auto => new(-1);
         public float Length { get; } = length;
-        public bool IsRelative { get; } = isRelative;
     }
 
     public interface ILayoutManager

@@ -87,13 +87,11 @@ namespace Microsoft.Maui.Controls
 
     public sealed class NavigatedToEventArgs(Page? previousPage, NavigationType navigationType = NavigationType.Push) : EventArgs
     {
-        public Page? PreviousPage { get; } = previousPage;
         public NavigationType NavigationType { get; } = navigationType;
     }
 
     public sealed class NavigatedFromEventArgs(Page? destinationPage, NavigationType navigationType) : EventArgs
     {
-        public Page? DestinationPage { get; } = destinationPage;
         public NavigationType NavigationType { get; } = navigationType;
     }
 
@@ -188,7 +186,6 @@ namespace Microsoft.Maui.Controls
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
         public ImageSource? BackgroundImageSource { get => (ImageSource?)GetValue(BackgroundImageSourceProperty); set => SetValue(BackgroundImageSourceProperty, value); }
         public IList<ToolbarItem> ToolbarItems { get; }
-        public IList<MenuBarItem> MenuBarItems { get; } = new List<MenuBarItem>();
         public bool HasAppeared => appeared;
 
         /// <summary>The window the page is shown in, through its parents.</summary>
@@ -367,7 +364,6 @@ namespace Microsoft.Maui.Controls
             });
 
         public View? Content { get => (View?)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
-        public bool HideSoftInputOnTapped { get; set; }
     }
 
     public class TemplatedPage : Page
@@ -383,11 +379,7 @@ namespace Microsoft.Maui.Controls
         public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
         public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage), null);
         public static readonly BindableProperty TitleViewProperty = BindableProperty.CreateAttached("TitleView", typeof(View), typeof(NavigationPage), null);
-        public static readonly BindableProperty TitleIconImageSourceProperty = BindableProperty.CreateAttached("TitleIconImageSource", typeof(ImageSource), typeof(NavigationPage), null);
-        public static readonly BindableProperty IconColorProperty = BindableProperty.CreateAttached("IconColor", typeof(Color), typeof(NavigationPage), null);
         public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(NavigationPage));
-        public static readonly BindableProperty BarBackgroundProperty = BindableProperty.Create(nameof(BarBackground), typeof(Brush), typeof(NavigationPage));
-        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(NavigationPage));
 
         readonly List<Page> stack = new();
 
@@ -402,8 +394,6 @@ namespace Microsoft.Maui.Controls
         public event EventHandler<NavigationEventArgs>? PoppedToRoot;
 
         public Color? BarBackgroundColor { get => (Color?)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
-        public Brush? BarBackground { get => (Brush?)GetValue(BarBackgroundProperty); set => SetValue(BarBackgroundProperty, value); }
-        public Color? BarTextColor { get => (Color?)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
         public Page? CurrentPage => stack.LastOrDefault();
         public Page? RootPage => stack.FirstOrDefault();
         internal IReadOnlyList<Page> Stack => stack;
@@ -412,25 +402,15 @@ namespace Microsoft.Maui.Controls
 
         protected internal override IEnumerable<Element> VisibleChildren => ShownChildren;
 
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty)!;
-
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
 
         public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty)!;
 
         public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
 
-        public static string? GetBackButtonTitle(BindableObject page) => (string?)page.GetValue(BackButtonTitleProperty);
-
         public static void SetBackButtonTitle(BindableObject page, string? value) => page.SetValue(BackButtonTitleProperty, value);
 
-        public static View? GetTitleView(BindableObject bindable) => (View?)bindable.GetValue(TitleViewProperty);
-
         public static void SetTitleView(BindableObject bindable, View? value) => bindable.SetValue(TitleViewProperty, value);
-
-        public static void SetTitleIconImageSource(BindableObject bindable, ImageSource? value) => bindable.SetValue(TitleIconImageSourceProperty, value);
-
-        public static void SetIconColor(BindableObject bindable, Color? value) => bindable.SetValue(IconColorProperty, value);
 
         void Push(Page page)
         {
@@ -587,8 +567,6 @@ namespace Microsoft.Maui.Controls
         internal override IEnumerable<Page> ShownChildren => new[] { flyout, detail }.Where(p => p != null)!;
 
         protected internal override IEnumerable<Element> VisibleChildren => IsPresented ? ShownChildren : detail != null ? [detail] : [];
-
-        public virtual bool ShouldShowToolbarButton() => true;
     }
 
     [ContentProperty(nameof(Children))]
@@ -619,7 +597,6 @@ namespace Microsoft.Maui.Controls
         }
 
         public event EventHandler? CurrentPageChanged;
-        public event EventHandler<NotifyCollectionChangedEventArgs>? PagesChanged;
 
         public IList<T> Children => children;
 
@@ -668,15 +645,8 @@ namespace Microsoft.Maui.Controls
     public class TabbedPage : MultiPage<Page>
     {
         public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(TabbedPage));
-        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(TabbedPage));
-        public static readonly BindableProperty SelectedTabColorProperty = BindableProperty.Create(nameof(SelectedTabColor), typeof(Color), typeof(TabbedPage));
-        public static readonly BindableProperty UnselectedTabColorProperty = BindableProperty.Create(nameof(UnselectedTabColor), typeof(Color), typeof(TabbedPage));
 
         public Color? BarBackgroundColor { get => (Color?)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
-        public Brush? BarBackground { get; set; }
-        public Color? BarTextColor { get => (Color?)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
-        public Color? SelectedTabColor { get => (Color?)GetValue(SelectedTabColorProperty); set => SetValue(SelectedTabColorProperty, value); }
-        public Color? UnselectedTabColor { get => (Color?)GetValue(UnselectedTabColorProperty); set => SetValue(UnselectedTabColorProperty, value); }
 
         public new IPlatformElementConfiguration<T, TabbedPage> On<T>() where T : IConfigPlatform => new PlatformElementConfiguration<T, TabbedPage>(this);
     }
@@ -693,10 +663,6 @@ namespace Microsoft.Maui.Controls
 
         public static void RegisterRoute(string route, RouteFactory factory) => routes[route] = factory.GetOrCreate;
 
-        public static void UnRegisterRoute(string route) => routes.Remove(route);
-
-        public static string FormatRoute(string route) => route;
-
         internal static Page? Create(string route) => routes.TryGetValue(route, out var factory) ? factory() : null;
     }
 
@@ -711,20 +677,6 @@ namespace Microsoft.Maui.Controls
         public static Shell? Current => Application.Current?.Windows.FirstOrDefault()?.Page as Shell;
 
         public Page? CurrentPage => null;
-
-        public static void SetNavBarIsVisible(BindableObject obj, bool value)
-        {
-        }
-
-        public static void SetTabBarIsVisible(BindableObject obj, bool value)
-        {
-        }
-
-        public Task GoToAsync(string state) => GoToAsync(state, true);
-
-        public Task GoToAsync(string state, bool animate) => Navigation.PushAsync(Routing.Create(state) ?? throw new ArgumentException($"Unable to figure out route for: {state}"));
-
-        public Task GoToAsync(string state, IDictionary<string, object> parameters) => GoToAsync(state);
     }
 
     /// <summary>A window: its page, the modal pages over it and the alerts on top, and its size.</summary>
@@ -745,9 +697,7 @@ namespace Microsoft.Maui.Controls
 
         public event EventHandler? Created;
         public event EventHandler? Activated;
-        public event EventHandler? Deactivated;
         public event EventHandler? Stopped;
-        public event EventHandler? Resumed;
         public event EventHandler? Destroying;
         public event EventHandler<ModalPushedEventArgs>? ModalPushed;
         public event EventHandler<ModalPoppedEventArgs>? ModalPopped;
@@ -759,8 +709,6 @@ namespace Microsoft.Maui.Controls
         public double Height { get; private set; } = 844;
         public double X { get; set; }
         public double Y { get; set; }
-        public double MinimumWidth { get; set; }
-        public double MinimumHeight { get; set; }
         public IReadOnlyList<Page> ModalStack => modalStack;
         public IReadOnlyList<AlertRequest> Alerts => alerts;
         public bool IsActivated { get; private set; }
@@ -809,19 +757,6 @@ namespace Microsoft.Maui.Controls
             {
                 page.Layout(new Rect(0, 0, width, height));
             }
-        }
-
-        public void SendStopped()
-        {
-            Deactivated?.Invoke(this, EventArgs.Empty);
-            Stopped?.Invoke(this, EventArgs.Empty);
-            OnStopped();
-        }
-
-        public void SendResumed()
-        {
-            Resumed?.Invoke(this, EventArgs.Empty);
-            OnResumed();
         }
 
         public void SendDestroying()
@@ -909,15 +844,12 @@ namespace Microsoft.Maui.Controls
 
         public static Application? Current { get; set; }
 
-        public static Color? AccentColor { get; set; }
-
         public event EventHandler<Page>? PageAppearing;
         public event EventHandler<Page>? PageDisappearing;
         public event EventHandler<ModalPushingEventArgs>? ModalPushing;
         public event EventHandler<ModalPushedEventArgs>? ModalPushed;
         public event EventHandler<ModalPoppingEventArgs>? ModalPopping;
         public event EventHandler<ModalPoppedEventArgs>? ModalPopped;
-        public event EventHandler<AppThemeChangedEventArgs>? RequestedThemeChanged;
 
         public IReadOnlyList<Window> Windows => windows;
 
@@ -945,16 +877,6 @@ namespace Microsoft.Maui.Controls
             set => resources = value;
         }
 
-        public AppTheme UserAppTheme
-        {
-            get => userAppTheme;
-            set
-            {
-                userAppTheme = value;
-                RequestedThemeChanged?.Invoke(this, new AppThemeChangedEventArgs(RequestedTheme));
-            }
-        }
-
         public AppTheme RequestedTheme => userAppTheme == AppTheme.Unspecified ? AppTheme.Light : userAppTheme;
 
         public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform => new PlatformElementConfiguration<T, Application>(this);
@@ -971,20 +893,6 @@ namespace Microsoft.Maui.Controls
             OnStart();
             window.SendCreatedAndActivated();
             return window;
-        }
-
-        public void OpenWindow(Window window)
-        {
-            windows.Add(window);
-            AddLogicalChild(window);
-            window.SendCreatedAndActivated();
-        }
-
-        public void CloseWindow(Window window)
-        {
-            window.SendDestroying();
-            windows.Remove(window);
-            RemoveLogicalChild(window);
         }
 
         public virtual void Quit()
@@ -1008,10 +916,6 @@ namespace Microsoft.Maui.Controls
         protected virtual void OnResume()
         {
         }
-
-        public void SendSleep() => OnSleep();
-
-        public void SendResume() => OnResume();
 
         internal void SendPageAppearing(Page page) => PageAppearing?.Invoke(this, page);
 
@@ -1100,18 +1004,8 @@ namespace Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific
 
     public static class Page
     {
-        public static readonly BindableProperty UseSafeAreaProperty = BindableProperty.Create("UseSafeArea", typeof(bool), typeof(Page), false);
         public static readonly BindableProperty PrefersStatusBarHiddenProperty = BindableProperty.Create("PrefersStatusBarHidden", typeof(StatusBarHiddenMode), typeof(Page), StatusBarHiddenMode.Default);
         public static readonly BindableProperty SafeAreaInsetsProperty = BindableProperty.Create("SafeAreaInsets", typeof(Thickness), typeof(Page), Thickness.Zero);
-        public static readonly BindableProperty ModalPresentationStyleProperty = BindableProperty.Create("ModalPresentationStyle", typeof(UIModalPresentationStyle), typeof(Page), UIModalPresentationStyle.FullScreen);
-
-        public static IPlatformElementConfiguration<iOSPlatform, Controls.Page> SetUseSafeArea(this IPlatformElementConfiguration<iOSPlatform, Controls.Page> config, bool value)
-        {
-            config.Element.SetValue(UseSafeAreaProperty, value);
-            return config;
-        }
-
-        public static void SetUseSafeArea(BindableObject element, bool value) => element.SetValue(UseSafeAreaProperty, value);
 
         public static IPlatformElementConfiguration<iOSPlatform, Controls.Page> SetPrefersStatusBarHidden(this IPlatformElementConfiguration<iOSPlatform, Controls.Page> config, StatusBarHiddenMode value)
         {
@@ -1131,12 +1025,6 @@ namespace Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific
         }
 
         public static Thickness SafeAreaInsets(this IPlatformElementConfiguration<iOSPlatform, Controls.Page> config) => (Thickness)config.Element.GetValue(SafeAreaInsetsProperty)!;
-
-        public static IPlatformElementConfiguration<iOSPlatform, Controls.Page> SetModalPresentationStyle(this IPlatformElementConfiguration<iOSPlatform, Controls.Page> config, UIModalPresentationStyle value)
-        {
-            config.Element.SetValue(ModalPresentationStyleProperty, value);
-            return config;
-        }
     }
 }
 

@@ -24,9 +24,6 @@ public static class AppInfo
 
     public static IAppInfo Current { get; } = new AppInfoImplementation();
 
-    /// <summary>How often the app asked to open its settings in the system settings app.</summary>
-    public static int SettingsUIRequests => Volatile.Read(ref settingsUIRequests);
-
     sealed class AppInfoImplementation : IAppInfo
     {
         static readonly Version AssemblyVersion = Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0);

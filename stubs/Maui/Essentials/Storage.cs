@@ -195,20 +195,6 @@ public class FileResult
 
     public string FullPath { get; }
     public string FileName { get; set; }
-
-    public string ContentType => Path.GetExtension(FullPath).ToLowerInvariant() switch
-    {
-        ".csv" => "text/csv",
-        ".txt" or ".log" => "text/plain",
-        ".xml" => "application/xml",
-        ".json" => "application/json",
-        ".pdf" => "application/pdf",
-        ".jpg" or ".jpeg" => "image/jpeg",
-        ".png" => "image/png",
-        _ => "application/octet-stream",
-    };
-
-    public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
 }
 
 public class FilePickerFileType

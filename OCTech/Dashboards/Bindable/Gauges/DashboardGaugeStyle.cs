@@ -48,14 +48,12 @@ public class DashboardGaugeStyle
 
     public bool Use24Hour { get; set; } = true;
 
-    /// <summary>Gets what a value means: the status of the zone it falls in.</summary>
     public GaugeWarningStatus WarningFor(double value, double minimum, double maximum)
     {
         var percent = maximum > minimum ? (value - minimum) * 100 / (maximum - minimum) : 0;
         return percent >= TopStart ? TopWarning : percent >= MiddleStart ? MiddleWarning : BaseWarning;
     }
 
-    /// <summary>Copies every style value of another style.</summary>
     public virtual void CopyFrom(DashboardGaugeStyle style)
     {
         foreach (var property in typeof(DashboardGaugeStyle).GetProperties())
@@ -64,7 +62,6 @@ public class DashboardGaugeStyle
         }
     }
 
-    /// <summary>Gets the built-in style templates.</summary>
     public static List<DashboardGaugeStyleRowGroup> Templates()
     {
         var group = new DashboardGaugeStyleRowGroup { Title = "Templates" };
@@ -78,9 +75,7 @@ public class DashboardGaugeStyle
     }
 }
 
-/// <summary>
-/// The providers that gauges render with.
-/// </summary>
+/// <summary>The providers that gauges render with.</summary>
 public static class GaugeRenderingProvider
 {
     public static Func<IMapProvider?>? MapProviderFactory { get; set; }

@@ -50,7 +50,6 @@ public abstract class GaugeViewModel(GaugeConfiguration configuration) : Observa
 
     protected double Fraction => Value is { } v ? Scale(v) : 0;
 
-    /// <summary>Makes the view model of a gauge's type.</summary>
     public static GaugeViewModel Create(GaugeConfiguration configuration) => configuration.GaugeType switch
     {
         GaugeType.Digital => new DigitalGaugeViewModel(configuration),
@@ -63,7 +62,6 @@ public abstract class GaugeViewModel(GaugeConfiguration configuration) : Observa
         _ => new RadialGaugeViewModel(configuration),
     };
 
-    /// <summary>Shows a value read from the vehicle, in the configured unit where one of its kind is set.</summary>
     public void SetValue(double value, Unit unit)
     {
         if (OBD2.Units.Unit.FromSymbol(GaugeConfiguration.Units) is { Category: not UnitCategory.None } target && target.Category == unit.Category)
@@ -79,14 +77,12 @@ public abstract class GaugeViewModel(GaugeConfiguration configuration) : Observa
         OnPropertyChanged(nameof(Text));
     }
 
-    /// <summary>Shows a location, for map and compass gauges.</summary>
     public virtual void SetLocation(Location location)
     {
         Location = location;
         OnPropertyChanged(nameof(Text));
     }
 
-    /// <summary>Forgets the values, e.g. after the gauge's settings changed.</summary>
     public void Reset()
     {
         Value = Peak = null;
@@ -98,7 +94,6 @@ public abstract class GaugeViewModel(GaugeConfiguration configuration) : Observa
 
     protected string Number(double value) => value.ToString("F" + Math.Clamp(DashboardGaugeStyle.DecimalPlaces, 0, 4), CultureInfo.CurrentCulture);
 
-    /// <summary>Makes the text of the gauge's face.</summary>
     protected abstract string Format();
 
     public override string ToString() => Text;

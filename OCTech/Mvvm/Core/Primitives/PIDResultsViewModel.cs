@@ -3,12 +3,9 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.Core.Primitives;
 
-/// <summary>
-/// The detailed readouts of some values read from the vehicle: value, request, control unit, data bytes and time.
-/// </summary>
+/// <summary>The detailed readouts of some values read from the vehicle: value, request, control unit, data bytes and time.</summary>
 public sealed class PIDResultsViewModel(IEnumerable<PIDResponse> responses)
 {
-    /// <summary>Gets one line per detail of each value.</summary>
     public IReadOnlyList<string> Results { get; } = [.. responses.SelectMany(r => new[]
     {
         r.ToString(),

@@ -18,16 +18,12 @@ public class ColorPickerViewModel : ModalViewModel
     double brightness = 1;
     float alpha = 1;
 
-    /// <summary>Gets or sets the hue.</summary>
     public double Hue { get => hue; set => SetComponent(ref hue, value); }
 
-    /// <summary>Gets or sets the saturation.</summary>
     public double Saturation { get => saturation; set => SetComponent(ref saturation, value); }
 
-    /// <summary>Gets or sets the brightness.</summary>
     public double Brightness { get => brightness; set => SetComponent(ref brightness, value); }
 
-    /// <summary>Gets or sets the colour; setting it sets its hue, saturation and brightness.</summary>
     public MauiColor Color
     {
         get => MauiColor.FromHsva((float)hue, (float)saturation, (float)brightness, alpha);
@@ -41,13 +37,10 @@ public class ColorPickerViewModel : ModalViewModel
         }
     }
 
-    /// <summary>Gets the command that closes the page with the colour.</summary>
     public ICommand SelectCommand => new RelayCommand(() => Close(true, (AppColor?)Color.ToAppCoreColor()));
 
-    /// <summary>Gets the command that closes the page without a colour.</summary>
     public ICommand CancelCommand => new RelayCommand(() => Close(false));
 
-    /// <summary>Starts the picker on a colour.</summary>
     public Task InitializeAsyncForDialog(AppColor initialColor)
     {
         Result = null;
@@ -55,14 +48,12 @@ public class ColorPickerViewModel : ModalViewModel
         return Task.CompletedTask;
     }
 
-    /// <summary>Forgets the chosen colour once the caller has it.</summary>
     public Task CleanupForDialogAsync()
     {
         Result = null;
         return Task.CompletedTask;
     }
 
-    /// <summary>Gets the hue, saturation, brightness and alpha of a colour.</summary>
     public static (double Hue, double Saturation, double Brightness, float Alpha) ToHsba(MauiColor color)
     {
         var max = Math.Max(color.Red, Math.Max(color.Green, color.Blue));

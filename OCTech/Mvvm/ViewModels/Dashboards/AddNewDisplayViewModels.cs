@@ -22,7 +22,6 @@ public abstract class AddNewDisplayStepViewModel(IServiceProvider services, int 
 {
     public AddNewDisplayState State { get; private set; } = new();
 
-    /// <summary>Sets the wizard's state; the choices are offered once the page that shows them is up.</summary>
     public async void Configure(AddNewDisplayState state)
     {
         State = state;
@@ -34,10 +33,8 @@ public abstract class AddNewDisplayStepViewModel(IServiceProvider services, int 
     {
     }
 
-    /// <summary>Goes on without a choice.</summary>
     protected override NextSequencerViewModel? OnSkip() => NextStep();
 
-    /// <summary>Gets the step that follows this one, or adds the gauge and returns null.</summary>
     protected NextSequencerViewModel? NextStep()
     {
         AddNewDisplayStepViewModel? next = step switch

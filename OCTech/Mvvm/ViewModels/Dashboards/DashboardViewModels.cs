@@ -55,7 +55,6 @@ public sealed class DashboardViewModel(IDashboardService dashboardService, Prefe
 
     public void SetToolbarManager(IToolbarManager manager) => toolbarManager = manager;
 
-    /// <summary>Lists the active vehicle's dashboards; the toolbar offers their management while there is a vehicle.</summary>
     public void OnFocused()
     {
         var vehicle = Vehicle;
@@ -110,7 +109,6 @@ public sealed partial class DashboardPageViewModel : ObservableObject, IItemDeta
 
     public ObservableCollection<GaugeViewModel> Gauges { get; } = new();
 
-    /// <summary>Gets the actions of a gauge in edit mode; each command takes the gauge.</summary>
     public IReadOnlyList<(string Text, ICommand Command)> GaugeActions { get; }
 
     public IEnumerable<PID> RequiredPIDs => requiredPids;
@@ -124,7 +122,6 @@ public sealed partial class DashboardPageViewModel : ObservableObject, IItemDeta
         page.Gauges.ForEach(c => Gauges.Add(GaugeViewModel.Create(c)));
     }
 
-    /// <summary>Starts the live values: the gauges' parameters are read, and map, clock and compass follow the location.</summary>
     public void OnFocused()
     {
         foreach (var gauge in Gauges)
@@ -231,7 +228,6 @@ public sealed partial class DashboardPageViewModel : ObservableObject, IItemDeta
         _ => Task.CompletedTask,
     };
 
-    /// <summary>Opens the designer of the gauge's type; the style applied there replaces the gauge's.</summary>
     [RelayCommand]
     async Task Style(GaugeViewModel gauge)
     {

@@ -3,21 +3,17 @@ using OCTech.Utilities.VehicleReporting;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>
-/// Reads the diagnostic report of the connected vehicle: vehicle, VIN, protocol, trouble codes and monitor status.
-/// </summary>
+/// <summary>Reads the diagnostic report of the connected vehicle: vehicle, VIN, protocol, trouble codes and monitor status.</summary>
 public sealed class DiagnosticReportViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     IReadOnlyList<VehicleReportRow> rows = [];
 
-    /// <summary>Gets the report's rows.</summary>
     public IReadOnlyList<VehicleReportRow> Rows
     {
         get => rows;
         private set => SetProperty(ref rows, value);
     }
 
-    /// <inheritdoc />
     protected override async Task<string> ReadAsync()
     {
         Rows = (await VehicleReport.ReadAsync(ScanTool)).Rows;

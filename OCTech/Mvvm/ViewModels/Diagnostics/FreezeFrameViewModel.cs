@@ -5,15 +5,11 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>
-/// Reads the freeze frame (mode 02): the values a control unit saved when it stored a code, in the user's units.
-/// </summary>
+/// <summary>Reads the freeze frame (mode 02): the values a control unit saved when it stored a code, in the user's units.</summary>
 public sealed class FreezeFrameViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
-    /// <summary>Gets the saved values.</summary>
     public ObservableCollection<PIDResponse> Values { get; } = [];
 
-    /// <inheritdoc />
     protected override async Task<string> ReadAsync()
     {
         var frame = await ScanTool.ReadFreezeFrameAsync();

@@ -6,21 +6,15 @@ using OCTech.OBD2.Parameters.Responses;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>
-/// Shows the live values of the parameters the vehicle supports, read through the PID monitor while the page is shown.
-/// </summary>
+/// <summary>Shows the live values of the parameters the vehicle supports, read through the PID monitor while the page is shown.</summary>
 public sealed class PIDValuesViewModel(ScanTool scanTool, IPIDMonitor monitor) : VehicleReadingViewModel(scanTool), IReadPIDs
 {
-    /// <summary>Gets the latest value of each parameter.</summary>
     public ObservableCollection<PIDResponse> Values { get; } = [];
 
-    /// <inheritdoc />
     public IEnumerable<PID> RequiredPIDs => ScanTool.SupportedPIDs;
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <inheritdoc />
     public override void OnFocused()
     {
         Status = ScanTool.IsConnected ? "Reading live values..." : NotConnectedMessage;
@@ -28,14 +22,12 @@ public sealed class PIDValuesViewModel(ScanTool scanTool, IPIDMonitor monitor) :
         monitor.Register(this);
     }
 
-    /// <inheritdoc />
     public override void OnLostFocus()
     {
         monitor.Unregister(this);
         monitor.NewPIDResponseArrived -= OnResponse;
     }
 
-    /// <inheritdoc />
     protected override Task<string> ReadAsync() => Task.FromResult(Status);
 
     void OnResponse(object? sender, PIDResponseEventArgs e) => MainThread.BeginInvokeOnMainThread(() =>

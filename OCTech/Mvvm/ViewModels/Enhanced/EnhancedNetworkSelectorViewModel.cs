@@ -12,17 +12,14 @@ public class EnhancedNetworkSelectorViewModel : ModalViewModel
 {
     NetworkType networkType;
 
-    /// <summary>Gets the names of the networks offered.</summary>
     public ObservableCollection<string> Networks { get; } = [];
 
-    /// <summary>Sets the picked network, which closes the page with it.</summary>
     public string? SelectedNetwork
     {
         get => (Result as EnhancedNetworkSelectionResult)?.NetworkName;
         set => Close(value != null, value == null ? null : new EnhancedNetworkSelectionResult(value, networkType));
     }
 
-    /// <summary>Lists the networks of a kind.</summary>
     public Task InitializeAsync(NetworkType networkType)
     {
         this.networkType = networkType;

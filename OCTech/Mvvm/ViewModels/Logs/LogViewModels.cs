@@ -17,9 +17,7 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Logs;
 
-/// <summary>
-/// The CSV logs and data logs, newest first: a tap opens a file's details, Play opens a data log for playback.
-/// </summary>
+/// <summary>The CSV logs and data logs, newest first: a tap opens a file's details, Play opens a data log for playback.</summary>
 public sealed class LogFilesViewModel : ObservableObject
 {
     readonly LoggingManager loggingManager;
@@ -34,7 +32,6 @@ public sealed class LogFilesViewModel : ObservableObject
         PlayCommand = new RelayCommand<DataLogFileMetadata>(Play);
     }
 
-    /// <summary>Occurs when a data log was opened for playback.</summary>
     public event EventHandler? PlaybackOpened;
 
     public ObservableCollection<object> LogFiles { get; } = [];
@@ -45,7 +42,6 @@ public sealed class LogFilesViewModel : ObservableObject
 
     public ICommand PlayCommand { get; }
 
-    /// <summary>Reads the log folders again.</summary>
     public void Refresh()
     {
         LogFiles.Clear();
@@ -94,9 +90,7 @@ public interface ILogFileDetailsViewModel
     OrientationHelper OrientationHelper { get; }
 }
 
-/// <summary>
-/// The details of a CSV log: its first rows, the minimum and maximum of each column and the route; it renames and deletes the file.
-/// </summary>
+/// <summary>The details of a CSV log: its first rows, the minimum and maximum of each column and the route; it renames and deletes the file.</summary>
 public sealed class LogFileDetailsViewModel(IErrorService errorService) : ObservableObject, ILogFileDetailsViewModel, IClosable<ClosedEventArgs>
 {
     CSVLogDisplayItem? logFile;
@@ -107,7 +101,6 @@ public sealed class LogFileDetailsViewModel(IErrorService errorService) : Observ
 
     public OrientationHelper OrientationHelper { get; } = new();
 
-    /// <summary>Gets a value indicating whether the file was renamed or deleted.</summary>
     public bool DidFileChange { get; private set; }
 
     public string NewFileName { get; set; } = string.Empty;
@@ -129,7 +122,6 @@ public sealed class LogFileDetailsViewModel(IErrorService errorService) : Observ
         Closed?.Invoke(this, new ClosedEventArgs(true));
     });
 
-    /// <summary>Reads a CSV log.</summary>
     public void SetLogFile(CSVLogDisplayItem csvLogDisplayItem)
     {
         logFile = csvLogDisplayItem;
@@ -188,9 +180,7 @@ public sealed class LastUpdatedItemProperty
     public bool IsEnabled { get; set; }
 }
 
-/// <summary>
-/// The readings of a data log, for the items it holds.
-/// </summary>
+/// <summary>The readings of a data log, for the items it holds.</summary>
 public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSystem)
 {
     public UnitSystem UnitsSystem => unitsSystem;
@@ -201,18 +191,14 @@ public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSyst
 
     public LastUpdatedItemProperty LastUpdatedItemProperty { get; } = new();
 
-    /// <summary>Gets the first readings, one line each: the time and the values.</summary>
     public IEnumerable<string> Readings => EntryCollection.Take(100).Select(e => string.Join("  ",
         Items.Where(i => e.V.ContainsKey(i.Key)).Select(i => string.Create(CultureInfo.CurrentCulture, $"{e.V[i.Key]:0.##} {i.Unit}").TrimEnd()).Prepend($"{e.T.ToLocalTime():HH:mm:ss.f}")));
 
-    /// <summary>Copies the readings, so that the copy can be changed alone.</summary>
     public TimestampedDataEntryCollectionViewModel CloneDeep() =>
         new(unitsSystem) { Items = [.. Items], EntryCollection = [.. EntryCollection.Select(e => e with { V = new(e.V) })] };
 }
 
-/// <summary>
-/// The details of a data log: a page for the whole log, then one page per item with its minimum and maximum.
-/// </summary>
+/// <summary>The details of a data log: a page for the whole log, then one page per item with its minimum and maximum.</summary>
 public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemProvider) : ObservableObject, ILogFileDetailsViewModel
 {
     int cutoff = 5;
@@ -231,12 +217,10 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
 
     public List<(string, MinMaxValue)> CollectionOfMinMaxValues { get; private set; } = [];
 
-    /// <summary>Gets the pages: the whole log, then one per item.</summary>
     public IReadOnlyList<string> Pages => [$"{FileName}: {TimestampedItem.EntryCollection.Count} readings of {CollectionOfMinMaxValues.Count} items", .. CollectionOfMinMaxValues.Select(m => m.Item2.ToString())];
 
     public int Count => CollectionOfMinMaxValues.Count + 1;
 
-    /// <summary>Gets or sets how many readings are listed.</summary>
     public double Cutoff
     {
         get => cutoff;
@@ -253,7 +237,6 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
         ? FormattableString.Invariant($"Route: {route.Count} points from {route[0].V["LAT"]:0.0000}, {route[0].V["LON"]:0.0000} to {route[^1].V["LAT"]:0.0000}, {route[^1].V["LON"]:0.0000}")
         : "No route";
 
-    /// <summary>Reads a data log and each item's minimum and maximum.</summary>
     public void SetLogFile(DataLogFileMetadata dataLogFileMetadata)
     {
         DataLogFileMetadata = dataLogFileMetadata;
@@ -266,9 +249,7 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
     }
 }
 
-/// <summary>
-/// The adapter's message log, copied every half second while its page shows.
-/// </summary>
+/// <summary>The adapter's message log, copied every half second while its page shows.</summary>
 public sealed class MessagesViewModel(IMessageLogService messageLogService)
 {
     CancellationTokenSource? polling;

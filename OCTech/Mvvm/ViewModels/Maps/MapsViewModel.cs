@@ -14,9 +14,7 @@ using Color = Microsoft.Maui.Graphics.Color;
 /// <summary>A point on a map: where, its value, its label and its colour.</summary>
 public sealed record MapWaypoint(double Latitude, double Longitude, string Label, Color? Color = null);
 
-/// <summary>
-/// The waypoints of a data log on a map, coloured by the value of one logged item.
-/// </summary>
+/// <summary>The waypoints of a data log on a map, coloured by the value of one logged item.</summary>
 public sealed class MapsViewModel(LoggingManager loggingManager) : ObservableObject
 {
     readonly ColorMap colorMap = new(true, GraphMapping.Vertical);
@@ -28,7 +26,6 @@ public sealed class MapsViewModel(LoggingManager loggingManager) : ObservableObj
 
     public ObservableCollection<string> ItemNames { get; } = [];
 
-    /// <summary>Gets or sets the index of the chosen data log.</summary>
     public int SelectedLogIndex
     {
         get => selectedLogIndex;
@@ -44,7 +41,6 @@ public sealed class MapsViewModel(LoggingManager loggingManager) : ObservableObj
         }
     }
 
-    /// <summary>Gets or sets the index of the item that colours the waypoints.</summary>
     public int SelectedItemIndex
     {
         get => selectedItemIndex;

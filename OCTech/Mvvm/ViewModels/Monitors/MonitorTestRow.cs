@@ -14,14 +14,11 @@ namespace OCTech.Mvvm.ViewModels.Monitors;
 /// <param name="Test">The mode 06 test, when the row is one.</param>
 public sealed record MonitorTestRow(string Name, string Value, string Min, string Max, bool Passed, UnitTest? Test = null)
 {
-    /// <summary>Gets "Pass" or "Fail".</summary>
     public string Result => Passed ? "Pass" : "Fail";
 
-    /// <summary>Makes the row of a mode 06 test.</summary>
     public static MonitorTestRow From(UnitTest test) =>
         new(test.Description, Format(test.Value, test.Units), "min " + Format(test.Min, test.Units), "max " + Format(test.Max, test.Units), test.Passed, test);
 
-    /// <summary>Makes the row of a mode 05 oxygen sensor test.</summary>
     public static MonitorTestRow From(OxygenSensorTest test) =>
         new($"{test.Location}: {test.Description}", Format(test.Value, test.Units),
             test.Min is { } min ? "min " + Format(min, test.Units) : string.Empty, test.Max is { } max ? "max " + Format(max, test.Units) : string.Empty, test.Passed);

@@ -6,17 +6,13 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Monitors;
 
-/// <summary>
-/// Reads the I/M readiness (mode 01 PID 01, or PID 41 for this drive cycle): the MIL, the code count and each monitor, complete or not.
-/// </summary>
+/// <summary>Reads the I/M readiness (mode 01 PID 01, or PID 41 for this drive cycle): the MIL, the code count and each monitor, complete or not.</summary>
 public sealed class IMReadinessViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     bool thisDriveCycle;
 
-    /// <summary>Gets each monitor with its state.</summary>
     public ObservableCollection<string> Monitors { get; } = [];
 
-    /// <summary>Gets or sets whether to read this drive cycle (PID 41) rather than since the codes were cleared (PID 01).</summary>
     public bool ThisDriveCycle
     {
         get => thisDriveCycle;
@@ -29,7 +25,6 @@ public sealed class IMReadinessViewModel(ScanTool scanTool) : VehicleReadingView
         }
     }
 
-    /// <inheritdoc />
     protected override async Task<string> ReadAsync()
     {
         var status = await ScanTool.ReadMonitorStatusAsync(ThisDriveCycle);
@@ -48,15 +43,11 @@ public sealed class IMReadinessViewModel(ScanTool scanTool) : VehicleReadingView
     }
 }
 
-/// <summary>
-/// Reads the oxygen sensor tests: mode 05, or the oxygen sensor monitors of mode 06 on vehicles without mode 05.
-/// </summary>
+/// <summary>Reads the oxygen sensor tests: mode 05, or the oxygen sensor monitors of mode 06 on vehicles without mode 05.</summary>
 public sealed class OxygenSensorsViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
-    /// <summary>Gets the tests.</summary>
     public ObservableCollection<MonitorTestRow> Tests { get; } = [];
 
-    /// <inheritdoc />
     protected override async Task<string> ReadAsync()
     {
         var rows = (await ScanTool.ReadOxygenSensorTestsAsync()).Select(MonitorTestRow.From).ToList();
@@ -71,15 +62,11 @@ public sealed class OxygenSensorsViewModel(ScanTool scanTool) : VehicleReadingVi
     }
 }
 
-/// <summary>
-/// Reads the on-board monitoring test results (mode 06) of every control unit.
-/// </summary>
+/// <summary>Reads the on-board monitoring test results (mode 06) of every control unit.</summary>
 public sealed class OnBoardMonitoringViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
-    /// <summary>Gets the tests.</summary>
     public ObservableCollection<MonitorTestRow> Tests { get; } = [];
 
-    /// <inheritdoc />
     protected override async Task<string> ReadAsync()
     {
         var tests = await ScanTool.ReadOnBoardTestsAsync();
@@ -93,15 +80,11 @@ public sealed class OnBoardMonitoringViewModel(ScanTool scanTool) : VehicleReadi
     }
 }
 
-/// <summary>
-/// Reads the vehicle information (mode 09): the VIN, and each control unit's name, calibration IDs and CVNs.
-/// </summary>
+/// <summary>Reads the vehicle information (mode 09): the VIN, and each control unit's name, calibration IDs and CVNs.</summary>
 public sealed class VehicleInformationViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
-    /// <summary>Gets the information, a line each.</summary>
     public ObservableCollection<string> Rows { get; } = [];
 
-    /// <inheritdoc />
     protected override async Task<string> ReadAsync()
     {
         var information = await ScanTool.ReadVehicleInformationAsync();

@@ -6,20 +6,15 @@ using OCTech.OBD2.Meters;
 
 namespace OCTech.Mvvm.ViewModels.Monitors;
 
-/// <summary>
-/// The test results of one monitor: each test of the monitor that <see cref="Meter"/> belongs to, read again from the vehicle.
-/// </summary>
+/// <summary>The test results of one monitor: each test of the monitor that <see cref="Meter"/> belongs to, read again from the vehicle.</summary>
 public sealed class TestResultsViewModel : IClosable<ClosedEventArgs>
 {
     UnitTest? meter;
 
-    /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets the monitor's tests with their value, limits and result.</summary>
     public ObservableCollection<MonitorTestRow> MonitorTests { get; } = [];
 
-    /// <summary>Gets or sets the test whose monitor is shown; setting it reads the monitor's tests.</summary>
     public UnitTest? Meter
     {
         get => meter;
@@ -30,7 +25,6 @@ public sealed class TestResultsViewModel : IClosable<ClosedEventArgs>
         }
     }
 
-    /// <summary>Tells that the page closed.</summary>
     public void Close(bool dialogResult) => Closed?.Invoke(this, new ClosedEventArgs(dialogResult));
 
     async Task LoadAsync()

@@ -4,9 +4,7 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Performance;
 
-/// <summary>
-/// Times how long the vehicle takes to go from one speed to a higher one, in the user's units.
-/// </summary>
+/// <summary>Times how long the vehicle takes to go from one speed to a higher one, in the user's units.</summary>
 public sealed class DeltaSpeedViewModel : ObservableObject
 {
     readonly PerformanceViewModel performance;
@@ -18,9 +16,6 @@ public sealed class DeltaSpeedViewModel : ObservableObject
     (DateTime Time, double Speed)? last;
     DateTime? start;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="DeltaSpeedViewModel"/> class.
-    /// </summary>
     public DeltaSpeedViewModel(PerformanceViewModel performance, IUnitSystemProvider units)
     {
         this.performance = performance;
@@ -29,28 +24,24 @@ public sealed class DeltaSpeedViewModel : ObservableObject
         performance.SpeedArrived += AddSpeed;
     }
 
-    /// <summary>Gets or sets the speed at which the timing starts.</summary>
     public double FromSpeed
     {
         get => fromSpeed;
         set => SetProperty(ref fromSpeed, value);
     }
 
-    /// <summary>Gets or sets the speed at which the timing ends.</summary>
     public double ToSpeed
     {
         get => toSpeed;
         set => SetProperty(ref toSpeed, value);
     }
 
-    /// <summary>Gets the state of the timing, or its result.</summary>
     public string Status
     {
         get => status;
         private set => SetProperty(ref status, value);
     }
 
-    /// <summary>Gets the command that arms the timing: it starts when the vehicle passes the start speed from below.</summary>
     public IAsyncRelayCommand StartCommand { get; }
 
     string Unit => units.UnitSystem[UnitCategory.Speed]?.Symbol ?? "km/h";
@@ -72,7 +63,6 @@ public sealed class DeltaSpeedViewModel : ObservableObject
         }
     }
 
-    /// <summary>Adds a vehicle speed, in km/h, read at <paramref name="time"/> to the armed timing.</summary>
     public void AddSpeed(DateTime time, double kmh)
     {
         if (!armed)

@@ -10,9 +10,7 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Performance;
 
-/// <summary>
-/// Monitors the vehicle speed for the performance pages: connects when needed, and hands each speed to the quarter-mile and delta-speed timers.
-/// </summary>
+/// <summary>Monitors the vehicle speed for the performance pages: connects when needed, and hands each speed to the quarter-mile and delta-speed timers.</summary>
 public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder, IReadPIDs
 {
     static readonly PID VehicleSpeed = StandardPIDs.Get(0x0D)!;
@@ -21,9 +19,6 @@ public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder
     readonly IErrorService errorService;
     bool isMonitoring;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="PerformanceViewModel"/> class.
-    /// </summary>
     public PerformanceViewModel(ScanTool scanTool, IPIDMonitor monitor, IErrorService errorService)
     {
         this.scanTool = scanTool;
@@ -40,29 +35,22 @@ public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder
         };
     }
 
-    /// <summary>Occurs on the main thread for each vehicle speed read while monitoring: when it was read, and the speed in km/h.</summary>
     public event Action<DateTime, double>? SpeedArrived;
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <inheritdoc />
     public IEnumerable<PID> RequiredPIDs => [VehicleSpeed];
 
-    /// <summary>Gets the command that runs on the vehicle, if any.</summary>
     public object? CurrentOBDCommand { get; set; }
 
-    /// <summary>Gets the command that stops reading the vehicle speed.</summary>
     public IRelayCommand StopMonitorCommand { get; }
 
-    /// <summary>Gets a value indicating whether the vehicle speed is read.</summary>
     public bool IsMonitoring
     {
         get => isMonitoring;
         private set => SetProperty(ref isMonitoring, value);
     }
 
-    /// <summary>Connects to the vehicle when needed and starts reading its speed; shows the error and returns false when it cannot.</summary>
     public async Task<bool> StartMonitorAsync()
     {
         try
@@ -89,32 +77,25 @@ public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder
         IsMonitoring = false;
     }
 
-    /// <inheritdoc />
     public void OnSetup()
     {
     }
 
-    /// <inheritdoc />
     public void OnTearDown()
     {
     }
 
-    /// <inheritdoc />
     public void OnFocused()
     {
     }
 
-    /// <inheritdoc />
     public void OnLostFocus()
     {
     }
 }
 
-/// <summary>
-/// The command that asks the user which parameters the monitor may read; while it is active, leaving the page keeps monitoring.
-/// </summary>
+/// <summary>The command that asks the user which parameters the monitor may read; while it is active, leaving the page keeps monitoring.</summary>
 public sealed class SetPIDMonitoringPermissionsCommand
 {
-    /// <summary>Gets or sets a value indicating whether the command is waiting for the user.</summary>
     public bool IsActive { get; set; }
 }

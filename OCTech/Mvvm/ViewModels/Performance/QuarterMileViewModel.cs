@@ -9,9 +9,7 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Performance;
 
-/// <summary>
-/// Times a run from standstill: the time and speed at each distance up to the one the user picked, and the time to each speed split.
-/// </summary>
+/// <summary>Times a run from standstill: the time and speed at each distance up to the one the user picked, and the time to each speed split.</summary>
 public sealed class QuarterMileViewModel : ObservableObject
 {
     static readonly int[] SplitSpeeds = [30, 60, 100];
@@ -28,9 +26,6 @@ public sealed class QuarterMileViewModel : ObservableObject
     DateTime lastTime;
     double lastKmh, distance;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="QuarterMileViewModel"/> class.
-    /// </summary>
     public QuarterMileViewModel(PerformanceViewModel performance, QuarterMileDetailsViewModel details, IUnitSystemProvider units, IServiceProvider services)
     {
         this.performance = performance;
@@ -57,27 +52,22 @@ public sealed class QuarterMileViewModel : ObservableObject
         performance.SpeedArrived += AddSpeed;
     }
 
-    /// <summary>Gets the distances a run can be timed to.</summary>
     public IReadOnlyList<DistanceInterval> DistanceIntervals { get; }
 
-    /// <summary>Gets or sets the distance at which the run ends.</summary>
     public DistanceInterval? SelectedDistance
     {
         get => selectedDistance;
         set => SetProperty(ref selectedDistance, value);
     }
 
-    /// <summary>Gets the state of the run, or its result.</summary>
     public string Status
     {
         get => status;
         private set => SetProperty(ref status, value);
     }
 
-    /// <summary>Gets the command that arms a run: it starts when the vehicle leaves standstill.</summary>
     public IAsyncRelayCommand StartCommand { get; }
 
-    /// <summary>Gets the command that shows the distances and splits of the runs.</summary>
     public IAsyncRelayCommand ShowDetailsCommand { get; }
 
     async Task StartAsync()
@@ -96,7 +86,6 @@ public sealed class QuarterMileViewModel : ObservableObject
         }
     }
 
-    /// <summary>Adds a vehicle speed, in km/h, read at <paramref name="time"/> to the armed run.</summary>
     public void AddSpeed(DateTime time, double kmh)
     {
         if (!armed || SelectedDistance is not { } target)
@@ -156,29 +145,21 @@ public sealed class QuarterMileViewModel : ObservableObject
     }
 }
 
-/// <summary>
-/// A distance a run is timed to; in a finished run, the time and speed at which it was passed.
-/// </summary>
+/// <summary>A distance a run is timed to; in a finished run, the time and speed at which it was passed.</summary>
 public sealed class DistanceInterval(string name, double distance) : ObservableObject
 {
     bool isSelected;
 
-    /// <summary>Gets the distance's name, e.g. "1/4 mile".</summary>
     public string Name { get; } = name;
 
-    /// <summary>Gets the distance in metres.</summary>
     public double Distance { get; } = distance;
 
-    /// <summary>Gets or sets when the run started.</summary>
     public DateTime RunStart { get; set; }
 
-    /// <summary>Gets or sets the seconds from the start to this distance.</summary>
     public double Seconds { get; set; }
 
-    /// <summary>Gets or sets the speed at this distance, in the user's units.</summary>
     public string? Speed { get; set; }
 
-    /// <summary>Gets or sets a value indicating whether the run ends at this distance.</summary>
     [JsonIgnore]
     public bool IsSelected
     {
@@ -186,42 +167,29 @@ public sealed class DistanceInterval(string name, double distance) : ObservableO
         set => SetProperty(ref isSelected, value);
     }
 
-    /// <inheritdoc />
     public override string ToString() => $"{RunStart:g} {Name}: {Seconds:0.00} s at {Speed}";
 }
 
-/// <summary>
-/// The time a run took from standstill to a speed.
-/// </summary>
+/// <summary>The time a run took from standstill to a speed.</summary>
 public sealed class SpeedSplit
 {
-    /// <summary>Gets or sets the split's name, e.g. "0-60 km/h".</summary>
     public string Name { get; set; } = string.Empty;
 
-    /// <summary>Gets or sets the speed reached, in the user's units.</summary>
     public int Speed { get; set; }
 
-    /// <summary>Gets or sets when the run started.</summary>
     public DateTime RunStart { get; set; }
 
-    /// <summary>Gets or sets the seconds from the start to the speed.</summary>
     public double Seconds { get; set; }
 
-    /// <inheritdoc />
     public override string ToString() => $"{RunStart:g} {Name}: {Seconds:0.00} s";
 }
 
-/// <summary>
-/// The distances and splits of the runs, kept under the app's data folder.
-/// </summary>
+/// <summary>The distances and splits of the runs, kept under the app's data folder.</summary>
 public sealed class QuarterMileDetailsViewModel
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "Performance", "QuarterMileRuns.json");
     bool unsaved;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="QuarterMileDetailsViewModel"/> class with the runs stored before.
-    /// </summary>
     public QuarterMileDetailsViewModel()
     {
         if (File.Exists(path))
@@ -230,13 +198,10 @@ public sealed class QuarterMileDetailsViewModel
         }
     }
 
-    /// <summary>Gets the distances passed in the runs, by run and distance.</summary>
     public Dictionary<string, DistanceInterval> DistanceIntervals { get; } = new();
 
-    /// <summary>Gets the speed splits of the runs, by run and split.</summary>
     public Dictionary<string, SpeedSplit> SpeedSplits { get; } = new();
 
-    /// <summary>Adds a finished run.</summary>
     public void AddRun(IEnumerable<DistanceInterval> distances, IEnumerable<SpeedSplit> splits)
     {
         foreach (var interval in distances)
@@ -252,7 +217,6 @@ public sealed class QuarterMileDetailsViewModel
         unsaved = true;
     }
 
-    /// <summary>Stores the runs added since the last call.</summary>
     public void FlushUnsavedChanges()
     {
         if (unsaved)
@@ -264,14 +228,10 @@ public sealed class QuarterMileDetailsViewModel
     }
 }
 
-/// <summary>
-/// A group of items under a key, for grouped lists.
-/// </summary>
+/// <summary>A group of items under a key, for grouped lists.</summary>
 public sealed class Grouping<TKey, TItem>(TKey key, IEnumerable<TItem> items) : ObservableCollection<TItem>(items)
 {
-    /// <summary>Gets the group's key.</summary>
     public TKey Key { get; } = key;
 
-    /// <inheritdoc />
     public override string ToString() => Key?.ToString() ?? string.Empty;
 }

@@ -6,16 +6,11 @@ using OCTech.OBD2.Parameters;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>
-/// Edits one user-defined PID: its name, mode and PID number in hexadecimal, formula over the data bytes A, B, C…, unit symbol and CAN header.
-/// </summary>
+/// <summary>Edits one user-defined PID: its name, mode and PID number in hexadecimal, formula over the data bytes A, B, C…, unit symbol and CAN header.</summary>
 public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     string? message;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="UserDefinedPidEditorViewModel"/> class for a new PID, or to edit <paramref name="pid"/>.
-    /// </summary>
     public UserDefinedPidEditorViewModel(AdvancedUserPID? pid = null)
     {
         Name = pid?.Name;
@@ -27,10 +22,8 @@ public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedE
         SaveCommand = new RelayCommand(Save);
     }
 
-    /// <summary>Raised when the PID is saved.</summary>
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    /// <summary>Gets the PID being edited.</summary>
     public AdvancedUserPID? AdvancedUserPID { get; protected set; }
 
     public string? Name { get; set; }
@@ -45,10 +38,8 @@ public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedE
 
     public string? Header { get; set; }
 
-    /// <summary>Gets what is wrong with the PID, if anything.</summary>
     public string? Message { get => message; private set => SetProperty(ref message, value); }
 
-    /// <summary>Gets the command that checks and saves the PID.</summary>
     public ICommand SaveCommand { get; }
 
     void Save()

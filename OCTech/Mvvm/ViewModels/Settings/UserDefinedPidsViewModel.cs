@@ -11,9 +11,7 @@ using OCTech.OBD2.PluginModule;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>
-/// The user's PIDs, kept in UserDefinedPIDs.json under the app data folder, with their live values while connected.
-/// </summary>
+/// <summary>The user's PIDs, kept in UserDefinedPIDs.json under the app data folder, with their live values while connected.</summary>
 public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "UserDefinedPIDs.json");
@@ -22,9 +20,6 @@ public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
     readonly UserPidModule module;
     PID[] requiredPids;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="UserDefinedPidsViewModel"/> class with the stored PIDs.
-    /// </summary>
     public UserDefinedPidsViewModel(IPIDMonitor pidMonitor, INavigationService? navigationService = null)
     {
         this.pidMonitor = pidMonitor;
@@ -41,13 +36,10 @@ public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
         });
     }
 
-    /// <inheritdoc />
     public event EventHandler? RequiredPIDsChanged;
 
-    /// <summary>Gets the user's PIDs.</summary>
     public ObservableCollection<UserPidItem> Items { get; }
 
-    /// <inheritdoc />
     public IEnumerable<PID> RequiredPIDs => requiredPids;
 
     public ICommand AddCommand { get; }
@@ -56,14 +48,12 @@ public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
 
     public ICommand DeleteCommand { get; }
 
-    /// <summary>Starts reading the PIDs' values while connected.</summary>
     public void StartMonitoring()
     {
         pidMonitor.NewPIDResponseArrived += OnResponse;
         pidMonitor.Register(this);
     }
 
-    /// <summary>Stops reading the PIDs' values.</summary>
     public void StopMonitoring()
     {
         pidMonitor.Unregister(this);
@@ -107,19 +97,14 @@ public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
     }
 }
 
-/// <summary>
-/// A user-defined PID and its last value.
-/// </summary>
+/// <summary>A user-defined PID and its last value.</summary>
 public sealed class UserPidItem(AdvancedUserPID pid) : ObservableObject
 {
     string? value;
 
-    /// <summary>Gets the PID.</summary>
     public AdvancedUserPID Pid => pid;
 
-    /// <summary>Gets the PID's name, request, formula and unit.</summary>
     public string Description => $"{pid.Name} ({pid.FullPIDString}: {pid.Formula} {pid.Units})".Replace(" )", ")");
 
-    /// <summary>Gets the last value read, with its unit.</summary>
     public string? Value { get => value; set => SetProperty(ref this.value, value); }
 }

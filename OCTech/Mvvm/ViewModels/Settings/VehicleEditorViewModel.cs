@@ -13,21 +13,15 @@ using OCTech.Utilities.VehicleReporting;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>
-/// The garage: lists the vehicles, edits the selected one, makes it active or deletes it, and adds vehicles.
-/// </summary>
+/// <summary>The garage: lists the vehicles, edits the selected one, makes it active or deletes it, and adds vehicles.</summary>
 public sealed class VehicleEditorViewModel : ObservableObject
 {
-    /// <summary>The store's product that unlocks enhanced diagnostics.</summary>
     public const string EnhancedDiagnosticsProductId = "enhanced_diagnostics";
     readonly IVehicleManagementService vehicleManagementService;
     readonly INavigationService? navigationService;
     Vehicle? selectedVehicle;
     string? nickname, year, make, model, message;
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="VehicleEditorViewModel"/> class.
-    /// </summary>
     public VehicleEditorViewModel(IVehicleManagementService vehicleManagementService, ScanTool scanTool, INavigationService? navigationService = null,
         IInAppPurchaseService? purchases = null, IDialogService? dialogService = null)
     {
@@ -69,7 +63,6 @@ public sealed class VehicleEditorViewModel : ObservableObject
 
     public IReadOnlyList<Vehicle> Vehicles => [.. vehicleManagementService.Vehicles];
 
-    /// <summary>Gets the active vehicle's line.</summary>
     public string ActiveVehicle => $"Active vehicle: {vehicleManagementService.ActiveVehicle?.Name ?? "none"}";
 
     public Vehicle? SelectedVehicle
@@ -92,10 +85,8 @@ public sealed class VehicleEditorViewModel : ObservableObject
 
     public string? Model { get => model; set => SetProperty(ref model, value); }
 
-    /// <summary>Gets the result of the last action.</summary>
     public string? Message { get => message; private set => SetProperty(ref message, value); }
 
-    /// <summary>Gets the supported PIDs of the vehicle being edited, one group per control unit.</summary>
     public List<EcuSupportedItemsViewModel> SupportedPids =>
         [.. (selectedVehicle?.VehicleReport.SupportedPids ?? []).Select(e => new EcuSupportedItemsViewModel($"{EcuMessage.NameOf(e.Key)} ({e.Key})", e.Value))];
 
@@ -160,29 +151,23 @@ public sealed class VehicleEditorViewModel : ObservableObject
     }
 }
 
-/// <summary>
-/// Adds a vehicle the user describes, with the PIDs the user marks as supported.
-/// </summary>
+/// <summary>Adds a vehicle the user describes, with the PIDs the user marks as supported.</summary>
 public sealed class ManuallyAddVehicleViewModel(IVehicleManagementService vehicleManagementService) : ObservableObject
 {
-    /// <summary>Raised when the user saves.</summary>
     public event EventHandler? SaveClicked;
 
     public string? Nickname { get; set; }
 
-    /// <summary>Gets the PID ranges to mark.</summary>
     public List<EcuSupportedItemsViewModel> SupportedSaePids { get; private set; } = [];
 
     public ICommand SaveCommand => new RelayCommand(() => SaveClicked?.Invoke(this, EventArgs.Empty));
 
-    /// <summary>Sets the PID ranges to mark.</summary>
     public void SetSupportedSaePids(List<EcuSupportedItemsViewModel> supportedSaePids)
     {
         SupportedSaePids = supportedSaePids;
         OnPropertyChanged(nameof(SupportedSaePids));
     }
 
-    /// <summary>Adds the vehicle with the marked PIDs; false when it has no nickname.</summary>
     public Task<bool> SaveVehicle(List<EcuSupportedItemsViewModel> supportedSaePids)
     {
         if (string.IsNullOrWhiteSpace(Nickname))

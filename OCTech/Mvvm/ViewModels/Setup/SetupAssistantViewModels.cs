@@ -9,9 +9,7 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Setup;
 
-/// <summary>
-/// What the user sets up the connection for: an adapter, the app's simulated vehicle, imported data, or details the user enters.
-/// </summary>
+/// <summary>What the user sets up the connection for: an adapter, the app's simulated vehicle, imported data, or details the user enters.</summary>
 public enum ConnectionDuty
 {
     Connect,
@@ -20,9 +18,7 @@ public enum ConnectionDuty
     External,
 }
 
-/// <summary>
-/// The setup step that chooses metric or imperial units.
-/// </summary>
+/// <summary>The setup step that chooses metric or imperial units.</summary>
 public class SetupAssistantMeasurementViewModel : NextSequencerViewModel
 {
     bool isMetric = AppInformationCache.Instance.IsMetric;
@@ -39,7 +35,6 @@ public class SetupAssistantMeasurementViewModel : NextSequencerViewModel
 
     public bool IsImperial { get => !IsMetric; set => IsMetric = !value; }
 
-    /// <inheritdoc />
     protected override NextSequencerViewModel? OnNext()
     {
         AppInformationCache.Instance.IsMetric = IsMetric;
@@ -47,17 +42,13 @@ public class SetupAssistantMeasurementViewModel : NextSequencerViewModel
     }
 }
 
-/// <summary>
-/// The units step of the setup assistant: Next keeps the choice and closes the step.
-/// </summary>
+/// <summary>The units step of the setup assistant: Next keeps the choice and closes the step.</summary>
 public sealed class SetupAssistantUnitsViewModel : SetupAssistantMeasurementViewModel, IOnboardingUnitsViewModel, IClosable<ClosedEventArgs>
 {
-    /// <inheritdoc />
     public event EventHandler<ClosedEventArgs>? Closed;
 
     public bool StatusOkPressed { get; private set; }
 
-    /// <inheritdoc />
     protected override NextSequencerViewModel? OnNext()
     {
         StatusOkPressed = true;
@@ -67,9 +58,7 @@ public sealed class SetupAssistantUnitsViewModel : SetupAssistantMeasurementView
     }
 }
 
-/// <summary>
-/// The adapter step of the setup assistant: chooses how the adapter is reached, then pairing (Bluetooth) and the connection step follow.
-/// </summary>
+/// <summary>The adapter step of the setup assistant: chooses how the adapter is reached, then pairing (Bluetooth) and the connection step follow.</summary>
 public sealed class SetupAssistantAdapterSelectionViewModel(Preferences preferences, ScanTool scanTool, IUserInitiatedActionHandler userInitiatedActionHandler)
     : NextSequencerViewModel, IOnboardingAdaptersViewModel
 {
@@ -77,7 +66,6 @@ public sealed class SetupAssistantAdapterSelectionViewModel(Preferences preferen
 
     public ConnectionType ConnectionType { get; set; } = preferences.Get(ScanToolPreferences.ConnectionType, ConnectionType.WiFi);
 
-    /// <inheritdoc />
     protected override NextSequencerViewModel? OnNext()
     {
         preferences.Set(ScanToolPreferences.ConnectionType, ConnectionType);
@@ -86,29 +74,21 @@ public sealed class SetupAssistantAdapterSelectionViewModel(Preferences preferen
     }
 }
 
-/// <summary>
-/// The pairing step: tells how to pair a Bluetooth adapter, then the connection step follows.
-/// </summary>
+/// <summary>The pairing step: tells how to pair a Bluetooth adapter, then the connection step follows.</summary>
 public sealed class SetupAssistantBluetoothPairingViewModel(NextSequencerViewModel next) : NextSequencerViewModel
 {
-    /// <inheritdoc />
     protected override NextSequencerViewModel? OnNext() => next;
 }
 
-/// <summary>
-/// The support step, after a failed connection test: what failed and where to get help.
-/// </summary>
+/// <summary>The support step, after a failed connection test: what failed and where to get help.</summary>
 public sealed class SetupAssistantContactSupportViewModel(string? details) : NextSequencerViewModel
 {
     public string? Details => details;
 
-    /// <inheritdoc />
     protected override NextSequencerViewModel? OnNext() => null;
 }
 
-/// <summary>
-/// The connection step: the duty, the connection type and adapter, and a test that connects and reports the vehicle or the error.
-/// </summary>
+/// <summary>The connection step: the duty, the connection type and adapter, and a test that connects and reports the vehicle or the error.</summary>
 public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, IOnboardingVehicleViewModel
 {
     readonly Dictionary<string, object?> values = [];
@@ -117,9 +97,6 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, 
     readonly IUserInitiatedActionHandler userInitiatedActionHandler;
     IReadOnlyList<IDiscoveredBleDevice> devices = [];
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="SetupAssistantConnectionViewModel"/> class from the saved connection.
-    /// </summary>
     public SetupAssistantConnectionViewModel(Preferences preferences, ScanTool scanTool, IUserInitiatedActionHandler userInitiatedActionHandler)
     {
         this.preferences = preferences;
@@ -183,10 +160,8 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, 
 
     public bool NeedMoreInfoForIp { get => Get<bool>(); set => Set(value); }
 
-    /// <summary>Gets the command that finds Bluetooth adapters when none is chosen, or else connects, reports and disconnects.</summary>
     public IAsyncRelayCommand TestOrFetchDevicesCommand { get; }
 
-    /// <inheritdoc />
     protected override NextSequencerViewModel? OnNext() => ConnectionInstructionIsError ? new SetupAssistantContactSupportViewModel(ConnectionInstructionBody) : null;
 
     async Task TestOrFetchDevicesAsync()

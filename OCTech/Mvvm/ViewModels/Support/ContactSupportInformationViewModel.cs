@@ -14,16 +14,12 @@ public class ContactSupportInformationViewModel : ModalViewModel
     string message = string.Empty;
     string? error;
 
-    /// <summary>Gets or sets the user's e-mail address.</summary>
     public string Email { get => email; set => SetProperty(ref email, value); }
 
-    /// <summary>Gets or sets the message to support.</summary>
     public string Message { get => message; set => SetProperty(ref message, value); }
 
-    /// <summary>Gets what is missing from the form, or null.</summary>
     public string? Error { get => error; private set => SetProperty(ref error, value); }
 
-    /// <summary>Gets the command that sends the form.</summary>
     public ICommand SendCommand => new RelayCommand(() =>
     {
         Error = !Email.Contains('@') ? "Enter your e-mail address." : string.IsNullOrWhiteSpace(Message) ? "Enter a message." : null;
@@ -33,6 +29,5 @@ public class ContactSupportInformationViewModel : ModalViewModel
         }
     });
 
-    /// <summary>Gets the command that closes the form without sending it.</summary>
     public ICommand CancelCommand => new RelayCommand(() => Close(false));
 }

@@ -11,9 +11,7 @@ using OCTech.Utilities.TripManagement;
 
 namespace OCTech.Mvvm.ViewModels.Trips;
 
-/// <summary>
-/// A trip as the trip list shows it.
-/// </summary>
+/// <summary>A trip as the trip list shows it.</summary>
 public sealed class TripModel(Trip trip, TripFilter filter) : ObservableObject
 {
     public Trip Trip => trip;
@@ -25,7 +23,6 @@ public sealed class TripModel(Trip trip, TripFilter filter) : ObservableObject
 
     public TripTag Tag => trip.Tag;
 
-    /// <summary>Gets the events of the types the filter shows.</summary>
     public IReadOnlyList<string> Events => [.. trip.Events.Where(e => filter.EventTypes.Count == 0 || filter.EventTypes.Contains(e.Type))
         .Select(e => $"{e.Time.ToLocalTime():T} {e.Type}: {e.Description}")];
 
@@ -41,9 +38,7 @@ public static class ViewModelService
         type.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly).Select(p => p.Name);
 }
 
-/// <summary>
-/// The recorded trips that pass the filter; the selected trip shows on a map and can be tagged.
-/// </summary>
+/// <summary>The recorded trips that pass the filter; the selected trip shows on a map and can be tagged.</summary>
 public sealed class TripCollectionViewModel : ObservableObject
 {
     readonly ITripManager tripManager;
@@ -103,7 +98,6 @@ public sealed class TripCollectionViewModel : ObservableObject
 
     public ICommand TagCommand { get; }
 
-    /// <summary>Reads the trips again, keeping the selection.</summary>
     public void Refresh()
     {
         var selected = selectedTrip?.Trip.Id;
@@ -117,9 +111,7 @@ public sealed class TripCollectionViewModel : ObservableObject
     }
 }
 
-/// <summary>
-/// The totals and averages over the recorded trips, and the trips per tag.
-/// </summary>
+/// <summary>The totals and averages over the recorded trips, and the trips per tag.</summary>
 public sealed class TripStatisticsViewModel(ITripManager tripManager) : ObservableObject
 {
     public IReadOnlyList<string> Statistics { get; private set; } = [];
@@ -144,9 +136,7 @@ public sealed class TripStatisticsViewModel(ITripManager tripManager) : Observab
     }
 }
 
-/// <summary>
-/// The live values of the trip being recorded, as the trip meter is configured.
-/// </summary>
+/// <summary>The live values of the trip being recorded, as the trip meter is configured.</summary>
 public sealed class TripMeterViewModel : ObservableObject
 {
     readonly TripManager tripManager;
@@ -174,9 +164,7 @@ public sealed class TripMeterViewModel : ObservableObject
     }
 }
 
-/// <summary>
-/// Configures the trip meter: which of a trip's values it shows.
-/// </summary>
+/// <summary>Configures the trip meter: which of a trip's values it shows.</summary>
 public sealed class TripMeterModel
 {
     public TripMeterModel(TripService tripService, TripMeter tripMeter)
@@ -214,9 +202,7 @@ public static class CaptionModel
         $"Trip of {tripMeter.Trip.Start.ToLocalTime():g}: {criteria.Count(c => c.IsShown)} of {criteria.Count} values shown";
 }
 
-/// <summary>
-/// The trip filter: the earliest start and the tag of the trips shown.
-/// </summary>
+/// <summary>The trip filter: the earliest start and the tag of the trips shown.</summary>
 public sealed class TripFilterViewModel : ICloseableAsync
 {
     TripFilter filter = new();
@@ -243,13 +229,10 @@ public sealed class TripFilterViewModel : ICloseableAsync
 
     public event AsyncEventHandler? CloseRequested;
 
-    /// <inheritdoc />
     public Task CloseAsync() => Task.CompletedTask;
 }
 
-/// <summary>
-/// Chooses the event types whose pins and rows show.
-/// </summary>
+/// <summary>Chooses the event types whose pins and rows show.</summary>
 public sealed class TripEventSelectionViewModel : ICloseableAsync
 {
     TripEventType[] offered = [];
@@ -258,7 +241,6 @@ public sealed class TripEventSelectionViewModel : ICloseableAsync
 
     public HashSet<TripEventType> SelectedEventTypes { get; } = [];
 
-    /// <summary>Gets the command that chooses or unchooses the event type of an option.</summary>
     public ICommand ToggleCommand => new RelayCommand<string>(option =>
     {
         var type = Enum.Parse<TripEventType>(option![4..]);
@@ -292,7 +274,6 @@ public sealed class TripEventSelectionViewModel : ICloseableAsync
 
     public event AsyncEventHandler? CloseRequested;
 
-    /// <inheritdoc />
     public Task CloseAsync() => Task.CompletedTask;
 
     void Show()
@@ -314,9 +295,7 @@ public sealed class TripTagOptionGroup(string key, IEnumerable<TripTagOption> op
 /// <summary>A tag the picker offers, and whether it is the trip's.</summary>
 public sealed record TripTagOption(TripTag Tag, bool IsSelected);
 
-/// <summary>
-/// Picks a trip's tag: Work, Errands, Vacation, Rideshare or Personal.
-/// </summary>
+/// <summary>Picks a trip's tag: Work, Errands, Vacation, Rideshare or Personal.</summary>
 public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
 {
     TripTag? selectedTag;
@@ -329,7 +308,6 @@ public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
 
     public ObservableCollection<TripTagOptionGroup> TripTagOptions { get; } = [];
 
-    /// <summary>Gets or sets the trip's tag; setting it offers the tags again.</summary>
     public TripTag? SelectedTag
     {
         get => selectedTag;
@@ -341,7 +319,6 @@ public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
         }
     }
 
-    /// <summary>Chooses a tag and closes the picker.</summary>
     public void Select(TripTagOption option)
     {
         SelectedTag = option.Tag;

@@ -12,18 +12,13 @@ namespace OCTech.OBD2.Parameters.Responses;
 /// <param name="Timestamp">When the answer arrived (UTC).</param>
 public sealed record PIDResponse(PID PID, string Ecu, IReadOnlyList<byte> Data, double Value, Unit ValueUnit, DateTime Timestamp)
 {
-    /// <summary>Gets the mode and PID as hex, e.g. "010C".</summary>
     public string FullPID => PID.FullPIDString;
 
-    /// <summary>Gets the parameter's name.</summary>
     public string Name => PID.Name;
 
-    /// <summary>Gets the unit symbol of <see cref="Value"/>.</summary>
     public string Unit => ValueUnit.Symbol;
 
-    /// <summary>Gets the value with at most two decimals and its unit, e.g. "2449.5 rpm".</summary>
     public string FormattedValue => (Value.ToString("0.##", CultureInfo.CurrentCulture) + " " + Unit).TrimEnd();
 
-    /// <inheritdoc />
     public override string ToString() => $"{Name}: {FormattedValue}";
 }

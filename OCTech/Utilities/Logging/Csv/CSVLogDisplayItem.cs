@@ -1,17 +1,12 @@
 namespace OCTech.Utilities.Logging.Csv;
 
-/// <summary>
-/// A CSV log file as the log list shows it.
-/// </summary>
+/// <summary>A CSV log file as the log list shows it.</summary>
 public class CSVLogDisplayItem
 {
-    /// <summary>Gets or sets the file's name.</summary>
     public string Name { get; set; } = string.Empty;
 
-    /// <summary>Gets or sets the file's path.</summary>
     public string FullPath { get; set; } = string.Empty;
 
-    /// <summary>Reads the file: the column titles and the rows of values.</summary>
     public (string[] Columns, List<string[]> Rows) Read()
     {
         var lines = File.ReadAllLines(FullPath);

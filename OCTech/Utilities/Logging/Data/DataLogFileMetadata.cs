@@ -3,19 +3,13 @@ using OCTech.AppCore.Services;
 
 namespace OCTech.Utilities.Logging.Data;
 
-/// <summary>
-/// A data-log file and what it holds: a first line listing the logged items, then one line per reading of all of them.
-/// </summary>
+/// <summary>A data-log file and what it holds: a first line listing the logged items, then one line per reading of all of them.</summary>
 public class DataLogFileMetadata
 {
     public const string Extension = ".obdlog";
 
     IReadOnlyList<DataLogEntry>? entries;
 
-    /// <summary>
-    /// Opens a data-log file and reads the items it logged.
-    /// </summary>
-    /// <exception cref="InvalidDataException">The file is not a data log.</exception>
     public DataLogFileMetadata(string path, IErrorService? errorService, IMainThreadService? mainThreadService)
     {
         LogFileMetadata = new LogFileMetadata(path);

@@ -1,8 +1,6 @@
 namespace OCTech.Utilities.Settings.Dashboards;
 
-/// <summary>
-/// The grid gauges snap to when they are moved on a dashboard.
-/// </summary>
+/// <summary>The grid gauges snap to when they are moved on a dashboard.</summary>
 public enum DashboardSnapToGridMode
 {
     Off,
@@ -10,9 +8,7 @@ public enum DashboardSnapToGridMode
     Large,
 }
 
-/// <summary>
-/// How much gauge needles are smoothed between two values.
-/// </summary>
+/// <summary>How much gauge needles are smoothed between two values.</summary>
 public enum DashboardGaugeSmoothing
 {
     Off,

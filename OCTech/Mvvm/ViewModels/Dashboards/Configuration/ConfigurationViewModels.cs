@@ -57,7 +57,6 @@ public sealed class GaugeSettings : INotifyModelChanged
 
     public List<SettingRow> Rows { get; }
 
-    /// <exception cref="InvalidOperationException">The range would be empty; it stays as it was.</exception>
     public async Task SaveChanges()
     {
         var (minimum, maximum) = (configuration.Minimum, configuration.Maximum);
@@ -89,7 +88,6 @@ public abstract class ConfigurationViewModel(IDashboardService dashboardService)
 
     protected abstract IEnumerable<SettingRow> CreateRows(GaugeConfiguration c);
 
-    /// <summary>The parameter, by number (hex) or by name.</summary>
     protected static SettingRow Pid(GaugeConfiguration c) => new("PID", $"{c.PidId:X2} {StandardPIDs.Get(c.PidId)?.Name}", text =>
     {
         var pid = (int.TryParse(text.Split(' ')[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var id) ? StandardPIDs.Get(id) : null)
@@ -108,7 +106,6 @@ public abstract class ConfigurationViewModel(IDashboardService dashboardService)
         return () => set(number);
     });
 
-    /// <summary>The unit to show the value in: one of the parameter's kind, or none for the user's unit system.</summary>
     protected static SettingRow Units(GaugeConfiguration c) => new("Units", c.Units ?? string.Empty, text =>
     {
         var pid = StandardPIDs.Get(c.PidId);

@@ -54,7 +54,6 @@ public abstract partial class DashboardListViewModel(IDashboardService dashboard
         Refresh(null, false);
     }
 
-    /// <summary>Lists the dashboards again, picks the row of <paramref name="select"/>, and saves the dashboards when <paramref name="save"/>.</summary>
     protected void Refresh(DashboardItem? select, bool save = true)
     {
         LeftToRight = Items.Select(i => new DashboardManagementRow(i, Vehicle!.Name)).ToList();
@@ -70,7 +69,6 @@ public abstract partial class DashboardListViewModel(IDashboardService dashboard
         }
     }
 
-    /// <summary>Gets a name no dashboard of the vehicle has.</summary>
     protected string UniqueName(string name)
     {
         var unique = name;

@@ -10,17 +10,13 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Logs.DataLogging;
 
-/// <summary>
-/// A view model that can play back a data log opened as a file.
-/// </summary>
+/// <summary>A view model that can play back a data log opened as a file.</summary>
 public interface IHasDataLogging
 {
     bool OpenedDataLoggingAsFile { get; }
 }
 
-/// <summary>
-/// Plays back a data log that the user opened as a file: its readings go to the live values, as if the vehicle sent them.
-/// </summary>
+/// <summary>Plays back a data log that the user opened as a file: its readings go to the live values, as if the vehicle sent them.</summary>
 public class DataLoggingPlaybackViewModel : ObservableObject, IHasDataLogging
 {
     const int FastStep = 10;
@@ -53,7 +49,6 @@ public class DataLoggingPlaybackViewModel : ObservableObject, IHasDataLogging
 
     public ICommand PlaybackSpeedCommand => new RelayCommand(() => PlaybackSpeed = playbackSpeed >= 8 ? 1 : playbackSpeed * 2);
 
-    /// <summary>Gets or sets how many times faster than recorded the log plays: 1, 2, 4 or 8.</summary>
     public int PlaybackSpeed
     {
         get => playbackSpeed;

@@ -12,9 +12,7 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Logs.Graphing;
 
-/// <summary>
-/// The graphs of a log file: the log chosen, its layout and the commands that edit and move its graphs.
-/// </summary>
+/// <summary>The graphs of a log file: the log chosen, its layout and the commands that edit and move its graphs.</summary>
 public sealed class GraphsViewModel : ObservableObject
 {
     readonly LoggingManager loggingManager;
@@ -55,7 +53,6 @@ public sealed class GraphsViewModel : ObservableObject
 
     public ObservableCollection<string> LogFileNames { get; } = [];
 
-    /// <summary>Gets or sets the index of the log file the graphs draw.</summary>
     public int SelectedIndex
     {
         get => selectedIndex;
@@ -68,7 +65,6 @@ public sealed class GraphsViewModel : ObservableObject
         }
     }
 
-    /// <summary>Gets a value that turns true when the layout must be drawn again.</summary>
     public bool LayoutRefreshRequired { get; private set; }
 
     public ICommand EditGraphCommand { get; }
@@ -79,7 +75,6 @@ public sealed class GraphsViewModel : ObservableObject
 
     ILogNavigation Navigation => services.GetRequiredService<INavigationService>().Log;
 
-    /// <summary>Reads the list of log files again.</summary>
     public void Refresh()
     {
         files = [.. loggingManager.DataLogFiles, .. loggingManager.CsvLogFiles];
@@ -87,7 +82,6 @@ public sealed class GraphsViewModel : ObservableObject
         files.ForEach(f => LogFileNames.Add(f.ToString()!));
     }
 
-    /// <summary>Chooses the log file the graphs draw.</summary>
     public void SelectLogFile(string name)
     {
         Refresh();
@@ -139,16 +133,13 @@ public sealed class GraphsViewModel : ObservableObject
     }
 }
 
-/// <summary>
-/// Edits the layout of the graphs: how many rows and columns.
-/// </summary>
+/// <summary>Edits the layout of the graphs: how many rows and columns.</summary>
 public sealed class EditGraphViewModel : IClosable<ClosedEventArgs>
 {
     public event EventHandler<ClosedEventArgs>? Closed;
 
     public GraphConfiguration GraphConfiguration { get; } = new();
 
-    /// <summary>Gets a value indicating whether the user saved the layout.</summary>
     public bool GraphConfigurationSubmited { get; private set; }
 
     public double NumberOfRows
@@ -170,9 +161,7 @@ public sealed class EditGraphViewModel : IClosable<ClosedEventArgs>
     });
 }
 
-/// <summary>
-/// Edits one graph: the series it draws.
-/// </summary>
+/// <summary>Edits one graph: the series it draws.</summary>
 public sealed class GraphConfigurationViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     public event EventHandler<ClosedEventArgs>? Closed;
@@ -181,13 +170,11 @@ public sealed class GraphConfigurationViewModel : ObservableObject, IClosable<Cl
 
     public GraphSettings GraphSettings { get; } = new();
 
-    /// <summary>Gets each series of the log, marked when the graph draws it.</summary>
     public IReadOnlyList<string> Series => GraphConfiguration.Records?.Series
         .Select(s => (GraphSettings.SeriesKeys.Contains(s.Key) ? "[x] " : "[ ] ") + s.Value.Description).ToList() ?? [];
 
     public ICommand SaveCommand => new RelayCommand(() => Closed?.Invoke(this, new ClosedEventArgs(true)));
 
-    /// <summary>Gets the command that draws or stops drawing a series, given its line.</summary>
     public ICommand ToggleSeriesCommand => new RelayCommand<string>(line =>
     {
         var key = GraphConfiguration.Records?.Series.FirstOrDefault(s => line!.EndsWith(s.Value.Description, StringComparison.Ordinal)).Key;
