@@ -62,10 +62,6 @@ namespace Microsoft.Maui.Hosting
         public IFontCollection AddFont(string filename, string? alias = null) => this;
     }
 
-    public interface ILifecycleBuilder
-    {
-    }
-
     public static class MauiAppBuilderExtensions
     {
         public static MauiAppBuilder UseMauiApp<TApp>(this MauiAppBuilder builder) where TApp : class, IApplication
@@ -127,7 +123,4 @@ namespace Microsoft.Maui
 
 namespace Microsoft.Maui.Controls.Hosting
 {
-    public static class AppHostBuilderExtensions
-    {
-    }
 }

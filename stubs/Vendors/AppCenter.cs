@@ -63,6 +63,5 @@ namespace Microsoft.AppCenter.Crashes
 {
     public class Crashes
     {
-        public static List<(Exception Exception, IDictionary<string, string>? Properties)> TrackedErrors { get; } = new();
     }
 }

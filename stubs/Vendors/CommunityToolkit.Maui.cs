@@ -213,27 +213,6 @@ namespace CommunityToolkit.Maui.Storage
     public sealed record FileSaverResult(string? FilePath, Exception? Exception)
     {
     }
-
-    /// <summary>Saves into the initial folder, as a user accepting the save dialog does.</summary>
-    public sealed class FileSaver
-    {
-        public static FileSaver Default { get; } = new();
-
-        public async Task<FileSaverResult> SaveAsync(string initialPath, string fileName, Stream stream, CancellationToken cancellationToken = default)
-        {
-            try
-            {
-                Directory.CreateDirectory(initialPath);
-                await using var file = File.Create(Path.Combine(initialPath, fileName));
-                await stream.CopyToAsync(file, cancellationToken);
-                return new FileSaverResult(file.Name, null);
-            }
-            catch (IOException ex)
-            {
-                return new FileSaverResult(null, ex);
-            }
-        }
-    }
 }
 
 namespace CommunityToolkit.Maui.Extensions

@@ -2,31 +2,30 @@
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 
-namespace Dropbox.Api
+namespace Dropbox.Api;
+
+public sealed class DropboxException(string message) : Exception(message);
+
+public class DropboxClient
 {
-    public sealed class DropboxException(string message) : Exception(message);
+    public static string Folder => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Dropbox")).FullName;
 
-    public class DropboxClient
+    public Task<Dictionary<string, DateTime>> ListFolderAsync() =>
+        Online(() => Directory.EnumerateFiles(Folder, "*", SearchOption.AllDirectories).ToDictionary(f => Path.GetRelativePath(Folder, f), File.GetLastWriteTimeUtc));
+
+    public Task UploadAsync(string path, Stream body) => Online(() =>
     {
-        public static string Folder => Directory.CreateDirectory(Path.Combine(FileSystem.AppDataDirectory, "Dropbox")).FullName;
+        var target = Path.Combine(Folder, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+        using (body)
+        using (var file = File.Create(target))
+            body.CopyTo(file);
+        return true;
+    });
 
-        public Task<Dictionary<string, DateTime>> ListFolderAsync() =>
-            Online(() => Directory.EnumerateFiles(Folder, "*", SearchOption.AllDirectories).ToDictionary(f => Path.GetRelativePath(Folder, f), File.GetLastWriteTimeUtc));
+    public Task<Stream> DownloadAsync(string path) => Online(() => (Stream)File.OpenRead(Path.Combine(Folder, path)));
 
-        public Task UploadAsync(string path, Stream body) => Online(() =>
-        {
-            var target = Path.Combine(Folder, path);
-            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            using (body)
-            using (var file = File.Create(target))
-                body.CopyTo(file);
-            return true;
-        });
-
-        public Task<Stream> DownloadAsync(string path) => Online(() => (Stream)File.OpenRead(Path.Combine(Folder, path)));
-
-        static Task<T> Online<T>(Func<T> call) => Connectivity.Current.NetworkAccess == NetworkAccess.Internet
-            ? Task.Run(call)
-            : Task.FromException<T>(new DropboxException("Dropbox cannot be reached: there is no Internet connection."));
-    }
+    static Task<T> Online<T>(Func<T> call) => Connectivity.Current.NetworkAccess == NetworkAccess.Internet
+        ? Task.Run(call)
+        : Task.FromException<T>(new DropboxException("Dropbox cannot be reached: there is no Internet connection."));
 }

@@ -200,10 +200,6 @@ namespace Syncfusion.Maui.ListView
 
 namespace Syncfusion.Maui.ListView.Helpers
 {
-    public sealed class VisualContainer(SfListView listView)
-    {
-        public IReadOnlyList<Element> Children => listView.RealizedItems.Select(r => r.View).ToList();
-    }
 
     public static class ListViewHelper
     {

@@ -108,40 +108,11 @@ namespace Syncfusion.Maui.Toolkit.Charts
 
 namespace Syncfusion.Maui.Toolkit.TabView
 {
-    public sealed class TabSelectionChangedEventArgs(int oldIndex, int newIndex) : EventArgs
-    {
-    }
 
     public class SfTabItem : ContentView
     {
         public string? Header { get; set; }
         internal Button HeaderButton { get; } = new();
-    }
-
-    /// <summary>Shows a button per tab header, the selected one in angle brackets, then the selected tab's content.</summary>
-    [ContentProperty(nameof(Items))]
-    public class SfTabView : View
-    {
-        public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(SfTabView), 0, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((SfTabView)b).SelectionChanged?.Invoke(b, new TabSelectionChangedEventArgs((int)o, (int)n)));
-
-        public SfTabView() => Items.CollectionChanged += (_, e) =>
-        {
-            foreach (var item in e.NewItems?.OfType<SfTabItem>() ?? [])
-            {
-                AddLogicalChild(item);
-                item.HeaderButton.Clicked += (_, _) => SelectedIndex = Items.IndexOf(item);
-            }
-        };
-
-        public event EventHandler<TabSelectionChangedEventArgs>? SelectionChanged;
-
-        public ObservableCollection<SfTabItem> Items { get; } = new();
-        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty)!; set => SetValue(SelectedIndexProperty, value); }
-
-        protected internal override IEnumerable<Element> VisibleChildren =>
-            Items.Select((item, i) => { item.HeaderButton.Text = i == SelectedIndex ? $"<{item.Header}>" : item.Header; return (Element)item.HeaderButton; })
-                .ToList().Concat(Items.Skip(SelectedIndex).Take(1));
     }
 }
 
@@ -280,7 +251,6 @@ namespace Syncfusion.Maui.DataGrid
 
 namespace Syncfusion.Maui.Themes
 {
-    public enum SfVisuals { MaterialLight, MaterialDark }
 
     public class SyncfusionThemeResourceDictionary : ResourceDictionary
     {

@@ -10,13 +10,6 @@ namespace MapKit
         CLLocationCoordinate2D Coordinate { get; }
     }
 
-    public class MKPointAnnotation : NSObject, IMKAnnotation
-    {
-        public CLLocationCoordinate2D Coordinate { get; set; }
-        public string? Title { get; set; }
-        public override string ToString() => $"{Title ?? "pin"} {Coordinate}";
-    }
-
     public class MKAnnotationView(IMKAnnotation annotation, string? reuseIdentifier) : UIView
     {
         public IMKAnnotation? Annotation { get; set; } = annotation;

@@ -259,12 +259,6 @@ public interface IValueConverter
     object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture);
 }
 
-public interface IMultiValueConverter
-{
-    object? Convert(object[] values, Type targetType, object? parameter, CultureInfo culture);
-    object[]? ConvertBack(object? value, Type[] targetTypes, object? parameter, CultureInfo culture);
-}
-
 public abstract class BindingBase
 {
     BindableObject? target;
