@@ -1,63 +1,63 @@
-namespace OCTech.Mvvm.Converters { internal static class PendingNamespace { } }
-namespace OCTech.Maui.ViewModels.Dashboards { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Interfaces { internal static class PendingNamespace { } }
-namespace OCTech.Utilities { internal static class PendingNamespace { } }
-namespace OCTech.Resources.Extensions { internal static class PendingNamespace { } }
-namespace OCTech.Resources.Methods { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Core.Messaging { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Interfaces.Services { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Core.Layouts { internal static class PendingNamespace { } }
-namespace OCTech.Utilities.Helpers { internal static class PendingNamespace { } }
-namespace OCTech.Utilities.Services { internal static class PendingNamespace { } }
-namespace OCTech.Resources.Delegates { internal static class PendingNamespace { } }
-namespace OBDFusion.Services.Interfaces { internal static class PendingNamespace { } }
-namespace OCTech.Resources.Resx { internal static class PendingNamespace { } }
-namespace OBDFusion.Resources.Resx { internal static class PendingNamespace { } }
-namespace OBDFusion.Resources.Strings { internal static class PendingNamespace { } }
-namespace OBDFusion.Extensions { internal static class PendingNamespace { } }
-namespace OBDFusion.Components { internal static class PendingNamespace { } }
-namespace OBDFusion.Platforms.IOS.Utilities { internal static class PendingNamespace { } }
-namespace OBDFusion.Pages.Dashboards { internal static class PendingNamespace { } }
-namespace OBDFusion.Pages.Sensors { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Interfaces.Settings.Categories { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Settings.Contributors { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Utilities.Attributes { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Tasks { internal static class PendingNamespace { } }
-namespace OCTech.Strings { internal static class PendingNamespace { } }
-namespace OCTech.Abstractions.Serializer { internal static class PendingNamespace { } }
-namespace OCTech.Maui.Controls { internal static class PendingNamespace { } }
-namespace OCTech.Utilities.Conversions { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.ViewModels.Settings.Behavior { internal static class PendingNamespace { } }
-namespace OCTech.Resources.Localizables { internal static class PendingNamespace { } }
-namespace System.Extensions { internal static class PendingNamespace { } }
-namespace Microsoft.Maui.Controls.Handlers.Items { internal static class PendingNamespace { } }
-namespace OBDFusion.Resources.Styles { internal static class PendingNamespace { } }
-namespace OBDFusion.Utilities { internal static class PendingNamespace { } }
-namespace OCTech.Core.Primitives { internal static class PendingNamespace { } }
-namespace OCTech.Resources.Localisation.Constants { internal static class PendingNamespace { } }
-namespace OCTech.Dashboards.Items.Style { internal static class PendingNamespace { } }
-namespace OCTech.Dashboards.Providers { internal static class PendingNamespace { } }
-namespace OCTech.Maui.Services.SharePoint.Sample { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.ViewModels.Fuse { internal static class PendingNamespace { } }
-namespace OCTech.Utilities.Locations { internal static class PendingNamespace { } }
-namespace OCTech.Utilities.Storage { internal static class PendingNamespace { } }
-namespace OCTech.AppCore { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Converters { internal static class PendingNamespace { } }
-namespace OCTech.Core.Messages { internal static class PendingNamespace { } }
-namespace OCTech.Core.Primitives.Csv { internal static class PendingNamespace { } }
-namespace OCTech.Maui.Localisation { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Core.Helpers { internal static class PendingNamespace { } }
-namespace OCTech.Mvvm.Services.PidConfiguration { internal static class PendingNamespace { } }
-namespace OCTech.Services.DataProvider.Interfaces { internal static class PendingNamespace { } }
-namespace OBDFusion.Converters { internal static class PendingNamespace { } }
-namespace OBDFusion.HelpersFunctions { internal static class PendingNamespace { } }
-namespace OBDFusion.Styles { internal static class PendingNamespace { } }
-namespace OCTech.Core.UI { internal static class PendingNamespace { } }
-namespace OBDFusion.Resources { internal static class PendingNamespace { } }
-namespace OBDFusion.Resources.Extensions { internal static class PendingNamespace { } }
-namespace OBDFusion.Views.Picker { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Services.Platform.Maps { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Resources { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Models { internal static class PendingNamespace { } }
-namespace OCTech.AppCore.Services.MemberPricing { internal static class PendingNamespace { } }
-namespace OCTech.Graphing.Controls { internal static class PendingNamespace { } }
+namespace OCTech.Mvvm.Converters { file class Pending; }
+namespace OCTech.Maui.ViewModels.Dashboards { file class Pending; }
+namespace OCTech.Mvvm.Interfaces { file class Pending; }
+namespace OCTech.Utilities { file class Pending; }
+namespace OCTech.Resources.Extensions { file class Pending; }
+namespace OCTech.Resources.Methods { file class Pending; }
+namespace OCTech.Mvvm.Core.Messaging { file class Pending; }
+namespace OCTech.Mvvm.Interfaces.Services { file class Pending; }
+namespace OCTech.Mvvm.Core.Layouts { file class Pending; }
+namespace OCTech.Utilities.Helpers { file class Pending; }
+namespace OCTech.Utilities.Services { file class Pending; }
+namespace OCTech.Resources.Delegates { file class Pending; }
+namespace OBDFusion.Services.Interfaces { file class Pending; }
+namespace OCTech.Resources.Resx { file class Pending; }
+namespace OBDFusion.Resources.Resx { file class Pending; }
+namespace OBDFusion.Resources.Strings { file class Pending; }
+namespace OBDFusion.Extensions { file class Pending; }
+namespace OBDFusion.Components { file class Pending; }
+namespace OBDFusion.Platforms.IOS.Utilities { file class Pending; }
+namespace OBDFusion.Pages.Dashboards { file class Pending; }
+namespace OBDFusion.Pages.Sensors { file class Pending; }
+namespace OCTech.AppCore.Interfaces.Settings.Categories { file class Pending; }
+namespace OCTech.AppCore.Settings.Contributors { file class Pending; }
+namespace OCTech.AppCore.Utilities.Attributes { file class Pending; }
+namespace OCTech.Mvvm.Tasks { file class Pending; }
+namespace OCTech.Strings { file class Pending; }
+namespace OCTech.Abstractions.Serializer { file class Pending; }
+namespace OCTech.Maui.Controls { file class Pending; }
+namespace OCTech.Utilities.Conversions { file class Pending; }
+namespace OCTech.Mvvm.ViewModels.Settings.Behavior { file class Pending; }
+namespace OCTech.Resources.Localizables { file class Pending; }
+namespace System.Extensions { file class Pending; }
+namespace Microsoft.Maui.Controls.Handlers.Items { file class Pending; }
+namespace OBDFusion.Resources.Styles { file class Pending; }
+namespace OBDFusion.Utilities { file class Pending; }
+namespace OCTech.Core.Primitives { file class Pending; }
+namespace OCTech.Resources.Localisation.Constants { file class Pending; }
+namespace OCTech.Dashboards.Items.Style { file class Pending; }
+namespace OCTech.Dashboards.Providers { file class Pending; }
+namespace OCTech.Maui.Services.SharePoint.Sample { file class Pending; }
+namespace OCTech.Mvvm.ViewModels.Fuse { file class Pending; }
+namespace OCTech.Utilities.Locations { file class Pending; }
+namespace OCTech.Utilities.Storage { file class Pending; }
+namespace OCTech.AppCore { file class Pending; }
+namespace OCTech.AppCore.Converters { file class Pending; }
+namespace OCTech.Core.Messages { file class Pending; }
+namespace OCTech.Core.Primitives.Csv { file class Pending; }
+namespace OCTech.Maui.Localisation { file class Pending; }
+namespace OCTech.Mvvm.Core.Helpers { file class Pending; }
+namespace OCTech.Mvvm.Services.PidConfiguration { file class Pending; }
+namespace OCTech.Services.DataProvider.Interfaces { file class Pending; }
+namespace OBDFusion.Converters { file class Pending; }
+namespace OBDFusion.HelpersFunctions { file class Pending; }
+namespace OBDFusion.Styles { file class Pending; }
+namespace OCTech.Core.UI { file class Pending; }
+namespace OBDFusion.Resources { file class Pending; }
+namespace OBDFusion.Resources.Extensions { file class Pending; }
+namespace OBDFusion.Views.Picker { file class Pending; }
+namespace OCTech.AppCore.Services.Platform.Maps { file class Pending; }
+namespace OCTech.AppCore.Resources { file class Pending; }
+namespace OCTech.AppCore.Models { file class Pending; }
+namespace OCTech.AppCore.Services.MemberPricing { file class Pending; }
+namespace OCTech.Graphing.Controls { file class Pending; }

@@ -11,9 +11,6 @@ namespace OBDFusion;
 /// </summary>
 public sealed class App : Application
 {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="App"/> class.
-    /// </summary>
     public App(IServiceProvider services)
     {
         Services = services;
@@ -23,19 +20,14 @@ public sealed class App : Application
         Resources.MergedDictionaries.Add(new OBDFusion.Resources.Styles.ExplicitStyles());
     }
 
-    /// <summary>Gets the app's services.</summary>
     public static IServiceProvider? Services { get; private set; }
 
-    /// <summary>Gets the service that reports errors.</summary>
     public static IErrorService? ErrorService { get; private set; }
 
-    /// <summary>Gets the app's settings.</summary>
     public static Preferences? Preferences { get; private set; }
 
-    /// <summary>Gets the app's log.</summary>
     public static ILogger? Logger { get; private set; }
 
-    /// <summary>Gets a value indicating whether the status bar is hidden.</summary>
     public static bool HideStatusBar => Preferences?.General.HideStatusBar.Value == true;
 
     public static void LoadFeatures(OCTech.AppCore.CarScreen.ApplicationContext context) => Current!.Dispatcher.Dispatch(() => context.CarScreenSetConfigurationMenusCallback?.Invoke());
@@ -60,7 +52,6 @@ public sealed class App : Application
         base.Quit();
     }
 
-    /// <inheritdoc />
     protected override Window CreateWindow(IActivationState? activationState)
     {
         var flyoutPage = Services!.GetRequiredService<MainFlyoutPage>();

@@ -5,7 +5,6 @@ namespace OBDFusion;
 /// </summary>
 public static class AppShellBasePage
 {
-    /// <summary>The modal routes.</summary>
     public enum Route
     {
         AccountPage,
@@ -35,7 +34,6 @@ public static class AppShellBasePage
 /// </summary>
 public static class AppShell
 {
-    /// <summary>The page routes.</summary>
     public enum Route
     {
         PidSelectorPage,
@@ -49,6 +47,5 @@ public static class AppShell
 /// </summary>
 public static class RouteExtensions
 {
-    /// <summary>Gets the name of a route.</summary>
     public static string AsRoute(this Enum route) => route.ToString();
 }

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using OBDFusion.Pages.Dashboards;
 using OBDFusion.Pages.Settings.CarScreen;
 using OBDFusion.Platforms;
@@ -65,10 +66,8 @@ namespace OBDFusion;
 /// </summary>
 public static class MauiProgram
 {
-    /// <summary>Creates the app with its services registered.</summary>
     public static MauiApp CreateMauiApp() => CreateMauiApp(_ => { });
 
-    /// <summary>Creates the app with its services registered, then <paramref name="configure"/>'s.</summary>
     public static MauiApp CreateMauiApp(Action<IServiceCollection> configure)
     {
         var builder = MauiApp.CreateBuilder();
@@ -87,12 +86,7 @@ public static class MauiProgram
         services.AddSingleton<IUnitSystemProvider>(sp => AppInformationCache.Instance.LoadFromPreferences(sp.GetRequiredService<Preferences>(), new UnitSystemProvider()));
         services.AddSingleton<ScanTool>();
         services.AddSingleton<IPIDMonitor, PIDMonitor>();
-        services.AddTransient<VehicleEditorViewModel>();
-        services.AddTransient<ManuallyAddVehicleViewModel>();
-        services.AddTransient<UserDefinedPidsViewModel>();
-        services.AddTransient<SetupAssistantUnitsViewModel>();
         services.AddTransient<IOnboardingUnitsViewModel, SetupAssistantUnitsViewModel>();
-        services.AddTransient<SetupAssistantAdapterSelectionViewModel>();
         services.AddTransient<IOnboardingVehicleViewModel, SetupAssistantConnectionViewModel>();
         services.AddSingleton<LauncherPageManager, MauiLauncherPageManager>();
         services.AddSingleton<OpenPageService>();
@@ -105,43 +99,17 @@ public static class MauiProgram
         services.AddSingleton<IDialogService, DialogService>();
         services.AddSingleton<INotificationService, NotificationService>();
         services.AddTransient<IPageAppearingAwaiter, PageAppearingAwaiter>();
-        services.AddTransient<AlertViewModel>();
-        services.AddTransient<ProgressViewModel>();
-        services.AddTransient<ProgressBarViewModel>();
-        services.AddTransient<SingleOptionSelectorViewModel>();
-        services.AddTransient<MultipleOptionSelectorViewModel>();
-        services.AddTransient<ColorPickerViewModel>();
-        services.AddTransient<ContactSupportInformationViewModel>();
-        services.AddTransient<BluetoothLEDeviceSelectorViewModel>();
-        services.AddTransient<EnhancedNetworkSelectorViewModel>();
-        services.AddTransient<TripFilterViewModel>();
-        services.AddTransient<TripEventSelectionViewModel>();
-        services.AddTransient<TermsOfUseViewModel>();
-        services.AddTransient<TroubleCodesViewerViewModel>();
-        services.AddTransient<FreezeFrameViewModel>();
-        services.AddTransient<PIDValuesViewModel>();
-        services.AddTransient<DiagnosticReportViewModel>();
-        services.AddTransient<TroubleCodesPage>();
-        services.AddTransient<FreezeFramePage>();
-        services.AddTransient<PIDValuesPage>();
-        services.AddTransient<DiagnosticReportPage>();
-        services.AddTransient<IMReadinessViewModel>();
-        services.AddTransient<OxygenSensorsViewModel>();
-        services.AddTransient<OnBoardMonitoringViewModel>();
-        services.AddTransient<VehicleInformationViewModel>();
         services.AddTransient(sp => new IMReadinessPage(sp.GetRequiredService<IMReadinessViewModel>(), sp.GetService<INavigationService>()!,
             sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
         services.AddTransient(sp => new OxygenSensorsPage(sp.GetRequiredService<OxygenSensorsViewModel>(), sp.GetService<INavigationService>()!,
             sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
         services.AddTransient(sp => new OnBoardMonitoringPage(sp.GetRequiredService<OnBoardMonitoringViewModel>(), sp.GetService<INavigationService>()!,
             sp.GetService<INotificationService>()!, sp.GetRequiredService<IErrorService>(), sp.GetService<IDispatcherService>()!, sp.GetService<ILoggerService>()!));
-        services.AddTransient<VehicleInformationPage>();
         services.AddSingleton<PerformanceViewModel>();
         services.AddSingleton<QuarterMileViewModel>();
         services.AddSingleton<DeltaSpeedViewModel>();
         services.AddSingleton<QuarterMileDetailsViewModel>();
         services.AddSingleton<CustomizeHistoryViewModel>();
-        services.AddTransient<CustomizeViewModel>();
         services.AddDashboards();
         services.AddSingleton<IMessenger, WeakReferenceMessenger>();
         services.AddSingleton<IMainThreadService, MainThreadService>();
@@ -167,13 +135,6 @@ public static class MauiProgram
         services.AddSingleton<IUserInitiatedActionHandler, UserInitiatedActionHandler>();
         services.AddSingleton<ILoggableItemSupportService, LoggableItemSupportService>();
         services.AddSingleton<ICarScreenService, CarScreenService>();
-        services.AddTransient<ModalCarScreenSurfaceViewModel>();
-        services.AddTransient<CarScreenViewModel>();
-        services.AddTransient<CarScreenScreensViewModel>();
-        services.AddTransient<CarScreenConfigurationViewModel>();
-        services.AddTransient<CarScreenPage>();
-        services.AddTransient<CarScreenScreensPage>();
-        services.AddTransient<CarScreenConfigurationPage>();
         services.AddSingleton<IDirectoryService, DirectoryService>();
         services.AddSingleton<IMessageLogService, MessageLogService>();
         services.AddSingleton<IPlatformLocationProvider>(sp => new AppleLocationProvider(sp.GetService<IMainThreadService>()!, sp.GetRequiredService<IMessageLogService>()));
@@ -182,32 +143,12 @@ public static class MauiProgram
         services.AddSingleton<IMapLocationProvider>(sp => sp.GetRequiredService<GeoLocationService>());
         services.AddSingleton<LoggingManager>();
         services.AddSingleton<DataLoggingPlaybackViewModel>(sp => sp.GetRequiredService<MauiMainPageViewModel>());
-        services.AddTransient<LogFilesViewModel>();
-        services.AddTransient<LogFileDetailsViewModel>();
-        services.AddTransient<DataLogFileDetailsViewModel>();
-        services.AddTransient<MessagesViewModel>();
         services.AddSingleton<GraphsViewModel>();
-        services.AddTransient<EditGraphViewModel>();
         services.AddSingleton<GraphConfigurationViewModel>();
-        services.AddTransient<LogsPage>();
-        services.AddTransient<LogFilesPage>();
-        services.AddTransient<GraphsPage>();
-        services.AddTransient<MessagesPage>();
         services.AddSingleton<TripManager>();
         services.AddSingleton<ITripManager>(sp => sp.GetRequiredService<TripManager>());
         services.AddSingleton<TripService>();
-        services.AddTransient<TripCollectionViewModel>();
-        services.AddTransient<TripStatisticsViewModel>();
-        services.AddTransient<TripMeterViewModel>();
-        services.AddTransient<TripFilterViewModel>();
         services.AddSingleton<TripEventSelectionViewModel>();
-        services.AddTransient<TripTagSelectorViewModel>();
-        services.AddTransient<MapsViewModel>();
-        services.AddTransient<TripsPage>();
-        services.AddTransient<TripCollectionPage>();
-        services.AddTransient<TripStatisticsPage>();
-        services.AddTransient<TripMeterPage>();
-        services.AddTransient<MapsPage>();
         builder.ConfigureMauiHandlers(handlers => handlers.AddHandler<OMap, CustomMapHandler>());
         Handlers.Customize();
         services.AddSingleton<AdapterSettings>();
@@ -218,13 +159,12 @@ public static class MauiProgram
         services.AddSingleton<IAlertNotifier>(sp => new MauiAlertNotifier(sp.GetRequiredService<IDialogService>(), sp.GetService<INotificationService>()!,
             sp.GetRequiredService<ITripManager>(), sp.GetRequiredService<Preferences>(), sp.GetRequiredService<IErrorService>()));
         services.AddSingleton<AlertMonitor>();
-        services.AddTransient<HelpPageViewModel>();
-        services.AddTransient<LayoutAppearanceViewModel>();
-        services.AddTransient<NavigationAppearanceViewModel>();
-        services.AddTransient<AlertsViewModel>();
-        services.AddTransient<ExtrasCategoriesViewModel>();
-        services.AddTransient<ExtrasCategoryViewModel>();
-        services.AddTransient<ExtrasProductViewModel>();
+        foreach (var type in typeof(MauiProgram).Assembly.GetTypes().Concat(typeof(ScanTool).Assembly.GetTypes())
+            .Where(t => t is { IsClass: true, IsAbstract: false, ContainsGenericParameters: false } && (t.IsSubclassOf(typeof(Page)) || t.Name.EndsWith("ViewModel"))))
+        {
+            services.TryAddTransient(type);
+        }
+
         configure(services);
         var app = builder.Build();
         app.Services.GetRequiredService<IMessageLogService>();

@@ -7,6 +7,5 @@ namespace OBDFusion;
 /// </summary>
 public static class Program
 {
-    /// <summary>Starts the app on the console.</summary>
     public static int Main(string[] args) => TextScreen.Run(MauiProgram.CreateMauiApp, args, Console.In, Console.Out);
 }

@@ -3,7 +3,6 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace OCTech.AppCore;
 
-/// <summary>Runs the work the pages queue on the main thread, one item after another; a failure is traced and does not end the app.</summary>
 public static class TaskUtils
 {
     public static void AddItem(Action action) => MainThread.BeginInvokeOnMainThread(() => SafeRun(action));

@@ -4,7 +4,6 @@ using UIKit;
 
 namespace OCTech.Core;
 
-/// <summary>Runs work on the main thread and sorts exceptions.</summary>
 public static class Extensions
 {
     public static T DetectMainThread<T>(Func<T> func) => MainThread.IsMainThread ? func() : MainThread.InvokeOnMainThreadAsync(func).GetAwaiter().GetResult();
@@ -16,7 +15,6 @@ public static class Extensions
     public static bool IsFatal(Exception exception) => exception is OutOfMemoryException or StackOverflowException or AccessViolationException;
 }
 
-/// <summary>Native alerts over a view controller.</summary>
 public static class UIViewControllerExtensions
 {
     public static Task ShowAlertInfoAsync(this UIViewController viewController, string? title, string message, Action<ConfirmResult> result) =>

@@ -2,7 +2,6 @@ using OCTech.Dashboards.Gauges;
 
 namespace OCTech.Dashboards;
 
-/// <summary>The page-wide look of a dashboard layout.</summary>
 public interface IDashboardPageLayout
 {
     void SetBackgroundColor(Core.Graphics.Color c);
@@ -10,7 +9,6 @@ public interface IDashboardPageLayout
     void SetHudMode(bool value);
 }
 
-/// <summary>The gauges of a dashboard layout, back to front.</summary>
 public interface IDashboardLayout
 {
     void Clear();

@@ -3,10 +3,8 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.Dashboards;
 
-/// <summary>The kinds of gauge a dashboard shows.</summary>
 public enum GaugeType { Radial, Digital, Graph, PushButton, Arc, Map, Clock, Compass }
 
-/// <summary>One page of a dashboard: its gauges and its background.</summary>
 public class SingleDashboardPage
 {
     public AppCoreColor PageBackgroundColor { get; set; } = Core.Graphics.Colors.Black;
@@ -16,7 +14,6 @@ public class SingleDashboardPage
     public List<GaugeConfiguration> Gauges { get; set; } = new();
 }
 
-/// <summary>A dashboard of a vehicle, by name.</summary>
 public class DashboardItem
 {
     public string Name { get; set; } = string.Empty;
@@ -26,7 +23,6 @@ public class DashboardItem
     public string? LinkedVehicle { get; set; }
 }
 
-/// <summary>The choices of the add-a-display wizard, filled in step by step.</summary>
 public class AddNewDisplayState
 {
     public SingleDashboardPage? Page { get; set; }

@@ -2,7 +2,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Graphing;
 
-/// <summary>The layout of the graphs of a log: rows and columns of sections, each drawing one graph.</summary>
 public class GraphConfiguration
 {
     GraphCollection? records;
@@ -56,7 +55,6 @@ public class GraphConfiguration
     }
 }
 
-/// <summary>One graph of the layout: its place, its settings, its values and the view that draws it.</summary>
 public sealed class GraphSection
 {
     public int Zindex { get; set; }
@@ -70,10 +68,8 @@ public sealed class GraphSection
     public bool RequiresRedraw { get; set; }
 }
 
-/// <summary>How a Y axis is scaled.</summary>
 public enum AxisScaling { Automatic, Manual }
 
-/// <summary>The range of a Y axis.</summary>
 public interface IYAxisRange
 {
     double YAxisMin { get; }
@@ -81,10 +77,8 @@ public interface IYAxisRange
     double YAxisMax { get; }
 }
 
-/// <summary>A cell of a graph grid.</summary>
 public readonly record struct GraphRowColumn(int Row, int Column);
 
-/// <summary>The settings of one graph: the series it draws and how its Y axes scale.</summary>
 public class GraphSettings : IYAxisRange
 {
     public List<string> SeriesKeys { get; set; } = [];
@@ -104,7 +98,6 @@ public class GraphSettings : IYAxisRange
     }
 }
 
-/// <summary>The values of a log by series, in log order.</summary>
 public sealed class GraphCollection
 {
     public Dictionary<string, GraphSeries> Series { get; } = [];
@@ -120,7 +113,6 @@ public sealed class GraphCollection
     }
 }
 
-/// <summary>One series of a log: its name, unit and points.</summary>
 public sealed record GraphSeries(string Name, Unit Unit)
 {
     public List<GraphPoint> Points { get; } = [];
@@ -128,10 +120,8 @@ public sealed record GraphSeries(string Name, Unit Unit)
     public string Description => Unit.Symbol.Length == 0 ? Name : $"{Name} ({Unit.Symbol})";
 }
 
-/// <summary>A point of a series: seconds from the start of the log, and the value.</summary>
 public sealed record GraphPoint(double Time, double Value);
 
-/// <summary>Draws graph settings and log values into charts.</summary>
 public interface IGraphRenderer
 {
     void CreateGraphs(GraphSettings settings, GraphCollection records);

@@ -2,7 +2,6 @@ using Plugin.InAppBilling;
 
 namespace OCTech.InAppPurchasing.Services;
 
-/// <summary>Buys and restores the app's extras through the platform's store.</summary>
 public interface IInAppPurchaseService
 {
     Task<bool> IsPurchasedAsync(string productId);
@@ -10,7 +9,6 @@ public interface IInAppPurchaseService
     Task PurchaseAsync(string productId);
 }
 
-/// <summary>Buys through the App Store.</summary>
 public sealed class InAppPurchaseService : IInAppPurchaseService
 {
     public async Task<bool> IsPurchasedAsync(string productId) => (await InAppBilling.Current.GetPurchasesAsync()).Contains(productId);

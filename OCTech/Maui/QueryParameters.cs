@@ -1,6 +1,5 @@
 namespace OCTech.Maui;
 
-/// <summary>Writes objects as the query of a route.</summary>
 public static class QueryParameters
 {
     public static string ToCommunityToolkitQueryParameterString(this object source) =>

@@ -16,7 +16,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.OBD2;
 
-/// <summary>The OBD-II services of a connected vehicle: supported PIDs, live values, freeze frame, trouble codes, monitors and vehicle information.</summary>
 public abstract class BasicScanTool
 {
     readonly HashSet<byte> supported = [];

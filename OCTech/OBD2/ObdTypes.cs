@@ -4,7 +4,6 @@ using OCTech.OBD2.Parameters.Responses;
 
 namespace OCTech.OBD2;
 
-/// <summary>Where the scan tool stands with the vehicle.</summary>
 public enum ConnectionStatus
 {
     Disconnected,
@@ -13,12 +12,8 @@ public enum ConnectionStatus
     Simulated,
 }
 
-/// <summary>The connection status and a user-readable detail.</summary>
-/// <param name="ConnectionStatus">The status.</param>
-/// <param name="Message">What happened, e.g. why the last attempt failed.</param>
 public sealed record ConnectionStatusDetails(ConnectionStatus ConnectionStatus, string? Message);
 
-/// <summary>Raised when the connection status changes.</summary>
 public sealed class ConnectionStatusDetailsEventArgs(ConnectionStatusDetails details) : EventArgs
 {
     public ConnectionStatus ConnectionStatus { get; } = details.ConnectionStatus;
@@ -26,13 +21,11 @@ public sealed class ConnectionStatusDetailsEventArgs(ConnectionStatusDetails det
     public string? Message { get; } = details.Message;
 }
 
-/// <summary>Raised for each step of a connection attempt, for a progress display.</summary>
 public sealed class ConnectionProgressEventArgs(string message) : EventArgs
 {
     public string Message { get; } = message;
 }
 
-/// <summary>Raised when a connection attempt has its result.</summary>
 public sealed class ConnectResultEventArgs(bool success, Exception? error) : EventArgs
 {
     public bool Success { get; } = success;
@@ -40,23 +33,18 @@ public sealed class ConnectResultEventArgs(bool success, Exception? error) : Eve
     public Exception? Error { get; } = error;
 }
 
-/// <summary>Raised for each live value that arrives.</summary>
 public sealed class PIDResponseEventArgs(PIDResponse pidData) : EventArgs
 {
     public PIDResponse PIDData { get; } = pidData;
 }
 
-/// <summary>Raised after each round in which every required parameter was asked once.</summary>
 public sealed class PIDFrameCompletedEventArgs(int frameNumber, int responseCount, TimeSpan duration) : EventArgs
 {
     public int FrameNumber { get; } = frameNumber;
 
-    public int ResponseCount { get; } = responseCount;
-
     public TimeSpan Duration { get; } = duration;
 }
 
-/// <summary>Reads live values while connected: the parameters that the registered readers require, round after round.</summary>
 public interface IPIDMonitor
 {
     bool IsMonitoring { get; }
@@ -74,7 +62,6 @@ public interface IPIDMonitor
     void Publish(PIDResponse response);
 }
 
-/// <summary>Gives the scan tool the folder where it keeps its files.</summary>
 public interface IScanToolConfigurationProvider
 {
     string ApplicationDataDirectory { get; }

@@ -11,14 +11,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.OBD2;
 
-/// <summary>
-/// The app's scan tool (one per app): connects to the vehicle through an ELM327 adapter over Wi-Fi or Bluetooth, or to the simulated vehicle,
-/// as <see cref="BasicScanTool.Settings"/> say, and reads it with the services of <see cref="BasicScanTool"/>.
-/// </summary>
-/// <param name="settings">The connection and reading settings.</param>
-/// <param name="unitSystemProvider">Gives the unit system values are converted into.</param>
-/// <param name="communicationInterfaceFactory">Opens links to adapters; null uses the platform drivers.</param>
-/// <param name="messenger">Receives the app messages, if any.</param>
 public sealed class ScanTool(ScanToolSettings settings, IUnitSystemProvider unitSystemProvider, ICommunicationInterfaceFactory? communicationInterfaceFactory = null, IMessenger? messenger = null)
     : BasicScanTool(settings, unitSystemProvider, messenger)
 {

@@ -2,10 +2,8 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Resources;
 
-/// <summary>The culture name of a <see cref="CultureSetting"/>.</summary>
 public sealed record CultureLocale(string Language);
 
-/// <summary>Gives the languages the app supports and their culture names.</summary>
 public static class CultureSettingsManager
 {
     static readonly string[] Languages = ["en", "de", "en"];

@@ -1,12 +1,9 @@
 namespace OCTech.Resources;
 
-/// <summary>The icon files of the menus.</summary>
 public static class IconImageFiles
 {
-    /// <summary>The main-menu icons.</summary>
     public static class Launcher
     {
-        /// <summary>The 80-pixel main-menu icons.</summary>
         public static class Images80
         {
             public const string Garage = "launcher_garage_80.png";
@@ -19,7 +16,6 @@ public static class IconImageFiles
             public const string MapImage = "launcher_map_80.png";
         }
 
-        /// <summary>The 32-pixel main-menu icons.</summary>
         public static class Images32
         {
             public const string VehicleDevice = "launcher_vehicle_device_32.png";
@@ -28,10 +24,8 @@ public static class IconImageFiles
         }
     }
 
-    /// <summary>The menu-item icons.</summary>
     public static class MenuItems
     {
-        /// <summary>The 80-pixel menu-item icons.</summary>
         public static class Images80
         {
             public const string TestDrive = "menu_test_drive_80.png";
@@ -39,7 +33,6 @@ public static class IconImageFiles
     }
 }
 
-/// <summary>The font families that the app ships.</summary>
 public static class LocalizedFontResources
 {
     public const string MarquisDoodle = "MarquisDoodle";

@@ -2,7 +2,6 @@ using System.Globalization;
 
 namespace OCTech.Resources;
 
-/// <summary>The culture the app's texts, numbers and dates are shown in.</summary>
 public static class Locale
 {
     public static CultureInfo? InvariantCulture

@@ -7,7 +7,6 @@ namespace OBDFusion.Components;
 /// </summary>
 public enum PidSource
 {
-    /// <summary>A mode 01 parameter ID.</summary>
     ParameterId,
 }
 
@@ -16,16 +15,12 @@ public enum PidSource
 /// </summary>
 public sealed class ExpandableCollection : IEnumerable<ExpandableSnapshotItem>
 {
-    /// <summary>Gets or sets the group's header.</summary>
     public string Header { get; set; } = string.Empty;
 
-    /// <summary>Gets the group's key, its header.</summary>
     public string Key => Header;
 
-    /// <summary>Gets or sets the group's items.</summary>
     public List<ExpandableSnapshotItem> Items { get; set; } = [];
 
-    /// <inheritdoc />
     public IEnumerator<ExpandableSnapshotItem> GetEnumerator() => Items.GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -36,9 +31,7 @@ public sealed class ExpandableCollection : IEnumerable<ExpandableSnapshotItem>
 /// </summary>
 public sealed class ExpandableSnapshotItem(object item, PidSource source)
 {
-    /// <summary>Gets where the item comes from.</summary>
     public PidSource Source => source;
 
-    /// <inheritdoc />
     public override string ToString() => item.ToString() ?? string.Empty;
 }

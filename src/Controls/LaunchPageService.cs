@@ -11,7 +11,6 @@ public sealed class OpenPageService
 {
     LauncherPageItem? launcherPageLaunchItem;
 
-    /// <summary>Gets the entry to open, and clears it; or sets it.</summary>
     public LauncherPageItem? LauncherPageLaunchItem
     {
         get
@@ -29,10 +28,8 @@ public sealed class OpenPageService
 /// </summary>
 public sealed class LaunchPageService(Preferences preferences, LauncherPageManager launcherPageManager)
 {
-    /// <summary>The setting that makes the app ask for the start page.</summary>
     public const string PromptForStartupPage = nameof(PromptForStartupPage);
 
-    /// <summary>Asks for the start page when the setting is on; returns the chosen entry, or null.</summary>
     public async Task<LauncherPageItem?> ShouldPromptForStartupPage(Page page)
     {
         if (!preferences.Get(PromptForStartupPage, false) || launcherPageManager.Items.Count == 0)

@@ -17,6 +17,5 @@ public enum SafeAreaEdges
 /// </summary>
 public sealed class SafeAreaMarginSetter : Behavior<View>
 {
-    /// <summary>Gets or sets the edges whose inset is kept clear; all of them by default.</summary>
     public SafeAreaEdges[] EdgeFilter { get; set; } = Enum.GetValues<SafeAreaEdges>();
 }

@@ -7,9 +7,6 @@ public sealed partial class ProgressView
     private readonly ProgressViewModel Progress;
     private readonly Label SourceText = new();
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="ProgressView"/> class: a spinner with the status, and a cancel button when the work can be cancelled.
-    /// </summary>
     public ProgressView(ProgressViewModel viewModel)
         : base(viewModel)
     {
@@ -40,9 +37,6 @@ public sealed partial class ProgressBarView
     private readonly Microsoft.Maui.Controls.ProgressBar SourceProgressCircleProgress = new();
     private readonly Label SourceProgressCircleText = new();
 
-    /// <summary>
-    /// Initializes a new instance of the <see cref="ProgressBarView"/> class: the status, the progress and its percentage, and a cancel button.
-    /// </summary>
     public ProgressBarView(ProgressBarViewModel viewModel)
         : base(viewModel)
     {

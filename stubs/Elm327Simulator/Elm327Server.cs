@@ -5,19 +5,15 @@ using System.Text;
 
 namespace Elm327Simulator;
 
-/// <summary>An ELM327 adapter simulator listening on 127.0.0.1; it serves clients one after another (or side by side) on one car.</summary>
 public sealed class Elm327Server : IDisposable
 {
     TcpListener? listener;
     CancellationTokenSource? stop;
 
-    /// <summary>Gets the car the adapter is plugged into.</summary>
     public SimulatedCar Car { get; } = new();
 
-    /// <summary>Gets the port the server listens on.</summary>
     public int Port { get; private set; }
 
-    /// <summary>Starts listening on the given port (0 picks a free port, see <see cref="Port"/>).</summary>
     public void Start(int port = 0)
     {
         listener = new TcpListener(IPAddress.Loopback, port);
@@ -27,7 +23,6 @@ public sealed class Elm327Server : IDisposable
         _ = AcceptAsync(listener, stop.Token);
     }
 
-    /// <summary>Stops listening and closes every client connection.</summary>
     public void Stop()
     {
         stop?.Cancel();
@@ -35,7 +30,6 @@ public sealed class Elm327Server : IDisposable
         listener = null;
     }
 
-    /// <inheritdoc />
     public void Dispose() => Stop();
 
     async Task AcceptAsync(TcpListener l, CancellationToken ct)
@@ -78,7 +72,6 @@ public sealed class Elm327Server : IDisposable
     }
 }
 
-/// <summary>The command interpreter of one adapter connection: its AT settings and the CAN framing of the car's answers.</summary>
 sealed class Elm327Session(SimulatedCar car)
 {
     const string Version = "ELM327 v1.5";

@@ -1,7 +1,6 @@
 // Stand-in for a car's OBD-II control units (engine 7E8, transmission 7E9): a drive that changes over time, trouble codes, monitors, VIN.
 namespace Elm327Simulator;
 
-/// <summary>A simulated petrol car on ISO 15765-4 CAN 11/500 with an engine and a transmission control module.</summary>
 public sealed class SimulatedCar
 {
     static readonly (double T, double Speed)[] Drive = [(0, 0), (10, 0), (25, 60), (40, 100), (70, 105), (85, 40), (105, 45), (115, 0), (120, 0)];
@@ -12,20 +11,14 @@ public sealed class SimulatedCar
     byte[]? freezeFrame = [0x03, 0x01, 0x99, 0x7A, 0x8C, 0x88, 0x48, 0x26, 0x44, 0x48, 0x8A, 0x3F, 0x42];
     int warmUps = 3;
 
-    /// <summary>Gets the vehicle identification number.</summary>
     public string Vin { get; } = "1G1ZD5ST4MF123456";
 
-    /// <summary>Gets the stored (confirmed) codes of the engine control module.</summary>
     public List<ushort> Stored { get; } = [0x0301, 0x0420];
 
-    /// <summary>Gets the pending codes of the engine control module.</summary>
     public List<ushort> Pending { get; } = [0x0171];
 
-    /// <summary>Gets the permanent codes of the engine control module.</summary>
     public List<ushort> Permanent { get; } = [0x0420];
 
-
-    /// <summary>Answers one OBD request for the ECU at the given response address, or returns null when it stays silent.</summary>
     public byte[]? Answer(int ecu, byte[] req)
     {
         lock (gate)

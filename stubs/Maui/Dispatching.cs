@@ -21,7 +21,6 @@ public interface IDispatcherTimer
     void Stop();
 }
 
-/// <summary>The UI thread's work queue. <see cref="Run"/> processes it on the calling thread until <see cref="Quit"/>.</summary>
 public sealed class Dispatcher : IDispatcher
 {
     readonly BlockingCollection<Action> queue = new();
@@ -33,7 +32,6 @@ public sealed class Dispatcher : IDispatcher
 
     public static IDispatcher? GetForCurrentThread() => Main.thread == Thread.CurrentThread ? Main : null;
 
-    /// <summary>Exceptions that escaped a queued action, newest last.</summary>
     public List<Exception> UnhandledExceptions { get; } = new();
 
     public event EventHandler<Exception>? UnhandledException;
@@ -115,7 +113,6 @@ public sealed class Dispatcher : IDispatcher
 
     public void Quit() => queue.CompleteAdding();
 
-    /// <summary>Waits until the queue has been empty for <paramref name="quiet"/>, or <paramref name="timeout"/> passes.</summary>
     public bool WaitIdle(TimeSpan quiet, TimeSpan timeout)
     {
         var end = DateTime.UtcNow + timeout;
@@ -137,7 +134,6 @@ public sealed class Dispatcher : IDispatcher
         return false;
     }
 
-    /// <summary>Runs <paramref name="func"/> on the UI thread and waits for its result.</summary>
     public T Invoke<T>(Func<T> func)
     {
         if (!IsDispatchRequired)

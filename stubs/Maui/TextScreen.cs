@@ -8,10 +8,6 @@ using Microsoft.Maui.Hosting;
 
 namespace Microsoft.Maui.Platform;
 
-/// <summary>
-/// The text-screen platform. The window's current page is printed as text: its title, then each visible element that shows text,
-/// in tree order. Typed commands tap, type, set, back, wait, show and quit drive it.
-/// </summary>
 public sealed class TextScreen : IPlatformApplication, IDisposable
 {
     public const string Help = "commands: tap <text> | type <field> <text> | set <field> <value> | back | wait [seconds] | show | car <text> | car back | quit";
@@ -60,7 +56,6 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
         Idle();
     }
 
-    /// <summary>The command-line arguments the platform was started with.</summary>
     public static string[] Arguments { get; private set; } = [];
 
     public IServiceProvider Services { get; private set; } = null!;
@@ -71,10 +66,8 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
 
     public bool IsRunning => uiThread.IsAlive;
 
-    /// <summary>Starts the app, as a platform head does, and returns once the first page shows.</summary>
     public static TextScreen Start(Func<MauiApp> createMauiApp, params string[] args) => new(createMauiApp, args);
 
-    /// <summary>Runs the app on the console: prints the screen, reads a command a line, and quits at the end of input.</summary>
     public static int Run(Func<MauiApp> createMauiApp, string[] args, TextReader input, TextWriter output)
     {
         using var screen = Start(createMauiApp, args);
@@ -113,10 +106,8 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
         return 0;
     }
 
-    /// <summary>Waits until the UI thread has had nothing to do for a moment.</summary>
     public void Idle(double seconds = 2) => Dispatcher.Main.WaitIdle(TimeSpan.FromMilliseconds(150), TimeSpan.FromSeconds(seconds));
 
-    /// <summary>Runs one command, waits for the app to settle, and returns what the command said and the screen after it.</summary>
     public (string? Message, string Screen) Send(string line)
     {
         var text = line.Trim();
@@ -143,7 +134,6 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
         return (message, Render());
     }
 
-    /// <summary>Waits until the screen shows <paramref name="text"/>; returns the screen.</summary>
     public string WaitFor(string text, double seconds = 10)
     {
         var end = DateTime.UtcNow.AddSeconds(seconds);
@@ -259,7 +249,6 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
         return false;
     }
 
-    /// <summary>The head unit of the connected CarPlay scene, if the car is plugged in.</summary>
     static CarPlay.CPInterfaceController? CarScreen => UIKit.UIApplication.SharedApplication.ConnectedScenes.OfType<CarPlay.CPTemplateApplicationScene>().FirstOrDefault()?.InterfaceController;
 
     static NavigationPage? Deepest(Page? page)

@@ -7,10 +7,8 @@ namespace Microsoft.AppCenter
     {
         static readonly List<Type> started = new();
 
-        /// <summary>Every event and error as a JSON line, oldest first.</summary>
         public static List<string> Log { get; } = new();
 
-        /// <summary>Receives each JSON line as it is logged, e.g. to append it to appcenter-events.log.</summary>
         public static Action<string>? Sink { get; set; }
 
         public static bool Configured { get; private set; }

@@ -66,7 +66,6 @@ namespace CommunityToolkit.Maui.Views
 {
     using CommunityToolkit.Maui.Core.Handlers;
 
-    /// <summary>The modal page that presents a popup on the text screen; back acts as a tap outside the popup.</summary>
     internal sealed class PopupPage : ContentPage
     {
         readonly Func<bool> back;
@@ -142,7 +141,6 @@ namespace CommunityToolkit.Maui.Views
 
     public static class PopupExtensions
     {
-
         public static Task<object?> ShowPopupAsync<TPopup>(this Page page, TPopup popup, CancellationToken token = default) where TPopup : Popup
         {
             popup.Open(page);
@@ -190,7 +188,6 @@ namespace CommunityToolkit.Maui.Alerts
 {
     public sealed class Toast(string text) : IToast
     {
-        /// <summary>The text of each toast shown, oldest first.</summary>
         public static List<string> Shown { get; } = new();
 
         public string Text { get; } = text;

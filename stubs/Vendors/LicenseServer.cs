@@ -5,9 +5,7 @@ public static class LicenseServerClient
 {
     static bool granted;
 
-    /// <summary>Asks the server whether the user's licence includes file access.</summary>
     public static bool IsFileAccessGranted() => Volatile.Read(ref granted);
 
-    /// <summary>Makes the server grant (or refuse again) file access; only a test calls this.</summary>
     public static void SetFileAccessGranted(bool value) => Volatile.Write(ref granted, value);
 }

@@ -28,7 +28,6 @@ public sealed class AudioManager : IAudioManager
 {
     public static IAudioManager Current { get; } = new AudioManager();
 
-    /// <summary>Each Play: when it started, the position it started from and the sound's length, in seconds.</summary>
     public static List<(DateTime At, double From, double Duration)> Plays { get; } = new();
 
     public IAudioPlayer CreatePlayer(Stream audioStream) => new AudioPlayer(audioStream);

@@ -56,7 +56,6 @@ namespace Syncfusion.Maui.ListView
 
     public class SfScrollView : ScrollView;
 
-    /// <summary>Shows headers, then each item (or each group header and its items when grouped), then footers; a tap selects or toggles a group.</summary>
     public class SfListView : ItemsView
     {
         public static readonly BindableProperty SelectionModeProperty = Create(nameof(SelectionMode), typeof(SelectionMode), SelectionMode.Single);
@@ -200,7 +199,6 @@ namespace Syncfusion.Maui.ListView
 
 namespace Syncfusion.Maui.ListView.Helpers
 {
-
     public static class ListViewHelper
     {
     }

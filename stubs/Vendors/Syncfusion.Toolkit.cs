@@ -80,7 +80,6 @@ namespace Syncfusion.Maui.Toolkit.Charts
 
     public class FastLineSeries : XYDataSeries;
 
-    /// <summary>A chart that the text screen shows as its title and a line per visible series: its points, x span, y range and last value.</summary>
     [ContentProperty(nameof(Series))]
     public class SfCartesianChart : View
     {
@@ -108,7 +107,6 @@ namespace Syncfusion.Maui.Toolkit.Charts
 
 namespace Syncfusion.Maui.Toolkit.TabView
 {
-
     public class SfTabItem : ContentView
     {
         public string? Header { get; set; }
@@ -120,7 +118,6 @@ namespace Syncfusion.Maui.Toolkit.Popup
 {
     using CommunityToolkit.Maui.Views;
 
-    /// <summary>A popup shown as a modal page titled with its header, showing its content or message; back closes it unless it stays open.</summary>
     public class SfPopup : View
     {
         public static readonly BindableProperty IsOpenProperty = BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(SfPopup), false, BindingMode.TwoWay,
@@ -193,7 +190,6 @@ namespace Syncfusion.Maui.DataGrid
     {
     }
 
-    /// <summary>A grid shown as a line of column titles, then a line per cell of each row.</summary>
     [ContentProperty(nameof(Columns))]
     public class SfDataGrid : ItemsView
     {
@@ -210,7 +206,6 @@ namespace Syncfusion.Maui.DataGrid
 
         public object? SelectedRow { get => GetValue(SelectedRowProperty); set => SetValue(SelectedRowProperty, value); }
 
-        /// <summary>Selects the row, as a tap on it does.</summary>
         public override void SendItemTapped(object? item) => SelectedRow = item;
 
         public event EventHandler<DataGridSwipeStartingEventArgs>? SwipingStarted;
@@ -251,7 +246,6 @@ namespace Syncfusion.Maui.DataGrid
 
 namespace Syncfusion.Maui.Themes
 {
-
     public class SyncfusionThemeResourceDictionary : ResourceDictionary
     {
     }

@@ -10,10 +10,8 @@ public class CPTemplate : NSObject
 
     internal virtual string? Caption => TabTitle;
 
-    /// <summary>The template as the car screen shows it: its title, then one line per element, buttons and rows as [text].</summary>
     public virtual string Describe() => Caption ?? GetType().Name;
 
-    /// <summary>Taps the element showing <paramref name="text"/>, as the driver would; false when there is none.</summary>
     public virtual bool Tap(string text) => false;
 
     public override string ToString() => Describe();
@@ -41,7 +39,6 @@ public class CPListItem(string? text, string? detailText) : NSObject, ICPSelecta
     public Action<ICPSelectableListItem, Action>? Handler { get; set; }
     public void SetDetailText(string? detailText) => DetailText = detailText;
 
-    /// <summary>Selects the row, as the driver would: an enabled row runs its handler, which calls back when done.</summary>
     public bool Select(Action? completionBlock = null)
     {
         if (!Enabled) return false;
@@ -76,7 +73,6 @@ public class CPGridButton(string[] titleVariants, UIImage image, Action<CPGridBu
     public bool Enabled { get; set; } = true;
     public void UpdateTitles(string[] titleVariants) => TitleVariants = titleVariants;
 
-    /// <summary>Presses the button, as the driver would: an enabled button runs its handler.</summary>
     public bool Press()
     {
         if (!Enabled) return false;
@@ -103,7 +99,6 @@ public class CPAlertAction(string title, CPAlertActionStyle style, Action<CPAler
     public string Title { get; } = title;
     public CPAlertActionStyle Style { get; } = style;
 
-    /// <summary>Presses the action, as the driver would: its handler runs.</summary>
     public bool Press()
     {
         handler?.Invoke(this);
@@ -135,7 +130,6 @@ public class CPTextButton(string title, CPTextButtonStyle textStyle, Action<CPTe
 {
     public string Title { get; set; } = title;
 
-    /// <summary>Presses the button, as the driver would: its handler runs.</summary>
     public bool Press()
     {
         handler?.Invoke(this);
@@ -179,7 +173,6 @@ public class CPTabBarTemplate(CPTemplate[] templates) : CPTemplate
 
     public override string Describe() => string.Join(" ", Templates.Select(t => t == SelectedTemplate ? $"<{t.Caption}>" : $"[{t.Caption}]")) + (SelectedTemplate == null ? "" : "\n" + SelectedTemplate.Describe());
 
-    /// <summary>Taps a tab, which becomes selected and is reported to the delegate, or else an element of the selected tab.</summary>
     public override bool Tap(string text)
     {
         var tab = Templates.FirstOrDefault(t => Matches(t.Caption, text));
@@ -262,7 +255,6 @@ public class CPInterfaceController : NSObject
         return done.Task;
     }
 
-    /// <summary>The back button of the car screen: pops the top template when nothing is presented.</summary>
     public bool Back()
     {
         if (PresentedTemplate != null || stack.Count <= 1) return false;
@@ -270,10 +262,8 @@ public class CPInterfaceController : NSObject
         return true;
     }
 
-    /// <summary>Taps <paramref name="text"/> on the presented template, else on the top template.</summary>
     public bool Tap(string text) => (PresentedTemplate ?? TopTemplate)?.Tap(text) ?? false;
 
-    /// <summary>The car screen as text: the top template, then the template presented over it.</summary>
     public string Describe() => (TopTemplate?.Describe() ?? "(no template)") + (PresentedTemplate == null ? "" : "\n" + PresentedTemplate.Describe());
 
     public override string ToString() => Describe();
@@ -289,7 +279,6 @@ public class CPTemplateApplicationScene : UIScene
 {
     public CPInterfaceController InterfaceController { get; } = new();
 
-    /// <summary>Plugs the car in, as iOS does: a new CarPlay scene hands its interface controller to the delegate, then becomes active.</summary>
     public static CPTemplateApplicationScene Connect(CPTemplateApplicationSceneDelegate sceneDelegate)
     {
         var scene = new CPTemplateApplicationScene { Delegate = sceneDelegate };
@@ -298,7 +287,6 @@ public class CPTemplateApplicationScene : UIScene
         return scene;
     }
 
-    /// <summary>Unplugs the car: the scene goes to the background, the delegate loses the interface controller, and the scene disconnects.</summary>
     public void Disconnect()
     {
         ChangeActivationState(UISceneActivationState.Background);

@@ -62,14 +62,12 @@ namespace MapKit
             return view;
         }
 
-        /// <summary>The map as text: one line per annotation view on it.</summary>
         public string Describe() => string.Join("\n", shown);
     }
 }
 
 namespace Microsoft.Maui.Maps.Platform
 {
-    /// <summary>On iOS the map's platform view is a MapKit map view.</summary>
     public partial class MauiMKMapView : MapKit.MKMapView
     {
     }

@@ -30,7 +30,6 @@ public class UIScene : UIResponder
     public UISceneActivationState ActivationState { get; internal set; } = UISceneActivationState.Unattached;
     public UISceneDelegate? Delegate { get; set; }
 
-    /// <summary>Moves the scene as iOS would and tells its delegate; an attached scene is among the application's connected scenes.</summary>
     public void ChangeActivationState(UISceneActivationState state)
     {
         var old = ActivationState;
@@ -155,7 +154,6 @@ public class UIAlertController : UIViewController
 
     public void AddAction(UIAlertAction action) => actions.Add(action);
 
-    /// <summary>The alert on top of the key window's chain of presented view controllers, as the user sees it.</summary>
     public static UIAlertController? Presented
     {
         get
@@ -167,7 +165,6 @@ public class UIAlertController : UIViewController
         }
     }
 
-    /// <summary>Taps the enabled action with this title, as the user would: the alert is dismissed, then the action's handler runs.</summary>
     public bool Answer(string actionTitle)
     {
         var action = actions.FirstOrDefault(a => a.Enabled && string.Equals(a.Title, actionTitle, StringComparison.OrdinalIgnoreCase));

@@ -11,7 +11,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.AppCore.Alerts;
 
-/// <summary>How alerts are given: the six choices of the alerts page, stored in the preferences, and what they mean for an alert.</summary>
 public sealed class AlertActionSettings(Preferences preferences)
 {
     public bool DismissAlarm { get => Get(); set => Set(value); }
@@ -31,7 +30,6 @@ public sealed class AlertActionSettings(Preferences preferences)
     void Set(bool value, [CallerMemberName] string name = "") => preferences.Set("Alerts." + name, value);
 }
 
-/// <summary>How serious an alert is.</summary>
 public enum State
 {
     None,
@@ -41,7 +39,6 @@ public enum State
     Critical,
 }
 
-/// <summary>An alert: the parameter, its value and the threshold it passed.</summary>
 public sealed record AlertState(PID Pid, State State, string Value, string Threshold)
 {
     public string DimissText => null;
@@ -51,13 +48,11 @@ public sealed record AlertState(PID Pid, State State, string Value, string Thres
     public override string ToString() => $"{Pid.Name} is {Value}, past the {(State >= State.Red ? "alarm" : "warning")} value {Threshold}.";
 }
 
-/// <summary>Gives an alert to the user, as the action settings say.</summary>
 public interface IAlertNotifier
 {
     Task PlayAlertAsync(AlertState alertState, AlertActionSettings actionSettings);
 }
 
-/// <summary>The stored thresholds of one parameter's alert.</summary>
 public sealed record AlertThreshold(bool Enabled, string? Warning, string? Alarm)
 {
     public static string Key(PID pid) => "Alert." + pid.FullPIDString;
@@ -73,7 +68,6 @@ public sealed record AlertThreshold(bool Enabled, string? Warning, string? Alarm
     }
 }
 
-/// <summary>While connected, reads the parameters that have an alert on, and gives an alert when a value passes a threshold: once, until the value comes back.</summary>
 public sealed class AlertMonitor : IReadPIDs
 {
     readonly Preferences preferences;

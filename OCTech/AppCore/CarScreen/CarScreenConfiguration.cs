@@ -7,7 +7,6 @@ using OCTech.Utilities.VehicleManagement;
 
 namespace OCTech.AppCore.CarScreen;
 
-/// <summary>The car screen of one vehicle: its screens, the active one, the actions offered and the trouble-code settings, stored as JSON in the vehicle's folder.</summary>
 public class CarScreenConfiguration : IReadPIDs
 {
     const string FileName = "CarScreen.json";
@@ -158,7 +157,6 @@ public class CarScreenConfiguration : IReadPIDs
     sealed record StoredItem(string Name, int Pid);
 }
 
-/// <summary>Which trouble codes the car screen lists besides the stored ones.</summary>
 public sealed class CarScreenTroubleCodeConfiguration
 {
     bool showPendingCodes = true;
@@ -187,13 +185,11 @@ public sealed class CarScreenTroubleCodeConfiguration
     }
 }
 
-/// <summary>What the car screen scene is given when the app's features load.</summary>
 public sealed class ApplicationContext
 {
     public Action? CarScreenSetConfigurationMenusCallback { get; set; }
 }
 
-/// <summary>An action the driver starts from the car screen, and what it needs.</summary>
 public class CarScreenAction(string title, string imageSource, bool requiredFileSystemContext, bool requiredRealConnection)
 {
     public string Title { get; } = title;
@@ -205,7 +201,6 @@ public class CarScreenAction(string title, string imageSource, bool requiredFile
     public bool RequiredRealConnection { get; } = requiredRealConnection;
 }
 
-/// <summary>The actions the car screen can offer.</summary>
 public sealed class UserInitiatedAction(string identifier, string title, string imageSource, bool requiredFileSystemContext, bool requiredRealConnection)
     : CarScreenAction(title, imageSource, requiredFileSystemContext, requiredRealConnection)
 {

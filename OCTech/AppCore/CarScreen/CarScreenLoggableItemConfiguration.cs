@@ -6,13 +6,11 @@ using UIKit;
 
 namespace OCTech.AppCore.CarScreen;
 
-/// <summary>A screen as the car screen knows it: whether it is the one the scan tool reads.</summary>
 public interface ICarScreenLoggableItemConfiguration
 {
     bool IsActiveOnScanTool { get; }
 }
 
-/// <summary>What a car screen shows.</summary>
 public enum ConfigurationType
 {
     DtcRead,
@@ -20,16 +18,13 @@ public enum ConfigurationType
     ScanTool,
 }
 
-/// <summary>The kind of a car screen.</summary>
 public sealed record CarScreenConfigurationKind(ConfigurationType ConfigurationType);
 
-/// <summary>The picture a screen is shown with.</summary>
 public sealed class CarScreenConfigurationObject
 {
     public UIImage Image { get; set; } = new("gauge");
 }
 
-/// <summary>One screen of the car screen: its name and the PIDs it shows.</summary>
 public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfiguration
 {
     public const int MaxItemCount = 6;
@@ -71,7 +66,6 @@ public class CarScreenLoggableItemConfiguration : ICarScreenLoggableItemConfigur
     }
 }
 
-/// <summary>A PID shown on the car screen with the last value read.</summary>
 public class PIDLoggableItem : LoggableItem
 {
     public PIDLoggableItem(string name, PID pid, NSTimer timer)

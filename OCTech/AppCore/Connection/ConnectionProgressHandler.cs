@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Connection;
 
-/// <summary>Reports the steps of a connection to the adapter, for the connection progress dialog.</summary>
 public class ConnectionProgressHandler
 {
     public event EventHandler<string>? ProgressChanged;

@@ -4,10 +4,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.AppCore.Connection;
 
-/// <summary>
-/// The preference keys of the connection settings (the connection type, the Wi-Fi adapter's address and port, the Bluetooth adapter,
-/// the AT SP protocol digit, the timeouts and fast polling), and how they fill the scan tool's settings.
-/// </summary>
 public static class ScanToolPreferences
 {
     public const string ConnectionType = "ConnectionType";

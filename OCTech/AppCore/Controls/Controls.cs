@@ -1,12 +1,10 @@
 namespace OCTech.AppCore.Controls;
 
-/// <summary>A collection view that shows its items in groups.</summary>
 public class GroupedCollectionView : CollectionView
 {
     public bool IsGroupingEnabled { get => IsGrouped; set => IsGrouped = value; }
 }
 
-/// <summary>A web view of an address or of HTML, with a close button that closes the modal page it is on.</summary>
 public class OCWebView : ContentView
 {
     readonly WebView webView = new();

@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Errors;
 
-/// <summary>How an error is shown to the user.</summary>
 public enum ErrorSeverity
 {
     LogOnly,
@@ -10,7 +9,6 @@ public enum ErrorSeverity
     ShowAlert,
 }
 
-/// <summary>An error to report through <see cref="Services.IErrorService"/>.</summary>
 public sealed class Error
 {
     public Exception? Exception { get; init; }

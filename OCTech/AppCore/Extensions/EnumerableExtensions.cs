@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Extensions;
 
-/// <summary>Helpers for sequences.</summary>
 public static class EnumerableExtensions
 {
     public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)

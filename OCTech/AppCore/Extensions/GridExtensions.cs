@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Extensions;
 
-/// <summary>Places views in a grid.</summary>
 public static class GridExtensions
 {
     public static void AddChildWithUniformRow(this Grid grid, IView view, int row, int column)

@@ -5,7 +5,6 @@ using OCTech.Mvvm.ViewModels.Settings;
 
 namespace OCTech.AppCore.Factories;
 
-/// <summary>Builds a settings page from a view model: one row per option the named builders declare.</summary>
 public static class PageBuilderExtensions
 {
     public static void Build<T>(this ContentPage page, PageSetup<T>? bt = null, PageSetup<T>? bttt = null, PageSetup<T>? rud = null,
@@ -26,18 +25,14 @@ public static class PageBuilderExtensions
     }
 }
 
-/// <summary>What the activation of a built page reaches: the settings it writes.</summary>
 public sealed record BuildContext(AdapterSettings Setting);
 
-/// <summary>Declares part of a page.</summary>
 public delegate object PageSetup<T>(PageBuilder<T> page)
     where T : class;
 
-/// <summary>Declares an option of a page.</summary>
 public delegate OptionBuilder<T> OptionSetup<T>(OptionBuilder<T> option)
     where T : class;
 
-/// <summary>Declares the options of a page, its editors and what happens when it is activated.</summary>
 public sealed class PageBuilder<T>
     where T : class
 {
@@ -68,7 +63,6 @@ public sealed class PageBuilder<T>
     public PageBuilder<T> IsShowingMenuItems(bool isShowing) => this;
 }
 
-/// <summary>One option: headers, a title and help, and either keys to choose from (a list) or a value of the view model (<see cref="As"/>).</summary>
 public class OptionBuilder<T>
     where T : class
 {
@@ -119,7 +113,6 @@ public class OptionBuilder<T>
     }
 }
 
-/// <summary>An option bound to a value of the view model: a switch for a flag, else an entry whose text must convert to the value's type.</summary>
 public sealed class OptionBuilder<T, TValue>(OptionBuilder<T> option, Func<T, TValue> getter) : OptionBuilder<T>
     where T : class
 {

@@ -7,11 +7,9 @@ using OCTech.Mvvm.Core.Resources;
 
 namespace OCTech.AppCore.Factories;
 
-/// <summary>Describes one row of a setup page.</summary>
 public delegate KeyBuilder<T> KeyRow<T>(KeyBuilder<T> key)
     where T : class;
 
-/// <summary>Builds the setup assistant's pages from their view model (the binding context): the title, one row per key under the page's content, and the activation.</summary>
 public static class SetupPageBuilderExtensions
 {
     public static SetupPageBuilder<T> Build<T>(this ContentPage page)
@@ -29,7 +27,6 @@ public static class SetupPageBuilderExtensions
     }
 }
 
-/// <summary>Describes a setup page: its texts, its rows and its activation.</summary>
 public sealed class SetupPageBuilder<T>(ContentPage page)
     where T : class
 {
@@ -102,7 +99,6 @@ public sealed class SetupPageBuilder<T>(ContentPage page)
     }
 }
 
-/// <summary>One row of a setup page: a header, a command button, or a value of the view model.</summary>
 public class KeyBuilder<T>
     where T : class
 {
@@ -135,7 +131,6 @@ public class KeyBuilder<T>
     }
 }
 
-/// <summary>A row bound to a property of the view model: a choice or a switch for a flag, a picker for an enumeration, an entry for other values.</summary>
 public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
     where T : class
 {

@@ -2,7 +2,6 @@ using OCTech.AppCore.Primitives;
 
 namespace OCTech.AppCore.Factories;
 
-/// <summary>Makes the views of the app's primitives.</summary>
 public static class ViewFactory
 {
     public static View FromFactory(LauncherPageItem launcherPageItem)

@@ -1,15 +1,12 @@
 namespace OCTech.AppCore.Help;
 
-/// <summary>The help files shipped with the app: a folder per locale, in it a folder per category and a file per topic.</summary>
 public static class HelpFile
 {
     public const string DefaultLocale = "en";
 }
 
-/// <summary>A help topic: its title and its file.</summary>
 public sealed record HelpTopic(string Title, string FilePath);
 
-/// <summary>A category of help topics.</summary>
 public sealed record HelpFileCategory(string Name, HelpTopic[] Topics)
 {
     public static HelpFileCategory[] GetTopicsFromLanguageFiles(string root, string[] locales, string[] excludedTopics) =>

@@ -3,7 +3,6 @@ using OCTech.Dashboards;
 
 namespace OCTech.AppCore.Interfaces;
 
-/// <summary>A page whose toolbar items a view model adds and removes by key.</summary>
 public interface IToolbarManager
 {
     void AddToolbarItem(string key, ICommand command, string text);
@@ -11,7 +10,6 @@ public interface IToolbarManager
     void RemoveToolbarItem(string key);
 }
 
-/// <summary>The view model of the page that shows one item in full: a dashboard page with its gauges.</summary>
 public interface IItemDetailsViewModel : ILifecycleResponder
 {
     void Configure(SingleDashboardPage page);

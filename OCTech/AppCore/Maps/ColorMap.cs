@@ -6,7 +6,6 @@ using Range = OCTech.Utilities.Range;
 
 namespace OCTech.Utilities
 {
-    /// <summary>A range of values.</summary>
     public readonly record struct Range(double Minimum, double Maximum)
     {
         public double Fraction(double value) => Maximum > Minimum ? Math.Clamp((value - Minimum) / (Maximum - Minimum), 0, 1) : 0;
@@ -15,19 +14,16 @@ namespace OCTech.Utilities
 
 namespace OCTech.Graphing
 {
-    /// <summary>Which way a scale runs.</summary>
     public enum GraphMapping { Horizontal, Vertical }
 }
 
 namespace OCTech.AppCore.Maps
 {
-    /// <summary>The map settings.</summary>
     public static class Preferences
     {
         public const int SegmentStepCount = 5;
     }
 
-    /// <summary>How the labels of a scale look: their size, colour and decimals per unit.</summary>
     public sealed class LabelStyle
     {
         internal readonly Dictionary<Type, int> Decimals = [];
@@ -39,13 +35,11 @@ namespace OCTech.AppCore.Maps
         public void SetNumberFormat<TUnit>(int numberOfDecimals) where TUnit : Unit => Decimals[typeof(TUnit)] = numberOfDecimals;
     }
 
-    /// <summary>The settings of a colour scale.</summary>
     public sealed class ColorMapSettings
     {
         public LabelStyle LabelStyle { get; } = new();
     }
 
-    /// <summary>A colour scale: maps a value of a range to a colour from blue (low) through green and yellow to red (high), and draws itself in segments with labels.</summary>
     public sealed class ColorMap(bool showLabels, GraphMapping mapping)
     {
         readonly Dictionary<Type, (Range Range, int Steps)> presets = [];
@@ -93,7 +87,6 @@ namespace OCTech.AppCore.Maps
         public override string ToString() => "Scale (blue to red): " + string.Join(" | ", Labels);
     }
 
-    /// <summary>Converts MAUI drawing types to those of the app's drawing code.</summary>
     public static class MapDrawingExtensions
     {
         public static AppCoreColor ToAppCoreColor(this Color color) => new(color.Red, color.Green, color.Blue, color.Alpha);

@@ -1,4 +1,3 @@
 namespace OCTech.AppCore.Notifications;
 
-/// <summary>A local notification: its title and text.</summary>
 public sealed record Notification(string Title, string Message);

@@ -5,10 +5,6 @@ using OCTech.OBD2.PIDs;
 
 namespace OCTech.AppCore.PIDs;
 
-/// <summary>
-/// The PID selector: the items offered, those selected, and the result once the page is left.
-/// With single selection, selecting an item closes the page.
-/// </summary>
 public sealed class LoggableItemSelector
 {
     public LoggableItemSelector(bool isSingleSelection, LoggableItemSelectionOptions options, Func<LoggableItem, bool> isItemSelected, INavigationService navigationService, IMessenger messenger)

@@ -7,7 +7,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.AppCore.PIDs;
 
-/// <summary>A value that can be logged or shown: a PID or a computed item.</summary>
 public class LoggableItem
 {
     public string DisplayName { get; set; } = string.Empty;
@@ -22,13 +21,11 @@ public class LoggableItem
     public override string ToString() => DisplayName;
 }
 
-/// <summary>Names units.</summary>
 public static class UnitNameExtensions
 {
     public static string GetName(this Unit unit, bool isLongName, bool isUptimeUnit, bool isAlwaysPlural) => isLongName ? unit.Name : unit.Symbol;
 }
 
-/// <summary>Which items the PID selector offers.</summary>
 public class LoggableItemSelectionOptions
 {
     public IReadOnlyList<LoggableItem>? Items { get; init; }
@@ -36,13 +33,11 @@ public class LoggableItemSelectionOptions
     public bool IncludeCustomPidsGroup { get; set; } = true;
 }
 
-/// <summary>The items the user chose in the PID selector.</summary>
 public interface ILoggableItemSelectionResult
 {
     IReadOnlyList<LoggableItem> SelectedItems { get; }
 }
 
-/// <summary>The items the user chose in the PID picker.</summary>
 public abstract class LoggableItemSelectionResult(IReadOnlyList<LoggableItem> items) : ILoggableItemSelectionResult
 {
     public IReadOnlyList<LoggableItem> SelectedItems { get; } = items;
@@ -52,19 +47,15 @@ public abstract class LoggableItemSelectionResult(IReadOnlyList<LoggableItem> it
     public LoggableItem? LoggableItem => SelectedItems.FirstOrDefault();
 }
 
-/// <summary>The items the user chose from the PID list.</summary>
 public sealed class LoggableItemSelectionNewResult(IReadOnlyList<LoggableItem> items) : LoggableItemSelectionResult(items);
 
-/// <summary>The items the user chose again from the recently chosen ones.</summary>
 public sealed class LoggableItemSelectionHistoryResult(IReadOnlyList<LoggableItem> items) : LoggableItemSelectionResult(items);
 
-/// <summary>Opens the PID picker.</summary>
 public interface ILoggableItemSupportService
 {
     Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options);
 }
 
-/// <summary>Opens the PID picker of the dialog service.</summary>
 public sealed class LoggableItemSupportService(IDialogService dialogService) : ILoggableItemSupportService
 {
     public async Task<ILoggableItemSelectionResult?> SelectPid(LoggableItemSelectionOptions options)
@@ -79,7 +70,6 @@ public sealed class LoggableItemSupportService(IDialogService dialogService) : I
     }
 }
 
-/// <summary>A row the PID selector can show.</summary>
 public interface IPidSelectorInformation
 {
 }

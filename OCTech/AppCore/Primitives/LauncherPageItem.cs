@@ -2,7 +2,6 @@ using System.Windows.Input;
 
 namespace OCTech.AppCore.Primitives;
 
-/// <summary>An entry of the main menu: its title and icon, the page it opens, and the command that opens it.</summary>
 public sealed class LauncherPageItem
 {
     readonly Type pageType;
@@ -26,7 +25,6 @@ public sealed class LauncherPageItem
     public override string ToString() => Title;
 }
 
-/// <summary>The tile of a main-menu entry, whose binding context is the entry: its icon and title.</summary>
 public sealed class LauncherPageItemView : ContentView
 {
     public LauncherPageItemView()
@@ -41,13 +39,11 @@ public sealed class LauncherPageItemView : ContentView
     public LauncherPageItem LauncherPageItem => (LauncherPageItem)BindingContext!;
 }
 
-/// <summary>The pages whose tabs can be shown.</summary>
 public enum AppPageItem
 {
     AllPages,
 }
 
-/// <summary>Where a page shows its tabs.</summary>
 public enum PageTabDisplayMode
 {
     None,

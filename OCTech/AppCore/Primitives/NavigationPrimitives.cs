@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Primitives;
 
-/// <summary>A saved gauge style that the user can load, by name.</summary>
 public class DashboardGaugeStyleRow
 {
     public string Name { get; set; } = string.Empty;
@@ -10,19 +9,16 @@ public class DashboardGaugeStyleRow
     public override string ToString() => Name;
 }
 
-/// <summary>A group of saved gauge styles, under a title.</summary>
 public class DashboardGaugeStyleRowGroup : List<DashboardGaugeStyleRow>
 {
     public string Title { get; set; } = string.Empty;
 }
 
-/// <summary>Whether the manually added vehicle was saved.</summary>
 public sealed class ManuallyAddVehicleResult(bool wasSaved)
 {
     public bool WasSaved { get; set; } = wasSaved;
 }
 
-/// <summary>Completes when a page closes.</summary>
 public sealed class ClosedCompletionSource : Interfaces.INotifyClosed
 {
     readonly TaskCompletionSource completion = new(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -34,7 +30,6 @@ public sealed class ClosedCompletionSource : Interfaces.INotifyClosed
     public void NotifyClosed() => SetClosed();
 }
 
-/// <summary>How a web view page shows HTML.</summary>
 public sealed class HtmlWebViewDisplayOptions
 {
     public bool IsModal { get; set; }

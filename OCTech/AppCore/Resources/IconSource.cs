@@ -3,7 +3,6 @@ using OCTech.AppCore.Extensions;
 
 namespace OCTech.AppCore.Resources;
 
-/// <summary>Makes images from the glyphs of the app's icon font.</summary>
 public static class IconSource
 {
     const string FontFamily = "MaterialSymbolsRounded";

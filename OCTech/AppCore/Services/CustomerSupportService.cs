@@ -5,7 +5,6 @@ using OCTech.AppCore.Primitives;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Writes the user's message to support as an e-mail, with the app's version and platform.</summary>
 public abstract class CustomerSupportService
 {
     public const string SupportEmailAddress = "support@obdfusion.com";

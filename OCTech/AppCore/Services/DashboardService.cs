@@ -6,7 +6,6 @@ using OCTech.Utilities.VehicleManagement;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Keeps the dashboards of each vehicle, as a JSON file per vehicle under the app's data folder.</summary>
 public interface IDashboardService
 {
     List<DashboardItem> GetDashboards(Vehicle vehicle);
@@ -18,7 +17,6 @@ public interface IDashboardService
     Task PersistAsync();
 }
 
-/// <inheritdoc />
 public sealed class DashboardService : IDashboardService
 {
     readonly Dictionary<string, List<DashboardItem>> dashboards = new();

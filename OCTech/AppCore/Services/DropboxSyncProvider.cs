@@ -2,7 +2,6 @@ using Dropbox.Api;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Reads and writes the files of the linked Dropbox account.</summary>
 public class DropboxSyncProvider : DropboxClient
 {
     public async Task DownloadAsync(string path, string file)

@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Services;
 
-/// <summary>Runs work and reports what it throws.</summary>
 public static class ErrorServiceExtensions
 {
     public static async Task Invoke(this IErrorService errorService, Func<Task> action)

@@ -3,7 +3,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Gets the store's catalogue of extras: its categories and products.</summary>
 public interface IExtrasRequestService
 {
     ExtrasCategory[] Categories { get; }
@@ -13,7 +12,6 @@ public interface IExtrasRequestService
     Task FetchStoreItemDefinitions(bool forceRefresh);
 }
 
-/// <summary>The catalogue of the extras the app offers.</summary>
 public sealed class ExtrasRequestService : IExtrasRequestService
 {
     public ExtrasCategory[] Categories { get; private set; } = [];

@@ -8,13 +8,10 @@ using OCTech.OBD2.TroubleCodes;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>An alert the app shows, on the car screen when one is connected.</summary>
 public sealed record AlertMessage(string Title, string Message);
 
-/// <summary>A question the app asks, on the car screen when one is connected; the answer is sent back as a task.</summary>
 public sealed record TwoButtonAsyncAlertMessage(string Title, string Message, string PositiveButtonText, string NegativeButtonText);
 
-/// <summary>Shows the app's alerts on the car screen.</summary>
 public interface ICarScreenAlertHandler
 {
     Task<bool> PresentAlertAsync(string title, string message, string positiveButtonText, string negativeButtonText);
@@ -25,7 +22,6 @@ public interface ICarScreenAlertHandler
         PresentAlertAsync(message.Title, message.Message, message.PositiveButtonText, message.NegativeButtonText);
 }
 
-/// <summary>The car's screen (CarPlay): its configuration of screens, its connection, and the templates it shows.</summary>
 public interface ICarScreenService
 {
     bool IsSupported { get; }
@@ -85,28 +81,23 @@ public interface ICarScreenService
     void RemoveAnyInvalidOrStalePidData();
 }
 
-/// <summary>What the user's licence allows.</summary>
 public sealed record License(bool AccessServices, bool AccessFiles);
 
-/// <summary>Tells what the user's licence allows.</summary>
 public interface ILicenseService
 {
     License CurrentLicense { get; }
 }
 
-/// <summary>The licence: the app's services when the app is licensed, files when the licence server grants them.</summary>
 public sealed class LicenseService(IApplicationLicenseValidator licenseValidator) : ILicenseService
 {
     public License CurrentLicense => new(licenseValidator.IsLicensed, LicenseServer.LicenseServerClient.IsFileAccessGranted());
 }
 
-/// <summary>Gives the enhanced diagnostics of the vehicle connected.</summary>
 public interface IEnhancedDiagnosticService
 {
     EnhancedDiagnostic? EnhancedDiagnostics { get; }
 }
 
-/// <inheritdoc />
 public sealed class EnhancedDiagnosticService : IEnhancedDiagnosticService
 {
     public EnhancedDiagnostic? EnhancedDiagnostics { get; set; }

@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Services;
 
-/// <summary>Tells what kind of device the app runs on.</summary>
 public interface IDeviceInformationService
 {
     bool IsAndroid { get; }

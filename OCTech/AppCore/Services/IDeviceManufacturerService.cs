@@ -2,7 +2,6 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Opens what the device's maker provides, such as its browser.</summary>
 public interface IDeviceManufacturerService
 {
     static IDeviceManufacturerService Instance { get; } = new BrowserService();

@@ -11,7 +11,6 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Shows the app's dialogs, one at a time, and returns what the user chose.</summary>
 public interface IDialogService
 {
     bool IsInPresentableState { get; }
@@ -87,7 +86,6 @@ public interface IDialogService
     Task ShowFlyoutFrameAsync((string Title, string Subtitle) header, (string Title, string Message) body, string buttonText);
 }
 
-/// <summary>Follows the app's lifecycle.</summary>
 public interface IAppLifecycleService
 {
 }

@@ -2,7 +2,6 @@ using OCTech.AppCore.Errors;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Logs errors and shows them to the user.</summary>
 public interface IErrorService
 {
     Exception? LastException { get; set; }

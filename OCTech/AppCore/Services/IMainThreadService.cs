@@ -1,6 +1,5 @@
 namespace OCTech.AppCore.Services;
 
-/// <summary>Runs work on the main thread and reports its errors.</summary>
 public interface IMainThreadService
 {
     void BeginInvokeOnMainThread(Action action);

@@ -18,7 +18,6 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Opens the app's pages: one group of typed methods per area, and route-based navigation for the dialogs.</summary>
 public interface INavigationService
 {
     Page? ActivePage { get; }
@@ -72,22 +71,18 @@ public interface INavigationService
     Task StopShimmerAsync();
 }
 
-/// <summary>One parameter handed to a page that <see cref="INavigationService.NavigateToPage{T}"/> opens.</summary>
 public sealed record NavigationParameter(string Key, object Value);
 
-/// <summary>The parameters handed to a page that <see cref="INavigationService.NavigateToPage{T}"/> opens.</summary>
 public sealed class NavigationParameters : List<NavigationParameter>
 {
     public object? this[string key] => this.FirstOrDefault(p => p.Key == key)?.Value;
 }
 
-/// <summary>Waits until the page of a route appears.</summary>
 public interface IPageAppearingAwaiter
 {
     Task AwaitPageAppearingAsync(string route);
 }
 
-/// <summary>The dashboard pages: gauge configuration, designers, management and settings.</summary>
 public interface IDashboardNavigation
 {
     Task ShowRadialGaugeConfiguration(IRadialGaugeViewModel gaugeViewModel);
@@ -133,7 +128,6 @@ public interface IDashboardNavigation
     Task<AppCoreColor?> ShowDashboardSettings(SingleDashboardPage dashboardPage);
 }
 
-/// <summary>The vehicle editor pages.</summary>
 public interface IVehicleEditorNavigation
 {
     Task ShowVehicleEditor();
@@ -145,7 +139,6 @@ public interface IVehicleEditorNavigation
     Task<ManuallyAddVehicleResult> ShowManuallyAddVehicle();
 }
 
-/// <summary>The trouble-code pages.</summary>
 public interface ITroubleCodeNavigation
 {
     Task ShowTroubleCodesViewer();
@@ -153,13 +146,11 @@ public interface ITroubleCodeNavigation
     Task ShowTroubleCodeDetails(TroubleCodeModel troubleCode);
 }
 
-/// <summary>The performance pages.</summary>
 public interface IPerformanceNavigation
 {
     Task ShowQuarterMileDetails();
 }
 
-/// <summary>The log and graph pages.</summary>
 public interface ILogNavigation
 {
     Task<bool> ShowLogFileDetails(CSVLogDisplayItem csvLogDisplayItem);
@@ -175,13 +166,11 @@ public interface ILogNavigation
     Task<bool> ShowEditGraph(GraphConfiguration graphConfiguration, GraphSettings graphSettings);
 }
 
-/// <summary>The diagnostic pages.</summary>
 public interface IDiagnosticNavigation
 {
     Task ShowMonitorTestResults(UnitTest item);
 }
 
-/// <summary>The settings pages.</summary>
 public interface ISettingsNavigation
 {
     Task ShowCarScreenConfiguration(CarScreen.CarScreenLoggableItemConfiguration configuration);
@@ -193,18 +182,15 @@ public interface ISettingsNavigation
     Task<AdvancedUserPID?> ShowUserDefinedPidEditor(UserDefinedPidEditorViewModel viewModel);
 }
 
-/// <summary>The customize pages.</summary>
 public interface ICustomizeNavigation
 {
     Task ShowCustomizeHistory();
 }
 
-/// <summary>The help pages.</summary>
 public interface IHelpNavigation
 {
 }
 
-/// <summary>The general views: the setup assistant, web content, lists, onboarding and terms of use.</summary>
 public interface IViewNavigation
 {
     Task<bool> ShowSetupAssistant(bool fullSetup);

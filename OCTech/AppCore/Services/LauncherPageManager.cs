@@ -3,7 +3,6 @@ using OCTech.AppCore.Primitives;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Builds the main-menu entries. An app's subclass adds one entry per page it offers; the host decides how a page opens.</summary>
 public abstract class LauncherPageManager
 {
     readonly List<LauncherPageItem> items = new();

@@ -4,7 +4,6 @@ using OCTech.Utilities.VehicleManagement;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Checks that the app is used by a licensed user.</summary>
 public interface IApplicationLicenseValidator
 {
     event EventHandler? LicenseCheckComplete;
@@ -16,7 +15,6 @@ public interface IApplicationLicenseValidator
     void PerformLicenseCheck();
 }
 
-/// <summary>Reports how the app is used, when the user allows it.</summary>
 public interface IAnalyticsService
 {
     bool ShouldCollectAnalytics { get; }
@@ -28,7 +26,6 @@ public interface IAnalyticsService
     void ReportEvent(string eventName, IDictionary<string, string> eventParameters = null);
 }
 
-/// <summary>Tells which version of the app runs now and which ran before.</summary>
 public interface ICompatibilityService
 {
     Version CurrentVersion { get; }
@@ -36,7 +33,6 @@ public interface ICompatibilityService
     Version PreviousVersion { get; }
 }
 
-/// <summary>Keeps the display on and shows or hides the status bar around a connection.</summary>
 public interface IDeviceDisplayService
 {
     void ShowOrHideStatusBar();
@@ -44,13 +40,11 @@ public interface IDeviceDisplayService
     event EventHandler DisplayInfoChanged;
 }
 
-/// <summary>Reads the clipboard.</summary>
 public interface IClipboardService
 {
     bool HasText { get; }
 }
 
-/// <summary>Tells whether the device reaches the internet.</summary>
 public interface INetworkConnectivityService
 {
     event EventHandler? ConnectivityChanged;
@@ -58,12 +52,10 @@ public interface INetworkConnectivityService
     bool HasInternetAccess { get; }
 }
 
-/// <summary>Identifies the device to the app's servers.</summary>
 public interface IPlatformDeviceSignatureProvider
 {
 }
 
-/// <summary>Keeps secrets in the platform's secure storage.</summary>
 public interface ISecureKeyValueStore
 {
     Task<string?> GetValueAsync(string key);
@@ -73,7 +65,6 @@ public interface ISecureKeyValueStore
     bool RemoveValue(string key);
 }
 
-/// <summary>The result of asking for a permission.</summary>
 public enum PermissionResult
 {
     Granted,
@@ -81,7 +72,6 @@ public enum PermissionResult
     Unknown,
 }
 
-/// <summary>The permissions the app asks for by name.</summary>
 public enum PermissionType
 {
     ShowNotification,
@@ -89,7 +79,6 @@ public enum PermissionType
     Location,
 }
 
-/// <summary>The platforms the app runs on.</summary>
 public enum PlatformOSType
 {
     iOS,
@@ -98,13 +87,11 @@ public enum PlatformOSType
     WinUI,
 }
 
-/// <summary>The state of a permission.</summary>
 public sealed record PermissionDetails(bool IsGranted, PermissionStatus PermissionStatus)
 {
     public bool ShouldShowRationale { get; init; }
 }
 
-/// <summary>Asks the platform for permissions; a denial shows the platform's message.</summary>
 public interface IPermissionService
 {
     Task<PermissionResult> GrantWithShowDialogAsync();

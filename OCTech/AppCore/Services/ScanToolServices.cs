@@ -8,7 +8,6 @@ using OCTech.Utilities.Actions;
 
 namespace OCTech.AppCore.Services;
 
-/// <summary>Gives the screens the app's scan tool and its common reads.</summary>
 public interface IScanToolHelperService
 {
     ScanTool Adapter { get; }
@@ -16,7 +15,6 @@ public interface IScanToolHelperService
     Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options);
 }
 
-/// <summary>Carries out what the user asks of the vehicle: connecting, with the progress dialog and the error when it fails, and the car screen's actions that the licence and the connection allow.</summary>
 public interface IUserInitiatedActionHandler
 {
     License CurrentLicense { get; }
@@ -32,7 +30,6 @@ public interface IUserInitiatedActionHandler
     Task<bool> TryPerformUserInitiatedActionAsync(CarScreenAction action);
 }
 
-/// <inheritdoc />
 public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperService
 {
     public ScanTool Adapter => scanTool;
@@ -40,7 +37,6 @@ public sealed class ScanToolHelperService(ScanTool scanTool) : IScanToolHelperSe
     public Task<TroubleCodeGroup> TryReadTroubleCodesAsync(ReadCodeOptions options) => scanTool.ReadTroubleCodesAsync(options);
 }
 
-/// <inheritdoc />
 public sealed class UserInitiatedActionHandler(ScanTool scanTool, ILicenseService licenseService, IMessenger messenger, IErrorService errorService,
     IDialogService? dialogService = null) : IUserInitiatedActionHandler
 {

@@ -1,18 +1,15 @@
 namespace OCTech.Core.Graphics;
 
-/// <summary>A colour of the app's models, as red, green, blue and alpha from 0 to 1.</summary>
 public readonly record struct Color(float Red, float Green, float Blue, float Alpha = 1)
 {
     public Microsoft.Maui.Graphics.Color ToMauiColor() => new(Red, Green, Blue, Alpha);
 }
 
-/// <summary>Converts MAUI colours to the app's colours.</summary>
 public static class ColorExtensions
 {
     public static Color ToAppCoreColor(this Microsoft.Maui.Graphics.Color color) => new(color.Red, color.Green, color.Blue, color.Alpha);
 }
 
-/// <summary>Named colours of the app's models.</summary>
 public static class Colors
 {
     public static readonly Color Red = new(1, 0, 0);

@@ -2,7 +2,6 @@ using OCTech.OBD2;
 
 namespace OCTech.Core.Logging;
 
-/// <summary>The adapter's message log: what happened on the link and with the sensors, newest last.</summary>
 public interface IMessageLogService
 {
     void Log(string message);
@@ -10,7 +9,6 @@ public interface IMessageLogService
     IReadOnlyList<string> GetMessages();
 }
 
-/// <summary>Keeps the last messages of the scan tool's connection and of the app's sensors.</summary>
 public sealed class MessageLogService : IMessageLogService
 {
     const int Capacity = 500;

@@ -5,10 +5,8 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Dashboards.Gauges;
 
-/// <summary>Where a gauge sits on its page, in one layout, as fractions of the page.</summary>
 public record struct GaugeLocation(double X, double Y, double Width = 0.5, double Height = 0.25);
 
-/// <summary>The settings of one gauge on a dashboard.</summary>
 public class GaugeConfiguration
 {
     public GaugeType GaugeType { get; set; }
@@ -41,7 +39,6 @@ public class GaugeConfiguration
     public override string ToString() => Title;
 }
 
-/// <summary>Draws the map of a map gauge.</summary>
 public interface IMapProvider
 {
     void SetCenterLocation(double latitude, double longitude);
@@ -51,7 +48,6 @@ public interface IMapProvider
     void OnContainerViewLoaded();
 }
 
-/// <summary>Makes the map provider of the platform.</summary>
 public static class MapProviderFactory
 {
     public static IMapProvider? Create() => null;

@@ -4,22 +4,16 @@ using OCTech.Maui.ViewModels.Dashboards;
 
 namespace OCTech.Dashboards.Gauges;
 
-/// <summary>A gauge's view on a dashboard layout.</summary>
 public interface IGaugeView
 {
     GaugeViewModel Gauge { get; }
 }
 
-/// <summary>A view the user can switch into edit mode.</summary>
 public interface IEditableView
 {
     bool IsEditing { get; set; }
 }
 
-/// <summary>
-/// Holds one gauge on a dashboard: its face, drawn from the gauge's view model, and, in edit mode, the gauge's actions.
-/// A tap on the face switches edit mode.
-/// </summary>
 public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
 {
     readonly GraphicsView face;
@@ -66,7 +60,6 @@ public sealed class GaugeContainerView : ContentView, IGaugeView, IEditableView
     }
 }
 
-/// <summary>Draws a gauge's face; its text is the gauge's text.</summary>
 public sealed class GaugeDrawable(GaugeViewModel gauge) : IDrawable
 {
     public void Draw(ICanvas canvas, RectF dirtyRect) => canvas.DrawString(gauge.Text, dirtyRect, HorizontalAlignment.Center, VerticalAlignment.Center);
@@ -74,7 +67,6 @@ public sealed class GaugeDrawable(GaugeViewModel gauge) : IDrawable
     public override string ToString() => gauge.Text;
 }
 
-/// <summary>The grid behind a dashboard's gauges.</summary>
 public sealed class GridLinesView : GraphicsView
 {
     const int Cells = 8;

@@ -1,6 +1,5 @@
 namespace OCTech.Maui.Core;
 
-/// <summary>The device the app runs on.</summary>
 public sealed class DeviceInfo
 {
     public static DeviceInfo Current { get; } = new();

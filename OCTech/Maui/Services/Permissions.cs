@@ -4,7 +4,6 @@ using MauiPermissions = Microsoft.Maui.ApplicationModel.Permissions;
 
 namespace OCTech.Maui.Services;
 
-/// <summary>The permissions the app asks for before it reads the user's files.</summary>
 public sealed class Permissions
 {
     public static Permissions Instance { get; } = new();

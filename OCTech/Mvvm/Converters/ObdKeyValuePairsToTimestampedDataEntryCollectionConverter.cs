@@ -3,7 +3,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.Converters;
 
-/// <summary>Narrows a collection of readings to some items, in a unit system.</summary>
 public sealed class ObdKeyValuePairsToTimestampedDataEntryCollectionConverter
 {
     public UnitSystem UnitsSystem { get; set; } = UnitSystem.Metric;

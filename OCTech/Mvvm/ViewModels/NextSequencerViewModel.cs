@@ -4,7 +4,6 @@ using OCTech.AppCore.Interfaces;
 
 namespace OCTech.Mvvm.ViewModels;
 
-/// <summary>A step of a wizard: Next takes the step's choice and tells which step follows, Skip goes on without it.</summary>
 public abstract class NextSequencerViewModel : ObservableObject
 {
     string? error;
@@ -42,12 +41,10 @@ public abstract class NextSequencerViewModel : ObservableObject
     }
 }
 
-/// <summary>A view model whose page follows its lifecycle and previews a simulated value.</summary>
 public interface ICanSimulationNextSequencerViewModel : ILifecycleResponder
 {
 }
 
-/// <summary>A settings model that tells when a row was edited and saves its edits.</summary>
 public interface INotifyModelChanged
 {
     event EventHandler? NotifyModelChanged;
@@ -55,7 +52,6 @@ public interface INotifyModelChanged
     Task SaveChanges();
 }
 
-/// <summary>A row of a list, that knows the view showing it.</summary>
 public class ListViewRowViewModel : ObservableObject
 {
     public object? RowControl { get; set; }

@@ -4,7 +4,6 @@ using OCTech.OBD2.Security;
 
 namespace OCTech.OBD2.Adapters;
 
-/// <summary>The state of the link to the adapter.</summary>
 public enum ConnectionState
 {
     Disconnected,
@@ -13,13 +12,11 @@ public enum ConnectionState
     Disconnecting,
 }
 
-/// <summary>Raised before a connection attempt starts.</summary>
 public sealed class BeforeConnectingEventArgs(ConnectionType connectionType) : EventArgs
 {
     public ConnectionType ConnectionType { get; } = connectionType;
 }
 
-/// <summary>Raised when a connection attempt ends.</summary>
 public sealed class IsConnectedEventArgs(bool isConnected, Exception? error = null) : EventArgs
 {
     public bool IsConnected { get; } = isConnected;
@@ -27,15 +24,12 @@ public sealed class IsConnectedEventArgs(bool isConnected, Exception? error = nu
     public Exception? Error { get; } = error;
 }
 
-/// <summary>Raised when <see cref="AdapterConnection.ConnectionState"/> changes.</summary>
 public sealed class ConnectionStateChangedEventArgs(ConnectionState oldState, ConnectionState newState) : EventArgs
 {
-    public ConnectionState OldState { get; } = oldState;
 
     public ConnectionState NewState { get; } = newState;
 }
 
-/// <summary>The scan tool's link to the adapter: its state and the events around connecting.</summary>
 public sealed class AdapterConnection
 {
     public ConnectionState ConnectionState { get; private set; }
@@ -59,10 +53,4 @@ public sealed class AdapterConnection
     }
 }
 
-/// <summary>What is known about the adapter and the vehicle bus once connected.</summary>
-/// <param name="Protocol">The vehicle's protocol.</param>
-/// <param name="Adapter">The adapter's identity.</param>
-/// <param name="BatteryVoltage">The voltage at the OBD socket (ATRV), or null.</param>
-/// <param name="Link">The link, e.g. "Wi-Fi 127.0.0.1:35000".</param>
-/// <param name="IsSimulated">Whether this is the app's simulated vehicle.</param>
 public sealed record AdapterConnectionState(ObdProtocol Protocol, AdapterIdentity Adapter, string? BatteryVoltage, string Link, bool IsSimulated);

@@ -2,14 +2,12 @@ using OCTech.OBD2.Parameters;
 
 namespace OCTech.OBD2.CommunicationStrategies;
 
-/// <summary>How live values are requested.</summary>
 public enum PollingStrategy
 {
     Standard,
     Fast,
 }
 
-/// <summary>Groups parameters into requests for a polling strategy.</summary>
 public static class PollingPlan
 {
     public const int MaxPidsPerRequest = 6;

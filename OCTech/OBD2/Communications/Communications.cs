@@ -4,7 +4,6 @@ using OCTech.OBD2.Communications.Drivers.WiFi;
 
 namespace OCTech.OBD2.Communications;
 
-/// <summary>How the phone reaches the OBD-II adapter.</summary>
 public enum ConnectionType
 {
     WiFi,
@@ -13,7 +12,6 @@ public enum ConnectionType
     Simulated,
 }
 
-/// <summary>The scan tool's connection and reading settings; the app fills it from its preferences.</summary>
 public sealed class ScanToolSettings
 {
     public ConnectionType ConnectionType { get; set; } = ConnectionType.WiFi;
@@ -47,7 +45,6 @@ public sealed class ScanToolSettings
     public int MonitorIntervalMs { get; set; } = 100;
 }
 
-/// <summary>An open link to an adapter: a byte stream and a description for the user.</summary>
 public interface ICommunicationInterface : IDisposable
 {
     string Description { get; }
@@ -55,13 +52,11 @@ public interface ICommunicationInterface : IDisposable
     Stream Stream { get; }
 }
 
-/// <summary>Opens links to adapters.</summary>
 public interface ICommunicationInterfaceFactory
 {
     Task<ICommunicationInterface> OpenAsync(ScanToolSettings settings, CancellationToken cancellationToken);
 }
 
-/// <summary>Opens Wi-Fi (TCP) and Bluetooth links through the platform drivers.</summary>
 public sealed class CommunicationInterfaceFactory : ICommunicationInterfaceFactory
 {
     public async Task<ICommunicationInterface> OpenAsync(ScanToolSettings settings, CancellationToken cancellationToken) => settings.ConnectionType switch
@@ -73,9 +68,6 @@ public sealed class CommunicationInterfaceFactory : ICommunicationInterfaceFacto
     };
 }
 
-/// <summary>A link over an already open stream.</summary>
-/// <param name="description">What the link is, for the user.</param>
-/// <param name="stream">The stream to the adapter.</param>
 public class StreamInterface(string description, Stream stream) : ICommunicationInterface
 {
     public string Description { get; } = description;

@@ -4,7 +4,6 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.OBD2.Interfaces;
 
-/// <summary>The way to the vehicle's control units: an ELM327 adapter, or the simulated vehicle.</summary>
 public interface IObdTransport : IDisposable
 {
     Task<AdapterConnectionState> OpenAsync(ScanToolSettings settings, IProgress<string>? progress, CancellationToken cancellationToken);

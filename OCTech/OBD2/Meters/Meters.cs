@@ -1,17 +1,7 @@
 namespace OCTech.OBD2.Meters;
 
-/// <summary>One readiness monitor of mode 01 PID 01 (since codes cleared) or PID 41 (this drive cycle).</summary>
-/// <param name="Name">The monitor's name.</param>
-/// <param name="IsContinuous">Whether it runs all the time (misfire, fuel system, components).</param>
-/// <param name="Supported">Whether the vehicle has it.</param>
-/// <param name="Complete">Whether it has finished its test.</param>
 public sealed record MonitorTest(string Name, bool IsContinuous, bool Supported, bool Complete);
 
-/// <summary>The decoded mode 01 PID 01/41: MIL, code count and the readiness monitors.</summary>
-/// <param name="MilOn">Whether the malfunction indicator lamp is on.</param>
-/// <param name="DtcCount">The number of stored emission-related codes.</param>
-/// <param name="IsCompressionIgnition">Whether the engine is a diesel (the non-continuous monitors differ).</param>
-/// <param name="Monitors">Every monitor with its support and completion.</param>
 public sealed record MonitorStatus(bool MilOn, int DtcCount, bool IsCompressionIgnition, IReadOnlyList<MonitorTest> Monitors)
 {
     static readonly string[] Continuous = ["Misfire", "Fuel system", "Comprehensive components"];
@@ -33,14 +23,6 @@ public sealed record MonitorStatus(bool MilOn, int DtcCount, bool IsCompressionI
     }
 }
 
-/// <summary>One on-board monitoring test result (mode 06): a measured value against its limits.</summary>
-/// <param name="Ecu">The control unit that ran the test.</param>
-/// <param name="MonitorId">The monitor (OBDMID), e.g. 0x21 for catalyst bank 1.</param>
-/// <param name="TestId">The test (TID) within the monitor.</param>
-/// <param name="Value">The test value, scaled.</param>
-/// <param name="Min">The lowest passing value.</param>
-/// <param name="Max">The highest passing value.</param>
-/// <param name="Units">The unit symbol of the values.</param>
 public sealed record UnitTest(string Ecu, byte MonitorId, byte TestId, double Value, double Min, double Max, string Units)
 {
     static readonly Dictionary<byte, (double Factor, string Unit, double Offset)> Scaling = new()
@@ -95,12 +77,6 @@ public sealed record UnitTest(string Ecu, byte MonitorId, byte TestId, double Va
     }
 }
 
-/// <summary>One oxygen sensor test result (mode 05, non-CAN vehicles).</summary>
-/// <param name="TestId">The test (TID 01-0A).</param>
-/// <param name="Sensor">The sensor number as in PID 13: 1-4 bank 1, 5-8 bank 2.</param>
-/// <param name="Value">The test value.</param>
-/// <param name="Min">The lowest passing value, or null for a constant.</param>
-/// <param name="Max">The highest passing value, or null for a constant.</param>
 public sealed record OxygenSensorTest(byte TestId, byte Sensor, double Value, double? Min, double? Max)
 {
     internal static readonly string[] TestNames =

@@ -3,7 +3,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.OBD2.PIDs;
 
-/// <summary>The SAE J1979 mode 01 parameters with their formulas, names and units.</summary>
 public static class StandardPIDs
 {
     static double A(IReadOnlyList<byte> d) => d[0];

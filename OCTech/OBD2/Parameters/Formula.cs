@@ -2,11 +2,6 @@ using System.Globalization;
 
 namespace OCTech.OBD2.Parameters;
 
-/// <summary>
-/// Compiles the formula of a user-defined parameter. A formula uses the data bytes A, B, C… Z, numbers (decimal or 0x hex),
-/// + - * / % ^ (power), &amp; | (bitwise on integers), &lt;&lt; &gt;&gt;, parentheses and the functions
-/// bit(x,n), signed(x) (two's complement of a byte, or of a word when x &gt; 255), min, max, abs, round and sqrt.
-/// </summary>
 public static class Formula
 {
     public static Func<IReadOnlyList<byte>, double> Compile(string text, out int bytesUsed)

@@ -3,7 +3,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.OBD2.Parameters;
 
-/// <summary>A parameter the vehicle reports: a request (mode and PID number) and the formula that turns the answer's data bytes into a value.</summary>
 public class PID
 {
     readonly Func<IReadOnlyList<byte>, double> formula;
@@ -47,7 +46,6 @@ public class PID
     public override string ToString() => $"{FullPIDString} {Name}";
 }
 
-/// <summary>A parameter the user defines: a request, a formula over the data bytes A, B, C… and a unit.</summary>
 [JsonObject(MemberSerialization.OptIn)]
 public sealed class AdvancedUserPID : PID
 {
@@ -75,7 +73,6 @@ public sealed class AdvancedUserPID : PID
     public override string? Header => CustomHeader;
 }
 
-/// <summary>Something that shows live values and so needs some parameters read while connected.</summary>
 public interface IReadPIDs
 {
     IEnumerable<PID> RequiredPIDs => [];

@@ -3,7 +3,6 @@ using OCTech.OBD2.Parameters;
 
 namespace OCTech.OBD2.PluginModule;
 
-/// <summary>A named set of user-defined parameters that can be saved, shared and loaded as JSON.</summary>
 public sealed class UserPidModule
 {
     [JsonProperty("name")]

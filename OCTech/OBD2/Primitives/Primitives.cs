@@ -1,8 +1,5 @@
 namespace OCTech.OBD2.Primitives;
 
-/// <summary>One complete answer of one control unit (multi-frame answers already joined).</summary>
-/// <param name="Ecu">The control unit's address as the adapter shows it: "7E8" (CAN 11-bit), "18DAF110" (CAN 29-bit) or "10" (other protocols).</param>
-/// <param name="Data">The answer, starting with the service byte (request mode + 0x40, or 0x7F for a refusal).</param>
 public sealed record EcuMessage(string Ecu, byte[] Data)
 {
     public static string NameOf(string ecu) => ecu.ToUpperInvariant() switch
@@ -14,7 +11,6 @@ public sealed record EcuMessage(string Ecu, byte[] Data)
     };
 }
 
-/// <summary>Reads a vehicle identification number (ISO 3779).</summary>
 public static class Vin
 {
     const string YearCodes = "ABCDEFGHJKLMNPRSTVWXY123456789";
@@ -42,19 +38,9 @@ public static class Vin
     }
 }
 
-/// <summary>What one control unit reports in mode 09.</summary>
-/// <param name="Ecu">The control unit's address.</param>
-/// <param name="Name">Its name (mode 09 PID 0A), or null.</param>
-/// <param name="CalibrationIds">Its software calibration IDs (PID 04).</param>
-/// <param name="Cvns">Its calibration verification numbers as hex (PID 06).</param>
 public sealed record EcuInformation(string Ecu, string? Name, IReadOnlyList<string> CalibrationIds, IReadOnlyList<string> Cvns);
 
-/// <summary>The vehicle information of mode 09.</summary>
-/// <param name="Vin">The VIN (PID 02), or null when no control unit reports one.</param>
-/// <param name="Ecus">What each control unit reports.</param>
 public sealed record VehicleInformation(string? Vin, IReadOnlyList<EcuInformation> Ecus)
 {
     public string Make => Primitives.Vin.GetMake(Vin);
-
-    public int? ModelYear => Primitives.Vin.GetModelYear(Vin);
 }

@@ -1,8 +1,5 @@
 namespace OCTech.OBD2.Protocol;
 
-/// <summary>An OBD-II bus protocol as the ELM327 numbers it (AT SP 0-C).</summary>
-/// <param name="Number">The ELM327 protocol number, '0' (automatic) to 'C'.</param>
-/// <param name="Protocol">The protocol's name, e.g. "ISO 15765-4 (CAN 11/500)".</param>
 public sealed record ObdProtocol(char Number, string Protocol)
 {
     public static IReadOnlyList<ObdProtocol> All { get; } =

@@ -5,7 +5,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.OBD2.Services;
 
-/// <summary>Reads live values while the scan tool is connected: the parameters the registered readers require, round after round, until disconnect.</summary>
 public sealed class PIDMonitor : IPIDMonitor, IDisposable
 {
     readonly ScanTool scanTool;
@@ -118,8 +117,6 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
     }
 }
 
-/// <summary>Holds the unit system the user chose.</summary>
-/// <param name="unitSystem">The starting system; metric when null.</param>
 public sealed class UnitSystemProvider(UnitSystem? unitSystem = null) : IUnitSystemProvider
 {
     UnitSystem current = unitSystem ?? UnitSystem.Metric;

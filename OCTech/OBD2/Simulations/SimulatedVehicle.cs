@@ -7,10 +7,6 @@ using OCTech.OBD2.Security;
 
 namespace OCTech.OBD2.Simulations;
 
-/// <summary>
-/// The app's simulated vehicle ("Let's get Simulated"): one engine control unit (7E8) on CAN that answers OBD requests
-/// from a small model of a car driving around town, with a few trouble codes, a freeze frame, monitors and a VIN.
-/// </summary>
 public sealed class SimulatedVehicle : IObdTransport
 {
     const string Ecu = "7E8";

@@ -4,7 +4,6 @@ using OCTech.OBD2.Type;
 
 namespace OCTech.OBD2.TroubleCodes;
 
-/// <summary>Which trouble codes to read.</summary>
 [Flags]
 public enum ReadCodeOptions
 {
@@ -15,15 +14,9 @@ public enum ReadCodeOptions
     DefaultForRead = Stored | Pending | Permanent,
 }
 
-/// <summary>A diagnostic trouble code as a control unit reported it.</summary>
-/// <param name="Code">The code, e.g. "P0301".</param>
-/// <param name="Type">Stored, pending or permanent.</param>
-/// <param name="Ecu">The control unit that reported it (e.g. "7E8").</param>
 public sealed record TroubleCode(string Code, TroubleCodeType Type, string Ecu)
 {
     public string Description => TroubleCodeDescriptions.Describe(Code);
-
-    public bool IsGeneric => !TroubleCodeDescriptions.IsManufacturerSpecific(Code);
 
     public static string Decode(byte a, byte b) => $"{"PCBU"[a >> 6]}{(a >> 4) & 3}{a & 0xF:X}{b:X2}";
 
@@ -36,17 +29,11 @@ public sealed record TroubleCode(string Code, TroubleCodeType Type, string Ecu)
     public override string ToString() => $"{Code} {Description}";
 }
 
-/// <summary>The codes one control unit reported.</summary>
-/// <param name="Ecu">The control unit's address (e.g. "7E8").</param>
-/// <param name="Codes">Its codes.</param>
 public sealed record EcuTroubleCodes(string Ecu, IReadOnlyList<TroubleCode> Codes)
 {
     public string EcuName => EcuMessage.NameOf(Ecu);
 }
 
-/// <summary>The result of one trouble-code read: the codes of every control unit that answered.</summary>
-/// <param name="Ecus">The codes per control unit, in address order.</param>
-/// <param name="ReadAt">When the codes were read (UTC).</param>
 public sealed record TroubleCodeGroup(IReadOnlyList<EcuTroubleCodes> Ecus, DateTime ReadAt)
 {
     public IEnumerable<TroubleCode> Codes => Ecus.SelectMany(e => e.Codes);
@@ -58,13 +45,8 @@ public sealed record TroubleCodeGroup(IReadOnlyList<EcuTroubleCodes> Ecus, DateT
     public IEnumerable<TroubleCode> GetCodes(TroubleCodeType type) => Codes.Where(c => c.Type == type);
 }
 
-/// <summary>The freeze frame (mode 02, frame 0): the values a control unit saved when it stored a code.</summary>
-/// <param name="Code">The code that caused the freeze frame (mode 02 PID 02).</param>
-/// <param name="Ecu">The control unit that saved it.</param>
-/// <param name="Values">The saved values, in the user's unit system.</param>
 public sealed record FreezeFrame(TroubleCode Code, string Ecu, IReadOnlyList<PIDResponse> Values);
 
-/// <summary>Descriptions of trouble codes: common generic codes by name, the rest by the range they fall in.</summary>
 public static class TroubleCodeDescriptions
 {
     static readonly Dictionary<string, string> Known = """

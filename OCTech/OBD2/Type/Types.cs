@@ -1,6 +1,5 @@
 namespace OCTech.OBD2.Type;
 
-/// <summary>The ranges of mode 01 PIDs whose support an ECU reports in one bitmap; the value is the PID that asks for it.</summary>
 public enum SaeErrorType : byte
 {
     Pids_01_20 = 0x00,
@@ -13,7 +12,6 @@ public enum SaeErrorType : byte
     Pids_E1_FF = 0xE0,
 }
 
-/// <summary>The kind of a diagnostic trouble code, by the service that reports it.</summary>
 public enum TroubleCodeType
 {
     Stored,

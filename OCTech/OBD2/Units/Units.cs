@@ -1,14 +1,7 @@
 namespace OCTech.OBD2.Units;
 
-/// <summary>The physical quantity a unit measures; units of one category convert into each other.</summary>
 public enum UnitCategory { None, Percent, Temperature, Pressure, Speed, Distance, Volume, VolumeFlow, MassFlow, RotationalSpeed, Angle, Voltage, Time, Ratio, Count }
 
-/// <summary>A unit of measure. <see cref="Factor"/> and <see cref="Offset"/> turn a value into the metric reference unit of its category.</summary>
-/// <param name="Symbol">The symbol shown after a value, e.g. "km/h".</param>
-/// <param name="Name">The unit's name.</param>
-/// <param name="Category">The quantity it measures.</param>
-/// <param name="Factor">The reference-unit value of one unit.</param>
-/// <param name="Offset">Added after scaling (temperatures).</param>
 public record Unit(string Symbol, string Name, UnitCategory Category, double Factor = 1, double Offset = 0)
 {
     public static readonly Unit None = new("", "none", UnitCategory.None), Percent = new("%", "percent", UnitCategory.Percent),
@@ -39,16 +32,11 @@ public record Unit(string Symbol, string Name, UnitCategory Category, double Fac
     public sealed override string ToString() => Symbol;
 }
 
-/// <summary>Degrees Celsius, the reference temperature unit.</summary>
 public sealed record CelsiusUnit() : Unit("°C", "degrees Celsius", UnitCategory.Temperature);
-/// <summary>Kilopascals, the reference pressure unit.</summary>
 public sealed record KilopascalUnit() : Unit("kPa", "kilopascals", UnitCategory.Pressure);
-/// <summary>Litres, the reference volume unit.</summary>
 public sealed record LiterUnit() : Unit("L", "litres", UnitCategory.Volume);
-/// <summary>Revolutions per minute.</summary>
 public sealed record RevolutionsPerMinuteUnit() : Unit("rpm", "revolutions per minute", UnitCategory.RotationalSpeed);
 
-/// <summary>The unit chosen for each category; values are shown in these units.</summary>
 public sealed class UnitSystem
 {
     readonly Dictionary<UnitCategory, Unit> units;
@@ -79,7 +67,6 @@ public sealed class UnitSystem
     public override string ToString() => Name;
 }
 
-/// <summary>Gives the unit system the user chose.</summary>
 public interface IUnitSystemProvider
 {
     UnitSystem UnitSystem { get; }

@@ -1,6 +1,5 @@
 namespace OCTech.Resources.Assets.Literals;
 
-/// <summary>The glyphs of the Material Symbols Rounded icon font.</summary>
 public static class MaterialSymbolsRounded
 {
     public const string Cancel = "\ue5c9";
@@ -11,10 +10,8 @@ public static class MaterialSymbolsRounded
     public const string Select_all = "\ue162";
 }
 
-/// <summary>The app's fixed texts and addresses.</summary>
 public static class Literals
 {
-    /// <summary>Button texts.</summary>
     public static class Buttons
     {
         public const string SelectAll = "Select All";
@@ -24,17 +21,14 @@ public static class Literals
         public const string AcceptButtonText = "Accept";
     }
 
-    /// <summary>Web addresses.</summary>
     public static class Urls
     {
         public const string PrivacyPolicyUrl = "https://www.obdfusion.com/privacy-policy";
     }
 }
 
-/// <summary>The app's translatable texts.</summary>
 public static class Texts
 {
-    /// <summary>Button texts.</summary>
     public static class Buttons
     {
         public const string Cancel = "Cancel";
@@ -43,7 +37,6 @@ public static class Texts
     }
 }
 
-/// <summary>The names that UI tests and screen readers find the views by.</summary>
 public static class AutomationIdentifiers
 {
     public const string LoggableItemSelectionPage_DoneButton = nameof(LoggableItemSelectionPage_DoneButton);

@@ -1,6 +1,5 @@
 namespace OCTech.Resources.Constants;
 
-/// <summary>The keys of the app's texts; a key is its English text.</summary>
 public static partial class LocalizationKeys
 {
     public static partial class OBDFusionStrings

@@ -1,6 +1,5 @@
 namespace OCTech.Resources.Resources;
 
-/// <summary>The library's texts.</summary>
 public static partial class Strings
 {
     public const string Error_Exception_Title = "Error.";

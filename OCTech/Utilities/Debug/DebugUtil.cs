@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Debug;
 
-/// <summary>Checks made while debugging.</summary>
 public static class DebugUtil
 {
     public static void Assert(Exception exception)

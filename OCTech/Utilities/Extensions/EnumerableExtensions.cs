@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Extensions;
 
-/// <summary>Searches sequences.</summary>
 public static class EnumerableExtensions
 {
     public static bool TryFindFirst<T>(this IEnumerable<T> items, Func<T, bool> predicate, out T item)

@@ -4,7 +4,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.Extensions;
 
-/// <summary>Names of the settings for the user, and the lifecycle of pages.</summary>
 public static class SettingsExtensions
 {
     public static string GetFriendlyName(this AlertsCategory category) => $"{category} alerts";
@@ -12,7 +11,6 @@ public static class SettingsExtensions
     public static PageLifecycle Lifecycle(this Page page) => new(page);
 }
 
-/// <summary>The lifecycle of a page.</summary>
 public sealed class PageLifecycle(Page page)
 {
     public void OnFirstAppear(Func<Task> work)

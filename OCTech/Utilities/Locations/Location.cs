@@ -2,7 +2,6 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace OCTech.Utilities.Locations
 {
-    /// <summary>A position on the earth, in degrees, with the speed in metres per second when known.</summary>
     public sealed record Location(double Latitude, double Longitude)
     {
         public double? Speed { get; init; }
@@ -16,13 +15,11 @@ namespace OCTech.Utilities.Locations
         }
     }
 
-    /// <summary>Carries a new position.</summary>
     public sealed class LocationEventArgs(Location value) : EventArgs
     {
         public Location Value { get; } = value;
     }
 
-    /// <summary>Reports the device's position as it changes.</summary>
     public interface ILocationProvider
     {
         event EventHandler<LocationEventArgs> LocationChanged;
@@ -33,7 +30,6 @@ namespace OCTech.Utilities.Services
 {
     using OCTech.Utilities.Locations;
 
-    /// <summary>Keeps the device's last position for the trips, the logs and the maps.</summary>
     public abstract class GeoLocationServiceBase : OCTech.AppCore.Services.IMapLocationProvider
     {
         public Location? CurrentLocation { get; protected set; }
@@ -48,7 +44,6 @@ namespace OCTech.AppCore.Services
 {
     using OCTech.Utilities.Locations;
 
-    /// <summary>Gives the maps the device's position.</summary>
     public interface IMapLocationProvider
     {
         Location? CurrentLocation { get; }

@@ -11,7 +11,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.Logging;
 
-/// <summary>Records the logged PIDs while the vehicle is connected: one row a reading round to a CSV log and to a data log, with the position.</summary>
 public sealed class LoggingManager : IReadPIDs
 {
     readonly ScanTool scanTool;

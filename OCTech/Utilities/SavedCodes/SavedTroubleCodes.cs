@@ -4,7 +4,6 @@ using OCTech.OBD2.TroubleCodes;
 
 namespace OCTech.Utilities.SavedCodes;
 
-/// <summary>The user's memos and explanations of trouble codes, kept per code in a file under the app data folder.</summary>
 public static class SavedTroubleCodes
 {
     static readonly SemaphoreSlim Gate = new(1, 1);
@@ -42,8 +41,4 @@ public static class SavedTroubleCodes
         File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, (string, string)>>(File.ReadAllText(FilePath)) ?? [] : [];
 }
 
-/// <summary>A self-help row of a trouble code.</summary>
-/// <param name="GroupingName">The heading the row is grouped under.</param>
-/// <param name="FixedName">The row's name.</param>
-/// <param name="FixedValue">The row's value.</param>
 public sealed record SelfHelpItem(string GroupingName, string FixedName, string FixedValue);

@@ -2,7 +2,6 @@ using Microsoft.Maui.Devices.Sensors;
 
 namespace OCTech.Utilities.Sensors;
 
-/// <summary>The motion sensors the app reads.</summary>
 public enum SensorMeasuringDevice
 {
     Accelerometer,
@@ -11,7 +10,6 @@ public enum SensorMeasuringDevice
     Magnetometer,
 }
 
-/// <summary>Starts and stops the motion sensors and forwards their readings.</summary>
 public interface ISensorManagerService
 {
     EventHandler<AccelerometerChangedEventArgs>? OnAccelerometerReadingChanged { get; set; }
@@ -31,7 +29,6 @@ public interface ISensorManagerService
     void ZeroSensors(int sampleTime = 3000);
 }
 
-/// <summary>What every sensor manager keeps: which sensors exist, which are read, and who receives the readings.</summary>
 public abstract class SensorManagerBase
 {
     public bool IsAccelerometerAvailable { get; protected set; } = Accelerometer.Default.IsSupported;

@@ -2,7 +2,6 @@ using OCTech.AppCore.Services;
 
 namespace OCTech.Utilities.Services;
 
-/// <summary>Tells the app's name, version, maker and platform.</summary>
 public interface IAppInformationService
 {
     string Name { get; }
@@ -18,7 +17,6 @@ public interface IAppInformationService
     string PlatformName { get; }
 }
 
-/// <summary>Answers questions about the app's platform.</summary>
 public static class AppInformationServiceExtensions
 {
     public static bool RunningPlatform(this IAppInformationService service, PlatformOSType platform) =>

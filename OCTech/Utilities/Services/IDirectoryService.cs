@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Services;
 
-/// <summary>The app's folders, under its data folder: the data logs and trips are in <see cref="DatabaseDirectory"/>, the CSV logs in <see cref="VehicleDataDirectory"/>.</summary>
 public interface IDirectoryService
 {
     string ApplicationDataDirectory { get; }

@@ -2,7 +2,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Utilities.Settings;
 
-/// <summary>The categories of parameters that can raise alerts.</summary>
 public enum AlertsCategory
 {
     Engine,
@@ -10,7 +9,6 @@ public enum AlertsCategory
     Pressures,
 }
 
-/// <summary>What each alerts category holds.</summary>
 public static class AlertsCategoryExtensions
 {
     public static bool Contains(this AlertsCategory category, UnitCategory unit) => category switch

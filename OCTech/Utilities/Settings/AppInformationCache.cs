@@ -4,7 +4,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Utilities.Settings;
 
-/// <summary>Holds the app settings that the setup assistant chooses before they are saved: the unit system.</summary>
 public sealed class AppInformationCache
 {
     UnitSystemProvider? unitSystemProvider;
@@ -55,7 +54,6 @@ public sealed class AppInformationCache
     static string Key(UnitCategory category) => "Unit." + category;
 }
 
-/// <summary>The information about the app that the settings keep; the navigation names it.</summary>
 public static class AppInfoService
 {
 }

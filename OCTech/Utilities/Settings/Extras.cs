@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Settings;
 
-/// <summary>A category of the extras store.</summary>
 public class ExtrasCategory
 {
     public string Caption { get; set; } = string.Empty;
@@ -8,7 +7,6 @@ public class ExtrasCategory
     public override string ToString() => Caption;
 }
 
-/// <summary>A product of the extras store.</summary>
 public class ExtrasProduct
 {
     public string Name { get; set; } = string.Empty;

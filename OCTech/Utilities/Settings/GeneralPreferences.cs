@@ -6,13 +6,11 @@ using OCTech.Utilities.TripManagement;
 
 namespace OCTech.Utilities.Settings;
 
-/// <summary>One stored setting: its key in the preferences and its value.</summary>
 public sealed class PreferenceSetting<T>(Preferences preferences, string key, T defaultValue)
 {
     public T Value { get => preferences.Get(key, defaultValue); set => preferences.Set(key, value); }
 }
 
-/// <summary>The general settings: the language, and the gauge, dashboard, connection and trip settings, each stored under its name.</summary>
 public class GeneralPreferences(Preferences preferences)
 {
     public CultureInfo? Culture => preferences.Get<string?>(nameof(Culture)) is { Length: > 0 } name ? CultureInfo.GetCultureInfo(name) : null;
@@ -42,7 +40,6 @@ public class GeneralPreferences(Preferences preferences)
     PreferenceSetting<T> Setting<T>(T defaultValue, [CallerMemberName] string key = "") => new(preferences, key, defaultValue);
 }
 
-/// <summary>The voice (its id, or empty for the default), volume (0 to 1) and pitch (0 to 2) of the spoken alerts.</summary>
 public sealed class SpeechPreferences(Preferences preferences)
 {
     public double Volume { get => preferences.Get(nameof(Volume), 1.0); set => preferences.Set(nameof(Volume), value); }
@@ -52,7 +49,6 @@ public sealed class SpeechPreferences(Preferences preferences)
     public string SelectedVoice { get => preferences.Get(nameof(SelectedVoice), string.Empty); set => preferences.Set(nameof(SelectedVoice), value); }
 }
 
-/// <summary>The languages of the app; the last one asks for help with a translation.</summary>
 public enum CultureSetting
 {
     English,
@@ -60,7 +56,6 @@ public enum CultureSetting
     Other,
 }
 
-/// <summary>How the app navigates between its pages, and the layout it is shown in.</summary>
 public enum AppNavigationMode
 {
     HamburgerMenu,

@@ -4,7 +4,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Utilities.Settings;
 
-/// <summary>Stores the values of a preference store, one key a value.</summary>
 public interface IPreferenceRepository
 {
     string? GetString(string preferenceSection);
@@ -16,7 +15,6 @@ public interface IPreferenceRepository
     void SetBool(string preferenceSection, bool value);
 }
 
-/// <summary>The app's settings: typed values by key, kept in memory and written through an <see cref="IPreferenceRepository"/>.</summary>
 public partial class Preferences
 {
     readonly IPreferenceRepository repository;
@@ -137,10 +135,8 @@ public partial class Preferences
     }
 }
 
-/// <summary>How a map shows.</summary>
 public enum MapDisplayMode { Street, Satellite, Hybrid }
 
-/// <summary>The PID settings: which PIDs the data logs record.</summary>
 public sealed class PIDPreferences(Preferences preferences)
 {
     public List<string> LoggedPIDs

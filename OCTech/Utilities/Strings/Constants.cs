@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Strings;
 
-/// <summary>Texts the app shows.</summary>
 public static class Constants
 {
     public static class Errors

@@ -4,7 +4,6 @@ using OCTech.AppCore.Services;
 
 namespace OCTech.Utilities.Sync;
 
-/// <summary>Synchronizes the app's files with a cloud account: when turned on, and at start when automatic synchronizing is on too.</summary>
 public interface ICloudSyncService
 {
     bool IsSyncEnabled { get; }
@@ -18,7 +17,6 @@ public interface ICloudSyncService
     Task SetAutoSyncEnabledAsync(bool enabled);
 }
 
-/// <summary>Synchronizes the files of the app's data folder with Dropbox: newer files go up, files missing here come down.</summary>
 public class CloudSyncService : ICloudSyncService
 {
     readonly DropboxSyncProvider provider = IPlatformApplication.Current?.Services.GetService<DropboxSyncProvider>() ?? new();

@@ -8,10 +8,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.TripManagement;
 
-/// <summary>
-/// Records a trip while the vehicle is connected: the distance from the speed, the fuel from the fuel rate (or else the air flow), the driving time,
-/// the path from the GPS and events. A trip ends at disconnect, or once the vehicle has stood still for the trip continuation time.
-/// </summary>
 public sealed class TripManager : ITripManager, IReadPIDs
 {
     const double AirFuelRatio = 14.7, PetrolGramsPerLiter = 745;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 
 namespace OCTech.Utilities.TripManagement;
 
-/// <summary>Which trips the trip list shows.</summary>
 public class TripFilter
 {
     public DateTime? From { get; set; }
@@ -14,7 +13,6 @@ public class TripFilter
     public bool Matches(Trip trip) => (From == null || trip.Start >= From) && (Tag == null || trip.Tag == Tag);
 }
 
-/// <summary>A tag the user gives a trip.</summary>
 public enum TripTag
 {
     Unknown,
@@ -25,7 +23,6 @@ public enum TripTag
     Personal,
 }
 
-/// <summary>The number of a trip tag, as the tag picker's route carries it.</summary>
 public static class TripTagExtensions
 {
     extension(TripTag tag)
@@ -34,7 +31,6 @@ public static class TripTagExtensions
     }
 }
 
-/// <summary>The kinds of events recorded on a trip.</summary>
 public enum TripEventType
 {
     None,
@@ -44,22 +40,17 @@ public enum TripEventType
     Custom,
 }
 
-/// <summary>An event on a trip: when, what and where.</summary>
 public sealed record TripEvent(DateTime Time, TripEventType Type, string Description, double Latitude, double Longitude);
 
-/// <summary>A point of a trip's path.</summary>
 public sealed record TripPoint(double Latitude, double Longitude);
 
-/// <summary>A log of positions over a trip.</summary>
 public abstract class BaseTripLog
 {
-    /// <summary>Where in the log a position is taken.</summary>
     public enum OffsetReference { BeginningOfTrip, EndOfTrip }
 
     public List<TripPoint> Path { get; init; } = [];
 }
 
-/// <summary>A recorded trip: its time, distance, speeds, fuel, path, events and tag.</summary>
 public sealed class Trip : BaseTripLog
 {
     public Guid Id { get; init; } = Guid.NewGuid();
@@ -87,7 +78,6 @@ public sealed class Trip : BaseTripLog
     public double FuelEconomyLPer100Km => DistanceKm >= 0.1 ? FuelUsedL * 100 / DistanceKm : 0;
 }
 
-/// <summary>What the trip being recorded holds, for the alerts.</summary>
 public sealed class TripStatistics(Trip connectionStatsRecord)
 {
     public Trip ConnectionStatsRecord { get; } = connectionStatsRecord;
@@ -95,7 +85,6 @@ public sealed class TripStatistics(Trip connectionStatsRecord)
     public Settings.SpeechPreferences? PreferencesRecord { get; init; }
 }
 
-/// <summary>Records trips from the live values and the position, and keeps them.</summary>
 public interface ITripManager
 {
     TripStatistics? TripStatistics { get; }
@@ -107,7 +96,6 @@ public interface ITripManager
     void Save();
 }
 
-/// <summary>How long after a disconnect a new connection continues the same trip.</summary>
 public enum TripContinuationTime
 {
     Never,

@@ -4,7 +4,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Utilities.TripManagement;
 
-/// <summary>The trip meter: the values of a trip, and which of them the meter shows.</summary>
 public sealed class TripService(ITripManager tripManager, Preferences preferences)
 {
     public static readonly string[] MeterItems = ["Distance", "Driving time", "Average speed", "Maximum speed", "Fuel used", "Fuel economy"];
@@ -35,5 +34,4 @@ public sealed class TripService(ITripManager tripManager, Preferences preference
     static string F(FormattableString text) => text.ToString(CultureInfo.CurrentCulture);
 }
 
-/// <summary>The values of a trip's meter, by name.</summary>
 public sealed record TripMeter(Trip Trip, IReadOnlyList<(string Name, string Value)> Values);

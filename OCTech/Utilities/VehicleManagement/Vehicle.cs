@@ -4,7 +4,6 @@ using OCTech.Utilities.VehicleReporting;
 
 namespace OCTech.Utilities.VehicleManagement;
 
-/// <summary>A vehicle of the garage: its name, identity and what the car reported.</summary>
 public class Vehicle : ObservableObject
 {
     string name = string.Empty;
@@ -33,7 +32,6 @@ public class Vehicle : ObservableObject
     public override string ToString() => Name;
 }
 
-/// <summary>The identity of a vehicle, entered by the user or read from the car.</summary>
 public class VehicleSpecificConfiguration : ObservableObject
 {
     int? carYear;
@@ -48,7 +46,6 @@ public class VehicleSpecificConfiguration : ObservableObject
     public string? CarModel { get => carModel; set => SetProperty(ref carModel, value); }
 }
 
-/// <summary>Keeps the garage's vehicles and the active one.</summary>
 public interface IVehicleManagementService
 {
     Vehicle? ActiveVehicle { get; }

@@ -5,7 +5,6 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Utilities.VehicleManagement;
 
-/// <summary>Keeps the garage in vehicles.json under the app data folder, and fills the active vehicle's VIN, make, year and supported PIDs when the scan tool connects.</summary>
 public sealed class VehicleManagementService : IVehicleManagementService
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "vehicles.json");

@@ -4,7 +4,6 @@ using OCTech.OBD2.Type;
 
 namespace OCTech.Utilities.VehicleReporting;
 
-/// <summary>The supported PIDs of one control unit, or the PIDs of one SAE range to mark as supported.</summary>
 public sealed class EcuSupportedItemsViewModel
 {
     public EcuSupportedItemsViewModel(SaeErrorType range)
@@ -23,7 +22,6 @@ public sealed class EcuSupportedItemsViewModel
     public List<SupportedPidItem> GpsPrata { get; }
 }
 
-/// <summary>A mode 01 PID and whether it is supported.</summary>
 public sealed class SupportedPidItem(byte pid, bool isSupported) : ObservableObject
 {
     public byte Pid => pid;

@@ -2,7 +2,6 @@ using OCTech.OBD2;
 
 namespace OCTech.Utilities.VehicleReporting;
 
-/// <summary>What a vehicle reported: its supported PIDs and identity.</summary>
 public class VehicleReport
 {
     public Dictionary<string, List<byte>> SupportedPids { get; init; } = [];
@@ -32,9 +31,6 @@ public class VehicleReport
     }
 }
 
-/// <summary>A row of a vehicle report.</summary>
-/// <param name="Name">What the row reports.</param>
-/// <param name="Value">Its value.</param>
 public sealed record VehicleReportRow(string Name, string Value)
 {
     public override string ToString() => $"{Name}: {Value}";

@@ -321,7 +321,7 @@ sealed partial class NavigationService : INavigationService
         {
             var viewModel = serviceProvider.GetRequiredService<OCTech.Mvvm.ViewModels.Dashboards.SelectNewDisplayTypeViewModel>();
             viewModel.Configure(addNewDisplayState);
-            await Microsoft.Maui.Controls.Shell.Current.Navigation.PushModalAsync(new Pages.Dashboards.SelectNewDisplayTypePage(viewModel));
+            await navigationService.Navigation.PushModalAsync(new Pages.Dashboards.SelectNewDisplayTypePage(viewModel));
         }
 
         #endregion

@@ -30,10 +30,8 @@ internal static class RouteTable
         [nameof(AppShell.Route.PidSelectorPage)] = typeof(LoggableItemSelectionPage),
     };
 
-    /// <summary>Registers the page a route opens.</summary>
     public static void Register(string route, Type pageType) => Routes[route] = pageType;
 
-    /// <summary>Gets the page the user is on: the top modal page, else the current page of the window's page.</summary>
     public static Page? CurrentPage()
     {
         var window = Application.Current?.Windows.FirstOrDefault();
@@ -46,21 +44,16 @@ internal static class RouteTable
         return page;
     }
 
-    /// <summary>Gets the pages open in the window: those of the flyout's detail, then the modal ones.</summary>
     public static IEnumerable<Page> OpenPages()
     {
         var window = Application.Current?.Windows.FirstOrDefault();
         return ((window?.Page as FlyoutPage)?.Detail?.Navigation.NavigationStack ?? []).Concat(window?.ModalStack ?? []);
     }
 
-    /// <summary>Creates the page of a route, with the parameters of its query.</summary>
     public static object CreatePage(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more) =>
         Create(services, Routes.TryGetValue(Split(route, parameters, out var query), out var type) ? type : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route)),
             query.Values.Concat(more));
 
-    /// <summary>
-    /// Creates a page by its longest constructor: each parameter takes the first unused value that fits its type, else a service.
-    /// </summary>
     public static object Create(IServiceProvider services, Type type, IEnumerable<object> values)
     {
         var constructor = type.GetConstructors().MaxBy(c => c.GetParameters().Length)!;
@@ -72,7 +65,6 @@ internal static class RouteTable
         return constructor.Invoke([.. constructor.GetParameters().Select(Argument)]);
     }
 
-    /// <summary>Splits "Route?key=value&amp;…" into the route and its parameters, with those given.</summary>
     static string Split(string route, IDictionary<string, object>? given, out Dictionary<string, object> parameters)
     {
         var parts = route.Split('?', 2);
@@ -85,7 +77,6 @@ internal static class RouteTable
         return parts[0];
     }
 
-    /// <summary>Shows the page of a route modally; completes with its result when it closes.</summary>
     public static async Task<object?> ShowModalAsync(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more)
     {
         var host = CurrentPage() ?? throw new InvalidOperationException("There is no page to show the dialog on.");

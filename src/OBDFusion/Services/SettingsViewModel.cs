@@ -5,15 +5,11 @@ namespace OBDFusion.Services;
 /// </summary>
 public sealed class SettingsViewModel
 {
-    /// <summary>Gets how the app treats the screen while connected: 0 keeps it on.</summary>
     public int SystemInteraction { get; init; }
 
-    /// <summary>Gets a value indicating whether phones show the mini dashboard, and with it the status bar.</summary>
     public bool ShowMiniDashboardOnPhone { get; init; }
 
-    /// <summary>Gets a value indicating whether alerts make the phone vibrate.</summary>
     public bool IsVibrationEnabled { get; init; }
 
-    /// <summary>Gets the sound alerts play.</summary>
     public string NotificationSound { get; init; }
 }

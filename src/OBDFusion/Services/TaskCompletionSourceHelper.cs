@@ -8,7 +8,6 @@ namespace OBDFusion.Services;
 /// </summary>
 internal static class TaskCompletionSourceHelper
 {
-    /// <summary>Pushes a page and completes when it closes.</summary>
     public static async Task RunAwaiterOnPageAppearing(INavigation navigation, Page page)
     {
         var closed = WhenClosed(page);
@@ -16,15 +15,12 @@ internal static class TaskCompletionSourceHelper
         await closed;
     }
 
-    /// <summary>Completes when the page of a view model closes; true when the view model closed it with a positive result.</summary>
     public static Task<bool> RunAwaiterOnClosedEvent<TArgs>(IClosable<TArgs> viewModel, Task push)
         where TArgs : ClosedEventArgs => RunAwaiterOnClosedEvent(viewModel, push, null);
 
-    /// <inheritdoc cref="RunAwaiterOnClosedEvent{TArgs}(IClosable{TArgs}, Task, TArgs, Action{TArgs})"/>
     public static Task<bool> RunAwaiterOnPageAppearing<TArgs>(IClosable<TArgs> viewModel, Task push, TArgs defaultArgs, Action<TArgs> callback)
         where TArgs : ClosedEventArgs => RunAwaiterOnClosedEvent(viewModel, push, defaultArgs, callback);
 
-    /// <summary>Completes when the page of a view model closes, handing the callback how it closed, or <paramref name="defaultArgs"/> when the user went back.</summary>
     public static async Task<bool> RunAwaiterOnClosedEvent<TArgs>(IClosable<TArgs> viewModel, Task push, TArgs? defaultArgs, Action<TArgs>? callback = null)
         where TArgs : ClosedEventArgs
     {
@@ -61,7 +57,6 @@ internal static class TaskCompletionSourceHelper
         }
     }
 
-    /// <summary>Completes with <paramref name="result"/> when the page of a view model leaves the navigation stack.</summary>
     public static async Task<T> RunAwaiterOnPopped<T>(object viewModel, INavigation navigation, T result)
     {
         if (navigation.NavigationStack.LastOrDefault(p => p.BindingContext == viewModel) is { } page)
@@ -72,7 +67,6 @@ internal static class TaskCompletionSourceHelper
         return result;
     }
 
-    /// <summary>Completes when the page leaves its navigation or modal stack.</summary>
     public static Task WhenClosed(Page page)
     {
         var closed = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);

@@ -10,13 +10,10 @@ namespace OBDFusion.Pages.Common;
 /// </summary>
 public sealed class TermsOfUseViewModel(Preferences preferences) : ModalViewModel
 {
-    /// <summary>The preference that holds whether the user accepted the terms of use.</summary>
     public const string TermsOfUseAcceptedKey = "TermsOfUseAccepted";
 
-    /// <summary>Gets the state the page shows.</summary>
     public TermsOfUseViewModel Value => this;
 
-    /// <summary>Gets or sets a value indicating whether the accept and refuse buttons show.</summary>
     public bool ShowAgreeButtons { get; set; } = true;
 
     public string TermsOfUse => "Do not use the app while driving. Clearing trouble codes resets the emission monitors. The app's maker is not liable for damage or loss from its use.";
@@ -35,7 +32,6 @@ public sealed class TermsOfUseViewModel(Preferences preferences) : ModalViewMode
 
     public bool ShowAcceptButton => ShowAgreeButtons;
 
-    /// <summary>Gets a value indicating whether the user accepted the terms of use.</summary>
     public bool IsAccepted => preferences.Get(TermsOfUseAcceptedKey, false);
 
     public ICommand AcceptCommand => new RelayCommand(() => Answer(true));

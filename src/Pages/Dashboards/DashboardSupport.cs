@@ -11,10 +11,8 @@ using OCTech.Utilities.Settings.Dashboards;
 
 namespace OBDFusion.Pages.Dashboards
 {
-    /// <summary>Registers the dashboards.</summary>
     public static class DashboardServiceCollectionExtensions
     {
-        /// <summary>Registers the dashboard service, the dashboard view models and the map provider of map gauges.</summary>
         public static IServiceCollection AddDashboards(this IServiceCollection services)
         {
             services.AddSingleton<IDashboardService, DashboardService>();
@@ -36,24 +34,20 @@ namespace OBDFusion.Pages.Dashboards
 
 namespace OBDFusion.Extensions
 {
-    /// <summary>Helpers for layouts.</summary>
     public static class LayoutExtensions
     {
-        /// <summary>Sets the background colour, or the fallback, and shows or hides the layout's grid lines.</summary>
         public static void SetBackgroundColor(this Layout layout, Color? background, Color fallback, bool showGridLines)
         {
             layout.BackgroundColor = background ?? fallback;
             layout.ChildrenAsViews<GridLinesView>().ForEach(g => g.ShowGridLines = showGridLines);
         }
 
-        /// <summary>Gets the children of a type.</summary>
         public static List<T> ChildrenAsViews<T>(this Layout layout) => layout.Children.OfType<T>().ToList();
     }
 }
 
 namespace OBDFusion.Styles
 {
-    /// <summary>The colours of graphs and dashboards.</summary>
     public static partial class GraphColors
     {
         public static readonly Color CarbonBlack = Color.FromArgb("#1E1E1E");
@@ -62,22 +56,18 @@ namespace OBDFusion.Styles
 
 namespace OBDFusion.Interfaces
 {
-    /// <summary>The parameters the vehicle offers.</summary>
     public interface IPidServices
     {
     }
 
-    /// <summary>Filters of parameters.</summary>
     public interface IPidFilterServices
     {
     }
 
-    /// <summary>The gauges of the app.</summary>
     public interface IGaugeService
     {
     }
 
-    /// <summary>Caches of the app.</summary>
     public interface ICacheFCaches
     {
     }
@@ -85,7 +75,6 @@ namespace OBDFusion.Interfaces
 
 namespace OBDFusion.MauiMvvm
 {
-    /// <summary>Shows short messages at the bottom of the screen.</summary>
     public interface ISnackbarDisplayer
     {
     }

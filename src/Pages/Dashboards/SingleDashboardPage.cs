@@ -19,7 +19,6 @@ public sealed class SingleDashboardPage : ContentPage
     readonly DashboardPageViewModel viewModel;
     readonly DashboardLayout layout;
 
-    /// <summary>Initializes a page that shows a dashboard page.</summary>
     public SingleDashboardPage(OCTech.Dashboards.SingleDashboardPage dashboardPage, IItemDetailsViewModel itemDetailsViewModel)
     {
         page = dashboardPage;
@@ -45,7 +44,6 @@ public sealed class SingleDashboardPage : ContentPage
 
     public TabContentView TabContentView { get; } = new();
 
-    /// <inheritdoc />
     protected override void OnAppearing()
     {
         base.OnAppearing();
@@ -54,7 +52,6 @@ public sealed class SingleDashboardPage : ContentPage
         PlaceGauges();
     }
 
-    /// <inheritdoc />
     protected override void OnDisappearing()
     {
         viewModel.OnLostFocus();

@@ -17,7 +17,6 @@ public static partial class GraphColors
     public static readonly Color IntakeManifoldPressureYellow = Color.FromArgb("#FBC02D");
     public static readonly Color AbsoluteThrottlePositionOrangeWebsafe = Color.FromArgb("#FF9900");
 
-    /// <summary>Gets the colours in series order.</summary>
     public static Color[] All =>
     [
         CarbonBlack, EngInRed, DesignerBlue, IntakeAirTemperatureGreen, CoolantTemperatureRed, ThrottleAngle, EngineLoadPurple, EngineSpeedPink,

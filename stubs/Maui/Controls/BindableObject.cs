@@ -297,7 +297,6 @@ public abstract class BindingBase
 
     protected virtual object? SourceFor(BindableObject target) => ContextOf(target);
 
-    /// <summary>Gets the binding context a binding reads: the parent's for a binding of the binding context itself.</summary>
     protected object? ContextOf(BindableObject target) =>
         targetProperty == BindableObject.BindingContextProperty ? (target as Element)?.Parent?.BindingContext : target.BindingContext;
 
@@ -495,7 +494,6 @@ public sealed class Binding : BindingBase
     }
 }
 
-/// <summary>A binding through a getter, as the typed SetBinding overloads make; it re-reads on every change of its source.</summary>
 public sealed class TypedBinding<TSource, TProperty> : BindingBase
 {
     readonly Func<TSource, TProperty> getter;
@@ -682,7 +680,6 @@ static class PathValue
     }
 }
 
-/// <summary>Conversions that bindings and XAML apply between source and target types.</summary>
 public static class BindingConversion
 {
     public static object? ConvertTo(object? value, Type type)

@@ -19,10 +19,6 @@ public class Label : View, ITextStyle
     public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Label), FontAttributes.None);
     public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(Label));
     public static readonly BindableProperty LineBreakModeProperty = BindableProperty.Create(nameof(LineBreakMode), typeof(LineBreakMode), typeof(Label), LineBreakMode.WordWrap);
-    public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
-    public static readonly BindableProperty VerticalTextAlignmentProperty = BindableProperty.Create(nameof(VerticalTextAlignment), typeof(TextAlignment), typeof(Label), TextAlignment.Start);
-    public static readonly BindableProperty TextTypeProperty = BindableProperty.Create(nameof(TextType), typeof(TextType), typeof(Label), TextType.Text);
-    public static readonly BindableProperty TextDecorationsProperty = BindableProperty.Create(nameof(TextDecorations), typeof(TextDecorations), typeof(Label), TextDecorations.None);
     public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(Label), TextTransform.Default);
     public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Label), Thickness.Zero);
 
@@ -34,10 +30,10 @@ public class Label : View, ITextStyle
     public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
     public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
     public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty)!; set => SetValue(LineBreakModeProperty, value); }
-    public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty)!; set => SetValue(HorizontalTextAlignmentProperty, value); }
-    public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty)!; set => SetValue(VerticalTextAlignmentProperty, value); }
-    public TextType TextType { get => (TextType)GetValue(TextTypeProperty)!; set => SetValue(TextTypeProperty, value); }
-    public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty)!; set => SetValue(TextDecorationsProperty, value); }
+    public TextAlignment HorizontalTextAlignment { get; set; } = TextAlignment.Start;
+    public TextAlignment VerticalTextAlignment { get; set; } = TextAlignment.Start;
+    public TextType TextType { get; set; } = TextType.Text;
+    public TextDecorations TextDecorations { get; set; } = TextDecorations.None;
     public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
     public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
 
@@ -54,7 +50,6 @@ public class Label : View, ITextStyle
         }
     }
 
-    /// <summary>The text the label shows: its Text, or its spans joined.</summary>
     public string DisplayText => FormattedText != null ? string.Concat(FormattedText.Spans.Select(s => s.Text)) : Text ?? string.Empty;
 }
 
@@ -117,7 +112,6 @@ public class Button : View, ITextStyle
     public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Button), 14d);
     public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(Button), FontAttributes.None);
     public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(Button));
-    public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(Button));
     public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(int), typeof(Button), -1);
     public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(Button));
     public static readonly BindableProperty BorderWidthProperty = BindableProperty.Create(nameof(BorderWidth), typeof(double), typeof(Button), -1d);
@@ -137,7 +131,7 @@ public class Button : View, ITextStyle
     public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
     public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
     public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
-    public ImageSource? ImageSource { get => (ImageSource?)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
+    public ImageSource? ImageSource { get; set; }
     public int CornerRadius { get => (int)GetValue(CornerRadiusProperty)!; set => SetValue(CornerRadiusProperty, value); }
     public Color? BorderColor { get => (Color?)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
     public double BorderWidth { get => (double)GetValue(BorderWidthProperty)!; set => SetValue(BorderWidthProperty, value); }
@@ -146,7 +140,6 @@ public class Button : View, ITextStyle
     public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
     public bool IsPressed { get; private set; }
 
-    /// <summary>Presses and releases the button, as a tap does: Pressed, Released, Clicked and the command.</summary>
     public void SendClicked()
     {
         if (!IsEnabled)
@@ -205,10 +198,9 @@ public class ImageButton : View
 public class Image : View
 {
     public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image));
-    public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(Image), Aspect.AspectFit);
 
     public ImageSource? Source { get => (ImageSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-    public Aspect Aspect { get => (Aspect)GetValue(AspectProperty)!; set => SetValue(AspectProperty, value); }
+    public Aspect Aspect { get; set; } = Aspect.AspectFit;
     public bool IsLoading => false;
 }
 
@@ -224,12 +216,9 @@ public abstract class InputView : View, ITextStyle
         propertyChanged: (b, o, n) => ((InputView)b).OnTextChanged((string?)o, (string?)n));
     public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(InputView));
     public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(InputView));
-    public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(nameof(IsReadOnly), typeof(bool), typeof(InputView), false);
-    public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(InputView), Keyboard.Default);
     public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(InputView), 14d);
     public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(InputView), FontAttributes.None);
     public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(InputView));
-    public static readonly BindableProperty CursorPositionProperty = BindableProperty.Create(nameof(CursorPosition), typeof(int), typeof(InputView), 0);
     public static readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(TextTransform), typeof(InputView), TextTransform.Default);
 
     public event EventHandler<TextChangedEventArgs>? TextChanged;
@@ -237,20 +226,19 @@ public abstract class InputView : View, ITextStyle
     public string? Text { get => (string?)GetValue(TextProperty); set => SetValue(TextProperty, value); }
     public string? Placeholder { get => (string?)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
     public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-    public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty)!; set => SetValue(IsReadOnlyProperty, value); }
-    public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty)!; set => SetValue(KeyboardProperty, value); }
+    public bool IsReadOnly { get; set; } = false;
+    public Keyboard Keyboard { get; set; } = Keyboard.Default;
     [System.ComponentModel.TypeConverter(typeof(FontSizeConverter))]
     public double FontSize { get => (double)GetValue(FontSizeProperty)!; set => SetValue(FontSizeProperty, value); }
     public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty)!; set => SetValue(FontAttributesProperty, value); }
     public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
-    public int CursorPosition { get => (int)GetValue(CursorPositionProperty)!; set => SetValue(CursorPositionProperty, value); }
+    public int CursorPosition { get; set; } = 0;
     public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty)!; set => SetValue(TextTransformProperty, value); }
     public TextAlignment HorizontalTextAlignment { get; set; }
     public TextAlignment VerticalTextAlignment { get; set; }
 
     protected virtual void OnTextChanged(string? oldValue, string? newValue) => TextChanged?.Invoke(this, new TextChangedEventArgs(oldValue, newValue));
 
-    /// <summary>Ends editing, as the return key does.</summary>
     public virtual void SendCompleted()
     {
     }
@@ -258,17 +246,14 @@ public abstract class InputView : View, ITextStyle
 
 public class Entry : InputView
 {
-    public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(Entry), false);
-    public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(Entry));
     public static readonly BindableProperty ReturnCommandParameterProperty = BindableProperty.Create(nameof(ReturnCommandParameter), typeof(object), typeof(Entry));
-    public static readonly BindableProperty ClearButtonVisibilityProperty = BindableProperty.Create(nameof(ClearButtonVisibility), typeof(ClearButtonVisibility), typeof(Entry), ClearButtonVisibility.Never);
 
     public event EventHandler? Completed;
 
-    public bool IsPassword { get => (bool)GetValue(IsPasswordProperty)!; set => SetValue(IsPasswordProperty, value); }
-    public ICommand? ReturnCommand { get => (ICommand?)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
+    public bool IsPassword { get; set; } = false;
+    public ICommand? ReturnCommand { get; set; }
     public object? ReturnCommandParameter { get => GetValue(ReturnCommandParameterProperty); set => SetValue(ReturnCommandParameterProperty, value); }
-    public ClearButtonVisibility ClearButtonVisibility { get => (ClearButtonVisibility)GetValue(ClearButtonVisibilityProperty)!; set => SetValue(ClearButtonVisibilityProperty, value); }
+    public ClearButtonVisibility ClearButtonVisibility { get; set; } = ClearButtonVisibility.Never;
     public ReturnType ReturnType { get; set; }
 
     public override void SendCompleted()
@@ -294,12 +279,11 @@ public class Editor : InputView
 
 public class SearchBar : InputView
 {
-    public static readonly BindableProperty SearchCommandProperty = BindableProperty.Create(nameof(SearchCommand), typeof(ICommand), typeof(SearchBar));
     public static readonly BindableProperty SearchCommandParameterProperty = BindableProperty.Create(nameof(SearchCommandParameter), typeof(object), typeof(SearchBar));
 
     public event EventHandler? SearchButtonPressed;
 
-    public ICommand? SearchCommand { get => (ICommand?)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
+    public ICommand? SearchCommand { get; set; }
     public object? SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
 
     public override void SendCompleted()
@@ -363,7 +347,6 @@ public class RadioButton : TemplatedView
         propertyChanged: (b, _, n) => ((RadioButton)b).OnIsCheckedChanged((bool)n));
     public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(object), typeof(RadioButton));
     public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(object), typeof(RadioButton));
-    public static readonly BindableProperty GroupNameProperty = BindableProperty.Create(nameof(GroupName), typeof(string), typeof(RadioButton));
     public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(RadioButton));
 
     public event EventHandler<CheckedChangedEventArgs>? CheckedChanged;
@@ -371,7 +354,7 @@ public class RadioButton : TemplatedView
     public bool IsChecked { get => (bool)GetValue(IsCheckedProperty)!; set => SetValue(IsCheckedProperty, value); }
     public object? Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     public object? Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
-    public string? GroupName { get => (string?)GetValue(GroupNameProperty); set => SetValue(GroupNameProperty, value); }
+    public string? GroupName { get; set; }
     public Color? TextColor { get => (Color?)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
     public double FontSize { get; set; }
 
@@ -423,7 +406,6 @@ public class Slider : View
     public double Value { get => (double)GetValue(ValueProperty)!; set => SetValue(ValueProperty, value); }
     public ICommand? DragCompletedCommand { get; set; }
 
-    /// <summary>Moves the thumb to a value, as a drag does.</summary>
     public void SendDrag(double value)
     {
         DragStarted?.Invoke(this, EventArgs.Empty);
@@ -437,7 +419,6 @@ public class Stepper : View
 {
     public static readonly BindableProperty MinimumProperty = BindableProperty.Create(nameof(Minimum), typeof(double), typeof(Stepper), 0d);
     public static readonly BindableProperty MaximumProperty = BindableProperty.Create(nameof(Maximum), typeof(double), typeof(Stepper), 100d);
-    public static readonly BindableProperty IncrementProperty = BindableProperty.Create(nameof(Increment), typeof(double), typeof(Stepper), 1d);
     public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(Stepper), 0d, BindingMode.TwoWay,
         coerceValue: (b, v) => Math.Clamp((double)v, ((Stepper)b).Minimum, Math.Max(((Stepper)b).Minimum, ((Stepper)b).Maximum)),
         propertyChanged: (b, o, n) => ((Stepper)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
@@ -446,7 +427,7 @@ public class Stepper : View
 
     public double Minimum { get => (double)GetValue(MinimumProperty)!; set => SetValue(MinimumProperty, value); }
     public double Maximum { get => (double)GetValue(MaximumProperty)!; set => SetValue(MaximumProperty, value); }
-    public double Increment { get => (double)GetValue(IncrementProperty)!; set => SetValue(IncrementProperty, value); }
+    public double Increment { get; set; } = 1d;
     public double Value { get => (double)GetValue(ValueProperty)!; set => SetValue(ValueProperty, value); }
 }
 
@@ -473,7 +454,6 @@ public class Picker : View
     public BindingBase? ItemDisplayBinding { get; set; }
     public TextAlignment HorizontalTextAlignment { get; set; }
 
-    /// <summary>The texts of the choices, as the platform's picker shows them.</summary>
     public IReadOnlyList<string> DisplayItems =>
         ItemsSource == null ? Items.ToList() : ItemsSource.Cast<object?>().Select(DisplayText).ToList();
 
@@ -543,9 +523,7 @@ public class BoxView : View
 
 public class GraphicsView : View
 {
-    public static readonly BindableProperty DrawableProperty = BindableProperty.Create(nameof(Drawable), typeof(IDrawable), typeof(GraphicsView));
-
-    public IDrawable? Drawable { get => (IDrawable?)GetValue(DrawableProperty); set => SetValue(DrawableProperty, value); }
+    public IDrawable? Drawable { get; set; }
 
     public void Invalidate() => OnPropertyChanged(nameof(Drawable));
 }
@@ -597,7 +575,6 @@ public class WebView : View
 
     public WebViewSource? Source { get => (WebViewSource?)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
 
-    /// <summary>The page's text, as far as the text screen can show it.</summary>
     public string DisplayText => Source switch
     {
         HtmlWebViewSource html => System.Text.RegularExpressions.Regex.Replace(html.Html ?? string.Empty, "<[^>]+>", " ").Trim(),
@@ -642,7 +619,6 @@ public class MenuItem : Element
 
     protected void OnClicked() => Clicked?.Invoke(this, EventArgs.Empty);
 
-    /// <summary>Activates the item, as a tap on it does.</summary>
     public void Activate()
     {
         if (!IsEnabled)
@@ -916,7 +892,6 @@ public abstract class ImageSource : Element, IImageSource
 
     public static implicit operator ImageSource(Uri uri) => FromUri(uri);
 
-    /// <summary>What the text screen shows for this image.</summary>
     public abstract string Describe();
 }
 
@@ -950,12 +925,11 @@ public sealed class StreamImageSource : ImageSource
 
 public sealed class FontImageSource : ImageSource
 {
-    public static readonly BindableProperty GlyphProperty = BindableProperty.Create(nameof(Glyph), typeof(string), typeof(FontImageSource));
     public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(FontImageSource));
     public static readonly BindableProperty SizeProperty = BindableProperty.Create(nameof(Size), typeof(double), typeof(FontImageSource), 30d);
     public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(FontImageSource));
 
-    public string? Glyph { get => (string?)GetValue(GlyphProperty); set => SetValue(GlyphProperty, value); }
+    public string? Glyph { get; set; }
     public Color? Color { get => (Color?)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
     public double Size { get => (double)GetValue(SizeProperty)!; set => SetValue(SizeProperty, value); }
     public string? FontFamily { get => (string?)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }

@@ -62,7 +62,6 @@ public abstract class Element : BindableObject, IElement
     public string? AutomationId { get => (string?)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
     public string? StyleId { get; set; }
 
-    /// <summary>The name scope that XAML registers x:Name values in; the root of a loaded XAML file owns one.</summary>
     internal INameScope? NameScope { get; set; }
 
     public Element? Parent
@@ -112,10 +111,8 @@ public abstract class Element : BindableObject, IElement
 
     IElement? IElement.Parent => Parent;
 
-    /// <summary>The children in tree order, as the text screen and resource lookup walk them.</summary>
     public IReadOnlyList<Element> LogicalChildren => logicalChildren;
 
-    /// <summary>Finds the sources of the element's and its descendants' RelativeSource bindings again, as their ancestors changed.</summary>
     static void ReapplyRelativeBindings(Element element)
     {
         element.ApplyRelativeBindings();
@@ -233,7 +230,6 @@ public abstract class Element : BindableObject, IElement
         base.OnBindingContextChanged();
     }
 
-    /// <summary>Finds a resource by key in this element, its parents and then the application.</summary>
     public bool TryFindResource(string key, out object? value)
     {
         for (Element? element = this; element != null; element = element.Parent)
@@ -278,25 +274,13 @@ public class VisualElement : NavigableElement, IView, IResourcesProvider
 {
     public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(VisualElement), true);
     public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true);
-    public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(double), typeof(VisualElement), 1d);
     public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(VisualElement));
     public static readonly BindableProperty BackgroundProperty = BindableProperty.Create(nameof(Background), typeof(Brush), typeof(VisualElement));
-    public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create(nameof(WidthRequest), typeof(double), typeof(VisualElement), -1d);
-    public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
-    public static readonly BindableProperty MaximumWidthRequestProperty = BindableProperty.Create(nameof(MaximumWidthRequest), typeof(double), typeof(VisualElement), double.PositiveInfinity);
-    public static readonly BindableProperty MaximumHeightRequestProperty = BindableProperty.Create(nameof(MaximumHeightRequest), typeof(double), typeof(VisualElement), double.PositiveInfinity);
     public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(double), typeof(VisualElement), -1d);
     public static readonly BindableProperty HeightProperty = BindableProperty.Create(nameof(Height), typeof(double), typeof(VisualElement), -1d);
     public static readonly BindableProperty XProperty = BindableProperty.Create(nameof(X), typeof(double), typeof(VisualElement), 0d);
     public static readonly BindableProperty YProperty = BindableProperty.Create(nameof(Y), typeof(double), typeof(VisualElement), 0d);
-    public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
-    public static readonly BindableProperty RotationYProperty = BindableProperty.Create(nameof(RotationY), typeof(double), typeof(VisualElement), 0d);
-    public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
-    public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
     public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create(nameof(IsFocused), typeof(bool), typeof(VisualElement), false);
-    public static readonly BindableProperty FlowDirectionProperty = BindableProperty.Create(nameof(FlowDirection), typeof(FlowDirection), typeof(VisualElement), FlowDirection.MatchParent);
-    public static readonly BindableProperty ZIndexProperty = BindableProperty.Create(nameof(ZIndex), typeof(int), typeof(VisualElement), 0);
-    public static readonly BindableProperty ShadowProperty = BindableProperty.Create(nameof(Shadow), typeof(Shadow), typeof(VisualElement));
     public static readonly BindableProperty BehaviorsProperty = BindableProperty.Create(nameof(Behaviors), typeof(IList<Behavior>), typeof(VisualElement));
     public static readonly BindableProperty TriggersProperty = BindableProperty.Create(nameof(Triggers), typeof(IList<TriggerBase>), typeof(VisualElement));
 
@@ -315,27 +299,27 @@ public class VisualElement : NavigableElement, IView, IResourcesProvider
 
     public bool IsVisible { get => (bool)GetValue(IsVisibleProperty)!; set => SetValue(IsVisibleProperty, value); }
     public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty)!; set => SetValue(IsEnabledProperty, value); }
-    public double Opacity { get => (double)GetValue(OpacityProperty)!; set => SetValue(OpacityProperty, value); }
+    public double Opacity { get; set; } = 1d;
     public Color? BackgroundColor { get => (Color?)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
     public Brush? Background { get => (Brush?)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
-    public double WidthRequest { get => (double)GetValue(WidthRequestProperty)!; set => SetValue(WidthRequestProperty, value); }
-    public double HeightRequest { get => (double)GetValue(HeightRequestProperty)!; set => SetValue(HeightRequestProperty, value); }
-    public double MaximumWidthRequest { get => (double)GetValue(MaximumWidthRequestProperty)!; set => SetValue(MaximumWidthRequestProperty, value); }
-    public double MaximumHeightRequest { get => (double)GetValue(MaximumHeightRequestProperty)!; set => SetValue(MaximumHeightRequestProperty, value); }
+    public double WidthRequest { get; set; } = -1d;
+    public double HeightRequest { get; set; } = -1d;
+    public double MaximumWidthRequest { get; set; } = double.PositiveInfinity;
+    public double MaximumHeightRequest { get; set; } = double.PositiveInfinity;
     public double Width => (double)GetValue(WidthProperty)!;
     public double Height => (double)GetValue(HeightProperty)!;
     public double X => (double)GetValue(XProperty)!;
     public double Y => (double)GetValue(YProperty)!;
     public Rect Bounds => new(X, Y, Width, Height);
     public Rect Frame => Bounds;
-    public double Rotation { get => (double)GetValue(RotationProperty)!; set => SetValue(RotationProperty, value); }
-    public double RotationY { get => (double)GetValue(RotationYProperty)!; set => SetValue(RotationYProperty, value); }
-    public double Scale { get => (double)GetValue(ScaleProperty)!; set => SetValue(ScaleProperty, value); }
-    public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty)!; set => SetValue(InputTransparentProperty, value); }
+    public double Rotation { get; set; } = 0d;
+    public double RotationY { get; set; } = 0d;
+    public double Scale { get; set; } = 1d;
+    public bool InputTransparent { get; set; } = false;
     public bool IsFocused => (bool)GetValue(IsFocusedProperty)!;
-    public FlowDirection FlowDirection { get => (FlowDirection)GetValue(FlowDirectionProperty)!; set => SetValue(FlowDirectionProperty, value); }
-    public int ZIndex { get => (int)GetValue(ZIndexProperty)!; set => SetValue(ZIndexProperty, value); }
-    public Shadow? Shadow { get => (Shadow?)GetValue(ShadowProperty); set => SetValue(ShadowProperty, value); }
+    public FlowDirection FlowDirection { get; set; } = FlowDirection.MatchParent;
+    public int ZIndex { get; set; } = 0;
+    public Shadow? Shadow { get; set; }
 
     public IList<Behavior> Behaviors => behaviors ??= new BehaviorCollection(this);
     public IList<TriggerBase> Triggers => triggers ??= CreateTriggers();
@@ -361,7 +345,6 @@ public class VisualElement : NavigableElement, IView, IResourcesProvider
         return collection;
     }
 
-    /// <summary>Gives the element a size, as a layout pass would, and raises SizeChanged.</summary>
     public void Layout(Rect bounds)
     {
         var changed = bounds.Width != Width || bounds.Height != Height;
@@ -479,13 +462,12 @@ public class View : VisualElement, IViewWithGestures
 {
     public static readonly BindableProperty MarginProperty = BindableProperty.Create(nameof(Margin), typeof(Thickness), typeof(View), Thickness.Zero);
     public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Create(nameof(HorizontalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
-    public static readonly BindableProperty VerticalOptionsProperty = BindableProperty.Create(nameof(VerticalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
 
     ObservableCollection<IGestureRecognizer>? gestureRecognizers;
 
     public Thickness Margin { get => (Thickness)GetValue(MarginProperty)!; set => SetValue(MarginProperty, value); }
     public LayoutOptions HorizontalOptions { get => (LayoutOptions)GetValue(HorizontalOptionsProperty)!; set => SetValue(HorizontalOptionsProperty, value); }
-    public LayoutOptions VerticalOptions { get => (LayoutOptions)GetValue(VerticalOptionsProperty)!; set => SetValue(VerticalOptionsProperty, value); }
+    public LayoutOptions VerticalOptions { get; set; } = LayoutOptions.Fill;
 
     public IList<IGestureRecognizer> GestureRecognizers
     {
@@ -523,7 +505,6 @@ public class ResourceDictionary : IDictionary<string, object>, IEnumerable
     public ICollection<ResourceDictionary> MergedDictionaries => merged;
     public Uri? Source { get; set; }
 
-    /// <summary>Raised when a dictionary's value changes, with its key; dynamic resources follow it.</summary>
     internal static event Action<ResourceDictionary, string>? ValueChanged;
 
     public object this[string key]
@@ -859,7 +840,6 @@ public sealed class TapGestureRecognizer : GestureRecognizer
     public object? CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
     public ButtonsMask Buttons { get; set; } = ButtonsMask.Primary;
 
-    /// <summary>Runs the tap as the platform would when the user taps the view.</summary>
     public void SendTapped(View sender)
     {
         if (Command?.CanExecute(CommandParameter) ?? true)
@@ -1029,7 +1009,6 @@ public static class SemanticProperties
 
 public static class ViewExtensions
 {
-
     public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Set(() => view.Rotation = rotation);
 
     public static Task<bool> RotateYTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Set(() => view.RotationY = rotation);

@@ -120,7 +120,6 @@ public sealed class ItemsViewScrolledEventArgs : EventArgs
 {
 }
 
-/// <summary>A view that shows one child per item of its ItemsSource, made from ItemTemplate.</summary>
 public abstract class ItemsView : View
 {
     public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsView),
@@ -143,7 +142,6 @@ public abstract class ItemsView : View
     public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
     public ItemsUpdatingScrollMode ItemsUpdatingScrollMode { get; set; }
 
-    /// <summary>The items with the views made for them, in order.</summary>
     public IReadOnlyList<(object? Item, Element View)> RealizedItems => realized;
 
     public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) =>
@@ -180,7 +178,6 @@ public abstract class ItemsView : View
         }
     }
 
-    /// <summary>The items to show, flattened where the view groups them.</summary>
     protected virtual IEnumerable<(object? Item, DataTemplate? Template)> ItemsToShow()
     {
         foreach (var item in ItemsSource?.Cast<object?>() ?? [])
@@ -261,7 +258,6 @@ public abstract class ItemsView : View
 
     protected internal override IEnumerable<Element> VisibleChildren => realized.Select(r => r.View);
 
-    /// <summary>Selects an item, as a tap on it does.</summary>
     public virtual void SendItemTapped(object? item)
     {
     }
@@ -344,10 +340,9 @@ public class GroupableItemsView : SelectableItemsView
 {
     public static readonly BindableProperty IsGroupedProperty = BindableProperty.Create(nameof(IsGrouped), typeof(bool), typeof(GroupableItemsView), false,
         propertyChanged: (b, _, _) => ((ItemsView)b).Realize());
-    public static readonly BindableProperty GroupHeaderTemplateProperty = BindableProperty.Create(nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(GroupableItemsView));
 
     public bool IsGrouped { get => (bool)GetValue(IsGroupedProperty)!; set => SetValue(IsGroupedProperty, value); }
-    public DataTemplate? GroupHeaderTemplate { get => (DataTemplate?)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
+    public DataTemplate? GroupHeaderTemplate { get; set; }
 
     protected override IEnumerable<(object? Item, DataTemplate? Template)> ItemsToShow()
     {
@@ -382,19 +377,17 @@ public class CarouselView : ItemsView
     public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int), typeof(CarouselView), 0, BindingMode.TwoWay,
         propertyChanged: (b, o, n) => ((CarouselView)b).OnPositionChanged((int)o, (int)n));
     public static readonly BindableProperty CurrentItemProperty = BindableProperty.Create(nameof(CurrentItem), typeof(object), typeof(CarouselView), null, BindingMode.TwoWay);
-    public static readonly BindableProperty IndicatorViewProperty = BindableProperty.Create(nameof(IndicatorView), typeof(IndicatorView), typeof(CarouselView));
 
     public event EventHandler<PositionChangedEventArgs>? PositionChanged;
     public event EventHandler<CurrentItemChangedEventArgs>? CurrentItemChanged;
 
     public int Position { get => (int)GetValue(PositionProperty)!; set => SetValue(PositionProperty, value); }
     public object? CurrentItem { get => GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
-    public IndicatorView? IndicatorView { get => (IndicatorView?)GetValue(IndicatorViewProperty); set => SetValue(IndicatorViewProperty, value); }
+    public IndicatorView? IndicatorView { get; set; }
     public bool Loop { get; set; }
     public bool IsSwipeEnabled { get; set; } = true;
     public LinearItemsLayout ItemsLayout { get; set; } = LinearItemsLayout.Horizontal;
 
-    /// <summary>Scrolling to an item shows it: the position follows.</summary>
     public CarouselView() => ScrollToRequested += (_, e) =>
     {
         var index = e.Item != null ? RealizedItems.ToList().FindIndex(r => Equals(r.Item, e.Item)) : e.Index;
@@ -434,10 +427,9 @@ public sealed class CurrentItemChangedEventArgs(object? previousItem, object? cu
 public class IndicatorView : View
 {
     public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int), typeof(IndicatorView), 0, BindingMode.TwoWay);
-    public static readonly BindableProperty CountProperty = BindableProperty.Create(nameof(Count), typeof(int), typeof(IndicatorView), 0);
 
     public int Position { get => (int)GetValue(PositionProperty)!; set => SetValue(PositionProperty, value); }
-    public int Count { get => (int)GetValue(CountProperty)!; set => SetValue(CountProperty, value); }
+    public int Count { get; set; } = 0;
     public IEnumerable? ItemsSource { get; set; }
 }
 
@@ -496,7 +488,6 @@ public class ListView : ItemsView
 {
     public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(ListView), null, BindingMode.OneWayToSource,
         propertyChanged: (b, _, n) => ((ListView)b).ItemSelected?.Invoke(b, new SelectedItemChangedEventArgs(n, -1)));
-    public static readonly BindableProperty IsGroupingEnabledProperty = BindableProperty.Create(nameof(IsGroupingEnabled), typeof(bool), typeof(ListView), false);
     public static readonly BindableProperty IsRefreshingProperty = BindableProperty.Create(nameof(IsRefreshing), typeof(bool), typeof(ListView), false, BindingMode.TwoWay);
 
     public ListView()
@@ -512,7 +503,7 @@ public class ListView : ItemsView
     public event EventHandler? Refreshing;
 
     public object? SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-    public bool IsGroupingEnabled { get => (bool)GetValue(IsGroupingEnabledProperty)!; set => SetValue(IsGroupingEnabledProperty, value); }
+    public bool IsGroupingEnabled { get; set; } = false;
     public bool IsRefreshing { get => (bool)GetValue(IsRefreshingProperty)!; set => SetValue(IsRefreshingProperty, value); }
     public ListViewSelectionMode SelectionMode { get; set; } = ListViewSelectionMode.Single;
     public SeparatorVisibility SeparatorVisibility { get; set; }
@@ -559,7 +550,6 @@ public class ListView : ItemsView
     }
 }
 
-/// <summary>Attached properties that fill any layout with one child per item.</summary>
 public static class BindableLayout
 {
     public static readonly BindableProperty ItemsSourceProperty = BindableProperty.CreateAttached("ItemsSource", typeof(IEnumerable), typeof(BindableLayout), null,

@@ -12,7 +12,6 @@ namespace Microsoft.Maui.Controls;
 public abstract class Layout : View, IList<IView>, IPaddingElement
 {
     public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout), Thickness.Zero);
-    public static readonly BindableProperty IsClippedToBoundsProperty = BindableProperty.Create(nameof(IsClippedToBounds), typeof(bool), typeof(Layout), false);
 
     readonly ObservableCollection<IView> children = new();
 
@@ -23,7 +22,7 @@ public abstract class Layout : View, IList<IView>, IPaddingElement
 
     public IList<IView> Children => this;
     public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
-    public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty)!; set => SetValue(IsClippedToBoundsProperty, value); }
+    public bool IsClippedToBounds { get; set; } = false;
     public int Count => children.Count;
     public bool IsReadOnly => false;
 
@@ -136,9 +135,7 @@ sealed class CastList<T>(IList<IView> inner) : IList<T>
 
 public class StackBase : Layout
 {
-    public static readonly BindableProperty SpacingProperty = BindableProperty.Create(nameof(Spacing), typeof(double), typeof(StackBase), 0d);
-
-    public double Spacing { get => (double)GetValue(SpacingProperty)!; set => SetValue(SpacingProperty, value); }
+    public double Spacing { get; set; } = 0d;
 }
 
 public class StackLayout : StackBase
@@ -406,11 +403,10 @@ public sealed class DoubleCollection : ObservableCollection<double>
 
 public class Frame : ContentView
 {
-    public static readonly BindableProperty HasShadowProperty = BindableProperty.Create(nameof(HasShadow), typeof(bool), typeof(Frame), true);
     public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(float), typeof(Frame), -1f);
     public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(Frame));
 
-    public bool HasShadow { get => (bool)GetValue(HasShadowProperty)!; set => SetValue(HasShadowProperty, value); }
+    public bool HasShadow { get; set; } = true;
     public float CornerRadius { get => (float)GetValue(CornerRadiusProperty)!; set => SetValue(CornerRadiusProperty, value); }
     public Color? BorderColor { get => (Color?)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
 }

@@ -24,7 +24,6 @@ public interface INavigation
     void RemovePage(Page page);
 }
 
-/// <summary>The navigation of a page: the stack of the nearest NavigationPage, and the modal stack of its window.</summary>
 sealed class NavigationProxy(NavigableElement owner) : INavigation
 {
     internal static INavigation For(NavigableElement element) => new NavigationProxy(element);
@@ -114,7 +113,6 @@ public sealed class ModalPoppedEventArgs(Page modal) : EventArgs
     public Page Modal { get; } = modal;
 }
 
-/// <summary>An alert, action sheet or prompt that a page shows and the user answers.</summary>
 public sealed class AlertRequest
 {
     readonly TaskCompletionSource<string?> completion = new(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -137,7 +135,6 @@ public sealed class AlertRequest
     public string Text { get; set; }
     public Task<string?> Task => completion.Task;
 
-    /// <summary>Answers the alert with the button the user pressed; for a prompt, the accept button gives the typed text.</summary>
     public void Answer(string? button)
     {
         Application.Current?.Windows.FirstOrDefault()?.RemoveAlert(this);
@@ -149,9 +146,7 @@ public class Page : VisualElement, ILayout
 {
     public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page));
     public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(Page));
-    public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(nameof(IsBusy), typeof(bool), typeof(Page), false);
     public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Page), Thickness.Zero);
-    public static readonly BindableProperty BackgroundImageSourceProperty = BindableProperty.Create(nameof(BackgroundImageSource), typeof(ImageSource), typeof(Page));
 
     bool appeared;
 
@@ -177,13 +172,12 @@ public class Page : VisualElement, ILayout
 
     public string? Title { get => (string?)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
     public ImageSource? IconImageSource { get => (ImageSource?)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
-    public bool IsBusy { get => (bool)GetValue(IsBusyProperty)!; set => SetValue(IsBusyProperty, value); }
+    public bool IsBusy { get; set; } = false;
     public Thickness Padding { get => (Thickness)GetValue(PaddingProperty)!; set => SetValue(PaddingProperty, value); }
-    public ImageSource? BackgroundImageSource { get => (ImageSource?)GetValue(BackgroundImageSourceProperty); set => SetValue(BackgroundImageSourceProperty, value); }
+    public ImageSource? BackgroundImageSource { get; set; }
     public IList<ToolbarItem> ToolbarItems { get; }
     public bool HasAppeared => appeared;
 
-    /// <summary>The window the page is shown in, through its parents.</summary>
     public Window? Window
     {
         get
@@ -202,7 +196,6 @@ public class Page : VisualElement, ILayout
 
     internal Window? WindowOwner { get; set; }
 
-    /// <summary>The pages that are on screen when this page is: the page a container currently shows.</summary>
     internal virtual IEnumerable<Page> ShownChildren => [];
 
     public virtual void SendAppearing()
@@ -504,8 +497,6 @@ public class FlyoutPage : Page
 {
     public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create(nameof(IsPresented), typeof(bool), typeof(FlyoutPage), false, BindingMode.TwoWay,
         propertyChanged: (b, _, _) => ((FlyoutPage)b).IsPresentedChanged?.Invoke(b, EventArgs.Empty));
-    public static readonly BindableProperty IsGestureEnabledProperty = BindableProperty.Create(nameof(IsGestureEnabled), typeof(bool), typeof(FlyoutPage), true);
-    public static readonly BindableProperty FlyoutLayoutBehaviorProperty = BindableProperty.Create(nameof(FlyoutLayoutBehavior), typeof(FlyoutLayoutBehavior), typeof(FlyoutPage), FlyoutLayoutBehavior.Default);
 
     Page? flyout;
     Page? detail;
@@ -513,8 +504,8 @@ public class FlyoutPage : Page
     public event EventHandler? IsPresentedChanged;
 
     public bool IsPresented { get => (bool)GetValue(IsPresentedProperty)!; set => SetValue(IsPresentedProperty, value); }
-    public bool IsGestureEnabled { get => (bool)GetValue(IsGestureEnabledProperty)!; set => SetValue(IsGestureEnabledProperty, value); }
-    public FlyoutLayoutBehavior FlyoutLayoutBehavior { get => (FlyoutLayoutBehavior)GetValue(FlyoutLayoutBehaviorProperty)!; set => SetValue(FlyoutLayoutBehaviorProperty, value); }
+    public bool IsGestureEnabled { get; set; } = true;
+    public FlyoutLayoutBehavior FlyoutLayoutBehavior { get; set; } = FlyoutLayoutBehavior.Default;
 
     public Page Flyout
     {
@@ -641,7 +632,6 @@ public class TabbedPage : MultiPage<Page>
     public new IPlatformElementConfiguration<T, TabbedPage> On<T>() where T : IConfigPlatform => new PlatformElementConfiguration<T, TabbedPage>(this);
 }
 
-/// <summary>A Shell that nothing in this app creates: <see cref="Current"/> is the main page only where it is a Shell.</summary>
 public class Shell : Page
 {
     public static Shell? Current => Application.Current?.Windows.FirstOrDefault()?.Page as Shell;
@@ -649,7 +639,6 @@ public class Shell : Page
     public Page? CurrentPage => null;
 }
 
-/// <summary>A window: its page, the modal pages over it and the alerts on top, and its size.</summary>
 public class Window : NavigableElement
 {
     public static readonly BindableProperty PageProperty = BindableProperty.Create(nameof(Page), typeof(Page), typeof(Window),
@@ -683,7 +672,6 @@ public class Window : NavigableElement
     public IReadOnlyList<AlertRequest> Alerts => alerts;
     public bool IsActivated { get; private set; }
 
-    /// <summary>The page the user sees: the top modal page, else the window's page.</summary>
     public Page? TopPage => modalStack.LastOrDefault() ?? Page;
 
     void OnPageChanged(Page? old, Page? page)
@@ -706,7 +694,6 @@ public class Window : NavigableElement
         }
     }
 
-    /// <summary>Opens the window, as the platform does once the app has started.</summary>
     public void SendCreatedAndActivated()
     {
         Created?.Invoke(this, EventArgs.Empty);
@@ -717,7 +704,6 @@ public class Window : NavigableElement
         TopPage?.SendAppearing();
     }
 
-    /// <summary>Sets the window size, as a rotation or a resize does.</summary>
     public void Resize(double width, double height)
     {
         Width = width;
@@ -858,7 +844,6 @@ public class Application : Element, IResourcesProvider, IApplication
     protected virtual Window CreateWindow(IActivationState? activationState) =>
         new(pendingMainPage ?? throw new NotImplementedException("Either set MainPage or override CreateWindow."));
 
-    /// <summary>Creates and opens the first window, as the platform does at start.</summary>
     public Window OpenFirstWindow(IActivationState? activationState)
     {
         var window = CreateWindow(activationState);
@@ -930,7 +915,6 @@ sealed class PlatformElementConfiguration<TPlatform, TElement>(TElement element)
     public TElement Element { get; } = element;
 }
 
-/// <summary>Holds an element's platform-specific settings; its name keys the mappings that customize them.</summary>
 public class PlatformConfigurationRegistry
 {
 }

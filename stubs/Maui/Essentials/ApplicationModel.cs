@@ -9,7 +9,6 @@ namespace Microsoft.Maui.ApplicationModel
     {
         static readonly Dictionary<Type, PermissionStatus> StandInStatuses = new();
 
-        /// <summary>Sets what the user answers for <typeparamref name="TPermission"/> from now on; the default is Granted.</summary>
         public static void SetStandInStatus<TPermission>(PermissionStatus status) where TPermission : BasePermission
         {
             lock (StandInStatuses)
@@ -58,7 +57,6 @@ namespace Microsoft.Maui.ApplicationModel
 
     public static class Browser
     {
-        /// <summary>The addresses the app asked the browser to open, oldest first.</summary>
         public static List<Uri> Opened { get; } = new();
 
         public static Task<bool> OpenAsync(string uri, BrowserLaunchMode launchMode)
@@ -130,7 +128,6 @@ namespace Microsoft.Maui.ApplicationModel.Communication
         Task ComposeAsync(EmailMessage? message);
     }
 
-    /// <summary>A mail composer that keeps each composed mail instead of opening the mail app.</summary>
     public static class Email
     {
         public static IEmail Default { get; } = new EmailImplementation();

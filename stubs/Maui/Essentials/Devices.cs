@@ -111,7 +111,6 @@ public static class DeviceDisplay
         remove => Display.MainDisplayInfoChanged -= value;
     }
 
-    /// <summary>Changes the display, as a rotation does: the windows take its size in points and MainDisplayInfoChanged is raised on the UI thread.</summary>
     public static void SetStandInDisplayInfo(DisplayInfo displayInfo)
     {
         Display.MainDisplayInfo = displayInfo;
@@ -145,7 +144,6 @@ public static class Vibration
 {
     public static IVibration Default { get; } = new VibrationImplementation();
 
-    /// <summary>The durations the app asked the motor to vibrate for, oldest first.</summary>
     public static List<TimeSpan> Vibrations { get; } = new();
 
     sealed class VibrationImplementation : IVibration

@@ -58,7 +58,6 @@ namespace Microsoft.Maui.Maps.Platform
 {
     using Microsoft.Maui.Maps.Handlers;
 
-    /// <summary>The map's platform view; the handler that made it owns it.</summary>
     public partial class MauiMKMapView
     {
         public MauiMKMapView(IMapHandler handler) => Handler = handler;
@@ -139,13 +138,9 @@ namespace Microsoft.Maui.Controls.Maps
 {
     public class Pin : Element, IMapPin
     {
-        public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(Pin), default(string));
-        public static readonly BindableProperty AddressProperty = BindableProperty.Create(nameof(Address), typeof(string), typeof(Pin), default(string));
-        public static readonly BindableProperty LocationProperty = BindableProperty.Create(nameof(Location), typeof(Location), typeof(Pin), default(Location));
-
-        public string Label { get => (string)GetValue(LabelProperty)!; set => SetValue(LabelProperty, value); }
-        public string? Address { get => (string?)GetValue(AddressProperty); set => SetValue(AddressProperty, value); }
-        public Location Location { get => (Location)GetValue(LocationProperty)!; set => SetValue(LocationProperty, value); }
+        public string Label { get; set; } = default(string);
+        public string? Address { get; set; } = default(string);
+        public Location Location { get; set; } = default(Location);
         public object? MarkerId { get; set; }
 
         public override string ToString() => string.Create(CultureInfo.InvariantCulture, $"{Label} ({Location?.Latitude:0.#####}, {Location?.Longitude:0.#####})");
@@ -153,7 +148,6 @@ namespace Microsoft.Maui.Controls.Maps
 
     public class Map : View, IMap
     {
-        public static readonly BindableProperty MapTypeProperty = BindableProperty.Create(nameof(MapType), typeof(MapType), typeof(Map), MapType.Street);
         public static readonly BindableProperty VisibleRegionProperty = BindableProperty.Create(nameof(VisibleRegion), typeof(MapSpan), typeof(Map));
 
         readonly ObservableCollection<Pin> pins = new();
@@ -162,10 +156,9 @@ namespace Microsoft.Maui.Controls.Maps
 
         public Map(MapSpan region) : this() => MoveToRegion(region);
 
-        public MapType MapType { get => (MapType)GetValue(MapTypeProperty)!; set => SetValue(MapTypeProperty, value); }
+        public MapType MapType { get; set; } = MapType.Street;
         public IList<Pin> Pins => pins;
 
-        /// <summary>The region shown, which MoveToRegion sets.</summary>
         public MapSpan? VisibleRegion { get => (MapSpan?)GetValue(VisibleRegionProperty); private set => SetValue(VisibleRegionProperty, value); }
 
         IList<IMapPin> IMap.Pins => pins.Cast<IMapPin>().ToList();

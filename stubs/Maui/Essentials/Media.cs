@@ -36,7 +36,6 @@ public static class TextToSpeech
 {
     public static ITextToSpeech Default { get; } = new TextToSpeechImplementation();
 
-    /// <summary>The texts spoken so far, oldest first.</summary>
     public static List<string> Spoken { get; } = new();
 
     sealed class TextToSpeechImplementation : ITextToSpeech

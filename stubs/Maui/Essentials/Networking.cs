@@ -26,7 +26,6 @@ public static class Connectivity
 
     public static IConnectivity Current => Implementation;
 
-    /// <summary>Changes the network, as leaving Wi-Fi range does; ConnectivityChanged is raised on the UI thread when something changed.</summary>
     public static void SetStandInNetwork(NetworkAccess access, params ConnectionProfile[] profiles)
     {
         if (access == Implementation.NetworkAccess && profiles.SequenceEqual(Implementation.ConnectionProfiles))

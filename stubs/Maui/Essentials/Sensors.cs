@@ -7,7 +7,6 @@ namespace Microsoft.Maui.Devices.Sensors;
 
 public enum SensorSpeed { Default, UI, Game, Fastest }
 
-/// <summary>A sensor that, while monitored, raises ReadingChanged on the UI thread with readings computed from the seconds since start-up.</summary>
 abstract class SensorStandIn<TArgs> where TArgs : EventArgs
 {
     Timer? timer;
@@ -53,7 +52,6 @@ abstract class SensorStandIn<TArgs> where TArgs : EventArgs
 
     protected abstract TArgs Read(double seconds);
 
-    /// <summary>The phone's heading in radians: it swings slowly to either side, as in a car taking bends.</summary>
     protected static double Heading(double seconds) => Math.Sin(0.1 * seconds);
 }
 
@@ -146,7 +144,6 @@ public static class Magnetometer
 {
     public static IMagnetometer Default { get; private set; } = new MagnetometerImplementation();
 
-    /// <summary>Replaces the default magnetometer, as a platform head does with its own implementation.</summary>
     public static void SetDefault(IMagnetometer implementation) => Default = implementation;
 
     sealed class MagnetometerImplementation : SensorStandIn<MagnetometerChangedEventArgs>, IMagnetometer
@@ -207,10 +204,8 @@ public class Location
     public double? Altitude { get; set; }
     public double? Accuracy { get; set; }
 
-    /// <summary>Metres per second.</summary>
     public double? Speed { get; set; }
 
-    /// <summary>Degrees clockwise from north.</summary>
     public double? Course { get; set; }
 
     public override string ToString() => string.Create(CultureInfo.InvariantCulture,
@@ -226,7 +221,6 @@ public static class Geolocation
 {
     public static IGeolocation Default { get; } = new GeolocationImplementation();
 
-    /// <summary>A car driving at 48 km/h, clockwise, round a 1.5 km circle about Apple Park, since start-up.</summary>
     sealed class GeolocationImplementation : IGeolocation
     {
         const double CenterLatitude = 37.3349, CenterLongitude = -122.0090, Radius = 1500, Speed = 13.4, MetresPerDegree = 111_320;

@@ -9,7 +9,6 @@ namespace Microsoft.Maui.Storage;
 
 public static class FileSystem
 {
-    /// <summary>The folder named by MAUI_APP_DATA_DIRECTORY, else LocalApplicationData/OBDFusion.</summary>
     public static string AppDataDirectory => Directory.CreateDirectory(
         Environment.GetEnvironmentVariable("MAUI_APP_DATA_DIRECTORY") is { Length: > 0 } folder
             ? folder
@@ -27,7 +26,6 @@ public static class FileSystem
     }
 }
 
-/// <summary>Sections of string values in a JSON file in the data folder; read again when the folder changes, written on each change.</summary>
 sealed class JsonStore(string fileName)
 {
     internal static readonly string[] FileNames = ["preferences.json", "securestorage.json"];
@@ -206,7 +204,6 @@ public class FilePickerFileType
 
     public FilePickerFileType(IDictionary<DevicePlatform, IEnumerable<string>> fileTypes) => this.fileTypes = fileTypes;
 
-    /// <summary>The file name endings of the iOS types, or of all types when none is given for iOS.</summary>
     internal string[] Extensions => (fileTypes.TryGetValue(DevicePlatform.iOS, out var types) ? types : fileTypes.Values.SelectMany(t => t))
         .SelectMany(type => type switch
         {
@@ -225,7 +222,6 @@ public class PickOptions
 
 public static class FilePicker
 {
-    /// <summary>Shows the files of the data folder as a modal page; a tap on one picks it, Cancel or back picks nothing.</summary>
     public static Task<FileResult?> PickAsync(PickOptions? options = null) => MainThread.InvokeOnMainThreadAsync(() => Show(options));
 
     static async Task<FileResult?> Show(PickOptions? options)

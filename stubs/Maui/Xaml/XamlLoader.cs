@@ -46,7 +46,6 @@ public static class Extensions
 
     static readonly Dictionary<Type, string> Registered = new();
 
-    /// <summary>Registers the XAML of a type that loads it with <see cref="LoadFromXaml{TXaml}(TXaml, Type)"/>.</summary>
     public static void RegisterXaml(Type type, string xaml)
     {
         lock (Registered)
@@ -55,7 +54,6 @@ public static class Extensions
         }
     }
 
-    /// <summary>Loads the XAML registered for <paramref name="callingType"/> and sets that type's fields named in it.</summary>
     public static TXaml LoadFromXaml<TXaml>(this TXaml view, Type callingType)
     {
         string xaml;
@@ -77,7 +75,6 @@ public static class Extensions
     }
 }
 
-/// <summary>Turns XAML text into objects: elements, properties, bindings, resources, templates and event handlers.</summary>
 public static class XamlLoader
 {
     const string X = "http://schemas.microsoft.com/winfx/2009/xaml";
@@ -748,7 +745,6 @@ public static class XamlLoader
     static string NamespaceOf(string prefix, XElement element) =>
         prefix.Length == 0 ? element.GetDefaultNamespace().NamespaceName : element.GetNamespaceOfPrefix(prefix)?.NamespaceName ?? string.Empty;
 
-    /// <summary>Splits "{Name a, B=c, D={E f}}" into its name, positional and named arguments.</summary>
     static (string Name, List<string> Positional, Dictionary<string, string> Named) ParseMarkup(string text)
     {
         var inner = text.Trim()[1..^1].Trim();
@@ -926,7 +922,6 @@ public static class XamlLoader
     }
 }
 
-/// <summary>The conversions from XAML attribute text to property values.</summary>
 public static class XamlValues
 {
     public static object? FromString(string text, Type type)

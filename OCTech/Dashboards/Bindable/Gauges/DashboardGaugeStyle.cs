@@ -4,16 +4,10 @@ using OCTech.Mvvm.ViewModels.Dashboards.Style;
 
 namespace OCTech.Dashboards.Bindable.Gauges;
 
-/// <summary>Where an arc gauge's arc lies.</summary>
 public enum ArcLocation { Top, Bottom, Left, Right }
 
-/// <summary>The face of a clock gauge.</summary>
 public enum ClockShape { Round, Square }
 
-/// <summary>
-/// The look of a gauge, as its designer edits it. The warning zones split the gauge's range: the base zone up to
-/// <see cref="MiddleStart"/>, the middle zone up to <see cref="TopStart"/> (both in percent of the range), then the top zone.
-/// </summary>
 public class DashboardGaugeStyle
 {
     public bool ShowValue { get; set; } = true;
@@ -75,7 +69,6 @@ public class DashboardGaugeStyle
     }
 }
 
-/// <summary>The providers that gauges render with.</summary>
 public static class GaugeRenderingProvider
 {
     public static Func<IMapProvider?>? MapProviderFactory { get; set; }

@@ -2,7 +2,6 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace OCTech.Maui.Services.Utilities;
 
-/// <summary>The theme state that the app's pages follow.</summary>
 public static class VehicleDevice
 {
     public static event EventHandler<bool>? AppThemeStateChanged;

@@ -10,7 +10,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Maui.ViewModels.Dashboards;
 
-/// <summary>A gauge on a dashboard: its configuration, the latest value and the text its face shows.</summary>
 public abstract class GaugeViewModel(GaugeConfiguration configuration) : ObservableObject, IGaugeViewModel
 {
     readonly List<double> history = new();
@@ -99,7 +98,6 @@ public abstract class GaugeViewModel(GaugeConfiguration configuration) : Observa
     public override string ToString() => Text;
 }
 
-/// <summary>A dial: the needle's direction, the value and the scale.</summary>
 public sealed class RadialGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IRadialGaugeViewModel
 {
     protected override string Format()
@@ -111,25 +109,21 @@ public sealed class RadialGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(
     }
 }
 
-/// <summary>The value in digits.</summary>
 public sealed class DigitalGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IDigitalGaugeViewModel
 {
     protected override string Format() => $"{Title}: {ValueText}";
 }
 
-/// <summary>The latest values as a line.</summary>
 public sealed class GraphGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IGraphGaugeViewModel
 {
     protected override string Format() => $"{Title}: {ValueText} {string.Concat(History.Select(v => "▁▂▃▄▅▆▇█"[(int)Math.Round(Scale(v) * 7)]))}".TrimEnd();
 }
 
-/// <summary>A button with the value and its peak.</summary>
 public sealed class PushButtonGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IPushButtonGaugeViewModel
 {
     protected override string Format() => $"({Title}) {ValueText}" + (DashboardGaugeStyle.ShowPeak && Peak is { } peak ? $" peak {Number(peak)}" : string.Empty);
 }
 
-/// <summary>An arc that fills with the value, from its start.</summary>
 public sealed class ArcGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IArcGaugeViewModel
 {
     protected override string Format()
@@ -140,7 +134,6 @@ public sealed class ArcGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c),
     }
 }
 
-/// <summary>A map centred on the vehicle.</summary>
 public sealed class MapGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IMapGaugeViewModel
 {
     public override bool UsesPid => false;
@@ -157,7 +150,6 @@ public sealed class MapGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c),
         string.Create(CultureInfo.InvariantCulture, $"{Title}: {l.Latitude:0.00000}, {l.Longitude:0.00000} {GaugeConfiguration.MapDisplayMode}") + (DashboardGaugeStyle.HasWebbedPath ? " with path" : string.Empty);
 }
 
-/// <summary>The time of day.</summary>
 public sealed class ClockGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c), IClockGaugeViewModel
 {
     public override bool UsesPid => false;
@@ -165,7 +157,6 @@ public sealed class ClockGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c
     protected override string Format() => $"{Title}: {DateTime.Now.ToString(DashboardGaugeStyle.Use24Hour ? "HH:mm:ss" : "h:mm:ss tt", CultureInfo.InvariantCulture)} ({DashboardGaugeStyle.ClockShape})";
 }
 
-/// <summary>The vehicle's heading.</summary>
 public sealed class CompassGaugeViewModel(GaugeConfiguration c) : GaugeViewModel(c)
 {
     public override bool UsesPid => false;

@@ -1,6 +1,5 @@
 namespace OCTech.Mvvm.Core.Extensions;
 
-/// <summary>Describes exceptions.</summary>
 public static class ExceptionExtensions
 {
     public static string CollectAllMessages(this Exception exception)

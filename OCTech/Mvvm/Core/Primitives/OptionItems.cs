@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace OCTech.Mvvm.Core.Primitives;
 
-/// <summary>An item of a single-selection list.</summary>
 public class SingleOptionItem : ObservableObject
 {
     bool isSelected;
@@ -24,24 +23,20 @@ public class SingleOptionItem : ObservableObject
     public override string ToString() => Title;
 }
 
-/// <summary>An item of a multiple-selection list.</summary>
 public class MultipleOptionItem : SingleOptionItem
 {
 }
 
-/// <summary>An option of a list: the key it stands for and the title shown.</summary>
 public sealed record KeyValueOption(string Key, string Title)
 {
     public override string ToString() => Title;
 }
 
-/// <summary>An item of a list grouped by name.</summary>
 public interface IGroupableItem
 {
     string GroupName { get; }
 }
 
-/// <summary>Tells whether a list has items: true when the count is above zero.</summary>
 public sealed class SelectableItemsToBooleanValueConverter : IValueConverter
 {
     public object? Convert(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture) => value is int count && count > 0;
@@ -49,7 +44,6 @@ public sealed class SelectableItemsToBooleanValueConverter : IValueConverter
     public object? ConvertBack(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
 }
 
-/// <summary>How a row of a name and details list shows.</summary>
 public enum NameDetailsRowType
 {
     Default,
@@ -59,7 +53,6 @@ public enum NameDetailsRowType
     Image,
 }
 
-/// <summary>A row of a name and details list: the group it belongs to, a name and its value, and a picture.</summary>
 public class NameDetails
 {
     public NameDetails Value => this;
@@ -77,7 +70,6 @@ public class NameDetails
     public NameDetailsRowType RowType { get; init; }
 }
 
-/// <summary>A group of name and details rows, under a header with a picture.</summary>
 public class NameDetailsGroup(IEnumerable<NameDetails> rows) : List<NameDetails>(rows)
 {
     public NameDetailsGroup Value => this;
@@ -89,7 +81,6 @@ public class NameDetailsGroup(IEnumerable<NameDetails> rows) : List<NameDetails>
     public Lazy<ImageSource?>? ImageSource { get; init; }
 }
 
-/// <summary>Picks the template of a name and details row by its type.</summary>
 public sealed class NameDetailsRowTemplateSelector : DataTemplateSelector
 {
     public DataTemplate? FolderTemplate { get; set; }
@@ -106,7 +97,6 @@ public sealed class NameDetailsRowTemplateSelector : DataTemplateSelector
     } ?? DefaultTemplate!;
 }
 
-/// <summary>Gets the colours of the app's resources by name, as the PID lists colour their text.</summary>
 public sealed class PidColorConverter
 {
     public object ConvertFromInvariantString(string name) =>

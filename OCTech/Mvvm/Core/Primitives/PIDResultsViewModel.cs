@@ -3,7 +3,6 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.Core.Primitives;
 
-/// <summary>The detailed readouts of some values read from the vehicle: value, request, control unit, data bytes and time.</summary>
 public sealed class PIDResultsViewModel(IEnumerable<PIDResponse> responses)
 {
     public IReadOnlyList<string> Results { get; } = [.. responses.SelectMany(r => new[]

@@ -8,7 +8,6 @@ using OCTech.Mvvm.ViewModels;
 
 namespace OCTech.Mvvm.Core.ViewModels;
 
-/// <summary>A list of name and details rows, for example a trouble code's self-help.</summary>
 public class NameDetailsCollectionViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     public NameDetailsCollectionViewModel(IErrorService errorService, IEnumerable<object> rows, string title)
@@ -26,13 +25,11 @@ public class NameDetailsCollectionViewModel : ObservableObject, IClosable<Closed
     public void Close(bool dialogResult) => Closed?.Invoke(this, new ClosedEventArgs(dialogResult));
 }
 
-/// <summary>A grouped list of name and details rows with images.</summary>
 public interface INameDetailsImageGroupedViewModel
 {
     IReadOnlyList<NameDetailsGroup> GroupedRows { get; }
 }
 
-/// <summary>A grouped list of name and details rows with images.</summary>
 public class NameDetailsImageGroupedViewModel(IEnumerable<NameDetailsGroup> groups) : ObservableObject, INameDetailsImageGroupedViewModel, IClosable<ClosedEventArgs>
 {
     public event EventHandler<ClosedEventArgs>? Closed;
@@ -42,7 +39,6 @@ public class NameDetailsImageGroupedViewModel(IEnumerable<NameDetailsGroup> grou
     public void Close(bool dialogResult) => Closed?.Invoke(this, new ClosedEventArgs(dialogResult));
 }
 
-/// <summary>A simple list the user picks from: select all, deselect all or cancel; the page's result is the selected items.</summary>
 public class SimpleListViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     public SimpleListViewModel(string title, IEnumerable<SingleOptionItem> items)

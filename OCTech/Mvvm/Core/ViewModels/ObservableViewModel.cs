@@ -6,13 +6,11 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace OCTech.Mvvm.Core.ViewModels;
 
-/// <summary>A view model that tells its children when to refresh.</summary>
 public interface IObservableViewModel : INotifyPropertyChanged
 {
     void Refresh();
 }
 
-/// <summary>The base of the app's view models: property changes, and a refresh request its children follow.</summary>
 public abstract class ObservableViewModel : ObservableObject, IObservableViewModel, IDisposable
 {
     public void Refresh() => OnPropertyChanged(nameof(Refresh));
@@ -37,7 +35,6 @@ public abstract class ObservableViewModel : ObservableObject, IObservableViewMod
     }
 }
 
-/// <summary>An observable collection that adds many items with one change notice.</summary>
 public class ObservableRangeCollection<T> : ObservableCollection<T>
 {
     public void AddRange(IEnumerable<T> items)

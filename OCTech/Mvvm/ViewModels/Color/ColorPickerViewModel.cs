@@ -7,10 +7,6 @@ using MauiColor = Microsoft.Maui.Graphics.Color;
 
 namespace OCTech.Mvvm.ViewModels.Color;
 
-/// <summary>
-/// The colour picker: a colour as hue, saturation and brightness (HSB), from 0 to 1, with its alpha.
-/// The page closes with the chosen colour, or with none when cancelled.
-/// </summary>
 public class ColorPickerViewModel : ModalViewModel
 {
     double hue;

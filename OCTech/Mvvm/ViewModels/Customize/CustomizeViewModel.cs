@@ -8,7 +8,6 @@ using OCTech.InAppPurchasing.Services;
 
 namespace OCTech.Mvvm.ViewModels.Customize;
 
-/// <summary>The vehicle's customizable features: a tap moves a feature to its next option; features marked as extra need the paid Customize extra.</summary>
 public sealed class CustomizeViewModel : ObservableObject
 {
     public const string CustomizeProductId = "customize";
@@ -72,7 +71,6 @@ public sealed class CustomizeViewModel : ObservableObject
     }
 }
 
-/// <summary>A customizable feature of one module of the vehicle.</summary>
 public sealed class CustomizeFeature(string module, string name, bool needsExtra, params string[] options) : ObservableObject
 {
     string value = options[0];
@@ -100,7 +98,6 @@ public sealed class CustomizeFeature(string module, string name, bool needsExtra
     public string Summary => $"{Module}: {Name}: {Value}{(NeedsExtra ? " (extra)" : string.Empty)}";
 }
 
-/// <summary>The history of the changes made to the vehicle's features, grouped by module; kept under the app's data folder.</summary>
 public sealed class CustomizeHistoryViewModel : ObservableObject
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "Customize", "History.json");
@@ -123,7 +120,6 @@ public sealed class CustomizeHistoryViewModel : ObservableObject
     }
 }
 
-/// <summary>One change of a feature.</summary>
 public sealed class CustomizeHistoryItem
 {
     public string Module { get; set; } = string.Empty;
@@ -139,7 +135,6 @@ public sealed class CustomizeHistoryItem
     public override string ToString() => $"{Time:g} {Feature}: {From} -> {To}";
 }
 
-/// <summary>The changes made to one module.</summary>
 public sealed class CustomizeHistoryItemsGroupedByModule(string module, IEnumerable<CustomizeHistoryItem> items) : List<CustomizeHistoryItem>(items)
 {
     public string Module { get; } = module;

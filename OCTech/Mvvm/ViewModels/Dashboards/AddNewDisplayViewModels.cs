@@ -8,16 +8,11 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards;
 
-/// <summary>A gauge type the add-a-display wizard offers.</summary>
 public sealed record GaugeTypeOption(GaugeType GaugeType, string Description)
 {
     public override string ToString() => $"{GaugeType}: {Description}";
 }
 
-/// <summary>
-/// A step of the add-a-display wizard. The steps fill one <see cref="AddNewDisplayState"/>: the type and its value, the style,
-/// then the arc's location or the clock's shape where the type asks for them; after the last step the gauge is added.
-/// </summary>
 public abstract class AddNewDisplayStepViewModel(IServiceProvider services, int step) : NextSequencerViewModel
 {
     public AddNewDisplayState State { get; private set; } = new();
@@ -54,7 +49,6 @@ public abstract class AddNewDisplayStepViewModel(IServiceProvider services, int 
     }
 }
 
-/// <summary>The first step: the gauge type and, where the type shows one, the value.</summary>
 public sealed class SelectNewDisplayTypeViewModel(IServiceProvider services) : AddNewDisplayStepViewModel(services, 0)
 {
     public event EventHandler<List<GaugeTypeOption>>? AnalzyedDictionary;
@@ -95,7 +89,6 @@ public sealed class SelectNewDisplayTypeViewModel(IServiceProvider services) : A
     protected override NextSequencerViewModel? OnSkip() => OnNext();
 }
 
-/// <summary>The style step: a template for the gauge's look.</summary>
 public sealed class SelectNewDisplayStyleViewModel(IServiceProvider services) : AddNewDisplayStepViewModel(services, 1)
 {
     public event EventHandler<List<DashboardGaugeStyleRowGroup>>? AnalzyedDictionary;
@@ -111,7 +104,6 @@ public sealed class SelectNewDisplayStyleViewModel(IServiceProvider services) : 
     }
 }
 
-/// <summary>The arc gauge step: where its arc lies.</summary>
 public sealed class SelectArcGaugeLocationViewModel(IServiceProvider services) : AddNewDisplayStepViewModel(services, 2)
 {
     public ArcLocation[] Locations { get; } = Enum.GetValues<ArcLocation>();
@@ -125,7 +117,6 @@ public sealed class SelectArcGaugeLocationViewModel(IServiceProvider services) :
     }
 }
 
-/// <summary>The clock step: the clock's face.</summary>
 public sealed class SelectClockShapeViewModel(IServiceProvider services) : AddNewDisplayStepViewModel(services, 3)
 {
     public ClockShape[] Shapes { get; } = Enum.GetValues<ClockShape>();

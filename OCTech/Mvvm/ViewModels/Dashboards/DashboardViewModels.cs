@@ -20,7 +20,6 @@ using AppCoreColor = OCTech.Core.Graphics.Color;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards;
 
-/// <summary>The live data page: the dashboards of the active vehicle, each opened on its own page.</summary>
 public sealed class DashboardViewModel(IDashboardService dashboardService, Preferences preferences, IServiceProvider services)
     : ObservableObject, ILifecycleResponder
 {
@@ -86,7 +85,6 @@ public sealed class DashboardViewModel(IDashboardService dashboardService, Prefe
     }
 }
 
-/// <summary>One dashboard page: its gauges, fed with live values while the page is shown, and their actions.</summary>
 public sealed partial class DashboardPageViewModel : ObservableObject, IItemDetailsViewModel, IReadPIDs
 {
     readonly IPIDMonitor monitor;
@@ -273,7 +271,6 @@ public sealed partial class DashboardPageViewModel : ObservableObject, IItemDeta
     }
 }
 
-/// <summary>The settings of a dashboard page: its background colour, chosen with the colour picker.</summary>
 public sealed partial class DashboardSettingsViewModel(IServiceProvider services, IErrorService errorService) : ObservableObject
 {
     [ObservableProperty]
@@ -287,7 +284,6 @@ public sealed partial class DashboardSettingsViewModel(IServiceProvider services
         ColorPageBackground = await services.GetRequiredService<IDialogService>().DisplayColorPickerAsync(ColorPageBackground ?? OCTech.Core.Graphics.Colors.Black, errorService) ?? ColorPageBackground);
 }
 
-/// <summary>Moves the gauges of a dashboard page, in the portrait or the landscape layout; each move is saved.</summary>
 public sealed partial class GaugeLocationEditorViewModel(IDashboardService dashboardService) : ObservableObject
 {
     SingleDashboardPage? page;

@@ -3,7 +3,6 @@ using OCTech.Utilities.VehicleReporting;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>Reads the diagnostic report of the connected vehicle: vehicle, VIN, protocol, trouble codes and monitor status.</summary>
 public sealed class DiagnosticReportViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     IReadOnlyList<VehicleReportRow> rows = [];

@@ -5,7 +5,6 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>Reads the freeze frame (mode 02): the values a control unit saved when it stored a code, in the user's units.</summary>
 public sealed class FreezeFrameViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     public ObservableCollection<PIDResponse> Values { get; } = [];

@@ -6,7 +6,6 @@ using OCTech.OBD2.Parameters.Responses;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>Shows the live values of the parameters the vehicle supports, read through the PID monitor while the page is shown.</summary>
 public sealed class PIDValuesViewModel(ScanTool scanTool, IPIDMonitor monitor) : VehicleReadingViewModel(scanTool), IReadPIDs
 {
     public ObservableCollection<PIDResponse> Values { get; } = [];

@@ -3,7 +3,6 @@ using OCTech.Utilities.SavedCodes;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>A trouble code as the diagnostics pages show it.</summary>
 public class TroubleCodeModel
 {
     public string FullCode { get; set; } = string.Empty;

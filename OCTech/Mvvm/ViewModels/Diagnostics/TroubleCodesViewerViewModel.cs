@@ -4,7 +4,6 @@ using OCTech.OBD2.TroubleCodes;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>Reads and clears the vehicle's trouble codes and lists them per control unit.</summary>
 public sealed class TroubleCodesViewerViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     public ObservableCollection<TroubleCodeGroupViewModel> Groups { get; } = [];
@@ -42,7 +41,6 @@ public sealed class TroubleCodesViewerViewModel(ScanTool scanTool) : VehicleRead
     }
 }
 
-/// <summary>The trouble codes of one control unit.</summary>
 public sealed class TroubleCodeGroupViewModel(string name, IEnumerable<TroubleCodeModel> codes) : List<TroubleCodeModel>(codes)
 {
     public string Name { get; } = name;

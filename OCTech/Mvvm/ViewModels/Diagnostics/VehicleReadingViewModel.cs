@@ -5,7 +5,6 @@ using OCTech.OBD2.Exceptions;
 
 namespace OCTech.Mvvm.ViewModels.Diagnostics;
 
-/// <summary>A page's view model that reads the vehicle when its page is shown, and says how the read went in <see cref="Status"/>.</summary>
 public abstract class VehicleReadingViewModel(ScanTool scanTool) : ObservableObject, ILifecycleResponder
 {
     public const string NotConnectedMessage = "No adapter connected. Connect to the vehicle first.";

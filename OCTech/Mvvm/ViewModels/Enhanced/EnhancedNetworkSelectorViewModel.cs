@@ -4,10 +4,6 @@ using OCTech.OBD2.Protocol;
 
 namespace OCTech.Mvvm.ViewModels.Enhanced;
 
-/// <summary>
-/// Lets the user pick the network to talk to the vehicle on: any OBD-II protocol, or a CAN network for enhanced diagnostics.
-/// Picking one closes the page with it.
-/// </summary>
 public class EnhancedNetworkSelectorViewModel : ModalViewModel
 {
     NetworkType networkType;

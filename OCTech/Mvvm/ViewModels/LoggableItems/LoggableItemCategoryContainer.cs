@@ -6,21 +6,18 @@ using OCTech.AppCore.PIDs;
 
 namespace OCTech.Mvvm.ViewModels.LoggableItems;
 
-/// <summary>The groups that loggable items are listed in.</summary>
 public enum LoggableItemCategory
 {
     [Description("Loggable PIDs & Commands")]
     PidsAndCommands,
 }
 
-/// <summary>Names the categories.</summary>
 public static class LoggableItemCategoryExtensions
 {
     public static string Description(this LoggableItemCategory category) =>
         typeof(LoggableItemCategory).GetField(category.ToString())!.GetCustomAttribute<DescriptionAttribute>()!.Description;
 }
 
-/// <summary>A loggable item in a selection list.</summary>
 public class LoggableItemOption(LoggableItem item) : ObservableObject
 {
     bool isSelected;
@@ -36,25 +33,18 @@ public class LoggableItemOption(LoggableItem item) : ObservableObject
     }
 }
 
-/// <summary>Items that a dashboard shows as a picture, a graph, a gauge, text, a linear progress bar or a circular health bar.</summary>
 public class PictureOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <inheritdoc cref="PictureOption"/>
 public class GraphOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <inheritdoc cref="PictureOption"/>
 public class GaugeOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <inheritdoc cref="PictureOption"/>
 public class TextOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <inheritdoc cref="PictureOption"/>
 public class ProgressBarOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <inheritdoc cref="PictureOption"/>
 public class UICircularProgressBarOption(LoggableItem item) : LoggableItemOption(item);
 
-/// <summary>The items of one category, the view that lists them, and the selection rules: with single selection, selecting an item deselects the others.</summary>
 public class LoggableItemCategoryContainer
 {
     public LoggableItemCategoryContainer(LoggableItemCategory category, IEnumerable<LoggableItemOption> items, bool isSingleSelection)

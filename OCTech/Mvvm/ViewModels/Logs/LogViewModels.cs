@@ -17,7 +17,6 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Logs;
 
-/// <summary>The CSV logs and data logs, newest first: a tap opens a file's details, Play opens a data log for playback.</summary>
 public sealed class LogFilesViewModel : ObservableObject
 {
     readonly LoggingManager loggingManager;
@@ -76,13 +75,11 @@ public sealed class LogFilesViewModel : ObservableObject
     }
 }
 
-/// <summary>Tells how the device is held.</summary>
 public sealed class OrientationHelper
 {
     public bool IsPortrait() => DeviceDisplay.MainDisplayInfo.Orientation != DisplayOrientation.Landscape;
 }
 
-/// <summary>What the log details pages show of any log file.</summary>
 public interface ILogFileDetailsViewModel
 {
     string FileName { get; }
@@ -90,7 +87,6 @@ public interface ILogFileDetailsViewModel
     OrientationHelper OrientationHelper { get; }
 }
 
-/// <summary>The details of a CSV log: its first rows, the minimum and maximum of each column and the route; it renames and deletes the file.</summary>
 public sealed class LogFileDetailsViewModel(IErrorService errorService) : ObservableObject, ILogFileDetailsViewModel, IClosable<ClosedEventArgs>
 {
     CSVLogDisplayItem? logFile;
@@ -160,19 +156,16 @@ public sealed class LogFileDetailsViewModel(IErrorService errorService) : Observ
     }
 }
 
-/// <summary>An item of a data log with its smallest and largest value.</summary>
 public sealed record ItemPropertyValuePair(DataLogItem Item, double Min, double Max)
 {
     public override string ToString() => string.Create(CultureInfo.CurrentCulture, $"{Item}: min {Min:0.##}, max {Max:0.##}");
 }
 
-/// <summary>The minimum and maximum of one item, shown on its own page.</summary>
 public sealed record MinMaxValue(ItemPropertyValuePair? CurrentItemPropertyValuePair)
 {
     public override string ToString() => CurrentItemPropertyValuePair!.ToString();
 }
 
-/// <summary>The item shown last, and whether it shows.</summary>
 public sealed class LastUpdatedItemProperty
 {
     public ItemPropertyValuePair? Value { get; set; }
@@ -180,7 +173,6 @@ public sealed class LastUpdatedItemProperty
     public bool IsEnabled { get; set; }
 }
 
-/// <summary>The readings of a data log, for the items it holds.</summary>
 public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSystem)
 {
     public UnitSystem UnitsSystem => unitsSystem;
@@ -198,7 +190,6 @@ public sealed class TimestampedDataEntryCollectionViewModel(UnitSystem unitsSyst
         new(unitsSystem) { Items = [.. Items], EntryCollection = [.. EntryCollection.Select(e => e with { V = new(e.V) })] };
 }
 
-/// <summary>The details of a data log: a page for the whole log, then one page per item with its minimum and maximum.</summary>
 public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemProvider) : ObservableObject, ILogFileDetailsViewModel
 {
     int cutoff = 5;
@@ -249,7 +240,6 @@ public sealed class DataLogFileDetailsViewModel(IUnitSystemProvider unitSystemPr
     }
 }
 
-/// <summary>The adapter's message log, copied every half second while its page shows.</summary>
 public sealed class MessagesViewModel(IMessageLogService messageLogService)
 {
     CancellationTokenSource? polling;

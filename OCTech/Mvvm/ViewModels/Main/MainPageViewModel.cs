@@ -10,7 +10,6 @@ namespace OCTech.Mvvm.ViewModels.Main;
 
 using Color = Microsoft.Maui.Graphics.Color;
 
-/// <summary>The view model of the main menu and its flyout: the menu entries, the background, the usage messages and the device detection.</summary>
 public class MainPageViewModel : DataLoggingPlaybackViewModel, IHasForegroundProperties
 {
     const int UsageMessageLimit = 5;
@@ -109,7 +108,6 @@ public class MainPageViewModel : DataLoggingPlaybackViewModel, IHasForegroundPro
     }
 }
 
-/// <summary>Runs the menu once the adapter detection is done.</summary>
 public sealed class DeviceOptionsHelper
 {
     readonly MainPageViewModel viewModel;

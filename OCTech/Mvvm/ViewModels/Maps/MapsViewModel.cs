@@ -11,10 +11,8 @@ namespace OCTech.Mvvm.ViewModels.Maps;
 
 using Color = Microsoft.Maui.Graphics.Color;
 
-/// <summary>A point on a map: where, its value, its label and its colour.</summary>
 public sealed record MapWaypoint(double Latitude, double Longitude, string Label, Color? Color = null);
 
-/// <summary>The waypoints of a data log on a map, coloured by the value of one logged item.</summary>
 public sealed class MapsViewModel(LoggingManager loggingManager) : ObservableObject
 {
     readonly ColorMap colorMap = new(true, GraphMapping.Vertical);

@@ -3,15 +3,6 @@ using OCTech.OBD2.Meters;
 
 namespace OCTech.Mvvm.ViewModels.Monitors;
 
-/// <summary>
-/// A monitor test as the monitor pages list it: its name, value, limits and whether it passed.
-/// </summary>
-/// <param name="Name">The test's name.</param>
-/// <param name="Value">The measured value with its unit.</param>
-/// <param name="Min">The lowest passing value.</param>
-/// <param name="Max">The highest passing value.</param>
-/// <param name="Passed">Whether the value is within its limits.</param>
-/// <param name="Test">The mode 06 test, when the row is one.</param>
 public sealed record MonitorTestRow(string Name, string Value, string Min, string Max, bool Passed, UnitTest? Test = null)
 {
     public string Result => Passed ? "Pass" : "Fail";

@@ -6,7 +6,6 @@ using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Monitors;
 
-/// <summary>Reads the I/M readiness (mode 01 PID 01, or PID 41 for this drive cycle): the MIL, the code count and each monitor, complete or not.</summary>
 public sealed class IMReadinessViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     bool thisDriveCycle;
@@ -43,7 +42,6 @@ public sealed class IMReadinessViewModel(ScanTool scanTool) : VehicleReadingView
     }
 }
 
-/// <summary>Reads the oxygen sensor tests: mode 05, or the oxygen sensor monitors of mode 06 on vehicles without mode 05.</summary>
 public sealed class OxygenSensorsViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     public ObservableCollection<MonitorTestRow> Tests { get; } = [];
@@ -62,7 +60,6 @@ public sealed class OxygenSensorsViewModel(ScanTool scanTool) : VehicleReadingVi
     }
 }
 
-/// <summary>Reads the on-board monitoring test results (mode 06) of every control unit.</summary>
 public sealed class OnBoardMonitoringViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     public ObservableCollection<MonitorTestRow> Tests { get; } = [];
@@ -80,7 +77,6 @@ public sealed class OnBoardMonitoringViewModel(ScanTool scanTool) : VehicleReadi
     }
 }
 
-/// <summary>Reads the vehicle information (mode 09): the VIN, and each control unit's name, calibration IDs and CVNs.</summary>
 public sealed class VehicleInformationViewModel(ScanTool scanTool) : VehicleReadingViewModel(scanTool)
 {
     public ObservableCollection<string> Rows { get; } = [];

@@ -6,7 +6,6 @@ using OCTech.OBD2.Meters;
 
 namespace OCTech.Mvvm.ViewModels.Monitors;
 
-/// <summary>The test results of one monitor: each test of the monitor that <see cref="Meter"/> belongs to, read again from the vehicle.</summary>
 public sealed class TestResultsViewModel : IClosable<ClosedEventArgs>
 {
     UnitTest? meter;

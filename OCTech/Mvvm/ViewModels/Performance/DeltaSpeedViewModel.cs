@@ -4,7 +4,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Performance;
 
-/// <summary>Times how long the vehicle takes to go from one speed to a higher one, in the user's units.</summary>
 public sealed class DeltaSpeedViewModel : ObservableObject
 {
     readonly PerformanceViewModel performance;

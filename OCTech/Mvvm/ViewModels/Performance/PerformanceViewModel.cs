@@ -10,7 +10,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Performance;
 
-/// <summary>Monitors the vehicle speed for the performance pages: connects when needed, and hands each speed to the quarter-mile and delta-speed timers.</summary>
 public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder, IReadPIDs
 {
     static readonly PID VehicleSpeed = StandardPIDs.Get(0x0D)!;
@@ -94,7 +93,6 @@ public sealed class PerformanceViewModel : ObservableObject, ILifecycleResponder
     }
 }
 
-/// <summary>The command that asks the user which parameters the monitor may read; while it is active, leaving the page keeps monitoring.</summary>
 public sealed class SetPIDMonitoringPermissionsCommand
 {
     public bool IsActive { get; set; }

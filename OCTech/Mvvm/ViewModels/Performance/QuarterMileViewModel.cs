@@ -9,7 +9,6 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Performance;
 
-/// <summary>Times a run from standstill: the time and speed at each distance up to the one the user picked, and the time to each speed split.</summary>
 public sealed class QuarterMileViewModel : ObservableObject
 {
     static readonly int[] SplitSpeeds = [30, 60, 100];
@@ -145,7 +144,6 @@ public sealed class QuarterMileViewModel : ObservableObject
     }
 }
 
-/// <summary>A distance a run is timed to; in a finished run, the time and speed at which it was passed.</summary>
 public sealed class DistanceInterval(string name, double distance) : ObservableObject
 {
     bool isSelected;
@@ -170,7 +168,6 @@ public sealed class DistanceInterval(string name, double distance) : ObservableO
     public override string ToString() => $"{RunStart:g} {Name}: {Seconds:0.00} s at {Speed}";
 }
 
-/// <summary>The time a run took from standstill to a speed.</summary>
 public sealed class SpeedSplit
 {
     public string Name { get; set; } = string.Empty;
@@ -184,7 +181,6 @@ public sealed class SpeedSplit
     public override string ToString() => $"{RunStart:g} {Name}: {Seconds:0.00} s";
 }
 
-/// <summary>The distances and splits of the runs, kept under the app's data folder.</summary>
 public sealed class QuarterMileDetailsViewModel
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "Performance", "QuarterMileRuns.json");
@@ -228,7 +224,6 @@ public sealed class QuarterMileDetailsViewModel
     }
 }
 
-/// <summary>A group of items under a key, for grouped lists.</summary>
 public sealed class Grouping<TKey, TItem>(TKey key, IEnumerable<TItem> items) : ObservableCollection<TItem>(items)
 {
     public TKey Key { get; } = key;

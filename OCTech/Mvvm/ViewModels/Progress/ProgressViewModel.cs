@@ -5,7 +5,6 @@ using OCTech.AppCore.Interfaces;
 
 namespace OCTech.Mvvm.ViewModels.Progress;
 
-/// <summary>The state of a progress dialog without a percentage; it can cancel the work when a cancel action is given.</summary>
 public class ProgressViewModel : ObservableObject, IProgressView, ICloseableAsync
 {
     string text = string.Empty;
@@ -40,7 +39,6 @@ public class ProgressViewModel : ObservableObject, IProgressView, ICloseableAsyn
     }
 }
 
-/// <summary>The state of a progress dialog with a percentage and a cancel button, which cancels the token source.</summary>
 public class ProgressBarViewModel : ObservableObject, IProgressBarView, ICloseableAsync
 {
     string statusMessage = string.Empty;

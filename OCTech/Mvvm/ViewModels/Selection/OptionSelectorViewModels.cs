@@ -6,7 +6,6 @@ using OCTech.Mvvm.Core.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Selection;
 
-/// <summary>A list the user picks one item from; the page closes with the picked item, or with none when cancelled.</summary>
 public class SingleOptionSelectorViewModel : ModalViewModel
 {
     Func<Task<IEnumerable<SingleOptionItem>>> loadItems = () => Task.FromResult(Enumerable.Empty<SingleOptionItem>());
@@ -61,7 +60,6 @@ public class SingleOptionSelectorViewModel : ModalViewModel
     });
 }
 
-/// <summary>A list the user checks items in; the page closes with the checked items.</summary>
 public class MultipleOptionSelectorViewModel : ModalViewModel
 {
     IReadOnlyList<MultipleOptionItem> items = [];

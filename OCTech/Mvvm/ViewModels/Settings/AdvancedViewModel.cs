@@ -7,7 +7,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>The adapter and control-unit settings, each stored under its name; the ones the scan tool reads are also put in its settings.</summary>
 public sealed class AdapterSettings(ScanToolSettings scanTool, Preferences preferences)
 {
     public bool FetchOnConnect { get => Get(true); set => Set(value); }
@@ -40,7 +39,6 @@ public sealed class AdapterSettings(ScanToolSettings scanTool, Preferences prefe
     void Set<T>(T value, [CallerMemberName] string key = "") => preferences.Set(key, value);
 }
 
-/// <summary>The advanced page: the adapter and control-unit settings, loaded from <see cref="AdapterSettings"/>.</summary>
 public sealed class AdvancedViewModel(AdapterSettings setting, IErrorService errorService) : ObservableObject
 {
     public bool IsLoading { get; set => SetProperty(ref field, value); } = true;

@@ -5,7 +5,6 @@ using OCTech.OBD2.Communications.Drivers.BluetoothLE;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>Scans for Bluetooth LE adapters; picking one closes the page with it.</summary>
 public class BluetoothLEDeviceSelectorViewModel : ModalViewModel
 {
     bool isScanning;

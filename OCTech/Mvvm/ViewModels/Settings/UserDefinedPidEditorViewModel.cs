@@ -6,7 +6,6 @@ using OCTech.OBD2.Parameters;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>Edits one user-defined PID: its name, mode and PID number in hexadecimal, formula over the data bytes A, B, C…, unit symbol and CAN header.</summary>
 public class UserDefinedPidEditorViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     string? message;

@@ -11,7 +11,6 @@ using OCTech.OBD2.PluginModule;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>The user's PIDs, kept in UserDefinedPIDs.json under the app data folder, with their live values while connected.</summary>
 public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
 {
     readonly string path = Path.Combine(FileSystem.AppDataDirectory, "UserDefinedPIDs.json");
@@ -97,7 +96,6 @@ public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
     }
 }
 
-/// <summary>A user-defined PID and its last value.</summary>
 public sealed class UserPidItem(AdvancedUserPID pid) : ObservableObject
 {
     string? value;

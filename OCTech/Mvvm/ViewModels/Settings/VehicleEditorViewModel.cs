@@ -13,7 +13,6 @@ using OCTech.Utilities.VehicleReporting;
 
 namespace OCTech.Mvvm.ViewModels.Settings;
 
-/// <summary>The garage: lists the vehicles, edits the selected one, makes it active or deletes it, and adds vehicles.</summary>
 public sealed class VehicleEditorViewModel : ObservableObject
 {
     public const string EnhancedDiagnosticsProductId = "enhanced_diagnostics";
@@ -151,7 +150,6 @@ public sealed class VehicleEditorViewModel : ObservableObject
     }
 }
 
-/// <summary>Adds a vehicle the user describes, with the PIDs the user marks as supported.</summary>
 public sealed class ManuallyAddVehicleViewModel(IVehicleManagementService vehicleManagementService) : ObservableObject
 {
     public event EventHandler? SaveClicked;

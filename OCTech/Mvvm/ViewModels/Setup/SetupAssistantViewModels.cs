@@ -9,7 +9,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Setup;
 
-/// <summary>What the user sets up the connection for: an adapter, the app's simulated vehicle, imported data, or details the user enters.</summary>
 public enum ConnectionDuty
 {
     Connect,
@@ -18,7 +17,6 @@ public enum ConnectionDuty
     External,
 }
 
-/// <summary>The setup step that chooses metric or imperial units.</summary>
 public class SetupAssistantMeasurementViewModel : NextSequencerViewModel
 {
     bool isMetric = AppInformationCache.Instance.IsMetric;
@@ -42,7 +40,6 @@ public class SetupAssistantMeasurementViewModel : NextSequencerViewModel
     }
 }
 
-/// <summary>The units step of the setup assistant: Next keeps the choice and closes the step.</summary>
 public sealed class SetupAssistantUnitsViewModel : SetupAssistantMeasurementViewModel, IOnboardingUnitsViewModel, IClosable<ClosedEventArgs>
 {
     public event EventHandler<ClosedEventArgs>? Closed;
@@ -58,7 +55,6 @@ public sealed class SetupAssistantUnitsViewModel : SetupAssistantMeasurementView
     }
 }
 
-/// <summary>The adapter step of the setup assistant: chooses how the adapter is reached, then pairing (Bluetooth) and the connection step follow.</summary>
 public sealed class SetupAssistantAdapterSelectionViewModel(Preferences preferences, ScanTool scanTool, IUserInitiatedActionHandler userInitiatedActionHandler)
     : NextSequencerViewModel, IOnboardingAdaptersViewModel
 {
@@ -74,13 +70,11 @@ public sealed class SetupAssistantAdapterSelectionViewModel(Preferences preferen
     }
 }
 
-/// <summary>The pairing step: tells how to pair a Bluetooth adapter, then the connection step follows.</summary>
 public sealed class SetupAssistantBluetoothPairingViewModel(NextSequencerViewModel next) : NextSequencerViewModel
 {
     protected override NextSequencerViewModel? OnNext() => next;
 }
 
-/// <summary>The support step, after a failed connection test: what failed and where to get help.</summary>
 public sealed class SetupAssistantContactSupportViewModel(string? details) : NextSequencerViewModel
 {
     public string? Details => details;
@@ -88,7 +82,6 @@ public sealed class SetupAssistantContactSupportViewModel(string? details) : Nex
     protected override NextSequencerViewModel? OnNext() => null;
 }
 
-/// <summary>The connection step: the duty, the connection type and adapter, and a test that connects and reports the vehicle or the error.</summary>
 public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, IOnboardingVehicleViewModel
 {
     readonly Dictionary<string, object?> values = [];

@@ -4,10 +4,6 @@ using OCTech.AppCore.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Support;
 
-/// <summary>
-/// The contact form: the user's e-mail address and message. Sending needs an address with '@' and a message;
-/// the page then closes with what the user entered.
-/// </summary>
 public class ContactSupportInformationViewModel : ModalViewModel
 {
     string email = string.Empty;

@@ -11,7 +11,6 @@ using OCTech.Utilities.TripManagement;
 
 namespace OCTech.Mvvm.ViewModels.Trips;
 
-/// <summary>A trip as the trip list shows it.</summary>
 public sealed class TripModel(Trip trip, TripFilter filter) : ObservableObject
 {
     public Trip Trip => trip;
@@ -31,14 +30,12 @@ public sealed class TripModel(Trip trip, TripFilter filter) : ObservableObject
     public void TestOnPropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
 }
 
-/// <summary>Finds the properties of a view model that its views show: those it declares.</summary>
 public static class ViewModelService
 {
     public static IEnumerable<string> GetPropertiesBoundToUi(Type type) =>
         type.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly).Select(p => p.Name);
 }
 
-/// <summary>The recorded trips that pass the filter; the selected trip shows on a map and can be tagged.</summary>
 public sealed class TripCollectionViewModel : ObservableObject
 {
     readonly ITripManager tripManager;
@@ -111,7 +108,6 @@ public sealed class TripCollectionViewModel : ObservableObject
     }
 }
 
-/// <summary>The totals and averages over the recorded trips, and the trips per tag.</summary>
 public sealed class TripStatisticsViewModel(ITripManager tripManager) : ObservableObject
 {
     public IReadOnlyList<string> Statistics { get; private set; } = [];
@@ -136,7 +132,6 @@ public sealed class TripStatisticsViewModel(ITripManager tripManager) : Observab
     }
 }
 
-/// <summary>The live values of the trip being recorded, as the trip meter is configured.</summary>
 public sealed class TripMeterViewModel : ObservableObject
 {
     readonly TripManager tripManager;
@@ -164,7 +159,6 @@ public sealed class TripMeterViewModel : ObservableObject
     }
 }
 
-/// <summary>Configures the trip meter: which of a trip's values it shows.</summary>
 public sealed class TripMeterModel
 {
     public TripMeterModel(TripService tripService, TripMeter tripMeter)
@@ -177,7 +171,6 @@ public sealed class TripMeterModel
     public IReadOnlyList<MeterCriterion> ConfigurationCriteria { get; }
 }
 
-/// <summary>A value of the trip meter and whether it shows.</summary>
 public sealed class MeterCriterion(string name, string value, bool isShown, Action changed) : ObservableObject
 {
     public string Name => name;
@@ -195,14 +188,12 @@ public sealed class MeterCriterion(string name, string value, bool isShown, Acti
     }
 }
 
-/// <summary>The caption of the trip meter settings: the trip and how many of its values show.</summary>
 public static class CaptionModel
 {
     public static string Create(TripMeter tripMeter, IReadOnlyList<MeterCriterion> criteria) =>
         $"Trip of {tripMeter.Trip.Start.ToLocalTime():g}: {criteria.Count(c => c.IsShown)} of {criteria.Count} values shown";
 }
 
-/// <summary>The trip filter: the earliest start and the tag of the trips shown.</summary>
 public sealed class TripFilterViewModel : ICloseableAsync
 {
     TripFilter filter = new();
@@ -232,7 +223,6 @@ public sealed class TripFilterViewModel : ICloseableAsync
     public Task CloseAsync() => Task.CompletedTask;
 }
 
-/// <summary>Chooses the event types whose pins and rows show.</summary>
 public sealed class TripEventSelectionViewModel : ICloseableAsync
 {
     TripEventType[] offered = [];
@@ -286,16 +276,13 @@ public sealed class TripEventSelectionViewModel : ICloseableAsync
     }
 }
 
-/// <summary>The tags the tag picker offers, as one group.</summary>
 public sealed class TripTagOptionGroup(string key, IEnumerable<TripTagOption> options) : List<TripTagOption>(options)
 {
     public string Key => key;
 }
 
-/// <summary>A tag the picker offers, and whether it is the trip's.</summary>
 public sealed record TripTagOption(TripTag Tag, bool IsSelected);
 
-/// <summary>Picks a trip's tag: Work, Errands, Vacation, Rideshare or Personal.</summary>
 public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
 {
     TripTag? selectedTag;

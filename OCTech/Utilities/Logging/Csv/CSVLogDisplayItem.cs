@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Logging.Csv;
 
-/// <summary>A CSV log file as the log list shows it.</summary>
 public class CSVLogDisplayItem
 {
     public string Name { get; set; } = string.Empty;

@@ -3,7 +3,6 @@ using OCTech.AppCore.Services;
 
 namespace OCTech.Utilities.Logging.Data;
 
-/// <summary>A data-log file and what it holds: a first line listing the logged items, then one line per reading of all of them.</summary>
 public class DataLogFileMetadata
 {
     public const string Extension = ".obdlog";
@@ -41,14 +40,11 @@ public class DataLogFileMetadata
     public override string ToString() => Name;
 }
 
-/// <summary>Where a log file is.</summary>
 public sealed record LogFileMetadata(string FullPath);
 
-/// <summary>An item of a data log: its key, name and unit.</summary>
 public sealed record DataLogItem(string Key, string Name, string Unit)
 {
     public override string ToString() => Unit.Length == 0 ? Name : $"{Name} ({Unit})";
 }
 
-/// <summary>One reading of a data log: its time and the value of each item by key.</summary>
 public sealed record DataLogEntry(DateTime T, Dictionary<string, double> V);

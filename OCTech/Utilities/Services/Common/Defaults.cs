@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Services.Common;
 
-/// <summary>The widths of the navigation panes of the layout previews.</summary>
 public static class Defaults
 {
     public const double InitialPortraitHalfWidth = 180;

@@ -1,6 +1,5 @@
 namespace OCTech.Utilities.Settings.Dashboards;
 
-/// <summary>The grid gauges snap to when they are moved on a dashboard.</summary>
 public enum DashboardSnapToGridMode
 {
     Off,
@@ -8,7 +7,6 @@ public enum DashboardSnapToGridMode
     Large,
 }
 
-/// <summary>How much gauge needles are smoothed between two values.</summary>
 public enum DashboardGaugeSmoothing
 {
     Off,

@@ -12,14 +12,12 @@ public class OMap : Microsoft.Maui.Controls.Maps.Map
     public static readonly BindableProperty WaypointsProperty = BindableProperty.Create(nameof(Waypoints), typeof(IEnumerable<MapWaypoint>), typeof(OMap),
         propertyChanged: (b, o, n) => ((OMap)b).Show((IEnumerable<MapWaypoint>?)n ?? []));
 
-    /// <summary>Gets or sets the waypoints shown.</summary>
     public IEnumerable<MapWaypoint>? Waypoints
     {
         get => (IEnumerable<MapWaypoint>?)GetValue(WaypointsProperty);
         set => SetValue(WaypointsProperty, value);
     }
 
-    /// <summary>Sets the position the map shows first.</summary>
     public OCTech.Utilities.Locations.Location? InitialLocation
     {
         set
@@ -31,7 +29,6 @@ public class OMap : Microsoft.Maui.Controls.Maps.Map
         }
     }
 
-    /// <summary>Gets the map.</summary>
     public OMap Map => this;
 
     protected override IEnumerable<Element> VisibleChildren => [new Label { Text = ToString() }];
@@ -47,7 +44,6 @@ public class OMap : Microsoft.Maui.Controls.Maps.Map
         InitialLocation = Pins.FirstOrDefault() is { } first ? new(first.Location.Latitude, first.Location.Longitude) : null;
     }
 
-    /// <summary>Gets the map as text: its centre and its first pins.</summary>
     public override string ToString() => Pins.Count == 0 ? "Map: no waypoints" :
         FormattableString.Invariant($"Map around {VisibleRegion?.Center.Latitude:0.0000}, {VisibleRegion?.Center.Longitude:0.0000}: {Pins.Count} pins")
         + string.Concat(Pins.Take(6).Select(p => "\n  " + p)) + (Pins.Count > 6 ? "\n  ..." : string.Empty);
@@ -68,6 +64,5 @@ public class OMapPin : Pin
 /// <summary>Checks what the code assumes.</summary>
 public static class Assumption
 {
-    /// <summary>Throws when a value is null.</summary>
     public static void AssertIsNotNull(object? value, string name) => ArgumentNullException.ThrowIfNull(value, name);
 }

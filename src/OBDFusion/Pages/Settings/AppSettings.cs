@@ -12,9 +12,6 @@ public static partial class AppSettings
 
     public static PageTabDisplaySetting DisplayTabsForPages { get; } = new();
 
-    /// <summary>
-    /// Where the pages show their tabs, stored by page.
-    /// </summary>
     public sealed class PageTabDisplaySetting
     {
         public void SetValue(AppPageItem page, PageTabDisplayMode mode) => App.Preferences!.Set($"{nameof(DisplayTabsForPages)}.{page}", mode);

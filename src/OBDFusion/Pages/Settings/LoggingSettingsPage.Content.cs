@@ -20,9 +20,6 @@ public sealed partial class LoggingSettingsPage
 
     protected override void OnRefreshingPreferences() => pidSelector.RefreshValue();
 
-    /// <summary>
-    /// The parameter search the selector shows once the parameters are loaded.
-    /// </summary>
     private sealed class PidSelectorView : ContentView
     {
         public bool IsInitialized { get; set; }

@@ -30,7 +30,6 @@ public static partial class Strings
 
     static string T(string english, string german) => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "de" ? german : english;
 
-    /// <summary>The texts of the appearance and extras pages.</summary>
     public static partial class ResourceStrings
     {
         public static string Appearance_Settings => T("Appearance", "Darstellung");

@@ -5,6 +5,5 @@ namespace OBDFusion.Resources.Localization;
 /// </summary>
 public static partial class Strings
 {
-    /// <summary>Gets the title of a storage failure.</summary>
     public static string StorageError => "Storage error";
 }

@@ -8,7 +8,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards.Configuration;
 
-/// <summary>A settings row: a name and its value's text. An entered text is checked at once and applied when the settings are saved.</summary>
 public sealed partial class SettingRow(string name, string text, Func<string, Action> parse) : ListViewRowViewModel
 {
     Action? pending;
@@ -41,7 +40,6 @@ public sealed partial class SettingRow(string name, string text, Func<string, Ac
     internal void Apply() => pending?.Invoke();
 }
 
-/// <summary>The settings rows of one gauge; saving applies the valid entries to the gauge and writes the dashboards.</summary>
 public sealed class GaugeSettings : INotifyModelChanged
 {
     readonly GaugeConfiguration configuration;
@@ -75,7 +73,6 @@ public sealed class GaugeSettings : INotifyModelChanged
     }
 }
 
-/// <summary>The settings page of a gauge: one row per setting of its type.</summary>
 public abstract class ConfigurationViewModel(IDashboardService dashboardService) : ObservableObject
 {
     public object? Settings { get; private set; }
@@ -116,43 +113,36 @@ public abstract class ConfigurationViewModel(IDashboardService dashboardService)
     });
 }
 
-/// <summary>The settings of a radial gauge.</summary>
 public sealed class RadialGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     protected override IEnumerable<SettingRow> CreateRows(GaugeConfiguration c) => [Pid(c), Label(c), .. Range(c), Units(c)];
 }
 
-/// <summary>The settings of a digital gauge.</summary>
 public sealed class DigitalGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     protected override IEnumerable<SettingRow> CreateRows(GaugeConfiguration c) => [Pid(c), Label(c), Units(c)];
 }
 
-/// <summary>The settings of a graph gauge.</summary>
 public sealed class GraphGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     protected override IEnumerable<SettingRow> CreateRows(GaugeConfiguration c) => [Pid(c), Label(c), .. Range(c), Units(c)];
 }
 
-/// <summary>The settings of a push-button gauge.</summary>
 public sealed class PushButtonGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     protected override IEnumerable<SettingRow> CreateRows(GaugeConfiguration c) => [Pid(c), Label(c), Units(c)];
 }
 
-/// <summary>The settings of an arc gauge.</summary>
 public sealed class ArcGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     protected override IEnumerable<SettingRow> CreateRows(GaugeConfiguration c) => [Pid(c), Label(c), .. Range(c), Units(c)];
 }
 
-/// <summary>The settings of a clock gauge.</summary>
 public sealed class ClockGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     protected override IEnumerable<SettingRow> CreateRows(GaugeConfiguration c) => [Label(c)];
 }
 
-/// <summary>The settings of a map gauge; its map shows a new map type at once.</summary>
 public sealed class MapGaugeConfigurationViewModel(IDashboardService s) : ConfigurationViewModel(s)
 {
     IMapProvider? mapProvider;

@@ -8,7 +8,6 @@ using Syncfusion.Maui.ListView;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards.Management;
 
-/// <summary>A dashboard in a list, with the vehicle it belongs to.</summary>
 public sealed record DashboardManagementRow(DashboardItem Item, string VehicleName)
 {
     public string Text => $"{VehicleName}: {Item.Name} ({Item.Page.Gauges.Count} gauges{(Item.LinkedVehicle is { } linked ? ", linked to " + linked : string.Empty)})";
@@ -16,13 +15,11 @@ public sealed record DashboardManagementRow(DashboardItem Item, string VehicleNa
     public override string ToString() => Text;
 }
 
-/// <summary>Asks the page to scroll a row into view.</summary>
 public sealed class ScrollRowIntoViewEventArgs(DashboardManagementRow row) : EventArgs
 {
     public DashboardManagementRow Row { get; } = row;
 }
 
-/// <summary>The dashboards of a vehicle in a list: the user picks a row and acts on it; each change is saved.</summary>
 public abstract partial class DashboardListViewModel(IDashboardService dashboardService) : ObservableObject
 {
     [ObservableProperty]
@@ -81,7 +78,6 @@ public abstract partial class DashboardListViewModel(IDashboardService dashboard
     }
 }
 
-/// <summary>The displays of a vehicle: add, rename, reorder and delete; a vehicle keeps at least one, and names are unique.</summary>
 public sealed partial class DashboardManagementViewModel(IDashboardService dashboardService) : DashboardListViewModel(dashboardService)
 {
     public override string? SelectedName
@@ -137,7 +133,6 @@ public sealed partial class DashboardManagementViewModel(IDashboardService dashb
     }
 }
 
-/// <summary>Brings the dashboards of other vehicles to a vehicle: a copy is the vehicle's own, a link shows the other vehicle's dashboard.</summary>
 public sealed partial class CopyAndLinkDashboardsViewModel(IDashboardService dashboardService) : DashboardListViewModel(dashboardService)
 {
     [ObservableProperty]

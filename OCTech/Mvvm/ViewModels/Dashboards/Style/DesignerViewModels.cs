@@ -12,10 +12,8 @@ using OCTech.OBD2.Units;
 
 namespace OCTech.Mvvm.ViewModels.Dashboards.Style;
 
-/// <summary>What a warning zone of a gauge means.</summary>
 public enum GaugeWarningStatus { Normal, Caution, Warning, Critical }
 
-/// <summary>A sample of the gauge being designed, at one value.</summary>
 public sealed record GaugeContentViewModel(GaugeViewModel Gauge)
 {
     public DashboardGaugeStyle DashboardGaugeStyle => Gauge.DashboardGaugeStyle;
@@ -23,13 +21,8 @@ public sealed record GaugeContentViewModel(GaugeViewModel Gauge)
     public string Text => Gauge.Text;
 }
 
-/// <summary>The preview card of a designer.</summary>
 public sealed record PreviewDashboardCard(GaugeViewModel ViewModel);
 
-/// <summary>
-/// Designs a gauge style: edits a copy of the style, shows it on a preview at a value the user sets and on samples
-/// across the range, and hands the style back only when applied.
-/// </summary>
 public abstract partial class GaugeDesignerViewModel : ObservableObject, ICanSimulationNextSequencerViewModel, IClosable<ClosedEventArgs>
 {
     readonly IServiceProvider services;
@@ -122,31 +115,22 @@ public abstract partial class GaugeDesignerViewModel : ObservableObject, ICanSim
     }
 }
 
-/// <summary>The designers of dial gauges.</summary>
 public abstract class RadialGaugeDesignerViewModelBase(GaugeType gaugeType, IServiceProvider services) : GaugeDesignerViewModel(gaugeType, services);
 
-/// <summary>Designs radial gauges.</summary>
 public sealed class RadialGaugeDesignerViewModel(IServiceProvider services) : RadialGaugeDesignerViewModelBase(GaugeType.Radial, services);
 
-/// <summary>Designs push-button gauges.</summary>
 public sealed class PushButtonGaugeDesignerViewModel(IServiceProvider services) : GaugeDesignerViewModel(GaugeType.PushButton, services);
 
-/// <summary>Designs digital gauges.</summary>
 public sealed class DigitalGaugeDesignerViewModel(IServiceProvider services) : GaugeDesignerViewModel(GaugeType.Digital, services);
 
-/// <summary>Designs graph gauges.</summary>
 public sealed class GraphGaugeDesignerViewModel(IServiceProvider services) : GaugeDesignerViewModel(GaugeType.Graph, services);
 
-/// <summary>Designs compasses.</summary>
 public sealed class CompassGaugeDesignerViewModel(IServiceProvider services) : GaugeDesignerViewModel(GaugeType.Compass, services);
 
-/// <summary>Designs arc gauges.</summary>
 public sealed class ArcGaugeDesignerViewModel(IServiceProvider services) : GaugeDesignerViewModel(GaugeType.Arc, services);
 
-/// <summary>Designs clocks.</summary>
 public sealed class ClockGaugeDesignerViewModel(IServiceProvider services) : GaugeDesignerViewModel(GaugeType.Clock, services);
 
-/// <summary>Designs map gauges.</summary>
 public sealed class MapGaugeDesignerViewModel : GaugeDesignerViewModel
 {
     public MapGaugeDesignerViewModel(IServiceProvider services)
@@ -155,7 +139,6 @@ public sealed class MapGaugeDesignerViewModel : GaugeDesignerViewModel
     public MapGaugeFrameViewModel FrameViewModel { get; }
 }
 
-/// <summary>The map frame panel: whether the map shows the path driven.</summary>
 public sealed class MapGaugeFrameViewModel(DashboardGaugeStyle style) : ObservableObject
 {
     public bool HasWebbedPath
@@ -165,7 +148,6 @@ public sealed class MapGaugeFrameViewModel(DashboardGaugeStyle style) : Observab
     }
 }
 
-/// <summary>Picks a style template; picking one closes the page with it.</summary>
 public sealed class LoadTemplateViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     DashboardGaugeStyleRow? selected;

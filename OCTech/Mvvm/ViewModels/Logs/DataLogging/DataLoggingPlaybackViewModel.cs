@@ -10,13 +10,11 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Logs.DataLogging;
 
-/// <summary>A view model that can play back a data log opened as a file.</summary>
 public interface IHasDataLogging
 {
     bool OpenedDataLoggingAsFile { get; }
 }
 
-/// <summary>Plays back a data log that the user opened as a file: its readings go to the live values, as if the vehicle sent them.</summary>
 public class DataLoggingPlaybackViewModel : ObservableObject, IHasDataLogging
 {
     const int FastStep = 10;

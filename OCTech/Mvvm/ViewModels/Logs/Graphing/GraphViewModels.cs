@@ -12,7 +12,6 @@ using OCTech.Utilities.Logging.Data;
 
 namespace OCTech.Mvvm.ViewModels.Logs.Graphing;
 
-/// <summary>The graphs of a log file: the log chosen, its layout and the commands that edit and move its graphs.</summary>
 public sealed class GraphsViewModel : ObservableObject
 {
     readonly LoggingManager loggingManager;
@@ -133,7 +132,6 @@ public sealed class GraphsViewModel : ObservableObject
     }
 }
 
-/// <summary>Edits the layout of the graphs: how many rows and columns.</summary>
 public sealed class EditGraphViewModel : IClosable<ClosedEventArgs>
 {
     public event EventHandler<ClosedEventArgs>? Closed;
@@ -161,7 +159,6 @@ public sealed class EditGraphViewModel : IClosable<ClosedEventArgs>
     });
 }
 
-/// <summary>Edits one graph: the series it draws.</summary>
 public sealed class GraphConfigurationViewModel : ObservableObject, IClosable<ClosedEventArgs>
 {
     public event EventHandler<ClosedEventArgs>? Closed;

@@ -5,7 +5,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Settings.Alerts;
 
-/// <summary>The alerts page: the categories of parameters, and how alerts are given.</summary>
 public sealed class AlertsViewModel(Preferences preferences)
 {
     public AlertsCategory[] Categories { get; } = Enum.GetValues<AlertsCategory>();
@@ -13,7 +12,6 @@ public sealed class AlertsViewModel(Preferences preferences)
     public AlertActionSettings ActionSettings { get; } = new(preferences);
 }
 
-/// <summary>The alerts of one category: a warning and an alarm value per parameter.</summary>
 public sealed class AlertsConfigurationViewModel(AlertsCategory alertsCategory, Preferences preferences)
 {
     public AlertsCategory AlertsCategory => alertsCategory;
@@ -21,7 +19,6 @@ public sealed class AlertsConfigurationViewModel(AlertsCategory alertsCategory, 
     public PIDAlertConfigurationItem[] Items { get; } = [.. StandardPIDs.All.Where(p => alertsCategory.Contains(p.BaseUnit.Category)).Select(p => new PIDAlertConfigurationItem(p, preferences))];
 }
 
-/// <summary>The alert of one parameter, loaded from the preferences; each change is stored.</summary>
 public sealed class PIDAlertConfigurationItem : ObservableObject
 {
     readonly OBD2.Parameters.PID pid;

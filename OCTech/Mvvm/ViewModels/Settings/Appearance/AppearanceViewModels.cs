@@ -3,7 +3,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Settings.Appearance;
 
-/// <summary>The layout the app is shown in (mobile, legacy or laptop) and its direction; both are stored.</summary>
 public sealed class LayoutAppearanceViewModel(Preferences preferences) : ObservableObject
 {
     public AppNavigationMode AppNavigationMode
@@ -40,7 +39,6 @@ public sealed class LayoutAppearanceViewModel(Preferences preferences) : Observa
     }
 }
 
-/// <summary>The menu-or-tabs mode being previewed, "Menu" or "Tabs"; it starts at the stored mode.</summary>
 public sealed class NavigationAppearanceViewModel(Preferences preferences) : ObservableObject
 {
     public string[] Modes { get; } = ["Menu", "Tabs"];

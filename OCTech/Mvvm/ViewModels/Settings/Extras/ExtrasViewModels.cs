@@ -8,7 +8,6 @@ using OCTech.Utilities.Settings;
 
 namespace OCTech.Mvvm.ViewModels.Settings.Extras;
 
-/// <summary>What the buy button of a product shows and does.</summary>
 public enum BuyButtonState
 {
     Download,
@@ -20,7 +19,6 @@ public enum BuyButtonState
     Processing,
 }
 
-/// <summary>A view model that follows its page's lifecycle.</summary>
 public abstract class ExtrasViewModel : ObservableObject, ILifecycleResponder
 {
     public virtual void OnSetup() { }
@@ -29,7 +27,6 @@ public abstract class ExtrasViewModel : ObservableObject, ILifecycleResponder
     public void OnLostFocus() { }
 }
 
-/// <summary>The extras store: its categories, and the products already purchased.</summary>
 public class ExtrasCategoriesViewModel(INavigationService navigationService, IInAppPurchaseService inAppPurchaseService, IExtrasRequestService extrasRequestService)
     : ExtrasViewModel
 {
@@ -64,7 +61,6 @@ public class ExtrasCategoriesViewModel(INavigationService navigationService, IIn
     }
 }
 
-/// <summary>One category of the store: its products.</summary>
 public sealed class ExtrasCategoryViewModel(INavigationService navigationService, IInAppPurchaseService inAppPurchaseService, IExtrasRequestService extrasRequestService)
     : ExtrasCategoriesViewModel(navigationService, inAppPurchaseService, extrasRequestService)
 {
@@ -77,7 +73,6 @@ public sealed class ExtrasCategoryViewModel(INavigationService navigationService
     public void SetStoreItemDefinitions(ExtrasCategory[] categories, ExtrasProduct[] products) => Show(Products, products.Where(p => p.Category == category?.Caption));
 }
 
-/// <summary>One product: what it gives, and the button that buys or downloads it; a purchase the store refuses is shown.</summary>
 public sealed class ExtrasProductViewModel(IInAppPurchaseService inAppPurchaseService, IErrorService errorService) : ExtrasViewModel
 {
     public ExtrasProduct? Product { get; private set; }
