@@ -1,4 +1,3 @@
-using OCTech.OBD2.Exceptions;
 using OCTech.OBD2.Parameters;
 using OCTech.OBD2.Parameters.Responses;
 

@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Maui.Hosting: the app builder, its services, fonts and handler registrations, and the running platform application.
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using Microsoft.Maui.Controls;
 
 namespace Microsoft.Maui.Hosting
 {
@@ -100,7 +99,6 @@ namespace Microsoft.Maui.Hosting
 
 namespace Microsoft.Maui
 {
-    using Microsoft.Maui.Hosting;
 
     public interface IApplication
     {

@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Maui core: element and handler interfaces, layout primitives, text and image enums, brushes and image sources.
 using System.ComponentModel;
 using System.Globalization;
-using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui;
 

@@ -2,7 +2,6 @@
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Hosting;
 using CommunityToolkit.Maui.Core;
 
 namespace CommunityToolkit.Maui

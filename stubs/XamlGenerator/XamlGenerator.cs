@@ -1,5 +1,4 @@
 // Stand-in for the MAUI XAML compiler: emits InitializeComponent() and the x:Name fields of each .xaml (or, for a class that loads its XAML itself with LoadFromXaml(typeof(...)), registers the XAML and emits the fields); the tree is built at run time from the same XAML.
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;

@@ -1,6 +1,5 @@
 // Stand-in for Apple's MapKit (Xamarin/.NET iOS binding): a map view that keeps its annotations and their views, asks its view-for-annotation callback, reuses views by identifier, and lists its pins as text.
 using CoreLocation;
-using Foundation;
 using UIKit;
 
 namespace MapKit

@@ -5,7 +5,6 @@ using OBDFusion.Pages.Common;
 using OBDFusion.Services;
 using OCTech.AppCore.PIDs;
 using OCTech.AppCore.Services;
-using OCTech.Mvvm.Core.Primitives;
 using OCTech.Mvvm.Core.ViewModels;
 using OCTech.Utilities.SavedCodes;
 using OCTech.Utilities.Settings;

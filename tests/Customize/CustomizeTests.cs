@@ -2,7 +2,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using OBDFusion.Pages.Customize;
-using OCTech.AppCore.Services;
 using OCTech.InAppPurchasing.Services;
 using OCTech.Mvvm.ViewModels.Customize;
 

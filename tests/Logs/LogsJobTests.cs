@@ -1,4 +1,3 @@
-using Microsoft.Maui.ApplicationModel;
 using OBDFusion.Pages.Logs;
 using OCTech.Graphing;
 using OCTech.Mvvm.ViewModels.Logs;

@@ -6,7 +6,6 @@ using OCTech.OBD2.Primitives;
 using OCTech.OBD2.Protocol;
 using OCTech.OBD2.TroubleCodes;
 using OCTech.OBD2.Units;
-using Xunit;
 
 namespace OBDFusion.Tests;
 

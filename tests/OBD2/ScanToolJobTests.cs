@@ -9,7 +9,6 @@ using OCTech.OBD2.Services;
 using OCTech.OBD2.TroubleCodes;
 using OCTech.OBD2.Type;
 using OCTech.OBD2.Units;
-using Xunit;
 
 namespace OBDFusion.Tests;
 

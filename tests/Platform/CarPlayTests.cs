@@ -6,7 +6,6 @@ using Microsoft.Maui.Dispatching;
 using OBDFusion.Platforms.iOS;
 using OCTech.AppCore.CarScreen;
 using OCTech.AppCore.Services;
-using OCTech.OBD2;
 using OCTech.OBD2.Communications;
 using OCTech.Utilities.Actions;
 

@@ -1,5 +1,4 @@
 using Microsoft.Maui.ApplicationModel;
-using OBDFusion.Pages.Trips;
 using OBDFusion.Services;
 using OCTech.Core.Logging;
 using OCTech.Mvvm.ViewModels.Trips;

@@ -1,6 +1,5 @@
 using Foundation;
 using Newtonsoft.Json;
-using OCTech.AppCore.PIDs;
 using OCTech.OBD2.Parameters;
 using OCTech.OBD2.PIDs;
 using OCTech.Utilities.VehicleManagement;

@@ -1,7 +1,6 @@
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using OCTech.Dashboards;
-using OCTech.Dashboards.Gauges;
 using OCTech.Utilities.VehicleManagement;
 
 namespace OCTech.AppCore.Services;

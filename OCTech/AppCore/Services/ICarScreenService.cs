@@ -1,7 +1,6 @@
 using CarPlay;
 using OCTech.AppCore.CarScreen;
 using OCTech.AppCore.Primitives;
-using OCTech.OBD2;
 using OCTech.OBD2.Enhanced;
 using OCTech.OBD2.Parameters.Responses;
 using OCTech.OBD2.TroubleCodes;

@@ -1,4 +1,3 @@
-using OCTech.OBD2.Primitives;
 
 namespace OCTech.OBD2.Enhanced;
 

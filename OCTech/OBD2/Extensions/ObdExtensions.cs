@@ -1,4 +1,3 @@
-using OCTech.OBD2.TroubleCodes;
 using OCTech.OBD2.Type;
 
 namespace OCTech.OBD2.Extensions;

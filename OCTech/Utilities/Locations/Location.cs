@@ -1,4 +1,3 @@
-using Microsoft.Maui.ApplicationModel;
 
 namespace OCTech.Utilities.Locations
 {

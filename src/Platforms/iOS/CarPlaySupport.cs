@@ -1,5 +1,4 @@
 using CarPlay;
-using OBDFusion.Platforms.iOS;
 using OCTech.AppCore.CarScreen;
 using OCTech.AppCore.Services;
 using UIKit;

@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Maui.Controls: the element tree, visual elements, resources, styles, behaviors and gestures.
 using System.Collections;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows.Input;
 using Microsoft.Maui.Graphics;

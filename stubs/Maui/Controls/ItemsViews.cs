@@ -2,7 +2,6 @@
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Input;
-using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.Controls;
 

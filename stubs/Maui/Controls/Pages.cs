@@ -1,6 +1,5 @@
 // Stand-in for Microsoft.Maui.Controls pages, navigation, windows and the application: the stacks, Appearing and Disappearing, and the platform alerts.
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 

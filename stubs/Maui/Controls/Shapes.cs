@@ -1,5 +1,4 @@
 // Stand-in for Microsoft.Maui.Controls.Shapes: shapes hold their properties; nothing is drawn.
-using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.Controls.Shapes;
 

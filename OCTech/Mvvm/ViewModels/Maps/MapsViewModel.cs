@@ -3,7 +3,6 @@ using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using OCTech.AppCore.Maps;
 using OCTech.Graphing;
-using OCTech.OBD2.Units;
 using OCTech.Utilities.Logging;
 using OCTech.Utilities.Logging.Data;
 

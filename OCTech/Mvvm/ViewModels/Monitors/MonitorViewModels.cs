@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using OCTech.Mvvm.ViewModels.Diagnostics;
 using OCTech.OBD2;
-using OCTech.OBD2.Meters;
 using OCTech.OBD2.Primitives;
 
 namespace OCTech.Mvvm.ViewModels.Monitors;

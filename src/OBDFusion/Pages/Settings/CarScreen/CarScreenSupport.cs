@@ -1,5 +1,4 @@
 using Microsoft.Maui.Storage;
-using OCTech.AppCore.PIDs;
 using OCTech.Mvvm.Core.ViewModels;
 using OCTech.OBD2.Units;
 using Syncfusion.Maui.DataGrid;
