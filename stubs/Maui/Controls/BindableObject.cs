@@ -593,7 +593,6 @@ public sealed class RelativeBindingSource
     public RelativeBindingSourceMode Mode { get; }
     public Type? AncestorType { get; }
     public int AncestorLevel { get; }
-    public static RelativeBindingSource Self { get; } = new(RelativeBindingSourceMode.Self);
 
     internal object? Resolve(BindableObject target)
     {

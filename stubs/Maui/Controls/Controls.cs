@@ -700,32 +700,6 @@ public sealed class Command<T> : ICommand
     public void Execute(object? parameter) => execute((T)parameter!);
 }
 
-public sealed class OnPlatform<T>
-{
-    public T? Default { get; set; }
-    public IList<On> Platforms { get; } = new List<On>();
-
-    public static implicit operator T(OnPlatform<T> onPlatform) =>
-        onPlatform.Platforms.FirstOrDefault(p => p.Platform.Contains(Device.iOS)) is { Value: T value } ? value : onPlatform.Default!;
-}
-
-public sealed class OnIdiom<T>
-{
-    public T? Phone { get; set; }
-    public T? Tablet { get; set; }
-    public T? Desktop { get; set; }
-    public T? Default { get; set; }
-
-    public static implicit operator T(OnIdiom<T> onIdiom) => onIdiom.Phone ?? onIdiom.Default!;
-}
-
-[ContentProperty(nameof(Value))]
-public sealed class On
-{
-    public IList<string> Platform { get; set; } = new List<string>();
-    public object? Value { get; set; }
-}
-
 public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
 
 public enum StackOrientation { Vertical, Horizontal }

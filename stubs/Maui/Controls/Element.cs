@@ -523,8 +523,6 @@ public class ResourceDictionary : IDictionary<string, object>, IEnumerable
 
     public void Add(string key, object value) => this[key] = value;
 
-    public void Add(Style style) => values[style.Class ?? style.TargetType.FullName!] = style;
-
     public void Add(ResourceDictionary mergedResourceDictionary) => merged.Add(mergedResourceDictionary);
 
     public bool ContainsKey(string key) => TryGetValue(key, out _);
@@ -571,7 +569,6 @@ public sealed class Style
 
     public Type TargetType { get; }
     public Style? BasedOn { get; set; }
-    public string? Class { get; set; }
     public IList<Setter> Setters { get; } = new List<Setter>();
     public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
     public IList<Behavior> Behaviors { get; } = new List<Behavior>();
@@ -679,37 +676,6 @@ public sealed class DataTrigger : TriggerBase
         target.PropertyChanged += (_, e) =>
         {
             if (e.PropertyName == TriggerProbe.ValueProperty.PropertyName)
-            {
-                probe.Evaluate();
-            }
-        };
-        probe.Evaluate();
-    }
-}
-
-[ContentProperty(nameof(Setters))]
-public sealed class Trigger : TriggerBase
-{
-    public Trigger(Type targetType) => TargetType = targetType;
-
-    public BindableProperty? Property { get; set; }
-    public object? Value { get; set; }
-
-    internal override void Attach(BindableObject target)
-    {
-        var probe = new TriggerProbe(() => Property != null && Equals(target.GetValue(Property)?.ToString(), Value?.ToString()), active =>
-        {
-            if (active)
-            {
-                foreach (var setter in Setters)
-                {
-                    setter.Apply(target);
-                }
-            }
-        });
-        target.PropertyChanged += (_, e) =>
-        {
-            if (e.PropertyName == Property?.PropertyName)
             {
                 probe.Evaluate();
             }
@@ -985,7 +951,6 @@ public sealed class VisualState
 {
     public string? Name { get; set; }
     public IList<Setter> Setters { get; } = new List<Setter>();
-    public Type? TargetType { get; set; }
 }
 
 [AttributeUsage(AttributeTargets.Class)]
