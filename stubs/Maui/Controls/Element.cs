@@ -25,11 +25,11 @@ public interface INameScope
     void UnregisterName(string name);
 }
 
-public sealed class NameScope : INameScope
+public sealed class NameScope(INameScope? parent = null) : INameScope
 {
     readonly Dictionary<string, object> names = new();
 
-    public object? FindByName(string name) => names.GetValueOrDefault(name);
+    public object? FindByName(string name) => names.GetValueOrDefault(name) ?? parent?.FindByName(name);
 
     public void RegisterName(string name, object scopedElement) => names[name] = scopedElement;
 

@@ -140,7 +140,7 @@ public static class XamlLoader
             {
                 LoadTemplateFunc = () =>
                 {
-                    var scope = new NameScope();
+                    var scope = new NameScope(context.NameScope);
                     var content = Create(child, context with { NameScope = scope });
                     if (content is Element templated)
                     {
