@@ -1,35 +1,29 @@
-using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Platform;
 
 namespace OBDFusion.Tests;
 
-/// <summary>
-/// Starts the app on the text screen, as the start command does, with its data in a fresh folder.
-/// </summary>
+// Starts the app on the text screen, as the start command does, with its data in a fresh folder.
 public sealed class AppSession : IDisposable
 {
     public AppSession(params string[] args)
-        : this(_ => { }, args)
-    {
-    }
-
-    /// <summary>Starts the app with services of the test's own added, e.g. a garage with its vehicle.</summary>
-    public AppSession(Action<IServiceCollection> configure, params string[] args)
     {
         DataDirectory = Directory.CreateTempSubdirectory("obdfusion-").FullName;
         Environment.SetEnvironmentVariable("MAUI_APP_DATA_DIRECTORY", DataDirectory);
-        Screen = TextScreen.Start(() => MauiProgram.CreateMauiApp(configure), args);
+        Screen = TextScreen.Start(MauiProgram.CreateMauiApp, args);
     }
 
     public string DataDirectory { get; }
 
     public TextScreen Screen { get; }
 
-    /// <summary>Runs a command and returns the screen after it.</summary>
     public string Send(string command) => Screen.Send(command).Screen;
 
+    // Answers the alerts still open, so that none waits in the app's dialog queue for the next session.
     public void Dispose()
     {
+        for (var i = 0; i < 10 && Screen.IsRunning && Dispatcher.Main.Invoke(() => Screen.Window.Alerts.Count) > 0; i++)
+            Send("back");
         Screen.Dispose();
         Directory.Delete(DataDirectory, true);
     }

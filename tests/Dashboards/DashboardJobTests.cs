@@ -1,130 +1,96 @@
-using System.Reflection;
-using Elm327Simulator;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Maui.Controls;
-using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Platform;
 using OBDFusion.Extensions;
 using OBDFusion.Pages.Dashboards;
-using OBDFusion.Pages.Dashboards.Configuration;
-using OBDFusion.Pages.Dashboards.Management;
-using OBDFusion.Pages.Dashboards.Style;
 using OCTech.AppCore.Interfaces;
 using OCTech.AppCore.Services;
 using OCTech.Dashboards;
 using OCTech.Dashboards.Bindable.Gauges;
 using OCTech.Dashboards.Gauges;
+using OCTech.Maui.ViewModels.Dashboards;
 using OCTech.Mvvm.ViewModels.Dashboards;
-using OCTech.Mvvm.ViewModels.Dashboards.Configuration;
-using OCTech.Mvvm.ViewModels.Dashboards.Management;
 using OCTech.Mvvm.ViewModels.Dashboards.Style;
-using OCTech.OBD2;
-using OCTech.OBD2.Communications;
 using OCTech.Utilities.VehicleManagement;
-using AppColor = OCTech.Core.Graphics.Color;
 
 namespace OBDFusion.Tests;
 
-/// <summary>The dashboard jobs, opened as NavigationService opens them, with the car simulator for live values.</summary>
-public sealed class DashboardJobTests : IDisposable
+// The dashboards of the connected car, opened from Live Data.
+public sealed class DashboardJobTests
 {
-    readonly Elm327Server server = new();
-    AppSession app;
-
-    public DashboardJobTests()
+    static CarSession OpenDashboard(params GaugeType[] added)
     {
-        server.Start(0);
-        app = Start();
+        var car = new CarSession().Connect();
+        car.Send("tap Live Data", "tap Got It");
+        Page(car).Gauges.AddRange(added.Select(t => new GaugeConfiguration { GaugeType = t, PidId = 0x11 }));
+        car.Send("tap Dashboard 1");
+        return car;
     }
 
-    Page Top => ((FlyoutPage)app.Screen.Window.Page!).Detail.Navigation.NavigationStack[^1];
+    static List<DashboardItem> Dashboards(CarSession car) => car.Get<IDashboardService>().GetDashboards(car.Get<IVehicleManagementService>().ActiveVehicle!);
 
-    List<DashboardItem> Dashboards => Get<IDashboardService>().GetDashboards("Civic");
+    static OCTech.Dashboards.SingleDashboardPage Page(CarSession car) => Dashboards(car)[0].Page;
 
-    OCTech.Dashboards.SingleDashboardPage Page => Dashboards[0].Page;
-
-    AppSession Start()
+    static T OnDashboard<T>(CarSession car, Func<Pages.Dashboards.SingleDashboardPage, DashboardLayout, T> func) => car.Ui(() =>
     {
-        var session = new AppSession(s =>
-        {
-            s.AddSingleton<IVehicleManagementService>(new Garage());
-            s.AddSingleton(DispatchProxy.Create<IDialogService, ColorPicker>());
-        });
-        session.Send("tap OK");
-        return session;
-    }
+        var page = (Pages.Dashboards.SingleDashboardPage)((FlyoutPage)car.App.Screen.Window.Page!).Detail.Navigation.NavigationStack[^1];
+        return func(page, (DashboardLayout)page.TabContentView.Content!);
+    });
 
-    T Get<T>() where T : notnull => app.Screen.Services.GetRequiredService<T>();
+    static GaugeViewModel Gauge(CarSession car, int index) => OnDashboard(car, (_, layout) => layout.ChildrenAsViews<GaugeContainerView>()[index].Gauge);
 
-    T Ui<T>(Func<T> func) => Dispatcher.Main.Invoke(func);
-
-    string Push(Func<Page> page, bool modal = false)
-    {
-        Ui(() => ((FlyoutPage)app.Screen.Window.Page!).Detail.Navigation is var n && modal ? n.PushModalAsync(page()) : n.PushAsync(page()));
-        return app.Send("show");
-    }
-
-    string OpenDashboard() => Push(() => new Pages.Dashboards.SingleDashboardPage(Page, Get<IItemDetailsViewModel>()) { Title = "Dashboard 1" });
-
-    public void Dispose()
-    {
-        app.Dispose();
-        server.Stop();
-    }
+    static IDashboardNavigation Navigation(CarSession car) => car.Get<INavigationService>().Dashboard;
 
     [Fact]
-    public async Task Live_data_lists_the_dashboards_and_a_dashboard_shows_every_gauge_type_live()
+    public void Live_data_lists_the_dashboards_and_a_dashboard_shows_every_gauge_type_live()
     {
-        Assert.Contains("== Dashboards ==", app.Send("tap Live Data"));
-        Assert.Contains("[Displays] [Copy / Link]", app.Send("tap Got It"));
-        app.Send("back");
-        Assert.DoesNotContain("Got It", app.Send("tap Live Data"));
+        using var car = new CarSession().Connect();
+        Assert.Contains("== Dashboards ==", car.Send("tap Live Data"));
+        Assert.Contains("[Displays] [Copy / Link]", car.Send("tap Got It"));
+        car.Send("back");
+        Assert.DoesNotContain("Got It", car.Send("tap Live Data"));
 
-        Page.Gauges.AddRange(new[] { GaugeType.Graph, GaugeType.PushButton, GaugeType.Map, GaugeType.Clock, GaugeType.Compass }.Select(t => new GaugeConfiguration { GaugeType = t, PidId = 0x11 }));
-        Get<ScanToolSettings>().Port = server.Port;
-        await Get<ScanTool>().ConnectAsync();
-        OpenDashboard();
-        var screen = app.Screen.WaitFor("peak");
+        Page(car).Gauges.AddRange(new[] { GaugeType.Graph, GaugeType.PushButton, GaugeType.Map, GaugeType.Clock, GaugeType.Compass }.Select(t => new GaugeConfiguration { GaugeType = t, PidId = 0x11 }));
+        car.Send("tap Dashboard 1");
+        var screen = car.WaitFor("peak");
         foreach (var text in new[] { @"Engine speed: \S \d+ rpm \(0 2000 4000 6000 8000\)", @"Vehicle speed: \d+ km/h", @"Engine coolant temperature: \d+ °C \[#*-*\]", @"Throttle position: \d+ % [▁-█]+",
             @"\(Throttle position\) \d+ % peak \d+", @"Map: 37\.3\d+, -122\.0\d+ Street", @"Clock: \d\d:\d\d:\d\d \(Round\)", @"Compass: [NESW]+" })
         {
             Assert.Matches(text, screen);
         }
 
-        var layout = Ui(() => (DashboardLayout)((Pages.Dashboards.SingleDashboardPage)Top).TabContentView.Content!);
-        Assert.True(Ui(() => layout.ChildrenAsViews<GridLinesView>()[0].ShowGridLines));
-        var hud = Ui(() => ((Pages.Dashboards.SingleDashboardPage)Top).ToolbarItems.First(t => t.Text == "HUD").Command!);
-        Assert.Contains("mpr", app.Send("tap HUD"));
-        SpinWait.SpinUntil(() => Ui(() => hud.CanExecute(null)), 5000);
-        Assert.DoesNotContain("mpr", app.Send("tap HUD"));
+        Assert.True(OnDashboard(car, (_, layout) => layout.ChildrenAsViews<GridLinesView>()[0].ShowGridLines));
+        var hud = OnDashboard(car, (page, _) => page.ToolbarItems.First(t => t.Text == "HUD").Command!);
+        Assert.Contains("mpr", car.Send("tap HUD"));
+        SpinWait.SpinUntil(() => car.Ui(() => hud.CanExecute(null)), 5000);
+        Assert.DoesNotContain("mpr", car.Send("tap HUD"));
 
-        Assert.Contains("[Style]", app.Send("tap Engine speed"));
-        Assert.True(Ui(() => layout.Dashboard.TabContentView.WideScrollLock));
-        app.Send("tap Front");
-        Assert.Equal(0x0C, Page.Gauges[^1].PidId);
-        Assert.DoesNotContain("Engine speed", app.Send("tap Delete"));
-        Assert.Equal(7, Page.Gauges.Count);
+        Assert.Contains("[Style]", car.Send("tap Engine speed"));
+        Assert.True(OnDashboard(car, (_, layout) => layout.Dashboard.TabContentView.WideScrollLock));
+        car.Send("tap Front");
+        Assert.Equal(0x0C, Page(car).Gauges[^1].PidId);
+        Assert.DoesNotContain("Engine speed", car.Send("tap Delete"));
+        Assert.Equal(7, Page(car).Gauges.Count);
     }
 
     [Fact]
     public void The_add_display_wizard_asks_for_what_the_type_needs_and_adds_the_gauge()
     {
-        var state = new AddNewDisplayState { Page = Page };
+        using var car = OpenDashboard();
+        var state = new AddNewDisplayState { Page = Page(car) };
         var completed = false;
         state.Completed += (_, _) => completed = true;
-        var vm = Get<SelectNewDisplayTypeViewModel>();
-        Push(() =>
+        var wizard = car.Get<SelectNewDisplayTypeViewModel>();
+        car.Ui(() =>
         {
-            vm.Configure(state);
-            return new SelectNewDisplayTypePage(vm);
-        }, modal: true);
-        Assert.Contains("Choose a display type.", app.Send("tap Next"));
-        app.Send("tap Arc: an arc");
-        app.Send("set Value 0105 Engine coolant temperature");
-        Assert.Contains("Race", app.Send("tap Next"));
-        app.Send("tap Race");
-        Assert.Contains("[Next] [Skip]", app.Send("tap Next"));
-        Assert.DoesNotContain("Next", app.Send("tap Skip"));
-        var gauge = Page.Gauges[^1];
+            wizard.Configure(state);
+            return ((FlyoutPage)car.App.Screen.Window.Page!).Detail.Navigation.PushModalAsync(new SelectNewDisplayTypePage(wizard));
+        });
+        Assert.Contains("Choose a display type.", car.Send("tap Next"));
+        car.Send("tap Arc: an arc", "set Value 0105 Engine coolant temperature");
+        Assert.Contains("Race", car.Send("tap Next"));
+        car.Send("tap Race");
+        Assert.Contains("[Next] [Skip]", car.Send("tap Next"));
+        Assert.DoesNotContain("Next", car.Send("tap Skip"));
+        var gauge = Page(car).Gauges[^1];
         Assert.True(completed);
         Assert.Equal((GaugeType.Arc, 0x05, -40d, 1, ArcLocation.Top), (gauge.GaugeType, gauge.PidId, gauge.Minimum, gauge.Style.DecimalPlaces, gauge.Style.ArcLocation));
     }
@@ -132,157 +98,109 @@ public sealed class DashboardJobTests : IDisposable
     [Fact]
     public void Gauge_settings_are_checked_then_saved_on_leaving_and_the_gauge_shows_them()
     {
-        OpenDashboard();
-        Push(() => new RadialGaugeConfigurationPage(Configure<RadialGaugeConfigurationViewModel>(Page.Gauges[0])));
-        Assert.Contains("psi cannot show Engine speed.", app.Send("type Units psi"));
-        app.Send("type Label RPM");
-        app.Send("type Maximum 7000");
-        Assert.Contains("RPM: -- (0 1750 3500 5250 7000)", app.Send("back"));
-        Assert.Contains("\"Label\": \"RPM\"", File.ReadAllText(Path.Combine(app.DataDirectory, "Dashboards", "Civic.json")));
+        using var car = OpenDashboard(GaugeType.Map);
+        car.Ui(() => Navigation(car).ShowRadialGaugeConfiguration((IRadialGaugeViewModel)Gauge(car, 0)));
+        Assert.Contains("psi cannot show Engine speed.", car.Send("type Units psi"));
+        car.Send("type Label RPM", "type Maximum 7000");
+        Assert.Contains("(0 1750 3500 5250 7000)", car.Send("back"));
+        Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(Path.Combine(car.App.DataDirectory, "Dashboards", "Chevrolet.json")).Contains("\"Label\": \"RPM\""), 5000));
 
-        Push(() => new RadialGaugeConfigurationPage(Configure<RadialGaugeConfigurationViewModel>(Page.Gauges[0])));
-        app.Send("type Minimum 9000");
-        Assert.Contains("The minimum must be below the maximum", app.Send("back"));
-        Assert.Equal((0d, 7000d), (Page.Gauges[0].Minimum, Page.Gauges[0].Maximum));
+        car.Ui(() => Navigation(car).ShowRadialGaugeConfiguration((IRadialGaugeViewModel)Gauge(car, 0)));
+        car.Send("type Minimum 9000");
+        car.Send("back");
+        Assert.Contains("The minimum must be below the maximum", car.WaitFor("The minimum"));
+        car.Send("tap OK");
+        Assert.Equal((0d, 7000d), (Page(car).Gauges[0].Minimum, Page(car).Gauges[0].Maximum));
 
-        var map = GaugeRenderingProvider.MapProviderFactory!()!;
-        var vm = Configure<MapGaugeConfigurationViewModel>(new GaugeConfiguration { GaugeType = GaugeType.Map });
-        vm.SetMapProvider(map);
-        Push(() => new MapGaugeConfigurationPage(vm));
-        Assert.Contains("The map type is one of", app.Send("type Map type Moon"));
-        app.Send("type Map type satellite");
-        Assert.Equal(Microsoft.Maui.Maps.MapType.Satellite, Ui(() => ((Microsoft.Maui.Controls.Maps.Map)((Layout)((ContentView)map).Content!)[0]).MapType));
-    }
-
-    T Configure<T>(GaugeConfiguration gauge) where T : ConfigurationViewModel
-    {
-        var vm = Get<T>();
-        vm.SetGaugeConfiguration(gauge);
-        return vm;
+        car.Ui(() => Navigation(car).ShowMapGaugeConfiguration((IMapGaugeViewModel)Gauge(car, 3)));
+        Assert.Contains("The map type is one of", car.Send("type Map type Moon"));
+        car.Send("type Map type satellite");
+        Assert.Contains("Satellite", car.Send("back"));
     }
 
     [Fact]
     public void Displays_are_added_renamed_reordered_deleted_and_kept_after_a_restart()
     {
-        var vm = Get<DashboardManagementViewModel>();
-        vm.SetVehicle(new Vehicle { Name = "Civic" });
-        Push(() => new DashboardManagementPage(vm));
-        app.Send("tap Civic: Dashboard 1");
-        Assert.Contains("A vehicle keeps at least one display.", app.Send("tap Delete"));
-        app.Send("tap Add");
-        app.Send("type Name Trip");
-        Assert.Contains("A display is already called Dashboard 1.", app.Send("type Name Dashboard 1"));
-        app.Send("tap Up");
-        app.Send("tap Civic: Dashboard 1");
-        app.Send("tap Delete");
-        Assert.Equal(["Trip"], Dashboards.Select(d => d.Name));
+        using var car = new CarSession().Connect();
+        car.Send("tap Live Data", "tap Got It", "tap Displays", "tap Chevrolet: Dashboard 1");
+        Assert.Contains("A vehicle keeps at least one display.", car.Send("tap Delete"));
+        car.Send("tap Add", "type Name Trip");
+        Assert.Contains("A display is already called Dashboard 1.", car.Send("type Name Dashboard 1"));
+        car.Send("tap Up", "tap Chevrolet: Dashboard 1", "tap Delete", "back");
+        Assert.Equal(["Trip"], Dashboards(car).Select(d => d.Name));
+        var saved = Path.Combine(car.App.DataDirectory, "Dashboards", "Chevrolet.json");
+        Assert.True(SpinWait.SpinUntil(() => File.Exists(saved) && File.ReadAllText(saved).Contains("Trip"), 5000));
 
-        var saved = File.ReadAllText(Path.Combine(app.DataDirectory, "Dashboards", "Civic.json"));
-        app.Dispose();
-        app = Start();
-        Directory.CreateDirectory(Path.Combine(app.DataDirectory, "Dashboards"));
-        File.WriteAllText(Path.Combine(app.DataDirectory, "Dashboards", "Civic.json"), saved);
-        app.Send("tap Live Data");
-        Assert.Contains("Trip", app.Send("tap Got It"));
+        car.App.Screen.Dispose();
+        using var again = TextScreen.Start(MauiProgram.CreateMauiApp);
+        foreach (var command in new[] { "tap OK", "tap Live Data", "tap Got It" })
+            again.Send(command);
+        Assert.Contains("*   Trip", again.WaitFor("Trip"));
     }
 
     [Fact]
     public void Dashboards_of_another_vehicle_are_copied_or_linked()
     {
-        Get<IDashboardService>().GetDashboards("Camry").Add(new DashboardItem { Name = "Sport" });
-        var vm = Get<CopyAndLinkDashboardsViewModel>();
-        vm.Configure(new Vehicle { Name = "Civic" });
-        Push(() => new CopyAndLinkDashboardsPage(vm));
-        Assert.Contains("Pick a display of another vehicle.", app.Send("tap Copy"));
-        app.Send("tap Camry: Dashboard 1");
-        Assert.Contains("already has a display called Dashboard 1", app.Send("tap Link"));
-        app.Send("tap Copy");
-        app.Send("tap Camry: Sport");
-        Assert.Contains("Civic: Sport (0 gauges, linked to Camry)", app.Send("tap Link"));
-        Assert.Equal(["Dashboard 1", "Dashboard 1 2", "Sport"], Dashboards.Select(d => d.Name));
-        Assert.Same(Get<IDashboardService>().GetDashboards("Camry")[1].Page, Dashboards[2].Page);
+        using var car = new CarSession().Connect();
+        car.Get<IDashboardService>().GetDashboards("Camry").Add(new DashboardItem { Name = "Sport" });
+        car.Send("tap Live Data", "tap Got It", "tap Copy / Link");
+        Assert.Contains("Pick a display of another vehicle.", car.Send("tap Copy"));
+        car.Send("tap Camry: Dashboard 1");
+        Assert.Contains("already has a display called Dashboard 1", car.Send("tap Link"));
+        car.Send("tap Copy", "tap Camry: Sport");
+        Assert.Contains("Chevrolet: Sport (0 gauges, linked to Camry)", car.Send("tap Link"));
+        Assert.Equal(["Dashboard 1", "Dashboard 1 2", "Sport"], Dashboards(car).Select(d => d.Name));
+        Assert.Same(car.Get<IDashboardService>().GetDashboards("Camry")[1].Page, Dashboards(car)[2].Page);
     }
 
     [Fact]
     public void Settings_pick_the_background_and_the_editor_moves_gauges_in_each_layout()
     {
-        var settings = Get<DashboardSettingsViewModel>();
-        settings.ColorPageBackground = Page.PageBackgroundColor;
-        Assert.Contains("Background: #000000", Push(() => new DashboardSettingsPage(settings)));
-        Assert.Contains("Background: #FF0000", app.Send("tap Choose Colour"));
+        using var car = OpenDashboard();
+        Assert.Contains("Background: #000000", car.Send("tap Settings"));
+        car.SendThenWaitFor("tap Choose Colour", "Color Picker");
+        car.Send("set Brightness 1", "set Saturation 1", "tap Select");
+        Assert.Contains("Background: #FF0000", car.WaitFor("#FF0000"));
 
-        OpenDashboard();
-        Assert.Contains("Portrait layout", app.Send("tap Layout"));
-        app.Send("type X 0.5");
-        Ui(() => { Top.Layout(new(0, 0, 844, 390)); return 0; });
-        Assert.Contains("Landscape layout", app.Send("type Y 0.75"));
-        Assert.Equal((0.5, 0d, 0d, 0.75), (Page.Gauges[0].Portrait.X, Page.Gauges[0].Portrait.Y, Page.Gauges[0].Landscape.X, Page.Gauges[0].Landscape.Y));
+        Assert.Contains("Portrait layout", car.Send("back", "tap Layout"));
+        car.Send("type X 0.5");
+        car.Ui(() => { ((FlyoutPage)car.App.Screen.Window.Page!).Detail.Navigation.NavigationStack[^1].Layout(new(0, 0, 844, 390)); return 0; });
+        Assert.Contains("Landscape layout", car.Send("type Y 0.75"));
+        var position = Page(car).Gauges[0];
+        Assert.Equal((0.5, 0d, 0d, 0.75), (position.Portrait.X, position.Portrait.Y, position.Landscape.X, position.Landscape.Y));
     }
 
     [Fact]
     public void Designers_preview_edits_and_hand_the_style_back_only_when_applied()
     {
-        var style = Page.Gauges[0].Style;
-        var radial = Get<RadialGaugeDesignerViewModel>();
-        radial.DashboardGaugeStyle.CopyFrom(style);
-        bool? applied = null;
-        radial.Closed += (_, e) => applied = e.DialogResult;
-        Push(() => new RadialGaugeDesignerPage(radial));
-        app.Send("tap Warning");
-        app.Send("set Top zone Critical");
-        Assert.Contains("Preview: ↘ 95 % (0 25 50 75 100) !Critical", app.Send("type Preview value % 95"));
-        app.Send("tap Range");
-        Assert.Contains("At 80%: → 80 % (0 25 50 75 100) !Caution", app.Send("type Middle zone from % 80"));
-        Assert.DoesNotContain("Apply", app.Send("tap Apply"));
-        Assert.True(applied);
-        Assert.Equal(GaugeWarningStatus.Critical, radial.DashboardGaugeStyle.WarningFor(95, 0, 100));
-        Assert.Equal(GaugeWarningStatus.Warning, style.WarningFor(95, 0, 100));
+        using var car = OpenDashboard();
+        car.Send("tap Engine speed", "tap Style", "tap Warning", "set Top zone Critical");
+        Assert.Contains("Preview: ↘ 95 % (0 25 50 75 100) !Critical", car.Send("type Preview value % 95"));
+        car.Send("tap Range");
+        Assert.Contains("At 80%: → 80 % (0 25 50 75 100) !Caution", car.Send("type Middle zone from % 80"));
+        Assert.Contains("Engine speed:", car.Send("tap Apply"));
+        Assert.True(SpinWait.SpinUntil(() => Page(car).Gauges[0].Style.WarningFor(95, 0, 100) == GaugeWarningStatus.Critical, 5000));
 
-        var digital = Get<DigitalGaugeDesignerViewModel>();
-        Push(() => new DigitalGaugeDesignerPage(digital));
-        Assert.Contains("Preview: 50.00 %", app.Send("type Decimal places 2"));
-        app.Send("back");
-        Assert.Equal(0, style.DecimalPlaces);
+        car.Send("tap Engine speed", "tap Vehicle speed", "tap Style");
+        Assert.Contains("Preview: 50.00 %", car.Send("type Decimal places 2"));
+        car.Send("back");
+        Assert.Equal(0, Page(car).Gauges[1].Style.DecimalPlaces);
 
-        var templates = new LoadTemplateViewModel { Templates = new(DashboardGaugeStyle.Templates()) };
-        templates.Closed += (_, e) => applied = e.DialogResult && templates.SelectedDashboardGaugeStyleRow?.Name == "Race";
-        applied = null;
-        Push(() => (Page)Activator.CreateInstance(typeof(LoadTemplatePage), BindingFlags.NonPublic | BindingFlags.Instance, null, [templates], null)!);
-        Assert.DoesNotContain("Quiet", app.Send("tap Race"));
-        Assert.True(applied);
+        Assert.Contains("Race", car.Send("tap Style", "tap Load Template"));
+        car.Send("tap Race");
+        Assert.Contains("Preview: 50.0 %", car.WaitFor("Preview: 50.0 %"));
 
-        foreach (var (page, panel) in new (Func<Page>, string)[]
+        var style = Page(car).Gauges[0].Style;
+        foreach (var (show, panel) in new (Func<Task>, string)[]
         {
-            (() => new PushButtonGaugeDesignerPage(Get<PushButtonGaugeDesignerViewModel>()), "Show peak"), (() => new GraphGaugeDesignerPage(Get<GraphGaugeDesignerViewModel>()), "Values shown"),
-            (() => new CompassGaugeDesignerPage(Get<CompassGaugeDesignerViewModel>()), "Compass points"), (() => new ArcGaugeDesignerPage(Get<ArcGaugeDesignerViewModel>()), "Arc location"),
-            (() => new MapGaugeDesignerPage(Get<MapGaugeDesignerViewModel>()), "Show path"), (() => new ClockGaugeDesignerPage(Get<ClockGaugeDesignerViewModel>()), "Clock shape"),
+            (() => Navigation(car).ShowPushButtonGaugeDesigner(style), "Show peak"), (() => Navigation(car).ShowGraphGaugeDesigner(style), "Values shown"),
+            (() => Navigation(car).ShowCompassGaugeDesigner(style), "Compass points"), (() => Navigation(car).ShowArcGaugeDesigner(style), "Arc location"),
+            (() => Navigation(car).ShowMapGaugeDesigner(style), "Show path"), (() => Navigation(car).ShowClockGaugeDesigner(style), "Clock shape"),
         })
         {
-            Assert.Contains(panel, Push(page));
+            _ = car.Ui(show);
+            Assert.Contains(panel, car.Send("show"));
+            car.Send("back");
         }
-    }
-
-    sealed class Garage : IVehicleManagementService
-    {
-        public Vehicle? ActiveVehicle { get; } = new() { Name = "Civic" };
-
-        public IReadOnlyList<Vehicle> Vehicles => [ActiveVehicle!];
-
-        public event EventHandler? NewEnhancedDiagnosticLoaded;
-
-        public event EventHandler? VehiclesChanged;
-
-        public void AddVehicle(Vehicle vehicle) => throw new NotSupportedException();
-
-        public void SaveVehicle(Vehicle vehicle) => throw new NotSupportedException();
-
-        public void SelectVehicle(Vehicle vehicle) => throw new NotSupportedException();
-
-        public void DeleteVehicle(Vehicle vehicle) => throw new NotSupportedException();
-    }
-
-    public class ColorPicker : DispatchProxy
-    {
-        protected override object? Invoke(MethodInfo? method, object?[]? args) => Task.FromResult<AppColor?>(new AppColor(1, 0, 0));
     }
 }

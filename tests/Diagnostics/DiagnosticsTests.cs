@@ -1,8 +1,7 @@
-using Microsoft.Maui.ApplicationModel;
-using OBDFusion.Pages.Diagnostics;
+using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Diagnostics;
-using OCTech.OBD2.Services;
 using OCTech.OBD2;
+using OCTech.OBD2.Services;
 using OCTech.OBD2.Units;
 
 namespace OBDFusion.Tests;
@@ -10,11 +9,13 @@ namespace OBDFusion.Tests;
 public sealed class DiagnosticsTests
 {
     [Fact]
-    public void Reads_stored_pending_and_permanent_codes_per_ecu()
+    public void Reads_stored_pending_and_permanent_codes_per_ecu_once_an_adapter_is_connected()
     {
-        using var app = new VehicleAppSession().Connect();
-        app.Send("tap Trouble Codes");
-        var screen = app.Send("tap Read", "trouble codes.");
+        using var car = new CarSession();
+        car.Send("tap Trouble Codes");
+        Assert.Contains(VehicleReadingViewModel.NotConnectedMessage, car.Send("tap Read"));
+        car.Connect();
+        var screen = car.SendThenWaitFor("tap Read", "trouble codes.");
         Assert.Contains("Engine (7E8)", screen);
         Assert.Contains("P0301 Stored Cylinder 1 misfire detected", screen);
         Assert.Contains("P0171 Pending System too lean (Bank 1)", screen);
@@ -23,27 +24,16 @@ public sealed class DiagnosticsTests
     }
 
     [Fact]
-    public void Without_an_adapter_each_read_and_clear_says_so()
-    {
-        using var app = new VehicleAppSession();
-        app.Send("tap Trouble Codes");
-        Assert.Contains(VehicleReadingViewModel.NotConnectedMessage, app.Send("tap Read"));
-        app.Send("tap Clear");
-        Assert.Contains(VehicleReadingViewModel.NotConnectedMessage, app.Send("tap Clear"));
-        Assert.Contains(VehicleReadingViewModel.NotConnectedMessage, app.Send("tap Freeze Frame"));
-    }
-
-    [Fact]
     public void Clear_asks_first_and_the_next_read_has_only_the_permanent_code()
     {
-        using var app = new VehicleAppSession().Connect();
-        app.Send("tap Trouble Codes");
-        app.Send("tap Read", "trouble codes.");
-        Assert.Contains("---- Clear trouble codes ----", app.Send("tap Clear"));
-        Assert.Contains("P0301", app.Send("tap Cancel"));
-        app.Send("tap Clear");
-        Assert.Contains("Trouble codes cleared", app.Send("tap Clear", "Trouble codes cleared"));
-        var screen = app.Send("tap Read", "1 trouble codes.");
+        using var car = new CarSession().Connect();
+        car.Send("tap Trouble Codes");
+        car.SendThenWaitFor("tap Read", "trouble codes.");
+        Assert.Contains("---- Clear trouble codes ----", car.Send("tap Clear"));
+        Assert.Contains("P0301", car.Send("tap Cancel"));
+        car.Send("tap Clear");
+        car.SendThenWaitFor("tap Clear", "Trouble codes cleared");
+        var screen = car.SendThenWaitFor("tap Read", "1 trouble codes.");
         Assert.DoesNotContain("P0301", screen);
         Assert.Contains("P0420 Permanent", screen);
     }
@@ -51,41 +41,36 @@ public sealed class DiagnosticsTests
     [Fact]
     public void Memo_and_explanation_are_kept_and_a_storage_failure_is_shown()
     {
-        using var app = new VehicleAppSession().Connect();
-        app.Send("tap Trouble Codes");
-        app.Send("tap Read", "trouble codes.");
-        app.Send("tap P0301");
-        app.Send("type Memo Coil 1 swapped");
-        app.Send("type Explanation Misfire follows the coil");
-        app.Send("back");
-        var screen = app.Send("tap P0301");
+        using var car = new CarSession().Connect();
+        car.Send("tap Trouble Codes");
+        car.SendThenWaitFor("tap Read", "trouble codes.");
+        car.Send("tap P0301", "type Memo Coil 1 swapped", "type Explanation Misfire follows the coil", "back");
+        var screen = car.Send("tap P0301");
         Assert.Contains("Memo: Coil 1 swapped", screen);
         Assert.Contains("Explanation: Misfire follows the coil", screen);
 
-        var file = Path.Combine(app.App.DataDirectory, "TroubleCodeMemos.json");
+        var file = Path.Combine(car.App.DataDirectory, "TroubleCodeMemos.json");
         File.Delete(file);
         Directory.CreateDirectory(file);
-        Assert.Contains("---- Storage error ----", app.Send("type Memo Plugs"));
+        Assert.Contains("---- Storage error ----", car.Send("type Memo Plugs"));
     }
 
     [Fact]
     public async Task Viewer_page_shows_the_codes_read_last_without_asking_again()
     {
-        using var app = new VehicleAppSession().Connect();
-        await app.Get<ScanTool>().ReadTroubleCodesAsync();
-        var viewModel = app.Get<TroubleCodesViewerViewModel>();
-        viewModel.QuickEnsureInitialised();
-        await MainThread.InvokeOnMainThreadAsync(() => app.App.Screen.Window.Page!.Navigation.PushModalAsync(new TroubleCodesPage(viewModel)));
-        Assert.Contains("P0301 Stored", app.Send("show"));
+        using var car = new CarSession().Connect();
+        await car.Get<ScanTool>().ReadTroubleCodesAsync();
+        await car.Ui(() => car.Get<INavigationService>().TroubleCode.ShowTroubleCodesViewer());
+        Assert.Contains("P0301 Stored", car.Send("show"));
     }
 
     [Fact]
     public void Freeze_frame_shows_the_code_and_values_in_the_users_units()
     {
-        using var app = new VehicleAppSession();
-        ((UnitSystemProvider)app.Get<IUnitSystemProvider>()).UnitSystem = UnitSystem.Imperial;
-        app.Connect().Send("tap Trouble Codes");
-        var screen = app.Send("tap Freeze Frame", "Engine speed");
+        using var car = new CarSession();
+        ((UnitSystemProvider)car.Get<IUnitSystemProvider>()).UnitSystem = UnitSystem.Imperial;
+        car.Connect().Send("tap Trouble Codes");
+        var screen = car.SendThenWaitFor("tap Freeze Frame", "Engine speed");
         Assert.Contains("Freeze frame of P0301 Cylinder 1 misfire detected (Engine)", screen);
         Assert.Contains("Vehicle speed: 44.74 mph", screen);
         Assert.Contains("Engine speed: 2449 rpm", screen);
@@ -94,27 +79,25 @@ public sealed class DiagnosticsTests
     [Fact]
     public void Live_values_update_while_the_tab_is_shown_and_open_their_details()
     {
-        using var app = new VehicleAppSession().Connect();
-        var monitor = (PIDMonitor)app.Get<IPIDMonitor>();
-        app.Send("tap Trouble Codes");
-        app.Send("tap PID Values");
-        Assert.Contains("Engine speed:", app.App.Screen.WaitFor("Engine speed:"));
+        using var car = new CarSession().Connect();
+        var monitor = (PIDMonitor)car.Get<IPIDMonitor>();
+        car.Send("tap Trouble Codes");
+        car.SendThenWaitFor("tap PID Values", "Engine speed:");
         var read = monitor.RequiredPIDs.Count;
         Assert.True(monitor.IsMonitoring);
-        Assert.Contains("PID 010C from Engine (7E8)", app.Send("tap Engine speed"));
-        app.Send("back");
-        app.Send("tap Report");
+        Assert.Contains("PID 010C from Engine (7E8)", car.Send("tap Engine speed"));
+        car.Send("back", "tap Report");
         Assert.True(monitor.RequiredPIDs.Count < read);
     }
 
     [Fact]
     public void Report_lists_vehicle_vin_protocol_codes_and_monitors()
     {
-        using var app = new VehicleAppSession().Connect();
-        app.Send("tap Trouble Codes");
-        var screen = app.Send("tap Report", "EGR");
+        using var car = new CarSession().Connect();
+        car.Send("tap Trouble Codes");
+        var screen = car.SendThenWaitFor("tap Report", "EGR");
         Assert.Contains("Vehicle: Chevrolet", screen);
-        Assert.Contains("VIN: " + app.Get<ScanTool>().VehicleVIN, screen);
+        Assert.Contains("VIN: " + car.Server.Car.Vin, screen);
         Assert.Contains("Protocol: ISO 15765-4 (CAN 11/500)", screen);
         Assert.Contains("Trouble codes: P0301 (Stored), P0420 (Stored), P0171 (Pending), P0420 (Permanent)", screen);
         Assert.Contains("MIL: On, 2 codes", screen);

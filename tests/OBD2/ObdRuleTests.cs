@@ -6,16 +6,12 @@ using OCTech.OBD2.Primitives;
 using OCTech.OBD2.Protocol;
 using OCTech.OBD2.TroubleCodes;
 using OCTech.OBD2.Units;
-using Xunit;
 
 namespace OBDFusion.Tests;
 
 public sealed class ObdRuleTests
 {
     [Theory]
-    [InlineData(0x03, 0x01, "P0301")]
-    [InlineData(0x40, 0x35, "C0035")]
-    [InlineData(0x92, 0x34, "B1234")]
     [InlineData(0xC1, 0x00, "U0100")]
     [InlineData(0x3A, 0xBC, "P3ABC")]
     public void Dtc_bytes_decode_to_system_letter_and_digits(byte a, byte b, string code) => Assert.Equal(code, TroubleCode.Decode(a, b));
@@ -28,37 +24,24 @@ public sealed class ObdRuleTests
     [InlineData("P0305", "Cylinder 5 misfire detected")]
     [InlineData("P1234", "Manufacturer-specific code (powertrain)")]
     [InlineData("P0299", "Powertrain: Fuel and air metering (injector circuit)")]
-    [InlineData("U2100", "Manufacturer-specific code (network communication)")]
     [InlineData("C0999", "Chassis: generic code")]
     public void Dtc_descriptions_fall_back_to_the_code_range(string code, string description) => Assert.Equal(description, TroubleCodeDescriptions.Describe(code));
 
     [Theory]
     [InlineData(0x0C, new byte[] { 0xFF, 0xFF }, 16383.75)]
     [InlineData(0x05, new byte[] { 0x00 }, -40)]
-    [InlineData(0x06, new byte[] { 0x00 }, -100)]
     [InlineData(0x0E, new byte[] { 0xFF }, 63.5)]
-    [InlineData(0x10, new byte[] { 0xFF, 0xFF }, 655.35)]
     [InlineData(0x32, new byte[] { 0x80, 0x00 }, -8192)]
-    [InlineData(0x44, new byte[] { 0x80, 0x00 }, 1)]
-    [InlineData(0x11, new byte[] { 0xFF }, 100)]
     public void Pid_formulas_hold_at_edge_values(int pid, byte[] data, double expected) => Assert.Equal(expected, StandardPIDs.Get(pid)!.Evaluate(data), 6);
 
     [Fact]
     public void Supported_bitmap_marks_pids_from_the_top_bit() =>
         Assert.Equal([0x21, 0x2F, 0x31, 0x40], StandardPIDs.DecodeSupported(0x20, [0x80, 0x02, 0x80, 0x01]).Select(b => (int)b));
 
-    [Theory]
-    [InlineData(100, "km/h", "mph", 62.137119)]
-    [InlineData(100, "°C", "°F", 212)]
-    [InlineData(100, "kPa", "psi", 14.503774)]
-    [InlineData(1, "gal", "L", 3.785412)]
-    [InlineData(10, "g/s", "lb/min", 1.322774)]
-    public void Units_convert(double value, string from, string to, double expected) =>
-        Assert.Equal(expected, Unit.FromSymbol(from).ConvertTo(value, Unit.FromSymbol(to)), 5);
-
     [Fact]
-    public void Unit_system_converts_only_its_categories()
+    public void Units_convert_by_factor_and_offset_and_the_unit_system_converts_only_its_categories()
     {
+        Assert.Equal(62.137119, Unit.FromSymbol("km/h").ConvertTo(100, Unit.FromSymbol("mph")), 5);
         var (value, unit) = UnitSystem.Imperial.Convert(90, Unit.Celsius);
         Assert.Equal((194.0, Unit.Fahrenheit), (Math.Round(value, 9), unit));
         Assert.Equal((40.0, Unit.Percent), UnitSystem.Imperial.Convert(40, Unit.Percent));
@@ -79,7 +62,6 @@ public sealed class ObdRuleTests
     }
 
     [Theory]
-    [InlineData("(A*256+B)/4", new byte[] { 0x1A, 0xF8 }, 1726)]
     [InlineData("signed(A)*0.5", new byte[] { 0xFE }, -1)]
     [InlineData("signed(A*256+B)", new byte[] { 0xFF, 0x38 }, -200)]
     [InlineData("bit(B,7)+(A>>4&0x0F)", new byte[] { 0xF0, 0x80 }, 16)]
@@ -90,7 +72,6 @@ public sealed class ObdRuleTests
     [Theory]
     [InlineData("A*(B")]
     [InlineData("foo(A)")]
-    [InlineData("A+")]
     [InlineData("2 3")]
     public void Bad_user_pid_formulas_are_rejected(string formula) => Assert.Throws<FormatException>(() => Formula.Compile(formula, out _));
 

@@ -1,11 +1,5 @@
-using System.Reflection;
 using System.Text.RegularExpressions;
-using Elm327Simulator;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Maui.Controls;
-using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Platform;
-using OBDFusion.Pages.Performance;
 using OCTech.Mvvm.ViewModels.Performance;
 using OCTech.OBD2;
 using OCTech.OBD2.Communications;
@@ -13,62 +7,37 @@ using OCTech.OBD2.Services;
 
 namespace OBDFusion.Tests;
 
-public sealed class PerformanceTests : IDisposable
+public sealed class PerformanceTests
 {
-    readonly Elm327Server server = new();
-
-    public PerformanceTests() => server.Start(0);
-
-    public void Dispose() => server.Stop();
-
-    AppSession OpenDyno()
-    {
-        var app = new AppSession();
-        app.Screen.Services.GetRequiredService<ScanToolSettings>().Port = server.Port;
-        app.Screen.WaitFor("Caution");
-        app.Send("tap OK");
-        app.Send("tap Dyno");
-        return app;
-    }
-
     static double Seconds(string screen, string name) => double.Parse(Regex.Match(screen, name + @": (\d+\.\d+) s").Groups[1].Value);
-
-    static void ShowDetails(AppSession app) => Dispatcher.Main.Invoke(() => ((FlyoutPage)app.Screen.Window.Page!).Detail.Navigation.PushAsync((Page)Activator.CreateInstance(typeof(QuarterMileDetailsPage),
-        BindingFlags.Instance | BindingFlags.NonPublic, null, [app.Screen.Services.GetRequiredService<QuarterMileDetailsViewModel>()], null)!));
 
     [Fact]
     public void Quarter_mile_run_times_the_picked_distance_from_live_speed()
     {
-        using var app = OpenDyno();
-        app.Send("tap 60 ft");
-        app.Send("tap Start");
-        Assert.InRange(Seconds(app.Screen.WaitFor(" s at ", 40), "60 ft"), 4.5, 7);
+        using var car = new CarSession();
+        car.Send("tap Dyno", "tap 60 ft", "tap Start");
+        Assert.InRange(Seconds(car.WaitFor(" s at ", 40), "60 ft"), 4.5, 7);
     }
 
     [Fact]
     public void Delta_speed_times_from_one_speed_to_another()
     {
-        using var app = OpenDyno();
-        app.Send("tap Delta Speed");
-        app.Send("type From 30");
-        app.Send("type To 20");
-        Assert.Contains("The end speed must be higher than the start speed.", app.Send("tap Start"));
-        app.Send("type From 0");
-        app.Send("tap Start");
-        Assert.InRange(Seconds(app.Screen.WaitFor("0-20 km/h:", 40), "0-20 km/h"), 4, 6);
+        using var car = new CarSession();
+        car.Send("tap Dyno", "tap Delta Speed", "type From 30", "type To 20");
+        Assert.Contains("The end speed must be higher than the start speed.", car.Send("tap Start"));
+        car.Send("type From 0", "tap Start");
+        Assert.InRange(Seconds(car.WaitFor("0-20 km/h:", 40), "0-20 km/h"), 4, 6);
     }
 
     [Fact]
     public void Details_list_the_runs_and_keep_them_after_a_restart()
     {
-        using var app = new AppSession();
-        var details = app.Screen.Services.GetRequiredService<QuarterMileDetailsViewModel>();
+        using var car = new CarSession();
         var run = new DateTime(2026, 1, 2, 3, 4, 5);
-        details.AddRun([new DistanceInterval("60 ft", 18.288) { RunStart = run, Seconds = 2.5, Speed = "40 km/h" }], [new SpeedSplit { RunStart = run, Name = "0-30 km/h", Seconds = 2.1 }]);
-        ShowDetails(app);
-        Assert.Matches(@"Distances\s+\*\s+\S+ \S+ 60 ft: 2\.50 s at 40 km/h\s+\*\s+Splits\s+\*\s+\S+ \S+ 0-30 km/h: 2\.10 s", app.Send("show"));
-        details.FlushUnsavedChanges();
-        app.Screen.Dispose();
+        car.Get<QuarterMileDetailsViewModel>().AddRun([new DistanceInterval("60 ft", 18.288) { RunStart = run, Seconds = 2.5, Speed = "40 km/h" }], [new SpeedSplit { RunStart = run, Name = "0-30 km/h", Seconds = 2.1 }]);
+        Assert.Matches(@"Distances\s+\*\s+\S+ \S+ 60 ft: 2\.50 s at 40 km/h\s+\*\s+Splits\s+\*\s+\S+ \S+ 0-30 km/h: 2\.10 s", car.Send("tap Dyno", "tap Details"));
+        car.Send("back");
+        car.App.Screen.Dispose();
         using var again = TextScreen.Start(MauiProgram.CreateMauiApp);
         Assert.Equal(["0-30 km/h"], again.Services.GetRequiredService<QuarterMileDetailsViewModel>().SpeedSplits.Values.Select(s => s.Name));
     }
@@ -76,19 +45,15 @@ public sealed class PerformanceTests : IDisposable
     [Fact]
     public void Monitoring_stops_only_when_the_performance_pages_are_left()
     {
-        using var app = OpenDyno();
-        var performance = app.Screen.Services.GetRequiredService<PerformanceViewModel>();
-        app.Send("tap 60 ft");
-        app.Send("tap Start");
-        ShowDetails(app);
-        app.Send("back");
+        using var car = new CarSession();
+        var performance = car.Get<PerformanceViewModel>();
+        car.Send("tap Dyno", "tap 60 ft", "tap Start", "tap Details", "back");
         Assert.True(performance.IsMonitoring);
         performance.CurrentOBDCommand = new SetPIDMonitoringPermissionsCommand { IsActive = true };
-        Assert.Contains("== OBD Fusion ==", app.Send("back"));
+        Assert.Contains("== OBD Fusion ==", car.Send("back"));
         Assert.True(performance.IsMonitoring);
         performance.CurrentOBDCommand = null;
-        app.Send("tap Dyno");
-        app.Send("back");
+        car.Send("tap Dyno", "back");
         Assert.False(performance.IsMonitoring);
     }
 

@@ -1,116 +1,78 @@
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Maui.Controls;
-using Microsoft.Maui.Dispatching;
 using OBDFusion.Pages.Dashboards;
 using OBDFusion.Pages.Settings.CarScreen;
 using OCTech.AppCore.CarScreen;
-using OCTech.AppCore.PIDs;
 using OCTech.AppCore.Services;
-using OCTech.OBD2.PIDs;
 using OCTech.Utilities.Services;
 
 namespace OBDFusion.Tests;
 
-public sealed class CarScreenSettingsTests : IDisposable
+public sealed class CarScreenSettingsTests
 {
-    readonly AppSession app = new();
-    readonly (IDialogService Service, Scripted Script) dialog = Scripted.For<IDialogService>();
-    readonly (INavigationService Service, Scripted Script) navigation = Scripted.For<INavigationService>();
+    static CarScreenConfiguration Stored(CarSession car) =>
+        CarScreenConfiguration.LoadFromJsonFileAsync(null!, car.Get<IFilePathService>().CreatePreferencesFilePath()).Result!;
 
-    public CarScreenSettingsTests() => app.Send("tap OK");
-
-    public void Dispose() => app.Dispose();
-
-    ICarScreenService CarScreen => app.Screen.Services.GetRequiredService<ICarScreenService>();
-
-    CarScreenConfiguration Stored => CarScreenConfiguration.LoadFromJsonFileAsync(null!, app.Screen.Services.GetRequiredService<IFilePathService>().CreatePreferencesFilePath()).Result!;
-
-    string Open(Func<IServiceProvider, Page> page)
+    [Fact]
+    public void Home_shows_the_connection_and_stores_the_actions_and_trouble_code_settings()
     {
-        Dispatcher.Main.Invoke(() => ((FlyoutPage)app.Screen.Window.Page!).Detail.Navigation.PushAsync(page(app.Screen.Services)));
-        return app.Send("show");
+        using var car = new CarSession();
+        var screen = car.Push(() => car.Get<CarScreenPage>());
+        Assert.Contains("CarPlay", screen);
+        Assert.Contains("Connected: False", screen);
+        Assert.Contains("Start/stop drive recording: on", car.Send("tap Start/stop drive recording"));
+        Assert.Contains("Show pending codes: off", car.Send("tap Show pending codes"));
+        Assert.True(Stored(car).HasAction(UserInitiatedAction.DriveRecord));
+        Assert.False(Stored(car).TroubleCodeConfiguration.ShowPendingCodes);
+        Assert.Contains("Connected: True", car.Send("tap Simulated car screen"));
+        Assert.Contains("[Record Drive]", car.Send("car Actions"));
     }
 
     [Fact]
     public void Screens_are_added_by_name_renamed_deleted_and_stored()
     {
-        var names = new Queue<string?>(["Motorway", null, "Town"]);
-        dialog.Script.Answers[nameof(IDialogService.PromptAsync)] = _ => names.Dequeue();
-        dialog.Script.Answers[nameof(IDialogService.ConfirmAsync)] = _ => true;
+        using var car = new CarSession();
+        var carScreen = car.Get<ICarScreenService>();
         Microsoft.Maui.Storage.Preferences.Default.Set(CarScreenViewModel.MockCarScreenKey, true);
-        CarScreenScreensViewModel viewModel = null!;
-        var screen = Open(s => new CarScreenScreensPage(viewModel = ActivatorUtilities.CreateInstance<CarScreenScreensViewModel>(s, dialog.Service, navigation.Service),
-            new ModalCarScreenSurfaceViewModel(CarScreen), s.GetRequiredService<IErrorService>()));
-        Assert.Contains("Screen 1", screen);
+        Assert.Contains("Screen 1", car.Push(() => car.Get<CarScreenScreensPage>()));
+        car.Send("tap Add Screen", "type Answer Motorway");
+        Assert.Contains("Motorway", car.Send("tap OK"));
+        car.Send("tap Add Screen", "tap Cancel");
+        Assert.Equal(2, carScreen.Screens.Count);
+        car.Send("tap Rename", "type Answer Town");
+        Assert.Contains("Town", car.Send("tap OK"));
+        Assert.Contains("Car screen: Town", car.Send("tap Town"));
+        Assert.DoesNotContain("*   Town", car.Send("tap Delete", "tap OK"));
+        Assert.Equal(["Motorway"], Stored(car).ItemConfigurations.Select(s => s.Name));
 
-        Assert.Contains("Motorway", app.Send("tap Add Screen"));
-        app.Send("tap Add Screen");
-        Assert.Equal(2, CarScreen.Screens.Count);
-
-        Assert.Contains("Town", app.Send("tap Rename"));
-        Assert.Contains("Car screen: Town", app.Send("tap Town"));
-        Assert.DoesNotContain("*   Town", app.Send("tap Delete"));
-        Assert.Equal(["Motorway"], Stored.ItemConfigurations.Select(s => s.Name));
-
-        dialog.Script.Answers[nameof(IDialogService.PromptAsync)] = _ => "More";
-        while (viewModel.AddScreenCommand.CanExecute(null))
-        {
-            app.Send("tap Add Screen");
-        }
-
-        Assert.Equal(CarScreen.MaxScreenCount, Stored.ItemConfigurations.Count);
-        app.Send("tap Delete All");
-        Assert.Empty(Stored.ItemConfigurations);
-        Assert.True(viewModel.AddScreenCommand.CanExecute(null));
+        while (carScreen.Screens.Count < carScreen.MaxScreenCount)
+            car.Send("tap Add Screen", "type Answer More", "tap OK");
+        Assert.DoesNotContain("Answer:", car.Send("tap Add Screen"));
+        car.Send("tap Delete All", "tap OK");
+        Assert.Empty(Stored(car).ItemConfigurations);
     }
 
     [Fact]
     public void Pids_of_a_screen_are_picked_replaced_removed_and_keep_their_display_options()
     {
-        dialog.Script.Answers[nameof(IDialogService.DisplayPidSelectorAsync)] = _ => new LoggableItemSelectionNewResult([new LoggableItem { Parameter = StandardPIDs.Get(0x11) }]);
-        var first = CarScreen.Screens[0];
-        CarScreenConfigurationViewModel viewModel = null!;
-        var screen = Open(s =>
-        {
-            viewModel = ActivatorUtilities.CreateInstance<CarScreenConfigurationViewModel>(s, dialog.Service, new LoggableItemSupportService(dialog.Service));
-            viewModel.Configure(first);
-            return new CarScreenConfigurationPage(viewModel);
-        });
-        Assert.Contains("Engine speed", screen);
+        using var car = new CarSession();
+        var first = car.Get<ICarScreenService>().Screens[0];
+        car.Ui(() => car.Get<INavigationService>().Settings.ShowCarScreenConfiguration(first));
+        Assert.Contains("Engine speed", car.Send("show"));
+        car.SendThenWaitFor("tap Add PID", "[Done]");
+        Assert.Contains("Throttle position", car.Send("tap Throttle position", "tap Done"));
+        car.SendThenWaitFor("tap Add PID", "[Done]");
+        car.Send("tap Timing advance", "tap Done");
+        Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount, Stored(car).ItemConfigurations[0].LoggableItems.Count);
+        Assert.DoesNotContain("[Done]", car.Send("tap Add PID"));
 
-        Assert.Contains("Throttle position", app.Send("tap Add PID"));
-        app.Send("tap Add PID");
-        Assert.False(viewModel.AddCommand.CanExecute(null));
-        Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount, Stored.ItemConfigurations[0].LoggableItems.Count);
-
-        app.Send("tap No data as ...");
+        car.Send("tap No data as ...");
         Assert.True(AppSettings.GetDisplayNoDataAsDots(first.Id, 0));
         Assert.False(AppSettings.GetDisplayNoDataAsDashes(first.Id, 0));
         Assert.Equal("...", AppSettings.GetNoDataText(first.Id, 0));
 
-        app.Send("tap Replace");
-        Assert.Equal("Throttle position", Stored.ItemConfigurations[0].LoggableItems.Last().DisplayName);
-        Assert.DoesNotContain("Engine speed", app.Send("tap Remove"));
-        Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount - 1, Stored.ItemConfigurations[0].LoggableItems.Count);
-    }
-
-    [Fact]
-    public void Home_shows_the_connection_and_stores_the_actions_and_trouble_code_settings()
-    {
-        var screen = Open(s => new CarScreenPage(ActivatorUtilities.CreateInstance<CarScreenViewModel>(s, navigation.Service), s.GetRequiredService<IErrorService>()));
-        Assert.Contains("CarPlay", screen);
-        Assert.Contains("Connected: False", screen);
-
-        Assert.Contains("Start/stop drive recording: on", app.Send("tap Start/stop drive recording"));
-        Assert.Contains("Show pending codes: off", app.Send("tap Show pending codes"));
-        Assert.True(Stored.HasAction(UserInitiatedAction.DriveRecord));
-        Assert.False(Stored.TroubleCodeConfiguration.ShowPendingCodes);
-
-        screen = app.Send("tap Simulated car screen");
-        Assert.Contains("Connected: True", screen);
-        Assert.Contains("[Record Drive]", app.Send("car Actions"));
-
-        app.Send("tap Screens");
-        Assert.Contains(navigation.Script.Calls, c => c.Method == nameof(INavigationService.NavigateToPage) && c.Args[0] is NavigationParameters { Count: 1 });
+        car.SendThenWaitFor("tap Replace", "[Done]");
+        car.Send("tap Mass air flow rate", "tap Done");
+        Assert.Equal("Mass air flow rate", Stored(car).ItemConfigurations[0].LoggableItems.Last().DisplayName);
+        Assert.DoesNotContain("Engine speed", car.Send("tap Remove"));
+        Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount - 1, Stored(car).ItemConfigurations[0].LoggableItems.Count);
     }
 }

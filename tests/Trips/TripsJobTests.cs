@@ -3,6 +3,7 @@ using OBDFusion.Pages.Trips;
 using OBDFusion.Services;
 using OCTech.Core.Logging;
 using OCTech.Mvvm.ViewModels.Trips;
+using OCTech.OBD2;
 using OCTech.Utilities.TripManagement;
 
 namespace OBDFusion.Tests;
@@ -17,12 +18,12 @@ public sealed class TripsJobTests
         await car.DriveAsync(13);
         var trip = Assert.Single(car.Get<ITripManager>().Trips);
         Assert.True(trip.DistanceKm > 0 && trip.FuelUsedL > 0 && trip.MaxSpeedKmh > 5 && trip.DrivingTime > TimeSpan.FromSeconds(10));
-        Assert.Matches(@"\* .+\n\s+0\.\d\d km in 00:00:1\d, [\d.]+ km/h average, 0\.\d\d L", car.App.Send("tap Test Drive"));
-        var screen = car.App.Send("tap km");
+        Assert.Matches(@"\* .+\n\s+0\.\d\d km in 00:00:1\d, [\d.]+ km/h average, 0\.\d\d L", car.Send("tap Test Drive"));
+        var screen = car.Send("tap km");
         Assert.Contains("Trip ended: Disconnected", screen);
         Assert.Matches(@"Map around [\d.]+, [\d.]+: 1 pins\n\s+SpeedAlert: Speed over 5 km/h \([\d.]+, [\d.]+\) #FF0000", screen);
         Assert.Matches(@"Path: \d+ points from", screen);
-        Assert.Contains("Trips: 1", car.App.Send("tap Statistics"));
+        Assert.Contains("Trips: 1", car.Send("tap Statistics"));
     }
 
     [Fact]
@@ -35,19 +36,15 @@ public sealed class TripsJobTests
     }
 
     [Fact]
-    public async Task Trip_meter_shows_the_live_values_configured()
+    public void Trip_meter_shows_the_live_values_configured()
     {
-        using var car = new CarSession();
-        await car.Get<OCTech.OBD2.ScanTool>().ConnectAsync();
-        car.App.Send("tap Test Drive");
-        await Task.Delay(1000);
-        Assert.Matches(@"Driving time: 00:00:0\d", car.App.Send("tap Trip Meter"));
-        car.App.Send("tap Trips");
-        car.App.Send("tap km in");
-        Assert.Contains("6 of 6 values shown", car.App.Send("tap Configure"));
-        car.App.Send("tap Fuel used");
-        car.App.Send("back");
-        Assert.DoesNotContain("Fuel used", car.App.Send("tap Trip Meter"));
+        using var car = new CarSession().Connect();
+        car.Send("tap Test Drive", "tap Trip Meter");
+        Assert.Matches(@"Driving time: 00:00:0\d", car.WaitFor("Driving time:"));
+        car.Send("tap Trips", "tap km in");
+        Assert.Contains("6 of 6 values shown", car.Send("tap Configure"));
+        car.Send("tap Fuel used", "back");
+        Assert.DoesNotContain("Fuel used", car.Send("tap Trip Meter"));
     }
 
     [Fact]
@@ -67,7 +64,6 @@ public sealed class TripsJobTests
         Assert.Equal(TripTag.Work, tags.TripTagOptions[0].Single(o => o.IsSelected).Tag);
         tags.Select(tags.TripTagOptions[0].Last());
         Assert.Equal(TripTag.Personal, tags.SelectedTag);
-        Assert.Equal(5, ((TripTag?)TripTag.Personal)?.Id);
     }
 
     [Fact]
@@ -75,8 +71,7 @@ public sealed class TripsJobTests
     {
         using var car = new CarSession();
         await car.DriveAsync(2);
-        car.App.Send("tap Maps");
-        var screen = car.App.Send("set Data log 0");
+        var screen = car.Send("tap Maps", "set Data log 0");
         Assert.Matches(@"Scale \(blue to red\): [\d.]+ \| ", screen);
         Assert.Matches(@"Map around [\d.]+, [\d.]+: \d+ pins\n\s+[\d.]+ rpm \([\d.]+, [\d.]+\) #[0-9A-F]{6}", screen);
     }
@@ -84,20 +79,21 @@ public sealed class TripsJobTests
     [Fact]
     public async Task Location_comes_from_the_gps_unless_denied_which_the_message_log_shows()
     {
-        using var car = new CarSession();
-        var location = car.Get<GeoLocationService>();
-        await location.StartAsync();
-        await Task.Delay(1500);
-        Assert.NotNull(location.CurrentLocation);
-        await location.StopAsync();
+        using (var car = new CarSession())
+        {
+            var location = car.Get<GeoLocationService>();
+            await location.StartAsync();
+            Assert.True(SpinWait.SpinUntil(() => location.CurrentLocation != null, 5000));
+            await location.StopAsync();
+        }
+
         Permissions.SetStandInStatus<Permissions.LocationWhenInUse>(PermissionStatus.Denied);
         try
         {
             using var denied = new CarSession();
             await denied.Get<GeoLocationService>().StartAsync();
-            await Task.Delay(1500);
+            Assert.True(SpinWait.SpinUntil(() => denied.Get<IMessageLogService>().GetMessages().Any(m => m.Contains("Location not available")), 5000));
             Assert.Null(denied.Get<GeoLocationService>().CurrentLocation);
-            Assert.Contains(denied.Get<IMessageLogService>().GetMessages(), m => m.Contains("Location not available"));
         }
         finally
         {

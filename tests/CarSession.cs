@@ -1,0 +1,66 @@
+using Elm327Simulator;
+using Microsoft.Maui.Dispatching;
+using OCTech.AppCore.Connection;
+using OCTech.OBD2;
+using OCTech.Utilities.Settings;
+
+namespace OBDFusion.Tests;
+
+// The app past its start alert, with the in-process adapter simulator as its Wi-Fi adapter; the car's drive starts with the session.
+public sealed class CarSession : IDisposable
+{
+    public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+    public CarSession(params string[] args)
+    {
+        App = new AppSession(args);
+        App.Screen.WaitFor("Caution");
+        App.Send("tap OK");
+        Server = new();
+        Server.Start(0);
+        Get<Preferences>().Set(ScanToolPreferences.WiFiPort, Server.Port);
+    }
+
+    public Elm327Server Server { get; }
+
+    public AppSession App { get; }
+
+    public T Get<T>() where T : notnull => App.Screen.Services.GetRequiredService<T>();
+
+    public string Send(params string[] commands) => commands.Aggregate("", (_, command) => App.Send(command));
+
+    public string SendThenWaitFor(string command, string text)
+    {
+        App.Send(command);
+        return WaitFor(text);
+    }
+
+    public string WaitFor(string text, double seconds = 10) => App.Screen.WaitFor(text, seconds);
+
+    public T Ui<T>(Func<T> func) => Dispatcher.Main.Invoke(func);
+
+    public CarSession Connect()
+    {
+        Get<ScanTool>().ConnectAsync().GetAwaiter().GetResult();
+        return this;
+    }
+
+    public async Task DriveAsync(double seconds)
+    {
+        await Get<ScanTool>().ConnectAsync();
+        await Task.Delay(TimeSpan.FromSeconds(seconds));
+        await Get<ScanTool>().DisconnectAsync();
+    }
+
+    public string Push(Func<Page> page)
+    {
+        Ui(() => ((FlyoutPage)App.Screen.Window.Page!).Detail.Navigation.PushAsync(page()));
+        return App.Send("show");
+    }
+
+    public void Dispose()
+    {
+        App.Dispose();
+        Server.Stop();
+    }
+}
