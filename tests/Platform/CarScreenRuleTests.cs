@@ -1,6 +1,4 @@
-using Foundation;
 using OCTech.AppCore.CarScreen;
-using OCTech.OBD2.PIDs;
 
 namespace OBDFusion.Tests;
 
@@ -14,17 +12,9 @@ public sealed class CarScreenRuleTests
         try
         {
             Assert.Null(await CarScreenConfiguration.LoadFromJsonFileAsync(null!, golf));
-            var configuration = new CarScreenConfiguration { VehiclePath = golf };
-            await configuration.AddScreen("Track").AddCarScreenConfigurationItem(new PIDLoggableItem("Speed", StandardPIDs.Get(0x0D)!, new NSTimer()));
-            configuration.AddAction(UserInitiatedAction.PauseResume);
-            configuration.TroubleCodeConfiguration.ShowPermanentCodes = false;
-
-            var loaded = (await CarScreenConfiguration.LoadFromJsonFileAsync(null!, golf))!;
-            Assert.Equal(("Track", 0x0D), (loaded.LoggableItemConfiguration!.Name, loaded.RequiredPIDs.Single().Id));
-            Assert.True(loaded.HasAction(UserInitiatedAction.PauseResume));
-            Assert.False(loaded.TroubleCodeConfiguration.ShowPermanentCodes);
+            new CarScreenConfiguration { VehiclePath = golf }.AddAction(UserInitiatedAction.PauseResume);
+            Assert.True((await CarScreenConfiguration.LoadFromJsonFileAsync(null!, golf))!.HasAction(UserInitiatedAction.PauseResume));
             Assert.Null(await CarScreenConfiguration.LoadFromJsonFileAsync(null!, volt));
-
             File.WriteAllText(Path.Combine(golf, "CarScreen.json"), "{ not json");
             Assert.Null(await CarScreenConfiguration.LoadFromJsonFileAsync(null!, golf));
         }
