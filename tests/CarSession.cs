@@ -1,5 +1,6 @@
 using Elm327Simulator;
 using Microsoft.Maui.Dispatching;
+using OBDFusion.Platforms.iOS;
 using OCTech.AppCore.Connection;
 using OCTech.Utilities.Settings;
 
@@ -70,7 +71,12 @@ public sealed class CarSession : IDisposable
 
     public void Dispose()
     {
-        Get<ScanTool>().DisconnectAsync().Wait(Timeout);
+        if (App.Screen.IsRunning)
+        {
+            Get<ScanTool>().DisconnectAsync().Wait(Timeout);
+            Ui(() => { CarPlayHeadUnit.Disconnect(); return 0; });
+        }
+
         App.Dispose();
         Server.Stop();
     }

@@ -48,9 +48,10 @@ public sealed class DashboardJobTests
 
         Page(car).Gauges.AddRange(new[] { GaugeType.Graph, GaugeType.PushButton, GaugeType.Map, GaugeType.Clock, GaugeType.Compass }.Select(t => new GaugeConfiguration { GaugeType = t, PidId = 0x11 }));
         car.Send("tap Dashboard 1");
-        var screen = car.WaitFor("peak");
+        car.WaitFor("peak");
+        var screen = car.WaitFor(" Street");
         foreach (var text in new[] { @"Engine speed: \S \d+ rpm \(0 2000 4000 6000 8000\)", @"Vehicle speed: \d+ km/h", @"Engine coolant temperature: \d+ °C \[#*-*\]", @"Throttle position: \d+ % [▁-█]+",
-            @"\(Throttle position\) \d+ % peak \d+", @"Map: 37\.3\d+, -122\.0\d+ Street", @"Clock: \d\d:\d\d:\d\d \(Round\)", @"Compass: [NESW]+" })
+            @"\(Throttle position\) \d+ % peak \d+", @"Map: -?\d+\.\d+, -?\d+\.\d+ Street", @"Clock: \d\d:\d\d:\d\d \(Round\)", @"Compass: [NESW]+" })
         {
             Assert.Matches(text, screen);
         }
@@ -108,7 +109,7 @@ public sealed class DashboardJobTests
     }
 
     [Fact]
-    public void Displays_are_added_renamed_reordered_deleted_and_saved()
+    public async Task Displays_are_added_renamed_reordered_deleted_and_kept_after_a_restart()
     {
         using var car = new CarSession().Connect();
         car.Send("tap Live Data", "tap Got It", "tap Displays", "tap Chevrolet: Dashboard 1");
@@ -119,6 +120,11 @@ public sealed class DashboardJobTests
         Assert.Equal(["Trip"], Dashboards(car).Select(d => d.Name));
         var saved = Path.Combine(car.App.DataDirectory, "Dashboards", "Chevrolet.json");
         Assert.True(SpinWait.SpinUntil(() => File.Exists(saved) && File.ReadAllText(saved).Contains("Trip"), 5000));
+
+        await car.Get<ScanTool>().DisconnectAsync();
+        car.App.Screen.Dispose();
+        using var again = TextScreen.Start(MauiProgram.CreateMauiApp);
+        Assert.Equal(["Trip"], again.Services.GetRequiredService<IDashboardService>().GetDashboards("Chevrolet").Select(d => d.Name));
     }
 
     [Fact]

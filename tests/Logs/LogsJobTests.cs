@@ -27,7 +27,7 @@ public sealed class LogsJobTests
         await car.DriveAsync(1.5);
         var file = car.Get<LoggingManager>().CsvLogFiles[0];
         car.Send("tap Data Logging");
-        Assert.Matches(@"Engine coolant temperature \(°C\): min \d+, max \d+", car.Send("tap .csv"));
+        Assert.Matches(@"Engine coolant temperature \(°C\): min \d+, max \d+", car.SendThenWaitFor("tap .csv", "Engine coolant temperature (°C): min"));
         car.Send("type File name bad/name");
         Assert.Contains("\"bad/name\" cannot be used as a file name.", car.Send("tap Rename"));
         car.Send("tap OK", "type File name Drive 1", "tap Rename");
@@ -43,7 +43,7 @@ public sealed class LogsJobTests
         using var car = new CarSession();
         await car.DriveAsync(1.5);
         car.Send("tap Data Logging");
-        Assert.Contains("readings of 5 items", car.Send("tap .obdlog"));
+        car.SendThenWaitFor("tap .obdlog", "readings of 5 items");
         var screen = car.Send("tap Right");
         Assert.Matches(@"Engine speed \(rpm\): min [\d.]+, max [\d.]+", screen);
         Assert.DoesNotContain("km/h", screen);

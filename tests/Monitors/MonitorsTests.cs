@@ -36,7 +36,7 @@ public sealed class MonitorsTests
         var screen = car.SendThenWaitFor("tap On-Board", "failed");
         Assert.Contains("8 tests, 2 failed", screen);
         Assert.Contains("Catalyst monitor Bank 1: Manufacturer test $80\n  812\n  min 0\n  max 600\n  Fail", screen);
-        screen = car.Send("tap Misfire cylinder 1");
+        screen = car.SendThenWaitFor("tap Misfire cylinder 1", "max 30 counts");
         Assert.Contains("== Misfire cylinder 1: EWMA misfire counts for last 10 driving cycles ==", screen);
         Assert.Contains("74 counts\n  min 0 counts\n  max 30 counts\n  Fail", screen);
         Assert.Contains("8 tests, 2 failed", car.Send("back"));

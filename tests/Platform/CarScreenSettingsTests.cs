@@ -30,7 +30,8 @@ public sealed class CarScreenSettingsTests
         using var car = new CarSession();
         var carScreen = car.Get<ICarScreenService>();
         Microsoft.Maui.Storage.Preferences.Default.Set(CarScreenViewModel.MockCarScreenKey, true);
-        Assert.Contains("Screen 1", car.Push(() => car.Get<CarScreenScreensPage>()));
+        car.Push(() => car.Get<CarScreenPage>());
+        Assert.Contains("Screen 1", car.SendThenWaitFor("tap Screens", "Screen 1"));
         void Answer(string command, params string[] answer)
         {
             car.SendThenWaitFor(command, "[Cancel]");

@@ -21,7 +21,7 @@ public sealed class GarageTests
         Assert.Equal(("Daily", "Malibu"), (restarted.ActiveVehicle!.Name, restarted.ActiveVehicle.VehicleSpecificConfiguration.CarModel));
 
         Assert.Contains("Enhanced diagnostics is an extra", car.Send("tap Enhanced Diagnostics"));
-        screen = car.Send("tap Supported PIDs");
+        screen = car.SendThenWaitFor("tap Supported PIDs", "Engine (7E8) (33)");
         Assert.Contains("Engine (7E8) (33)", screen);
         Assert.Contains("0C Engine speed", screen);
         Assert.DoesNotContain("0C Engine speed", car.Send("tap Engine (7E8)"));

@@ -29,8 +29,14 @@ partial class NavigationService
     public Task NavigateToAsync(string route, string? action = null, bool animation = true) =>
         Navigation.PushAsync((Page)RouteTable.CreatePage(serviceProvider, action == null ? route : $"{route}?{action}", null, this), animation);
 
+    static readonly Dictionary<Type, Type> PageKeys = new()
+    {
+        [typeof(Pages.Settings.CarScreen.CarScreenScreens)] = typeof(Pages.Settings.CarScreen.CarScreenScreensPage),
+        [typeof(Pages.Settings.CarScreen.CarScreenConfiguring)] = typeof(Pages.Settings.CarScreen.CarScreenConfigurationPage),
+    };
+
     public Task NavigateToPage<T>(NavigationParameters? parameters = null) =>
-        Navigation.PushAsync((Page)RouteTable.Create(serviceProvider, typeof(T), [.. parameters?.Select(p => p.Value) ?? [], this]));
+        Navigation.PushAsync((Page)RouteTable.Create(serviceProvider, PageKeys.GetValueOrDefault(typeof(T), typeof(T)), [.. parameters?.Select(p => p.Value) ?? [], this]));
 
     public Task NavigateBackAsync() => HasModalPagesCurrentlyInStack ? Navigation.PopModalAsync() : Navigation.PopAsync();
 

@@ -56,8 +56,10 @@ internal static class RouteTable
 
     public static object Create(IServiceProvider services, Type type, IEnumerable<object> values)
     {
-        var constructor = type.GetConstructors().MaxBy(c => c.GetParameters().Length)!;
         var unused = values.ToList();
+        var constructors = type.GetConstructors().OrderByDescending(c => c.GetParameters().Length).ToList();
+        var constructor = constructors.FirstOrDefault(c => c.GetParameters().All(p =>
+            unused.Any(p.ParameterType.IsInstanceOfType) || p.HasDefaultValue || services.GetService(p.ParameterType) != null)) ?? constructors[0];
         object? Argument(ParameterInfo parameter) =>
             unused.FirstOrDefault(parameter.ParameterType.IsInstanceOfType) is { } value && unused.Remove(value) ? value
             : parameter.HasDefaultValue ? services.GetService(parameter.ParameterType) ?? parameter.DefaultValue
