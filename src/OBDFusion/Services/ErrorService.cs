@@ -20,9 +20,10 @@ public sealed class ErrorService(ILogger<ErrorService> logger) : IErrorService
             LogError(error.Exception);
         }
 
-        if (error.Severity != ErrorSeverity.LogOnly)
+        var message = string.IsNullOrEmpty(error.Message) ? error.Exception?.Message : error.Message;
+        if (error.Severity != ErrorSeverity.LogOnly && !string.IsNullOrEmpty(message))
         {
-            _ = ShowAsync("Error", string.IsNullOrEmpty(error.Message) ? error.Exception?.Message ?? string.Empty : error.Message);
+            _ = ShowAsync("Error", message);
         }
     }
 
