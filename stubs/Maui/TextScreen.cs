@@ -16,6 +16,7 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
     readonly List<(string Text, Action Action)> targets = new();
     readonly List<(string Name, Action<string> Set)> fields = new();
     Window? window;
+    string? notice;
 
     TextScreen(Func<MauiApp> createMauiApp, string[] args)
     {
@@ -153,10 +154,13 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
     string? Execute(string verb, string rest)
     {
         RenderCore();
+        notice = null;
         switch (verb)
         {
             case "tap":
-                var target = Find(targets, rest, t => t.Text);
+                var hash = rest.LastIndexOf(" #", StringComparison.Ordinal);
+                var nth = hash > 0 && int.TryParse(rest[(hash + 2)..], out var n) ? n : 1;
+                var target = Find(targets, nth > 1 ? rest[..hash] : rest, t => t.Text, nth);
                 if (target.Action == null)
                 {
                     return $"nothing to tap called '{rest}'";
@@ -172,7 +176,7 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
                     if (field.Set != null && (split >= rest.Length || rest[split] == ' '))
                     {
                         field.Set(rest[Math.Min(split, rest.Length)..].Trim());
-                        return null;
+                        return notice;
                     }
                 }
 
@@ -184,7 +188,7 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
                 }
 
                 match.Set(first.Length > 1 ? first[1] : string.Empty);
-                return null;
+                return notice;
             case "back":
                 return Back() ? null : "nothing to go back to";
             case "car":
@@ -200,10 +204,8 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
         }
     }
 
-    static T Find<T>(List<T> items, string text, Func<T, string> name) =>
-        items.FirstOrDefault(i => string.Equals(name(i), text, StringComparison.OrdinalIgnoreCase)) is { } exact && !EqualityComparer<T>.Default.Equals(exact, default)
-            ? exact
-            : items.FirstOrDefault(i => name(i).Contains(text, StringComparison.OrdinalIgnoreCase))!;
+    static T Find<T>(List<T> items, string text, Func<T, string> name, int nth = 1) =>
+        items.Where(i => string.Equals(name(i), text, StringComparison.OrdinalIgnoreCase)).Concat(items.Where(i => name(i).Contains(text, StringComparison.OrdinalIgnoreCase))).ElementAtOrDefault(nth - 1)!;
 
     bool Back()
     {
@@ -351,10 +353,6 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
         if (toolbar.Count > 0)
         {
             output.AppendLine(string.Join(" ", toolbar.Select(t => $"[{t.Text}]")));
-            foreach (var item in toolbar)
-            {
-                targets.Add((item.Text!, item.Activate));
-            }
         }
 
         if (page is TabbedPage tabbed)
@@ -369,14 +367,16 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
             {
                 RenderPage(tabbed.CurrentPage, output);
             }
-
-            return;
         }
-
-        foreach (var child in page.VisibleChildren)
+        else
         {
-            RenderElement(child, output, string.Empty);
+            foreach (var child in page.VisibleChildren)
+            {
+                RenderElement(child, output, string.Empty);
+            }
         }
+
+        targets.AddRange(toolbar.Select(t => (t.Text!, (Action)t.Activate)));
     }
 
     void RenderElement(Element element, StringBuilder output, string indent)
@@ -448,10 +448,21 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
                 var pickerName = picker.Title ?? name ?? "picker";
                 var items = picker.DisplayItems;
                 Line(output, indent, $"{pickerName}: {(picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "(none)")}");
+                targets.Add((pickerName, async () =>
+                {
+                    var index = items.ToList().IndexOf(await Window.Page!.DisplayActionSheetAsync(pickerName, "Cancel", null, [.. items]) ?? string.Empty);
+                    picker.SelectedIndex = index >= 0 ? index : picker.SelectedIndex;
+                }));
                 fields.Add((pickerName, v =>
                 {
                     var index = items.ToList().FindIndex(i => string.Equals(i, v, StringComparison.OrdinalIgnoreCase));
-                    picker.SelectedIndex = index >= 0 ? index : int.Parse(v, CultureInfo.InvariantCulture);
+                    if (index < 0 && !(int.TryParse(v, out index) && index < items.Count))
+                    {
+                        notice = $"{pickerName} has no item '{v}'; tap {pickerName} for its items";
+                        return;
+                    }
+
+                    picker.SelectedIndex = index;
                 }));
                 break;
             case DatePicker datePicker:

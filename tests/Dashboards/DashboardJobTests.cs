@@ -33,8 +33,6 @@ public sealed class DashboardJobTests
         return func(page, (DashboardLayout)page.TabContentView.Content!);
     });
 
-    static GaugeViewModel Gauge(CarSession car, int index) => OnDashboard(car, (_, layout) => layout.ChildrenAsViews<GaugeContainerView>()[index].Gauge);
-
     static IDashboardNavigation Navigation(CarSession car) => car.Get<INavigationService>().Dashboard;
 
     [Fact]
@@ -89,21 +87,17 @@ public sealed class DashboardJobTests
     public void Gauge_settings_are_checked_then_saved_on_leaving_and_the_gauge_shows_them()
     {
         using var car = OpenDashboard(GaugeType.Map);
-        car.Ui(() => Navigation(car).ShowRadialGaugeConfiguration((IRadialGaugeViewModel)Gauge(car, 0)));
-        Assert.Contains("psi cannot show Engine speed.", car.Send("type Units psi"));
+        Assert.Contains("psi cannot show Engine speed.", car.Send("tap Engine speed", "tap Settings", "type Units psi"));
         car.Send("type Label RPM", "type Maximum 7000");
         Assert.Contains("(0 1750 3500 5250 7000)", car.Send("back"));
         Assert.True(SpinWait.SpinUntil(() => File.ReadAllText(Path.Combine(car.App.DataDirectory, "Dashboards", "Chevrolet.json")).Contains("\"Label\": \"RPM\""), 5000));
 
-        car.Ui(() => Navigation(car).ShowRadialGaugeConfiguration((IRadialGaugeViewModel)Gauge(car, 0)));
-        car.Send("type Minimum 9000");
-        car.Send("back");
+        car.Send("tap Settings", "type Minimum 9000", "back");
         car.WaitFor("The minimum must be below the maximum");
         car.Send("tap OK");
         Assert.Equal((0d, 7000d), (Page(car).Gauges[0].Minimum, Page(car).Gauges[0].Maximum));
 
-        car.Ui(() => Navigation(car).ShowMapGaugeConfiguration((IMapGaugeViewModel)Gauge(car, 3)));
-        Assert.Contains("The map type is one of", car.Send("type Map type Moon"));
+        Assert.Contains("The map type is one of", car.Send("tap Map:", "tap Settings #2", "type Map type Moon"));
         car.Send("type Map type satellite");
         Assert.Contains("Satellite", car.Send("back"));
     }

@@ -127,6 +127,7 @@ public sealed class SettingsTests
         car.Send("type Engine speed (rpm) warning 500", "back", "tap No vibration");
         car.Connect();
         Assert.Contains("Engine speed is", car.WaitFor("past the warning"));
+        SpinWait.SpinUntil(() => TextToSpeech.Spoken.Count > spoken, 5000);
         Assert.StartsWith("Engine speed is", TextToSpeech.Spoken[spoken]);
         Assert.Equal((vibrations, plays + 1), (Vibration.Vibrations.Count, AudioManager.Plays.Count));
     }

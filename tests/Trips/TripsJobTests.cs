@@ -22,6 +22,8 @@ public sealed class TripsJobTests
         Assert.Matches(@"Map around [\d.]+, [\d.]+: 1 pins\n\s+SpeedAlert: Speed over 5 km/h \([\d.]+, [\d.]+\) #FF0000", screen);
         Assert.Matches(@"Path: \d+ points from", screen);
         Assert.Contains("Trips: 1", car.Send("tap Statistics"));
+        Assert.DoesNotContain("OBDConnectionChanged:", car.Send("tap Trips", "tap Events", "tap SpeedAlert", "back"));
+        Assert.DoesNotContain("km in", car.Send("tap Filter", "set From 2099-01-01", "tap Apply"));
     }
 
     [Fact]

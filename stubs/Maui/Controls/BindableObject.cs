@@ -168,8 +168,8 @@ public abstract class BindableObject : INotifyPropertyChanged
             return;
         }
 
-        property.PropertyChanged?.Invoke(this, old!, value!);
         OnPropertyChanged(property.PropertyName);
+        property.PropertyChanged?.Invoke(this, old!, value!);
     }
 
     public void SetBinding(BindableProperty targetProperty, BindingBase binding)
@@ -333,9 +333,15 @@ public abstract class BindingBase
 
     internal void PushToSource(BindableObject target, BindableProperty property, object? value)
     {
-        if (GetMode(property) is BindingMode.TwoWay or BindingMode.OneWayToSource)
+        try
         {
-            SetSourceValue(SourceFor(target), value);
+            if (GetMode(property) is BindingMode.TwoWay or BindingMode.OneWayToSource)
+            {
+                SetSourceValue(SourceFor(target), value);
+            }
+        }
+        catch (FormatException)
+        {
         }
     }
 

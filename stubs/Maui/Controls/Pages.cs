@@ -162,6 +162,15 @@ public class Page : VisualElement, ILayout
         ToolbarItems = items;
     }
 
+    protected override void OnBindingContextChanged()
+    {
+        base.OnBindingContextChanged();
+        foreach (var item in ToolbarItems)
+        {
+            SetInheritedBindingContext(item, BindingContext);
+        }
+    }
+
     public event EventHandler? Appearing;
     public event EventHandler? Disappearing;
     public event EventHandler<NavigatedToEventArgs>? NavigatedTo;
