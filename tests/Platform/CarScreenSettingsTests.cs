@@ -13,14 +13,13 @@ public sealed class CarScreenSettingsTests
     public void Home_shows_the_connection_and_stores_the_actions_and_trouble_code_settings()
     {
         using var car = new CarSession();
-        var screen = car.Push(() => car.Get<CarScreenPage>());
-        Assert.Contains("CarPlay", screen);
-        Assert.Contains("Connected: False", screen);
+        car.Send("tap Settings");
+        Assert.Contains("Connected: False", car.SendThenWaitFor("tap CarPlay", "== Car Screen =="));
+        Assert.Contains("Connected: True", car.Send("tap Simulated car screen"));
         Assert.Contains("Start/stop drive recording: on", car.Send("tap Start/stop drive recording"));
         Assert.Contains("Show pending codes: off", car.Send("tap Show pending codes"));
         Assert.True(Stored(car).HasAction(UserInitiatedAction.DriveRecord));
         Assert.False(Stored(car).TroubleCodeConfiguration.ShowPendingCodes);
-        Assert.Contains("Connected: True", car.Send("tap Simulated car screen"));
         Assert.Contains("[Record Drive]", car.Send("car Actions"));
     }
 

@@ -39,7 +39,7 @@ public class CarScreenConfiguration : IReadPIDs
 
     public event EventHandler? RequiredPIDsChanged;
 
-    public bool HasAction(UserInitiatedAction action) => actions.Contains(action.Identifier);
+    public bool HasAction(UserInitiatedAction action) => action.Identifier == UserInitiatedAction.SelectIdentifier ? singleOptionMode : actions.Contains(action.Identifier);
 
     public void AddAction(UserInitiatedAction action)
     {

@@ -117,6 +117,7 @@ namespace OBDFusion.Services
         public override Task UpdateConfiguration(CarScreenLoggableItemConfiguration screen)
         {
             Configuration.Save();
+            OnConfigurationReloaded();
             return Task.CompletedTask;
         }
 

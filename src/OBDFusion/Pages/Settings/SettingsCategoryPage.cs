@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using OBDFusion.Pages.Settings.Alerts;
 using OBDFusion.Pages.Settings.Appearance;
+using OBDFusion.Pages.Settings.CarScreen;
 using OBDFusion.Pages.Settings.Extras;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.ViewModels.Settings;
@@ -13,13 +14,13 @@ namespace OBDFusion.Pages.Settings;
 /// </summary>
 public class SettingsCategoryPage : ContentPage
 {
-    static readonly Dictionary<Type, (Func<string> Title, Type Page)[]> Categories = new()
+    static readonly Dictionary<Type, (Func<string?> Title, Type Page)[]> Categories = new()
     {
         [typeof(PreferencesPage)] =
         [
             (() => Strings.General, typeof(GeneralPage)), (() => Strings.Units, typeof(UnitsPage)), (() => "Communications", typeof(CommunicationsPage)), (() => Strings.Logging, typeof(LoggingSettingsPage)),
             (() => Strings.Speech, typeof(SpeechPage)), (() => Strings.CloudSync, typeof(CloudSettingsPage)), (() => Strings.ResourceStrings.Appearance_Settings, typeof(AppearancePage)),
-            (() => Strings.Alerts, typeof(AlertsPage)), (() => Strings.Extras, typeof(ExtrasCategoriesPage)), (() => Strings.Advanced, typeof(AdvancedPage)),
+            (() => Strings.Alerts, typeof(AlertsPage)), (() => App.Services!.GetRequiredService<ICarScreenService>() is { IsSupported: true } c ? c.Name : null, typeof(CarScreenPage)), (() => Strings.Extras, typeof(ExtrasCategoriesPage)), (() => Strings.Advanced, typeof(AdvancedPage)),
             (() => Strings.Protocol, typeof(AboutPage)), (() => Strings.Help, typeof(HelpPage)),
         ],
         [typeof(AppearancePage)] = [(() => "Layout", typeof(LayoutAppearancePage)), (() => "Navigation", typeof(NavigationAppearancePage))],
@@ -31,7 +32,12 @@ public class SettingsCategoryPage : ContentPage
         var buttons = new VerticalStackLayout { Padding = 16, Spacing = 8 };
         foreach (var (title, pageType) in Categories.GetValueOrDefault(GetType(), []))
         {
-            var button = new Button { Text = title() };
+            if (title() is not { } text)
+            {
+                continue;
+            }
+
+            var button = new Button { Text = text };
             button.Clicked += async (_, _) =>
             {
                 var page = (Page)ActivatorUtilities.CreateInstance(App.Services!, pageType);

@@ -8,10 +8,13 @@ public sealed class CarScreenActionOption
 
     private readonly CarScreenConfiguration configuration;
 
-    public CarScreenActionOption(UserInitiatedAction userAction, CarScreenConfiguration configuration)
+    private readonly Action? changed;
+
+    public CarScreenActionOption(UserInitiatedAction userAction, CarScreenConfiguration configuration, Action? changed = null)
     {
         this.userAction = userAction;
         this.configuration = configuration;
+        this.changed = changed;
     }
 
     public string Name
@@ -47,9 +50,13 @@ public sealed class CarScreenActionOption
                 {
                     configuration.RemoveAction(userAction);
                 }
-                return;
             }
-            configuration.SingleOptionMode = value;
+            else
+            {
+                configuration.SingleOptionMode = value;
+            }
+
+            changed?.Invoke();
         }
     }
 }

@@ -28,14 +28,15 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
 
         availableActions =
         [
-            new CarScreenActionOption(UserInitiatedAction.DriveRecord, carScreenService.Configuration),
-            new CarScreenActionOption(UserInitiatedAction.PauseResume, carScreenService.Configuration),
-            new CarScreenActionOption(UserInitiatedAction.SendScreenshot, carScreenService.Configuration),
-            new CarScreenActionOption(UserInitiatedAction.BackNext, carScreenService.Configuration),
-            new CarScreenActionOption(UserInitiatedAction.Select, carScreenService.Configuration),
+            new CarScreenActionOption(UserInitiatedAction.DriveRecord, carScreenService.Configuration, Changed),
+            new CarScreenActionOption(UserInitiatedAction.PauseResume, carScreenService.Configuration, Changed),
+            new CarScreenActionOption(UserInitiatedAction.SendScreenshot, carScreenService.Configuration, Changed),
+            new CarScreenActionOption(UserInitiatedAction.BackNext, carScreenService.Configuration, Changed),
+            new CarScreenActionOption(UserInitiatedAction.Select, carScreenService.Configuration, Changed),
         ];
 
         carScreenService.IsConnectedChanged += CarScreenServiceOnIsConnectedChanged;
+        void Changed() => carScreenService.UpdateConfiguration(carScreenService.ActiveConfiguration!);
     }
 
     public const string MockCarScreenKey = "CarScreen.MockCarScreen";

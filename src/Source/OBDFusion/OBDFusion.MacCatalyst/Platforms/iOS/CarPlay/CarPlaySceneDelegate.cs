@@ -343,7 +343,7 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
         UpdateGridButtonsOnConfigurationLoaded();
 
         CPTemplate[] newTabs = new[] { carScreenService.BuildGaugeGridTemplate(), carScreenService.BuildGaugeListTemplate() };
-        tabBarTemplate.UpdateTemplates(newTabs);
+        tabBarTemplate.UpdateTemplates([.. newTabs, gridTemplate = carScreenService.BuildActionsTemplate(CreateGridButtons())]);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
