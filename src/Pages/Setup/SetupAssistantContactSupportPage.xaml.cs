@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using OCTech.AppCore.Factories;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Resources;
@@ -18,6 +19,18 @@ namespace OBDFusion.Pages.Setup
                 .HasTitleView(out _, LocalizationKeys.OBDFusionStrings.KEY_SETUP_ASSISTANT_CONTACT_SUPPORT_PAGE_TITLE)
                 .StringFrom(DefaultBindings.Current.Language)
                 .UsesNavigation(navigationService);
+        }
+
+        async void OnContactSupport(object sender, EventArgs e)
+        {
+            if (await App.Services!.GetRequiredService<IDialogService>().DisplayContactSupportDialogAsync() is { WasSent: true } information)
+            {
+                information.Message += $"\n\n{((SetupAssistantContactSupportViewModel)BindingContext).Details}";
+                if (await App.Services!.GetRequiredService<CustomerSupportService>().ContactSupportAsync(information))
+                {
+                    Sent.Text = $"Sent to {CustomerSupportService.SupportEmailAddress}; the reply goes to {information.Email}.";
+                }
+            }
         }
         #region Component Definition
 
