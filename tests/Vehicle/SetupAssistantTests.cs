@@ -1,3 +1,4 @@
+using Microsoft.Maui.ApplicationModel.Communication;
 using OCTech.AppCore.Connection;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.Units;
@@ -22,8 +23,9 @@ public sealed class SetupAssistantTests
         var screen = car.SendThenWaitFor("tap Test Connection", "VIN:");
         Assert.Contains("Connected to Volkswagen", screen);
         Assert.Contains("Adapter answered: on", screen);
-        Assert.Equal(ConnectionType.Simulated, car.Get<Preferences>().Get(ScanToolPreferences.ConnectionType, ConnectionType.WiFi));
-        car.SendThenWaitFor("tap Next", "How does the adapter reach this device?");
+        car.Send("tap Connect to my vehicle");
+        car.SendThenWaitFor("tap Next", "== Vehicle Device ==");
+        Assert.Equal(ConnectionType.WiFi, car.Get<Preferences>().Get(ScanToolPreferences.ConnectionType, ConnectionType.Simulated));
     }
 
     [Fact]
@@ -39,5 +41,10 @@ public sealed class SetupAssistantTests
         var screen = car.SendThenWaitFor("tap Test Connection", "Connection failed");
         Assert.Contains($"No OBD-II adapter answers at 127.0.0.1:{car.Server.Port}", screen);
         Assert.Contains("Adapter failed: on", screen);
+        car.SendThenWaitFor("tap Next", "[Contact support]");
+        car.SendThenWaitFor("tap Contact support", "[Send]");
+        car.Send("type Email driver@example.com", "type Message No answer", "tap Send");
+        car.WaitFor("Sent to support@obdfusion.com");
+        Assert.Contains(Email.Composed, mail => mail.Body!.Contains($"No answer\n\nNo OBD-II adapter answers at 127.0.0.1:{car.Server.Port}"));
     }
 }

@@ -28,7 +28,7 @@ public static class ScanToolPreferences
         };
     }
 
-    static void Apply(Preferences preferences, ScanToolSettings settings)
+    public static void Apply(Preferences preferences, ScanToolSettings settings)
     {
         settings.ConnectionType = preferences.Get(ConnectionType, OBD2.Communications.ConnectionType.WiFi);
         settings.Host = preferences.Get(WiFiAddress, "127.0.0.1");

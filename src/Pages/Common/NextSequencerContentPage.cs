@@ -73,9 +73,15 @@ public abstract partial class NextSequencerContentPage : ContentPage
     {
         if (next is null)
         {
+            var opened = Navigation.ModalStack.Count > 0;
             while (Navigation.ModalStack.Count > 0)
             {
                 await Navigation.PopModalAsync();
+            }
+
+            if (opened)
+            {
+                await App.Services!.GetRequiredService<INavigationService>().PopAsync();
             }
 
             return;

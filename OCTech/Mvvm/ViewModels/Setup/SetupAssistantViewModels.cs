@@ -89,6 +89,7 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, 
     readonly ScanTool scanTool;
     readonly IUserInitiatedActionHandler userInitiatedActionHandler;
     IReadOnlyList<IDiscoveredBleDevice> devices = [];
+    (ConnectionType, IDiscoveredBleDevice?)? tested;
 
     public SetupAssistantConnectionViewModel(Preferences preferences, ScanTool scanTool, IUserInitiatedActionHandler userInitiatedActionHandler)
     {
@@ -155,7 +156,23 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, 
 
     public IAsyncRelayCommand TestOrFetchDevicesCommand { get; }
 
-    protected override NextSequencerViewModel? OnNext() => ConnectionInstructionIsError ? new SetupAssistantContactSupportViewModel(ConnectionInstructionBody) : null;
+    protected override NextSequencerViewModel? OnNext()
+    {
+        if (ConnectionInstructionIsError)
+        {
+            return new SetupAssistantContactSupportViewModel(ConnectionInstructionBody);
+        }
+
+        var type = IsSimulateDutyConnection ? ConnectionType.Simulated : ConnectionType;
+        preferences.Set(ScanToolPreferences.ConnectionType, type);
+        if (tested is var (testedType, device) && testedType == type && device != null)
+        {
+            preferences.Set(ScanToolPreferences.BluetoothDeviceId, device.ID);
+            preferences.Set(ScanToolPreferences.BluetoothDeviceName, device.DisplayName);
+        }
+
+        return null;
+    }
 
     async Task TestOrFetchDevicesAsync()
     {
@@ -170,17 +187,19 @@ public sealed class SetupAssistantConnectionViewModel : NextSequencerViewModel, 
             return;
         }
 
-        preferences.Set(ScanToolPreferences.ConnectionType, type);
+        tested = (type, device);
+        scanTool.Settings.ConnectionType = type;
         if (device != null)
         {
-            preferences.Set(ScanToolPreferences.BluetoothDeviceId, CurrentAdapterMacAddress = device.ID);
-            preferences.Set(ScanToolPreferences.BluetoothDeviceName, CurrentAdapter = device.DisplayName);
+            scanTool.Settings.DeviceAddress = CurrentAdapterMacAddress = device.ID;
+            scanTool.Settings.DeviceName = CurrentAdapter = device.DisplayName;
         }
 
         await userInitiatedActionHandler.RequestInitializeScanToolAsync(true);
         bool connected = scanTool.IsConnected;
         Instruct(connected, connected ? "Connected" : "Connection failed", connected ? $"{scanTool.Status.Message}. VIN: {scanTool.VehicleVIN}" : scanTool.Status.Message);
         await scanTool.DisconnectAsync();
+        ScanToolPreferences.Apply(preferences, scanTool.Settings);
     }
 
     void Instruct(bool ok, string header, string? body)
