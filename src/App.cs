@@ -40,6 +40,7 @@ public sealed class App : Application
         OBDFusion.Services.UIHelper.SetLanguage(Services!.GetRequiredService<OCTech.Utilities.Settings.GeneralPreferences>());
         Services!.GetRequiredService<ICarScreenService>().SetAlertHandler(new OBDFusion.Platforms.iOS.ConnectedCarScreenAlertHandler());
         Services!.GetRequiredService<IDeviceDisplayService>();
+        OCTech.OBD2.Communications.Drivers.BluetoothLE.BluetoothLEManager.Instance.DevicePicker = async () => await Services!.GetRequiredService<IDialogService>().DisplayBluetoothLEAsync();
         if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
         {
             OBDFusion.Platforms.iOS.IosPlatform.Start(Services!, Microsoft.Maui.Platform.TextScreen.Arguments);

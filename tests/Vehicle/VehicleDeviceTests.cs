@@ -37,8 +37,11 @@ public sealed class VehicleDeviceTests
         Assert.Contains("Address: 127.0.0.1", car.Send("tap Settings", "tap Communications"));
         Assert.Contains("Enter an IPv4 address", car.Send("type Address 127.0.0.999"));
         Assert.Contains("Enter a whole number from 1 to 65535.", car.Send("type Port 70000"));
-        car.Send("type Address 127.0.0.2", "type Port 35001", "set Connection type BluetoothLE", "tap Fast polling", "tap Choose the Bluetooth LE adapter");
-        car.WaitFor("Bluetooth LE adapter: OBDBLE");
+        car.Send("type Address 127.0.0.2", "type Port 35001", "set Connection type BluetoothLE", "tap Fast polling");
+        car.SendThenWaitFor("tap Choose the Bluetooth LE adapter", "*   OBDBLE");
+        car.SendThenWaitFor("tap OBDBLE", "Bluetooth LE adapter: OBDBLE");
+        car.SendThenWaitFor("tap Choose the Bluetooth LE adapter", "*   OBDBLE");
+        Assert.Contains("Bluetooth LE adapter: OBDBLE", car.Send("back", "wait 1"));
         var settings = car.Get<ScanToolSettings>();
         Assert.Equal(("127.0.0.2", 35001, ConnectionType.BluetoothLE, "OBDBLE", PollingStrategy.Fast),
             (settings.Host, settings.Port, settings.ConnectionType, settings.DeviceName, settings.PollingStrategy));

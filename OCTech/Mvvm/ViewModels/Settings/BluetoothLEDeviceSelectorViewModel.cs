@@ -9,6 +9,8 @@ public class BluetoothLEDeviceSelectorViewModel : ModalViewModel
 {
     bool isScanning;
 
+    public BluetoothLEDeviceSelectorViewModel() => ScanCommand.Execute(null);
+
     public ObservableCollection<IDiscoveredBleDevice> Devices { get; } = [];
 
     public bool IsScanning { get => isScanning; private set => SetProperty(ref isScanning, value); }

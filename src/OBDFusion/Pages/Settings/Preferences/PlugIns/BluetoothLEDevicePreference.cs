@@ -78,7 +78,7 @@ internal sealed partial class BluetoothLEDevicePreference : Preference
         {
             var device = await BluetoothLEManager.Instance.DisplayBluetoothLEDeviceDiscoveryPageAsync();
 
-            if (device?.ID is null)
+            if (string.IsNullOrEmpty(device?.ID))
                 return;
 
             var blHandler = new BluetoothLEHandler(StoredDevice.IsEmptyDevice || StoredDevice.ID != device.ID
