@@ -21,14 +21,15 @@ public sealed class TripsJobTests
         Assert.Contains("Trip ended: Disconnected", screen);
         Assert.Matches(@"Map around [\d.]+, [\d.]+: 1 pins\n\s+SpeedAlert: Speed over 5 km/h \([\d.]+, [\d.]+\) #FF0000", screen);
         Assert.Matches(@"Path: \d+ points from", screen);
-        Assert.Contains("Trips: 1", car.Send("tap Statistics"));
+        car.Send("tap Tag", "tap Errands");
+        Assert.Contains("Errands: 1 trips", car.Send("tap Statistics"));
     }
 
     [Fact]
     public async Task Trip_ends_after_standing_still_for_the_continuation_time()
     {
         using var car = new CarSession();
-        car.Get<TripManager>().ContinuationTime = TimeSpan.FromSeconds(1);
+        car.Send("tap Settings", "tap General", "set Trip continuation Never");
         await car.DriveAsync(3);
         Assert.Equal("Trip ended: Stopped", Assert.Single(car.Get<ITripManager>().Trips).Events[^1].Description);
     }

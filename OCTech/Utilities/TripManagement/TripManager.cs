@@ -48,11 +48,13 @@ public sealed class TripManager : ITripManager, IReadPIDs
 
     public IEnumerable<PID> RequiredPIDs => [Speed, FuelRate, AirFlow];
 
-    public TimeSpan ContinuationTime
+    public TimeSpan ContinuationTime => TimeSpan.FromMinutes(preferences.General.TripContinuationTime.Value switch
     {
-        get => TimeSpan.FromSeconds(preferences.Get("TripContinuationSeconds", 300));
-        set => preferences.Set("TripContinuationSeconds", (int)value.TotalSeconds);
-    }
+        TripContinuationTime.OneMinute => 1,
+        TripContinuationTime.FiveMinutes => 5,
+        TripContinuationTime.FifteenMinutes => 15,
+        _ => 0,
+    });
 
     public double SpeedAlertKmh
     {
@@ -137,7 +139,7 @@ public sealed class TripManager : ITripManager, IReadPIDs
             stoppedSince = speedKmh > 0 ? now : stoppedSince;
         }
 
-        if (now - stoppedSince >= ContinuationTime)
+        if (now - stoppedSince > ContinuationTime)
         {
             EndTrip(now, "Stopped");
         }

@@ -10,12 +10,4 @@ public sealed partial class TripTagSelectorPage
     readonly RadioListItemTemplateConverter _itemTemplateConverter;
 
     void CheckUpdateMode() => _listView.ItemTemplate = _itemTemplateConverter.ItemTemplate;
-
-    void OnSelectionChanged(object sender, Syncfusion.Maui.ListView.ItemSelectionChangedEventArgs e)
-    {
-        if (_listView.SelectedItem is TripTagOption option)
-        {
-            _tripTagSelectorViewModel.Select(option);
-        }
-    }
 }

@@ -124,7 +124,7 @@ public abstract class ItemsView : View
     public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsView),
         propertyChanged: (b, o, n) => ((ItemsView)b).OnItemsSourceChanged((IEnumerable?)o, (IEnumerable?)n));
     public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(ItemsView),
-        propertyChanged: (b, _, _) => ((ItemsView)b).Realize());
+        propertyChanged: (b, _, _) => ((ItemsView)b).Realize(true));
     public static readonly BindableProperty EmptyViewProperty = BindableProperty.Create(nameof(EmptyView), typeof(object), typeof(ItemsView),
         propertyChanged: (b, _, _) => ((ItemsView)b).Realize());
 
@@ -169,7 +169,7 @@ public abstract class ItemsView : View
     {
         if (Dispatcher.IsDispatchRequired)
         {
-            Dispatcher.Dispatch(Realize);
+            Dispatcher.Dispatch(() => Realize());
         }
         else
         {
@@ -185,9 +185,9 @@ public abstract class ItemsView : View
         }
     }
 
-    protected internal void Realize()
+    protected internal void Realize(bool fresh = false)
     {
-        var previous = realized.ToList();
+        var previous = fresh ? [] : realized.ToList();
         foreach (var (_, view) in realized)
         {
             RemoveLogicalChild(view);

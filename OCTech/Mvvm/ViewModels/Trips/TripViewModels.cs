@@ -283,7 +283,7 @@ public sealed class TripTagOptionGroup(string key, IEnumerable<TripTagOption> op
 
 public sealed record TripTagOption(TripTag Tag, bool IsSelected);
 
-public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
+public sealed class TripTagSelectorViewModel : IModalResult
 {
     TripTag? selectedTag;
 
@@ -291,7 +291,21 @@ public sealed class TripTagSelectorViewModel : IClosable<ClosedEventArgs>
 
     public event EventHandler<ClosedEventArgs>? Closed;
 
-    public Page? StartPage { get; set; }
+    public Page? StartPage { get; set { field = value; value?.BindingContext = this; } }
+
+    public object? Result => SelectedTag;
+
+    public TripTagOption? SelectedOption
+    {
+        get => null;
+        set
+        {
+            if (value != null)
+            {
+                Select(value);
+            }
+        }
+    }
 
     public ObservableCollection<TripTagOptionGroup> TripTagOptions { get; } = [];
 
