@@ -12,6 +12,7 @@ public sealed class LogsJobTests
         using var car = new CarSession();
         await car.DriveAsync(2);
         var screen = car.Send("tap Data Logging");
+        Assert.Contains("== Logs ==", screen);
         Assert.Matches(@"OBDLog_[\d_-]+\.csv", screen);
         Assert.Matches(@"OBDLog_[\d_-]+\.obdlog", screen);
         var (columns, rows) = car.Get<LoggingManager>().CsvLogFiles[0].Read();
@@ -26,14 +27,14 @@ public sealed class LogsJobTests
         using var car = new CarSession();
         await car.DriveAsync(1.5);
         var file = car.Get<LoggingManager>().CsvLogFiles[0];
-        car.Send("tap Data Logging");
+        car.Send("tap Data Logging", "tap Graphs", "set Log file 1", "tap Log Files");
         Assert.Matches(@"Engine coolant temperature \(°C\): min \d+, max \d+", car.SendThenWaitFor("tap .csv", "Engine coolant temperature (°C): min"));
         car.Send("type File name bad/name");
         Assert.Contains("\"bad/name\" cannot be used as a file name.", car.Send("tap Rename"));
         car.Send("tap OK", "type File name Drive 1", "tap Rename");
         var renamed = Path.Combine(Path.GetDirectoryName(file.FullPath)!, "Drive 1.csv");
         Assert.True(File.Exists(renamed));
-        car.SendThenWaitFor("tap Delete", "[Rename]", shown: false);
+        Assert.DoesNotContain("points", car.SendThenWaitFor("tap Delete", "[Rename]", shown: false));
         Assert.False(File.Exists(renamed));
     }
 

@@ -16,6 +16,7 @@ public sealed class LogsPage : StyledTabbedPage
     /// <param name="messagesPage">Tab page showing messages.</param>
     public LogsPage(GraphsPage graphsPage, LogFilesPage logFilesPage, MessagesPage messagesPage)
     {
+        Title = "Logs";
         Children.Add(logFilesPage);
         Children.Add(graphsPage);        
         Children.Add(messagesPage);

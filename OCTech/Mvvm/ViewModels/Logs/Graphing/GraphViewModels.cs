@@ -84,10 +84,11 @@ public sealed class GraphsViewModel : ObservableObject
     public void SelectLogFile(string name)
     {
         Refresh();
-        SelectedIndex = files.FindIndex(f => f.ToString() == name);
+        SetProperty(ref selectedIndex, files.FindIndex(f => f.ToString() == name), nameof(SelectedIndex));
+        Load(selectedIndex >= 0 ? files[selectedIndex] : null);
     }
 
-    void Load(object file)
+    void Load(object? file)
     {
         var records = new GraphCollection();
         if (file is DataLogFileMetadata data)
