@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.ComponentModel;
 using OCTech.Dashboards.Gauges;
 using AppCoreColor = OCTech.Core.Graphics.Color;
 
@@ -14,9 +15,9 @@ public class SingleDashboardPage
     public List<GaugeConfiguration> Gauges { get; set; } = new();
 }
 
-public class DashboardItem
+public class DashboardItem : ObservableObject
 {
-    public string Name { get; set; } = string.Empty;
+    public string Name { get; set => SetProperty(ref field, value); } = string.Empty;
 
     public SingleDashboardPage Page { get; set; } = new();
 

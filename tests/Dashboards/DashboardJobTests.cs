@@ -114,9 +114,10 @@ public sealed class DashboardJobTests
         using var car = new CarSession().Connect();
         car.Send("tap Live Data", "tap Got It", "tap Displays", "tap Chevrolet: Dashboard 1");
         Assert.Contains("A vehicle keeps at least one display.", car.Send("tap Delete"));
-        car.Send("tap Add", "type Name Trip");
-        Assert.Contains("A display is already called Dashboard 1.", car.Send("type Name Dashboard 1"));
-        car.Send("tap Up", "tap Chevrolet: Dashboard 1", "tap Delete", "back");
+        Assert.Contains("*   Main", car.Send("type Name Main", "back"));
+        car.Send("tap Displays", "tap Add", "type Name Trip");
+        Assert.Contains("A display is already called Main.", car.Send("type Name Main"));
+        car.Send("tap Up", "tap Chevrolet: Main", "tap Delete", "back");
         Assert.Equal(["Trip"], Dashboards(car).Select(d => d.Name));
         var saved = Path.Combine(car.App.DataDirectory, "Dashboards", "Chevrolet.json");
         Assert.True(SpinWait.SpinUntil(() => File.Exists(saved) && File.ReadAllText(saved).Contains("Trip"), 5000));
@@ -177,7 +178,7 @@ public sealed class DashboardJobTests
 
         Assert.Contains("Race", car.Send("tap Style", "tap Load Template"));
         car.Send("tap Race");
-        car.WaitFor("Preview: 50.0 %");
+        Assert.Contains("Decimal places: 1", car.WaitFor("Preview: 50.0 %"));
 
         var style = Page(car).Gauges[0].Style;
         foreach (var (show, panel) in new (Func<Task>, string)[]

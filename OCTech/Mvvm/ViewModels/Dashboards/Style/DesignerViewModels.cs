@@ -95,6 +95,7 @@ public abstract partial class GaugeDesignerViewModel : ObservableObject, ICanSim
         if (await services.GetRequiredService<INavigationService>().Dashboard.ShowLoadTemplate(DashboardGaugeStyle.Templates()) is { } row)
         {
             DashboardGaugeStyle.CopyFrom(row.Style);
+            OnPropertyChanged(nameof(DashboardGaugeStyle));
         }
     }
 
