@@ -51,14 +51,14 @@ public sealed class GarageTests
     public void User_defined_pid_is_checked_saved_and_read_live()
     {
         using var car = new CarSession().Connect();
-        car.Send("tap Garage", "tap User-Defined PIDs", "tap Add PID", "type Name Intake air", "type PID 0F", "type Formula A-");
+        car.Send("tap Garage", "tap User-Defined PIDs", "tap Add PID", "type Name Coolant", "type PID 05", "type Formula A-");
         Assert.Contains("Formula error", car.Send("tap Save"));
         car.Send("type Formula A-40", "type Units °C");
-        car.SendThenWaitFor("tap Save", "Intake air (010F: A-40 °C)");
+        car.SendThenWaitFor("tap Save", "Coolant (0105: A-40 °C)");
         car.Send("back", "tap User-Defined PIDs");
         Assert.Matches(@"\n  -?\d+ °C\n", car.WaitFor(" °C\n"));
-        Assert.Contains("Formula: A-40", car.Send("tap Intake air (010F: A-40 °C)"));
+        Assert.Contains("Formula: A-40", car.Send("tap Coolant (0105: A-40 °C)"));
         car.Send("back");
-        Assert.DoesNotContain("Intake air", car.Send("tap Delete Intake air"));
+        Assert.DoesNotContain("Coolant", car.Send("tap Delete Coolant"));
     }
 }

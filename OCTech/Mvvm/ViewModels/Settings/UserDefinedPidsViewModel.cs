@@ -61,9 +61,9 @@ public sealed class UserDefinedPidsViewModel : ObservableObject, IReadPIDs
 
     void OnResponse(object? sender, PIDResponseEventArgs e) => MainThread.BeginInvokeOnMainThread(() =>
     {
-        foreach (var item in Items.Where(i => i.Pid == e.PIDData.PID))
+        foreach (var item in Items.Where(i => (i.Pid.FullPIDString, i.Pid.Header) == (e.PIDData.FullPID, e.PIDData.PID.Header) && e.PIDData.Data.Count >= i.Pid.DataLength))
         {
-            item.Value = e.PIDData.FormattedValue;
+            item.Value = (e.PIDData with { PID = item.Pid, Value = item.Pid.Evaluate(e.PIDData.Data), ValueUnit = item.Pid.BaseUnit }).FormattedValue;
         }
     });
 
