@@ -18,10 +18,11 @@ public sealed class TripsJobTests
         Assert.True(trip.DistanceKm > 0 && trip.FuelUsedL > 0 && trip.MaxSpeedKmh > 5 && trip.DrivingTime > TimeSpan.FromSeconds(10));
         Assert.Matches(@"\* .+\n\s+0\.\d\d km in 00:00:1\d, [\d.]+ km/h average, 0\.\d\d L", car.Send("tap Test Drive"));
         var screen = car.Send("tap km");
-        Assert.Contains("Trip ended: Disconnected", screen);
+        Assert.Contains("OBDConnectionChanged: Trip ended: Disconnected", screen);
         Assert.Matches(@"Map around [\d.]+, [\d.]+: 1 pins\n\s+SpeedAlert: Speed over 5 km/h \([\d.]+, [\d.]+\) #FF0000", screen);
         Assert.Matches(@"Path: \d+ points from", screen);
-        Assert.Contains("Trips: 1", car.Send("tap Statistics"));
+        car.Send("tap Tag", "tap Errands");
+        Assert.Contains("Errands: 1 trips", car.Send("tap Statistics"));
         Assert.DoesNotContain("OBDConnectionChanged:", car.Send("tap Trips", "tap Events", "tap SpeedAlert", "back"));
         Assert.DoesNotContain("km in", car.Send("tap Filter", "set From 2099-01-01", "tap Apply"));
     }
@@ -30,7 +31,7 @@ public sealed class TripsJobTests
     public async Task Trip_ends_after_standing_still_for_the_continuation_time()
     {
         using var car = new CarSession();
-        car.Get<TripManager>().ContinuationTime = TimeSpan.FromSeconds(1);
+        car.Send("tap Settings", "tap General", "set Trip continuation Never");
         await car.DriveAsync(3);
         Assert.Equal("Trip ended: Stopped", Assert.Single(car.Get<ITripManager>().Trips).Events[^1].Description);
     }

@@ -11,6 +11,7 @@ public sealed class TripsPage : StyledTabbedPage
 	/// </summary>
 	public TripsPage( TripCollectionPage tripCollectionPage, TripStatisticsPage tripStatisticsPage, TripMeterPage tripMeterPage )
 	{
+		this.Title = "Trips";
 		this.Children.Add( tripCollectionPage );
 		this.Children.Add( tripStatisticsPage );
 		this.Children.Add( tripMeterPage );
