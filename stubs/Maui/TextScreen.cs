@@ -205,7 +205,7 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
     }
 
     static T Find<T>(List<T> items, string text, Func<T, string> name, int nth = 1) =>
-        items.Where(i => string.Equals(name(i), text, StringComparison.OrdinalIgnoreCase)).Concat(items.Where(i => name(i).Contains(text, StringComparison.OrdinalIgnoreCase))).ElementAtOrDefault(nth - 1)!;
+        items.Where(i => name(i).Contains(text, StringComparison.OrdinalIgnoreCase)).OrderBy(i => !string.Equals(name(i), text, StringComparison.OrdinalIgnoreCase)).ElementAtOrDefault(nth - 1)!;
 
     bool Back()
     {
@@ -451,7 +451,10 @@ public sealed class TextScreen : IPlatformApplication, IDisposable
                 targets.Add((pickerName, async () =>
                 {
                     var index = items.ToList().IndexOf(await Window.Page!.DisplayActionSheetAsync(pickerName, "Cancel", null, [.. items]) ?? string.Empty);
-                    picker.SelectedIndex = index >= 0 ? index : picker.SelectedIndex;
+                    if (index >= 0)
+                    {
+                        picker.SelectedIndex = index;
+                    }
                 }));
                 fields.Add((pickerName, v =>
                 {
