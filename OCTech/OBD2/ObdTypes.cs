@@ -48,6 +48,8 @@ public interface IPIDMonitor
 {
     bool IsMonitoring { get; }
 
+    bool IsPaused { get; set; }
+
     event EventHandler? IsMonitoringChanged;
 
     event EventHandler<PIDResponseEventArgs>? NewPIDResponseArrived;

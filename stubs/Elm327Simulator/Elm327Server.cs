@@ -10,7 +10,7 @@ public sealed class Elm327Server : IDisposable
     TcpListener? listener;
     CancellationTokenSource? stop;
 
-    public SimulatedCar Car { get; } = new();
+    public SimulatedCar Car { get; set; } = new();
 
     public int Port { get; private set; }
 

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using LicenseServer;
 using OBDFusion.Platforms.iOS;
 using OCTech.AppCore.CarScreen;
-using OCTech.Utilities.Actions;
 
 namespace OBDFusion.Tests;
 
@@ -42,11 +41,12 @@ public sealed class CarPlayTests
         using var car = new CarSession("--carplay");
         try
         {
-            var configuration = car.Get<ICarScreenService>().Configuration;
+            var carScreen = car.Get<ICarScreenService>();
+            var configuration = carScreen.Configuration;
             configuration.AddAction(UserInitiatedAction.DriveRecord);
             configuration.AddAction(UserInitiatedAction.PauseResume);
-            CarScreenAction? performed = null;
-            car.Get<IMessenger>().Register<UserInitiatedActionMessage>(this, (_, m) => performed = m.Action);
+            configuration.AddAction(UserInitiatedAction.BackNext);
+            carScreen.AddScreenConfiguration("Motorway");
             Replug(car);
             var screen = car.Send("car Actions");
             Assert.Contains("[Record Drive] (disabled)", screen);
@@ -55,7 +55,17 @@ public sealed class CarPlayTests
             car.Send("car Connect");
             Assert.Contains("[Record Drive] (disabled)", car.WaitFor("[Connected]"));
             car.Send("car Pause/Resume");
-            Assert.Same(UserInitiatedAction.PauseResume, performed);
+            Assert.False(car.Get<IPIDMonitor>().IsMonitoring);
+            car.Send("car Pause/Resume");
+            Assert.True(car.Get<IPIDMonitor>().IsMonitoring);
+
+            car.Send("car Back/Next");
+            Assert.Equal("Motorway", carScreen.ActiveConfiguration!.Name);
+            configuration.SingleOptionMode = true;
+            Replug(car);
+            Assert.Contains("Screen 1", car.Send("car Actions", "car Back/Next"));
+            car.Send("car OK", "car Select");
+            Assert.Equal("Screen 1", carScreen.ActiveConfiguration!.Name);
 
             LicenseServerClient.SetFileAccessGranted(true);
             Replug(car);

@@ -63,10 +63,11 @@ public sealed class CarScreenSettingsTests
     [Fact]
     public void Pids_of_a_screen_are_picked_replaced_removed_and_keep_their_display_options()
     {
-        using var car = new CarSession();
+        using var car = new CarSession("--carplay");
         var first = car.Get<ICarScreenService>().Screens[0];
-        car.Ui(() => car.Get<INavigationService>().Settings.ShowCarScreenConfiguration(first));
-        car.WaitFor("Engine speed");
+        car.Push(() => car.Get<CarScreenPage>());
+        car.SendThenWaitFor("tap Screens", "4 PIDs");
+        car.SendThenWaitFor("tap Edit PIDs", "*   Engine speed");
         foreach (var pid in new[] { "Throttle position", "Timing advance" })
         {
             car.SendThenWaitFor("tap Add PID", "[Done]");
@@ -74,6 +75,7 @@ public sealed class CarScreenSettingsTests
             car.WaitFor("*   " + pid);
         }
 
+        Assert.Contains("[Timing advance] --", car.Send("car List"));
         Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount, Stored(car).ItemConfigurations[0].LoggableItems.Count);
         Assert.False(car.Ui(() => ((CarScreenConfigurationViewModel)car.CurrentPage.BindingContext).AddCommand.CanExecute(null)));
 
@@ -85,9 +87,12 @@ public sealed class CarScreenSettingsTests
         car.SendThenWaitFor("tap Replace", "[Done]");
         car.Send("tap Mass air flow rate", "tap Done");
         car.WaitFor("*   Engine speed", shown: false);
-        Assert.Equal("Mass air flow rate", Stored(car).ItemConfigurations[0].LoggableItems.Last().DisplayName);
+        Assert.Equal("Mass air flow rate", Stored(car).ItemConfigurations[0].LoggableItems.Last().Parameter!.Name);
         car.Send("tap Remove");
         car.WaitFor("*   Vehicle speed", shown: false);
         Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount - 1, Stored(car).ItemConfigurations[0].LoggableItems.Count);
+        Assert.Contains("5 PIDs", car.Send("back"));
+        car.Connect().Send("car List");
+        Assert.Matches(@"\[Throttle position\] [\d.]+ %", car.WaitFor("°C"));
     }
 }

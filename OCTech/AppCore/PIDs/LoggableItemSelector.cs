@@ -10,7 +10,7 @@ public sealed class LoggableItemSelector
     public LoggableItemSelector(bool isSingleSelection, LoggableItemSelectionOptions options, Func<LoggableItem, bool> isItemSelected, INavigationService navigationService, IMessenger messenger)
     {
         IsSingleSelection = isSingleSelection;
-        var items = options.Items ?? [.. StandardPIDs.All.Where(p => p.Id % 0x20 != 0).Select(p => new LoggableItem { DisplayName = p.Name })];
+        var items = options.Items ?? [.. StandardPIDs.All.Where(p => p.Id % 0x20 != 0).Select(p => new LoggableItem { DisplayName = p.Name, Parameter = p })];
         Container = new(LoggableItemCategory.PidsAndCommands, items.Select(i => new LoggableItemOption(i) { IsSelected = isItemSelected(i) }), isSingleSelection);
         Container.SingleItemSelected += async (_, _) => await navigationService.PopAsync();
     }

@@ -21,6 +21,8 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
 
     public bool IsMonitoring { get; private set; }
 
+    public bool IsPaused { get; set { field = value; Update(); } }
+
     public event EventHandler? IsMonitoringChanged;
 
     public event EventHandler<PIDResponseEventArgs>? NewPIDResponseArrived;
@@ -69,7 +71,7 @@ public sealed class PIDMonitor : IPIDMonitor, IDisposable
 
     void Update()
     {
-        bool run = scanTool.IsConnected && RequiredPIDs.Count > 0;
+        bool run = scanTool.IsConnected && !IsPaused && RequiredPIDs.Count > 0;
         lock (gate)
         {
             if (run == (loop is not null)) return;

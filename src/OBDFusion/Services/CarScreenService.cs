@@ -15,6 +15,7 @@ using OCTech.Utilities;
 using OCTech.Utilities.Services;
 using OCTech.Utilities.VehicleManagement;
 using OCTech.AppCore.Services;
+using OCTech.Utilities.Actions;
 
 #if ANDROID
 using Android;
@@ -32,6 +33,7 @@ namespace OBDFusion.Services
         readonly List<(CPListItem Row, int Index)> gridRows = [];
         readonly List<(CPListItem Row, int Index)> listRows = [];
         CarScreenConfiguration configuration;
+        CarScreenLoggableItemConfiguration? chosenScreen;
 
         public CarScreenService(IVehicleManagementService vehicleManagementService, IEnhancedDiagnosticService enhancedDiagnosticService, IErrorService errorService,
             IMessenger messenger, IDeviceInformationService deviceInformationService, IPIDMonitor pidMonitor, IFilePathService filePathService)
@@ -57,6 +59,7 @@ namespace OBDFusion.Services
                     pidMonitor.Unregister(Configuration);
                 }
             };
+            messenger.Register<UserInitiatedActionMessage>(this, (_, m) => Perform(m.Action, messenger));
         }
 
         public override string Name
@@ -186,6 +189,31 @@ namespace OBDFusion.Services
             if (ActiveItems().Count(i => i.ClearIfOlderThan(TimeSpan.FromSeconds(5))) > 0)
             {
                 RefreshRows();
+            }
+        }
+
+        void Perform(CarScreenAction action, IMessenger messenger)
+        {
+            if (action == UserInitiatedAction.PauseResume)
+            {
+                pidMonitor.IsPaused = !pidMonitor.IsPaused;
+                return;
+            }
+
+            if (action == UserInitiatedAction.BackNext && ItemConfigurations.Count > 0)
+            {
+                chosenScreen = Configuration.ItemConfigurations[(Configuration.ItemConfigurations.IndexOf(chosenScreen ?? ActiveConfiguration!) + 1) % ItemConfigurations.Count];
+                if (Configuration.SingleOptionMode)
+                {
+                    messenger.Send(new AlertMessage(action.Title, chosenScreen.Name), nameof(AlertMessage));
+                    return;
+                }
+            }
+
+            if (chosenScreen != null && (action == UserInitiatedAction.BackNext || action == UserInitiatedAction.Select))
+            {
+                SetConfiguration(chosenScreen);
+                chosenScreen = null;
             }
         }
 

@@ -50,9 +50,13 @@ internal static class RouteTable
         return ((window?.Page as FlyoutPage)?.Detail?.Navigation.NavigationStack ?? []).Concat(window?.ModalStack ?? []);
     }
 
-    public static object CreatePage(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more) =>
-        Create(services, Routes.TryGetValue(Split(route, parameters, out var query), out var type) ? type : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route)),
+    public static object CreatePage(IServiceProvider services, string route, IDictionary<string, object>? parameters, params object[] more)
+    {
+        var page = Create(services, Routes.TryGetValue(Split(route, parameters, out var query), out var type) ? type : throw new ArgumentException($"Unable to figure out route for: {route}", nameof(route)),
             query.Values.Concat(more));
+        (page as IQueryAttributable)?.ApplyQueryAttributes(query);
+        return page;
+    }
 
     public static object Create(IServiceProvider services, Type type, IEnumerable<object> values)
     {

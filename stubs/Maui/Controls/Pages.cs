@@ -499,6 +499,11 @@ public interface IPageContainer<out T> where T : Page
     T? CurrentPage { get; }
 }
 
+public interface IQueryAttributable
+{
+    void ApplyQueryAttributes(IDictionary<string, object> query);
+}
+
 public enum FlyoutLayoutBehavior { Default, SplitOnLandscape, Split, Popover, SplitOnPortrait }
 
 public class FlyoutPage : Page

@@ -76,6 +76,11 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
     private void ItemsOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
         AddCommand.NotifyCanExecuteChanged();
+        if (e.Action != NotifyCollectionChangedAction.Reset)
+        {
+            _ = carScreenService.UpdateConfiguration(configuration);
+        }
+
         Rows = [.. items.Select((item, index) => new CarScreenRowViewModel(configuration.Id, index, item, unitSystemProvider.CurrentUnitSystem))];
         NotifyPropertyChanged(nameof(Rows));
     }
