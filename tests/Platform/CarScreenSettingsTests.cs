@@ -93,6 +93,6 @@ public sealed class CarScreenSettingsTests
         Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount - 1, Stored(car).ItemConfigurations[0].LoggableItems.Count);
         Assert.Contains("5 PIDs", car.Send("back"));
         car.Connect().Send("car List");
-        Assert.Matches(@"\[Throttle position\] [\d.]+ %", car.WaitFor("°C"));
+        Assert.Matches(@"\[Throttle position\] [\d.]+ %", car.WaitFor("g/s"));
     }
 }
