@@ -200,9 +200,10 @@ namespace OBDFusion.Services
                 return;
             }
 
-            if (action == UserInitiatedAction.BackNext && ItemConfigurations.Count > 0)
+            var screens = Configuration.ItemConfigurations;
+            if (action == UserInitiatedAction.BackNext && screens.Count > 0)
             {
-                chosenScreen = Configuration.ItemConfigurations[(Configuration.ItemConfigurations.IndexOf(chosenScreen ?? ActiveConfiguration!) + 1) % ItemConfigurations.Count];
+                chosenScreen = screens[(screens.IndexOf(chosenScreen ?? ActiveConfiguration!) + 1) % screens.Count];
                 if (Configuration.SingleOptionMode)
                 {
                     messenger.Send(new AlertMessage(action.Title, chosenScreen.Name), nameof(AlertMessage));
