@@ -53,19 +53,18 @@ public sealed class DashboardService : IDashboardService
         }
     }
 
-    public async Task PersistAsync()
+    public Task PersistAsync()
     {
         Directory.CreateDirectory(Folder);
-        List<(string Vehicle, string Json)> files;
         lock (dashboards)
         {
-            files = dashboards.Select(d => (d.Key, JsonConvert.SerializeObject(d.Value, Formatting.Indented))).ToList();
+            foreach (var (vehicle, items) in dashboards)
+            {
+                File.WriteAllText(FileOf(vehicle), JsonConvert.SerializeObject(items, Formatting.Indented));
+            }
         }
 
-        foreach (var (vehicle, json) in files)
-        {
-            await File.WriteAllTextAsync(FileOf(vehicle), json);
-        }
+        return Task.CompletedTask;
     }
 
     static DashboardItem CreateDefault() => new()
