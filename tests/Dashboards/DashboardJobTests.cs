@@ -109,6 +109,7 @@ public sealed class DashboardJobTests
         car.Send("tap Live Data", "tap Got It", "tap Displays", "tap Chevrolet: Dashboard 1");
         Assert.Contains("A vehicle keeps at least one display.", car.Send("tap Delete"));
         Assert.Contains("*   Main", car.Send("type Name Main", "back"));
+        Assert.True(SpinWait.SpinUntil(() => car.Ui(() => car.CurrentPage.ToolbarItems.First(t => t.Text == "Displays").Command!.CanExecute(null)), 5000));
         car.Send("tap Displays", "tap Add", "type Name Trip");
         Assert.Contains("A display is already called Main.", car.Send("type Name Main"));
         car.Send("tap Up", "tap Chevrolet: Main", "tap Delete", "back");
@@ -169,6 +170,7 @@ public sealed class DashboardJobTests
         Assert.Contains("Preview: 50.00 %", car.Send("type Decimal places 2"));
         car.Send("back");
         Assert.Equal(0, Page(car).Gauges[1].Style.DecimalPlaces);
+        Assert.True(SpinWait.SpinUntil(() => car.Ui(() => car.CurrentPage.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == "Style").Command!.CanExecute(null)), 5000));
 
         Assert.Contains("Race", car.Send("tap Style", "tap Load Template"));
         car.Send("tap Race");

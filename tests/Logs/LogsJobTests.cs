@@ -78,7 +78,8 @@ public sealed class LogsJobTests
         Assert.True(screen.IndexOf("Engine speed", StringComparison.Ordinal) < screen.IndexOf("Vehicle speed", StringComparison.Ordinal));
         screen = car.Send("tap Move graph 1");
         Assert.True(screen.IndexOf("Vehicle speed", StringComparison.Ordinal) < screen.IndexOf("Engine speed", StringComparison.Ordinal));
-        screen = car.Send("tap Edit graph 1", "tap Engine coolant temperature", "tap Vehicle speed", "tap Save");
+        car.Send("tap Edit graph 1", "tap Engine coolant temperature", "tap Vehicle speed", "tap Save");
+        screen = car.WaitFor("Engine coolant temperature (°C): ");
         Assert.Matches(@"Engine coolant temperature \(°C\): \d+ points", screen);
         Assert.DoesNotContain("Vehicle speed", screen);
     }

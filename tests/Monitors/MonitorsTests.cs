@@ -39,7 +39,7 @@ public sealed class MonitorsTests
         screen = car.SendThenWaitFor("tap Misfire cylinder 1", "max 30 counts");
         Assert.Contains("== Misfire cylinder 1: EWMA misfire counts for last 10 driving cycles ==", screen);
         Assert.Contains("74 counts\n  min 0 counts\n  max 30 counts\n  Fail", screen);
-        Assert.Contains("8 tests, 2 failed", car.Send("back"));
+        car.SendThenWaitFor("back", "8 tests, 2 failed");
     }
 
     [Fact]

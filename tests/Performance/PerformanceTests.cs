@@ -48,6 +48,7 @@ public sealed class PerformanceTests
         using var car = new CarSession();
         var performance = car.Get<PerformanceViewModel>();
         car.Send("tap Dyno", "tap 60 ft", "tap Start");
+        Assert.True(SpinWait.SpinUntil(() => performance.IsMonitoring, 5000));
         car.SendThenWaitFor("tap Details", "[Details]", shown: false);
         car.Send("back");
         Assert.True(performance.IsMonitoring);

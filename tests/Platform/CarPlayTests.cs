@@ -28,11 +28,13 @@ public sealed class CarPlayTests
         car.Send("car List");
         Assert.Matches(@"\[Engine speed\] [\d.]+ rpm", car.WaitFor("rpm"));
 
-        var screen = car.Send("car Actions", "car Trouble Codes");
+        car.Send("car Actions");
+        var screen = car.SendThenWaitFor("car Trouble Codes", "(Stored)");
         Assert.Contains("[P0301 (Stored)] Cylinder 1 misfire detected", screen);
         Assert.Contains("(Pending)", screen);
         car.Get<ICarScreenService>().Configuration.TroubleCodeConfiguration.ShowPendingCodes = false;
-        Assert.DoesNotContain("(Pending)", car.Send("car back", "car Trouble Codes"));
+        car.Send("car back");
+        Assert.DoesNotContain("(Pending)", car.SendThenWaitFor("car Trouble Codes", "(Stored)"));
     }
 
     [Fact]

@@ -47,7 +47,7 @@ public sealed class CarScreenSettingsTests
         Assert.Contains("Car screen: Town", car.Send("tap Town"));
         Answer("tap Delete", "tap OK");
         car.WaitFor("*   Town", shown: false);
-        Assert.Equal(["Motorway"], Stored(car).ItemConfigurations.Select(s => s.Name));
+        Assert.True(SpinWait.SpinUntil(() => Stored(car)?.ItemConfigurations.Select(s => s.Name).SequenceEqual(["Motorway"]) == true, 5000));
 
         for (var count = carScreen.Screens.Count; count < carScreen.MaxScreenCount; count++)
         {
@@ -57,7 +57,7 @@ public sealed class CarScreenSettingsTests
 
         Assert.False(car.Ui(() => ((CarScreenScreensViewModel)car.CurrentPage.BindingContext).AddScreenCommand.CanExecute(null)));
         Answer("tap Delete All", "tap OK");
-        Assert.True(SpinWait.SpinUntil(() => Stored(car).ItemConfigurations.Count == 0, 5000));
+        Assert.True(SpinWait.SpinUntil(() => Stored(car)?.ItemConfigurations.Count == 0, 5000));
     }
 
     [Fact]

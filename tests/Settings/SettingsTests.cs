@@ -8,6 +8,7 @@ using OCTech.AppCore.Alerts;
 using OCTech.OBD2.Communications;
 using OCTech.OBD2.PIDs;
 using OCTech.Utilities.Settings;
+using OCTech.Utilities.Sync;
 using Plugin.InAppBilling;
 using Plugin.Maui.Audio;
 
@@ -31,9 +32,8 @@ public sealed class SettingsTests
         using var car = new CarSession();
         car.Send("tap Settings", "tap Units", "set Unit system Imperial");
         Assert.Equal("mph", car.Connect().Get<ScanTool>().ReadPIDAsync(StandardPIDs.Get(0x0D)!).Result!.Unit);
-        var screen = car.Send("set Speed kilometres per hour");
-        Assert.Contains("Disconnect to change the units.", screen);
-        Assert.Contains("Speed: miles per hour", screen);
+        car.WaitFor("Disconnect to change the units.");
+        Assert.Contains("Speed: miles per hour", car.Send("set Speed kilometres per hour"));
     }
 
     [Fact]
@@ -66,7 +66,7 @@ public sealed class SettingsTests
         Directory.CreateDirectory(Path.Combine(car.App.DataDirectory, "Logs"));
         File.WriteAllText(Path.Combine(car.App.DataDirectory, "Logs", "trip.csv"), "rpm");
         car.Send("tap Settings", "tap Cloud Sync", "tap Cloud Sync");
-        Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(DropboxClient.Folder, "Logs", "trip.csv")), 5000));
+        Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(DropboxClient.Folder, "Logs", "trip.csv")) && car.Get<ICloudSyncService>().IsSyncEnabled, 5000));
         Connectivity.SetStandInNetwork(NetworkAccess.None);
         try
         {

@@ -22,12 +22,14 @@ public sealed class TripsJobTests
         Assert.Matches(@"Map around [\d.]+, [\d.]+: 1 pins\n\s+SpeedAlert: Speed over 5 km/h \([\d.]+, [\d.]+\) #FF0000", screen);
         Assert.Matches(@"Path: \d+ points from", screen);
         car.Send("tap Tag", "tap Errands");
-        car.WaitFor("== Trip Tag ==", shown: false);
+        car.WaitFor("*   Err");
         Assert.Contains("(o) Errands", car.SendThenWaitFor("tap Tag", "== Trip Tag =="));
         car.SendThenWaitFor("back", "== Trip Tag ==", shown: false);
         Assert.Contains("Errands: 1 trips", car.Send("tap Statistics"));
-        Assert.DoesNotContain("OBDConnectionChanged:", car.Send("tap Trips", "tap Events", "tap SpeedAlert", "back"));
-        Assert.DoesNotContain("km in", car.Send("tap Filter", "set From 2099-01-01", "tap Apply"));
+        car.Send("tap Trips", "tap Events", "tap SpeedAlert", "back");
+        car.WaitFor("OBDConnectionChanged:", shown: false);
+        car.Send("tap Filter", "set From 2099-01-01", "tap Apply");
+        car.WaitFor("km in", shown: false);
     }
 
     [Fact]
