@@ -11,6 +11,7 @@ public static class IconImageFiles
             public const string DynoHelp = "launcher_dyno_help_80.png";
             public const string LiveData = "launcher_live_data_80.png";
             public const string AboutHelp = "launcher_about_help_80.png";
+            public const string TroubleCodes = "launcher_trouble_codes_80.png";
             public const string VehicleDevice = "launcher_vehicle_device_80.png";
             public const string ErrorsSmall = "launcher_errors_small_80.png";
             public const string MapImage = "launcher_map_80.png";

@@ -455,7 +455,7 @@ internal sealed class DialogService : IDialogService
     [MethodImpl(MethodImplOptions.NoInlining)]
     public async Task<IFileResult?> PickFileAsync(PickerFileType fileType, string title)
     {
-        PermissionResult result = await OCTech.Maui.Services.Permissions.Instance.CheckAndRequestStoragePermissions().ConfigureAwait(false);
+        PermissionResult result = await OCTech.Maui.Services.Permissions.Instance.CheckAndRequestStoragePermissions();
 
         if (result != PermissionResult.Granted)
         {
@@ -467,19 +467,25 @@ internal sealed class DialogService : IDialogService
             PickerFileType.Csv => new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
             {
                 { DevicePlatform.iOS, new[] { "public.comma-separated-values-text" } },
-                { DevicePlatform.MacCatalyst, new[] { "public.comma-separated-values-text" } }
+                { DevicePlatform.MacCatalyst, new[] { "public.comma-separated-values-text" } },
+                { DevicePlatform.Android, new[] { "text/comma-separated-values", "text/csv" } },
+                { DevicePlatform.WinUI, new[] { "*.csv" } }
             }),
             PickerFileType.Text => new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
             {
                 { DevicePlatform.iOS, new[] { "public.plain-text" } },
-                { DevicePlatform.MacCatalyst, new[] { "public.plain-text" } }
+                { DevicePlatform.MacCatalyst, new[] { "public.plain-text" } },
+                { DevicePlatform.Android, new[] { "text/plain" } },
+                { DevicePlatform.WinUI, new[] { "*.txt" } }
             }),
             PickerFileType.Jpeg => FilePickerFileType.Jpeg,
             PickerFileType.Pdf => FilePickerFileType.Pdf,
             PickerFileType.Xml => new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
             {
                 { DevicePlatform.iOS, new[] { "public.xml" } },
-                { DevicePlatform.MacCatalyst, new[] { "public.xml" } }
+                { DevicePlatform.MacCatalyst, new[] { "public.xml" } },
+                { DevicePlatform.Android, new[] { "text/xml", "application/xml" } },
+                { DevicePlatform.WinUI, new[] { "*.xml" } }
             }),
             PickerFileType.Log => new FilePickerFileType(new Dictionary<DevicePlatform, IEnumerable<string>>
             {

@@ -37,19 +37,17 @@ public sealed class SecureKeyValueStore : ISecureKeyValueStore
     }
 
     /// <inheritdoc />
-    public Task SetValueAsync(string key, string value)
+    public async Task SetValueAsync(string key, string value)
     {
         try
         {
-            return SecureStorage.SetAsync(key, value);
+            await SecureStorage.SetAsync(key, value);
         }
         catch (Exception ex)
         {
             this.RemoveSafe(key);
 
             this.errorService.Handle(ex);
-
-            return Task.CompletedTask;
         }
     }
 

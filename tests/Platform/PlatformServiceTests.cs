@@ -47,7 +47,8 @@ public sealed class PlatformServiceTests
         using var car = new CarSession();
         DeviceDisplay.Current.KeepScreenOn = false;
         var changes = 0;
-        car.Ui(() => { car.Get<IDeviceDisplayService>().DisplayInfoChanged += (_, _) => changes++; return 0; });
+        EventHandler other = (_, _) => { };
+        car.Ui(() => { var display = car.Get<IDeviceDisplayService>(); display.DisplayInfoChanged += (_, _) => changes++; display.DisplayInfoChanged += other; display.DisplayInfoChanged -= other; return 0; });
         car.Connect();
         Assert.True(Soon(() => DeviceDisplay.Current.KeepScreenOn));
         await car.Get<ScanTool>().DisconnectAsync();

@@ -100,6 +100,9 @@ public sealed class TripsJobTests
             await denied.Get<GeoLocationService>().StartAsync();
             Assert.True(SpinWait.SpinUntil(() => denied.Get<IMessageLogService>().GetMessages().Any(m => m.Contains("Location not available")), 5000));
             Assert.Null(denied.Get<GeoLocationService>().CurrentLocation);
+            Permissions.SetStandInStatus<Permissions.LocationWhenInUse>(PermissionStatus.Granted);
+            await denied.Get<GeoLocationService>().StartAsync();
+            Assert.True(SpinWait.SpinUntil(() => denied.Get<GeoLocationService>().CurrentLocation != null, 5000));
         }
         finally
         {

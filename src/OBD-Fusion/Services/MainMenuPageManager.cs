@@ -39,8 +39,8 @@ namespace OBDFusion.Pages.Main
                 public static string WirelessCameras = IconImageFiles.Launcher.Images80.WirelessCameras;
                 public static string DynoHelp = IconImageFiles.Launcher.Images80.DynoHelp;
                 public static string LiveData = IconImageFiles.Launcher.Images80.LiveData;
-                public static string AboutHelp = IconImageFiles.Launcher.Images80.DynoHelp;
-                public static string TroubleCodes = IconImageFiles.Launcher.Images80.AboutHelp;
+                public static string AboutHelp = IconImageFiles.Launcher.Images80.AboutHelp;
+                public static string TroubleCodes = IconImageFiles.Launcher.Images80.TroubleCodes;
                 public static string VehicleDevice = IconImageFiles.Launcher.Images80.VehicleDevice;
                 public static string InstrumentCluster = IconImageFiles.Launcher.Images80.ErrorsSmall;
                 public static string MapsPage = IconImageFiles.Launcher.Images80.MapImage;

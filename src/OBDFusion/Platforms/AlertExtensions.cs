@@ -197,7 +197,7 @@ public static class AlertExtensions
         {
             foreach (UIView view in KeyWindow!.Subviews)
             {
-                if (view.Appearance.GetType().ToString() == "UIKeyboardHiddenView")
+                if (view.Class.Description == "UIKeyboardHiddenView")
                 {
                     foreach (UIView nextView in view.Subviews)
                     {

@@ -34,7 +34,7 @@ public abstract partial class BaseCarScreenService : ICarScreenService
     public abstract string Name { get; }
     public abstract CarScreenConfiguration Configuration { get; protected set; }
     public virtual int MaxNumberOfScreens => 10;
-    public int MaxNumberOfPIDsPerScreen { get; }
+    public int MaxNumberOfPIDsPerScreen { get; } = CarScreenLoggableItemConfiguration.MaxItemCount;
 
     public event EventHandler<BoolEventArgs> IsConnectedChanged;
     public event EventHandler ConfigurationLoaded;

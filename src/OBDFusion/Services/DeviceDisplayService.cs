@@ -52,6 +52,7 @@ sealed partial class DeviceDisplayService : IDeviceDisplayService
             var activity = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity;
             activity?.SetTurnScreenOn(true);
             activity?.SetShowWhenLocked(true);
+            activity?.Window?.AddFlags(Android.Views.WindowManagerFlags.KeepScreenOn);
         }
         else if (OperatingSystem.IsAndroidVersionAtLeast(23))
         {
@@ -140,6 +141,11 @@ sealed partial class DeviceDisplayService : IDeviceDisplayService
         remove
         {
             displayInfoChanged -= value;
+            if (displayInfoChanged != null)
+            {
+                return;
+            }
+
             if (MainThread.IsMainThread)
             {
                 DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;

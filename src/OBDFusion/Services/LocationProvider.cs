@@ -23,7 +23,7 @@ internal sealed class MauiLocationProvider
     static IGeolocation Geolocation
     {
         get;
-    }
+    } = Microsoft.Maui.Devices.Sensors.Geolocation.Default;
 
     async Task<Location> UpdateLocationAsync(IPermissionService permissionService)
     {
@@ -101,7 +101,7 @@ internal sealed class AppleLocationProvider : IPlatformLocationProvider
 
     void StartLocationManager()
     {
-        locationManagerDelegate = new LocationManagerDelegate(OnLocationChanged, messageLogService);
+        locationManagerDelegate = new LocationManagerDelegate(OnLocationChanged, messageLogService, () => locationManager = null);
         locationManager = new CLLocationManager { Delegate = locationManagerDelegate };
         RequestWhenInUseAuthorization();
         locationManager.StartUpdatingLocation();
@@ -133,11 +133,13 @@ internal sealed class AppleLocationProvider : IPlatformLocationProvider
     {
         readonly Action<Location> onLocationUpdated;
         readonly IMessageLogService messageLogService;
+        readonly Action onStopped;
 
-        public LocationManagerDelegate(Action<Location> onLocationUpdated, IMessageLogService messageLogService)
+        public LocationManagerDelegate(Action<Location> onLocationUpdated, IMessageLogService messageLogService, Action onStopped)
         {
             this.onLocationUpdated = onLocationUpdated;
             this.messageLogService = messageLogService;
+            this.onStopped = onStopped;
         }
 
         public override void LocationsUpdated(CLLocationManager manager, CLLocation[] locations)
@@ -150,6 +152,7 @@ internal sealed class AppleLocationProvider : IPlatformLocationProvider
         {
             messageLogService.Log($"Location not available: {error.LocalizedDescription}");
             manager.StopUpdatingLocation();
+            onStopped();
         }
     }
 }

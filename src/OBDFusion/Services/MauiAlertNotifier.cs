@@ -103,8 +103,8 @@ public sealed class MauiAlertNotifier(IDialogService dialogService
                 player.Stop();
                 player.Seek(0.0);
                 player.Play();
-                CancellationTokenSource cancellationTokenSource = new(TimeSpan.FromMilliseconds(waitTimeout));
-                cancellationTokenSource.Token.Register(() => tcs.TrySetResult());
+                using CancellationTokenSource cancellationTokenSource = new(TimeSpan.FromMilliseconds(waitTimeout));
+                using CancellationTokenRegistration registration = cancellationTokenSource.Token.Register(() => tcs.TrySetResult());
 
                 await tcs.Task;
             }
@@ -145,10 +145,13 @@ public sealed class MauiAlertNotifier(IDialogService dialogService
                 }
 
                 ICloseableMessageDialog loadingPopup = await dialogService.ShowSpinning(Strings.Alert, Strings.Loading);
-                if (loadingPopup is not null)
+                try
                 {
                     await Task.WhenAll(tasks).ConfigureAwait(true);
-                    loadingPopup.Close();
+                }
+                finally
+                {
+                    loadingPopup?.Close();
                 }
             }
         }

@@ -767,6 +767,7 @@ sealed partial class NavigationService : INavigationService
                     return false;
                 }
                 await navigationService.Log.ShowSelectDataLogFileToEdit(newDataLogFileMetadata);
+                return true;
             }
             return false;
         }

@@ -26,6 +26,10 @@ public sealed class NetworkConnectivityService : INetworkConnectivityService
             lock (this.eventHandlerLock)
             {
                 this._connectivityChanged -= value;
+                if (this._connectivityChanged is null)
+                {
+                    this.ConnectivityInstance.ConnectivityChanged -= this.ConnectivityInstanceOnConnectivityChanged;
+                }
             }
         }
     }

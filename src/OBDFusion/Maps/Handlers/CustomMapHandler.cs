@@ -98,17 +98,16 @@ namespace OBDFusion.Maps.Handlers
 
                             view = mapView.DequeueReusableAnnotation(id);
 
-                            if (view == null && pin is OMapPin customPin)
+                            if (pin is OMapPin customPin)
                             {
-                                view = new MKMarkerAnnotationView(annotation, id);
+                                view ??= new MKMarkerAnnotationView(annotation, id);
+                                view.Annotation = annotation;
+                                view.Image = null;
                                 view.CanShowCallout = true;
 
                                 if (customPin.Icon == null)
                                 {
-                                    if (customPin.Color != null)
-                                    {
-                                        ((MKMarkerAnnotationView)view).MarkerTintColor = customPin.Color.ToPlatform();
-                                    }
+                                    ((MKMarkerAnnotationView)view).MarkerTintColor = customPin.Color?.ToPlatform();
 
                                     return view;
                                 }

@@ -100,7 +100,7 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
             errorService.ShowError(NSLocalizedString("Error Building Action Buttons", "Error building action buttons template."), ex.Message);
         }
 
-        tabBarTemplate.UpdateTemplates([.. tabBarTemplates, gridTemplate]);
+        tabBarTemplate.UpdateTemplates(gridTemplate is null ? tabBarTemplates : [.. tabBarTemplates, gridTemplate]);
         carplayInterfaceController?.SetRootTemplate(tabBarTemplate, false, null);
     }
 
@@ -292,6 +292,9 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
     public override void DidBecomeActive(UIScene scene)
     {
         if (!licenseService.CurrentLicense.AccessServices)
+            return;
+
+        if (isActive)
             return;
 
         isActive = true;
