@@ -680,7 +680,7 @@ internal sealed class DialogService : IDialogService
     public Task<string?> PromptAsync(string popupTitle, string? message = null, string? value = null) => this.DisplayPromptAsync(popupTitle, message, value);
 
     /// <inheritdoc />
-    public Task<bool> ConfirmAsync(string message) => this.DisplayConfirmationAsync(string.Empty, message);
+    public Task<bool> ConfirmAsync(string message, string accept, string cancel) => this.DisplayAlertAsync(string.Empty, message, accept, cancel, AlertPriority.Normal);
 
     /// <inheritdoc />
     public async Task<SingleOptionItem?> DisplaySingleSelectionDialogAsync(BasicServices host, string title, SingleOptionItem[]? items, SingleOptionSelectorDialogOptions? options = null)

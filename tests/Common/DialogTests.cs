@@ -18,9 +18,9 @@ public sealed class DialogTests
     {
         using var car = new CarSession();
         var dialogs = car.Get<IDialogService>();
-        var confirm = dialogs.ConfirmAsync("Delete the screen Gauges?");
-        Assert.Contains("[OK] [Cancel]", car.WaitFor("Delete the screen"));
-        car.Send("tap OK");
+        var confirm = dialogs.ConfirmAsync("Delete the screen Gauges?", "Delete", "Cancel");
+        Assert.Contains("[Delete] [Cancel]", car.WaitFor("Delete the screen"));
+        car.Send("tap Delete");
         Assert.True(await confirm.WaitAsync(CarSession.Timeout));
 
         var name = dialogs.PromptAsync("New screen", "Name it", "Screen 1");

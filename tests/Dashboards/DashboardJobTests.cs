@@ -64,6 +64,8 @@ public sealed class DashboardJobTests
         Assert.True(OnDashboard(car, (_, layout) => layout.Dashboard.TabContentView.WideScrollLock));
         car.Send("tap Front");
         Assert.Equal(0x0C, Page(car).Gauges[^1].PidId);
+        car.Send("tap Back");
+        Assert.True(Page(car).Gauges[0].PidId == 0x0C && OnDashboard(car, (_, layout) => layout.Children[0] is GridLinesView));
         Assert.DoesNotContain("Engine speed", car.Send("tap Delete"));
         Assert.Equal(7, Page(car).Gauges.Count);
     }

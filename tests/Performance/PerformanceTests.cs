@@ -24,6 +24,8 @@ public sealed class PerformanceTests
         using var car = new CarSession();
         car.Send("tap Dyno", "tap Delta Speed", "type From 30", "type To 20");
         Assert.Contains("The end speed must be higher than the start speed.", car.Send("tap Start"));
+        car.Push(() => new ContentPage());
+        car.SendThenWaitFor("back", "From: 30");
         car.Server.Car = new();
         car.Send("type From 0", "tap Start");
         Assert.InRange(Seconds(car.WaitFor("0-20 km/h:", 40), "0-20 km/h"), 4, 6);

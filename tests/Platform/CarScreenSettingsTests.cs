@@ -45,7 +45,7 @@ public sealed class CarScreenSettingsTests
         car.WaitFor("*   Town");
         Assert.Equal(2, carScreen.Screens.Count);
         Assert.Contains("Car screen: Town", car.Send("tap Town"));
-        Answer("tap Delete", "tap OK");
+        Answer("tap Delete", "tap Delete");
         car.WaitFor("*   Town", shown: false);
         Assert.True(SpinWait.SpinUntil(() => Stored(car)?.ItemConfigurations.Select(s => s.Name).SequenceEqual(["Motorway"]) == true, 5000));
 
@@ -56,7 +56,7 @@ public sealed class CarScreenSettingsTests
         }
 
         Assert.False(car.Ui(() => ((CarScreenScreensViewModel)car.CurrentPage.BindingContext).AddScreenCommand.CanExecute(null)));
-        Answer("tap Delete All", "tap OK");
+        Answer("tap Delete All", "tap Delete");
         Assert.True(SpinWait.SpinUntil(() => Stored(car)?.ItemConfigurations.Count == 0, 5000));
     }
 
@@ -68,6 +68,8 @@ public sealed class CarScreenSettingsTests
         car.Push(() => car.Get<CarScreenPage>());
         car.SendThenWaitFor("tap Screens", "4 PIDs");
         car.SendThenWaitFor("tap Edit PIDs", "*   Engine speed");
+        var offUi = false;
+        car.Ui(() => { ((CarScreenConfigurationViewModel)car.CurrentPage.BindingContext).Items.CollectionChanged += (_, _) => offUi |= !Microsoft.Maui.ApplicationModel.MainThread.IsMainThread; return 0; });
         foreach (var pid in new[] { "Throttle position", "Timing advance" })
         {
             car.SendThenWaitFor("tap Add PID", "[Done]");
@@ -88,6 +90,7 @@ public sealed class CarScreenSettingsTests
         car.Send("tap Mass air flow rate", "tap Done");
         car.WaitFor("*   Engine speed", shown: false);
         Assert.Equal("Mass air flow rate", Stored(car).ItemConfigurations[0].LoggableItems.Last().Parameter!.Name);
+        Assert.False(offUi);
         car.Send("tap Remove");
         car.WaitFor("*   Vehicle speed", shown: false);
         Assert.Equal(CarScreenLoggableItemConfiguration.MaxItemCount - 1, Stored(car).ItemConfigurations[0].LoggableItems.Count);

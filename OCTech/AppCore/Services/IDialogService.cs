@@ -77,7 +77,7 @@ public interface IDialogService
 
     Task<string?> PromptAsync(string popupTitle, string? message = null, string? value = null);
 
-    Task<bool> ConfirmAsync(string message);
+    Task<bool> ConfirmAsync(string message, string accept, string cancel);
 
     Task<SingleOptionItem?> DisplaySingleSelectionDialogAsync(BasicServices host, string title, SingleOptionItem[]? items, SingleOptionSelectorDialogOptions? options = null);
 

@@ -56,7 +56,11 @@ public sealed class DashboardLayout : AbsoluteLayout, IDashboardPageLayout, IDas
         gridLinesView.ShowGridLines = false;
     }
 
-    void IDashboardLayout.Clear() => this.Clear();
+    void IDashboardLayout.Clear()
+    {
+        this.Clear();
+        Add(gridLinesView);
+    }
 
     private bool IsAnyChildInEditMode => Children.Any(x => x is IEditableView view && view.IsEditing);
 
@@ -96,7 +100,7 @@ public sealed class DashboardLayout : AbsoluteLayout, IDashboardPageLayout, IDas
         if(view is GaugeContainerView container)
         {
             RemoveView(container);
-            Insert(0, container);
+            Insert(1, container);
         }
     }
 

@@ -77,6 +77,6 @@ public sealed partial class MainFlyoutPage : FlyoutPage
     void SetDetailPage(Type type)
     {
         Detail = new NavigationPage(ActivatorUtilities.CreateInstance(serviceProvider, type) as Page);
-        IsPresented = IsFlyoutPopover;
+        IsPresented = !IsFlyoutPopover;
     }
 }

@@ -69,12 +69,17 @@ public sealed class ColorMapView : GraphicsView, IDrawable
 
     public float FontSize
     {
-        set => colorMap.Settings.LabelStyle.FontSize = value;
+        set
+        {
+            SetValue(FontSizeProperty, value);
+            colorMap.Settings.LabelStyle.FontSize = value;
+        }
     }
     public Microsoft.Maui.Graphics.Color ScaleColor
     {
         set
         {
+            SetValue(ScaleColorProperty, value);
             colorMap.ScaleColor = value == null ? 
                 Colors.White.ToAppCoreColor() : value.ToAppCoreColor();
             colorMap.Settings.LabelStyle.TextColor = colorMap.ScaleColor;

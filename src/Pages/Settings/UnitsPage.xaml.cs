@@ -18,6 +18,7 @@ namespace OBDFusion.Pages.Settings;
 public sealed class UnitsPage : ContentPage
 {
     private readonly ScanTool scanTool;
+    private readonly IPIDMonitor pidMonitor;
     private readonly OCTech.Utilities.Settings.Preferences preferences;
     private readonly OCTech.Utilities.Services.IFilePathService filePathService;
 
@@ -31,11 +32,10 @@ public sealed class UnitsPage : ContentPage
         OCTech.Utilities.Services.IFilePathService filePathService)
     {   
         scanTool = scantool;
+        this.pidMonitor = pidMonitor;
         this.preferences = preferences;
         this.filePathService = filePathService;
         CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
-        scanTool.OnConnectionStateChanged += (_, _) => CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
-        pidMonitor.IsMonitoringChanged += (_, _) => CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
         Title = Strings.Units;
         var unitSystem = scanTool.UnitSystemProvider.UnitSystem;
         var units = OCTech.Utilities.Settings.Preferences.UnitCategories.Select(group => new UnitListPreference(unitSystem, group, unit => SaveUnit(group, unit))).ToArray();
@@ -80,8 +80,23 @@ public sealed class UnitsPage : ContentPage
             BindingContext = this;
         });
 
-    protected sealed override void OnAppearing() { base.OnAppearing(); }
-    protected sealed override void OnDisappearing() { base.OnDisappearing(); _ = preferences.To(filePathService.CreatePreferencesFilePath()); }
+    protected sealed override void OnAppearing()
+    {
+        base.OnAppearing();
+        UpdateCanChangeUnits(this, EventArgs.Empty);
+        scanTool.OnConnectionStateChanged += UpdateCanChangeUnits;
+        pidMonitor.IsMonitoringChanged += UpdateCanChangeUnits;
+    }
+
+    protected sealed override void OnDisappearing()
+    {
+        base.OnDisappearing();
+        scanTool.OnConnectionStateChanged -= UpdateCanChangeUnits;
+        pidMonitor.IsMonitoringChanged -= UpdateCanChangeUnits;
+        _ = preferences.To(filePathService.CreatePreferencesFilePath());
+    }
+
+    private void UpdateCanChangeUnits(object? sender, EventArgs e) => CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
 
     private void UnitPreference_BeforeDisplayingSelectorPage(object sender, EventArgs e) => CanChangeUnits = true;
     private void UnitPreference_AfterDisplayingSelectorPage(object sender, EventArgs e)

@@ -111,9 +111,9 @@ public sealed partial class MainFlyoutMenuPage : ContentPage
     {
         if (sender is LauncherPageItemView view && !IsBusy)
         {
-            await Task.Delay(50);
-
             IsBusy = true;
+
+            await Task.Delay(50);
 
             var viewModel = (MauiMainPageViewModel)BindingContext;
             if (viewModel.ShowUsageMessages)

@@ -9,6 +9,7 @@ namespace OBDFusion.Pages.Performance;
 public sealed partial class PerformancePage : LifecycleContentPage
 {
     private readonly PerformanceViewModel viewModel;
+    private View? chosenView;
 
     public PerformancePage(PerformanceViewModel viewModel) : base(viewModel)
     {
@@ -32,11 +33,11 @@ public sealed partial class PerformancePage : LifecycleContentPage
     /// </summary>
     private void setViewOrientation()
     {
-        SelectedView =
+        SelectedView = chosenView ?? (
             IsLandscape && DeviceDisplay.MainDisplayInfo.Orientation is DisplayOrientation.Landscape ||
             IsPortrait && DeviceDisplay.MainDisplayInfo.Orientation is DisplayOrientation.Portrait
-                ? QuarterMileView
-                : DeltaSpeedView;
+                ? (View)QuarterMileView
+                : DeltaSpeedView);
     }
     
     protected sealed override void OnAppearing()
@@ -68,6 +69,6 @@ public sealed partial class PerformancePage : LifecycleContentPage
 
     private void SegmentedView_SelectedSegmentChanged(object sender, SelectedSegmentChangedEventArgs e)
     {
-        SelectedView = e.SelectedIndex == 1 ? DeltaSpeedView : QuarterMileView;
+        SelectedView = chosenView = e.SelectedIndex == 1 ? DeltaSpeedView : QuarterMileView;
     }
 }

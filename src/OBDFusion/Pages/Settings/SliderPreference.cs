@@ -51,6 +51,8 @@ public sealed class SliderPreference : Preference
 
             // set the value
             setter?.Invoke(this.value);
+            OnPropertyChanged(nameof(Value));
+            OnPreferenceValueChanged(this.value.ToString());
         }
     }
 

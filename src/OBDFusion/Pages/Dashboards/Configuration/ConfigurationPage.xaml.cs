@@ -51,8 +51,8 @@ public abstract partial class ConfigurationPage : ContentPage
         return;
 
         static async void Settings_NotifyModelChanged(object? dashboardCardRow, EventArgs? e) =>
-            await (((ListViewRowViewModel)dashboardCardRow!).GetRowControl() as
-                ConfigurationListViewRowView)?.GetModelListView()!.CloseEditor();
+            await ((((ListViewRowViewModel)dashboardCardRow!).GetRowControl() as
+                ConfigurationListViewRowView)?.GetModelListView()?.CloseEditor() ?? Task.CompletedTask);
     }
 
     protected ConfigurationViewModel ViewModel { get; }

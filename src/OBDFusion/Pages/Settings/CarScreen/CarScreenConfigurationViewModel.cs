@@ -127,7 +127,7 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
             {
                 AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
                 {
-                    ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: false);
+                    ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: true);
                     if (selectionResult is LoggableItemSelectionNewResult newResult)
                     {
                         LoggableItem newItem = newResult.LoggableItem;
@@ -185,7 +185,7 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
                 {
                     if (item != null)
                     {
-                        ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: false);
+                        ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: true);
                         if (selectionResult is LoggableItemSelectionNewResult newResult)
                         {
                             LoggableItem previousItem = item.LoggableItem;

@@ -216,7 +216,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                 {
                     if (screen != null)
                     {
-                        if (await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteConfirmationMessage, screen.Name, AppStrings.Delete, AppStrings.Cancel)).ConfigureAwait(continueOnCapturedContext: false))
+                        if (await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteConfirmationMessage, screen.Name), AppStrings.Delete, AppStrings.Cancel).ConfigureAwait(continueOnCapturedContext: true))
                         {
                             CarScreenLoggableItemConfiguration configuration = screen.Configuration;
                             screens.Remove(screen);
@@ -225,7 +225,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                     }
                     else
                     {
-                        bool flag = await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteAllConfirmationMessage, AppStrings.Screens, AppStrings.Delete, AppStrings.Cancel)).ConfigureAwait(continueOnCapturedContext: false);
+                        bool flag = await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteAllConfirmationMessage, AppStrings.Screens), AppStrings.Delete, AppStrings.Cancel).ConfigureAwait(continueOnCapturedContext: true);
                         if (flag)
                         {
                             carScreenService.ClearAllScreens();

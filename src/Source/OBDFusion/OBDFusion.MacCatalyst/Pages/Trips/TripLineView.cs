@@ -67,6 +67,6 @@ public sealed class TripLineView : GraphicsView, IDrawable
         }
 
         canvas.FillColor = Color.FromArgb("#282828");
-        canvas.DrawEllipse(new RectF(centerX - InnerCircleRadius, newCenterY - InnerCircleRadius, 2f * InnerCircleRadius, 2f * InnerCircleRadius));
+        canvas.FillEllipse(new RectF(centerX - InnerCircleRadius, newCenterY - InnerCircleRadius, 2f * InnerCircleRadius, 2f * InnerCircleRadius));
     }
 }
