@@ -186,14 +186,14 @@ public sealed class CarouselContentView : ContentView
     {
         var thisItem = (CarouselContentView)bindable;
 
-        if(newValue is not IEnumerable newCollection)
-        {
-            return;
-        }
-
         if(oldValue is INotifyCollectionChanged oldCollectionChanged)
         {
             oldCollectionChanged.CollectionChanged -= thisItem.OnNotifyCollectionChangedOnCollectionChanged;
+        }
+
+        if(newValue is not IEnumerable newCollection)
+        {
+            return;
         }
 
         if(newValue is INotifyCollectionChanged notifyCollectionChanged)
@@ -203,12 +203,12 @@ public sealed class CarouselContentView : ContentView
 
         var newItemsSource = newCollection.Cast<object>().ToList();
 
+        thisItem.RemoveAllViews();
+
         if(!newItemsSource.Any())
         {
             return;
         }
-
-        thisItem.RemoveAllViews();
 
         foreach(var item in newItemsSource)
         {
@@ -297,14 +297,14 @@ public sealed class CarouselContentView : ContentView
     /// Layouts child.
     /// </summary>
     /// <param name="child">The child.</param>
-    private void LayoutChild(VisualElement child)
+    private void LayoutChild(VisualElement child, int index = int.MaxValue)
     {
         if(child is not View newView)
         {
             return;
         }
 
-        _stackLayout.Children.Add(child);
+        _stackLayout.Children.Insert(Math.Min(index, _stackLayout.Children.Count), child);
 
         newView.IsClippedToBounds = false;
         newView.InvalidateMeasureNonVirtual(InvalidationTrigger.MeasureChanged);
@@ -331,6 +331,8 @@ public sealed class CarouselContentView : ContentView
 
     private void ChangePositionInternal(int position)
     {
+        var currentPosition = _position;
+
         if(int.IsNegative(position))
         {
             position = 0;
@@ -347,8 +349,6 @@ public sealed class CarouselContentView : ContentView
         {
             return;
         }
-
-        var currentPosition = _position;
 
         ScrollToPosition(_position, false);
 
@@ -390,7 +390,7 @@ public sealed class CarouselContentView : ContentView
                         continue;
                     }
 
-                    LayoutChild(view);
+                    LayoutChild(view, index);
                     ChangePositionInternal(index);
                 }
 
@@ -479,6 +479,11 @@ public sealed class CarouselContentView : ContentView
 
                     _stackLayout.Children[childIndex] = view;
                 }
+
+                break;
+            case NotifyCollectionChangedAction.Reset:
+                RemoveAllViews();
+                enumerable.OfType<View>().ToList().ForEach(view => LayoutChild(view));
 
                 break;
         }

@@ -73,12 +73,12 @@ public sealed class Expander : ContentView
         headerTappedGestureRecognizer.Tapped += HeaderTappedGestureRecognizerOnTapped;
         base.Content = _contentStackLayout;
 
-        if(_contentStackLayout.GestureRecognizers.Any(item => item == headerTappedGestureRecognizer))
+        if(_headerStackLayout.GestureRecognizers.Any(item => item == headerTappedGestureRecognizer))
         {
             return;
         }
 
-        _contentStackLayout.GestureRecognizers.Add(headerTappedGestureRecognizer);
+        _headerStackLayout.GestureRecognizers.Add(headerTappedGestureRecognizer);
     }
 
     /// <summary>
@@ -195,9 +195,9 @@ public sealed class Expander : ContentView
 
         thisExpander.SetContentVisibility(isExpanded);
 
-        if(!thisExpander._contentStackLayout.GestureRecognizers.Any())
+        if(!thisExpander._headerStackLayout.GestureRecognizers.Any())
         {
-            thisExpander._contentStackLayout.GestureRecognizers.Add(thisExpander.headerTappedGestureRecognizer);
+            thisExpander._headerStackLayout.GestureRecognizers.Add(thisExpander.headerTappedGestureRecognizer);
         }
 
         thisExpander._expanderImage.IsExpanded = isExpanded;

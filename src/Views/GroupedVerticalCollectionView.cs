@@ -55,6 +55,10 @@ public sealed class GroupedVerticalCollectionView : VerticalCollectionView
                 myView.HandleGroupedItemsSourcePropertyChanged(list, oldValue);
                 break;
 
+            case null:
+                myView.HandleGroupedItemsSourcePropertyChanged(Array.Empty<IGroupedItems>(), oldValue);
+                break;
+
             default:
                 throw new InvalidOperationException(
                     $"{nameof(GroupedItemsSource)} property must be a collection inheriting from IEnumerable or IEnumerable of IEnumerable (collection of collections)");

@@ -16,6 +16,7 @@ public sealed class PagingScrollView : ScrollView
         {
             oldHandler.PlatformView.Delegate = null!;
             oldHandler.PlatformView.DraggingEnded -= ScrollViewOnDraggingEnded;
+            oldHandler.PlatformView.DecelerationEnded -= ScrollViewOnDecelerationEnded;
         }
 
         if (args.NewHandler is ScrollViewHandler newHandler)

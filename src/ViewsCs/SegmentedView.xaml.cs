@@ -20,7 +20,7 @@ public sealed partial class SegmentedView : ContentView
     {
         var source = (SegmentedView)bindable;
         source.SegmentedLayout.Clear();
-        var value = (IEnumerable<ISegmentedViewItem>)newValue;
+        var value = (IEnumerable<ISegmentedViewItem>?)newValue ?? [];
         if (value.Any())
         {
             value.ForEach(c => c.IsSelected = false);

@@ -20,7 +20,7 @@ public sealed partial class TextLengthValidationEditor : Editor
         {
             var minimumLength = (int)GetValue(MinimumLengthProperty);
             var maximumLength = (int)GetValue(MaximumLengthProperty);
-            if (newValue.Length >= minimumLength && newValue.Length <= maximumLength)
+            if (newValue.Length >= Math.Min(minimumLength, oldValue?.Length ?? 0) && newValue.Length <= maximumLength)
             {
                 return;
             }

@@ -35,6 +35,11 @@ public sealed class ValidationEntry : Entry
     {
         var validationControl = (ValidationEntry)bindable;
 
+        if (oldValue is INotifyDataErrorInfo oldErrorInfo)
+        {
+            oldErrorInfo.ErrorsChanged -= validationControl.DataErrorInfoOnErrorsChanged;
+        }
+
         if (newValue is INotifyDataErrorInfo)
         {
             validationControl.SetBinding(IsVisibleProperty, static (ErrorDataContext c) => c.HasErrors);
@@ -45,8 +50,7 @@ public sealed class ValidationEntry : Entry
     {
         base.OnBindingContextChanged();
 
-        if (NotifyDataErrorInfo is not null &&
-            PropertyName is not null)
+        if (NotifyDataErrorInfo is not null)
         {
             NotifyDataErrorInfo.ErrorsChanged -= DataErrorInfoOnErrorsChanged;
         }

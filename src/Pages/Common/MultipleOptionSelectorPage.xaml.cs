@@ -166,7 +166,15 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
     }
 
     private readonly INavigationService _navigationService;
-    private readonly Grid page_items = new();
+    private readonly Grid page_items = new()
+    {
+        RowDefinitions =
+        {
+            new RowDefinition { Height = GridLength.Auto },
+            new RowDefinition { Height = GridLength.Star },
+            new RowDefinition { Height = GridLength.Auto }
+        }
+    };
     private readonly TaskCompletionSource _uiAvailable = new();
 
     private Task GetUiAvailable() => _uiAvailable.Task;

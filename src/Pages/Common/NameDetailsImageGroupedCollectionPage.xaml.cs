@@ -120,7 +120,7 @@ public sealed partial class NameDetailsImageGroupedCollectionPage : ContentPage
                         FontAttributes = FontAttributes.Bold
                     };
                     Microsoft.Maui.Controls.Grid.SetRow(generatedLabel, 0);
-                    Microsoft.Maui.Controls.Grid.SetColumn(generatedLabel, 0);
+                    Microsoft.Maui.Controls.Grid.SetColumn(generatedLabel, 1);
                     Microsoft.Maui.Controls.Grid.SetColumnSpan(generatedLabel, 2);
                     generatedLabel.SetBinding(Label.TextProperty, "Value.GroupingName");
                     var generatedLabel2 = new Label

@@ -65,11 +65,12 @@ public class OrientationLifecycleContentPage : LifecycleContentPage
                     .OfType<ListViewAwareControl>().FirstOrDefault();
                 if (listViewAwareControl is not null)
                 {
-                    var sliderView = (listViewAwareControl as SfSlider)?.Handler.PlatformView;
+                    var sliderView = (listViewAwareControl as SfSlider)?.Handler?.PlatformView;
                     if (sliderView is not null)
                     {
 #if IOS || MACCATALYST
                         // ReSharper disable once VariableHidesOuterVariable
+                        _Header!.ChildAdded -= CollectionViewOnChildAdded;
                         _Header!.ChildAdded += CollectionViewOnChildAdded;
 #else
                             _ = sliderView.FindAncestorOfType<SfScrollView>();
