@@ -52,6 +52,7 @@ public sealed class ObdRuleTests
     [Theory]
     [InlineData("signed(A)*0.5", new byte[] { 0xFE }, -1)]
     [InlineData("signed(A*256+B)", new byte[] { 0xFF, 0x38 }, -200)]
+    [InlineData("signed(A*256+B)", new byte[] { 0x00, 0xC8 }, 200)]
     [InlineData("bit(B,7)+(A>>4&0x0F)", new byte[] { 0xF0, 0x80 }, 16)]
     [InlineData("-A^2+max(B,C)%3", new byte[] { 3, 4, 5 }, -7)]
     public void User_pid_formulas_evaluate(string formula, byte[] data, double expected) =>

@@ -84,6 +84,7 @@ public sealed class SettingsTests
     {
         using var car = new CarSession();
         Assert.Contains("Trouble code read retries: 1", car.Send("tap Settings", "tap Advanced", "type Trouble code read retries many"));
+        Assert.Contains("Trouble code read retries: 1", car.Send("type Trouble code read retries 99999999999"));
         car.Send("type Trouble code read retries 3", "tap Read trouble codes on connect");
         Assert.Equal((3, true), (car.Get<ScanToolSettings>().DtcReadRetries, car.Get<ScanToolSettings>().ReadTroubleCodesOnConnect));
     }

@@ -25,9 +25,21 @@ public sealed class TripsJobTests
         car.WaitFor("*   Err");
         Assert.Contains("(o) Errands", car.SendThenWaitFor("tap Tag", "== Trip Tag =="));
         car.SendThenWaitFor("back", "== Trip Tag ==", shown: false);
-        Assert.Contains("Errands: 1 trips", car.Send("tap Statistics"));
-        car.Send("tap Trips", "tap Events", "tap SpeedAlert", "back");
+        trip.DrivingTime += TimeSpan.FromDays(1);
+        Assert.Matches(@"Total driving time: 24:00:1\d[\s\S]+Errands: 1 trips", car.Send("tap Statistics"));
+        void Events(params string[] types)
+        {
+            car.SendThenWaitFor("tap Events", "] HighGForce");
+            car.Send([.. types.Select(type => "tap " + type), "back"]);
+        }
+
+        car.Send("tap Trips");
+        Events("SpeedAlert");
         car.WaitFor("OBDConnectionChanged:", shown: false);
+        Events("SpeedAlert", "HighGForce");
+        car.WaitFor("km in", shown: false);
+        Events("HighGForce");
+        car.WaitFor("km in");
         car.Send("tap Filter", "set From 2099-01-01", "tap Apply");
         car.WaitFor("km in", shown: false);
     }

@@ -43,7 +43,11 @@ public class CarScreenConfiguration : IReadPIDs
 
     public void AddAction(UserInitiatedAction action)
     {
-        if (!HasAction(action))
+        if (action.Identifier == UserInitiatedAction.SelectIdentifier)
+        {
+            SingleOptionMode = true;
+        }
+        else if (!HasAction(action))
         {
             actions.Add(action.Identifier);
             Save();

@@ -142,7 +142,7 @@ public sealed class OptionBuilder<T, TValue>(OptionBuilder<T> option, Func<T, TV
             {
                 setter?.Invoke(viewModel, (TValue)Convert.ChangeType(entry.Text, typeof(TValue), CultureInfo.InvariantCulture));
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException or OverflowException)
             {
                 entry.Text = Text();
             }

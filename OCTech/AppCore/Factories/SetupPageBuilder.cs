@@ -175,7 +175,17 @@ public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
         else
         {
             var entry = new Entry { Placeholder = title };
-            entry.Completed += (_, _) => Set(Convert.ChangeType(entry.Text, typeof(TValue), CultureInfo.InvariantCulture));
+            entry.Completed += (_, _) =>
+            {
+                try
+                {
+                    Set(Convert.ChangeType(entry.Text, typeof(TValue), CultureInfo.InvariantCulture));
+                }
+                catch (Exception e) when (e is FormatException or OverflowException)
+                {
+                    entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture);
+                }
+            };
             (view, refresh) = (entry, () => entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture));
         }
 

@@ -82,7 +82,7 @@ namespace OCTech.AppCore.Maps
         }
 
         IEnumerable<string> Labels => Enumerable.Range(0, Steps + 1).Select(i =>
-            (CurrentRange.Minimum + (CurrentRange.Maximum - CurrentRange.Minimum) * i / Steps).ToString(Settings.LabelStyle.Decimals.Count == 0 ? "F1" : "F0", CultureInfo.CurrentCulture));
+            (CurrentRange.Minimum + (CurrentRange.Maximum - CurrentRange.Minimum) * i / Steps).ToString(Settings.LabelStyle.Decimals.Count == 0 ? "F1" : "F" + Settings.LabelStyle.Decimals.Values.Max(), CultureInfo.CurrentCulture));
 
         public override string ToString() => "Scale (blue to red): " + string.Join(" | ", Labels);
     }

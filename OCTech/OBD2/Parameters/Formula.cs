@@ -18,7 +18,7 @@ public static class Formula
     {
         static readonly string[][] Levels = [["|"], ["&"], ["<<", ">>"], ["+", "-"], ["*", "/", "%"]];
         public readonly string Text = text;
-        public int Pos, MaxByte = -1;
+        public int Pos, MaxByte = -1, ByteReads;
 
         public FormatException Error(string what) => new($"Formula error at position {Pos + 1}: {what}.");
 
@@ -94,19 +94,22 @@ public static class Formula
             {
                 int index = name[0] - 'A';
                 MaxByte = Math.Max(MaxByte, index);
+                ByteReads++;
                 return d => index < d.Count ? d[index] : throw new FormatException($"The formula reads byte {name}, but the answer has {d.Count} data bytes.");
             }
             if (name.Length == 0) throw Error(Pos < Text.Length ? "unexpected '" + Text[Pos] + "'" : "value expected");
             if (!Take("(")) throw Error($"unknown name '{name}'");
+            int reads = ByteReads;
             var args = new List<Func<IReadOnlyList<byte>, double>> { Binary(0) };
             while (Take(",")) args.Add(Binary(0));
             if (!Take(")")) throw Error("')' expected");
             var a = args[0];
             var b = args.Count > 1 ? args[1] : null;
+            bool word = ByteReads - reads > 1;
             return (name.ToLowerInvariant(), args.Count) switch
             {
                 ("bit", 2) => d => ((long)a(d) >> (int)b!(d)) & 1,
-                ("signed", 1) => d => { double x = a(d); return x > 255 ? (short)(ushort)x : (sbyte)(byte)x; },
+                ("signed", 1) => d => { double x = a(d); return word || x > 255 ? (short)(ushort)x : (sbyte)(byte)x; },
                 ("min", 2) => d => Math.Min(a(d), b!(d)),
                 ("max", 2) => d => Math.Max(a(d), b!(d)),
                 ("abs", 1) => d => Math.Abs(a(d)),

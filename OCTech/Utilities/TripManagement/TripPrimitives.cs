@@ -10,7 +10,7 @@ public class TripFilter
 
     public HashSet<TripEventType> EventTypes { get; } = [];
 
-    public bool Matches(Trip trip) => (From == null || trip.Start >= From) && (Tag == null || trip.Tag == Tag);
+    public bool Matches(Trip trip) => (From == null || trip.Start >= From) && (Tag == null || trip.Tag == Tag) && (EventTypes.Count == 0 || trip.Events.Any(e => EventTypes.Contains(e.Type)));
 }
 
 public enum TripTag

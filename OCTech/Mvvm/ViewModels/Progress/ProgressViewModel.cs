@@ -48,9 +48,30 @@ public class ProgressBarViewModel : ObservableObject, IProgressBarView, ICloseab
 
     public CancellationTokenSource? CancellationTokenSource { get; set; }
 
-    public string StatusMessage { get => statusMessage; set => SetProperty(ref statusMessage, value); }
+    public string StatusMessage
+    {
+        get => statusMessage;
+        set
+        {
+            if (SetProperty(ref statusMessage, value))
+            {
+                OnPropertyChanged(nameof(ProgressIndicatorText));
+            }
+        }
+    }
 
-    public double PercentComplete { get => percentComplete; set => SetProperty(ref percentComplete, Math.Clamp(value, 0, 100)); }
+    public double PercentComplete
+    {
+        get => percentComplete;
+        set
+        {
+            if (SetProperty(ref percentComplete, Math.Clamp(value, 0, 100)))
+            {
+                OnPropertyChanged(nameof(Progress));
+                OnPropertyChanged(nameof(ProgressText));
+            }
+        }
+    }
 
     public string ProgressIndicatorText => StatusMessage;
 

@@ -121,7 +121,7 @@ public sealed class TripStatisticsViewModel(ITripManager tripManager) : Observab
         {
             $"Trips: {trips.Count}",
             $"Total distance: {distance:0.00} km",
-            $"Total driving time: {time:hh\\:mm\\:ss}",
+            $"Total driving time: {(int)time.TotalHours:00}:{time:mm\\:ss}",
             $"Average speed: {(time.TotalHours > 0 ? distance / time.TotalHours : 0):0.0} km/h",
             $"Maximum speed: {(trips.Count > 0 ? trips.Max(t => t.MaxSpeedKmh) : 0):0} km/h",
             $"Total fuel: {fuel:0.00} L",
