@@ -175,6 +175,7 @@ public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
         else
         {
             var entry = new Entry { Placeholder = title };
+            (view, refresh) = (entry, () => entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture));
             entry.Completed += (_, _) =>
             {
                 try
@@ -183,10 +184,9 @@ public sealed class KeyBuilder<T, TValue> : KeyBuilder<T>
                 }
                 catch (Exception e) when (e is FormatException or OverflowException)
                 {
-                    entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture);
+                    refresh();
                 }
             };
-            (view, refresh) = (entry, () => entry.Text = Convert.ToString(getter(viewModel), CultureInfo.InvariantCulture));
         }
 
         refresh();

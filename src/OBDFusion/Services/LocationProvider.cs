@@ -101,7 +101,7 @@ internal sealed class AppleLocationProvider : IPlatformLocationProvider
 
     void StartLocationManager()
     {
-        locationManagerDelegate = new LocationManagerDelegate(OnLocationChanged, messageLogService, () => locationManager = null);
+        locationManagerDelegate = new LocationManagerDelegate(OnLocationChanged, messageLogService, StopLocationManager);
         locationManager = new CLLocationManager { Delegate = locationManagerDelegate };
         RequestWhenInUseAuthorization();
         locationManager.StartUpdatingLocation();

@@ -35,7 +35,7 @@ public sealed class UnitsPage : ContentPage
         this.pidMonitor = pidMonitor;
         this.preferences = preferences;
         this.filePathService = filePathService;
-        CanChangeUnits = !scanTool.IsConnected && !pidMonitor.IsMonitoring;
+        UpdateCanChangeUnits(this, EventArgs.Empty);
         Title = Strings.Units;
         var unitSystem = scanTool.UnitSystemProvider.UnitSystem;
         var units = OCTech.Utilities.Settings.Preferences.UnitCategories.Select(group => new UnitListPreference(unitSystem, group, unit => SaveUnit(group, unit))).ToArray();
