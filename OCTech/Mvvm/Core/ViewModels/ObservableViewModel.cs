@@ -13,7 +13,11 @@ public interface IObservableViewModel : INotifyPropertyChanged
 
 public abstract class ObservableViewModel : ObservableObject, IObservableViewModel, IDisposable
 {
-    public void Refresh() => OnPropertyChanged(nameof(Refresh));
+    public void Refresh()
+    {
+        OnPropertyChanged(string.Empty);
+        OnPropertyChanged(nameof(Refresh));
+    }
 
     protected void OnPropertyChanged<T>(string propertyName, ref T field, T value)
     {
