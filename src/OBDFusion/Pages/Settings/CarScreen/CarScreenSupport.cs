@@ -123,8 +123,6 @@ public sealed class CarScreenRowViewModel : ObservableViewModel
         Item = item;
         ConfigurationItems = [.. Enumerable.Range(0, 3).Select(_ => new CarScreenConfigurationItem(item.LoggableItem, unitSystem))];
         ConfigurationItems[0].Value = AppSettings.GetShowUnitsButton(screenId, index);
-        ConfigurationItems[1].Value = AppSettings.GetDisplayNoDataAsDashes(screenId, index);
-        ConfigurationItems[2].Value = AppSettings.GetDisplayNoDataAsDots(screenId, index);
     }
 
     public int ScreenId { get; }
