@@ -71,9 +71,9 @@ sealed partial class NavigationService : INavigationService
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Initialize(Application c)
+    public void Initialize(Application application)
     {
-        c.PageAppearing += Instance_PageAppearing;
+        application.PageAppearing += Instance_PageAppearing;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -101,17 +101,17 @@ sealed partial class NavigationService : INavigationService
 
     #region Dashboard Navigation
 
-    sealed class DashboardNavigation(NavigationService c, IServiceProvider e) : IDashboardNavigation
+    sealed class DashboardNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : IDashboardNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
-        readonly Preferences preferences = e.GetRequiredService<Preferences>();
-        readonly IDirectoryService directoryService = e.GetRequiredService<IDirectoryService>();
-        readonly IDialogService dialogService = e.GetRequiredService<IDialogService>();
-        readonly IErrorService errorService = e.GetRequiredService<IErrorService>();
-        readonly IUnitSystemProvider unitSystemProvider = e.GetRequiredService<IUnitSystemProvider>();
-        readonly IDashboardService dashboardService = e.GetRequiredService<IDashboardService>();
-        readonly IVehicleManagementService vehicleManagementService = e.GetRequiredService<IVehicleManagementService>();
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
+        readonly Preferences preferences = serviceProvider.GetRequiredService<Preferences>();
+        readonly IDirectoryService directoryService = serviceProvider.GetRequiredService<IDirectoryService>();
+        readonly IDialogService dialogService = serviceProvider.GetRequiredService<IDialogService>();
+        readonly IErrorService errorService = serviceProvider.GetRequiredService<IErrorService>();
+        readonly IUnitSystemProvider unitSystemProvider = serviceProvider.GetRequiredService<IUnitSystemProvider>();
+        readonly IDashboardService dashboardService = serviceProvider.GetRequiredService<IDashboardService>();
+        readonly IVehicleManagementService vehicleManagementService = serviceProvider.GetRequiredService<IVehicleManagementService>();
 
         #region Radial Gauge Configuration
 
@@ -547,10 +547,10 @@ sealed partial class NavigationService : INavigationService
 
     #region VehicleEditor Navigation
 
-    sealed class VehicleEditorNavigation(NavigationService c, IServiceProvider e) : IVehicleEditorNavigation
+    sealed class VehicleEditorNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : IVehicleEditorNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
 
         /// <summary>
         /// Displays the vehicle editor page.
@@ -632,10 +632,10 @@ sealed partial class NavigationService : INavigationService
 
     #region TroubleCode Navigation
 
-    sealed class TroubleCodeNavigation(NavigationService c, IServiceProvider e) : ITroubleCodeNavigation
+    sealed class TroubleCodeNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : ITroubleCodeNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
 
         /// <summary>
         /// Displays the trouble codes viewer page.
@@ -683,10 +683,10 @@ sealed partial class NavigationService : INavigationService
 
     #region Performance Navigation
 
-    sealed class PerformanceNavigation(NavigationService c, IServiceProvider e) : IPerformanceNavigation
+    sealed class PerformanceNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : IPerformanceNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
 
         /// <summary>
         /// Displays the quarter mile timing details page.
@@ -707,10 +707,10 @@ sealed partial class NavigationService : INavigationService
 
     #region Log Navigation
 
-    sealed class LogNavigation(NavigationService c, IServiceProvider e) : ILogNavigation
+    sealed class LogNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : ILogNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
 
         /// <summary>
         /// Displays the log file details page.
@@ -841,9 +841,9 @@ sealed partial class NavigationService : INavigationService
 
     #region Diagnostic Navigation
 
-    sealed class DiagnosticNavigation(NavigationService c) : IDiagnosticNavigation
+    sealed class DiagnosticNavigation(NavigationService navigationService) : IDiagnosticNavigation
     {
-        readonly NavigationService navigationService = c;
+        readonly NavigationService navigationService = navigationService;
 
         /// <summary>
         /// Displays the monitor test results page.
@@ -870,11 +870,11 @@ sealed partial class NavigationService : INavigationService
 
     #region Settings Navigation
 
-    sealed class SettingsNavigation(NavigationService c, IServiceProvider e) : ISettingsNavigation
+    sealed class SettingsNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : ISettingsNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
-        readonly IErrorService errorService = e.GetRequiredService<IErrorService>();
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
+        readonly IErrorService errorService = serviceProvider.GetRequiredService<IErrorService>();
 
         /// <summary>
         /// Displays the car screen configuration page.
@@ -943,10 +943,10 @@ sealed partial class NavigationService : INavigationService
 
     #region Customize Navigation
 
-    sealed class CustomizeNavigation(NavigationService c, IServiceProvider e) : ICustomizeNavigation
+    sealed class CustomizeNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : ICustomizeNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
 
         /// <summary>
         /// Displays the customize history page.
@@ -963,19 +963,19 @@ sealed partial class NavigationService : INavigationService
 
     #region Help Navigation
 
-    sealed class HelpNavigation(NavigationService c) : IHelpNavigation
+    sealed class HelpNavigation(NavigationService navigationService) : IHelpNavigation
     {
-        readonly NavigationService navigationService = c;
+        readonly NavigationService navigationService = navigationService;
     }
 
     #endregion
 
     #region View Navigation
 
-    sealed class ViewNavigation(NavigationService c, IServiceProvider e) : IViewNavigation
+    sealed class ViewNavigation(NavigationService navigationService, IServiceProvider serviceProvider) : IViewNavigation
     {
-        readonly NavigationService navigationService = c;
-        readonly IServiceProvider serviceProvider = e;
+        readonly NavigationService navigationService = navigationService;
+        readonly IServiceProvider serviceProvider = serviceProvider;
 
         #region Setup Assistant
 
