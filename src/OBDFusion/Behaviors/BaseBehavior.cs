@@ -9,17 +9,17 @@ public abstract class BaseBehavior<TView> : Behavior<TView> where TView : Visual
         get; }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected override void OnAttachedTo(TView c)
+    protected override void OnAttachedTo(TView bindable)
     {
-        base.OnAttachedTo(c);
-        AssignViewAndBingingContext(c);
+        base.OnAttachedTo(bindable);
+        AssignViewAndBindingContext(bindable);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected override void OnDetachingFrom(TView c)
+    protected override void OnDetachingFrom(TView bindable)
     {
-        base.OnDetachingFrom(c);
-        UnassignViewAndBingingContext(c);
+        base.OnDetachingFrom(bindable);
+        UnassignViewAndBindingContext(bindable);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -45,14 +45,14 @@ public abstract class BaseBehavior<TView> : Behavior<TView> where TView : Visual
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void AssignViewAndBingingContext(TView c)
+    void AssignViewAndBindingContext(TView view)
     {
-        View = c;
+        View = view;
         TrySetBindingContextToAttachedViewBindingContext();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void UnassignViewAndBingingContext(TView c)
+    void UnassignViewAndBindingContext(TView view)
     {
         TryRemoveBindingContext();
         View = null;

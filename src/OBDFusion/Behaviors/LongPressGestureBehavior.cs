@@ -40,21 +40,21 @@ public sealed class LongPressGestureBehavior : BaseBehavior<VisualElement>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected sealed override void OnAttachedTo(VisualElement c)
+    protected sealed override void OnAttachedTo(VisualElement bindable)
     {
-        base.OnAttachedTo(c);
+        base.OnAttachedTo(bindable);
         
         if (IsEnabled)
         {
-            AddGesture(c);
+            AddGesture(bindable);
         }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected sealed override void OnDetachingFrom(VisualElement c)
+    protected sealed override void OnDetachingFrom(VisualElement bindable)
     {
         RemoveGesture();
-        base.OnDetachingFrom(c);
+        base.OnDetachingFrom(bindable);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -69,9 +69,9 @@ public sealed class LongPressGestureBehavior : BaseBehavior<VisualElement>
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void AddGesture(VisualElement c)
+    void AddGesture(VisualElement element)
     {
-        if (longPressGestureRecognizer != null || c is not View view)
+        if (longPressGestureRecognizer != null || element is not View view)
         {
             return;
         }
