@@ -24,7 +24,7 @@ public sealed class LauncherGrid : TransposableGrid
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    void AddChild(IView c)
+    void AddChild(IView view)
     {
         var itemCount = Children.Count;
         var columnCount = ColumnDefinitions.Count;
@@ -32,7 +32,7 @@ public sealed class LauncherGrid : TransposableGrid
         var row = itemCount / columnCount;
         var column = row == rowCount - 1 ? itemCount % columnCount : itemCount - row * columnCount;
         
-        Add(c, column, row);
+        Add(view, column, row);
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -45,9 +45,9 @@ public sealed class LauncherGrid : TransposableGrid
             self.Children.Clear();
             var items = (IEnumerable<LauncherPageItem>)newValue;
 
-            foreach (var i in items)
+            foreach (var item in items)
             {
-                self.AddLauncherPage(i);
+                self.AddLauncherPage(item);
             }
         }
     }

@@ -57,23 +57,23 @@ namespace OBDFusion.Maps.Handlers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected sealed override void ConnectHandler(MauiMKMapView c)
+        protected sealed override void ConnectHandler(MauiMKMapView platformView)
         {
-            base.ConnectHandler(c);
+            base.ConnectHandler(platformView);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected sealed override void DisconnectHandler(MauiMKMapView c)
+        protected sealed override void DisconnectHandler(MauiMKMapView platformView)
         {
-            base.DisconnectHandler(c);
+            base.DisconnectHandler(platformView);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void PlatformMapPins(IMapHandler c, IMap e)
+        static void PlatformMapPins(IMapHandler handler, IMap virtualMap)
         {
-            Assumption.AssertIsNotNull(c.MauiContext, nameof(c.MauiContext));
+            Assumption.AssertIsNotNull(handler.MauiContext, nameof(handler.MauiContext));
 
-            if (c.VirtualView is OMap map)
+            if (handler.VirtualView is OMap map)
             {
                 var pins = map.Pins;
 
@@ -82,11 +82,11 @@ namespace OBDFusion.Maps.Handlers
                     return;
                 }
 
-                if (c.PlatformView.GetViewForAnnotation == null)
+                if (handler.PlatformView.GetViewForAnnotation == null)
                 {
                     Debug.WriteLine("[NATIVE MAP] Custom Map Handler setting 'ViewForAnnotation' map setting to [c.MapPins;]");
 
-                    c.PlatformView.GetViewForAnnotation = (mapView, annotation) =>
+                    handler.PlatformView.GetViewForAnnotation = (mapView, annotation) =>
                     {
                         MKAnnotationView view = null;
 
@@ -114,7 +114,7 @@ namespace OBDFusion.Maps.Handlers
 
                                 var image = customPin.Icon;
 
-                                image.LoadImage(c.MauiContext, result => 
+                                image.LoadImage(handler.MauiContext, result => 
                                 {
                                     var pinView = result?.Value;
 
@@ -132,19 +132,19 @@ namespace OBDFusion.Maps.Handlers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void AddMarker(IMapPin c, MapKit.IMKAnnotation e)
+        void AddMarker(IMapPin mapPin, MapKit.IMKAnnotation annotation)
         {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void RefreshPin(IMapPin c)
+        internal void RefreshPin(IMapPin mapPin)
         {
-            if (c.MarkerId is not IMKAnnotation pin)
+            if (mapPin.MarkerId is not IMKAnnotation pin)
             {
                 return;
             }
 
-            if (c is OMapPin)
+            if (mapPin is OMapPin)
             {
                 PlatformView.RemoveAnnotation(pin);
                 PlatformView.AddAnnotation(pin);
