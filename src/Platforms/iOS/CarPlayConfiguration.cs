@@ -14,7 +14,7 @@ public sealed class CarPlayConfiguration : CarScreenConfiguration, IReadPIDs
 {
     internal CarPlayLoggableItemConfiguration? ActiveConfiguration { get; private set; }
 
-    internal void SetActive(CarPlayLoggableItemConfiguration Configuration) => ActiveConfiguration = Configuration;
+    internal void SetActive(CarPlayLoggableItemConfiguration configuration) => ActiveConfiguration = configuration;
 
     internal void SetInactive() => ActiveConfiguration = null;
 

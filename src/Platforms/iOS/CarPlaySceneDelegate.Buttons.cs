@@ -10,8 +10,8 @@ public sealed partial class CarPlaySceneDelegate
 
     CPGridButton[] CreateGridButtons()
     {
-        connectButton = new([AppResources.Interface.ActionButtonConnect1], UIImage.GetSystemImage("car")!, ConnectButtonHandler);
-        disconnectButton = new([AppResources.Interface.ActionButtonDisconnect2], UIImage.GetSystemImage("xmark.circle")!, button => _ = scanToolHelperService.Adapter.DisconnectAsync());
+        connectButton = new([AppResources.Interface.ActionButtonConnect], UIImage.GetSystemImage("car")!, ConnectButtonHandler);
+        disconnectButton = new([AppResources.Interface.ActionButtonDisconnect], UIImage.GetSystemImage("xmark.circle")!, button => _ = scanToolHelperService.Adapter.DisconnectAsync());
         CPGridButton troubleCodesButton = new([NSLocalizedString("Trouble Codes", "Read the trouble codes")], UIImage.GetSystemImage("exclamationmark.triangle")!, _ => BeginReadAndDisplayTroubleCodes(() => { }));
         actionButtonTracker = new ActionButtonTracker(userInitiatedActionHandler, ActionButtonHandler, 0);
         foreach (UserInitiatedAction action in UserInitiatedAction.All.Where(carScreenService.Configuration.HasAction))

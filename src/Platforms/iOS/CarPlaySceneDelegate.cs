@@ -161,13 +161,13 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
         {
             BasicScanTool.IsRealConnection(connectionStatus)
                 ? NSLocalizedString("Connected", "Connected")
-                : AppResources.Interface.ActionButtonConnect1
+                : AppResources.Interface.ActionButtonConnect
         });
         disconnectButton.Enabled = BasicScanTool.IsRealConnection(connectionStatus);
         disconnectButton.UpdateTitles(new[]
         {
             BasicScanTool.IsRealConnection(connectionStatus)
-                ? AppResources.Interface.ActionButtonDisconnect2
+                ? AppResources.Interface.ActionButtonDisconnect
                 : NSLocalizedString("Disconnected", "Disconnected")
         });
 
@@ -253,7 +253,7 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private static void EmptyListItemHandler(ICPSelectableListItem c, Action completionBlock)
+    private static void EmptyListItemHandler(ICPSelectableListItem item, Action completionBlock)
     {
         // do nothing
     }
@@ -372,9 +372,9 @@ public sealed partial class CarPlaySceneDelegate : CPTemplateApplicationSceneDel
 
         if (gridButtonWithAction.Action.RequiredFileSystemContext && !licenseService.CurrentLicense.AccessFiles)
         {
-            ListHandler handler = (c, _) =>
+            ListHandler handler = (item, _) =>
             {
-                if (c is not ConfigurationListItem configListItem)
+                if (item is not ConfigurationListItem configListItem)
                     return;
 
                 carScreenService.SetConfiguration(configListItem.Configuration);

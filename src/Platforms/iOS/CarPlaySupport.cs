@@ -9,8 +9,8 @@ namespace OBDFusion
     {
         public static partial class Interface
         {
-            public const string ActionButtonConnect1 = "Connect";
-            public const string ActionButtonDisconnect2 = "Disconnect";
+            public const string ActionButtonConnect = "Connect";
+            public const string ActionButtonDisconnect = "Disconnect";
         }
 
         public static partial class ErrorTitles
