@@ -68,11 +68,11 @@ public sealed class SecureKeyValueStore : ISecureKeyValueStore
         }
     }
 
-    private void RemoveSafe(string k)
+    private void RemoveSafe(string key)
     {
         try
         {
-            SecureStorage.Remove(k);
+            SecureStorage.Remove(key);
         }
         catch (Exception removeEx)
         {

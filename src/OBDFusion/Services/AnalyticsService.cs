@@ -77,7 +77,7 @@ public sealed class AnalyticsService : IAnalyticsService
         };
     }
 
-    async void CarScreenServiceOnIsConnectedChanged(object c, BoolEventArgs e)
+    async void CarScreenServiceOnIsConnectedChanged(object sender, BoolEventArgs e)
     {
         if (!this.ShouldCollectAnalytics)
         {
@@ -94,7 +94,7 @@ public sealed class AnalyticsService : IAnalyticsService
         }
     }
 
-    async void Application_PageAppearing(object c, Page page)
+    async void Application_PageAppearing(object sender, Page page)
     {
         if (!this.ShouldCollectAnalytics)
         {

@@ -17,9 +17,9 @@ sealed class PageAppearingAwaiter : IPageAppearingAwaiter
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal PageAppearingAwaiter(Page c)
+    internal PageAppearingAwaiter(Page page)
     {
-        c.Appearing += OnAppearing;
+        page.Appearing += OnAppearing;
     }
 
     public Task AwaitPageAppearingAsync(string route) => tcs.Task;

@@ -24,15 +24,15 @@ internal static partial class UIHelper
         });
     }
 
-    internal static void SetLanguage(GeneralPreferences? lp = null)
+    internal static void SetLanguage(GeneralPreferences? preferences = null)
     {
         // Set to current culture (only if different from CurrentCulture already)
-        if (lp == null || Thread.CurrentThread.CurrentCulture == lp.Culture)
+        if (preferences == null || Thread.CurrentThread.CurrentCulture == preferences.Culture)
         {
             return;
         }
 
-        OCTech.Resources.Locale.InvariantCulture = lp.Culture!;
+        OCTech.Resources.Locale.InvariantCulture = preferences.Culture!;
     }
 
     private sealed partial class NavigationBarColor : INavigationBarColor
