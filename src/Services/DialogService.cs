@@ -305,9 +305,7 @@ internal sealed class DialogService : IDialogService
             { "negativeButtonText", negativeButtonText }
         };
 
-        var returnResult = await this.DisplayDialogAsync(() => this.navigationService.MauiShellNavigateToModalAsync<bool>(route, options));
-
-        return returnResult;
+        return await this.DisplayDialogAsync(() => this.navigationService.MauiShellNavigateToModalAsync<bool>(route, options));
     }
 
     /// <inheritdoc />
@@ -567,9 +565,7 @@ internal sealed class DialogService : IDialogService
     [MethodImpl(MethodImplOptions.NoInlining)]
     public async Task<TripTag?> DisplayTripTagPickerAsync(TripTag? selectedTag)
     {
-        var result = await DisplayDialogAsync(() => this.navigationService.MauiShellNavigateToModalAsync<TripTag?>($"{AppShell.Route.TripTagModal.AsRoute()}?selectedTagId={selectedTag?.Id}"));
-
-        return result;
+        return await DisplayDialogAsync(() => this.navigationService.MauiShellNavigateToModalAsync<TripTag?>($"{AppShell.Route.TripTagModal.AsRoute()}?selectedTagId={selectedTag?.Id}"));
     }
 
     /// <inheritdoc />

@@ -145,9 +145,7 @@ public static class AlertExtensions
         UIAlertController alert = UIAlertController.Create(title, message, UIAlertControllerStyle.Alert);
         await vc.PresentViewControllerAsync(alert, true);
 
-        var closable = new UIAlertControllerClosable(alert);
-
-        return closable;
+        return new UIAlertControllerClosable(alert);
     }
 
     /// <summary>

@@ -49,8 +49,7 @@ internal sealed class MauiLocationProvider
         }
 
         // Get cached location.
-        Task<Microsoft.Maui.Devices.Sensors.Location> locationTask = Geolocation.GetLastKnownLocationAsync();
-        Microsoft.Maui.Devices.Sensors.Location lastKnownLocation = await locationTask;
+        Microsoft.Maui.Devices.Sensors.Location lastKnownLocation = await Geolocation.GetLastKnownLocationAsync();
         return lastKnownLocation is null ? null : new Location(lastKnownLocation.Latitude, lastKnownLocation.Longitude);
     }
 }
