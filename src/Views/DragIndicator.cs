@@ -12,7 +12,7 @@ public sealed class DragIndicator : Image
     public DragIndicator()
     {
         Source = "dragindicator.png";
-        SetBinding(IsVisibleProperty, static (DragIndicator c) => c.BindingContext,
+        SetBinding(IsVisibleProperty, static (DragIndicator indicator) => indicator.BindingContext,
             converter: new SelectedItemToBoolConverter());
     }
 
