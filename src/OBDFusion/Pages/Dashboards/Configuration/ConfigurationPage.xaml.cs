@@ -64,7 +64,7 @@ public abstract partial class ConfigurationPage : ContentPage
     {
         _ = ErrorService.Invoke(async () =>
         {
-            if (((ConfigurationViewModel)ViewModel).Settings is INotifyModelChanged notifyModelChanged)
+            if (ViewModel.Settings is INotifyModelChanged notifyModelChanged)
             {
                 try
                 {

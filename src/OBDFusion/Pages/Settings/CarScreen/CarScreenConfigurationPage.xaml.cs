@@ -86,7 +86,7 @@ public sealed partial class CarScreenConfigurationPage : ContentPage
                     viewModel.NoDataDashesConfigItemSwitched(index);
                 };
 
-                ((CarScreenConfigurationItem)noDataDashesConfigItem).Value = AppSettings.GetDisplayNoDataAsDashes(carScreenRow.ScreenId, i);
+                noDataDashesConfigItem.Value = AppSettings.GetDisplayNoDataAsDashes(carScreenRow.ScreenId, i);
 
                 var noDataDotsConfigItem = carScreenRow.ConfigurationItems[2];
                 noDataDotsConfigItem.PropertyChanged += (_, args) =>
@@ -99,7 +99,7 @@ public sealed partial class CarScreenConfigurationPage : ContentPage
                     viewModel.NoDataDotsConfigItemSwitched(index);
                 };
                 
-                ((CarScreenConfigurationItem)noDataDotsConfigItem).Value = AppSettings.GetDisplayNoDataAsDots(carScreenRow.ScreenId, i);
+                noDataDotsConfigItem.Value = AppSettings.GetDisplayNoDataAsDots(carScreenRow.ScreenId, i);
 
                 #endregion
             }
