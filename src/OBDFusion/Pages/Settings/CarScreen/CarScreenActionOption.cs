@@ -21,7 +21,7 @@ public sealed class CarScreenActionOption
     {
         get
         {
-            string text = userAction.Identifier switch
+            return userAction.Identifier switch
             {
                 var s when s == UserInitiatedAction.StartStopRecordDriveIdentifier => AppStrings.StartStopDriveRecord,
                 var s when s == UserInitiatedAction.PauseResumeIdentifier => AppStrings.PauseOrResumeDataProvider,
@@ -30,8 +30,6 @@ public sealed class CarScreenActionOption
                 var s when s == UserInitiatedAction.SelectIdentifier => AppStrings.Select,
                 _ => throw new ArgumentOutOfRangeException(),
             };
-
-            return text;
         }
     }
 

@@ -65,11 +65,10 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
     {
         get
         {
-            LoggableItemSelectionOptions item = new()
+            return new()
             {
                 IncludeCustomPidsGroup = false,
             };
-            return item;
         }
     }
 
@@ -125,7 +124,7 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
         {
             if (addCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
+                addCommand = c = new AsyncRelayCommand(async delegate ()
                 {
                     ILoggableItemSelectionResult selectionResult = await loggableItemSupportService.SelectPid(LoggableItemSelectionOptions).ConfigureAwait(continueOnCapturedContext: true);
                     if (selectionResult is LoggableItemSelectionNewResult newResult)
@@ -147,8 +146,6 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
                         }
                     }
                 }, () => CanAddItem);
-                addCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
@@ -160,7 +157,7 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
         {
             if (deleteCommand is not { } c)
             {
-                AsyncRelayCommand<CarScreenConfigurationItem> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationItem>(async delegate(CarScreenConfigurationItem? item)
+                deleteCommand = c = new AsyncRelayCommand<CarScreenConfigurationItem>(async delegate(CarScreenConfigurationItem? item)
                 {
                     if (item != null)
                     {
@@ -168,8 +165,6 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
                         items.Remove(item);
                     }
                 });
-                deleteCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
@@ -181,7 +176,7 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
         {
             if (selectPidCommand is not { } c)
             {
-                AsyncRelayCommand<CarScreenConfigurationItem> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationItem>(async delegate(CarScreenConfigurationItem? item)
+                selectPidCommand = c = new AsyncRelayCommand<CarScreenConfigurationItem>(async delegate(CarScreenConfigurationItem? item)
                 {
                     if (item != null)
                     {
@@ -218,8 +213,6 @@ public sealed class CarScreenConfigurationViewModel : ObservableViewModel
                         }
                     }
                 });
-                selectPidCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }

@@ -127,7 +127,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         {
             if (selectPidsCommand is not { } c)
             {
-                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                selectPidsCommand = c = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
                 {
                     if (screen != null)
                     {
@@ -136,8 +136,6 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                         await navigationService.NavigateToPage<CarScreenConfiguring>(navigation);
                     }
                 });
-                selectPidsCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
@@ -149,7 +147,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         {
             if (selectImageCommand is not { } c)
             {
-                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                selectImageCommand = c = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
                 {
                     if (screen != null)
                     {
@@ -158,8 +156,6 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                         await navigationService.NavigateToPage<CarScreenImageConfiguring>(navigation);
                     }
                 });
-                selectImageCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
@@ -171,7 +167,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         {
             if (addScreenCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
+                addScreenCommand = c = new AsyncRelayCommand(async delegate ()
                 {
                     if (CanAddScreen)
                     {
@@ -183,9 +179,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                             string newScreenName = await dialogService.PromptAsync(AppStrings.NewCarScreen, AppStrings.CarScreenEnterTheFullscreenName);
                             if (!string.IsNullOrEmpty(newScreenName))
                             {
-                                CarScreenLoggableItemConfiguration item = await carScreenService.AddScreenConfiguration(newScreenName);
-                                CarScreenConfigurationScreen item2 = new CarScreenConfigurationScreen(item);
-                                screens.Add(item2);
+                                screens.Add(new CarScreenConfigurationScreen(await carScreenService.AddScreenConfiguration(newScreenName)));
                             }
                             else if (newScreenName != null)
                             {
@@ -199,8 +193,6 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                         }
                     }
                 }, () => CanAddScreen);
-                addScreenCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
@@ -212,7 +204,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         {
             if (deleteScreenCommand is not { } c)
             {
-                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                deleteScreenCommand = c = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
                 {
                     if (screen != null)
                     {
@@ -225,16 +217,13 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                     }
                     else
                     {
-                        bool flag = await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteAllConfirmationMessage, AppStrings.Screens), AppStrings.Delete, AppStrings.Cancel).ConfigureAwait(continueOnCapturedContext: true);
-                        if (flag)
+                        if (await dialogService.ConfirmAsync(string.Format(AppStrings.CarScreenDeleteAllConfirmationMessage, AppStrings.Screens), AppStrings.Delete, AppStrings.Cancel).ConfigureAwait(continueOnCapturedContext: true))
                         {
                             carScreenService.ClearAllScreens();
                             ClearAllScreens();
                         }
                     }
                 });
-                deleteScreenCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
@@ -246,7 +235,7 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
         {
             if (editScreenNameCommand is not { } c)
             {
-                AsyncRelayCommand<CarScreenConfigurationScreen> asyncRelayCommand = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
+                editScreenNameCommand = c = new AsyncRelayCommand<CarScreenConfigurationScreen>(async delegate(CarScreenConfigurationScreen? screen)
                 {
                     if (screen != null)
                     {
@@ -258,8 +247,6 @@ public sealed class CarScreenScreensViewModel : ObservableViewModel, ILifecycleR
                         }
                     }
                 });
-                editScreenNameCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }

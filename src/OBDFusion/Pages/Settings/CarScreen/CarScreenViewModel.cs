@@ -113,14 +113,12 @@ public sealed class CarScreenViewModel : ObservableViewModel, ILifecycleResponde
         {
             if (configureScreensCommand is not { } c)
             {
-                AsyncRelayCommand asyncRelayCommand = new AsyncRelayCommand(async delegate ()
+                configureScreensCommand = c = new AsyncRelayCommand(async delegate ()
                 {
                     NavigationParameters navigation = new NavigationParameters();
                     navigation.Add(new NavigationParameter("CarScreenViewModel", this));
                     await navigationService.NavigateToPage<CarScreenScreens>(navigation);
                 });
-                configureScreensCommand = asyncRelayCommand;
-                c = asyncRelayCommand;
             }
             return c;
         }
