@@ -39,10 +39,10 @@ namespace OBDFusion.Pages.Logs
             internal void SynchronizeYAxes()
             {
                 var axes = YAxes.OfType<SynchronizedDataAxis>().ToList();
-                foreach (var axis1 in axes)
+                foreach (var axis in axes)
                 {
-                    if (axis1.SynchronizedDataAxis != null)
-                        axis1.SynchronizedAxis = axes.FirstOrDefault(x => x.AlternativeAxis == axis1.SynchronizedDataAxis);
+                    if (axis.SynchronizedDataAxis != null)
+                        axis.SynchronizedAxis = axes.FirstOrDefault(x => x.AlternativeAxis == axis.SynchronizedDataAxis);
                 }
             }
         }

@@ -56,7 +56,7 @@ public sealed partial class MainPage : ContentPage
 
         var viewModel = (MainPageViewModel)BindingContext;
 
-        async void showOrDismiss1()
+        async void showOrDismiss()
         {
             if (viewModel.IsMenuRunning)
             {
@@ -69,14 +69,14 @@ public sealed partial class MainPage : ContentPage
             }
 
             await viewModel.DeviceOptionsHelper.ExecuteAfterDeviceDetectionAsync(
-                showOrDismiss1,
+                showOrDismiss,
                 "If you wish to modify your device and port selection, click OK now",
                 false);
         }
 
         if (viewModel.ShowUsageMessages)
         {
-            Dispatcher.DispatchDelayed(TimeSpan.FromMilliseconds(100), showOrDismiss1);
+            Dispatcher.DispatchDelayed(TimeSpan.FromMilliseconds(100), showOrDismiss);
         }
 
         int minutesApplicationInUse;

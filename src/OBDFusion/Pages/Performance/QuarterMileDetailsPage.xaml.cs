@@ -16,20 +16,20 @@ namespace OBDFusion.Pages.Performance
 
         private void SetDistanceIntervals(QuarterMileDetailsViewModel viewModel)
         {
-            var grp1 = new Grouping<string, DistanceInterval>("Distances", viewModel.DistanceIntervals.Values);
+            var group = new Grouping<string, DistanceInterval>("Distances", viewModel.DistanceIntervals.Values);
             var groupList = new List<Grouping<string, DistanceInterval>>
             {
-                grp1
+                group
             };
             QuarterMileDetailsDistanceIntervalsSfListView.ItemsSource = new ObservableCollection<Grouping<string, DistanceInterval>>(groupList);
         }
 
         private void SetSpeedSplits(QuarterMileDetailsViewModel viewModel)
         {
-            var grp1 = new Grouping<string, SpeedSplit>("Splits", viewModel.SpeedSplits.Values);
+            var group = new Grouping<string, SpeedSplit>("Splits", viewModel.SpeedSplits.Values);
             var groupList = new List<Grouping<string, SpeedSplit>>
             {
-                grp1
+                group
             };
             QuarterMileDetailsSpeedSplitsSfListView.ItemsSource = new ObservableCollection<Grouping<string, SpeedSplit>>(groupList);
         }

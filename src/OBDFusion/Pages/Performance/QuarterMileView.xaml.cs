@@ -30,8 +30,8 @@ public sealed partial class QuarterMileView : ContentView
 
                 // Skip the newly selected distance so it's not changed back to unselected                
                 child.Background = localizedCheckBox.BindingContext == newValue
-                    ? Application.Current.Resources.TryGetValue("PerformanceTimeBackgroundSelected", out var color) ? (Color)color : Microsoft.Maui.Graphics.Colors.AliceBlue
-                    : Application.Current.Resources.TryGetValue("PerformanceTimeBackground", out var color2) ? (Color)color2 : Microsoft.Maui.Graphics.Colors.AliceBlue;
+                    ? Application.Current.Resources.TryGetValue("PerformanceTimeBackgroundSelected", out var selectedColor) ? (Color)selectedColor : Microsoft.Maui.Graphics.Colors.AliceBlue
+                    : Application.Current.Resources.TryGetValue("PerformanceTimeBackground", out var color) ? (Color)color : Microsoft.Maui.Graphics.Colors.AliceBlue;
 
                 if (localizedCheckBox.BindingContext != newValue)
                 {
