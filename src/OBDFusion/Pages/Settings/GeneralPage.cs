@@ -12,95 +12,95 @@ namespace OBDFusion.Pages.Settings;
 
 public sealed partial class GeneralPage : PreferenceContentPage
 {
-    private void OnGaugeShowHandleDotChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnGaugeShowHandleDotChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.GaugeShowHandleDot);
+        Set(value, preferences.GaugeShowHandleDot);
         HandleRefreshRequest();
     });
 
-    private void OnGaugeShowConcentricCirclesChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnGaugeShowConcentricCirclesChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.GaugeShowConcentricCircles);
+        Set(value, preferences.GaugeShowConcentricCircles);
         HandleRefreshRequest();
     });
 
-    private void OnExperimentalFeaturesChanged(string? x) => TaskUtils.AddItem(() =>
+    private void OnExperimentalFeaturesChanged(string? value) => TaskUtils.AddItem(() =>
     {
-        OCTech.AppCore.TaskUtils.SafeRun(() => ExperimentalFeatures.Set(x ?? string.Empty));
+        OCTech.AppCore.TaskUtils.SafeRun(() => ExperimentalFeatures.Set(value ?? string.Empty));
         HandleRefreshRequest();
     });
 
-    private void OnUseChillEffectChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnUseChillEffectChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.UseChillEffect);
+        Set(value, preferences.UseChillEffect);
         HandleRefreshRequest();
     });
 
-    private void OnDashboardSnapToGridModeChanged(DashboardSnapToGridMode x) => TaskUtils.AddItem(() =>
+    private void OnDashboardSnapToGridModeChanged(DashboardSnapToGridMode value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.DashboardSnapToGridMode);
+        Set(value, preferences.DashboardSnapToGridMode);
         HandleRefreshRequest();
     });
 
-    private void OnDashboardGaugeSmoothingChanged(DashboardGaugeSmoothing x) => TaskUtils.AddItem(() =>
+    private void OnDashboardGaugeSmoothingChanged(DashboardGaugeSmoothing value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.DashboardGaugeSmoothing);
+        Set(value, preferences.DashboardGaugeSmoothing);
         HandleRefreshRequest();
     });
 
-    private void OnDashboardForceDarkModeChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnDashboardForceDarkModeChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.DashboardForceDarkMode);
+        Set(value, preferences.DashboardForceDarkMode);
         OCTech.AppCore.TaskUtils.SafeRun(() => App.Logger.LogInformation($"{nameof(OCTech.Maui.ColorHelpers.DarkMode)} changed."));
         HandleRefreshRequest();
     });
 
-    private void OnAlwaysStayAwakeChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnAlwaysStayAwakeChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.AlwaysStayAwake);
+        Set(value, preferences.AlwaysStayAwake);
         HandleRefreshRequest();
     });
 
-    private void OnAutomaticallyRestartPollingThreadChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnAutomaticallyRestartPollingThreadChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.AutomaticallyRestartPollingThread);
+        Set(value, preferences.AutomaticallyRestartPollingThread);
         HandleRefreshRequest();
     });
 
-    private void OnHideStatusBarChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnHideStatusBarChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.HideStatusBar);
+        Set(value, preferences.HideStatusBar);
         OCTech.AppCore.TaskUtils.SafeRun(() => App.Logger.LogInformation($"{nameof(App.HideStatusBar)} changed."));
         HandleRefreshRequest();
     });
 
-    private void OnAutomaticallyConnectThroughWifiChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnAutomaticallyConnectThroughWifiChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.AutomaticallyConnectThroughWifi);
+        Set(value, preferences.AutomaticallyConnectThroughWifi);
         HandleRefreshRequest();
     });
 
-    private void OnAutomaticallyConnectThroughUSBChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnAutomaticallyConnectThroughUSBChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.AutomaticallyConnectThroughUSB);
+        Set(value, preferences.AutomaticallyConnectThroughUSB);
         HandleRefreshRequest();
     });
 
-    private void OnTripContinuationTimeChanged(TripContinuationTime x) => TaskUtils.AddItem(() =>
+    private void OnTripContinuationTimeChanged(TripContinuationTime value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.TripContinuationTime);
+        Set(value, preferences.TripContinuationTime);
         HandleRefreshRequest();
     });
 
-    private void OnSaveTripStatisticsToDatabaseChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnSaveTripStatisticsToDatabaseChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.SaveTripStatisticsToDatabase);
+        Set(value, preferences.SaveTripStatisticsToDatabase);
         HandleRefreshRequest();
     });
 
-    private void OnRecordDataHistoryWhileChargingChanged(bool x) => TaskUtils.AddItem(() =>
+    private void OnRecordDataHistoryWhileChargingChanged(bool value) => TaskUtils.AddItem(() =>
     {
-        Set(x, preferences.RecordDataHistoryWhileCharging);
+        Set(value, preferences.RecordDataHistoryWhileCharging);
         HandleRefreshRequest();
     });
 }
