@@ -6,7 +6,7 @@ namespace OBDFusion.Pages.Settings;
 
 public sealed class SliderPreference : Preference
 {
-    private readonly double minvalue;
+    private readonly double minValue;
     private readonly double maxValue;
     private readonly Func<double> getter;
     private readonly Action<double> setter;
@@ -16,7 +16,7 @@ public sealed class SliderPreference : Preference
     public SliderPreference(string name, double minimum, double maximum, Func<double> getter, Action<double> setter)
         : base(name)
     {
-        minvalue = minimum;
+        minValue = minimum;
         maxValue = maximum;
         this.getter = getter;
         this.setter = setter;
@@ -24,7 +24,7 @@ public sealed class SliderPreference : Preference
 
     internal sealed override bool RequiresAdditionalSpace => false;
 
-    public double Minimum => minvalue;
+    public double Minimum => minValue;
 
     public double Maximum => maxValue;
 
@@ -36,9 +36,9 @@ public sealed class SliderPreference : Preference
         {
             //---------------------------------------------
             // property change logic
-            if (value < minvalue)
+            if (value < minValue)
             {
-                this.value = minvalue;
+                this.value = minValue;
             }
             else if (value > maxValue)
             {
