@@ -1,9 +1,12 @@
-using OCTech.Utilities.Logging.Csv;
+using OCTech.Resources;
 
 namespace OBDFusion.Pages.Logs;
 
-public sealed partial class LogFileDataTemplateSelector
+public sealed partial class LogFileDataTemplateSelector : DataTemplateSelector
 {
-    protected override DataTemplate OnSelectTemplate(object item, BindableObject container) =>
-        item is CSVLogDisplayItem ? csvDataLogTemplate : sqliteDataLogTempate;
+    private DataTemplate sqliteDataLogTempate;
+    private DataTemplate csvDataLogTemplate;
+
+    public DataTemplate CsvLogTemplate { set => csvDataLogTemplate = value; }
+    public DataTemplate DataLogTemplate { set => sqliteDataLogTempate = value; }
 }
