@@ -79,10 +79,3 @@ namespace OBDFusion.MauiMvvm
     {
     }
 }
-
-namespace OBDFusion.Sounds
-{
-    internal static class PendingNamespace
-    {
-    }
-}

@@ -5,7 +5,6 @@ using OCTech.Mvvm.ViewModels;
 using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using OBDFusion.Interfaces;
 using OBDFusion.Pages.Common;
-using OBDFusion.Sounds;
 using OBDFusion.MauiMvvm;
 using OCTech.AppCore.Services;
 using OCTech.AppCore.Primitives;

@@ -2,7 +2,6 @@ using OCTech.OBD2.Protocol;
 using OCTech.OBD2;
 using OCTech.Mvvm.ViewModels.Dashboards.Style;
 using OBDFusion.Interfaces;
-using OBDFusion.Sounds;
 using OBDFusion.MauiMvvm;
 using OCTech.Graphing;
 using OCTech.AppCore.Services;
