@@ -34,7 +34,7 @@ public partial class GaugeDesignerPage : LifecycleContentPage
 		BindingContext = vm;
 		InitializeComponent();
 		segmentedView.ItemsSource = new[] { "Value", "Warning", "Range", "Axis" }.Select(name => new SegmentViewItem { Name = name }).ToList();
-		(ViewModel as GaugeDesignerViewModel).PreviewGauge = previewView;
+		ViewModel.PreviewGauge = previewView;
 		setViewOrientation();
 		this.SizeChanged += GaugeDesignerPage_SizeChanged;
 		segmentedView.SelectedSegmentChanged += SegmentedView_SelectedSegmentChanged; ;
@@ -49,31 +49,31 @@ public partial class GaugeDesignerPage : LifecycleContentPage
 
 	private void selectFirstView()
 	{
-		(ViewModel as GaugeDesignerViewModel).CanShowValueFrameView = true;
-		(ViewModel as GaugeDesignerViewModel).CanShowWarningView = false;
-		(ViewModel as GaugeDesignerViewModel).CanShowRangeView = false;
-		(ViewModel as GaugeDesignerViewModel).CanShowAxisView = false;
+		ViewModel.CanShowValueFrameView = true;
+		ViewModel.CanShowWarningView = false;
+		ViewModel.CanShowRangeView = false;
+		ViewModel.CanShowAxisView = false;
 	}
 
 	private void SegmentedView_SelectedSegmentChanged(object sender, SelectedSegmentChangedEventArgs e)
 	{
-		(ViewModel as GaugeDesignerViewModel).CanShowValueFrameView=false;
-		(ViewModel as GaugeDesignerViewModel).CanShowWarningView = false;
-		(ViewModel as GaugeDesignerViewModel).CanShowRangeView = false;
-		(ViewModel as GaugeDesignerViewModel).CanShowAxisView = false;
+		ViewModel.CanShowValueFrameView=false;
+		ViewModel.CanShowWarningView = false;
+		ViewModel.CanShowRangeView = false;
+		ViewModel.CanShowAxisView = false;
 		switch(e.SelectedIndex)
 		{
 			case 0:
-				(ViewModel as GaugeDesignerViewModel).CanShowValueFrameView = true;
+				ViewModel.CanShowValueFrameView = true;
 				break;
 			case 1: 
-				(ViewModel as GaugeDesignerViewModel).CanShowWarningView = true;
+				ViewModel.CanShowWarningView = true;
 				break;
 			case 2:
-				(ViewModel as GaugeDesignerViewModel).CanShowRangeView = true;
+				ViewModel.CanShowRangeView = true;
 				break;
 			case 3:
-				(ViewModel as GaugeDesignerViewModel).CanShowAxisView = true;
+				ViewModel.CanShowAxisView = true;
 				break;
 		}
 	}
@@ -87,8 +87,8 @@ public partial class GaugeDesignerPage : LifecycleContentPage
 	protected sealed override void OnAppearing()
 	{
 		base.OnAppearing();
-		(ViewModel as GaugeDesignerViewModel).NewStyleApplied-=ViewModel_NewStyleApplied;
-		(ViewModel as GaugeDesignerViewModel).NewStyleApplied+=ViewModel_NewStyleApplied;
+		ViewModel.NewStyleApplied-=ViewModel_NewStyleApplied;
+		ViewModel.NewStyleApplied+=ViewModel_NewStyleApplied;
 	}
 
 	private void ViewModel_NewStyleApplied(object sender, EventArgs e)
