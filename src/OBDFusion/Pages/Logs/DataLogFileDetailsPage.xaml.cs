@@ -65,12 +65,11 @@ public sealed partial class DataLogFileDetailsPage : BaseLogFileDetailsPage
         }
         else
         {
-            var itemPropertyValuePair =
+            var pair =
                     ViewModel.CollectionOfMinMaxValues[CarouselView.Position - 1].Item2
                         .CurrentItemPropertyValuePair
                 ?? throw new InvalidOperationException($"{nameof(CarouselView.CurrentItem)} is null");
 
-            var pair = itemPropertyValuePair;
             var timestampedItem = new TimestampedDataEntryCollectionViewModel(ViewModel.TimestampedItem.UnitsSystem)
                 { EntryCollection = ViewModel.TimestampedItem.EntryCollection }.CloneDeep();
 
