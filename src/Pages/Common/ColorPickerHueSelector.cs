@@ -11,7 +11,7 @@ namespace OBDFusion.Pages.Common;
 public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
 {
 	private LinearGradientPaint paint;
-	private IErrorService errorSerivce;
+	private IErrorService errorService;
     private float hue;
     private float panStartHueValue;
 
@@ -31,7 +31,7 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
         paint = null;
     }
 
-    internal IErrorService ErrorService { set => errorSerivce = value; }
+    internal IErrorService ErrorService { set => errorService = value; }
     internal float Hue
     {
         set
@@ -89,8 +89,7 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
         {
             return;
         }
-        var value = (float)(point.X / Width);
-        Hue = value;
+        Hue = (float)(point.X / Width);
         HueChanged?.Invoke(this, EventArgs.Empty);
     }
 
@@ -123,7 +122,7 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
         }
         catch (Exception ex)
         {
-            errorSerivce.LogError(ex);
+            errorService.LogError(ex);
         }
     }
 }

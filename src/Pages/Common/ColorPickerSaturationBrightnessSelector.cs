@@ -88,10 +88,8 @@ public sealed class ColorPickerSaturationBrightnessSelector : GraphicsView, IDra
         {
             return;
         }
-        var value = (float)(point.X / Width);
-        Saturation = value;
-        value = (float)(Math.Abs(Height - point.Y) / Height);
-        Brightness = value;
+        Saturation = (float)(point.X / Width);
+        Brightness = (float)(Math.Abs(Height - point.Y) / Height);
         SelectedColorChanged?.Invoke(this, EventArgs.Empty);
     }
 
