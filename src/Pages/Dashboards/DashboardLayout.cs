@@ -18,14 +18,14 @@ public sealed class DashboardLayout : AbsoluteLayout, IDashboardPageLayout, IDas
     private GridLinesView gridLinesView;
     private string emptyText;
 
-    internal DashboardLayout(SingleDashboardPage p, bool isMiniDashboard = false)
+    internal DashboardLayout(SingleDashboardPage dashboardPage, bool isMiniDashboard = false)
     {
-        if (p == null)
+        if (dashboardPage == null)
         {
-            throw new ArgumentNullException(nameof(p));
+            throw new ArgumentNullException(nameof(dashboardPage));
         }
         alwaysUsePortraitOrientation = isMiniDashboard;
-        ownerDashboardPage = p;
+        ownerDashboardPage = dashboardPage;
         gridLinesView = new GridLinesView();
         Add(gridLinesView);
     }
@@ -40,10 +40,10 @@ public sealed class DashboardLayout : AbsoluteLayout, IDashboardPageLayout, IDas
     /// <summary>
     /// Sets the grid and dashboard background colors
     /// </summary>
-    public void SetBackgroundColor(OCTech.Core.Graphics.Color c)
+    public void SetBackgroundColor(OCTech.Core.Graphics.Color color)
     {
-        this.SetBackgroundColor(c.ToMauiColor(), Colors.Black, showGridLines: false);
-        gridLinesView.ShowGridLines = (c == Colors.Black.ToAppCoreColor()) || (c == GraphColors.CarbonBlack.ToAppCoreColor());
+        this.SetBackgroundColor(color.ToMauiColor(), Colors.Black, showGridLines: false);
+        gridLinesView.ShowGridLines = (color == Colors.Black.ToAppCoreColor()) || (color == GraphColors.CarbonBlack.ToAppCoreColor());
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace OBDFusion.Pages.Dashboards;
 
 public sealed partial class SelectArcGaugeLocationPage : NextSequencerContentPage
 {
-    public SelectArcGaugeLocationPage(SelectArcGaugeLocationViewModel viewModel, IUnitPreferences unitPreferencesASV, IArcGaugePreferences arcGaugePreferences)
+    public SelectArcGaugeLocationPage(SelectArcGaugeLocationViewModel viewModel, IUnitPreferences unitPreferences, IArcGaugePreferences arcGaugePreferences)
         : base(viewModel.NextCommand)
     {
         BindingContext = viewModel;

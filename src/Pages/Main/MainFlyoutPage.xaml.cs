@@ -18,16 +18,16 @@ public sealed partial class MainFlyoutPage : FlyoutPage
     private readonly FlyoutLayoutBehavior defaultFlyoutBehavior;
     private readonly FlyoutLayoutBehavior secondaryFlyoutBehavior;
 
-    public MainFlyoutPage(MainPageViewModel viewModel, IDeviceInformationService deviceInfoService, Preferences p, IServiceProvider sp)
+    public MainFlyoutPage(MainPageViewModel viewModel, IDeviceInformationService deviceInfoService, Preferences preferences, IServiceProvider serviceProvider)
     {
         InitializeComponent();
         BindingContext = viewModel;
         Flyout.BindingContext = viewModel.FlyoutPageViewModel;
-        preferences = p;
-        serviceProvider = sp;
+        this.preferences = preferences;
+        this.serviceProvider = serviceProvider;
         defaultFlyoutBehavior = FlyoutLayoutBehavior;
         secondaryFlyoutBehavior = FlyoutLayoutBehavior.SplitOnLandscape;
-        sp.GetRequiredService<LauncherPageManager>().OpenPage = OpenLauncherPageAsync;
+        serviceProvider.GetRequiredService<LauncherPageManager>().OpenPage = OpenLauncherPageAsync;
         viewModel.FlyoutPageViewModel.NumberOfLogFilesChanged += (_, _) =>
         {
             if (!deviceInfoService.IsTablet)

@@ -8,10 +8,10 @@ public sealed class PerformanceViewItem : ObservableViewModel, ISegmentedViewIte
     private readonly Func<string> getName;
     private bool isSelected;
 
-    public PerformanceViewItem(INotifyPropertyChanged c, Func<string> e)
+    public PerformanceViewItem(INotifyPropertyChanged viewModel, Func<string> getName)
     {
-        getName = e;
-        c.PropertyChanged += ViewModel_PropertyChanged;
+        this.getName = getName;
+        viewModel.PropertyChanged += ViewModel_PropertyChanged;
     }
 
     private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
