@@ -4,9 +4,9 @@ namespace OBDFusion.Pages.Logs;
 
 public sealed partial class LogFileDataTemplateSelector : DataTemplateSelector
 {
-    private DataTemplate sqliteDataLogTempate;
+    private DataTemplate sqliteDataLogTemplate;
     private DataTemplate csvDataLogTemplate;
 
     public DataTemplate CsvLogTemplate { set => csvDataLogTemplate = value; }
-    public DataTemplate DataLogTemplate { set => sqliteDataLogTempate = value; }
+    public DataTemplate DataLogTemplate { set => sqliteDataLogTemplate = value; }
 }

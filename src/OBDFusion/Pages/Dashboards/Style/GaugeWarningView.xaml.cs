@@ -5,16 +5,16 @@ namespace OBDFusion.Pages.Dashboards.Style;
 
 public sealed partial class GaugeWarningView : ContentView
 {
-	readonly Dictionary<Picker, int> alertsPickerIndicies;
+	readonly Dictionary<Picker, int> alertsPickerIndices;
 
 
 	public GaugeWarningView()
 	{
 		
 		InitializeComponent();
-		alertsPickerIndicies = new Dictionary<Picker, int>() { { basePicker, 0 }, { middlePicker, 1 }, { topPicker, 2 } };
+		alertsPickerIndices = new Dictionary<Picker, int>() { { basePicker, 0 }, { middlePicker, 1 }, { topPicker, 2 } };
 		foreach (string s in Enum.GetNames(typeof(GaugeWarningStatus)))
-			foreach (Picker p in alertsPickerIndicies.Keys)
+			foreach (Picker p in alertsPickerIndices.Keys)
 				p.Items.Add(s);
 	}
 }
