@@ -205,7 +205,7 @@ namespace OBDFusion.Pages.Setup
                         switch (e.PropertyName)
                         {
                             case nameof(c.ConnectionDuty):
-                                p.SeLabel.Text = e switch
+                                p.ConnectionDutyLabel.Text = e switch
                                 {
                                     _ when c.IsConnectDutyConnection => DefaultBindings.Current.Language["Let's get Connected"]?.ToString() ?? "Let's get Connected",
                                     _ when c.IsExternalDutyConnection => DefaultBindings.Current.Language["Enter Connection Details"]?.ToString() ?? "Enter Connection Details",
