@@ -91,19 +91,19 @@ public class OrientationLifecycleContentPage : LifecycleContentPage
         }
     }
 
-    private void SetOrientationVisualState(Element _Header)
+    private void SetOrientationVisualState(Element header)
     {
         switch (DeviceDisplay.MainDisplayInfo.Orientation)
         {
             case DisplayOrientation.Portrait:
             {
-                VisualStateManager.GoToState((VisualElement)_Header,
+                VisualStateManager.GoToState((VisualElement)header,
                     VisualStateManager.CommonStates.Normal);
                 break;
             }
             default:
             {
-                VisualStateManager.GoToState((VisualElement)_Header,
+                VisualStateManager.GoToState((VisualElement)header,
                     VisualStateManager.CommonStates.Selected);
                 break;
             }
