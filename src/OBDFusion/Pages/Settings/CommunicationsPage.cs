@@ -10,5 +10,5 @@ namespace OBDFusion.Pages.Settings;
 
 public sealed partial class CommunicationsPage : PreferenceContentPage
 {
-    private void BeginConfigureFastPolling(bool c) => TaskUtils.AddItem(() => Configure(useFastPolling, c));
+    private void BeginConfigureFastPolling(bool enabled) => TaskUtils.AddItem(() => Configure(useFastPolling, enabled));
 }
