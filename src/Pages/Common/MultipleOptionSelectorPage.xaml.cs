@@ -33,8 +33,8 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-        var fromResource = ConverterExtensions.GetFromResource<Style>("NavigatingGrid");
-        var fromResource2 = ConverterExtensions.GetFromResource<Style>("FlatButton");
+        var navigatingGridStyle = ConverterExtensions.GetFromResource<Style>("NavigatingGrid");
+        var flatButtonStyle = ConverterExtensions.GetFromResource<Style>("FlatButton");
         var generatedLabel = new Label { Text = "Select an ECU" };
         generatedLabel.IsVisible = false;
         generatedLabel.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.MultipleOptionSelectorPage_NoOptionsText);
@@ -106,7 +106,7 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
         });
         var emptyView = new Grid
         {
-            Style = fromResource,
+            Style = navigatingGridStyle,
             RowDefinitions =
             {
                 new RowDefinition { Height = GridLength.Auto }
@@ -120,7 +120,7 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
         generatedCollectionView.EmptyView = emptyView;
         var footer = new Grid
         {
-            Style = fromResource,
+            Style = navigatingGridStyle,
             HeightRequest = 50,
             Margin = new Thickness(0, 5, 0, 0)
         };
@@ -136,7 +136,7 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
         {
             Text = Texts.Buttons.SelectAll,
             ImageSource = IconSource.Create(MaterialSymbolsRounded.Record_voice_over, Colors.White, buttonFontSize: 15),
-            Style = fromResource2
+            Style = flatButtonStyle
         };
         generatedButton.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.MultipleOptionSelectorPage_SelectAllButton);
         generatedButton.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
@@ -147,7 +147,7 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
         {
             Text = Texts.Buttons.DeselectAll,
             ImageSource = IconSource.Create(MaterialSymbolsRounded.Record_voice_over, Colors.White, buttonFontSize: 15),
-            Style = fromResource2
+            Style = flatButtonStyle
         };
         generatedButton2.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.MultipleOptionSelectorPage_DeselectAllButton);
         generatedButton2.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
@@ -157,9 +157,8 @@ public sealed partial class MultipleOptionSelectorPage : ContentPage
         footer.Children.Add(generatedStackLayout);
         Microsoft.Maui.Controls.Grid.SetRow(generatedRefreshView, 1);
         Microsoft.Maui.Controls.Grid.SetRow(footer, 2);
-        var collection = page_items.Children;
         Microsoft.Maui.Controls.Grid.SetRow(generatedGrid, 0);
-        collection.Add(generatedGrid);
+        page_items.Children.Add(generatedGrid);
         generatedRefreshView.Content = generatedCollectionView;
         page_items.Children.Add(generatedRefreshView);
         page_items.Children.Add(footer);

@@ -21,12 +21,11 @@ public sealed partial class NameDetailsCollectionViewPage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-        var fromResource = ConverterExtensions.GetFromResource<Style>("TransparentCollectionView");
         Content = new CollectionView
         {
             Margin = new Thickness(10, 0),
             HeightRequest = 500,
-            Style = fromResource,
+            Style = ConverterExtensions.GetFromResource<Style>("TransparentCollectionView"),
             Background = Brush.Transparent
         }.Invoke(delegate(CollectionView self)
         {

@@ -23,12 +23,11 @@ public sealed partial class NameDetailsImageGroupedCollectionPage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-        var fromResource = ConverterExtensions.GetFromResource<Style>("TransparentCollectionView");
         Content = new GroupedCollectionView
         {
             Margin = new Thickness(10, 0),
             HeightRequest = 500,
-            Style = fromResource,
+            Style = ConverterExtensions.GetFromResource<Style>("TransparentCollectionView"),
             Background = Brush.Transparent
         }.Invoke(delegate(GroupedCollectionView self)
         {

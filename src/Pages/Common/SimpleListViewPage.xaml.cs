@@ -24,9 +24,9 @@ public sealed partial class SimpleListViewPage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-        var fromResource = ConverterExtensions.GetFromResource<Style>("NavigatingGrid");
-        var fromResource2 = ConverterExtensions.GetFromResource<Style>("FlatButton");
-        var fromResource3 = ConverterExtensions.GetFromResource<Style>("LabelHeaderStyle");
+        var navigatingGridStyle = ConverterExtensions.GetFromResource<Style>("NavigatingGrid");
+        var flatButtonStyle = ConverterExtensions.GetFromResource<Style>("FlatButton");
+        var labelHeaderStyle = ConverterExtensions.GetFromResource<Style>("LabelHeaderStyle");
         Content = new ScrollView().Invoke(delegate(ScrollView scrollView)
         {
             scrollView.Behaviors.Add(new SafeAreaMarginSetter
@@ -58,7 +58,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             generatedImage.SetBinding(VisualElement.IsVisibleProperty, "ShowHeaderImage");
             var generatedLabel = new Label
             {
-                Style = fromResource,
+                Style = navigatingGridStyle,
                 Margin = new Thickness(5)
             };
             generatedLabel.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_TitleLabel);
@@ -68,7 +68,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             generatedLabel.SetBinding(VisualElement.IsVisibleProperty, "ShowHeader");
             generatedStackLayout.Children.Add(generatedImage);
             generatedStackLayout.Children.Add(generatedLabel);
-            var generatedLabel2 = new Label { Style = fromResource };
+            var generatedLabel2 = new Label { Style = navigatingGridStyle };
             generatedLabel2.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_NoOptionsText);
             generatedLabel2.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
             generatedLabel2.SetValue(SemanticProperties.DescriptionProperty, AutomationIdentifiers.SimpleListViewPage_NoOptionsText);
@@ -84,7 +84,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             generatedCollectionView.SetBinding(ItemsView.ItemsSourceProperty, "Items");
             var generatedStackLayout2 = new VerticalStackLayout
             {
-                Style = fromResource,
+                Style = navigatingGridStyle,
                 Margin = new Thickness(5)
             };
             generatedStackLayout2.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_ButtonPanel);
@@ -96,7 +96,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             {
                 Text = "Cancel",
                 ImageSource = IconSource.Create(MaterialSymbolsRounded.Cancel, Colors.White, buttonFontSize: 15),
-                Style = fromResource2
+                Style = flatButtonStyle
             };
             generatedButton.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_CancelButton);
             generatedButton.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
@@ -106,7 +106,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             generatedStackLayout2.Children.Add(generatedButton);
             var generatedLabel3 = new Label
             {
-                Style = fromResource3,
+                Style = labelHeaderStyle,
                 BackgroundColor = Colors.Red
             };
             generatedLabel3.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_ErrorLabel);
@@ -127,7 +127,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             {
                 Text = Literals.Buttons.SelectAll,
                 ImageSource = IconSource.Create(MaterialSymbolsRounded.Select_all, Colors.White, buttonFontSize: 15),
-                Style = fromResource2
+                Style = flatButtonStyle
             };
             generatedButton2.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_SelectAllButton);
             generatedButton2.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
@@ -139,7 +139,7 @@ public sealed partial class SimpleListViewPage : ContentPage
             {
                 Text = Literals.Buttons.DeselectAll,
                 ImageSource = IconSource.Create(MaterialSymbolsRounded.Deselect, Colors.White, buttonFontSize: 15),
-                Style = fromResource2
+                Style = flatButtonStyle
             };
             generatedButton3.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SimpleListViewPage_DeselectAllButton);
             generatedButton3.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);

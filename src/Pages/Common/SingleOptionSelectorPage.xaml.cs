@@ -39,7 +39,6 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-        var fromResource2 = ConverterExtensions.GetFromResource<Style>("NavigatingGrid");
         var generatedLabel = new Label { Text = "Select an ECU" };
         generatedLabel.IsVisible = false;
         generatedLabel.SetValue(AutomationProperties.HelpTextProperty, AutomationIdentifiers.SingleOptionSelectorPage_NoOptionsText);
@@ -109,7 +108,7 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
         generatedCollectionView.SetBinding(VisualElement.IsVisibleProperty, "SelectableItems.Count", BindingMode.Default, new SelectableItemsToBooleanValueConverter());
         var footer = new Grid
         {
-            Style = fromResource2,
+            Style = ConverterExtensions.GetFromResource<Style>("NavigatingGrid"),
             Margin = new Thickness(0, 10, 0, 0),
             HeightRequest = 50
         };
@@ -133,9 +132,8 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
         Microsoft.Maui.Controls.Grid.SetRow(generatedCollectionView, 1);
         Microsoft.Maui.Controls.Grid.SetRow(footer, 2);
         
-        var collection = this._stackPanel.Children;
         Microsoft.Maui.Controls.Grid.SetRow(generatedGrid, 0);
-        collection.Add(generatedGrid);
+        _stackPanel.Children.Add(generatedGrid);
         _stackPanel.Children.Add(generatedCollectionView);
         _stackPanel.Children.Add(footer);
     }

@@ -36,8 +36,7 @@ public sealed partial class TermsOfUsePage : ContentPage
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-        var fromResource = ConverterExtensions.GetFromResource<Style>("TextButton");
-        var fromResource2 = ConverterExtensions.GetFromResource<Style>("FitAndCenterStyle");
+        var textButtonStyle = ConverterExtensions.GetFromResource<Style>("TextButton");
         Content = new VerticalStackLayout
         {
             Spacing = 10,
@@ -54,7 +53,7 @@ public sealed partial class TermsOfUsePage : ContentPage
                     VerticalOptions = LayoutOptions.Fill,
                     Content = new Grid
                     {
-                        Style = fromResource,
+                        Style = textButtonStyle,
                         Margin = new Thickness(5, 0, 0, 5),
                         ColumnDefinitions =
                         {
@@ -118,7 +117,7 @@ public sealed partial class TermsOfUsePage : ContentPage
                 },
                 new Grid
                 {
-                    Style = fromResource2,
+                    Style = ConverterExtensions.GetFromResource<Style>("FitAndCenterStyle"),
                     Margin = new Thickness(10, 15, 10, 0),
                     Behaviors =
                     {
@@ -141,7 +140,7 @@ public sealed partial class TermsOfUsePage : ContentPage
                     {
                         new Button
                         {
-                            Style = fromResource,
+                            Style = textButtonStyle,
                             HorizontalOptions = LayoutOptions.Start,
                             BackgroundColor = Colors.IndianRed
                         }.Invoke(delegate(Button self)
@@ -156,7 +155,7 @@ public sealed partial class TermsOfUsePage : ContentPage
                         new Button
                         {
                             Text = Literals.Buttons.PrivacyPolicyUrlText,
-                            Style = fromResource,
+                            Style = textButtonStyle,
                             Margin = new Thickness(0, 0, 5, 0)
                         }.Invoke(delegate(Button self)
                         {
@@ -167,7 +166,7 @@ public sealed partial class TermsOfUsePage : ContentPage
                         }),
                         new Button
                         {
-                            Style = fromResource,
+                            Style = textButtonStyle,
                             Text = Literals.Buttons.AcceptButtonText,
                             BackgroundColor = Colors.MediumSeaGreen,
                             HorizontalOptions = LayoutOptions.End
