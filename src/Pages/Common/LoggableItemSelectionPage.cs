@@ -80,11 +80,11 @@ public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafe
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void SetPageContent(LoggableItemCategoryContainer c)
+    public void SetPageContent(LoggableItemCategoryContainer container)
     {
-        Title = c.Category.Description();
-        Content = c.Selector;
-        AddSelectToolbarItems(c);
+        Title = container.Category.Description();
+        Content = container.Selector;
+        AddSelectToolbarItems(container);
         AddDoneButton();
     }
 
@@ -112,9 +112,9 @@ public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafe
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void AddSelectToolbarItems(LoggableItemCategoryContainer c)
+    private void AddSelectToolbarItems(LoggableItemCategoryContainer container)
     {
-        var toggleSelectionCommand = AsyncCommand.Create(async _ => await c.ToggleSelection(_));
+        var toggleSelectionCommand = AsyncCommand.Create(async _ => await container.ToggleSelection(_));
 
         var checkBoxIcon = IconSource.Create(MaterialSymbolsRounded.Check_box, string.Empty, 20);
         var disabledCheckBoxIcon = IconSource.Create(MaterialSymbolsRounded.Deselect, string.Empty, 20);
@@ -141,7 +141,7 @@ public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafe
             IconImageSource = IconSource.Create(MaterialSymbolsRounded.Check, Colors.White),
             Command = AsyncCommand.Create(async () =>
             {
-                var selectedPid =
+                var selectedOption =
                     await _dialogService.DisplayActionSheetAsync("Select all PIDs, Commands or Favorites.",
                         "Cancel", destruction: null,
                         selectAllOption,
@@ -153,37 +153,37 @@ public sealed partial class LoggableItemSelectionPage : ContentPage, IHandleSafe
                         healthBarsOption,
                         textOption);
 
-                if (selectedPid == deselectAllOption)
+                if (selectedOption == deselectAllOption)
                 {
-                    await c.ToggleAllSelected(forcedState: false);
+                    await container.ToggleAllSelected(forcedState: false);
                 }
-                else if (selectedPid == picturesOption)
+                else if (selectedOption == picturesOption)
                 {
-                    c.ToggleAllSelectedOfType(typeof(PictureOption));
+                    container.ToggleAllSelectedOfType(typeof(PictureOption));
                 }
-                else if (selectedPid == graphsOption)
+                else if (selectedOption == graphsOption)
                 {
-                    c.ToggleAllSelectedOfType(typeof(GraphOption));
+                    container.ToggleAllSelectedOfType(typeof(GraphOption));
                 }
-                else if (selectedPid == gaugesOption)
+                else if (selectedOption == gaugesOption)
                 {
-                    c.ToggleAllSelectedOfType(typeof(GaugeOption));
+                    container.ToggleAllSelectedOfType(typeof(GaugeOption));
                 }
-                else if (selectedPid == textOption)
+                else if (selectedOption == textOption)
                 {
-                    c.ToggleAllSelectedOfType(typeof(TextOption));
+                    container.ToggleAllSelectedOfType(typeof(TextOption));
                 }
-                else if (selectedPid == progressBarsOption)
+                else if (selectedOption == progressBarsOption)
                 {
-                    c.ToggleAllSelectedOfType(typeof(ProgressBarOption));
+                    container.ToggleAllSelectedOfType(typeof(ProgressBarOption));
                 }
-                else if (selectedPid == healthBarsOption)
+                else if (selectedOption == healthBarsOption)
                 {
-                    c.ToggleAllSelectedOfType(typeof(UICircularProgressBarOption));
+                    container.ToggleAllSelectedOfType(typeof(UICircularProgressBarOption));
                 }
-                else if (selectedPid == selectAllOption)
+                else if (selectedOption == selectAllOption)
                 {
-                    await c.ToggleAllSelected(forcedState: true);
+                    await container.ToggleAllSelected(forcedState: true);
                 }
             })
         };
