@@ -25,7 +25,7 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
         GetUiAvailable().ContinueWith(__ => viewModel.LoadItems(_onUiAvailable: async _ =>
         {
             await _navigationService.StartShimmerAsync();
-            Content = _stackPanel;
+            Content = _pageItems;
             await _navigationService.StopShimmerAsync();
         }));
     }
@@ -133,13 +133,13 @@ public sealed partial class SingleOptionSelectorPage : ContentPage
         Microsoft.Maui.Controls.Grid.SetRow(footer, 2);
         
         Microsoft.Maui.Controls.Grid.SetRow(generatedGrid, 0);
-        _stackPanel.Children.Add(generatedGrid);
-        _stackPanel.Children.Add(generatedCollectionView);
-        _stackPanel.Children.Add(footer);
+        _pageItems.Children.Add(generatedGrid);
+        _pageItems.Children.Add(generatedCollectionView);
+        _pageItems.Children.Add(footer);
     }
 
     private readonly INavigationService _navigationService;
-    private readonly Grid _stackPanel = new();
+    private readonly Grid _pageItems = new();
     private readonly TaskCompletionSource _uiAvailable = new();
 
     private Task GetUiAvailable() => _uiAvailable.Task;
