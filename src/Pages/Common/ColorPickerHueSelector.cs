@@ -70,16 +70,16 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
                                         new Point(1, 0.5f));
     }
 
-    public void Draw(ICanvas c, Microsoft.Maui.Graphics.RectF e)
+    public void Draw(ICanvas canvas, Microsoft.Maui.Graphics.RectF dirtyRect)
     {
         if (paint is null)
         {
             createPaint();
         }
-        c.SetFillPaint(paint, e);
-        c.FillRectangle(e);
-        c.FillColor = Microsoft.Maui.Graphics.Colors.HotPink;
-        c.FillRectangle(e.X + hue * e.Width, e.Y, 0.015f * e.Width, e.Height);
+        canvas.SetFillPaint(paint, dirtyRect);
+        canvas.FillRectangle(dirtyRect);
+        canvas.FillColor = Microsoft.Maui.Graphics.Colors.HotPink;
+        canvas.FillRectangle(dirtyRect.X + hue * dirtyRect.Width, dirtyRect.Y, 0.015f * dirtyRect.Width, dirtyRect.Height);
     }
 
     void TapGesture_Tapped(object sender, TappedEventArgs e)

@@ -64,21 +64,21 @@ public sealed class ColorPickerSaturationBrightnessSelector : GraphicsView, IDra
     internal event EventHandler SelectedColorChanged;
 
 
-    public void Draw(ICanvas c, Microsoft.Maui.Graphics.RectF e)
+    public void Draw(ICanvas canvas, Microsoft.Maui.Graphics.RectF dirtyRect)
     {
-        c.SetFillPaint(new LinearGradientPaint(
+        canvas.SetFillPaint(new LinearGradientPaint(
             [
                 new PaintGradientStop(0, Microsoft.Maui.Graphics.Colors.White),
                 new PaintGradientStop(1, Microsoft.Maui.Graphics.Color.FromHsva(hue, 1f, 1f, alpha)),
-            ], new Point(0, 0.5f), new Point(1, 0.5f)), e);
-        c.FillRectangle(e);
+            ], new Point(0, 0.5f), new Point(1, 0.5f)), dirtyRect);
+        canvas.FillRectangle(dirtyRect);
 
-        c.SetFillPaint(new LinearGradientPaint(
+        canvas.SetFillPaint(new LinearGradientPaint(
             [
                 new PaintGradientStop(0, Microsoft.Maui.Graphics.Colors.Transparent),
                 new PaintGradientStop(1, Microsoft.Maui.Graphics.Colors.Black),
-            ], new Point(0.5f, 0), new Point(0.5f, 1)), e);
-        c.FillRectangle(e);
+            ], new Point(0.5f, 0), new Point(0.5f, 1)), dirtyRect);
+        canvas.FillRectangle(dirtyRect);
     }
 
     void TapGesture_Tapped(object sender, TappedEventArgs e)
