@@ -15,10 +15,10 @@ public sealed partial class SelectNewDisplayStylePage : NextSequencerContentPage
         InitializeComponent();
         vm.AnalzyedDictionary += HandleDictionary;
     }
-    private void HandleDictionary(object? sender, List<DashboardGaugeStyleRowGroup> dict)
+    private void HandleDictionary(object? sender, List<DashboardGaugeStyleRowGroup> groups)
     {
 
-        displayTypesListView.ItemsSource = dict;
+        displayTypesListView.ItemsSource = groups;
 
     }
 

@@ -19,10 +19,10 @@ public sealed partial class SelectNewDisplayTypePage : NextSequencerContentPage
         InitializeComponent();
         vm.AnalzyedDictionary+=HandleDictionary;
     }
-    private void HandleDictionary(object? sender, List<GaugeTypeOption> dict)
+    private void HandleDictionary(object? sender, List<GaugeTypeOption> options)
     {
 
-        displayTypesListView.ItemsSource = dict;
+        displayTypesListView.ItemsSource = options;
 
     }
 
