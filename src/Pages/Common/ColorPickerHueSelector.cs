@@ -11,7 +11,7 @@ namespace OBDFusion.Pages.Common;
 public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
 {
 	private LinearGradientPaint paint;
-	private IErrorService errorSerivce;
+	private IErrorService errorService;
     private float hue;
     private float panStartHueValue;
 
@@ -31,7 +31,7 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
         paint = null;
     }
 
-    internal IErrorService ErrorService { set => errorSerivce = value; }
+    internal IErrorService ErrorService { set => errorService = value; }
     internal float Hue
     {
         set
@@ -70,16 +70,16 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
                                         new Point(1, 0.5f));
     }
 
-    public void Draw(ICanvas c, Microsoft.Maui.Graphics.RectF e)
+    public void Draw(ICanvas canvas, Microsoft.Maui.Graphics.RectF dirtyRect)
     {
         if (paint is null)
         {
             createPaint();
         }
-        c.SetFillPaint(paint, e);
-        c.FillRectangle(e);
-        c.FillColor = Microsoft.Maui.Graphics.Colors.HotPink;
-        c.FillRectangle(e.X + hue * e.Width, e.Y, 0.015f * e.Width, e.Height);
+        canvas.SetFillPaint(paint, dirtyRect);
+        canvas.FillRectangle(dirtyRect);
+        canvas.FillColor = Microsoft.Maui.Graphics.Colors.HotPink;
+        canvas.FillRectangle(dirtyRect.X + hue * dirtyRect.Width, dirtyRect.Y, 0.015f * dirtyRect.Width, dirtyRect.Height);
     }
 
     void TapGesture_Tapped(object sender, TappedEventArgs e)
@@ -89,8 +89,7 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
         {
             return;
         }
-        var value = (float)(point.X / Width);
-        Hue = value;
+        Hue = (float)(point.X / Width);
         HueChanged?.Invoke(this, EventArgs.Empty);
     }
 
@@ -123,7 +122,7 @@ public sealed class ColorPickerHueSelector : GraphicsView, IDrawable
         }
         catch (Exception ex)
         {
-            errorSerivce.LogError(ex);
+            errorService.LogError(ex);
         }
     }
 }
