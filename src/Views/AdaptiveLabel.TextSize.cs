@@ -3,10 +3,10 @@ using Microsoft.Maui.Controls;
 namespace OBDFusion.Views;
 public sealed partial class AdaptiveLabel : Label
 {
-    private void ChangeTextSize(bool c)
+    private void ChangeTextSize(bool displayLargeText)
     {
         object? value = null;
-        switch (c)
+        switch (displayLargeText)
         {
             case true:
                 Application.Current?.Resources.TryGetValue("HeroicTextSize", out value);

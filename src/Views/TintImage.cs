@@ -39,26 +39,26 @@ public class TintImage : Image
         }
     }
 
-    private void SetTintColor(Color c)
+    private void SetTintColor(Color tintColor)
     {
 #if IOS || MACCATALYST
-        SetUIImageViewTintColor(Handler?.PlatformView as UIKit.UIImageView, c);
+        SetUIImageViewTintColor(Handler?.PlatformView as UIKit.UIImageView, tintColor);
 #endif
     }
 
 #if IOS || MACCATALYST
-    private static void SetUIImageViewTintColor(UIKit.UIImageView? c, Color e)
+    private static void SetUIImageViewTintColor(UIKit.UIImageView? imageView, Color tintColor)
     {
-        if (c is null)
+        if (imageView is null)
         {
             return;
         }
-        if (c.BackgroundColor == UIKit.UIColor.Gray)
+        if (imageView.BackgroundColor == UIKit.UIColor.Gray)
         {
-            c.TintColor = UIKit.UIColor.Gray;
+            imageView.TintColor = UIKit.UIColor.Gray;
             return;
         }
-        c.TintColor = e.ToPlatform();
+        imageView.TintColor = tintColor.ToPlatform();
     }
 #endif
 }
