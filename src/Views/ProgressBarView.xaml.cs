@@ -10,7 +10,7 @@ public sealed partial class ProgressBarView : PopupView
     {
         InitializeComponentFromSource();
 
-        ProgressBar.PropertyChanged += (args, sender) =>
+        ProgressBar.PropertyChanged += (_, _) =>
         {
             SourceProgressIndicatorText.Text = ProgressBar.ProgressIndicatorText;
             SourceProgressCircleProgress.Progress = ProgressBar.Progress;

@@ -10,7 +10,7 @@ public sealed partial class ProgressView : PopupView
     {
         InitializeComponentFromSource();
 
-        Progress.PropertyChanged += (args, sender) =>
+        Progress.PropertyChanged += (_, _) =>
         {
             SourceText.Text = Progress.Text;
         };
