@@ -20,13 +20,13 @@ public sealed partial class PickerView : Button
         }
 
         var buttons = itemsSource.Cast<object>().Select(c => c?.ToString() ?? string.Empty).ToArray();
-        var title = await Window.Page.DisplayActionSheet((string)GetValue(TitleProperty), "Cancel", null, buttons);
-        if (string.IsNullOrEmpty(title) || title == "Cancel")
+        var choice = await Window.Page.DisplayActionSheet((string)GetValue(TitleProperty), "Cancel", null, buttons);
+        if (string.IsNullOrEmpty(choice) || choice == "Cancel")
         {
             return;
         }
 
-        SelectedItem = itemsSource[Array.IndexOf(buttons, title)];
+        SelectedItem = itemsSource[Array.IndexOf(buttons, choice)];
     }
 
     public IList ItemsSource { set => SetValue(ItemsSourceProperty, value); }

@@ -18,8 +18,8 @@ public sealed partial class SegmentedView : ContentView
 
     private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var source = (SegmentedView)bindable;
-        source.SegmentedLayout.Clear();
+        var segmentedView = (SegmentedView)bindable;
+        segmentedView.SegmentedLayout.Clear();
         var value = (IEnumerable<ISegmentedViewItem>?)newValue ?? [];
         if (value.Any())
         {
@@ -36,8 +36,8 @@ public sealed partial class SegmentedView : ContentView
                 Value = c,
                 Content = c.Name,
             };
-            radioButton.CheckedChanged += source.RadioButton_CheckedChanged;
-            source.SegmentedLayout.Add(radioButton);
+            radioButton.CheckedChanged += segmentedView.RadioButton_CheckedChanged;
+            segmentedView.SegmentedLayout.Add(radioButton);
         });
     }
 
