@@ -68,18 +68,18 @@ public sealed class GroupedVerticalCollectionView : VerticalCollectionView
     /// <summary>
     /// Handles the grouped items source property changed.
     /// </summary>
-    /// <param name="sender">The new grouped items source.</param>
-    /// <param name="e">The old grouped items source.</param>
-    private void HandleGroupedItemsSourcePropertyChanged(object sender, object? e)
+    /// <param name="newItemsSource">The new grouped items source.</param>
+    /// <param name="oldItemsSource">The old grouped items source.</param>
+    private void HandleGroupedItemsSourcePropertyChanged(object newItemsSource, object? oldItemsSource)
     {
-        if(sender is not IEnumerable<IGroupedItems> newValue)
+        if(newItemsSource is not IEnumerable<IGroupedItems> newValue)
         {
             return;
         }
 
-        if(e is INotifyCollectionChanged oldCollectionChanged)
+        if(oldItemsSource is INotifyCollectionChanged oldCollectionChanged)
         {
-            oldCollectionChanged.CollectionChanged -= OldNotifyCollectionChangedOnCollectionChanged;
+            oldCollectionChanged.CollectionChanged -= GroupedItemsSourceOnCollectionChanged;
         }
 
         // ReSharper disable once SuspiciousTypeConversion.Global
@@ -98,9 +98,9 @@ public sealed class GroupedVerticalCollectionView : VerticalCollectionView
         }
 
         notifyCollectionChanged.CollectionChanged -=
-            OldNotifyCollectionChangedOnCollectionChanged;
+            GroupedItemsSourceOnCollectionChanged;
         notifyCollectionChanged.CollectionChanged +=
-            OldNotifyCollectionChangedOnCollectionChanged;
+            GroupedItemsSourceOnCollectionChanged;
 
         try
         {
@@ -113,11 +113,11 @@ public sealed class GroupedVerticalCollectionView : VerticalCollectionView
     }
 
     /// <summary>
-    /// Olds the notify collection changed on collection changed.
+    /// Called when the grouped items source changed.
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="e">The event args.</param>
-    private void OldNotifyCollectionChangedOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    private void GroupedItemsSourceOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
         SetItemsSource(((IEnumerable<IGroupedItems>)sender!).SelectMany(columns => columns).ToList());
     }
