@@ -14,12 +14,12 @@ public sealed class EcuSupportedItemsViewModel
     public EcuSupportedItemsViewModel(string header, IEnumerable<byte> pids, bool isSupported = true)
     {
         Header = header;
-        GpsPrata = [.. pids.Where(p => p % 0x20 != 0).Select(p => new SupportedPidItem(p, isSupported))];
+        Pids = [.. pids.Where(p => p % 0x20 != 0).Select(p => new SupportedPidItem(p, isSupported))];
     }
 
     public string Header { get; }
 
-    public List<SupportedPidItem> GpsPrata { get; }
+    public List<SupportedPidItem> Pids { get; }
 }
 
 public sealed class SupportedPidItem(byte pid, bool isSupported) : ObservableObject

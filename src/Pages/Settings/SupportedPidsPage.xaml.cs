@@ -13,8 +13,8 @@ public sealed partial class SupportedPidsPage : ContentPage
         var expandableCollections =
             from item in ecuPidCollections
             select new ExpandableCollection {
-                Items = [.. item.GpsPrata.Select(a => new ExpandableSnapshotItem(a, PidSource.ParameterId))],
-                Header = $"{item.Header} ({item.GpsPrata.Count})"
+                Items = [.. item.Pids.Select(a => new ExpandableSnapshotItem(a, PidSource.ParameterId))],
+                Header = $"{item.Header} ({item.Pids.Count})"
             };
 
         ecuPidsSfl.ItemsSource = expandableCollections.ToList();

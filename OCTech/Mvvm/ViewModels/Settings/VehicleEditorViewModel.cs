@@ -174,7 +174,7 @@ public sealed class ManuallyAddVehicleViewModel(IVehicleManagementService vehicl
         }
 
         var vehicle = new Vehicle { Name = Nickname.Trim() };
-        vehicle.VehicleReport.SupportedPids["Manual"] = [.. supportedSaePids.SelectMany(s => s.GpsPrata).Where(p => p.IsSupported).Select(p => p.Pid)];
+        vehicle.VehicleReport.SupportedPids["Manual"] = [.. supportedSaePids.SelectMany(s => s.Pids).Where(p => p.IsSupported).Select(p => p.Pid)];
         vehicleManagementService.AddVehicle(vehicle);
         return Task.FromResult(true);
     }
