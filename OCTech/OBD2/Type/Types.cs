@@ -1,6 +1,6 @@
 namespace OCTech.OBD2.Type;
 
-public enum SaeErrorType : byte
+public enum PidRange : byte
 {
     Pids_01_20 = 0x00,
     Pids_21_40 = 0x20,

@@ -6,7 +6,7 @@ namespace OCTech.Utilities.VehicleReporting;
 
 public sealed class EcuSupportedItemsViewModel
 {
-    public EcuSupportedItemsViewModel(SaeErrorType range)
+    public EcuSupportedItemsViewModel(PidRange range)
         : this($"PIDs {(int)range + 1:X2}-{Math.Min((int)range + 0x20, 0xFF):X2}", StandardPIDs.All.Where(p => p.Id > (int)range && p.Id < (int)range + 0x20).Select(p => (byte)p.Id), false)
     {
     }

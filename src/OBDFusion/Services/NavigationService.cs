@@ -603,14 +603,14 @@ sealed partial class NavigationService : INavigationService
             // define pids that we should test for as supported
             var supportedSaePids = new List<EcuSupportedItemsViewModel>
             {
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_01_20),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_21_40),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_41_60),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_61_80),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_81_A0),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_A1_C0),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_C1_E0),
-                new EcuSupportedItemsViewModel(SaeErrorType.Pids_E1_FF)
+                new EcuSupportedItemsViewModel(PidRange.Pids_01_20),
+                new EcuSupportedItemsViewModel(PidRange.Pids_21_40),
+                new EcuSupportedItemsViewModel(PidRange.Pids_41_60),
+                new EcuSupportedItemsViewModel(PidRange.Pids_61_80),
+                new EcuSupportedItemsViewModel(PidRange.Pids_81_A0),
+                new EcuSupportedItemsViewModel(PidRange.Pids_A1_C0),
+                new EcuSupportedItemsViewModel(PidRange.Pids_C1_E0),
+                new EcuSupportedItemsViewModel(PidRange.Pids_E1_FF)
             };
 
             viewModel.SetSupportedSaePids(supportedSaePids);
