@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using CommunityToolkit.Mvvm.ComponentModel;
+using OCTech.AppCore.Connection;
 using OCTech.AppCore.Services;
 using OCTech.Mvvm.Core.Primitives;
 using OCTech.OBD2.Communications;
@@ -23,9 +24,9 @@ public sealed class AdapterSettings(ScanToolSettings scanTool, Preferences prefe
     public int EcuResponseWaitTime { get => Get(scanTool.EcuResponseTimeoutMs); set => Set(scanTool.EcuResponseTimeoutMs = value); }
     public int ElmAdaptiveTiming { get => Get(scanTool.AdaptiveTiming); set => Set(scanTool.AdaptiveTiming = value); }
 
-    public KeyValueOption Protocol => new("AT SP " + preferences.Get("Obd2Protocol", scanTool.Protocol.ToString()), string.Empty);
+    public KeyValueOption Protocol => new("AT SP " + preferences.Get(ScanToolPreferences.Protocol, scanTool.Protocol.ToString()), string.Empty);
 
-    public void Obd2SetProtocol(string key) => preferences.Set("Obd2Protocol", (scanTool.Protocol = key[^1]).ToString());
+    public void Obd2SetProtocol(string key) => preferences.Set(ScanToolPreferences.Protocol, (scanTool.Protocol = key[^1]).ToString());
 
     public void Apply()
     {
