@@ -33,7 +33,7 @@ public class ColorPickerViewModel : ModalViewModel
         }
     }
 
-    public ICommand SelectCommand => new RelayCommand(() => Close(true, (AppColor?)Color.ToAppCoreColor()));
+    public ICommand SelectCommand => new RelayCommand(() => Close(true, Color.ToAppCoreColor()));
 
     public ICommand CancelCommand => new RelayCommand(() => Close(false));
 

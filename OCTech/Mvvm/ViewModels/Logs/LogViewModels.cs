@@ -252,8 +252,7 @@ public sealed class MessagesViewModel(IMessageLogService messageLogService)
         var token = (polling = new CancellationTokenSource()).Token;
         while (!token.IsCancellationRequested)
         {
-            var all = messageLogService.GetMessages();
-            foreach (var message in all.Skip(Messages.Count))
+            foreach (var message in messageLogService.GetMessages().Skip(Messages.Count))
             {
                 Messages.Add(message);
             }
