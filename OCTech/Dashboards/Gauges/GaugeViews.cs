@@ -71,7 +71,7 @@ public sealed class GridLinesView : GraphicsView
 {
     const int Cells = 8;
 
-    public GridLinesView() => Drawable = new Grid(this);
+    public GridLinesView() => Drawable = new GridDrawable(this);
 
     public bool ShowGridLines
     {
@@ -83,7 +83,7 @@ public sealed class GridLinesView : GraphicsView
         }
     }
 
-    sealed class Grid(GridLinesView view) : IDrawable
+    sealed class GridDrawable(GridLinesView view) : IDrawable
     {
         public void Draw(ICanvas canvas, RectF dirtyRect)
         {
