@@ -6,7 +6,7 @@ namespace OCTech.Utilities.VehicleReporting;
 
 public sealed class EcuSupportedItemsViewModel
 {
-    public EcuSupportedItemsViewModel(SaeErrorType range)
+    public EcuSupportedItemsViewModel(PidRange range)
         : this($"PIDs {(int)range + 1:X2}-{Math.Min((int)range + 0x20, 0xFF):X2}", StandardPIDs.All.Where(p => p.Id > (int)range && p.Id < (int)range + 0x20).Select(p => (byte)p.Id), false)
     {
     }
@@ -14,12 +14,12 @@ public sealed class EcuSupportedItemsViewModel
     public EcuSupportedItemsViewModel(string header, IEnumerable<byte> pids, bool isSupported = true)
     {
         Header = header;
-        GpsPrata = [.. pids.Where(p => p % 0x20 != 0).Select(p => new SupportedPidItem(p, isSupported))];
+        Pids = [.. pids.Where(p => p % 0x20 != 0).Select(p => new SupportedPidItem(p, isSupported))];
     }
 
     public string Header { get; }
 
-    public List<SupportedPidItem> GpsPrata { get; }
+    public List<SupportedPidItem> Pids { get; }
 }
 
 public sealed class SupportedPidItem(byte pid, bool isSupported) : ObservableObject
