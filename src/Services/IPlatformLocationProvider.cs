@@ -6,7 +6,7 @@ namespace OBDFusion.Services
     /// <summary>
     ///     Interface IPlatformLocationProvider
     /// </summary>
-    /// <seealso cref="OCTech.Utilities.Locations.ILocationProvider" />
+    /// <seealso cref="WelmeBex.Utilities.Locations.ILocationProvider" />
     internal interface IPlatformLocationProvider : ILocationProvider
     {
         /// <summary>
